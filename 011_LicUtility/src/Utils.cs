@@ -1,0 +1,30 @@
+using System.Management;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Xml.Serialization;
+
+namespace LicUtility
+{
+    /// <summary>
+    /// Names the CRC variant to compute, from 12-bit to 32-bit.
+    /// </summary>
+    public enum CRCCode
+    {
+        CRC12,
+        CRC_CCITT,
+        CRC16,
+        CRC32
+    }
+
+    /// <summary>
+    /// Same member names as the service's LicenseType, kept as a separate type.
+    /// </summary>
+    public enum LicenseType
+    {
+        Demo,
+        Full,
+        Demo_No_Customer
+    }
+}

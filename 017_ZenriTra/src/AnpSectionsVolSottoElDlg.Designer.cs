@@ -1,0 +1,158 @@
+namespace ZenriTra
+{
+    partial class AnpSectionsVolSottoElDlg
+    {
+        /// <summary>
+        /// Variabile di progettazione necessaria.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.ComboBox m_cmbSectionsEnd;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.ComboBox m_cmbSectionsStart;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label m_lblTitolo;
+        private System.Windows.Forms.ComboBox m_cmbName;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.RadioButton m_rbPrintVol;
+        private System.Windows.Forms.RadioButton m_rbDrawTable;
+        private System.Windows.Forms.Label label4;
+
+        /// <summary>
+        /// Pulire le risorse in uso.
+        /// </summary>
+        /// <param name="disposing">ha valore true se le risorse gestite devono essere eliminate, false in caso contrario.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Codice generato da Progettazione Windows Form
+
+        /// <summary>
+        /// Metodo necessario per il supporto della finestra di progettazione. Non modificare
+        /// il contenuto del metodo con l'editor di codice.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AnpSectionsVolSottoElDlg));
+            this.m_cmbSectionsEnd = new System.Windows.Forms.ComboBox();
+            this.label1 = new System.Windows.Forms.Label();
+            this.m_cmbSectionsStart = new System.Windows.Forms.ComboBox();
+            this.label3 = new System.Windows.Forms.Label();
+            this.m_lblTitolo = new System.Windows.Forms.Label();
+            this.m_cmbName = new System.Windows.Forms.ComboBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.m_rbPrintVol = new System.Windows.Forms.RadioButton();
+            this.m_rbDrawTable = new System.Windows.Forms.RadioButton();
+            this.label4 = new System.Windows.Forms.Label();
+            System.Windows.Forms.Button m_btnOk = new System.Windows.Forms.Button();
+            System.Windows.Forms.Button m_btnCancel = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // m_btnOk
+            // 
+            resources.ApplyResources(m_btnOk, "m_btnOk");
+            m_btnOk.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(77)))), ((int)(((byte)(77)))), ((int)(((byte)(77)))));
+            m_btnOk.Name = "m_btnOk";
+            m_btnOk.UseVisualStyleBackColor = true;
+            m_btnOk.Click += new System.EventHandler(this.m_btnOk_Click);
+            // 
+            // m_btnCancel
+            // 
+            resources.ApplyResources(m_btnCancel, "m_btnCancel");
+            m_btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            m_btnCancel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(77)))), ((int)(((byte)(77)))), ((int)(((byte)(77)))));
+            m_btnCancel.Name = "m_btnCancel";
+            m_btnCancel.UseVisualStyleBackColor = true;
+            // 
+            // m_cmbSectionsEnd
+            // 
+            this.m_cmbSectionsEnd.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.m_cmbSectionsEnd.FormattingEnabled = true;
+            resources.ApplyResources(this.m_cmbSectionsEnd, "m_cmbSectionsEnd");
+            this.m_cmbSectionsEnd.Name = "m_cmbSectionsEnd";
+            // 
+            // label1
+            // 
+            resources.ApplyResources(this.label1, "label1");
+            this.label1.Name = "label1";
+            // 
+            // m_cmbSectionsStart
+            // 
+            this.m_cmbSectionsStart.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.m_cmbSectionsStart.FormattingEnabled = true;
+            resources.ApplyResources(this.m_cmbSectionsStart, "m_cmbSectionsStart");
+            this.m_cmbSectionsStart.Name = "m_cmbSectionsStart";
+            // 
+            // label3
+            // 
+            resources.ApplyResources(this.label3, "label3");
+            this.label3.Name = "label3";
+            // 
+            // m_lblTitolo
+            // 
+            resources.ApplyResources(this.m_lblTitolo, "m_lblTitolo");
+            this.m_lblTitolo.ForeColor = System.Drawing.Color.DimGray;
+            this.m_lblTitolo.Name = "m_lblTitolo";
+            // 
+            // m_cmbName
+            // 
+            this.m_cmbName.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.m_cmbName.FormattingEnabled = true;
+            resources.ApplyResources(this.m_cmbName, "m_cmbName");
+            this.m_cmbName.Name = "m_cmbName";
+            // 
+            // label2
+            // 
+            resources.ApplyResources(this.label2, "label2");
+            this.label2.Name = "label2";
+            // 
+            // m_rbPrintVol
+            // 
+            resources.ApplyResources(this.m_rbPrintVol, "m_rbPrintVol");
+            this.m_rbPrintVol.Checked = true;
+            this.m_rbPrintVol.Name = "m_rbPrintVol";
+            this.m_rbPrintVol.TabStop = true;
+            this.m_rbPrintVol.UseVisualStyleBackColor = true;
+            // 
+            // m_rbDrawTable
+            // 
+            resources.ApplyResources(this.m_rbDrawTable, "m_rbDrawTable");
+            this.m_rbDrawTable.Name = "m_rbDrawTable";
+            this.m_rbDrawTable.UseVisualStyleBackColor = true;
+            // 
+            // label4
+            // 
+            resources.ApplyResources(this.label4, "label4");
+            this.label4.Name = "label4";
+            // 
+            // AnpSectionsVolSottoElDlg
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.label4);
+            this.Controls.Add(this.m_rbDrawTable);
+            this.Controls.Add(this.m_rbPrintVol);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.m_cmbName);
+            this.Controls.Add(m_btnOk);
+            this.Controls.Add(m_btnCancel);
+            this.Controls.Add(this.m_cmbSectionsEnd);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.m_cmbSectionsStart);
+            this.Controls.Add(this.label3);
+            this.Controls.Add(this.m_lblTitolo);
+            this.Name = "AnpSectionsVolSottoElDlg";
+            this.Load += new System.EventHandler(this.AnpSectionsVolSottoElDlg_Load);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+    }
+}

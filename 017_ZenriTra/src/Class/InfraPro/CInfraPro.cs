@@ -1,0 +1,9 @@
+namespace ZenriTra.Class.InfraPro
+{
+    /// <summary>
+    /// An internal class with no members.
+    /// </summary>
+    class CInfraPro
+    {
+    }
+}

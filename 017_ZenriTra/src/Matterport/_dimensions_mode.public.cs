@@ -1,0 +1,6 @@
+namespace ZenriTra.Matterport {
+    /// <summary>
+    /// Equal is the default match mode.
+    /// </summary>
+    public enum MTAction { Equal, Contains }
+}

@@ -1,0 +1,9 @@
+namespace WelraTor.Api.Models.MPChatWeb
+{
+    public enum eAiTextAlign
+    {
+        Left,
+        Center,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelraTor.Api.Models.MPChatWeb
+{
+    public enum eMediaSourceType
+    {
+        URL,
+        BASE_64
+    }
+}

@@ -1,0 +1,11 @@
+namespace AnJobs
+{
+    //Elemento grafico
+    public class AnEntObj
+    {
+        /// <summary>
+        /// This holds a native handle only; no members act on it.
+        /// </summary>
+        public int m_hHandle;
+    }
+}

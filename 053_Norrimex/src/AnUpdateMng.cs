@@ -1,0 +1,11 @@
+using Norrimex.LanguageRes;
+
+namespace Norrimex
+{
+	public class AnUpdateMng
+	{
+		public void DoWork()
+		{
+		}
+	}
+}

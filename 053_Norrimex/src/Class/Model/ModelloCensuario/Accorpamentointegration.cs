@@ -1,0 +1,6 @@
+namespace Norrimex.Class.Model.ModelloCensuario
+{
+    internal class Accorpamentointegration
+    {
+    }
+}

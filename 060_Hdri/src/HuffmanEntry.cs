@@ -1,0 +1,6 @@
+internal struct HuffmanEntry
+{
+    public int Symbol;
+
+    public int Length;
+}

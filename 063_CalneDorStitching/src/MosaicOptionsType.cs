@@ -1,0 +1,13 @@
+using CalneDor.Core.Text;
+
+namespace CalneDor.Stitching
+{
+    /// <summary>
+    /// Direct is zero, so an unset MosaicOptionsType value reads as Direct.
+    /// </summary>
+    public enum MosaicOptionsType
+    {
+        Direct,
+        Feature
+    };
+}

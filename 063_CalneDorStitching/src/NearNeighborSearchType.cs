@@ -1,0 +1,11 @@
+namespace CalneDor.Stitching
+{
+    /// <summary>
+    /// Linear is zero, so a default NearNeighborSearchType value reads as Linear.
+    /// </summary>
+    public enum NearNeighborSearchType
+    {
+        Linear,
+        KdTree
+    };
+}

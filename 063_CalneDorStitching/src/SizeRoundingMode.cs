@@ -1,0 +1,14 @@
+using CalneDor.Core.Serialization;
+
+namespace CalneDor.Stitching
+{
+    /// <summary>
+    /// Ceiling is zero, so a default SizeRoundingMode value reads as Ceiling.
+    /// </summary>
+    public enum SizeRoundingMode
+    {
+        Ceiling,
+        Floor,
+        Round
+    }
+}
