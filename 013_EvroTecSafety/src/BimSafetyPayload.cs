@@ -1,5 +1,3 @@
-using EvroTec.Safety.Enums;
-
 namespace EvroTec.Safety;
 
 /// <summary>

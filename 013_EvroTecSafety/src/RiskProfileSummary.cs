@@ -1,5 +1,3 @@
-using EvroTec.Safety.Enums;
-
 namespace EvroTec.Safety;
 
 /// <summary>Describes the overall safety profile of the project.</summary>

@@ -59,18 +59,18 @@ public sealed class SafetyRuleEngine
             ElementTypeName: geometry.ElementTypeName,
             LevelName: geometry.LevelName,
             HeightAboveGroundM: Math.Round(heightAbove, 2),
-            FallHeightClass: fallClass,
-            RoofRiskClass: roofClass,
+            FallClass: fallClass,
+            RoofClass: roofClass,
             SlopeDegrees: geometry.SlopeDegrees,
             AreaM2: Math.Round(geometry.AreaM2, 2),
             IsConfinedSpace: isConfined,
             Severity: severity,
-            WorkPhase: workPhase,
+            PrimaryPhase: workPhase,
             ActiveRisks: activeRisks,
             RequiredDpi: requiredDpi,
             RequiredCollective: requiredCollective,
             TriggeredNorms: triggeredNorms,
-            BimContext: bimCtx);
+            BimContextDescription: bimCtx);
     }
 
     // ── Classificatori ───────────────────────────────────────────────────────

@@ -132,11 +132,11 @@ public static class AcusticQualityAnalyzer
         bool anyScreeningProvenance =
             rwCounts.Keys.Any(IsScreeningSource) || kijCounts.Keys.Any(IsScreeningSource);
 
-        // TotalPartitions includes the critical results skipped above; the source counts do not.
+        // TotalVerifications includes the critical results skipped above; the source counts do not.
         return new QualityReport(issues, rwCounts, kijCounts,
-            TotalPartitions: output.Results.Count,
-            FullyResolvedPartitions: output.Results.Count(r => r.IsFullyResolved),
-            ScreeningOnlyPartitions: screeningOnlyResolved,
-            AnyScreeningProvenance: anyScreeningProvenance);
+            TotalVerifications: output.Results.Count,
+            FullyResolvedCount: output.Results.Count(r => r.IsFullyResolved),
+            ScreeningOnlyCount: screeningOnlyResolved,
+            AnyScreeningSourceUsed: anyScreeningProvenance);
     }
 }

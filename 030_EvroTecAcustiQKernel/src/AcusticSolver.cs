@@ -204,10 +204,10 @@ public sealed class AcusticSolverKernel
     /// </summary>
     private static PartitionResult Unresolved(PartitionVerification v, List<string> warnings, List<string> excluded) =>
         new(v.VanoSourceHandle, v.VanoReceivingHandle, v.DirectElementHandle,
-            RwDirect: null, RwDirectSource: null,
-            Contributions: Array.Empty<PathContribution>(),
+            RDd: null, DirectRwSource: null,
+            IncludedPaths: Array.Empty<PathContribution>(),
             ExcludedPaths: excluded,
-            RPrimeW: null, IsComplete: false, Warnings: warnings);
+            RwPrime: null, IsFullyResolved: false, Warnings: warnings);
 }
 
 /// <summary>

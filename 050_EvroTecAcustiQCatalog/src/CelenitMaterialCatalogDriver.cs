@@ -171,6 +171,6 @@ public sealed class CelenitMaterialCatalogDriver : IMaterialCatalogDriver
         }
 
         // Longer names are cut to 120 characters plus an ellipsis.
-        return descr.Length <= 120 ? descr : string.Concat(descr.AsSpan(0, 120), "…");
+        return descr.Length <= 120 ? descr : string.Concat(descr.Substring(0, 120), "…");
     }
 }

@@ -54,7 +54,7 @@ public static class RelazioneTecnicaDocxGenerator
         body.AppendChild(Titolo2("2. Metodo di ricostruzione"));
         // Direct linear measures apply only to pre-1988 splits that did not fall back to the
         // original map. Every other case, including that fallback, is described as a Helmert fit.
-        bool diretta = caso.Tipo == TipoRiconfinamento.AnteSeiSettantaDue && !caso.CadutoAFallbackImpianto;
+        bool diretta = caso.Tipo == TipoRiconfinamento.FrazionamentoAnte1988 && !caso.CadutoAFallbackImpianto;
         body.AppendChild(Paragrafo(diretta
             ? "Applicazione diretta delle misure lineari riportate nello schema del frazionamento storico, a partire dal caposaldo confermato esistente sul terreno."
             : "Rototraslazione conforme (Helmert, 4 parametri: scala, rotazione, traslazione X/Y) calcolata ai " +
@@ -126,10 +126,10 @@ public static class RelazioneTecnicaDocxGenerator
     /// </summary>
     private static string DescrizioneFonte(TipoRiconfinamento tipo) => tipo switch
     {
-        TipoRiconfinamento.PostSeiSettantaOtto =>
+        TipoRiconfinamento.FrazionamentoPost1988 =>
             "Frazionamento successivo al 1988 (Circolare n. 2/1988 e D.D. 19/01/1988): libretto delle misure " +
             "riferito alla maglia dei Punti Fiduciali.",
-        TipoRiconfinamento.AnteSeiSettantaDue =>
+        TipoRiconfinamento.FrazionamentoAnte1988 =>
             "Frazionamento antecedente al 1988 (D.P.R. 650/1972): misure riferite a un caposaldo locale " +
             "individuato sullo schema originale.",
         TipoRiconfinamento.MappaImpianto =>

@@ -1,4 +1,4 @@
-using GallaTra.Domain.Models;
+using GallaTra.Core.Models;
 
 namespace GallaTra.Data.Importers;
 

@@ -60,7 +60,7 @@ public class LibrettoMisurePost1988Importer : IStoricoImporter
                             Y = nord,
                             Descrizione = campi.Length >= 5 && !string.IsNullOrWhiteSpace(campi[4]) ? campi[4].Trim() : null,
                             CodiceAttendibilita = codice,
-                            FonteOrigine = TipoRiconfinamento.PuntiFiduciali
+                            FonteOrigine = TipoRiconfinamento.FrazionamentoPost1988
                         });
                     }
                     else

@@ -55,7 +55,7 @@ public class MappaImpiantoImporter : IStoricoImporter
                 X = est,
                 Y = nord,
                 Descrizione = campi.Length >= 4 ? campi[3].Trim() : null,
-                FonteOrigine = TipoRiconfinamento.ArmamentoAree
+                FonteOrigine = TipoRiconfinamento.MappaImpianto
             });
         }
 

@@ -69,7 +69,7 @@ public class RilievoAttualeImporter
                         X = est,
                         Y = nord,
                         Z = quota,
-                        Sistema = SistemaCoordinate.WGS84UTM,
+                        Sistema = SistemaCoordinate.Utm,
                         FusoUtm = fuso
                     });
                 }
@@ -86,7 +86,7 @@ public class RilievoAttualeImporter
                         X = est,
                         Y = nord,
                         Z = quota,
-                        Sistema = SistemaCoordinate.WGS84UTM,
+                        Sistema = SistemaCoordinate.Utm,
                         FusoUtm = fusoCorretto,
                         QualitaRilievo = "convertito da WGS84 geografiche"
                     });

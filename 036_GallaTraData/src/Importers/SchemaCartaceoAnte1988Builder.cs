@@ -45,7 +45,7 @@ public class SchemaCartaceoAnte1988Builder
                 X = x,
                 Y = y,
                 Descrizione = $"da caposaldo '{caposaldo.Id}', {misura.DistanzaMetri:0.00} m",
-                FonteOrigine = TipoRiconfinamento.CidStu
+                FonteOrigine = TipoRiconfinamento.FrazionamentoAnte1988
             });
             // Each computed point is joined to the reference point, so the segments form a star
             // rather than a chain along the boundary.
