@@ -26,7 +26,7 @@ namespace MapMobData.Net
                 // not picked up once this field is set.
                 if (mEntityStates == null)
                 {
-                    VelriLix.XData.Get(XData, "ENTITY_STATES_DATA", ref mEntityStates);
+                    VelriLix.XData.Get(XData, "ENTITY_STATES_DATA", out mEntityStates);
                 }
 
                 return mEntityStates;
@@ -49,7 +49,7 @@ namespace MapMobData.Net
                 // until a value exists.
                 if (mAddressData == null)
                 {
-                    VelriLix.XData.Get(XData, "ADDRESS_DATA", ref mAddressData);
+                    VelriLix.XData.Get(XData, "ADDRESS_DATA", out mAddressData);
                 }
 
                 return mAddressData;

@@ -441,7 +441,7 @@ namespace MapMobData.Net
 
                 // The trailing separator makes the prefix test below match only paths inside the
                 // folder, not sibling names that begin the same way.
-                if(!csDestPath.EndsWith("\\")) { csDestPath += "\\"; }
+                if(!csDestPath.EndsWith(Path.DirectorySeparatorChar.ToString())) { csDestPath += Path.DirectorySeparatorChar; }
 
                 string csFullDest = Path.GetFullPath(csDestPath);
 

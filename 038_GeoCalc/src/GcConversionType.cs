@@ -12,6 +12,10 @@ namespace GeoCalc
         WGS84CARTESIANE,
         CARTESIANEWGS84,
         WGS84CASSINI,
-        CASSINIWGS84
+        CASSINIWGS84,
+        /// <summary>
+        /// Calcolo inverso: distanza, azimut e dislivello dal primo punto (la base) a ciascuno degli altri
+        /// </summary>
+        CalcInversa
     }
 }

@@ -126,6 +126,17 @@ namespace GeoCalc
             m_dLongitudine = dLong;
         }
         /// <summary>
+        /// costruttore con altitudine e codice
+        /// </summary>
+        public GcPunto(string csName, double dLat, double dLong, double dAlt, string csCode)
+        {
+            m_csName = csName;
+            m_dLatitudine = dLat;
+            m_dLongitudine = dLong;
+            m_dAltitudine = dAlt;
+            m_csCodice = csCode;
+        }
+        /// <summary>
         /// Order differs from the property names: dX goes to Est, dY to Nord and dZ to Quota, so
         /// callers must pass east before north. SiglaProv is not set here and stays an empty
         /// string.

@@ -47,7 +47,7 @@ namespace MapMobData.Net.Entities
                 {
                     // Read once and cached; a later direct change to XData is not picked up after
                     // the first read.
-                    VelriLix.XData.Get(XData, MOUNTPOINT_DATA_XDATA_KEY, ref mMountPointData);
+                    VelriLix.XData.Get(XData, MOUNTPOINT_DATA_XDATA_KEY, out mMountPointData);
                 }
                 return mMountPointData;
             }

@@ -6,7 +6,7 @@ using VelriLix;
 
 using MapMobData.Net.Managers;
 using MapMobData.Net.Models;
-using MapMobData.Net.Utility.MobStatus;
+using static MapMobData.Net.Utility.MobStatus;
 using MapMobData.Net.VA;
 
 using Newtonsoft.Json;
@@ -83,7 +83,7 @@ namespace MapMobData.Net.Entities
                 // Loaded lazily from XData and cached; a null result is retried on every read.
                 if (mGnssData == null)
                 {
-                    VelriLix.XData.Get(XData, GNSS_DATA_XDATA_KEY, ref mGnssData);
+                    VelriLix.XData.Get(XData, GNSS_DATA_XDATA_KEY, out mGnssData);
                 }
                 return mGnssData;
             }
@@ -101,7 +101,7 @@ namespace MapMobData.Net.Entities
             {
                 if (mAddressData == null)
                 {
-                    VelriLix.XData.Get(XData, ADDRESS_DATA_XDATA_KEY, ref mAddressData);
+                    VelriLix.XData.Get(XData, ADDRESS_DATA_XDATA_KEY, out mAddressData);
                 }
                 return mAddressData;
             }
@@ -138,7 +138,7 @@ namespace MapMobData.Net.Entities
             {
                 if (mDesignations == null)
                 {
-                    VelriLix.XData.Get(XData, XDATA_DESIGNATIONS_KEY, ref mDesignations);
+                    VelriLix.XData.Get(XData, XDATA_DESIGNATIONS_KEY, out mDesignations);
                 }
                 return mDesignations;
             }
@@ -156,7 +156,7 @@ namespace MapMobData.Net.Entities
             {
                 if (mClasses == null)
                 {
-                    VelriLix.XData.Get(XData, XDATA_CLASSES_KEY, ref mClasses);
+                    VelriLix.XData.Get(XData, XDATA_CLASSES_KEY, out mClasses);
                 }
                 return mClasses;
             }

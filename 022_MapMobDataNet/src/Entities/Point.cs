@@ -1,6 +1,5 @@
-using MapMobData.Net.Enumerations;
 using MapMobData.Net.Models;
-using MapMobData.Net.Utility.MobStatus;
+using static MapMobData.Net.Utility.MobStatus;
 
 using Newtonsoft.Json;
 
@@ -49,7 +48,7 @@ namespace MapMobData.Net.Entities
             {
                 if (mTrilaterationPoints == null)
                 {
-                    VelriLix.XData.Get(XData, TRILATERATION_POINTS_XDATA_KEY, ref mTrilaterationPoints);
+                    VelriLix.XData.Get(XData, TRILATERATION_POINTS_XDATA_KEY, out mTrilaterationPoints);
                 }
                 // Items added to this list are not written back to XData by this property.
                 if (mTrilaterationPoints == null)

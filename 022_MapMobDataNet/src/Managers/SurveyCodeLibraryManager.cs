@@ -4,7 +4,7 @@ using System.IO;
 using VelriLix;
 
 using MapMobData.Net.Entities;
-using MapMobData.Net.Utility.MobStatus;
+using static MapMobData.Net.Utility.MobStatus;
 
 using Newtonsoft.Json;
 
@@ -35,7 +35,7 @@ namespace MapMobData.Net.Managers
             cJsonOut = string.Empty;
             if (cObj == null)
             {
-                return new Result(eStatus.INVALID_INPUT, null);
+                return new Result(eStatus.INVALID_INPUT);
             }
             try
             {
@@ -58,7 +58,7 @@ namespace MapMobData.Net.Managers
 
             if (string.IsNullOrEmpty(csJson))
             {
-                return new Result(eStatus.INVALID_INPUT, null);
+                return new Result(eStatus.INVALID_INPUT);
             }
 
             try
@@ -84,13 +84,13 @@ namespace MapMobData.Net.Managers
         {
             if (cObj == null)
             {
-                return new Result(eStatus.INVALID_INPUT, null);
+                return new Result(eStatus.INVALID_INPUT);
             }
             try
             {
                 Result cResult;
                 cResult = JsonSerializeData(cObj, out string cJsonOut);
-                if (cResult.Status != eStatus.OK)
+                if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
 
                 // The file is overwritten if it exists. An exception from Write skips Close,

@@ -1,4 +1,4 @@
-using MapMobData.Net.Utility.MobStatus;
+using static MapMobData.Net.Utility.MobStatus;
 
 using Newtonsoft.Json;
 
