@@ -6,6 +6,8 @@ public sealed class FisheyeCamera
 {
     public string Name { get; init; } = "";
     public double Fx, Fy, Cx, Cy, K1, K2, K3, K4;
+    /// <summary>Vignetting polynomial in θ·√2 (even powers 2..14); all zero = no correction.</summary>
+    public double C1, C2, C3, C4, C5, C6;
     public double[] Rcl = new double[9];
     public double[] Tcl = new double[3];
 }

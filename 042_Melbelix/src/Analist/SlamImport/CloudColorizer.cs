@@ -1,9 +1,9 @@
 using System.Collections.Concurrent;
 using SkiaSharp;
 
-namespace Analist.SlamImport;
+namespace Melbelix.SlamImport;
 
-public static class CloudColorizer
+public static partial class CloudColorizer
 {
     static double Fill(IReadOnlyList<Vec3> pts, ColorizeResult r)
     {
@@ -403,10 +403,10 @@ public static class CloudColorizer
                 // All four alpha values must be 255 (4 × 255 = 1020), so any masked or partly
                 // transparent neighbour drops the sample rather than blending its colour in.
                 if (rgba[ba + 3] + rgba[bb + 3] + rgba[bc + 3] + rgba[bd + 3] < 1020) return; // mask / thick edge
-                // BGR -> RGB, with vignette + exposure corrections baked in.
-                double tr = rgba[ba + 2] * a00 + rgba[bb + 2] * a10 + rgba[bc + 2] * a01 + rgba[bd + 2] * a11;
+                // RGBA (the decoders ask for Rgba8888), with vignette + exposure corrections baked in.
+                double tr = rgba[ba] * a00 + rgba[bb] * a10 + rgba[bc] * a01 + rgba[bd] * a11;
                 double tg = rgba[ba + 1] * a00 + rgba[bb + 1] * a10 + rgba[bc + 1] * a01 + rgba[bd + 1] * a11;
-                double tb = rgba[ba] * a00 + rgba[bb] * a10 + rgba[bc] * a01 + rgba[bd] * a11;
+                double tb = rgba[ba + 2] * a00 + rgba[bb + 2] * a10 + rgba[bc + 2] * a01 + rgba[bd + 2] * a11;
                 if (valueScale != 1.0) { tr *= valueScale; tg *= valueScale; tb *= valueScale; }
                 double ph2 = _theta[i] * Math.Sqrt(2);
                 double ph4 = ph2 * ph2, ph8 = ph4 * ph4, ph10 = ph8 * ph2;

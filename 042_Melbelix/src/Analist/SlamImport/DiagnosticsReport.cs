@@ -1,6 +1,6 @@
 using System.Globalization;
 using System.Text;
-using Analist.Imu;
+using Melbelix.Slam;
 
 namespace Analist.SlamImport;
 

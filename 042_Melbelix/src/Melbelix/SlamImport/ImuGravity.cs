@@ -14,7 +14,7 @@ public static class ImuGravity {
     /// Returns null when there are fewer than 10 samples, or when the mean magnitude is not about 1 g
     /// (in either m/s^2 or g units).
     /// </summary>
-    public static (Vec3 Up, double SpreadDeg, int N)? EstimateUp(BagReader bag, double seconds = 1.0) {
+    public static (Vec3 up, double spread, int N)? EstimateUp(BagReader bag, double seconds = 1.0) {
         var acc = new List<Vec3>();
         double t0 = double.NaN;
         foreach (var m in bag.ReadMessages(c => c.MessageType.EndsWith("/Imu") || c.MessageType.EndsWith("msg/Imu") || c.MessageType == "sensor_msgs/Imu", true)) {

@@ -192,7 +192,7 @@ public sealed class LidarOdometry
             {
                // Only the first failure is recorded. Among converged fits, a low inlier ratio is
                // reported before an RMSE above the bound.
-               last ??= info with {Ok = false, Fail = info.Ok ? info.InlierRatio < _o.MinInlierRatio ? TrackFail.LowInlierRatio : TrackFail.UnsupportedMotion : info.Fail};
+               last ??= info with {Ok = false, Fail = info.Ok ? info.InlierRatio < _o.MinInlierRatio ? TrackFail.LowInlierRatio : TrackFail.HighResidual : info.Fail};
             }
          }
          if (accepted is not null)

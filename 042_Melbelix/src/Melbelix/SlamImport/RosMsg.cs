@@ -4,7 +4,12 @@ using System.Text;
 
 namespace Melbelix.SlamImport;
 
-public readonly record struct PointField(string Name, uint Offset, byte DataType, uint Count);
+public readonly record struct PointField(string Name, uint Offset, byte DataType, uint Count)
+{
+    // sensor_msgs/PointField datatype codes of the floating-point fields.
+    public const byte TYPE_FLOAT32 = 7;
+    public const byte TYPE_FLOAT64 = 8;
+}
 
 /// <summary>sensor_msgs/PointCloud2: dense binary cloud with a field schema declared
 /// at runtime.</summary>

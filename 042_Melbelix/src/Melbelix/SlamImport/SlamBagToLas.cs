@@ -613,7 +613,7 @@ public static class SlamBagToLas
                 var csv = new StringBuilder("time_s,x,y,z,qx,qy,qz,qw,inliers,rmse,tracking_ok\n");
                 foreach (var (t, pose, info) in trajRows)
                 {
-                    var (qx, qy, qz, qw) = pose.ToQuaternion();
+                    var (qw, qx, qy, qz) = pose.ToQuaternion();
                     csv.AppendLine(string.Join(",", new[] { t, pose.Tx, pose.Ty, pose.Tz, qx, qy, qz, qw }
                         .Select(v => v.ToString("G10", CultureInfo.InvariantCulture)))
                         + $",{info.Inliers},{info.Rmse.ToString("G4", CultureInfo.InvariantCulture)},{(info.Ok ? 1 : 0)}");

@@ -36,8 +36,8 @@ namespace Melbelix.SlamImport
 
     public enum LevelMode
     {
-        Auto = 0,
-        Start = 1,
+        Hybrid = 0,
+        Estimate = 1,
         Trajectory = 2,
         Plane = 3,
         Off = 4,
@@ -58,6 +58,7 @@ namespace Melbelix.SlamImport
         SingularSystem = 3,
         StepTooLarge = 4,
         NotFinite = 5,
+        LowInlierRatio = 6,
     }
 }
 

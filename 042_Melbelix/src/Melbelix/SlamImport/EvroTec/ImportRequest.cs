@@ -164,7 +164,7 @@ public sealed class ImportResult
         sb.Append($" {Points:N0} punti, {Frames} frame, percorso {PathLengthM:F1} m, in {Elapsed.TotalSeconds:F0} s.");
         // Only Degraded adds the lost-frame and map-restart counts; Ok gets a short reassurance,
         // and Failed adds nothing here because the opening sentence already covers it.
-        if (Quality == ImportQuality.Ok) sb.Append(" Tracciamento regolare.");
+        if (Quality == ImportQuality.Good) sb.Append(" Tracciamento regolare.");
         else if (Quality == ImportQuality.Degraded)
             sb.Append($" ATTENZIONE: tracciamento incerto ({LostFrames} frame persi, {(MapRestarts == 1 ? "1 riavvio" : MapRestarts + " riavvii")} della mappa).");
         // The colour sentence appears only when at least one image was used, so a cloud-only

@@ -144,7 +144,7 @@ namespace Melbelix.SlamImport.UI
                 VoxelSizeM = vsm,
                 LidarBagPath = _txtLidar.Text,
                 OutputLasPath = _txtLas.Text,
-                Color = _chkColor.Checked ? ColorPolicy.Prefer : ColorPolicy.Disabled,
+                Color = _chkColor.Checked ? ColorPolicy.Auto : ColorPolicy.Off,
                 LocatePhotos = _chkColor.Checked && _chkPhotos.Checked,
                 PhotosDirectory = _chkColor.Checked && _chkPhotos.Checked
                     ? Path.ChangeExtension(_txtLas.Text, null) + "_foto"
