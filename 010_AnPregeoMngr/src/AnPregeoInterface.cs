@@ -1,4 +1,4 @@
-using AnalistJobsNet;
+using AnJobs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,7 +7,9 @@ using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
-using System.Data.SQLite;
+using SQLiteConnection = Microsoft.Data.Sqlite.SqliteConnection;
+using SQLiteCommand = Microsoft.Data.Sqlite.SqliteCommand;
+using SQLiteException = Microsoft.Data.Sqlite.SqliteException;
 using System.Windows.Forms.VisualStyles;
 using System.Data;
 
@@ -370,7 +372,7 @@ namespace AnPregeoMngr
                 {
                     return false;
                 }
-                if (dataTable.Rows.Count > 0)
+                if (dataTable.Rows.Count > 0 && dataTable.Rows[0][0] != DBNull.Value)
                 {
                     nID = Convert.ToInt32(dataTable.Rows[0][0]) + 1;
                 }
@@ -413,7 +415,7 @@ namespace AnPregeoMngr
                 {
                     return false;
                 }
-                if (dataTable.Rows.Count > 0)
+                if (dataTable.Rows.Count > 0 && dataTable.Rows[0][0] != DBNull.Value)
                 {
                     nID = Convert.ToInt32(dataTable.Rows[0][0]) + 1;
                 }
@@ -639,7 +641,7 @@ namespace AnPregeoMngr
                 this.m_cSqlite.Open();
                 SQLiteCommand sQLiteCommand = this.m_cSqlite.CreateCommand();
                 sQLiteCommand.CommandText = csQuery;
-                new SQLiteDataAdapter(sQLiteCommand).Fill(dt);
+                dt.Load(sQLiteCommand.ExecuteReader());
             }
             catch (SQLiteException ex)
             {

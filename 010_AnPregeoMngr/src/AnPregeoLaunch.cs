@@ -1,4 +1,4 @@
-using AnPregeoInterface;
+using static AnPregeoMngr.AnPregeoInterface;
 using System;
 using System.Diagnostics;
 

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Globalization;
 using System.Text;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     public class AnDbPFCART : AnObject
     {

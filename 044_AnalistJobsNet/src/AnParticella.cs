@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Wraps a native parcel registry record; every property reads all six fields in one native

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Wraps a native reference point of a survey station; Name, Nord and Est each fetch the whole

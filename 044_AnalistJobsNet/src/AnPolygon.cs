@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text;
 using System.Runtime.InteropServices;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Wraps a native polygon handle; every member forwards to the engine through m_hHandle, so a

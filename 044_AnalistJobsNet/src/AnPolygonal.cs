@@ -1,6 +1,6 @@
 using System;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Same native polygon handle as AnPolygon; only construction differs.

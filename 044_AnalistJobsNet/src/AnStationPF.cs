@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Wraps a native survey station whose reference points are exposed as AnPointPF wrappers.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Wraps one survey held by the native engine. Both handles stay zero until SetEngine is given

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-namespace AnalistJobsNet
+namespace AnJobs
 {
     /// <summary>
     /// Static P/Invoke facade over analistjobs.dll. Every import uses Cdecl and Unicode, so strings
@@ -391,7 +391,7 @@ namespace AnalistJobsNet
         /// points per triangle. Returns the number of points added, or 0 when there are no
         /// triangles; the list is then empty because it is cleared first.
         /// </summary>
-        public static int fTriangleGetItems(UIntPtr hHandle, List<AnPoint3d> cTriangles)
+        public static int TriangleGetItems(UIntPtr hHandle, List<AnPoint3d> cTriangles)
         {
             cTriangles.Clear();
             int nRes = iTriangleProcess(hHandle);

@@ -12,42 +12,42 @@ namespace AnJobs
     {
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoDeleteContents", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern 
-        void  iDeleteContents(int hStationCel);
+        void  iDeleteContents(UIntPtr hStationCel);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetData", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
         void
-        iGetData(int hStationCel,StringBuilder csName,StringBuilder csAll,StringBuilder csCom,out double pdCorrAng);
+        iGetData(UIntPtr hStationCel,StringBuilder csName,StringBuilder csAll,StringBuilder csCom,out double pdCorrAng);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoSetData", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
         void
-        iSetData(int hStationCel, string csName, string csAll, string csCom, double dHStrum);
+        iSetData(UIntPtr hStationCel, string csName, string csAll, string csCom, double dHStrum);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetPointAt", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int GetPointAt(int hHandle, int nIndex);
+        UIntPtr GetPointAt(UIntPtr hHandle, int nIndex);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetPointsCount", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int iGetPointsCount(int hStationPF);
+        int iGetPointsCount(UIntPtr hStationPF);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoAddSquadro", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int iAddSquadro(int hStationCel, string csName, double dAllineamento, double dSquadro,string csCom);
+        UIntPtr iAddSquadro(UIntPtr hStationCel, string csName, double dAllineamento, double dSquadro,string csCom);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetAux", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int iGetAux(int hStationCel);
+        int iGetAux(UIntPtr hStationCel);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoSetAux", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetAux(int hStationCel, int nVal);
+        void iSetAux(UIntPtr hStationCel, int nVal);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetQuota", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        double iGetQuota(int hStationCel);
+        double iGetQuota(UIntPtr hStationCel);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoSetQuota", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetQuota(int hStationCel, double dVal);
+        void iSetQuota(UIntPtr hStationCel, double dVal);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoGetAuxData", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int iGetAuxData(int hStationCel, StringBuilder csStaz1,StringBuilder csStaz2, out double dAllAux);
+        int iGetAuxData(UIntPtr hStationCel, StringBuilder csStaz1,StringBuilder csStaz2, out double dAllAux);
         [DllImport("analistjobs.dll", EntryPoint = "anAllineamentoSetAuxData", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetAuxData(int hStationCel, string csStaz1,string csStaz2, double dAllAux);
+        void iSetAuxData(UIntPtr hStationCel, string csStaz1,string csStaz2, double dAllAux);
         public void
         SetAuxData(string csStaz1,string csStaz2,double dAllAux)
         {
@@ -117,7 +117,7 @@ namespace AnJobs
         {
             // The new squadro is created and appended on the native side; the returned wrapper
             // only holds its handle.
-            int hSquadro = iAddSquadro(m_hHandle, csName, dDist, dSquadro, csComm);
+            UIntPtr hSquadro = iAddSquadro(m_hHandle, csName, dDist, dSquadro, csComm);
             AnSquadro cSquadro = new AnSquadro(hSquadro);
             return cSquadro;
         }
@@ -144,7 +144,7 @@ namespace AnJobs
             {
                 // Each wrapper shares the native handle, so edits made through the list change the
                 // alignment itself.
-                int hPoint = GetPointAt(m_hHandle, i);
+                UIntPtr hPoint = GetPointAt(m_hHandle, i);
                 AnSquadro cSquadro = new AnSquadro(hPoint);
                 cList.Add(cSquadro);
             }
@@ -225,9 +225,9 @@ namespace AnJobs
             }
         }
         public 
-        AnAllineamento(int hHandle)
+        AnAllineamento(UIntPtr hHandle)
         {
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
     }

@@ -10,59 +10,59 @@ namespace AnJobs
     public class AnCad
     {
         [DllImport("analistjobs.dll", EntryPoint = "anCadDraw", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iDraw(int hCad, IntPtr hDC);
+        public static extern int iDraw(UIntPtr hCad, IntPtr hDC);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadAddLine", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iAddLine(int hHandle, double dX1, double dY1, double dZ1, double dX2, double dY2, double dZ2);
+        public static extern void iAddLine(UIntPtr hHandle, double dX1, double dY1, double dZ1, double dX2, double dY2, double dZ2);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadAddPolyline", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iAddPolyline(int hHandle);
+        public static extern UIntPtr iAddPolyline(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadAddCircle", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iAddCircle(int hHandle, double dX1, double dY1, double dZ1, double dRadius);
+        public static extern void iAddCircle(UIntPtr hHandle, double dX1, double dY1, double dZ1, double dRadius);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadAddText", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iAddText(int hHandle, string csText, double dX1, double dY1, double dZ1, double dHeight);
+        public static extern void iAddText(UIntPtr hHandle, string csText, double dX1, double dY1, double dZ1, double dHeight);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadZoomTo", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iZoomTo(int hHandle, double dX, double dY);
+        public static extern void iZoomTo(UIntPtr hHandle, double dX, double dY);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadGetXY", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iCadGetXY(int hHandle, int nX, int nY, out double dX, out double dY);
+        public static extern int iCadGetXY(UIntPtr hHandle, int nX, int nY, out double dX, out double dY);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadLayerItemsGetAt", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int LayerItemsGetAt(int hHandle, int hIndex);
+        public static extern UIntPtr LayerItemsGetAt(UIntPtr hHandle, int hIndex);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadLayerItemsCount", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int LayerItemsCount(int hHandle);
+        public static extern int LayerItemsCount(UIntPtr hHandle);
 
         /// <summary>
         /// The native return value is ignored by Clear.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anCadDeleteContents", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iCadDeleteContents(int hHandle);
+        public static extern int iCadDeleteContents(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCadItemsCount", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int CadItemsCount(int hHandle, int nEntType, string csLayer);
+        public static extern int CadItemsCount(UIntPtr hHandle, int nEntType, string csLayer);
 
         /// <summary>
         /// Takes no canvas handle, so it indexes whatever collection the preceding count call
         /// selected; call CadItemsCount first.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anCadItemsGetAt", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iCadItemsGetAt(int nIndex, out int nType);
+        public static extern UIntPtr iCadItemsGetAt(int nIndex, out int nType);
 
-        protected int m_hHandle;
+        protected UIntPtr m_hHandle;
 
 
-        public AnCad(int hHandle)
+        public AnCad(UIntPtr hHandle)
         {
             m_hHandle = hHandle;
         }
         ~AnCad()
         {
         }
-        public int Handle
+        public UIntPtr Handle
         {
             get { return m_hHandle; }
         }
@@ -80,7 +80,7 @@ namespace AnJobs
             int cnt = LayerItemsCount(m_hHandle);
             for (int i = 0; i < cnt; i++)
             {
-                int h = 0;
+                UIntPtr h = UIntPtr.Zero;
                 h = LayerItemsGetAt(m_hHandle, i);
                 AnLayer c = new AnLayer(h);
                 cList.Add(c);
@@ -125,7 +125,7 @@ namespace AnJobs
         //---------------------------------------------------------
         internal AnEntPolyline AddPolyline()
         {
-            int n = iAddPolyline(m_hHandle);
+            UIntPtr n = iAddPolyline(m_hHandle);
             AnEntPolyline l = new AnEntPolyline(n);
 
             Analist.VertexBufferInit();
@@ -159,7 +159,7 @@ namespace AnJobs
             int nCnt = CadItemsCount(m_hHandle, nEntType, csLayer);
             for (int n = 0; n < nCnt; n++)
             {
-                int h = 0;
+                UIntPtr h = UIntPtr.Zero;
                 // nEntType is overwritten by each item's type here, after the count has already
                 // used the caller's filter value.
                 h = iCadItemsGetAt(n, out nEntType);

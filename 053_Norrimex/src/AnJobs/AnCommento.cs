@@ -8,10 +8,10 @@ namespace AnJobs
     public class AnCommento : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anCommentoSetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iCommentoSetData(int hHandle, string csCom);
+        public static extern void iCommentoSetData(UIntPtr hHandle, string csCom);
 
         [DllImport("analistjobs.dll", EntryPoint = "anCommentoGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iCommentoGetData(int hHandle, System.Text.StringBuilder csbCom);
+        private static extern void iCommentoGetData(UIntPtr hHandle, System.Text.StringBuilder csbCom);
 
         //---------------------------------------------------------
         public void GetData(out string csCom)
@@ -42,10 +42,10 @@ namespace AnJobs
             }
         }
         //--------------------------------------------------------
-        public AnCommento(int hHandle)
+        public AnCommento(UIntPtr hHandle)
         {
             // A zero handle leaves the inherited handle unset instead of storing zero.
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
         //--------------------------------------------------------

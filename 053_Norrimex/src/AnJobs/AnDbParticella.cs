@@ -8,15 +8,15 @@ namespace AnJobs
     public class AnDbParticella : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anDbParticellaSetVal", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iSetVal(int hHandle, string csbVal);
+        private static extern void iSetVal(UIntPtr hHandle, string csbVal);
 
         [DllImport("analistjobs.dll", EntryPoint = "anDbParticellaGetVal", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iGetVal(int hHandle, System.Text.StringBuilder csbVal);
+        private static extern void iGetVal(UIntPtr hHandle, System.Text.StringBuilder csbVal);
 
-        public AnDbParticella(int hHandle)
+        public AnDbParticella(UIntPtr hHandle)
         {
             // A zero handle is ignored and the inherited handle keeps its default.
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
     }

@@ -8,9 +8,9 @@ namespace AnJobs
         /// <summary>
         /// A zero handle is not stored, so m_hHandle keeps whatever AnEntObj gives it by default.
         /// </summary>
-        public AnEntPolyline(int hHandle)
+        public AnEntPolyline(UIntPtr hHandle)
         {
-            if (hHandle == 0)
+            if (hHandle == UIntPtr.Zero)
             {
                 return;
             }
@@ -22,73 +22,73 @@ namespace AnJobs
         EntryPoint = "anPolylineGetBorder",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineGetBorder(int hHandle);
+        public static extern int iPolylineGetBorder(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineSetBorder",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iPolylineSetBorder(int hHandle, int nVal);
+        public static extern void iPolylineSetBorder(UIntPtr hHandle, int nVal);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineContain",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineContain(int hHandle, double dX, double dY);
+        public static extern int iPolylineContain(UIntPtr hHandle, double dX, double dY);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineGetArea",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern double iPolylineGetArea(int hHandle);
+        public static extern double iPolylineGetArea(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineGetColor",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineGetColor(int hHandle);
+        public static extern int iPolylineGetColor(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineSetColor",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iPolylineSetColor(int hHandle, int nVal);
+        public static extern void iPolylineSetColor(UIntPtr hHandle, int nVal);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineGetFillColor",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineGetFillColor(int hHandle);
+        public static extern int iPolylineGetFillColor(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineSetFillColor",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iPolylineSetFillColor(int hHandle, int nVal);
+        public static extern void iPolylineSetFillColor(UIntPtr hHandle, int nVal);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineGetClosed",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineGetClosed(int hHandle);
+        public static extern int iPolylineGetClosed(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineGetFilled",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolylineGetFilled(int hHandle);
+        public static extern int iPolylineGetFilled(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineSetClosed",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iPolylineSetClosed(int hHandle, int nVal);
+        public static extern void iPolylineSetClosed(UIntPtr hHandle, int nVal);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anPolylineSetFilled",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iPolylineSetFilled(int hHandle, int nVal);
+        public static extern void iPolylineSetFilled(UIntPtr hHandle, int nVal);
 
 
         /// <summary>

@@ -10,15 +10,15 @@ namespace AnJobs
     public class AnLayer : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anLayerGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iLayerGetData(int hHandle, System.Text.StringBuilder csbName, out int nVisible);
+        public static extern void iLayerGetData(UIntPtr hHandle, System.Text.StringBuilder csbName, out int nVisible);
 
         [DllImport("analistjobs.dll", EntryPoint = "anLayerIsVisible", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iIsVisible(int hHandle);
+        public static extern int iIsVisible(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll", EntryPoint = "anLayerSetVisible", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern int iSetVisible(int hHandle, bool bVisible);
+        public static extern int iSetVisible(UIntPtr hHandle, bool bVisible);
 
-        public AnLayer(int hHandle)
+        public AnLayer(UIntPtr hHandle)
         {
             m_hHandle = hHandle;
         }

@@ -9,10 +9,10 @@ namespace AnJobs
     public class AnPointCel : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anPointCelSetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        public static extern void iPointCelSetData(int hHandle, string csName, string csCom, double dAngOriz, double dAngVert, double dDistInc, double dHPrisma);
+        public static extern void iPointCelSetData(UIntPtr hHandle, string csName, string csCom, double dAngOriz, double dAngVert, double dDistInc, double dHPrisma);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointCelGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iPointCelGetData(int hHandle, System.Text.StringBuilder csbName, System.Text.StringBuilder csbCom, out double pdAngOriz, out double pdAngVert, out double pdDistInc, out double pdHPrisma);
+        private static extern void iPointCelGetData(UIntPtr hHandle, System.Text.StringBuilder csbName, System.Text.StringBuilder csbCom, out double pdAngOriz, out double pdAngVert, out double pdDistInc, out double pdHPrisma);
 
         //---------------------------------------------------------
         public void GetData(out string csName, out string csCom, out double pdAngOriz, out double pdAngVert, out double pdDistInc, out double pdHPrisma)
@@ -143,10 +143,10 @@ namespace AnJobs
             }
         }
         //--------------------------------------------------------
-        public AnPointCel(int hHandle)
+        public AnPointCel(UIntPtr hHandle)
         {
             // A zero handle is not stored, so the object keeps the default handle.
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
     

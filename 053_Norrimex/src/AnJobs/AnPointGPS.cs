@@ -9,22 +9,22 @@ namespace AnJobs
     public class AnPointGPS : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSSetName", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iSetName(int hHandle, string csbName);
+        private static extern void iSetName(UIntPtr hHandle, string csbName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSGetName", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iGetName(int hHandle, System.Text.StringBuilder csbName);
+        private static extern int iGetName(UIntPtr hHandle, System.Text.StringBuilder csbName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSSetComm", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iSetComm(int hHandle, string csbCom);
+        private static extern void iSetComm(UIntPtr hHandle, string csbCom);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSGetComm", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iGetComm(int hHandle, System.Text.StringBuilder csbCom);
+        private static extern void iGetComm(UIntPtr hHandle, System.Text.StringBuilder csbCom);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iGetData(int hHandle, System.Text.StringBuilder szName, out double pdX, out double pdY, out double pdZ, out double pdHAnt, out double pdRMS, System.Text.StringBuilder szComm, System.Text.StringBuilder szDOP);
+        private static extern void iGetData(UIntPtr hHandle, System.Text.StringBuilder szName, out double pdX, out double pdY, out double pdZ, out double pdHAnt, out double pdRMS, System.Text.StringBuilder szComm, System.Text.StringBuilder szDOP);
 
         [DllImport("analistjobs.dll", EntryPoint = "anPointGPSSetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iSetData(int hHandle, string szName, double pdX, double pdY, double pdZ, double pdHAnt, double pdRMS, string szComm, string szDOP);
+        private static extern void iSetData(UIntPtr hHandle, string szName, double pdX, double pdY, double pdZ, double pdHAnt, double pdRMS, string szComm, string szDOP);
 
         //---------------------------------------------------------
         public void GetData(out string szName, out double pdX, out double pdY, out double pdZ,
@@ -77,10 +77,10 @@ namespace AnJobs
             }
         }
         //--------------------------------------------------------
-        public AnPointGPS(int hHandle)
+        public AnPointGPS(UIntPtr hHandle)
         {
             // A zero handle is not stored, leaving the inherited handle at its default.
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
         //--------------------------------------------------------

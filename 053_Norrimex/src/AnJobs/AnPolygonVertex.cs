@@ -11,25 +11,25 @@ namespace AnJobs
     {
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexGetName", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void GetName(int hHandle, StringBuilder csbName);
+        void GetName(UIntPtr hHandle, StringBuilder csbName);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexGetCoord", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int iGetCoord(int hHandle, out double dX, out double dY, out double dZ);
+        int iGetCoord(UIntPtr hHandle, out double dX, out double dY, out double dZ);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexSetName", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void SetName(int hHandle, string csName);
+        void SetName(UIntPtr hHandle, string csName);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexGetColor", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int GetColor(int hHandle);
+        int GetColor(UIntPtr hHandle);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexSetColor", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void SetColor(int hHandle, int nColor);
+        void SetColor(UIntPtr hHandle, int nColor);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexGetLine", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        int GetLine(int hHandle);
+        int GetLine(UIntPtr hHandle);
         [DllImport("analistjobs.dll", EntryPoint = "anPolygonVertexSetLine", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void SetLine(int hHandle, int nColor);
+        void SetLine(UIntPtr hHandle, int nColor);
         public bool
         GetCoord(AnPoint3d cPoint)
         {
@@ -83,9 +83,9 @@ namespace AnJobs
             }
         }
         public
-        AnPolygonVertex(int hHandle)
+        AnPolygonVertex(UIntPtr hHandle)
         {
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
     }

@@ -11,10 +11,10 @@ namespace AnJobs
     {
         [DllImport("analistjobs.dll", EntryPoint = "anRelazioneGetName", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void GetName(int hHandle, StringBuilder csbName);
+        void GetName(UIntPtr hHandle, StringBuilder csbName);
         [DllImport("analistjobs.dll", EntryPoint = "anRelazioneSetName", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void SetName(int hHandle, string csName);
+        void SetName(UIntPtr hHandle, string csName);
         /// <summary>
         /// Proprietà Name
         /// </summary>
@@ -43,9 +43,9 @@ namespace AnJobs
         /// </summary>
         /// <param name="hHandle"></param>
         public
-        AnRelazione(int hHandle)
+        AnRelazione(UIntPtr hHandle)
         {
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
     }

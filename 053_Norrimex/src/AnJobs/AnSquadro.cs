@@ -14,25 +14,25 @@ namespace AnJobs
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroGetData", ExactSpelling = true, CharSet = CharSet.Unicode)]
 	    private static extern
-	    void iGetData(int hHandle, StringBuilder csbName, StringBuilder csbComm,out double pdAll,out double pdSquadro);
+	    void iGetData(UIntPtr hHandle, StringBuilder csbName, StringBuilder csbComm,out double pdAll,out double pdSquadro);
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroSetData", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetData(int hHandle, string csbName, string csbComm, double dAll, double dSquadro);
+        void iSetData(UIntPtr hHandle, string csbName, string csbComm, double dAll, double dSquadro);
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroSetQuota", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetQuota(int hHandle, double dVal);
+        void iSetQuota(UIntPtr hHandle, double dVal);
 
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroGetQuota", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        double iGetQuota(int hHandle);
+        double iGetQuota(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroSetDistAux", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        void iSetDistAux(int hHandle, double dVal);
+        void iSetDistAux(UIntPtr hHandle, double dVal);
 
         [DllImport("analistjobs.dll", EntryPoint = "anSquadroGetDistAux", ExactSpelling = true, CharSet = CharSet.Unicode)]
         private static extern
-        double iGetDistAux(int hHandle);
+        double iGetDistAux(UIntPtr hHandle);
       
         /// <summary>
         /// Recupera/sostituisci la Quota dello squadro
@@ -131,11 +131,11 @@ namespace AnJobs
         /// </summary>
         /// <param name="hHandle"></param>
         public
-        AnSquadro(int hHandle)
+        AnSquadro(UIntPtr hHandle)
         {
             // A zero handle leaves m_hHandle at whatever AnObject initialises it to, and every
             // later call passes that value to the native library.
-            if (hHandle == 0) return;
+            if (hHandle == UIntPtr.Zero) return;
             m_hHandle = hHandle;
         }
 

@@ -9,52 +9,52 @@ namespace AnJobs
     public  class AnStationCel : AnObject
     {  
         [DllImport("analistjobs.dll", EntryPoint = "anStationDeleteItem", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iDeleteItem(int hStationCel, string csName);
+        private static extern int iDeleteItem(UIntPtr hStationCel, string csName);
 
         /// <summary>
         /// Native search by point name; only a result of exactly 1 counts as found.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelFind", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int Find(int hStationCel, string csName);
+        private static extern int Find(UIntPtr hStationCel, string csName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelDeleteContents", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iDeleteContents(int hStationCel);
+        private static extern void iDeleteContents(UIntPtr hStationCel);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iStationCelGetData(int hStationCel, System.Text.StringBuilder csName, System.Text.StringBuilder csCom, out double pdHStrum);
+        private static extern void iStationCelGetData(UIntPtr hStationCel, System.Text.StringBuilder csName, System.Text.StringBuilder csCom, out double pdHStrum);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelSetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iStationCelSetData(int hStationCel, string csName, string csCom, double dHStrum);
+        private static extern void iStationCelSetData(UIntPtr hStationCel, string csName, string csCom, double dHStrum);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetHStrum", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern double GetHStrum(int hStationCel);
+        private static extern double GetHStrum(UIntPtr hStationCel);
 
         /// <summary>
         /// The native return value is discarded by the HStrum setter.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelSetHStrum", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern double SetHStrum(int hStationCel, double dVal);
+        private static extern double SetHStrum(UIntPtr hStationCel, double dVal);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetName", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int StationCelGetName(int hStationCel, System.Text.StringBuilder csValue);
+        private static extern int StationCelGetName(UIntPtr hStationCel, System.Text.StringBuilder csValue);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelSetName", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void StationCelSetName(int hStationCel, string csName);
+        private static extern void StationCelSetName(UIntPtr hStationCel, string csName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetComm", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int StationCelGetComm(int hStationCel, System.Text.StringBuilder csValue);
+        private static extern int StationCelGetComm(UIntPtr hStationCel, System.Text.StringBuilder csValue);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelSetComm", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void StationCelSetComm(int hStationCel, string csData);
+        private static extern void StationCelSetComm(UIntPtr hStationCel, string csData);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetPointsCount", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int StationCelGetPointsCount(int hStationCel);
+        private static extern int StationCelGetPointsCount(UIntPtr hStationCel);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelGetPointAt", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int StationCelGetPointAt(int hStationCel, int nIndex);
+        private static extern UIntPtr StationCelGetPointAt(UIntPtr hStationCel, int nIndex);
         
         [DllImport("analistjobs.dll", EntryPoint = "anStationCelAddPoint", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iStationCelAddPoint(int hStationCel, string csName, string csCom, double dAngOriz, double dAngVert, double dDistInc, double dHPrism);
+        private static extern UIntPtr iStationCelAddPoint(UIntPtr hStationCel, string csName, string csCom, double dAngOriz, double dAngVert, double dDistInc, double dHPrism);
 
         //----------------------------------------------------------
         public override void Clear()
@@ -89,20 +89,20 @@ namespace AnJobs
             int nCnt = this.GetPointsCount();
             for (int n = 0; n < nCnt; n++)
             {
-                int k = AnSurvey.collectionGetAtIndex(n, out nType);
+                UIntPtr k = AnSurvey.collectionGetAtIndex(n, out nType);
                 AnPointCel c = new AnPointCel(k);
                 cList.Add(c);
             }
         }
         //----------------------------------------------------------
-        public AnStationCel(int hStation)
+        public AnStationCel(UIntPtr hStation)
         {
             SetStation(hStation);
         }
         //----------------------------------------------------------
-        public void SetStation(int hStation)
+        public void SetStation(UIntPtr hStation)
         {
-            if (hStation == 0) return;
+            if (hStation == UIntPtr.Zero) return;
             m_hHandle = hStation;
         }
         //---------------------------------------------------------
@@ -154,7 +154,7 @@ namespace AnJobs
         public AnPointCel AddPoint(string csName, string csCom, double dAngOriz,
                        double dAngVert, double dDistInc, double dHPrism)
         {
-            int n = iStationCelAddPoint(m_hHandle, csName, csCom, dAngOriz, dAngVert, dDistInc, dHPrism);
+            UIntPtr n = iStationCelAddPoint(m_hHandle, csName, csCom, dAngOriz, dAngVert, dDistInc, dHPrism);
             AnPointCel c = new AnPointCel(n);
             c.SetData(csName, csCom, dAngOriz, dAngVert, dDistInc, dHPrism);
             return c;

@@ -10,52 +10,52 @@ namespace AnJobs
     public class AnStationGPS : AnObject
     {
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSDeleteItem", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iDeleteItem(int hStationCGP, string csName);
+        private static extern int iDeleteItem(UIntPtr hStationCGP, string csName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSDeleteContents", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iDeleteContents(int hStationGPS);
+        private static extern void iDeleteContents(UIntPtr hStationGPS);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSGetPointsCount", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int GetPointsCount(int hStationCel);
+        private static extern int GetPointsCount(UIntPtr hStationCel);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSGetPointAt", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int GetPointAt(int hStationGPS, int nIndex);
+        private static extern UIntPtr GetPointAt(UIntPtr hStationGPS, int nIndex);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSGetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iGetData(int hStationGPS, System.Text.StringBuilder csName, System.Text.StringBuilder csCom, out double pdGeoX, out double pdGeoY, out double pdGeoZ, out double pdCentAnt);
+        private static extern int iGetData(UIntPtr hStationGPS, System.Text.StringBuilder csName, System.Text.StringBuilder csCom, out double pdGeoX, out double pdGeoY, out double pdGeoZ, out double pdCentAnt);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSGetDataR2", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iGetDataR2(int hStationGPS, System.Text.StringBuilder csbField0, System.Text.StringBuilder csbField1, System.Text.StringBuilder csbField2, System.Text.StringBuilder csbField3, System.Text.StringBuilder csbField4);
+        private static extern int iGetDataR2(UIntPtr hStationGPS, System.Text.StringBuilder csbField0, System.Text.StringBuilder csbField1, System.Text.StringBuilder csbField2, System.Text.StringBuilder csbField3, System.Text.StringBuilder csbField4);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSSetData", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iSetData(int hStationGPS, string csName, string csCom, double dGeoX, double dGeoY, double dGeoZ, double dHStrum);
+        private static extern int iSetData(UIntPtr hStationGPS, string csName, string csCom, double dGeoX, double dGeoY, double dGeoZ, double dHStrum);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSSetDataR2", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iSetDataR2(int hStationGPS, string csField0, string csField1, string csField2, string csField3, string csField4);
+        private static extern int iSetDataR2(UIntPtr hStationGPS, string csField0, string csField1, string csField2, string csField3, string csField4);
 
         /// <summary>
         /// Exposed as ChangeStation; the native entry renames or reassigns the station by name, and
         /// its result is returned unchanged.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSChangeStation", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iSetStation(int hStationGPS, string csName);
+        private static extern int iSetStation(UIntPtr hStationGPS, string csName);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSAddPoint", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iAddPoint(int hStationGPS);
+        private static extern UIntPtr iAddPoint(UIntPtr hStationGPS);
 
         /// <summary>
         /// Clears the station's covariance matrix in the native library.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSClearMat", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iClearMatCovariance(int hStationGPS);
+        private static extern void iClearMatCovariance(UIntPtr hStationGPS);
 
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSSetZeroMatCov", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern void iSetZeroMatCov(int hStationGPS, int nVal);
+        private static extern void iSetZeroMatCov(UIntPtr hStationGPS, int nVal);
         /// <summary>
         /// Only a native value of exactly 1 reads as true in ZerMatCov.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anStationGPSGetZeroMatCov", CharSet = CharSet.Unicode, SetLastError = false, ExactSpelling = true)]
-        private static extern int iGetZeroMatCov(int hStationGPS);
+        private static extern int iGetZeroMatCov(UIntPtr hStationGPS);
 
         public void ClearMatCovariance()
         {
@@ -79,7 +79,7 @@ namespace AnJobs
             return GetPointsCount(m_hHandle);
         }
         //----------------------------------------------------------
-        private int GetPointAt(int nIndex)
+        private UIntPtr GetPointAt(int nIndex)
         {
             return GetPointAt(m_hHandle, nIndex);
         }
@@ -95,14 +95,14 @@ namespace AnJobs
             int n = this.GetPointsCount();
             for (int i = 0; i < n; i++)
             {
-                int k = this.GetPointAt(i);
+                UIntPtr k = this.GetPointAt(i);
                 AnPointGPS c = new AnPointGPS(k);
                 cList.Add(c);
             }
         }
 
         //----------------------------------------------------------
-        public AnStationGPS(int hStation)
+        public AnStationGPS(UIntPtr hStation)
         {
             m_hHandle = hStation;
         }
@@ -205,7 +205,7 @@ namespace AnJobs
         public AnPointGPS AddPoint(string szName, double pdX, double pdY, double pdZ, 
                             double pdHAnt, double pdRMS, string szComm, string szDOP)
         {
-            int n = iAddPoint(m_hHandle);
+            UIntPtr n = iAddPoint(m_hHandle);
             AnPointGPS c = new AnPointGPS(n);
             c.SetData(szName, pdX, pdY, pdZ, pdHAnt, pdRMS, szComm, szDOP); 
             return c;

@@ -6,7 +6,7 @@ namespace AnJobs
 {
     public class FrPolygon : AnEntObj
     {
-        public FrPolygon(int hHandle)
+        public FrPolygon(UIntPtr hHandle)
         {
             m_hHandle = hHandle;
         }
@@ -15,49 +15,49 @@ namespace AnJobs
         EntryPoint = "anFrPolygonFilter",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern void iFilter(int hHandle);
+        public static extern void iFilter(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonGetAt",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iGetAt(int hHandle, int nIndex, out double dX, out double dY);
+        public static extern int iGetAt(UIntPtr hHandle, int nIndex, out double dX, out double dY);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonCount",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iCount(int hHandle);
+        public static extern int iCount(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonIsHole",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iIsHole(int hHandle);
+        public static extern int iIsHole(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonHoleCount",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iHoleCount(int hHandle);
+        public static extern int iHoleCount(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonLoopGet",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iLoopGet(int hHandle, int nIndex);
+        public static extern UIntPtr iLoopGet(UIntPtr hHandle, int nIndex);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonLoopCount",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iLoopCount(int hHandle);
+        public static extern int iLoopCount(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonGetBoundingCircle",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iGetBoundingCircle(int hHandle, out double pdX, out double pdY, out double pdRadius);
+        public static extern int iGetBoundingCircle(UIntPtr hHandle, out double pdX, out double pdY, out double pdRadius);
 
         /// <summary>
         /// One native entry point serves every boolean operation, and nMode selects it: 0 union, 1
@@ -68,13 +68,13 @@ namespace AnJobs
         EntryPoint = "anFrPolygonSubtract",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iPolyOp(int hHandle, int hHandleSub, int nMode);
+        public static extern UIntPtr iPolyOp(UIntPtr hHandle, UIntPtr hHandleSub, int nMode);
 
         [DllImport("analistjobs.dll",
         EntryPoint = "anFrPolygonRelease",
         CharSet = CharSet.Unicode,
         ExactSpelling = true)]
-        public static extern int iRelease(int hHandle);
+        public static extern int iRelease(UIntPtr hHandle);
 
 
 
@@ -104,7 +104,7 @@ namespace AnJobs
         {
             if (cSubPoly == null)
                 return null;
-            int hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 1);
+            UIntPtr hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 1);
             FrPolygon cPolyTmp = new FrPolygon(hTmp);
             return cPolyTmp;
         }
@@ -112,7 +112,7 @@ namespace AnJobs
         {
             if (cSubPoly == null)
                 return null;
-            int hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 2);
+            UIntPtr hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 2);
             FrPolygon cPolyTmp = new FrPolygon(hTmp);
             return cPolyTmp;
         }
@@ -121,7 +121,7 @@ namespace AnJobs
             if (cSubPoly == null)
                 return null;
             // Mode 0 selects union in the shared native operation.
-            int hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 0);
+            UIntPtr hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 0);
             FrPolygon cPolyTmp = new FrPolygon(hTmp);
             return cPolyTmp;
         }
@@ -130,7 +130,7 @@ namespace AnJobs
             if (cSubPoly == null)
                 return null;
             // Mode 3 selects xor in the shared native operation.
-            int hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 3);
+            UIntPtr hTmp = iPolyOp(m_hHandle, cSubPoly.m_hHandle, 3);
             FrPolygon cPolyTmp = new FrPolygon(hTmp);
             return cPolyTmp;
         }
@@ -146,8 +146,8 @@ namespace AnJobs
         /// </summary>
         public FrPolygon GetLoop(int i)
         {
-            int hLoop = iLoopGet(m_hHandle, i);
-            if (hLoop == 0)
+            UIntPtr hLoop = iLoopGet(m_hHandle, i);
+            if (hLoop == UIntPtr.Zero)
             {
                 return null;
             }

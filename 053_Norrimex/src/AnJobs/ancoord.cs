@@ -1,13 +1,6 @@
 using System.Text;
 using System.Runtime.InteropServices;
 
-using ACAX = Autodesk.AutoCAD.ApplicationServices;
-using ACBR = Autodesk.AutoCAD.BoundaryRepresentation;
-using ACDA = Autodesk.AutoCAD.DatabaseServices;
-using ACED = Autodesk.AutoCAD.EditorInput;
-using ACGE = Autodesk.AutoCAD.Geometry;
-using ACGI = Autodesk.AutoCAD.GraphicsInterface;
-using ACWN = Autodesk.AutoCAD.Windows;
 using ANJO = AnJobs;
 
 namespace AnJobs
@@ -20,12 +13,12 @@ namespace AnJobs
         /// out values in a single call.
         /// </summary>
         [DllImport("analistjobs.dll", EntryPoint = "anCoordGetData", ExactSpelling = true, CharSet = CharSet.Unicode)]
-        public static extern void iGetData(int hHandle, StringBuilder csName, out double dX, out double dY, out double dZ);             
+        public static extern void iGetData(UIntPtr hHandle, StringBuilder csName, out double dX, out double dY, out double dZ);             
 
         /// <summary>
         /// The object only wraps the handle; nothing here creates or frees the native coordinate.
         /// </summary>
-        public AnCoord(int hHandle)
+        public AnCoord(UIntPtr hHandle)
         {
             m_hHandle = hHandle;
         }

@@ -6,6 +6,6 @@ namespace AnJobs
         /// <summary>
         /// This holds a native handle only; no members act on it.
         /// </summary>
-        public int m_hHandle;
+        public UIntPtr m_hHandle;
     }
 }

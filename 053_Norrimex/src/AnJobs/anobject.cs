@@ -8,13 +8,13 @@ namespace AnJobs
         /// <summary>
         /// This is the native library's handle; every call below passes it through unchanged.
         /// </summary>
-        public int m_hHandle;
+        public UIntPtr m_hHandle;
 
         [DllImport("analistjobs.dll", EntryPoint = "anObjectIsVisible", ExactSpelling = true, CharSet = CharSet.Unicode)]
-        public static extern int IsVisible(int hHandle);
+        public static extern int IsVisible(UIntPtr hHandle);
 
         [DllImport("analistjobs.dll", EntryPoint = "anObjectSetVisible", ExactSpelling = true, CharSet = CharSet.Unicode)]
-        public static extern void SetVisible(int hHandle, int nVal);
+        public static extern void SetVisible(UIntPtr hHandle, int nVal);
 
         //Metodi
         public virtual void Clear()
@@ -22,7 +22,7 @@ namespace AnJobs
         }
 
         //Proprietà
-        public int Handle
+        public UIntPtr Handle
         {
             get { return m_hHandle; }
             set { m_hHandle = value; }
