@@ -11,8 +11,9 @@ using RentaRo.Api.Apis.MPPersonWeb;
 using RentaRo.Api.Apis.MPPricingWeb;
 using RentaRo.Api.Apis.MPProductWeb;
 using RentaRo.Api.Apis.MPPromotionWeb;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api
 {

@@ -5,7 +5,7 @@ namespace RentaRo.Api
 	/// <summary>
 	/// Connection options shared by ApiClient and RESTManager.
 	/// </summary>
-	public class ApiClientSettings
+	public class ApiClientSettings : WelraTor.Api.ApiClientSettings
 	{
 		#region CONST
 
@@ -20,33 +20,33 @@ namespace RentaRo.Api
 
 		#region PROPERTIES
 
-		public string JwtToken { get; set; }
+		public override string JwtToken { get; set; }
 
 
 		/// <summary>
 		/// Debug mode
 		/// </summary>
-		public bool DebugMode { get; set; }
+		public override bool DebugMode { get; set; }
 
 		/// <summary>
 		/// Logger per debug
 		/// </summary>
-		public log4net.ILog Logger { get; set; }
+		public override log4net.ILog Logger { get; set; }
 
 		/// <summary>
 		/// Url REST
 		/// </summary>
-		public string RestUrl { get; set; } = DEFAULT_REST_URL;
+		public override string RestUrl { get; set; } = DEFAULT_REST_URL;
 
 		/// <summary>
 		/// User Agent
 		/// </summary>
-		public string UserAgent { get; set; } = DEFAULT_USER_AGENT;
+		public override string UserAgent { get; set; } = DEFAULT_USER_AGENT;
 
 		/// <summary>
 		/// On by default. The constant above names the cookie called NID.
 		/// </summary>
-		public bool EnableCookies { get; set; } = true;
+		public override bool EnableCookies { get; set; } = true;
 
 		#endregion
 	}

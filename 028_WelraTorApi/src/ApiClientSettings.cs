@@ -12,11 +12,11 @@ namespace WelraTor.Api
         /// </summary>
         public const string DEFAULT_REST_URL = "";
         public const string DEFAULT_USER_AGENT = "WelraTorApi";
-        public string JwtToken { get; set; }
-        public string RestUrl { get; set; } = DEFAULT_REST_URL;
-        public string UserAgent { get; set; } = DEFAULT_USER_AGENT;
-        public bool DebugMode { get; set; }
-        public log4net.ILog Logger { get; set; }
-        public bool EnableCookies { get; set; } = true;
+        public virtual string JwtToken { get; set; }
+        public virtual string RestUrl { get; set; } = DEFAULT_REST_URL;
+        public virtual string UserAgent { get; set; } = DEFAULT_USER_AGENT;
+        public virtual bool DebugMode { get; set; }
+        public virtual log4net.ILog Logger { get; set; }
+        public virtual bool EnableCookies { get; set; } = true;
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using static Utility.Status;
+using Utility.Status;
 using System.Xml.Serialization;
 
 namespace Utility

@@ -2,7 +2,7 @@ using System;
 
 namespace Utility
 {
-    public partial class Status
+    namespace Status
     {
         /// <summary>
         /// Values are implicit and sequential from 0, so inserting or reordering members shifts
@@ -75,7 +75,32 @@ namespace Utility
             OBJ_DELETED,
             LICENSE_EXPIRED,
             LICENSE_NOT_EXISTS,
-            ERROR_GET_LICENSE
+            ERROR_GET_LICENSE,
+
+            // Codes of the REST clients and the log manager, appended so that every number above stays as it is.
+            EXCEPTION,
+            SystemError,
+            WARNING,
+            BadRequest,
+            REST_ERROR,
+            CALL_FAILED,
+            NO_DATA,
+            InternalServerError,
+            error_param,
+            Faulted,
+            PacketEmpty,
+            NotInitialize,
+
+            // Other spellings used by the REST clients and their callers for the same codes.
+            OK = SUCCESS,
+            Ok = SUCCESS,
+            ok = SUCCESS,
+            Success = SUCCESS,
+            Error = ERROR,
+            Failed = FAILED,
+            FAILURE = FAILED,
+            Exception = EXCEPTION,
+            Warning = WARNING
             
         }
 

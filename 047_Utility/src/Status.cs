@@ -2,7 +2,7 @@ using System;
 
 namespace Utility
 {
-    public partial class Status
+    namespace Status
     {
 		/// <summary>
 		/// Outcome of an operation: a status code, an optional exception and an execution time set

@@ -1,3 +1,4 @@
+using WelraTor.Api.Models;
 namespace RentaRo.Api.Models
 {
 	/// <summary>

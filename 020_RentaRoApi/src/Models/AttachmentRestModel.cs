@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Utility.Status;
 using System.IO;
 using System.Text.RegularExpressions;
-using RentaRo.Api.Services;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {
@@ -59,7 +59,7 @@ namespace RentaRo.Api.Models
         public static Result SecureFileName(string csFileName, out string csSecuredFileName, int nMaxLenght = 250)
         {
             csSecuredFileName = string.Empty;
-            if (string.IsNullOrEmpty(csFileName)) return new Result(eStatus.BadRequest, null);
+            if (string.IsNullOrEmpty(csFileName)) return new Result(eStatus.BadRequest, (Exception)null);
 
             string csSuffix;
             // The extension check ignores case, so "Photo.JPG" is kept as is, while an unlisted

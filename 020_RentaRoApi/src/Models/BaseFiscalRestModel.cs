@@ -1,4 +1,5 @@
 using System;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

@@ -1,4 +1,4 @@
-using RentaRo.Api.Services;
+using WelraTor.Api.Models;
 using RentaRo.Api.Support;
 
 namespace RentaRo.Api.Models

@@ -1,6 +1,5 @@
 using Utility.Status;
 using System;
-using RentaRo.Api.Models.Enums;
 
 namespace RentaRo.Api.Models
 {

@@ -2,7 +2,6 @@ using Utility.Status;
 using System;
 using System.Collections.Generic;
 using System.Net.Http.Headers;
-using RentaRo.Api.Models.Enums;
 
 namespace RentaRo.Api.Models
 {

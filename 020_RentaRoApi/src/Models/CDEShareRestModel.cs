@@ -1,5 +1,4 @@
 using System;
-using RentaRo.Api.Models.Enums;
 
 namespace RentaRo.Api.Models
 {

@@ -1,5 +1,6 @@
 using RentaRo.Api.Support;
 using System;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

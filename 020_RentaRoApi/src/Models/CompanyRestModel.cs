@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using RentaRo.Api.Support;
 using static RentaRo.Api.Support.Support;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

@@ -2,6 +2,7 @@ using System;
 using RentaRo.Api.Support;
 using static RentaRo.Api.Support.Support;
 using static RentaRo.Api.Models.LicenseActivationRestModel;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

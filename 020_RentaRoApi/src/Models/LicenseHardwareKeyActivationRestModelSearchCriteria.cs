@@ -1,5 +1,6 @@
 using RentaRo.Api.Support;
 using static RentaRo.Api.Support.Support;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

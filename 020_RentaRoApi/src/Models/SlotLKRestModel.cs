@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

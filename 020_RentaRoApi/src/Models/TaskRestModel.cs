@@ -1,6 +1,5 @@
 using RentaRo.Api.Support;
 using System;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

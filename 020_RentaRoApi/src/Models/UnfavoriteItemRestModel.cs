@@ -1,7 +1,6 @@
 using RentaRo.Api.Support;
 using Newtonsoft.Json;
 using System;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -2,7 +2,7 @@ using RentaRo.Api.Support;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using Utility.Net.ORM.Attributes;
+using WelraTor.Api.Models;
 
 namespace RentaRo.Api.Models
 {

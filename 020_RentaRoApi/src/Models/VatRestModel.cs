@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RentaRo.Api.Support;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

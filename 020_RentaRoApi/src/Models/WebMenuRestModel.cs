@@ -2,7 +2,6 @@ using RentaRo.Api.Support;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -1,6 +1,5 @@
 using RentaRo.Api.Support;
 using Newtonsoft.Json;
-using Utility.Net.ORM.Attributes;
 
 namespace RentaRo.Api.Models
 {

@@ -17,7 +17,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Utility;
 using Utility.Status;
-using Utility.WebTools;
 
 namespace AiApi.Managers
 {

@@ -3,7 +3,7 @@ using WelraTor.Api.Support;
 using System;
 using System.Runtime.CompilerServices;
 using Utility.Status;
-using Provider = WelraTor.Api.Managers.Provider;
+using Provider = WelraTor.Api.Models.Provider;
 
 namespace WelraTor.Api.Models
 {
@@ -58,7 +58,7 @@ namespace WelraTor.Api.Models
 
             if (string.IsNullOrEmpty(csFileName))
             {
-                return new Result(Utility.Status.eStatus.error_param, null);
+                return new Result(Utility.Status.eStatus.error_param, (Exception)null);
             }
 
             // Lower-cased, so ".JPG" matches ".jpg" while the name itself keeps its original case.

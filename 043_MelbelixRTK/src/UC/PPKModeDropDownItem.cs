@@ -1,7 +1,5 @@
 using ReaLTaiizor;
-using ReaLTaiizor.Child.Poison;
 using ReaLTaiizor.Child.Crown;
-using ReaLTaiizor.Enum.Poison;
 using ReaLTaiizor.Helper;
 using ReaLTaiizor.Manager;
 using ReaLTaiizor.Util;

@@ -87,7 +87,7 @@ namespace Melbelix.RTK.UC
             baseDataFiles.DataSource = BaseInputFiles;
         }
 
-        private void OpenStreetMapDataProvider_WebRequest(object sender, RentaRoRequestEventArgs e)
+        private void OpenStreetMapDataProvider_WebRequest(object sender, MapWebRequestEventArgs e)
         {
             // Every map tile request carries these user-agent and referer headers.
             e.UserAgent = "Melbelix.RTK";

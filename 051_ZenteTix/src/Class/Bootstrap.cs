@@ -1,7 +1,5 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
-using System.Runtime.Loader;
 
 namespace ZenteTix.Class;
 
@@ -28,16 +26,16 @@ internal static class Bootstrap
         Environment.SetEnvironmentVariable("PATH", customPath + ";" + originalPath);
 
         // 2. Custom resolver for managed assemblies
-        AssemblyLoadContext.Default.Resolving += OnResolveManaged;
+        AppDomain.CurrentDomain.AssemblyResolve += (s, e) => OnResolveManaged(new AssemblyName(e.Name));
 
-        // 3. Custom resolver for native libraries (P/Invoke targets)
-        AssemblyLoadContext.Default.ResolvingUnmanagedDll += OnResolveNative;
+        // 3. Native libraries (P/Invoke targets): .NET Framework has no resolving hook for them;
+        // LoadLibrary searches the PATH set in step 1.
     }
 
     // ------------------------------------------------------------------
     // Resolver callbacks
     // ------------------------------------------------------------------
-    static Assembly? OnResolveManaged(AssemblyLoadContext ctx, AssemblyName name)
+    static Assembly? OnResolveManaged(AssemblyName name)
     {
         // Folders are tried in array order, so a DLL in the first folder hides one of the same
         // name in the second.
@@ -48,7 +46,7 @@ internal static class Bootstrap
             {
                 try
                 {
-                    return ctx.LoadFromAssemblyPath(candidate);
+                    return Assembly.LoadFrom(candidate);
                 }
                 catch(Exception ex)
                 {
@@ -59,23 +57,5 @@ internal static class Bootstrap
             }
         }
         return null;     // let the runtime fall back (GAC, app-local, etc.)
-    }
-
-    static IntPtr OnResolveNative(Assembly assembly, string dllName)
-    {
-        // Try the name as given, or with and without the ".dll" extension
-        var candidates = dllName.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)
-                       ? [dllName]
-                       : new[] { dllName + ".dll", dllName }; // try with and without .dll
-
-        foreach (var folder in ProbingFolders)
-            foreach (var file in candidates)
-            {
-                var fullPath = Path.Combine(folder, file);
-                if (File.Exists(fullPath))
-                    return NativeLibrary.Load(fullPath);     // <- native loader
-            }
-
-        return IntPtr.Zero;   // not found in probing paths
     }
 }

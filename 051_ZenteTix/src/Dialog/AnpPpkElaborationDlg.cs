@@ -43,7 +43,7 @@ public class AnpPpkElaborationDlg : Form
         panel.Margin = new Padding(0);
 
         // elaboration control        
-        var ctx = new ContextModel(ContextModel.eContextType.Element);
+        var ctx = new ContextModel(ContextModel.eContextType.Melbelix);
         // The control gets no margin so the auto-sized panel and form wrap it exactly.
         var ctrl = new MainUc(ctx) { Margin = new Padding(0) }; // no margins on control edges;
         ctrl.Completed += Ctrl_Completed;
@@ -58,7 +58,7 @@ public class AnpPpkElaborationDlg : Form
         Result = e;
         
         // Find the anls file path from the OutputFiles
-        AnlsPath = e.OutputFiles.FirstOrDefault(p => p.DataType == GnssOutputFile.eDataType.Solution).Path;
+        AnlsPath = e.OutputFiles.FirstOrDefault(p => p.DataType == GnssOutputFile.eDataType.ANLS).Path;
 
         // Setting DialogResult before Close lets ShowDialog return OK; closing any other way
         // leaves Result null.

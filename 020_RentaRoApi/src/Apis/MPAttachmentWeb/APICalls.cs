@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using Utility.Status;
 using RentaRo.Api.Models;
 using RentaRo.Api.Net.Models;
@@ -44,7 +44,7 @@ namespace RentaRo.Api.Apis.MPAttachmentWeb
                         csProductCode,
                         csContentType,
                         bContentDisposition
-                    })
+                    }), ResultType.JSON
                 );
                 // On a non-success status the result is returned as the manager produced it, and
                 // Response stays null.
@@ -75,7 +75,7 @@ namespace RentaRo.Api.Apis.MPAttachmentWeb
                     JsonConvert.SerializeObject(new
                     {
                         cRequest
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;

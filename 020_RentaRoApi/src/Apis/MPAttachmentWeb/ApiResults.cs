@@ -1,4 +1,4 @@
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
 using System;
 using Utility.Status;

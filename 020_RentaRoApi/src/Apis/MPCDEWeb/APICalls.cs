@@ -3,8 +3,7 @@ using Newtonsoft.Json.Linq;
 
 using RentaRo.Api.Models;
 
-using Utility.Enums;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using Utility;
 
 namespace RentaRo.Api.Apis.MPCDEWeb

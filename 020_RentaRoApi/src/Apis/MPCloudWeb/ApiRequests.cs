@@ -6,10 +6,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using RentaRo.Api.Models;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 
-using Utility;
-using Utility.Enums;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPCloudWeb
 {
@@ -48,7 +47,7 @@ namespace RentaRo.Api.Apis.MPCloudWeb
               DeploymentUrl = csDeploymentUrl,
               CloudOid = nCloudOid
             }
-          )
+          ), ResultType.JSON
         );
 
         // Non-success results go back untouched, so CloudOid is filled only on success.
@@ -85,7 +84,7 @@ namespace RentaRo.Api.Apis.MPCloudWeb
             {
               Criteria = cCriteria
             }
-          )
+          ), ResultType.JSON
         );
 
         if(cResult.Status != Status.eStatus.Success) return cResult;
@@ -126,7 +125,7 @@ namespace RentaRo.Api.Apis.MPCloudWeb
             {
               Criteria = cCriteria
             }
-          )
+          ), ResultType.JSON
         );
 
         if(cResult.Status != Status.eStatus.Success) return cResult;
@@ -162,7 +161,7 @@ namespace RentaRo.Api.Apis.MPCloudWeb
             {
               LicenseOid = nLicenseOid
             }
-          )
+          ), ResultType.JSON
         );
 
         if(cResult.Status != Status.eStatus.Success) return cResult;

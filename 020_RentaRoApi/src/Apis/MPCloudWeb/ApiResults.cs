@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
-using Utility;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPCloudWeb
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Utility;
+using Status = Utility.Status;
 using RentaRo.Api.Models;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -46,7 +46,7 @@ namespace RentaRo.Api.Apis.MPCrmWeb
 				// The endpoint path comes from APICalls constants, not an inline string literal.
 				ApiResults.ActivitiesGetResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitiesGetResult>( APICalls.ACTIVITIES_GET, JsonConvert.SerializeObject( new{ 
 					Criteria = cCriteria
-				}));
+				}), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -82,7 +82,7 @@ namespace RentaRo.Api.Apis.MPCrmWeb
 		{
 			try
 			{
-				ApiResults.ActivitySaveResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitySaveResult>( APICalls.ACTIVITY_SAVE, JsonConvert.SerializeObject( new{ Activity = cActivity }));
+				ApiResults.ActivitySaveResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitySaveResult>( APICalls.ACTIVITY_SAVE, JsonConvert.SerializeObject( new{ Activity = cActivity }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -108,7 +108,7 @@ namespace RentaRo.Api.Apis.MPCrmWeb
 		{
 			try
 			{
-				ApiResults.ActivityDeleteResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivityDeleteResult>( APICalls.ACTIVITY_DELETE, JsonConvert.SerializeObject( new{ Oid = nOid }));
+				ApiResults.ActivityDeleteResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivityDeleteResult>( APICalls.ACTIVITY_DELETE, JsonConvert.SerializeObject( new{ Oid = nOid }), ResultType.JSON);
 
 				// Both branches return the same object, so the outcome rests only on Status and
 				// there is no payload to read.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
-using Utility;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPCrmWeb
 {

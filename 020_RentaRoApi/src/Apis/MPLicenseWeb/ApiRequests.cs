@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Utility;
+using Status = Utility.Status;
 using RentaRo.Api.Models;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -47,7 +47,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 			{
 				// The body wraps the model as { License, ForceUpdate }, so the server reads the
 				// license under the "License" key and not at the top level.
-				ApiResults.LicenseResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>( "admin/MPLicenseWeb/License/Save", JsonConvert.SerializeObject( new{ License = cModel, ForceUpdate = bForceUpdate }));
+				ApiResults.LicenseResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>( "admin/MPLicenseWeb/License/Save", JsonConvert.SerializeObject( new{ License = cModel, ForceUpdate = bForceUpdate }), ResultType.JSON);
 
 				// On any status other than OK the result is returned as received and License stays
 				// null, so callers must check Status before reading it.
@@ -77,7 +77,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicensesResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicensesResult>( "admin/MPLicenseWeb/License/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.LicensesResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicensesResult>( "admin/MPLicenseWeb/License/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -120,7 +120,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 			{
 				// The result is OK with Total 0 when the reply has no "Total" key, so a zero count
 				// does not prove the server counted anything.
-				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/License/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/License/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -162,7 +162,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 					MacAddress = csMacAddress
 				};
 
-				ApiResults.GenerateLicenseKeyResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.GenerateLicenseKeyResult>( "admin/MPLicenseWeb/License/GenerateLicenseKey", JsonConvert.SerializeObject( cData ));
+				ApiResults.GenerateLicenseKeyResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.GenerateLicenseKeyResult>( "admin/MPLicenseWeb/License/GenerateLicenseKey", JsonConvert.SerializeObject( cData ), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -193,7 +193,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 				// These properties keep the Hungarian-style names nLicenseOid, nLicenseConfigOid
 				// and bForceAttrValue, because JSON serialization takes them as the field names
 				// the server reads.
-				ApiResults.LicenseResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>( "admin/MPLicenseWeb/License/ApplyConfig", JsonConvert.SerializeObject( new{nLicenseOid = nLicenseOid, nLicenseConfigOid = nLicenseConfigOid, bForceAttrValue = bForceAttrValue }));
+				ApiResults.LicenseResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>( "admin/MPLicenseWeb/License/ApplyConfig", JsonConvert.SerializeObject( new{nLicenseOid = nLicenseOid, nLicenseConfigOid = nLicenseConfigOid, bForceAttrValue = bForceAttrValue }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -223,7 +223,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 			{
 				// The activation is sent under the key "Activation", but line 208 reads the reply
 				// under "LicenseActivation".
-				ApiResults.LicenseActivationResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationResult>( "admin/MPLicenseWeb/LicenseActivation/Save", JsonConvert.SerializeObject( new{ Activation = cModel }));
+				ApiResults.LicenseActivationResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationResult>( "admin/MPLicenseWeb/LicenseActivation/Save", JsonConvert.SerializeObject( new{ Activation = cModel }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -247,7 +247,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicenseActivationsResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationsResult>( "admin/MPLicenseWeb/LicenseActivation/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.LicenseActivationsResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationsResult>( "admin/MPLicenseWeb/LicenseActivation/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -281,7 +281,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/LicenseActivation/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/LicenseActivation/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -315,7 +315,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 			{
 				// The reply is read under "Attribute", and not "LicenseAttribute" like the field
 				// it fills.
-				ApiResults.LicenseAttributeResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseAttributeResult>( "admin/MPLicenseWeb/LicenseAttribute/SetValueByOid", JsonConvert.SerializeObject( new{ nAttributeOid = nAttributeOid, Value = csValue}));
+				ApiResults.LicenseAttributeResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseAttributeResult>( "admin/MPLicenseWeb/LicenseAttribute/SetValueByOid", JsonConvert.SerializeObject( new{ nAttributeOid = nAttributeOid, Value = csValue}), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -343,7 +343,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicenseHardwareKeyResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyResult>( "admin/MPLicenseWeb/HardwareKey/Save", JsonConvert.SerializeObject( new{ HardwareKey = cModel }));
+				ApiResults.LicenseHardwareKeyResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyResult>( "admin/MPLicenseWeb/HardwareKey/Save", JsonConvert.SerializeObject( new{ HardwareKey = cModel }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -367,7 +367,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicenseHardwareKeysResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeysResult>( "admin/MPLicenseWeb/HardwareKey/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.LicenseHardwareKeysResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeysResult>( "admin/MPLicenseWeb/HardwareKey/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -401,7 +401,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKey/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKey/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -430,7 +430,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 			{
 				// This uses the same criteria type as GetCount but a different endpoint, so Total
 				// counts distinct MAC addresses rather than key rows.
-				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKey/GetMacCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKey/GetMacCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -461,7 +461,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicenseHardwareKeyActivationResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationResult>( "admin/MPLicenseWeb/HardwareKeyActivation/Save", JsonConvert.SerializeObject( new{ Activation = cModel }));
+				ApiResults.LicenseHardwareKeyActivationResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationResult>( "admin/MPLicenseWeb/HardwareKeyActivation/Save", JsonConvert.SerializeObject( new{ Activation = cModel }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -485,7 +485,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.LicenseHardwareKeyActivationsResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationsResult>( "admin/MPLicenseWeb/HardwareKeyActivation/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.LicenseHardwareKeyActivationsResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationsResult>( "admin/MPLicenseWeb/HardwareKeyActivation/Index", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;
@@ -519,7 +519,7 @@ namespace RentaRo.Api.Apis.MPLicenseWeb
 		{
 			try
 			{
-				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKeyActivation/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }));
+				ApiResults.CountResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>( "admin/MPLicenseWeb/HardwareKeyActivation/GetCount", JsonConvert.SerializeObject( new{ Criteria = cCriteria }), ResultType.JSON);
 
 				if( cResult.Status != Status.eStatus.OK )
 					return cResult;

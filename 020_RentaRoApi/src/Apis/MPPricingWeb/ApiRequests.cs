@@ -1,11 +1,11 @@
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Utility;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPPricingWeb
 {
@@ -40,7 +40,7 @@ namespace RentaRo.Api.Apis.MPPricingWeb
             {
                 ApiResults.PricingBaseResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PricingBaseResult>(
                     APICalls.PRICING_GET,
-                    JsonConvert.SerializeObject(cSearch)
+                    JsonConvert.SerializeObject(cSearch), ResultType.JSON
                 ); ;
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -77,7 +77,7 @@ namespace RentaRo.Api.Apis.MPPricingWeb
             {
                 ApiResults.PricingChapterResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PricingChapterResult>(
                     APICalls.PRICING_SEARCH_VOICES,
-                    JsonConvert.SerializeObject(cSearch)
+                    JsonConvert.SerializeObject(cSearch), ResultType.JSON
                 ); ;
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -111,7 +111,7 @@ namespace RentaRo.Api.Apis.MPPricingWeb
             {
                 ApiResults.PricingChapterResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PricingChapterResult>(
                     APICalls.PRICING_SEARC,
-                    JsonConvert.SerializeObject(cSearch)
+                    JsonConvert.SerializeObject(cSearch), ResultType.JSON
                 ); ;
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -145,7 +145,7 @@ namespace RentaRo.Api.Apis.MPPricingWeb
             {
                 ApiResults.PricingChapterResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PricingChapterResult>(
                     APICalls.PRICING_GET_ROWS,
-                    JsonConvert.SerializeObject(cSearch)
+                    JsonConvert.SerializeObject(cSearch), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)

@@ -1,8 +1,8 @@
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
 using System;
 using System.Collections.Generic;
-using Utility;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPPricingWeb
 {

@@ -1,11 +1,11 @@
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using RentaRo.Api.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Utility;
+using Status = Utility.Status;
 
 namespace RentaRo.Api.Apis.MPProductWeb
 {
@@ -50,7 +50,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         nProductOid
-                    })
+                    }), ResultType.JSON
                 );
 
                 // On any non-OK status the typed list stays null, so callers must check Status
@@ -95,7 +95,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cCriteria
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -136,7 +136,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                 // This is the only GET in the file; the id is appended to the query string and
                 // eResponse=1 is always sent.
                 ApiResults.ProductExtResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.ProductExtResult>(
-                    "admin/MPProductWeb/Product/GetProductExt?eResponse=1&nProductOid=" + nProductOid.ToString()
+                    "admin/MPProductWeb/Product/GetProductExt?eResponse=1&nProductOid=" + nProductOid.ToString(), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -178,7 +178,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cProduct
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -210,7 +210,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         nProductOids
-                    })
+                    }), ResultType.JSON
                 );
 
                 // The status check and the final return give the same result; the reply carries no
@@ -243,7 +243,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cCriteria
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -289,7 +289,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cRow
-                    })
+                    }), ResultType.JSON
                 );
                  
                 if (cResult.Status != Status.eStatus.OK)
@@ -322,7 +322,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         nOids
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -356,7 +356,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cCriteria
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -399,7 +399,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cRow
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -433,7 +433,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         nOids
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -465,7 +465,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cCriteria
-                    })
+                    }), ResultType.JSON
                  );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -506,7 +506,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cModel
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)
@@ -535,7 +535,7 @@ namespace RentaRo.Api.Apis.MPProductWeb
                     JsonConvert.SerializeObject(new
                     {
                         cOids
-                    })
+                    }), ResultType.JSON
                 );
 
                 if (cResult.Status != Status.eStatus.OK)

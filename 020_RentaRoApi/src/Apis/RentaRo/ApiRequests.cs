@@ -5,15 +5,16 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RentaRo.Api.Models;
 using Utility.Status;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using static RentaRo.Api.Apis.RentaRo.ApiResults;
 using RestSharp;
 using System.Collections.Generic;
-using Utility.Object;
 using Utility;
 using System.Security.Cryptography;
-using Utility.Log;
 using static RentaRo.Api.Models.VisitorRestModel;
+using MPVisitorRestModel = WelraTor.Api.Models.MPVisitorRestModel;
+using PersonRestModel = WelraTor.Api.Models.PersonRestModel;
+using LoginRestModel = WelraTor.Api.Models.LoginRestModel;
 
 namespace RentaRo.Api.Apis.RentaRo
 {
@@ -39,7 +40,7 @@ namespace RentaRo.Api.Apis.RentaRo
                     return new VisitorResult(eStatus.WARNING);
 
                 VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(
-                    APICalls.Login(csAccessToken)
+                    APICalls.Login(csAccessToken), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -83,7 +84,7 @@ namespace RentaRo.Api.Apis.RentaRo
                     JsonConvert.SerializeObject(new
                     { 
                         cLoginModel
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -119,7 +120,7 @@ namespace RentaRo.Api.Apis.RentaRo
 
                 VisitorResult cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorResult>(
                     csUrl,
-                    cParams
+                    cParams, ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -164,7 +165,7 @@ namespace RentaRo.Api.Apis.RentaRo
 
                 VisitorDetailResult cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorDetailResult>(
                     csUrl,
-                    cParams
+                    cParams, ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -211,7 +212,7 @@ namespace RentaRo.Api.Apis.RentaRo
                     {
                         cPersonModel,
                         csFirebaseIdToken
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -244,7 +245,7 @@ namespace RentaRo.Api.Apis.RentaRo
             try
             {
                 VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(
-                    APICalls.GET_PROFILE + "?eResponse=1"
+                    APICalls.GET_PROFILE + "?eResponse=1", ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -276,7 +277,7 @@ namespace RentaRo.Api.Apis.RentaRo
             try
             {
                 VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(
-                    APICalls.LOGOUT
+                    APICalls.LOGOUT, ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -310,7 +311,7 @@ namespace RentaRo.Api.Apis.RentaRo
                         nVisitorOid,
                         nLifetimeHours,
                         cAdditionalClaims
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -350,7 +351,7 @@ namespace RentaRo.Api.Apis.RentaRo
                         csSerial,
                         nLifetimeHours,
                         cAdditionalClaims
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -385,7 +386,7 @@ namespace RentaRo.Api.Apis.RentaRo
                     JsonConvert.SerializeObject(new
                     {
                         csPlainString
-                    })
+                    }), ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
@@ -409,7 +410,7 @@ namespace RentaRo.Api.Apis.RentaRo
                 // Posts an empty body; the session alone identifies the caller.
                 TokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<TokenResult>(
                     APICalls.ACCOUNT_GENERATE_TOKEN,
-                    string.Empty
+                    string.Empty, ResultType.JSON
                 );
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;

@@ -1,8 +1,10 @@
 using System;
 using Utility.Status;
-using RentaRo.Api.Managers;
+using WelraTor.Api.Managers;
 using Newtonsoft.Json.Linq;
 using RentaRo.Api.Models;
+using MPVisitorRestModel = WelraTor.Api.Models.MPVisitorRestModel;
+using PersonRestModel = WelraTor.Api.Models.PersonRestModel;
 
 namespace RentaRo.Api.Apis.RentaRo
 {

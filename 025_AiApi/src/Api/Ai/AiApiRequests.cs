@@ -9,21 +9,11 @@ using System.Net.Http;
 using System.Runtime.ConstrainedExecution;
 using System.Threading.Tasks;
 using System.Web;
-using Utility.Account.Rest;
-using Utility.Account.Rest.Request;
-using Utility.Account.Rest.Result;
-using Utility.Extension;
 using Utility.Helper;
-using Utility.Json;
-using Utility.Json.Encrypted.Rest;
-using Utility.Json.Rest;
-using Utility.Log;
 using Utility.Net;
 using Utility.Status;
 using RestSharp.Serializers;
 using Microsoft.AspNetCore.Http;
-using static AiApi.Api.Ai.Error.AiApiError;
-using AiApi.Api.Ai.Error;
 
 namespace AiApi.Api.Ai
 {
@@ -60,7 +50,7 @@ namespace AiApi.Api.Ai
             {
                 // Any exception here, including a failed await, is caught below and turned into an
                 // ERROR result.
-                return await m_cApiClient.RestManager.GetAsync<AiEditImageResult>("Ai/Image/Edit");
+                return await m_cApiClient.RestManager.GetAsync<AiEditImageResult>("Ai/Image/Edit", ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -76,7 +66,7 @@ namespace AiApi.Api.Ai
             {
                 // The request is serialized with Newtonsoft.Json, so the body shape follows
                 // Newtonsoft's rules, not System.Text.Json attributes.
-                return await m_cApiClient.RestManager.PostJSONAsync<AiLoginResult>("Ai/Login", JsonConvert.SerializeObject(cRequest));
+                return await m_cApiClient.RestManager.PostJSONAsync<AiLoginResult>("Ai/Login", JsonConvert.SerializeObject(cRequest), ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -90,7 +80,7 @@ namespace AiApi.Api.Ai
             try
             {
                 // The same error pattern as the other calls: no throw, only an ERROR result.
-                return await m_cApiClient.RestManager.GetAsync<AiLicenseResult>("Ai/License");
+                return await m_cApiClient.RestManager.GetAsync<AiLicenseResult>("Ai/License", ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -104,7 +94,7 @@ namespace AiApi.Api.Ai
         {
             try
             {
-                return await m_cApiClient.RestManager.PostJSONAsync<AiEditImageResult>("Ai/Image/Edit", JsonConvert.SerializeObject(cRequest));
+                return await m_cApiClient.RestManager.PostJSONAsync<AiEditImageResult>("Ai/Image/Edit", JsonConvert.SerializeObject(cRequest), ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -118,7 +108,7 @@ namespace AiApi.Api.Ai
             {
                 // The V2 route takes the multi-image AiEditImagesRequest but returns the same
                 // result type as the single-image route.
-                return await m_cApiClient.RestManager.PostJSONAsync<AiEditImageResult>("Ai/Image/EditV2", JsonConvert.SerializeObject(cRequest));
+                return await m_cApiClient.RestManager.PostJSONAsync<AiEditImageResult>("Ai/Image/EditV2", JsonConvert.SerializeObject(cRequest), ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -131,7 +121,7 @@ namespace AiApi.Api.Ai
         {
             try
             {
-                return await m_cApiClient.RestManager.PostJSONAsync<AiTranslationResult>("Ai/Translate/Text", JsonConvert.SerializeObject(cRequest));
+                return await m_cApiClient.RestManager.PostJSONAsync<AiTranslationResult>("Ai/Translate/Text", JsonConvert.SerializeObject(cRequest), ResultType.JSON);
             }
             catch (Exception dd)
             {
@@ -145,7 +135,7 @@ namespace AiApi.Api.Ai
             {
                 // This sends AiMessageRequest, which is a different type from
                 // AiChatMessageRequest.
-                return await m_cApiClient.RestManager.PostJSONAsync<AiChatMessageResult>("Ai/Chat/SendMessage", JsonConvert.SerializeObject(cRequest));
+                return await m_cApiClient.RestManager.PostJSONAsync<AiChatMessageResult>("Ai/Chat/SendMessage", JsonConvert.SerializeObject(cRequest), ResultType.JSON);
             }
             catch (Exception dd)
             {

@@ -1,3 +1,4 @@
+using WelraTor.Api.Managers;
 using WelraTor.Api.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -56,7 +57,7 @@ namespace WelraTor.Api.Api.MPAttachmentWeb
                 // The query is assembled by hand and this is a GET, so every value must already be
                 // escaped above.
                 string url = $"{APICalls.API_PRESIGNED_UPLOAD_URL_S3}?" + String.Join("&", queryParams);
-                var cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.PresignedUploadUrlS3Result>(url);
+                var cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.PresignedUploadUrlS3Result>(url, ResultType.JSON);
                 if (cResult.Status != eStatus.Ok)
                 {
                     return cResult;
@@ -81,7 +82,7 @@ namespace WelraTor.Api.Api.MPAttachmentWeb
             try
             {
                 // The request is wrapped under "request" for server-side binding.
-                ApiResults.ConfirmUploadUrlS3Result cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ConfirmUploadUrlS3Result>(APICalls.API_CONFIRM_UPLOAD_S3, JsonConvert.SerializeObject(new { request = cRequest }));
+                ApiResults.ConfirmUploadUrlS3Result cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ConfirmUploadUrlS3Result>(APICalls.API_CONFIRM_UPLOAD_S3, JsonConvert.SerializeObject(new { request = cRequest }), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {

@@ -1,3 +1,4 @@
+using WelraTor.Api.Managers;
 using WelraTor.Api.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -34,7 +35,7 @@ namespace WelraTor.Api.Api.MPCrmWeb
 			{
 				// The criteria object is sent inside a wrapper object, under the property
 				// "criteria". The server binds the body by that name.
-				ApiResults.ActivitiesGetResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitiesGetResult>(APICalls.ACTIVITIES_GET, JsonConvert.SerializeObject(new { criteria = cCriteria }));
+				ApiResults.ActivitiesGetResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitiesGetResult>(APICalls.ACTIVITIES_GET, JsonConvert.SerializeObject(new { criteria = cCriteria }), ResultType.JSON);
 
 				// A non-Ok status comes back as is, with no typed fields filled in.
 				if (cResult.Status != eStatus.Ok)
@@ -76,7 +77,7 @@ namespace WelraTor.Api.Api.MPCrmWeb
 			{
 				// The model is sent inside a wrapper under "activityRestModel"; the server binds
 				// it by that name.
-				ApiResults.ActivitySaveResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitySaveResult>(APICalls.ACTIVITY_SAVE, JsonConvert.SerializeObject(new { activityRestModel = cActivity }));
+				ApiResults.ActivitySaveResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivitySaveResult>(APICalls.ACTIVITY_SAVE, JsonConvert.SerializeObject(new { activityRestModel = cActivity }), ResultType.JSON);
 
 				if (cResult.Status != eStatus.Ok)
 				{
@@ -105,7 +106,7 @@ namespace WelraTor.Api.Api.MPCrmWeb
 			try
 			{
 				// The id is sent inside a JSON body as "oid", not in the query string.
-				ApiResults.ActivityDeleteResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivityDeleteResult>(APICalls.ACTIVITY_DELETE, JsonConvert.SerializeObject(new { oid = nOid }));
+				ApiResults.ActivityDeleteResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.ActivityDeleteResult>(APICalls.ACTIVITY_DELETE, JsonConvert.SerializeObject(new { oid = nOid }), ResultType.JSON);
 
 				// Both branches return the same object. Success is signalled only by Status.
 				if (cResult.Status != eStatus.Ok)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using WelraTor.Api.Managers;
 using WelraTor.Api.Models;
 
 namespace WelraTor.Api.Api.MPLicenseWeb
@@ -35,7 +36,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>(
                     APICalls.LICENSE_SAVE,
-                    JsonConvert.SerializeObject(new { License = cModel, ForceUpdate = bForceUpdate })
+                    JsonConvert.SerializeObject(new { License = cModel, ForceUpdate = bForceUpdate }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -65,7 +66,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicensesResult>(
                     APICalls.LICENSES_GET,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -109,7 +110,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>(
                     APICalls.LICENSES_GET_COUNT,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -157,7 +158,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
                         CodProd = csCodProd,
                         OLEDataScad = csOLEDataScad,
                         MacAddress = csMacAddress
-                    })
+                    }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -190,7 +191,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseResult>(
                     APICalls.LICENSE_CONFIG_APPLY,
-                    JsonConvert.SerializeObject(new { License_oid = nLicenseOid, LicenseConfig_oid = nLicenseConfigOid, ForceAttrValue = bForceAttrValue })
+                    JsonConvert.SerializeObject(new { License_oid = nLicenseOid, LicenseConfig_oid = nLicenseConfigOid, ForceAttrValue = bForceAttrValue }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -220,7 +221,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationResult>(
                     APICalls.LICENSE_ACTIVATION_SAVE,
-                    JsonConvert.SerializeObject(new { Criteria = cModel })
+                    JsonConvert.SerializeObject(new { Criteria = cModel }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -250,7 +251,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseActivationsResult>(
                     APICalls.LICENSE_ACTIVATIONS_GET,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -288,7 +289,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>(
                     APICalls.LICENSE_ACTIVATIONS_GET_COUNT,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -323,7 +324,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseAttributeResult>(
                     APICalls.LICENSE_ATTRIBUTE_SET_VALUE_BY_OID,
-                    JsonConvert.SerializeObject(new { Attribute_oid = nAttributeOid, Value = csValue })
+                    JsonConvert.SerializeObject(new { Attribute_oid = nAttributeOid, Value = csValue }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -353,7 +354,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyResult>(
                     APICalls.LICENSE_HARDWARE_KEY_SAVE,
-                    JsonConvert.SerializeObject(new { Criteria = cModel })
+                    JsonConvert.SerializeObject(new { Criteria = cModel }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -383,7 +384,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeysResult>(
                     APICalls.LICENSE_HARDWARE_KEYS_GET,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -421,7 +422,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>(
                     APICalls.LICENSE_HARDWARE_KEYS_GET_COUNT,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -455,7 +456,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>(
                     APICalls.LICENSE_HARDWARE_KEYS_GET_MAC_COUNT,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -490,7 +491,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationResult>(
                     APICalls.LICENSE_HARDWARE_KEY_ACTIVATION_SAVE,
-                    JsonConvert.SerializeObject(new { Criteria = cModel })
+                    JsonConvert.SerializeObject(new { Criteria = cModel }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -520,7 +521,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.LicenseHardwareKeyActivationsResult>(
                     APICalls.LICENSE_HARDWARE_KEY_ACTIVATIONS_GET,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -558,7 +559,7 @@ namespace WelraTor.Api.Api.MPLicenseWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.CountResult>(
                     APICalls.LICENSE_HARDWARE_KEY_GET_ACTIVATIONS_COUNT,
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status

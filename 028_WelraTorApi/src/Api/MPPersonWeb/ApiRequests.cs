@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using WelraTor.Api.Managers;
 using WelraTor.Api.Models;
 
 namespace WelraTor.Api.Api.MPPersonWeb
@@ -36,7 +37,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
                 // see it thrown.
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(
                     "Site/MPPersonWeb/Person/FacebookLogin?eResponse=1",
-                    JsonConvert.SerializeObject(new { user_id = csUserId, access_token = csAccessToken })
+                    JsonConvert.SerializeObject(new { user_id = csUserId, access_token = csAccessToken }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -83,7 +84,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(
                     "Site/MPPersonWeb/Person/GoogleLogin?eResponse=1",
-                    JsonConvert.SerializeObject(new { id_token = csGoogleIdToken })
+                    JsonConvert.SerializeObject(new { id_token = csGoogleIdToken }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -125,7 +126,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
                 // root object.
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PersonsResult>(
                     "admin/MPPersonWeb/Home/Index",
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -171,7 +172,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PersonResult>(
                     "admin/MPPersonWeb/Person/GetPersonByCriteria",
-                    JsonConvert.SerializeObject(new { Criteria = cCriteria })
+                    JsonConvert.SerializeObject(new { Criteria = cCriteria }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -207,7 +208,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
             {
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PersonResult>(
                     "admin/MPPersonWeb/Person/SaveToken",
-                    JsonConvert.SerializeObject(new { person_oid = nPersonOid, access_token = csAccessToken })
+                    JsonConvert.SerializeObject(new { person_oid = nPersonOid, access_token = csAccessToken }), ResultType.JSON
                 );
 
                 //-- Check response status
@@ -242,7 +243,7 @@ namespace WelraTor.Api.Api.MPPersonWeb
                 // The password is serialized into the request body exactly as given.
                 var cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.PersonResult>(
                     "admin/MPPersonWeb/Person/SaveCredentials",
-                    JsonConvert.SerializeObject(new { person_oid = nPersonOid, password = csPassword, username = csUsername })
+                    JsonConvert.SerializeObject(new { person_oid = nPersonOid, password = csPassword, username = csUsername }), ResultType.JSON
                 );
 
                 //-- Check response status

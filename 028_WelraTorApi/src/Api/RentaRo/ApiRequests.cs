@@ -1,3 +1,4 @@
+using WelraTor.Api.Managers;
 using WelraTor.Api.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -36,7 +37,7 @@ namespace WelraTor.Api.Api.RentaRo
                 {
                     return new ApiResults.VisitorResult(eStatus.Warning);
                 }
-                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(APICalls.Login(csAccessToken));
+                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(APICalls.Login(csAccessToken), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -80,7 +81,7 @@ namespace WelraTor.Api.Api.RentaRo
                     Password = csPassword,
                 };
                 // The credentials are sent as a JSON body built from LoginRestModel.
-                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(APICalls.LOGIN, JsonConvert.SerializeObject(model));
+                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(APICalls.LOGIN, JsonConvert.SerializeObject(model), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -116,7 +117,7 @@ namespace WelraTor.Api.Api.RentaRo
                 // Uses form-style parameters from APICalls instead of a JSON body.
                 APICalls.LoginBySerial(csSerial, out string url, out Dictionary<string, object> @params);
 
-                var cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorResult>(url, @params);
+                var cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorResult>(url, @params, ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -157,7 +158,7 @@ namespace WelraTor.Api.Api.RentaRo
                 // Asks for detail, so the response may also carry "Person" and "User".
                 APICalls.GetCurrentVisitor(true, out string url, out Dictionary<string, object> @params);
 
-                var cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorDetailResult>(url, @params);
+                var cResult = await m_cApiClient.RestManager.PostAsync<ApiResults.VisitorDetailResult>(url, @params, ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -202,7 +203,7 @@ namespace WelraTor.Api.Api.RentaRo
             {
                 // The person model and the identity token are sent together under "person" and
                 // "firebaseLogin".
-                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(APICalls.LOGIN_FIREBASE_PERSON, JsonConvert.SerializeObject(new { person = cPersonModel, firebaseLogin = csFirebaseIdToken }));
+                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.VisitorResult>(APICalls.LOGIN_FIREBASE_PERSON, JsonConvert.SerializeObject(new { person = cPersonModel, firebaseLogin = csFirebaseIdToken }), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -236,7 +237,7 @@ namespace WelraTor.Api.Api.RentaRo
             try
             {
                 // Reuses the session the RestManager already holds. This path sends no token.
-                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>("Account/GetCurrentVisitor?eResponse=1");
+                ApiResults.VisitorResult cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>("Account/GetCurrentVisitor?eResponse=1", ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -270,7 +271,7 @@ namespace WelraTor.Api.Api.RentaRo
             {
                 // Cookies are cleared only when the server confirms the sign-out. On failure the
                 // session cookies remain. Visitor and HasAccess on the client are not reset here.
-                var cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(APICalls.LOGOUT);
+                var cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(APICalls.LOGOUT, ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -295,7 +296,7 @@ namespace WelraTor.Api.Api.RentaRo
         {
             try
             {
-                ApiResults.JwtTokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.JwtTokenResult>(APICalls.GENERATE_JWT_TOKEN, JsonConvert.SerializeObject( new { eVisitorType,  nVisitorOid, nLifetimeHours, cAdditionalClaims }));
+                ApiResults.JwtTokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.JwtTokenResult>(APICalls.GENERATE_JWT_TOKEN, JsonConvert.SerializeObject( new { eVisitorType,  nVisitorOid, nLifetimeHours, cAdditionalClaims }), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -331,7 +332,7 @@ namespace WelraTor.Api.Api.RentaRo
         {
             try
             {
-                ApiResults.JwtTokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.JwtTokenResult>(APICalls.GENERATE_JWT_TOKEN, JsonConvert.SerializeObject( new { csSerial, nLifetimeHours, cAdditionalClaims }));
+                ApiResults.JwtTokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.JwtTokenResult>(APICalls.GENERATE_JWT_TOKEN, JsonConvert.SerializeObject( new { csSerial, nLifetimeHours, cAdditionalClaims }), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -364,7 +365,7 @@ namespace WelraTor.Api.Api.RentaRo
         {
             try
             {
-                ApiResults.MD5Result cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.MD5Result>(APICalls.ENCODE_STRING_MD5, JsonConvert.SerializeObject( new { csPlainString }));
+                ApiResults.MD5Result cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.MD5Result>(APICalls.ENCODE_STRING_MD5, JsonConvert.SerializeObject( new { csPlainString }), ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {
@@ -387,7 +388,7 @@ namespace WelraTor.Api.Api.RentaRo
         {
             try
             {
-                ApiResults.TokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.TokenResult>(APICalls.ACCOUNT_GENERATE_TOKEN, string.Empty);
+                ApiResults.TokenResult cResult = await m_cApiClient.RestManager.PostJSONAsync<ApiResults.TokenResult>(APICalls.ACCOUNT_GENERATE_TOKEN, string.Empty, ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
                 {

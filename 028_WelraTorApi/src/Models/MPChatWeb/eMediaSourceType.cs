@@ -3,6 +3,7 @@ namespace WelraTor.Api.Models.MPChatWeb
     public enum eMediaSourceType
     {
         URL,
-        BASE_64
+        BASE_64,
+        DEFAULT
     }
 }

@@ -12,6 +12,7 @@ namespace WelraTor.Api.Models.Request
         AUDIO,
         TEXT,
         LINK,
-        FILE
+        FILE,
+        Unknown
     }
 }

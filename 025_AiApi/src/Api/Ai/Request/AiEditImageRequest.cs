@@ -4,7 +4,6 @@ using AiApi.Net.Api.Ai.Request;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
-using static AiApi.Api.Ai.Request.AiGetTemplateRequest;
 
 namespace AiApi.Api.Ai.Request
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Serialization;
-using static AiApi.Api.Ai.Request.AiGetTemplateRequest;
 
 namespace AiApi.Api.Ai.Request
 {
@@ -67,7 +66,7 @@ namespace AiApi.Api.Ai.Request
         public int ProjectIdentifier { get; set; }
     }
 
-    public class AiPageDecorationRequest
+    public partial class AiPageDecorationRequest
     {
         public AiMediaRequest? Media { get; set; }
 

@@ -14,7 +14,7 @@ namespace AiApi.Api.Ai.Request
 
 namespace AiApi.Api.Ai.Request
 {
-    public class AiPageDecorationRequest
+    public partial class AiPageDecorationRequest
     {
         public eAiTextAlign Align { get; set; }
 

@@ -1,7 +1,6 @@
 using AiApi.Api.Ai.Request;
 using AiApi.Definition;
 using System.Collections.Generic;
-using static AiApi.Api.Ai.Error.AiApiError;
 
 namespace AiApi.Api.Ai.Result
 {

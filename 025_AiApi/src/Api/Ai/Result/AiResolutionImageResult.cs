@@ -1,6 +1,5 @@
 using AiApi.Api.Ai.Request;
 using AiApi.Definition;
-using static AiApi.Api.Ai.Error.AiApiError;
 
 namespace AiApi.Api.Ai.Result
 {

@@ -1,0 +1,9 @@
+namespace RentaRo.Api.Models
+{
+    public class ProductPersonRowRestModelSearchCriteria : BaseSearchCriteriaRestModel
+    {
+        public int? ProductOid { get; set; }
+
+        public int? PersonOid { get; set; }
+    }
+}
