@@ -27,7 +27,7 @@ namespace DorsaNia
         {
             cBitmap = null;
             string ext = Path.GetExtension(csScene);
-            csOutImage = Path.GetDirectoryName(csScene) + "\\" + Path.GetFileNameWithoutExtension(csScene) + "-out" + ext;
+            csOutImage = Path.Combine(Path.GetDirectoryName(csScene), Path.GetFileNameWithoutExtension(csScene) + "-out" + ext);
             if (String.IsNullOrEmpty(csModel) == true || String.IsNullOrEmpty(csScene) == true) return 2;
 
             try

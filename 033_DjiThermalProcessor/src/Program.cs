@@ -151,8 +151,8 @@ internal class Program
             var location = gpsDir.GetGeoLocation();
             if (location == null) return null;
 
-            double lat = location.Value.Latitude;
-            double lon = location.Value.Longitude;
+            double lat = location.Latitude;
+            double lon = location.Longitude;
             // Stays 0 when the altitude tag is absent, which is indistinguishable from sea level.
             double alt = 0;
 

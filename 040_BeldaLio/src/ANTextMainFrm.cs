@@ -17,8 +17,6 @@ namespace BeldaLio
     public partial class ANTextMainFrm : RibbonForm
     {
         ItfProgressBar m_cProgressBar;
-        private GalleryItem fCurrentFontItem;
-        private GalleryItem fCurrentColorItem;
         private ColorPopup cp;
         public TextControl TextControl { get { return m_cTextControl; } }
         private FileHandler m_cFileHandler1;

@@ -152,7 +152,7 @@ namespace BeldaLio
                 // ReadXml merges into the DataSet, so tables from Tables.xml are added alongside
                 // those from the second argument.
                 if (File.Exists(csXMLFileNameTables))
-                    cDataSet.ReadXml(csXMLFileNameTables);
+                    using (Stream cStream = File.OpenRead(csXMLFileNameTables)) cDataSet.ReadXml(cStream);
                 csXMLFileNameTables = csFolder + @"\values.xml";
                 // If values.xml exists, its fields and images replace those parsed from the third
                 // argument, because the out parameters get new tables.
@@ -176,7 +176,7 @@ namespace BeldaLio
             XmlDocument cDoc = new XmlDocument();
             // With no resolver, DTDs and external entities are not fetched while loading.
             cDoc.XmlResolver = null;
-            cDoc.Load(csFileName);
+            using (Stream cStream = File.OpenRead(csFileName)) cDoc.Load(cStream);
             // Each DOC element needs value, file and index attributes. A missing one throws, and
             // the exception reaches the caller's catch.
             XmlNodeList cNodeList = cDoc.DocumentElement.SelectNodes("//ANLSXML/DOC");
@@ -348,7 +348,7 @@ namespace BeldaLio
             cImages = new Hashtable();
             XmlDocument cDoc = new XmlDocument();
             cDoc.XmlResolver = null;
-            cDoc.Load(csFileName);
+            using (Stream cStream = File.OpenRead(csFileName)) cDoc.Load(cStream);
             XmlNodeList cNodeList = cDoc.DocumentElement.SelectNodes("//ANLSXML/NAME");
             foreach (XmlNode cNode in cNodeList)
             {
