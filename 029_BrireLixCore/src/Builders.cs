@@ -87,7 +87,7 @@ public sealed class ColumnsBuilder
     {
         Columns.Add(new TableColumnNode
         {
-            Header = header, Mode = ColumnWidthMode.Fixed, FixedWidth = width, Alignment = align, Format = format
+            Header = header, Mode = ColumnWidthMode2.Fixed, FixedWidth = width, Alignment = align, Format = format
         });
         return this;
     }
@@ -100,7 +100,7 @@ public sealed class ColumnsBuilder
     {
         Columns.Add(new TableColumnNode
         {
-            Header = header, Mode = ColumnWidthMode.Star, StarWeight = weight, Alignment = align, Format = format
+            Header = header, Mode = ColumnWidthMode2.Star, StarWeight = weight, Alignment = align, Format = format
         });
         return this;
     }
@@ -109,7 +109,7 @@ public sealed class ColumnsBuilder
     {
         Columns.Add(new TableColumnNode
         {
-            Header = header, Mode = ColumnWidthMode.Auto, Alignment = align, Format = format
+            Header = header, Mode = ColumnWidthMode2.Auto, Alignment = align, Format = format
         });
         return this;
     }

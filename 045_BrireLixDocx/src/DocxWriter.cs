@@ -183,12 +183,12 @@ public static class DocxWriter
         if (section.DefaultHeader is not null)
         {
             string id = AddHeaderPart(mainPart, section.DefaultHeader, section, ctx);
-            sectPr.Append(new HeaderReference { Type = HeaderFooterValues.Default, Id = id });
+            sectPr.InsertBefore(new HeaderReference { Type = HeaderFooterValues.Default, Id = id }, sectPr.GetFirstChild<PageSize>());
         }
         if (section.DefaultFooter is not null)
         {
             string id = AddFooterPart(mainPart, section.DefaultFooter, section, ctx);
-            sectPr.Append(new FooterReference { Type = HeaderFooterValues.Default, Id = id });
+            sectPr.InsertBefore(new FooterReference { Type = HeaderFooterValues.Default, Id = id }, sectPr.GetFirstChild<PageSize>());
         }
 
         // First-page headers and footers are emitted only when DifferentFirstPage is set.
@@ -198,12 +198,12 @@ public static class DocxWriter
             if (section.FirstPageHeader is not null)
             {
                 string id = AddHeaderPart(mainPart, section.FirstPageHeader, section, ctx);
-                sectPr.Append(new HeaderReference { Type = HeaderFooterValues.First, Id = id });
+                sectPr.InsertBefore(new HeaderReference { Type = HeaderFooterValues.First, Id = id }, sectPr.GetFirstChild<PageSize>());
             }
             if (section.FirstPageFooter is not null)
             {
                 string id = AddFooterPart(mainPart, section.FirstPageFooter, section, ctx);
-                sectPr.Append(new FooterReference { Type = HeaderFooterValues.First, Id = id });
+                sectPr.InsertBefore(new FooterReference { Type = HeaderFooterValues.First, Id = id }, sectPr.GetFirstChild<PageSize>());
             }
         }
 
@@ -365,10 +365,10 @@ public static class DocxWriter
         // well-formed field, and its cached text is shown.
         string instr = f.Kind switch
         {
-            FieldKind.PageNumber => " PAGE   \\* MERGEFORMAT ",
-            FieldKind.TotalPages => " NUMPAGES   \\* MERGEFORMAT ",
+            FieldKind.Page => " PAGE   \\* MERGEFORMAT ",
+            FieldKind.NumPages => " NUMPAGES   \\* MERGEFORMAT ",
             FieldKind.Date => " DATE \\@ \"dd/MM/yyyy\" \\* MERGEFORMAT ",
-            FieldKind.SeqCounter => $" SEQ {f.Name} \\* ARABIC ",
+            FieldKind.Seq => $" SEQ {f.Name} \\* ARABIC ",
             FieldKind.PageRef => $" PAGEREF {f.Name} \\h ",
             FieldKind.StyleRef => $" STYLEREF {f.Name} ",
             _ => " "
@@ -552,7 +552,7 @@ public static class DocxWriter
                 if (span > 1)
                     cellProps.GridSpan = new GridSpan { Val = span };
 
-                if (cell.VMerge == Core.Model.VerticalMerge.Start)
+                if (cell.VMerge == Core.Model.VerticalMerge.Restart)
                     cellProps.VerticalMerge = new DocumentFormat.OpenXml.Wordprocessing.VerticalMerge { Val = MergedCellValues.Restart };
                 else if (cell.VMerge == Core.Model.VerticalMerge.Continue)
                     cellProps.VerticalMerge = new DocumentFormat.OpenXml.Wordprocessing.VerticalMerge { Val = MergedCellValues.Continue };
@@ -622,7 +622,7 @@ public static class DocxWriter
                     widths[i] = c.FixedWidth!.Value;
                     fixedTotal += widths[i];
                     break;
-                case ColumnWidthMode2.Header:
+                case ColumnWidthMode2.Auto:
                     // This estimates a width from the header text length and clamps it to the
                     // range 900–3600. A 10-character header gives 10*130+200 = 1500. A 2-character
                     // header gives 460, which is raised to 900. A 30-character header gives 4100,
@@ -645,7 +645,7 @@ public static class DocxWriter
         {
             for (int i = 0; i < columns.Count; i++)
             {
-                if (columns[i].Mode == ColumnWidthMode2.Stars)
+                if (columns[i].Mode == ColumnWidthMode2.Star)
                     widths[i] = (int)Math.Round(remaining * (columns[i].StarWeight / starTotal));
             }
         }
@@ -658,7 +658,7 @@ public static class DocxWriter
         int diff = tableWidthDxa - sum;
         if (diff != 0)
         {
-            int lastStarIndex = columns.FindLastIndex(c => c.Mode == ColumnWidthMode2.Stars);
+            int lastStarIndex = columns.FindLastIndex(c => c.Mode == ColumnWidthMode2.Star);
             int target = lastStarIndex >= 0 ? lastStarIndex : columns.Count - 1;
             widths[target] += diff;
         }

@@ -20,7 +20,7 @@ public static class ReportDocxExtensions
             Directory.CreateDirectory(dir);
         }
 
-        Document document = report.Build();
+        DocumentNode document = report.Build();
         DocxWriter.Write(document, report.Styles, outputPath);
     }
 

@@ -123,15 +123,32 @@ internal static class StylesXmlBuilder
             // An empty pPr is never emitted; each block that adds a child sets this flag.
             bool hasPpr = false;
 
-            if (s.OutlineLevel is int lvl)
+            // Only an explicit true writes the element; false and null both leave it out, so a
+            // false cannot switch off a value inherited from BasedOn.
+            if (s.KeepNext == true)
             {
-                pPr.Add(new XElement(W + "outlineLvl", new XAttribute(W + "val", lvl.ToString(CultureInfo.InvariantCulture))));
+                pPr.Add(new XElement(W + "keepNext"));
+                hasPpr = true;
+            }
+            if (s.KeepLines == true)
+            {
+                pPr.Add(new XElement(W + "keepLines"));
+                hasPpr = true;
+            }
+            if (s.PageBreakBefore == true)
+            {
+                pPr.Add(new XElement(W + "pageBreakBefore"));
                 hasPpr = true;
             }
 
-            if (s.Alignment is Align align)
+            if (s.BottomBorder is (Pt bw, RgbColor bc))
             {
-                pPr.Add(new XElement(W + "jc", new XAttribute(W + "val", JcValue(align))));
+                pPr.Add(new XElement(W + "pBdr",
+                    new XElement(W + "bottom",
+                        new XAttribute(W + "val", "single"),
+                        new XAttribute(W + "sz", bw.ToBorderWidth().Value.ToString(CultureInfo.InvariantCulture)),
+                        new XAttribute(W + "space", "1"),
+                        new XAttribute(W + "color", bc.Hex))));
                 hasPpr = true;
             }
 
@@ -162,32 +179,15 @@ internal static class StylesXmlBuilder
                 hasPpr = true;
             }
 
-            // Only an explicit true writes the element; false and null both leave it out, so a
-            // false cannot switch off a value inherited from BasedOn.
-            if (s.KeepNext == true)
+            if (s.Alignment is Align align)
             {
-                pPr.Add(new XElement(W + "keepNext"));
-                hasPpr = true;
-            }
-            if (s.KeepLines == true)
-            {
-                pPr.Add(new XElement(W + "keepLines"));
-                hasPpr = true;
-            }
-            if (s.PageBreakBefore == true)
-            {
-                pPr.Add(new XElement(W + "pageBreakBefore"));
+                pPr.Add(new XElement(W + "jc", new XAttribute(W + "val", JcValue(align))));
                 hasPpr = true;
             }
 
-            if (s.BottomBorder is (Pt bw, RgbColor bc))
+            if (s.OutlineLevel is int lvl)
             {
-                pPr.Add(new XElement(W + "pBdr",
-                    new XElement(W + "bottom",
-                        new XAttribute(W + "val", "single"),
-                        new XAttribute(W + "sz", bw.ToBorderWidth().Value.ToString(CultureInfo.InvariantCulture)),
-                        new XAttribute(W + "space", "1"),
-                        new XAttribute(W + "color", bc.Hex))));
+                pPr.Add(new XElement(W + "outlineLvl", new XAttribute(W + "val", lvl.ToString(CultureInfo.InvariantCulture))));
                 hasPpr = true;
             }
 
@@ -228,16 +228,6 @@ internal static class StylesXmlBuilder
             has = true;
         }
 
-        if (size is Pt f)
-        {
-            // The font size is written in half-points, the same value for sz and szCs: 12 pt
-            // becomes 24.
-            int halfPt = f.ToHalfPt().Value;
-            rPr.Add(new XElement(W + "sz", new XAttribute(W + "val", halfPt.ToString(CultureInfo.InvariantCulture))));
-            rPr.Add(new XElement(W + "szCs", new XAttribute(W + "val", halfPt.ToString(CultureInfo.InvariantCulture))));
-            has = true;
-        }
-
         // The complex-script variants are set alongside so right-to-left and complex-script text
         // gets the same styling.
         if (bold == true)
@@ -252,17 +242,27 @@ internal static class StylesXmlBuilder
             rPr.Add(new XElement(W + "iCs"));
             has = true;
         }
-        if (underline == true)
-        {
-            rPr.Add(new XElement(W + "u", new XAttribute(W + "val", "single")));
-            has = true;
-        }
         if (color is RgbColor c)
         {
             rPr.Add(new XElement(W + "color", new XAttribute(W + "val", c.Hex)));
             has = true;
         }
 
+        if (size is Pt f)
+        {
+            // The font size is written in half-points, the same value for sz and szCs: 12 pt
+            // becomes 24.
+            int halfPt = f.ToHalfPt().Value;
+            rPr.Add(new XElement(W + "sz", new XAttribute(W + "val", halfPt.ToString(CultureInfo.InvariantCulture))));
+            rPr.Add(new XElement(W + "szCs", new XAttribute(W + "val", halfPt.ToString(CultureInfo.InvariantCulture))));
+            has = true;
+        }
+
+        if (underline == true)
+        {
+            rPr.Add(new XElement(W + "u", new XAttribute(W + "val", "single")));
+            has = true;
+        }
         return has ? rPr : null;
     }
 
@@ -357,7 +357,7 @@ internal static class StylesXmlBuilder
         Align.Left => "left",
         Align.Center => "center",
         Align.Right => "right",
-        Align.Both => "both",
+        Align.Justify => "both",
         _ => "left"
     };
 }

@@ -1,5 +1,4 @@
 using BrireLix.Core.Model;
-using BrireLix.Core.Numbering;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 

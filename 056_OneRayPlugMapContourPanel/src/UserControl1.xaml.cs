@@ -79,6 +79,18 @@ namespace OneRayPlugMapContourPanel
             return 1;
         }
 
+        /// <summary>
+        /// Sceglie il DSM (raster delle quote) da cui "Create contours" ricava le curve di livello.
+        /// </summary>
+        private void m_cLoadDSM_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+            dlg.Title = "Load DSM";
+            dlg.Filter = "DSM (*.tif;*.tiff;*.asc;*.dem;*.img)|*.tif;*.tiff;*.asc;*.dem;*.img|Tutti i file (*.*)|*.*";
+            if (dlg.ShowDialog() == true)
+                m_csCurFile = dlg.FileName;
+        }
+
         private void m_cCreateContour_Click(object sender, RoutedEventArgs e)
         {
             try

@@ -1,4 +1,4 @@
-using IxriVo.Core.MeshSlicer;
+using static IxriVo.Core.MeshSlicer;
 using IxriVo.Section;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;

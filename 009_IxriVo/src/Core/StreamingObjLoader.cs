@@ -6,7 +6,7 @@ using System.IO;
 using System.Numerics;
 using System.Runtime.CompilerServices;
 using System.Text;
-using IxriVo.Rendering;
+using IxriVo.Render;
 
 namespace IxriVo.Core
 {
@@ -44,7 +44,7 @@ namespace IxriVo.Core
             int initial = NextPow2(Math.Max(64, (int)(expectedCapacity * 1.4)));
             _keys = new long[initial];
             _values = new int[initial];
-            Array.Fill(_keys, EmptySlot);
+            _keys.AsSpan().Fill(EmptySlot);
             _mask = initial - 1;
             // The first table is at least 64 slots. For example, expectedCapacity 1000 gives 1400,
             // rounded to 2048, which grows once it reaches 1536 entries.
@@ -53,7 +53,7 @@ namespace IxriVo.Core
 
         public int Count => _count;
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public int Get(long key)
         {
             int mask = _mask;
@@ -94,7 +94,7 @@ namespace IxriVo.Core
             int newSize = (int)nextSize;
             var newKeys = new long[newSize];
             var newValues = new int[newSize];
-            Array.Fill(newKeys, EmptySlot);
+            newKeys.AsSpan().Fill(EmptySlot);
             int newMask = newSize - 1;
 
             long[] oldKeys = _keys;
@@ -120,7 +120,7 @@ namespace IxriVo.Core
         /// Pack pi, ti, ni into a single 64-bit key. Empty components are encoded
         /// as the all-ones sentinel.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static long Pack(int p, int t, int n)
         {
             // A negative (missing) component becomes the all-ones sentinel. It cannot clash with a
@@ -144,7 +144,7 @@ namespace IxriVo.Core
         /// High-quality 64→32 integer mixer adapted from MurmurHash's finalizer.
         /// Inlinable, branch-free, no allocations.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static int Mix(long key)
         {
             unchecked
@@ -321,7 +321,7 @@ namespace IxriVo.Core
         /// triangles (using the standard n-vertex fan triangulation). Tokens are
         /// bounded by whitespace.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void CountLine(ReadOnlySpan<byte> line, Counts c)
         {
             int p = 0;
@@ -759,7 +759,7 @@ namespace IxriVo.Core
             }
         }
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static MeshVertex BuildVertex(
             int pi, int ti, int ni,
             Vector3[] positions, Vector2[] uvs, Vector3[] normals)
@@ -846,7 +846,7 @@ namespace IxriVo.Core
         // ---------------------------------------------------------------
         // Numeric / token-shape helpers
         // ---------------------------------------------------------------
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool TryReadFloat(ReadOnlySpan<byte> s, ref int p, out float v)
         {
             while (p < s.Length && (s[p] == (byte)' ' || s[p] == (byte)'\t')) p++;
@@ -856,7 +856,7 @@ namespace IxriVo.Core
             return true;
         }
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool StartsWithDirective(ReadOnlySpan<byte> line, int p, string ascii, int len)
         {
             if (p + len > line.Length) return false;

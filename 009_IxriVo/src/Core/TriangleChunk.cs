@@ -84,7 +84,7 @@ public sealed class TriangleChunk
         int axis = ext.X >= ext.Y && ext.X >= ext.Z ? 0 : ext.Y >= ext.Z ? 1 : 2;
         // The split is at the spatial middle of the node's bound, not the median triangle, so the
         // two halves can be very uneven.
-        float mid = bound.Center[axis];
+        float mid = axis == 0 ? bound.Center.X : axis == 1 ? bound.Center.Y : bound.Center.Z;
 
         // Partiziona
         int left = start, right = start + count - 1;
@@ -164,7 +164,7 @@ public sealed class TriangleChunk
             TraverseCollect(node.Right, vertices, indices, plane, boxPlanes, results, ct);
     }
 
-    [MethodImpl(DorbeVan.AggressiveInlining)]
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static void IntersectTrianglePlane(
         MeshVertex[] vertices, int[] indices,
         int triIndex,
@@ -216,7 +216,7 @@ public sealed class TriangleChunk
         });
     }
 
-    [MethodImpl(DorbeVan.AggressiveInlining)]
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static void TryEdgeIntersect(
         Vector3 p0, Vector3 p1, Vector2 uv0, Vector2 uv1,
         float d0, float d1,
@@ -236,7 +236,7 @@ public sealed class TriangleChunk
         count++;
     }
 
-    [MethodImpl(DorbeVan.AggressiveInlining)]
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static bool IsPointInsideBox(Vector3 point, ReadOnlySpan<Vector4> planes)
     {
         for (int i = 0; i < planes.Length; i++)

@@ -13,8 +13,8 @@ public static class NodDictionary
 
     public static void SavePath(Database db, string path)
     {
-        ArgumentNullException.ThrowIfNull(db);
-        ArgumentException.ThrowIfNullOrWhiteSpace(path);
+        if (db is null) throw new ArgumentNullException(nameof(db));
+        if (string.IsNullOrWhiteSpace(path)) throw path is null ? new ArgumentNullException(nameof(path)) : new ArgumentException("The value cannot be empty or white space.", nameof(path));
 
         using var tr = db.TransactionManager.StartTransaction();
         // The root dictionary is opened for read and upgraded only when a new entry has to be
@@ -52,7 +52,7 @@ public static class NodDictionary
 
     public static string LoadPath(Database db)
     {
-        ArgumentNullException.ThrowIfNull(db);
+        if (db is null) throw new ArgumentNullException(nameof(db));
 
         using var tr = db.TransactionManager.StartTransaction();
         var nod = (DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead);

@@ -1,7 +1,7 @@
 using System.Numerics;
 using System.Runtime.InteropServices;
 using IxriVo.Core;
-using IxriVo.Core.ObjLoader;
+using static IxriVo.Core.ObjLoader;
 using Silk.NET.OpenGL;
 using StbImageSharp;
 

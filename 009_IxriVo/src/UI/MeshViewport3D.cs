@@ -1288,7 +1288,7 @@ namespace IxriVo.UI
             // Store resulting ortho width in mesh units — used for accurate AutoCAD rectangle
             _lastOrthoWidth = orthoWidth;
 
-            var allPixels = _renderer.RenderToPixels(_camera, w, h, isExport: true);
+            var allPixels = _renderer.RenderToPixels(_camera, w, h, transparentBackground: true);
 
             // Restore camera
             _camera.IsOrtho = savedOrtho;

@@ -1,0 +1,294 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.BoundaryRepresentation
+{
+    public partial class BoundaryLoop
+    {
+        public BoundaryLoop() { }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeCollection Edges { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.LoopType LoopType { get; set; }
+    }
+
+    public partial class Brep : System.IDisposable
+    {
+        public Brep() { }
+        public Brep(Autodesk.AutoCAD.DatabaseServices.Entity entity) { }
+        public virtual void Dispose() { }
+        public virtual Autodesk.AutoCAD.Geometry.BoundBlock3d BoundBlock { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexCollection Complexes { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeCollection Edges { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceCollection Faces { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEntity GetPointContainment(Autodesk.AutoCAD.Geometry.Point3d point3d, out Autodesk.AutoCAD.Geometry.PointContainment pointContainment) { pointContainment = default; return default; }
+        public virtual bool IsNull { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepShellCollection Shells { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d Solid { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexCollection Vertices { get; set; }
+    }
+
+    public partial class BrepComplexCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Complex>
+    {
+        public BrepComplexCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Complex> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Complex>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Complex> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Complex>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class BrepComplexEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Complex>
+    {
+        public BrepComplexEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Complex> items; private int index = -1;
+        internal BrepComplexEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Complex> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Complex Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class BrepEdgeCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Edge>
+    {
+        public BrepEdgeCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Edge> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Edge>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Edge> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Edge>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class BrepEdgeEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Edge>
+    {
+        public BrepEdgeEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Edge> items; private int index = -1;
+        internal BrepEdgeEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Edge> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Edge Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class BrepEntity : System.IDisposable
+    {
+        public BrepEntity() { }
+        public virtual void Dispose() { }
+    }
+
+    public partial class BrepFaceCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Face>
+    {
+        public BrepFaceCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Face> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Face>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Face> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Face>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class BrepFaceEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Face>
+    {
+        public BrepFaceEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Face> items; private int index = -1;
+        internal BrepFaceEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Face> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Face Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class BrepShellCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Shell>
+    {
+        public BrepShellCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Shell> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Shell>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.BrepShellEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepShellEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Shell> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Shell>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class BrepShellEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Shell>
+    {
+        public BrepShellEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Shell> items; private int index = -1;
+        internal BrepShellEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Shell> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Shell Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class BrepVertexCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>
+    {
+        public BrepVertexCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class BrepVertexEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>
+    {
+        public BrepVertexEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> items; private int index = -1;
+        internal BrepVertexEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Vertex Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class Complex
+    {
+        public Complex() { }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepShellCollection Shells { get; set; }
+    }
+
+    public partial class Edge
+    {
+        public Edge() { }
+        public virtual Autodesk.AutoCAD.Geometry.Curve3d Curve { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.NurbCurve3d GetCurveAsNurb() { return default; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.FullSubentityPath SubentityPath { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.Vertex Vertex1 { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.Vertex Vertex2 { get; set; }
+    }
+
+    public partial class Element2d : System.IDisposable
+    {
+        public Element2d() { }
+        public virtual void Dispose() { }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d GetNormal() { return default; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeCollection Nodes { get; set; }
+    }
+
+    public partial class Element2dNodeCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>
+    {
+        public Element2dNodeCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class Element2dNodeEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>
+    {
+        public Element2dNodeEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> items; private int index = -1;
+        internal Element2dNodeEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Node2d Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class Face : System.IDisposable
+    {
+        public Face() { }
+        public virtual void Dispose() { }
+        public virtual double Area { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.BoundBlock3d BoundBlock { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Brep Brep { get; set; }
+        public virtual double GetArea() { return default; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.Surface GetSurface() { return default; }
+        public virtual Autodesk.AutoCAD.Geometry.Point3d GetVertexAt() { return default; }
+        public virtual bool IsEdgeVisibleAt { get; set; }
+        public virtual bool IsOrientToSurface { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.FaceLoopCollection Loops { get; set; }
+        public virtual void MakeEdgeInvisibleAt() { }
+        public virtual void MakeEdgeVisibleAt() { }
+        public virtual void SetVertexAt() { }
+        public virtual Autodesk.AutoCAD.DatabaseServices.FullSubentityPath SubentityPath { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Surface Surface { get; set; }
+    }
+
+    public partial class FaceLoopCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>
+    {
+        public FaceLoopCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.FaceLoopEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.FaceLoopEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class FaceLoopEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>
+    {
+        public FaceLoopEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> items; private int index = -1;
+        internal FaceLoopEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class Mesh2d : System.IDisposable
+    {
+        public Mesh2d() { }
+        public Mesh2d(Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dFilter mesh2dFilter) { }
+        public virtual void Dispose() { }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dCollection Element2ds { get; set; }
+    }
+
+    public partial class Mesh2dControl : System.IDisposable
+    {
+        public Mesh2dControl() { }
+        public virtual void Dispose() { }
+        public virtual double AngleTolerance { get; set; }
+        public virtual double DistanceTolerance() { return default; }
+        public virtual int ElementShape() { return default; }
+        public virtual double MaxAngleBetweenNormals { get; set; }
+        public virtual double MaxAspectRatio { get; set; }
+        public virtual double MaxNodeSpacing { get; set; }
+        public virtual int MaxSubdivisions { get; set; }
+    }
+
+    public partial class Mesh2dElement2dCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>
+    {
+        public Mesh2dElement2dCollection() { }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>();
+        public Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dEnumerator(items);
+        System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>.GetEnumerator() => GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class Mesh2dElement2dEnumerator : System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>
+    {
+        public Mesh2dElement2dEnumerator() { }
+        private readonly System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> items; private int index = -1;
+        internal Mesh2dElement2dEnumerator(System.Collections.Generic.IList<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> items) { this.items = items; }
+        public Autodesk.AutoCAD.BoundaryRepresentation.Element2d Current => items[index];
+        object System.Collections.IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() { index = -1; }
+        public void Dispose() { }
+    }
+
+    public partial class Mesh2dFilter : System.IDisposable
+    {
+        public Mesh2dFilter() { }
+        public virtual void Dispose() { }
+        public virtual void Add() { }
+        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Brep brep, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) { }
+        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Face face, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) { }
+    }
+
+    public partial class Node2d : System.IDisposable
+    {
+        public Node2d() { }
+        public virtual Autodesk.AutoCAD.Geometry.Point3d Point { get; set; }
+        public void Dispose() { }
+    }
+
+    public partial class Shell
+    {
+        public Shell() { }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceCollection Faces { get; set; }
+    }
+
+    public partial class Vertex
+    {
+        public Vertex() { }
+        public virtual Autodesk.AutoCAD.Geometry.Point3d Point { get; set; }
+    }
+}

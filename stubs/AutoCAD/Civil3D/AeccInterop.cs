@@ -1,0 +1,226 @@
+// Stand-in for the Civil 3D / AEC COM interop: written from the callers in this repository, not the product.
+
+namespace Autodesk.AECC.Interop.Land
+{
+    public partial interface AeccAlignment
+    {
+    }
+
+    public enum AeccBoundaryType
+    {
+        aeccBoundaryDataClip,
+        aeccBoundaryHide,
+    }
+
+    public partial interface AeccFeatureLine
+    {
+        string CodeName { get; set; }
+        Autodesk.AECC.Interop.Land.AeccFeatureLinePoints FeatureLinePoints { get; set; }
+    }
+
+    public partial interface AeccFeatureLinePoint
+    {
+        object XYZ { get; set; }
+    }
+
+    public partial interface AeccFeatureLinePoints
+    {
+        int Count { get; set; }
+        Autodesk.AECC.Interop.Land.AeccFeatureLinePoint Item(int index);
+    }
+
+    public partial interface AeccFeatureLines
+    {
+        int Count { get; set; }
+        Autodesk.AECC.Interop.Land.AeccFeatureLine Item(int index);
+    }
+
+    public partial interface AeccFeatureLinesCol : System.Collections.Generic.IEnumerable<Autodesk.AECC.Interop.Land.AeccFeatureLines>
+    {
+    }
+
+    public partial interface AeccProfile
+    {
+        double ElevationAt(double value);
+    }
+
+    public partial interface AeccSurface
+    {
+        object Boundaries { get; set; }
+        object Copy();
+        void Delete();
+        double FindElevationAtXY(double value, double value1);
+        string Layer { get; set; }
+        string Name { get; set; }
+        long ObjectID { get; set; }
+    }
+
+    public partial interface AeccTinCreationData
+    {
+        string BaseLayer { get; set; }
+        string Description { get; set; }
+        string Layer { get; set; }
+        string Name { get; set; }
+        string Style { get; set; }
+    }
+
+    public partial class AeccTinCreationDataClass : Autodesk.AECC.Interop.Land.AeccTinCreationData
+    {
+        public AeccTinCreationDataClass() { }
+        public string BaseLayer { get; set; }
+        public string Description { get; set; }
+        public string Layer { get; set; }
+        public string Name { get; set; }
+        public string Style { get; set; }
+    }
+
+    public partial interface AeccTinSurface
+    {
+        object Boundaries { get; set; }
+        object DefinitionProperties { get; set; }
+        void Delete();
+        string Layer { get; set; }
+        string Name { get; set; }
+        long ObjectID { get; set; }
+        object OutputTriangles { get; set; }
+        void PasteSurface(Autodesk.AECC.Interop.Land.AeccTinSurface aeccTinSurface);
+        object PointFiles { get; set; }
+        object Points { get; set; }
+    }
+}
+
+namespace Autodesk.AECC.Interop.Roadway
+{
+    public partial interface AeccAppliedAssemblies : System.Collections.Generic.IEnumerable<Autodesk.AECC.Interop.Roadway.AeccAppliedAssembly>
+    {
+    }
+
+    public partial interface AeccAppliedAssembly
+    {
+        object GetLinks();
+    }
+
+    public partial interface AeccAssembly
+    {
+    }
+
+    public partial interface AeccBaseline
+    {
+        object BaselineRegions { get; set; }
+    }
+
+    public partial interface AeccBaselineFeatureLines
+    {
+        Autodesk.AECC.Interop.Land.AeccFeatureLinesCol FeatureLinesCol { get; set; }
+    }
+
+    public partial interface AeccBaselineRegion
+    {
+        Autodesk.AECC.Interop.Roadway.AeccAppliedAssemblies AppliedAssemblies { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccAssembly AssemblyDbEntity { get; set; }
+        double[] GetSortedStations();
+    }
+
+    public partial interface AeccBaselineRegions : System.Collections.Generic.IEnumerable<Autodesk.AECC.Interop.Roadway.AeccBaselineRegion>
+    {
+    }
+
+    public partial interface AeccCalculatedLink
+    {
+        object CalculatedPoints { get; set; }
+        object SubassemblyBelongedTo { get; set; }
+    }
+
+    public partial interface AeccCalculatedPoint
+    {
+        object GetStationOffsetElevationToBaseline();
+    }
+
+    public partial interface AeccCorridor
+    {
+        System.Collections.IEnumerable Baselines { get; set; }
+        string Name { get; set; }
+    }
+
+    public partial interface AeccRoadwayState
+    {
+        void SoeToXyz(Autodesk.AECC.Interop.Land.AeccAlignment aeccAlignment, double value, double value2, double value3, ref double value4, ref double value5, ref double value6);
+    }
+
+    public partial interface AeccSubassembly
+    {
+        object Assembly { get; set; }
+        string DotNetClassName { get; set; }
+        string Name { get; set; }
+    }
+
+    public partial interface IAeccBaseline
+    {
+        Autodesk.AECC.Interop.Land.AeccAlignment Alignment { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineFeatureLines MainBaselineFeatureLines { get; set; }
+        Autodesk.AECC.Interop.Land.AeccProfile Profile { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccAppliedAssembly get_AppliedAssembly(double value);
+    }
+}
+
+namespace Autodesk.AECC.Interop.UiLand
+{
+    public partial interface IAeccApplication
+    {
+        object ActiveDocument { get; set; }
+    }
+
+    public partial interface IAeccDocument
+    {
+        object Surfaces { get; set; }
+    }
+}
+
+namespace Autodesk.AECC.Interop.UiRoadway
+{
+    public partial interface IAeccRoadwayApplication
+    {
+        object ActiveDocument { get; set; }
+    }
+
+    public partial interface IAeccRoadwayDocument
+    {
+        object Corridors { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccRoadwayState RoadwayState { get; set; }
+    }
+}
+
+namespace Autodesk.AECC.Interop
+{
+    internal static class __NsMarker { }
+}
+
+namespace Autodesk.AECC
+{
+    internal static class __NsMarker { }
+}
+
+namespace Autodesk.Aec.DatabaseServices
+{
+    public partial class MassElement : Autodesk.AutoCAD.DatabaseServices.Entity
+    {
+        public MassElement() { }
+        public virtual void Explode(Autodesk.AutoCAD.DatabaseServices.DBObjectCollection dBObjectCollection) { }
+    }
+}
+
+namespace Autodesk.Aec.PropertyData.DatabaseServices
+{
+    internal static class __NsMarker { }
+}
+
+namespace Autodesk.Aec.PropertyData
+{
+    internal static class __NsMarker { }
+}
+
+namespace Autodesk.Aec
+{
+    internal static class __NsMarker { }
+}

@@ -1,0 +1,72 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    /// <summary>A block: model space, paper space or a named block holding entities.</summary>
+    public partial class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>, IObjectContainer
+    {
+        private readonly List<ObjectId> entities = new List<ObjectId>();
+        private bool includingErased;
+
+        public BlockTableRecord() { }
+
+        public static string ModelSpace => "*Model_Space";
+        public static string PaperSpace => "*Paper_Space";
+
+        internal IReadOnlyList<ObjectId> EntityIds => entities;
+
+        /// <summary>Adds the entity to the block and to the drawing; returns its new id.</summary>
+        public ObjectId AppendEntity(Entity entity)
+        {
+            if (Database == null) throw new Runtime.Exception(Runtime.ErrorStatus.NullObjectId, "The block is not in a drawing.");
+            if (!entity.ObjectId.IsNull) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "The entity is already in a drawing.");
+            ObjectId id = Database.AddObject(entity, ObjectId);
+            entities.Add(id);
+            entity.OnAppended();
+            return id;
+        }
+
+        void IObjectContainer.RemoveMember(ObjectId id) => entities.Remove(id);
+
+        public BlockTableRecord IncludingErased
+        {
+            get { var b = (BlockTableRecord)MemberwiseClone(); b.includingErased = true; return b; }
+        }
+
+        public IEnumerator<ObjectId> GetEnumerator() =>
+            entities.Where(id => includingErased || !id.IsErased).ToList().GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
+        public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
+        public bool IsFromExternalReference => !string.IsNullOrEmpty(PathName);
+        public bool IsFromOverlayReference => false;
+        public bool IsDynamicBlock => false;
+        public bool IsUnloaded => false;
+        public bool HasAttributeDefinitions => entities.Any(id => Database?.Lookup(id) is AttributeDefinition);
+        public XrefStatus XrefStatus => default;
+
+        /// <summary>Ids of the block references that insert this block.</summary>
+        public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity) =>
+            new ObjectIdCollection(Database.AllObjects.OfType<BlockReference>().Where(r => !r.IsErased && r.BlockTableRecord == ObjectId).Select(r => r.ObjectId).ToArray());
+
+        public ObjectIdCollection GetAnonymousBlockIds() => new ObjectIdCollection();
+        public void UpdateAnonymousBlocks() { }
+
+        public AnnotativeStates Annotative { get; set; }
+        public int BlockScaling { get; set; }
+        public string Comments { get; set; } = "";
+        public ObjectId DrawOrderTableId { get; set; }
+        public bool Explodable { get; set; } = true;
+        public ObjectId LayoutId { get; set; }
+        public Point3d Origin { get; set; }
+        public string PathName { get; set; } = "";
+        public System.Drawing.Bitmap PreviewIcon { get; set; }
+        public UnitsValue Units { get; set; }
+        public void AssumeOwnershipOf(ObjectIdCollection ids) { foreach (ObjectId id in ids) if (!entities.Contains(id)) entities.Add(id); }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public partial class DBObjectCollection : Runtime.StandInCollection<DBObject>
+    {
+        public DBObjectCollection() { }
+    }
+}

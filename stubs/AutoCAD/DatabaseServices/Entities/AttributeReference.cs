@@ -1,0 +1,16 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public partial class AttributeReference : Autodesk.AutoCAD.DatabaseServices.DBText
+    {
+        public AttributeReference() { }
+        public virtual bool Invisible { get; set; }
+        public virtual bool IsConstant { get; set; }
+        public virtual bool IsMTextAttribute { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.MText MTextAttribute { get; set; }
+        public virtual void SetAttributeFromBlock(Autodesk.AutoCAD.DatabaseServices.AttributeDefinition attributeDefinition, Autodesk.AutoCAD.Geometry.Matrix3d matrix3d) { }
+        public virtual string Tag { get; set; }
+        public virtual void UpdateMTextAttribute() { }
+    }
+}

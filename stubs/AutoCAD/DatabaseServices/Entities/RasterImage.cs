@@ -1,0 +1,39 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public partial class RasterImage : Autodesk.AutoCAD.DatabaseServices.Entity
+    {
+        public RasterImage() { }
+        public virtual void AssociateRasterDef(Autodesk.AutoCAD.DatabaseServices.RasterImageDef rasterImageDef) { }
+        public virtual sbyte Brightness { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Point2dCollection ClipBoundary { get; set; }
+        public virtual sbyte Contrast { get; set; }
+        public static Autodesk.AutoCAD.DatabaseServices.ObjectId CreateImageDictionary() { return default; }
+        public virtual object DisplayOptions { get; set; }
+        public static void EnableReactors(bool flag) { }
+        public virtual sbyte Fade { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Point2dCollection GetClipBoundary() { return default; }
+        public static Autodesk.AutoCAD.DatabaseServices.ObjectId GetImageDictionary() { return default; }
+        public virtual Autodesk.AutoCAD.Geometry.Matrix3d GetPixelToModelTransform() { return default; }
+        public virtual Autodesk.AutoCAD.Geometry.Point3dCollection GetVertices() { return default; }
+        public virtual double Height { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ImageDefId { get; set; }
+        public virtual double ImageHeight { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector2d ImageSize { get; set; }
+        public virtual bool ImageTransparency { get; set; }
+        public virtual double ImageWidth { get; set; }
+        public virtual bool IsClipped { get; set; }
+        public virtual string Name { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.CoordinateSystem3d Orientation { get; set; }
+        public virtual string Path { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Matrix3d PixelToModelTransform { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Point3d Position { get; set; }
+        public virtual double Rotation { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector2d Scale { get; set; }
+        public virtual void SetClipBoundary() { }
+        public virtual void SetImageDefinition() { }
+        public virtual bool ShowImage { get; set; }
+        public virtual double Width { get; set; }
+    }
+}

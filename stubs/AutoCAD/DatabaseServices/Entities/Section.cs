@@ -1,0 +1,17 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public partial class Section : Autodesk.AutoCAD.DatabaseServices.Entity
+    {
+        public Section() { }
+        public Section(Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection, Autodesk.AutoCAD.Geometry.Vector3d vector3d) { }
+        public virtual void GenerateSectionGeometry(Autodesk.AutoCAD.DatabaseServices.Entity entity, out object value, out object value2, out object value3, out object value4, out object value5) { value = default; value2 = default; value3 = default; value4 = default; value5 = default; }
+        public virtual string Name { get; set; }
+        public virtual void SetHeight(object value, double value1) { }
+        public virtual object Settings { get; set; }
+        public virtual object State { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d VerticalDirection { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewingDirection { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.GraphicsInterface
+{
+    public partial class Drawable : Autodesk.AutoCAD.Runtime.RXObject
+    {
+        public Drawable() { }
+    }
+
+    public partial class DrawableOverrule : Autodesk.AutoCAD.Runtime.Overrule
+    {
+        public DrawableOverrule() { }
+        public virtual int SetAttributes(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.DrawableTraits drawableTraits) { return default; }
+        public virtual void ViewportDraw(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.ViewportDraw viewportDraw) { }
+        public virtual bool WorldDraw(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.WorldDraw worldDraw) { return default; }
+    }
+
+    public partial class TextStyle
+    {
+        public TextStyle() { }
+        public virtual object Font { get; set; }
+        public virtual int TextSize { get; set; }
+    }
+
+    public partial class TransientManager
+    {
+        public TransientManager() { }
+        public static Autodesk.AutoCAD.GraphicsInterface.TransientManager CurrentTransientManager { get; set; }
+        public virtual bool AddTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
+        public virtual bool EraseTransients(Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
+        public virtual bool EraseTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
+        public virtual void UpdateTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { }
+    }
+
+    public partial class ViewportDraw
+    {
+        public ViewportDraw() { }
+        public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; }
+        public virtual object SubEntityTraits { get; set; }
+    }
+
+    public partial class VisualStyle
+    {
+        public VisualStyle() { }
+        public VisualStyle(Autodesk.AutoCAD.GraphicsInterface.VisualStyleType visualStyleType) { }
+    }
+
+    public partial class WorldDraw
+    {
+        public WorldDraw() { }
+        public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; }
+        public virtual object SubEntityTraits { get; set; }
+    }
+
+    public partial class WorldGeometry
+    {
+        public WorldGeometry() { }
+        public virtual void Draw(Autodesk.AutoCAD.DatabaseServices.Entity entity) { }
+        public virtual void Polyline(Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection, Autodesk.AutoCAD.Geometry.Vector3d vector3d, System.IntPtr intPtr) { }
+        public virtual void PopModelTransform() { }
+        public virtual void PushModelTransform(Autodesk.AutoCAD.Geometry.Matrix3d matrix3d) { }
+        public virtual void Text(Autodesk.AutoCAD.Geometry.Point3d point3d, Autodesk.AutoCAD.Geometry.Vector3d vector3d, Autodesk.AutoCAD.Geometry.Vector3d vector3d2, double value, double value4, double value5, string name) { }
+        public virtual void Text(Autodesk.AutoCAD.Geometry.Point3d point3d, Autodesk.AutoCAD.Geometry.Vector3d vector3d, Autodesk.AutoCAD.Geometry.Vector3d vector3d2, string name, bool flag, Autodesk.AutoCAD.GraphicsInterface.TextStyle textStyle) { }
+        public virtual void WorldLine(Autodesk.AutoCAD.Geometry.Point3d point3d, Autodesk.AutoCAD.Geometry.Point3d point3d1) { }
+    }
+}

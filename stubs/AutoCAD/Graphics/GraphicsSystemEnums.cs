@@ -1,0 +1,9 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.GraphicsSystem
+{
+    public enum RendererType
+    {
+        Default,
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+
+namespace Autodesk.AutoCAD.Windows
+{
+    public partial class TrayItemCollection
+    {
+        public TrayItemCollection() { }
+        public virtual object this[int key] { get => default; set { } }
+    }
+}
