@@ -127,7 +127,7 @@ namespace BralaTra
 
             try
             {
-                Document doc = Application.DocumentManager.MdiActiveDocument;
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database cCurDB = doc.Database;
                 Editor ed = doc.Editor;
 

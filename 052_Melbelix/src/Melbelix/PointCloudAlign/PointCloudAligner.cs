@@ -127,8 +127,8 @@ public static class PointCloudAligner
         AlignOptions? options = null, bool apply = false)
     {
         var opt = options ?? new AlignOptions();
-        var fx = new PointCloudExSource(doc, fixedId, voxelSize: opt.VoxelSize);
-        var mv = new PointCloudExSource(doc, movingId, voxelSize: opt.VoxelSize);
+        var fx = new PointCloudExSource(doc, fixedId, prefilterVoxel: opt.VoxelSize);
+        var mv = new PointCloudExSource(doc, movingId, prefilterVoxel: opt.VoxelSize);
         var res = Align(fx, mv, fixedRegion, movingRegion, opt);
         if (apply && res.IsAcceptable(opt))
             ApplyToEntity(doc, movingId, res.Transform, opt.EstimateScale);
@@ -767,7 +767,7 @@ public static class PointCloudAligner
         int it = 1;
         for (; it <= opt.MaxIterations; it++)
         {
-            int ideal = Math.Max(0, (int)Math.Ceiling(Math.Log2(dist / vox)));
+            int ideal = Math.Max(0, (int)Math.Ceiling(Math.Log(dist / vox, 2)));
             if (ideal != workingEvery)
             {
                 workingEvery = ideal;
