@@ -5,6 +5,7 @@ using Microsoft.Win32;
 using LicUtility;
 using LicUtility.PelvaRia;
 using LicUtility.LicService;
+using MPProduct = LicUtility.PelvaRia.MPProduct;
 
 namespace LicUtility
 {
@@ -962,7 +963,7 @@ namespace LicUtility
             csCRC = string.Empty;
             try
             {
-                CRCTool cCRC = new CRCTool(CRCCode.CRC_CCITT);
+                MasterActivationKeyCode.CRCTool cCRC = new MasterActivationKeyCode.CRCTool(MasterActivationKeyCode.CRCCode.CRC_CCITT);
                 byte[] baBuff = Encoding.ASCII.GetBytes(csValue);
                 ushort nCrc = cCRC.CalcCRCITT(baBuff);
                 csCRC = String.Format("{0:X4}", nCrc);

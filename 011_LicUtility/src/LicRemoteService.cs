@@ -6,6 +6,7 @@
 
 using LicUtility.LicService;
 using LicUtility.PelvaRia;
+using MPProduct = LicUtility.PelvaRia.MPProduct;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -180,7 +181,7 @@ namespace LicUtility
                 // any request is sent. Surrounding spaces never reach the service.
                 cRequest.csCodCliente = csCodCliente.Trim();
                 cRequest.csCodProd = csCodProd.Trim();
-                cRequest.eLicense = eLicense;
+                cRequest.eLicense = (LicService.LicenseType)eLicense;
 
                 GetNumLicenzeAttiveResponse cResponse = Task.Run(async () => await cService.GetNumLicenzeAttiveAsync(cRequest)).Result;
 
@@ -212,6 +213,7 @@ namespace LicUtility
 
                 ExistLicenseByCodCliente_CodLicenzaResponse cResponse = Task.Run(async () => await cService.ExistLicenseByCodCliente_CodLicenzaAsync(cRequest)).Result;
 
+                eStatus = cResponse.ExistLicenseByCodCliente_CodLicenzaResult;
                 if (eStatus != eStatus.SUCCESS)
                 {
                     return eStatus;

@@ -27,4 +27,29 @@ namespace LicUtility
         Full,
         Demo_No_Customer
     }
+
+    /// <summary>
+    /// Dati hardware della macchina usati nel codice di attivazione.
+    /// </summary>
+    public static class LicHdwSupp
+    {
+        /// <summary>
+        /// MAC address (12 cifre esadecimali) della prima scheda di rete attiva che non sia di loopback.
+        /// </summary>
+        public static bool GetMac(out string csMac)
+        {
+            csMac = string.Empty;
+            foreach (NetworkInterface cNic in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                if (cNic.NetworkInterfaceType == NetworkInterfaceType.Loopback || cNic.OperationalStatus != OperationalStatus.Up)
+                    continue;
+                string csAddress = cNic.GetPhysicalAddress().ToString();
+                if (csAddress.Length == 0)
+                    continue;
+                csMac = csAddress;
+                return true;
+            }
+            return false;
+        }
+    }
 }

@@ -214,10 +214,7 @@ namespace InterTAF
             DataGridViewLinkColumn cCol9 = new DataGridViewLinkColumn();
             cCol9.Width = 70;
             cCol9.HeaderText = "Monografia";
-            cCol9.UseColumnTextForLinkValue = true;
-            cCol9.Text = "Monografia";
             cCol9.DefaultCellStyle.ForeColor = Color.FromArgb(75,75,75);
-            cCol9.LinkColor = Color.FromArgb(102, 129, 231);
 
             m_dgTAF.Columns.Clear();
             m_dgTAF.Columns.Add(cCol1);
@@ -229,6 +226,10 @@ namespace InterTAF
             m_dgTAF.Columns.Add(cCol7);
             m_dgTAF.Columns.Add(cCol8);
             m_dgTAF.Columns.Add(cCol9);
+            // Set once the column is in the grid: Mono's link column needs its grid for these.
+            cCol9.UseColumnTextForLinkValue = true;
+            cCol9.Text = "Monografia";
+            cCol9.LinkColor = Color.FromArgb(102, 129, 231);
         }
 
         /// <summary>
@@ -493,7 +494,7 @@ namespace InterTAF
 
                         List<ItfComuni> cComuniList;
                         ItfDbManagement cDbAlt = new ItfDbManagement();
-                        bool bOK = cDbAlt.GetComuni(csProvince, out cComuniList);
+                        bool bOK = cDbAlt.GetComuni(cProvince2.Sigla, out cComuniList);
                         if (!bOK)
                         {
                             this.Cursor = System.Windows.Forms.Cursors.Arrow;

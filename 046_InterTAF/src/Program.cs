@@ -88,7 +88,7 @@ namespace InterTAF
             {
                 const int KeyCode = 60;
                 const int SubKeyCode = 1;
-                ProductType myProductType = ProductType.InterTAF_Professionale;
+                ProductType myProductType = ProductType.InterTaf;
                 const string AppDataWindows = @"SOFTWARE\Microsoft\Windows\INTF1.00Inch\DataInst";
                 const string AppData = @"Software\Melbelix Group\InterTAF\CurrentVersion";
 

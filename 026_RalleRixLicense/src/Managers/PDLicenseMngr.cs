@@ -1,5 +1,7 @@
 using RentaRo.Api;
 using RentaRo.Api.Models;
+using MPVisitorRestModel = WelraTor.Api.Models.MPVisitorRestModel;
+using PersonRestModel = WelraTor.Api.Models.PersonRestModel;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -416,7 +418,7 @@ namespace RalleRix.License.Managers {
             ushort nCRC = 0;
             long nRet;
             LicUtility.LicRemoteService cLicService = new LicUtility.LicRemoteService();
-            if (cLicService.ExecuteCommand(csCmd, csParam, ref csOut) != LicUtility.LicService.eStatus.OK) {
+            if (cLicService.ExecuteCommand(csCmd, csParam, out csOut) != LicUtility.LicService.eStatus.SUCCESS) {
                 nRet = 0;
                 csOut = "ERROR-" + csOut;
             }
@@ -447,7 +449,7 @@ namespace RalleRix.License.Managers {
             }
             nRet = ActivationKeyCode.AnlLicServiceWrapper.AnlCalcCrc(csSerial, ref nCRC);
             if (nRet == 1) {
-                if (string.Format("0:X4", nCRC) == csSerialNum && !string.IsNullOrEmpty(csSerialNum)) {
+                if (string.Format("{0:X4}", nCRC) == csSerialNum && !string.IsNullOrEmpty(csSerialNum)) {
                     bRet = true;
                 }
             }

@@ -1,4 +1,3 @@
-using IxriVo.Core.Document;
 using IxriVo.Core.License;
 using System;
 using System.Diagnostics;
@@ -33,9 +32,15 @@ namespace ImageVectorizerTool
         string borderImagePath = string.Empty;
         string outputVisibleFilePath = string.Empty;
 
-      private string mkbitmapPath = "C:\\Melbelix Group\\Converter\\potrace\\mkbitmap.exe";
-      private string imagemagikPath = "C:\\Melbelix Group\\Converter\\ImageMagick\\magick.exe";
-      private string potracePath = "C:\\Melbelix Group\\Converter\\potrace\\potrace.exe";
+      /// <summary>
+      /// Install folder of the converters (potrace\mkbitmap.exe, potrace\potrace.exe, ImageMagick\magick.exe);
+      /// read when a form is created.
+      /// </summary>
+      public static string ConverterFolder = "C:\\Melbelix Group\\Converter";
+
+      private string mkbitmapPath = Path.Combine(ConverterFolder, "potrace", "mkbitmap.exe");
+      private string imagemagikPath = Path.Combine(ConverterFolder, "ImageMagick", "magick.exe");
+      private string potracePath = Path.Combine(ConverterFolder, "potrace", "potrace.exe");
 
       float zoomFactor = 1.0f;
         private Point mouseDownLocation;
@@ -73,7 +78,7 @@ namespace ImageVectorizerTool
             {
                 return false;
             }
-            return true;
+            return ShowDialog() == DialogResult.OK;
         }
 
       #endregion
