@@ -2,6 +2,8 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using GallaTra.Autocad.Wizard;
 
+[assembly: ExtensionApplication(typeof(GallaTra.Autocad.GallaTraPlugin))]
+
 namespace GallaTra.Autocad
 {
     /// <summary>

@@ -84,11 +84,11 @@ public static partial class CadLibrettoStoricoRenderer
         doc.Editor.UpdateScreen();
     }
 
-    // Uno = rosso, Due = verde, altrimenti bianco.
+    // Rosso e verde come tali, altrimenti bianco.
     private static Color ColoreAci(ColoreSegmentoStorico colore) => colore switch
     {
-        ColoreSegmentoStorico.Uno => Color.FromColorIndex(ColorMethod.ByAci, 1),
-        ColoreSegmentoStorico.Due => Color.FromColorIndex(ColorMethod.ByAci, 3),
+        ColoreSegmentoStorico.Rosso => Color.FromColorIndex(ColorMethod.ByAci, 1),
+        ColoreSegmentoStorico.Verde => Color.FromColorIndex(ColorMethod.ByAci, 3),
         _ => Color.FromColorIndex(ColorMethod.ByAci, 7),
     };
 

@@ -115,7 +115,7 @@ namespace GallaTra.Autocad.Wizard
             {
                 Committente = string.Empty,
                 Particelle = string.Empty,
-                Tipo = GallaTra.Core.Enums.TipoRiconfinamento.Determinazione
+                Tipo = GallaTra.Core.Enums.TipoRiconfinamento.FrazionamentoPost1988
             };
             return new RiconfinamentoWizardEngine(caso);
         }
@@ -143,12 +143,14 @@ namespace GallaTra.Autocad.Wizard
 
             // This step is checked before the last-step test, so Next stays disabled on it even if
             // it ends the sequence.
-            if (step == WizardStep.InformazioneCuscinetti)
-            {
-                BtnAvanti.Content = "Avanti";
-                BtnAvanti.IsEnabled = false;
-                return;
-            }
+            // WizardStep.InformazioneCuscinetti non esiste nel Core (055): finché non vi è aggiunto,
+            // il controllo resta fuori.
+            //if (step == WizardStep.InformazioneCuscinetti)
+            //{
+            //    BtnAvanti.Content = "Avanti";
+            //    BtnAvanti.IsEnabled = false;
+            //    return;
+            //}
 
             if (EUltimoStepDellaSequenza(sequenza, step))
             {
@@ -157,9 +159,9 @@ namespace GallaTra.Autocad.Wizard
                 return;
             }
 
-            // RedazioneElaborato only gets a different label; pressing it still goes through the
+            // RelazioneTecnica only gets a different label; pressing it still goes through the
             // normal Conferma and advance path.
-            BtnAvanti.Content = step == WizardStep.RedazioneElaborato ? "Concludi pratica" : "Avanti";
+            BtnAvanti.Content = step == WizardStep.RelazioneTecnica ? "Concludi pratica" : "Avanti";
             BtnAvanti.IsEnabled = true;
         }
 

@@ -27,11 +27,11 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
         InitializeComponent();
         _engine = engine;
         CmbZona.SelectedIndex = 0;
-        // The report panel appears only for a rejection case, a pure-historical case, or when the
-        // case fell back to the original survey.
-        var mostraRelazione = engine.Caso.Tipo == TipoRiconfinamento.Rigetto ||
+        // The report panel appears on the flows that end here without a RelazioneTecnica step: the original
+        // map, the post-1988 booklet, or a case that fell back to the original map.
+        var mostraRelazione = engine.Caso.Tipo == TipoRiconfinamento.MappaImpianto ||
                               engine.Caso.CadutoAFallbackImpianto ||
-                              engine.Caso.Tipo == TipoRiconfinamento.PuroStorico;
+                              engine.Caso.Tipo == TipoRiconfinamento.FrazionamentoPost1988;
         PannelloRelazione.Visibility = mostraRelazione ? Visibility.Visible : Visibility.Collapsed;
         // The restored-boundary panel is shown only when a historical boundary exists;
         // RicalcolaConfineRipristinato relies on this visibility to skip work.

@@ -301,7 +301,7 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
             // WGS84 is the fallback when neither UTM nor Gauss Boaga is checked.
             sistema = RbUtm.IsChecked == true ? SistemaCoordinateEsportazione.Utm
                 : RbGaussBoaga.IsChecked == true ? SistemaCoordinateEsportazione.GaussBoaga
-                : SistemaCoordinateEsportazione.Wgs84;
+                : SistemaCoordinateEsportazione.Wgs84Geografiche;
         }
         else
         {

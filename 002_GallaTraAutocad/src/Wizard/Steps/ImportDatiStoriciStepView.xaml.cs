@@ -32,7 +32,7 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
         _engine = engine;
         // Ante-1988 mode applies only to a forced boundary case that has not fallen back to the
         // original map; that fallback case uses the file panel instead.
-        _modalitaAnte1988 = engine.Caso.Tipo == TipoRiconfinamento.ConfinamentoForzoso
+        _modalitaAnte1988 = engine.Caso.Tipo == TipoRiconfinamento.FrazionamentoAnte1988
                             && !engine.Caso.CadutoAFallbackImpianto;
 
         if (_modalitaAnte1988)
@@ -44,7 +44,7 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
             PannelloFile.Visibility = Visibility.Visible;
             // Only the official re-establishment requires a file; every other type marks it
             // optional and Conferma accepts an empty import for them.
-            if (_engine.Caso.Tipo != TipoRiconfinamento.RiconfinamentoUfficiale)
+            if (_engine.Caso.Tipo != TipoRiconfinamento.FrazionamentoPost1988)
             {
                 TxtTitoloFile.Text = "File dati storici (facoltativo)";
                 TxtNotaFacoltativo.Visibility = Visibility.Visible;
@@ -56,7 +56,7 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
     {
         var dlg = new Microsoft.Win32.OpenFileDialog
         {
-            Filter = _engine.Caso.Tipo == TipoRiconfinamento.RiconfinamentoUfficiale
+            Filter = _engine.Caso.Tipo == TipoRiconfinamento.FrazionamentoPost1988
                 ? "Libretto delle Misure (*.dat;*.txt;*.pdf)|*.dat;*.txt;*.pdf"
                 : "Mappa d'impianto (*.csv)|*.csv"
         };
@@ -66,8 +66,8 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
 
         // The importer follows the same case-type test as the file filter, so a booklet is parsed
         // only for the official type and a CSV map otherwise.
-        IStoricoImporter importer = _engine.Caso.Tipo == TipoRiconfinamento.RiconfinamentoUfficiale
-            ? new LibrettoPregeoImporter()
+        IStoricoImporter importer = _engine.Caso.Tipo == TipoRiconfinamento.FrazionamentoPost1988
+            ? new LibrettoMisurePost1988Importer()
             : (IStoricoImporter)new MappaImpiantoImporter();
 
         try
@@ -145,7 +145,7 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
                 Id = TxtCaposaldoId.Text.Trim(),
                 X = cx,
                 Y = cy,
-                FonteOrigine = TipoRiconfinamento.ConfinamentoForzoso,
+                FonteOrigine = TipoRiconfinamento.FrazionamentoAnte1988,
                 Confermato = false
             };
 
@@ -180,7 +180,7 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
             return true;
         }
 
-        bool ufficiale = _engine.Caso.Tipo == TipoRiconfinamento.RiconfinamentoUfficiale;
+        bool ufficiale = _engine.Caso.Tipo == TipoRiconfinamento.FrazionamentoPost1988;
 
         bool senzaFile = _risultatoImport is null || _risultatoImport.Punti.Count == 0;
         if (senzaFile)
