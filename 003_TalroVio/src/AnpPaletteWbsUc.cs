@@ -1,4 +1,5 @@
 using ANTarTreeCtrl;
+using AcadUtility = TalroVio.Class.AcadUtility;
 using System;
 using System.ComponentModel;
 using System.Drawing;

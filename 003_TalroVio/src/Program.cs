@@ -9,6 +9,8 @@ using Autodesk.AutoCAD.Geometry;
 using AnTakeOffData;
 using System.Windows.Forms;
 using TalroVio.Class;
+using ANTarTreeCtrl;
+using AcadUtility = TalroVio.Class.AcadUtility;
 
 
 namespace TalroVio

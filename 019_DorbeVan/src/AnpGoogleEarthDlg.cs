@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using Melbelix_GXT;
+
 using System.Runtime.InteropServices; //-- ComVisible
 using System.Security.Permissions; //-- PermissionSet
 using ZenriTra;

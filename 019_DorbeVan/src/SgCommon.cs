@@ -181,6 +181,26 @@ namespace DorbeVan
         }
         #endregion
 
+        #region Costanti di testo e nomi DXF
+        public static string vbCrLf
+        {
+            get { return "\r\n"; }
+        }
+
+        public static string csBackSlash
+        {
+            get { return Path.DirectorySeparatorChar.ToString(); }
+        }
+
+        public const string DXF_LINE = "LINE";
+        public const string DXF_LWPOLYLINE = "LWPOLYLINE";
+        public const string DXF_POLYLINE = "POLYLINE";
+        public const string DXF_MTEXT = "MTEXT";
+        public const string DXF_TEXT = "TEXT";
+        public const string DXF_IMAGE = "IMAGE";
+        public const string DXF_CIRCLE = "CIRCLE";
+        #endregion
+
         public static bool IsAutocad
         {
             get

@@ -40,7 +40,7 @@ namespace DorbeVan
                 {
                     case ETypeDBMS.NOTHING:
                         return null; //Non implementato
-                    case ETypeDBMS.SQLIT:
+                    case ETypeDBMS.SQLITE:
                         return m_cSqliteMngr;
                     case ETypeDBMS.ACCESS:
                         return m_cAccessMngr;

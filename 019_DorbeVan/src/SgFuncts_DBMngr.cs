@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using System.Data.SQLite;
+using SQLiteConnection = Microsoft.Data.Sqlite.SqliteConnection;
+using SQLiteCommand = Microsoft.Data.Sqlite.SqliteCommand;
 using System.Data.OleDb;
 using System.Data;
 
@@ -105,7 +106,7 @@ namespace DorbeVan
                 return false;
             }
 
-            m_cSql_con = new SQLiteConnection("Data Source=" + csDBPath + ";Version=3;New=False;Compress=True;");
+            m_cSql_con = new SQLiteConnection("Data Source=" + csDBPath + ";Mode=ReadWrite;");
             if (null == m_cSql_con)
             {
                 m_csErrorStatus = "Failed create new Connection in ConnectTo()";

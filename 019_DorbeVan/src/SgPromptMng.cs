@@ -325,7 +325,7 @@ namespace DorbeVan
 						pAcRaster.Layer = csCurLayer;
 					}
 					// Zero also stands for failure, since every exception is mapped to it.
-					nHandle = pAcRaster.ObjectID;
+					nHandle = (int)pAcRaster.ObjectID;
 				}
 			}
 			catch

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Data.SQLite;
+using Microsoft.Data.Sqlite;
 
 
 namespace DorbeVan
@@ -113,7 +113,7 @@ namespace DorbeVan
                 m_cTxtValue.Text = cItem.CsValue;
             }
 
-            if (cItem.EType == SgField.eType.FLD_LABEL)
+            if (cItem.EType == SgField.eType.FLD_STRING)
             {
                 //Rimuovo gli operatori
                 m_cCmbOperazione.Items.RemoveAt(0);

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using System.Data.SQLite;
+using Microsoft.Data.Sqlite;
 
 namespace DorbeVan
 {

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using AnTakeOffData;
-using AnTarTreeCtrl.Dialogs;
+using ANTarTreeCtrl.Dialogs;
 using ANTarTreeCtrl.Dialogs;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;

@@ -9,7 +9,7 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.StyleFormatConditions;
-using AnTarTreeCtrl.Properties;
+using ANTarTreeCtrl.Properties;
 using AnTakeOffData;
 
 

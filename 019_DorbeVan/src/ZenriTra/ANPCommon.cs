@@ -77,7 +77,7 @@ namespace ZenriTra
         {
             get
             {
-                string path = ApplicationStartupPath + "\\BeldaLio\\BeldaLio.exe";
+                string path = System.IO.Path.Combine(ApplicationStartupPath, "BeldaLio", "BeldaLio.exe");
                 return path;
             }
         }
@@ -85,7 +85,7 @@ namespace ZenriTra
         {
             get
             {
-                string path = ExecutingAssemblyFolderPath + "\\BeldaLio\\BeldaLio.exe";
+                string path = System.IO.Path.Combine(ExecutingAssemblyFolderPath, "BeldaLio", "BeldaLio.exe");
                 return path;
             }
         }

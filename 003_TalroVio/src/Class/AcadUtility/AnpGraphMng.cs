@@ -5,6 +5,8 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.GraphicsSystem;
 using Autodesk.AutoCAD.Geometry;
 using System.Drawing;
+using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using AcadGePoint3d = Autodesk.AutoCAD.Geometry.Point3d;
 
 namespace TalroVio.Class.AcadUtility
 {
