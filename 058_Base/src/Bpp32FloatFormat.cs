@@ -25,8 +25,26 @@ internal sealed class Bpp32FloatFormat : PixelConverter
     public Bpp32FloatFormat()
     {
     }
-    public override BitDepth PixelBitDepth
+    public override BitDepth BitDepth
     {
         get { return BitDepth.Bpp32; }
+    }
+    public override void ReadPixels8(byte[] source, byte[,,] target) { ReadPixels(source, target, ToSample8); }
+    public override void ReadPixels16(byte[] source, ushort[,,] target) { ReadPixels(source, target, ToSample16); }
+    public override void ReadPixelsFloat(byte[] source, float[,,] target) { ReadPixels(source, target, ToSampleFloat); }
+    public override void ReadPixelsDouble(byte[] source, double[,,] target) { ReadPixels(source, target, ToSampleDouble); }
+
+    /// <summary>
+    /// Rgba128Float: red, green, blue and alpha as 32-bit floats, each clamped to 0..1; alpha is not read.
+    /// </summary>
+    protected override unsafe void ReadPixel(byte[] source, int stride, int x, int y, double[] rgb)
+    {
+        var buffer = new byte[4];
+        fixed (byte* sourcePointer = &source[y * stride + 16 * x])
+        fixed (byte* destination = buffer)
+        {
+            for (int channel = 0; channel < 3; channel++)
+                rgb[channel] = Clamp32(sourcePointer + 4 * channel, buffer, destination);
+        }
     }
 }

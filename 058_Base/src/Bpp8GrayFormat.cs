@@ -6,4 +6,14 @@ internal sealed class Bpp8GrayFormat : Bpp8FormatBase
     public Bpp8GrayFormat()
     {
     }
+    /// <summary>
+    /// Bgr565: blue in bits 0-4, green in bits 5-10, red in bits 11-15.
+    /// </summary>
+    protected override void ReadPixel(byte[] source, int stride, int x, int y, double[] rgb)
+    {
+        int word = ReadWord(source, stride, x, y);
+        rgb[0] = ((word >> 11) & 0x1f) / 31.0;
+        rgb[1] = ((word >> 5) & 0x3f) / 63.0;
+        rgb[2] = (word & 0x1f) / 31.0;
+    }
 }

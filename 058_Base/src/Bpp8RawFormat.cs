@@ -8,8 +8,23 @@ internal sealed class Bpp8RawFormat : PixelConverter
     public Bpp8RawFormat()
     {
     }
-    public override BitDepth PixelBitDepth
+    public override BitDepth BitDepth
     {
         get { return BitDepth.Bpp8; }
+    }
+    public override void ReadPixels8(byte[] source, byte[,,] target) { ReadPixels(source, target, ToSample8); }
+    public override void ReadPixels16(byte[] source, ushort[,,] target) { ReadPixels(source, target, ToSample16); }
+    public override void ReadPixelsFloat(byte[] source, float[,,] target) { ReadPixels(source, target, ToSampleFloat); }
+    public override void ReadPixelsDouble(byte[] source, double[,,] target) { ReadPixels(source, target, ToSampleDouble); }
+
+    /// <summary>
+    /// Bgr24: blue, green and red bytes.
+    /// </summary>
+    protected override void ReadPixel(byte[] source, int stride, int x, int y, double[] rgb)
+    {
+        int offset = y * stride + 3 * x;
+        rgb[0] = source[offset + 2] / 255.0;
+        rgb[1] = source[offset + 1] / 255.0;
+        rgb[2] = source[offset] / 255.0;
     }
 }

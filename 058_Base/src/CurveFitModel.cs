@@ -5,6 +5,7 @@ using CalneDor.Base.Math;
 using CalneDor.Base.Math.Solvers;
 using MathNet.Numerics.LinearAlgebra;
 using CalneDor.Core;
+using Checks = CalneDor.Core.Checks;
 
 /// <summary>
 /// Fits a circle with parameters ordered as centre x, centre y, radius.

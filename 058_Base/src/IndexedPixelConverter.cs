@@ -49,4 +49,22 @@ internal abstract class IndexedPixelConverter : PixelConverter
         }
         _pixelsPerSourceByte = pixelsPerSourceByte;
     }
+    public override void ReadPixels8(byte[] source, byte[,,] target) { ReadPixels(source, target, ToSample8); }
+    public override void ReadPixels16(byte[] source, ushort[,,] target) { ReadPixels(source, target, ToSample16); }
+    public override void ReadPixelsFloat(byte[] source, float[,,] target) { ReadPixels(source, target, ToSampleFloat); }
+    public override void ReadPixelsDouble(byte[] source, double[,,] target) { ReadPixels(source, target, ToSampleDouble); }
+
+    /// <summary>
+    /// Unpacks the source byte that holds pixel x and looks its palette index up.
+    /// </summary>
+    protected override unsafe void ReadPixel(byte[] source, int stride, int x, int y, double[] rgb)
+    {
+        byte* indices = stackalloc byte[8];
+        fixed (byte* sourcePointer = &source[y * stride + x / _pixelsPerSourceByte])
+            ConvertRow(sourcePointer, indices);
+        int index = indices[x % _pixelsPerSourceByte];
+        rgb[0] = _indexedToR[index] / 255.0;
+        rgb[1] = _indexedToG[index] / 255.0;
+        rgb[2] = _indexedToB[index] / 255.0;
+    }
 }

@@ -4,7 +4,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using CalneDor.Core;
 
-internal abstract class PixelConverter
+internal abstract partial class PixelConverter
 {
     public abstract CalneDor.Base.ColorManagement.BitDepth BitDepth { get; }
 

@@ -8,6 +8,7 @@ using CalneDor.Core;
 using CalneDor.Core.Jobs;
 using CalneDor.Base.Pictures;
 using CalneDor.Base.ColorManagement;
+using Conversions = CalneDor.Base.Pictures.Conversions;
 
 /// <summary>
 /// Implements codec wrapper for Windows Imaging Component (WIC).
@@ -191,9 +192,9 @@ internal sealed class WicImageCodec : ImageCodec
         Checks.CheckEqual(domain, PictureDomain.Spatial);
         Checks.CheckTrue(ImageFormat.IsValidFormatId(formatId));
         Checks.CheckType(options, typeof(WicDecodingOptions), false);
-        // AnyCodec.Id is accepted as a wildcard, and then the decoder detects the format from the
+        // The Unknown format id is accepted as a wildcard, and then the decoder detects the format from the
         // stream contents.
-        if (formatId != AnyCodec.Id)
+        if (formatId != ImageFormat.Unknown.Id)
             Checks.CheckTrue(IsFormatSupported(formatId));
 
         var decodingOptions = (WicDecodingOptions)options;
@@ -276,7 +277,7 @@ internal sealed class WicImageCodec : ImageCodec
         bitmapSource.CopyPixels(imageBuffer, imageStride, 0);
 
         // determine destination bit-depth
-        var destinationBitDepth = (decodingOptions.BitDepth == BitDepth.Automatic) ? pictureFormatInfo.BitDepth : decodingOptions.BitDepth;
+        var destinationBitDepth = (decodingOptions.BitDepth == BitDepth.Undefined) ? pictureFormatInfo.BitDepth : decodingOptions.BitDepth;
 
         // sample rate or resolution
         var imageResolution = ((bitmapSource.DpiX != 0 && bitmapSource.DpiY != 0) ? (bitmapSource.DpiX + bitmapSource.DpiY) / 2.0 : 96.0);

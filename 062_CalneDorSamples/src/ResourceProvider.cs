@@ -107,7 +107,7 @@ namespace CalneDor.Samples
         /// <returns>Uri</returns>
         public static Uri GetUri(string relativePath)
         {
-            string uriString = "file:///" + GetFullPath(relativePath);
+            string uriString = "file:///" + GetFullPath(relativePath).TrimStart(Path.DirectorySeparatorChar);
 
             return new Uri(uriString, UriKind.Absolute);
         }

@@ -43,7 +43,7 @@ namespace CalneDor.Base
             Checks.CheckType(picture, typeof (Picture), false);
             if (!picture.IsCached)
             {
-                picture.Unload();
+                picture.Unload(null);
             }
             mPicture = (Picture) picture;
         }

@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Devices;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
-using CalneDor.Core.Properties;
 
 namespace CalneDor.Base
 {
@@ -113,9 +111,9 @@ namespace CalneDor.Base
         /// <param name="color">The color.</param>
         public static void CheckColor(Color16 color)
         {
-            Core.Checks.CheckBounds(color.V1, 0, 65535, false);
-            Core.Checks.CheckBounds(color.V2, 0, 65535, false);
-            Core.Checks.CheckBounds(color.V3, 0, 65535, false);
+            Core.Checks.CheckBounds(color.Component1, 0, 65535, false);
+            Core.Checks.CheckBounds(color.Component2, 0, 65535, false);
+            Core.Checks.CheckBounds(color.Component3, 0, 65535, false);
         }
 
         /// <summary>
@@ -369,6 +367,41 @@ namespace CalneDor.Base
 
             throw new ArgumentException(string.Format(CalneDorResources.ExceptionMessage_UnsupportedBitDepth, bitDepth));
         }
+
+        #endregion
+        #region Core checks
+
+        // Inside the CalneDor.Base namespaces "Checks" names this class, so the general checks of
+        // CalneDor.Core.Checks that the code calls through it are passed on from here.
+
+        public static void CheckTrue(bool condition) { Core.Checks.CheckTrue(condition); }
+        public static void CheckFalse(bool condition) { Core.Checks.CheckFalse(condition); }
+        public static void CheckNotNull(object value) { Core.Checks.CheckNotNull(value); }
+        public static void CheckEqual<T>(T value, T expected) { Core.Checks.CheckEqual(value, expected); }
+        public static void CheckNotEqual<T>(T value, T unexpected) { Core.Checks.CheckNotEqual(value, unexpected); }
+        public static void CheckEqualAny<T>(T value, params T[] candidates) { Core.Checks.CheckEqualAny(value, candidates); }
+        public static void CheckNotEqualAll<T>(T value, params T[] values) { Core.Checks.CheckNotEqualAll(value, values); }
+        public static void CheckEqualType(object value, object other, bool allowNull = false) { Core.Checks.CheckEqualType(value, other, allowNull); }
+        public static void CheckBounds(int value, int minimum, int maximum, bool exclusive = false) { Core.Checks.CheckBounds(value, minimum, maximum, exclusive); }
+        public static void CheckBounds(long value, long minimum, long maximum, bool exclusive = false) { Core.Checks.CheckBounds(value, minimum, maximum, exclusive); }
+        public static void CheckBounds(double value, double minimum, double maximum, bool exclusive = false) { Core.Checks.CheckBounds(value, minimum, maximum, exclusive); }
+        public static void CheckBounds<T>(T value, T minimum, T maximum, bool exclusive = false) where T : IComparable<T> { Core.Checks.CheckBounds(value, minimum, maximum, exclusive); }
+        public static void CheckDouble(double value) { Core.Checks.CheckDouble(value); }
+        public static void CheckDouble(double value, double minimum, double maximum, bool exclusive = false) { Core.Checks.CheckDouble(value, minimum, maximum, exclusive); }
+        public static void CheckSingle(float value) { Core.Checks.CheckSingle(value); }
+        public static void CheckSingle(float value, float minimum, float maximum, bool exclusive = false) { Core.Checks.CheckSingle(value, minimum, maximum, exclusive); }
+        public static void CheckCollection(System.Collections.IEnumerable collection, bool checkItems = false) { Core.Checks.CheckCollection(collection, checkItems); }
+        public static void CheckArray(Array array, int length, bool checkItems = false) { Core.Checks.CheckArray(array, length, checkItems); }
+        public static void CheckType(object value, Type type, bool allowNull = false) { Core.Checks.CheckType(value, type, allowNull); }
+        public static void CheckType(Type value, Type type, bool allowNull = false) { Core.Checks.CheckType(value, type, allowNull); }
+        public static void CheckString(string value) { Core.Checks.CheckString(value); }
+        public static void CheckPath(string path) { Core.Checks.CheckPath(path); }
+        public static void CheckFileExists(string path) { Core.Checks.CheckFileExists(path); }
+        public static void CheckDirectoryExists(string path) { Core.Checks.CheckDirectoryExists(path); }
+        public static void CheckFilename(string filename) { Core.Checks.CheckFilename(filename); }
+        public static void CheckExtension(string extension) { Core.Checks.CheckExtension(extension); }
+        public static bool CheckExtensionSafe(string extension) { return Core.Checks.CheckExtensionSafe(extension); }
+        public static void CheckLicense(int trialPeriod) { Licensing.Checks.CheckLicense(trialPeriod); }
 
         #endregion
         #region Check metadata

@@ -58,8 +58,8 @@ namespace CalneDor.Base
 			// clamped to at least 1. For example, a main width of 1000 with 3 images gives a width
 			// of 333.
 			this.previewSize = new IntegerSize(
-				Math.Max((int)Math.Floor((double)pictureMain.Width / this.ImageCount), 1),
-				Math.Max((int)Math.Round((double)maxImageSize.Height / this.ImageCount), 1));
+				System.Math.Max((int)System.Math.Floor((double)pictureMain.Width / this.ImageCount), 1),
+				System.Math.Max((int)System.Math.Round((double)maxImageSize.Height / this.ImageCount), 1));
 		}
 
 		/// <summary>
@@ -82,8 +82,8 @@ namespace CalneDor.Base
 				IntegerSize imageSize = this.GetImageSize(indexImage);
 				// Fit-inside scale for the preview box, capped at 1 so that small images are never
 				// enlarged.
-				double scale = Math.Min((double)this.previewSize.Width / imageSize.Width, (double)this.previewSize.Height / imageSize.Height);
-				scale = Math.Min(scale, 1d);
+				double scale = System.Math.Min((double)this.previewSize.Width / imageSize.Width, (double)this.previewSize.Height / imageSize.Height);
+				scale = System.Math.Min(scale, 1d);
 
 				// LoadPicture takes scale by reference and may adjust it.
 				SpatialPicture picture = (SpatialPicture)this.PictureProvider.LoadPicture(indexImage, imageSize, BitDepth.Bpp8, ref scale);

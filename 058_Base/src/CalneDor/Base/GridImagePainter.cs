@@ -69,22 +69,22 @@ namespace CalneDor.Base
 			IntegerSize maxImageSize = new IntegerSize(imageSizes.Values.Max(a => a.Width), imageSizes.Values.Max(a => a.Height));
 			// The cell scale is based on the smaller side of the largest width and height, so
 			// scaling applies to that side.
-			int maxSizeMin = Math.Min(maxImageSize.Width, maxImageSize.Height);
+			int maxSizeMin = System.Math.Min(maxImageSize.Width, maxImageSize.Height);
 			// Clamped to 1 so that a tiny scaling factor still leaves a visible cell.
-			int cellSizeMin = Math.Max((int)Math.Round(maxSizeMin * scaling), 1);
+			int cellSizeMin = System.Math.Max((int)System.Math.Round(maxSizeMin * scaling), 1);
 
 			// The ratio of the rounded smaller side to its original. For example, a maximum of
 			// 800×600 with scaling 0.25 gives 150/600 = 0.25, so the cell is 200×150.
 			this.cellToMaxImageSizeRatio = (double)cellSizeMin / maxSizeMin;
 			this.cellSize = new IntegerSize(
-				(int)Math.Round(maxImageSize.Width * this.cellToMaxImageSizeRatio),
-				(int)Math.Round(maxImageSize.Height * this.cellToMaxImageSizeRatio));
+				(int)System.Math.Round(maxImageSize.Width * this.cellToMaxImageSizeRatio),
+				(int)System.Math.Round(maxImageSize.Height * this.cellToMaxImageSizeRatio));
 
 			// The ceiling of the square root keeps the grid near square. For example, 10 images
 			// give 4 columns and 3 rows.
-			this.columnCount = (int)Math.Ceiling(Math.Sqrt(this.ImageCount));
+			this.columnCount = (int)System.Math.Ceiling(System.Math.Sqrt(this.ImageCount));
 			// Only as many rows as needed; the last row may be partly empty.
-			this.rowCount = (int)Math.Ceiling((double)this.ImageCount / this.columnCount);
+			this.rowCount = (int)System.Math.Ceiling((double)this.ImageCount / this.columnCount);
 		}
 
 		/// <summary>

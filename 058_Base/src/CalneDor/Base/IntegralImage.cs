@@ -82,7 +82,7 @@ namespace CalneDor.Base
         public void FromPictureData(PictureData pictureData, bool squared = false)
         {
             CalneDor.Core.Checks.CheckNotNull(pictureData);
-            CalneDor.Core.Checks.CheckEqual(pictureData.Location, PictureLocation.TopLeft);
+            CalneDor.Core.Checks.CheckEqual(pictureData.Location, PictureLocation.Memory);
             CalneDor.Core.Checks.CheckEqual(pictureData.Planes, 1);
             CalneDor.Core.Checks.CheckFalse(Color.IsFloatingBitDepth(pictureData.BitDepth));
             CalneDor.Core.Checks.CheckTrue(pictureData.Width >= this.width && pictureData.Height >= this.height);
@@ -303,17 +303,17 @@ namespace CalneDor.Base
             // Corners sit one row and one column before the box start; edges are clamped to the
             // table, and an index below zero reads as zero. For a 3x3 table built from all ones,
             // BoxIntegral(1, 1, 2, 2) gives 1 - 3 - 3 + 9 = 4.
-            int row0 = Math.Min(row, this.height) - 1;
-            int col0 = Math.Min(col, this.width) - 1;
-            int row1 = Math.Min(row + rows, this.height) - 1;
-            int col1 = Math.Min(col + columns, this.width) - 1;
+            int row0 = System.Math.Min(row, this.height) - 1;
+            int col0 = System.Math.Min(col, this.width) - 1;
+            int row1 = System.Math.Min(row + rows, this.height) - 1;
+            int col1 = System.Math.Min(col + columns, this.width) - 1;
             long lt = (row0 >= 0 && col0 >= 0) ? this.integralData[row0, col0] : 0;
             long rt = (row0 >= 0 && col1 >= 0) ? this.integralData[row0, col1] : 0;
             long lb = (row1 >= 0 && col0 >= 0) ? this.integralData[row1, col0] : 0;
             long rb = (row1 >= 0 && col1 >= 0) ? this.integralData[row1, col1] : 0;
             // Negative results are returned as zero, so this never reports a negative box sum,
             // even for signed data.
-            return Math.Max(lt - rt - lb + rb, 0);
+            return System.Math.Max(lt - rt - lb + rb, 0);
         }
 
         /// <summary>

@@ -248,7 +248,7 @@ namespace CalneDor.Base
             Checks.CheckTrue(index >= 0);
 
             Checks.CheckTrue(imageSize.IsNonNegative);
-            Checks.CheckNotEqual(bitDepth, BitDepth.Unkown);
+            Checks.CheckNotEqual(bitDepth, BitDepth.Undefined);
             Checks.CheckDouble(scale, 0, 1, false);
 
             var key = GetKey(index, context);
@@ -271,13 +271,13 @@ namespace CalneDor.Base
                     throw new InvalidOperationException(Resources.ScaleCannotBeZero);
                 }
 
-                var minDimension = Math.Min(imageSize.Width, imageSize.Height);
+                var minDimension = System.Math.Min(imageSize.Width, imageSize.Height);
                 // The smallest dimension is scaled but never falls below minimumSize. For example,
                 // 200x100 at scale 0.5 with a minimum of 32 gives 50, so the scale stays 0.5. At
                 // scale 0.2 it would be 20, which is raised to 32, so the scale becomes 0.32.
                 if (minDimension > minimumSize)
                 {
-                    var desiredDimension = Math.Max((int)Math.Round(minDimension * scale), minimumSize);
+                    var desiredDimension = System.Math.Max((int)System.Math.Round(minDimension * scale), minimumSize);
                     scale = (double)desiredDimension / minDimension;
                 }
                 else
@@ -296,8 +296,8 @@ namespace CalneDor.Base
             }
             else
             {
-                workingSize = new IntegerSize(Math.Max((int)Math.Round(imageSize.Width * scale), 1),
-                                              Math.Max((int)Math.Round(imageSize.Height * scale), 1));
+                workingSize = new IntegerSize(System.Math.Max((int)System.Math.Round(imageSize.Width * scale), 1),
+                                              System.Math.Max((int)System.Math.Round(imageSize.Height * scale), 1));
             }
 
             Picture picture;
@@ -614,7 +614,7 @@ namespace CalneDor.Base
             // The resizing filter attribute is required, because reading .Value from a missing
             // attribute throws.
             var resizingFilter = element.Attribute(ResizingFilterAttributeName).Value.ToEnum<ResizingFilterType>();
-            var items = element.Elements(PictureProviderItem.XmlPictureItemName)
+            var items = element.Elements(PictureProviderItem.XmlName)
                 .Select(e =>
                 {
                     var item = PictureProviderItem.FromXml(e);

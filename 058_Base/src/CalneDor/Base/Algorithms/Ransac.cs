@@ -33,7 +33,7 @@ namespace CalneDor.Base.Algorithms
             Core.Checks.CheckTrue(n > 0);
 
             // k = log(1 - p) / log(1 - w^n)
-            return Math.Max((int)Math.Ceiling(Math.Log(1 - p) / Math.Log(1 - Math.Pow(w, n))), 1);
+            return System.Math.Max((int)System.Math.Ceiling(System.Math.Log(1 - p) / System.Math.Log(1 - System.Math.Pow(w, n))), 1);
         }
 
         /// <summary>

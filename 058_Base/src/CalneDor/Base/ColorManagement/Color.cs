@@ -337,7 +337,7 @@ namespace CalneDor.Base.ColorManagement
 		{
 			// Nothing is clamped, so inputs should already be in 0..1. Math.Round rounds halves to
 			// even: 0.5 * 255 = 127.5 becomes 128.
-			return (byte)Math.Round(val * 255.0F);
+			return (byte)System.Math.Round(val * 255.0F);
 		}
 
 		/// <summary>
@@ -347,7 +347,7 @@ namespace CalneDor.Base.ColorManagement
 		/// <returns></returns>
 		public static byte GetValue8(double val)
 		{
-			return (byte)Math.Round(val * 255);
+			return (byte)System.Math.Round(val * 255);
 		}
 
 		/// <summary>
@@ -368,7 +368,7 @@ namespace CalneDor.Base.ColorManagement
 		/// <returns></returns>
 		public static ushort GetValue16(float val)
 		{
-			return (ushort)Math.Round(val * 65535.0F);
+			return (ushort)System.Math.Round(val * 65535.0F);
 		}
 
 		/// <summary>
@@ -378,7 +378,7 @@ namespace CalneDor.Base.ColorManagement
 		/// <returns></returns>
 		public static ushort GetValue16(double val)
 		{
-			return (ushort)Math.Round(val * 65535);
+			return (ushort)System.Math.Round(val * 65535);
 		}
 
 		/// <summary>

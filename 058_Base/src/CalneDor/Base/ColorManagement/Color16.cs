@@ -65,9 +65,9 @@ namespace CalneDor.Base.ColorManagement
 		public static void Clamp(Color16 color)
 		{
 			// This clamps in place. The instance Clamp() override leaves the original untouched.
-			color.Component1 = Math.Min(Math.Max(color.Component1, 0), 65535);
-			color.Component2 = Math.Min(Math.Max(color.Component2, 0), 65535);
-			color.Component3 = Math.Min(Math.Max(color.Component3, 0), 65535);
+			color.Component1 = System.Math.Min(System.Math.Max(color.Component1, 0), 65535);
+			color.Component2 = System.Math.Min(System.Math.Max(color.Component2, 0), 65535);
+			color.Component3 = System.Math.Min(System.Math.Max(color.Component3, 0), 65535);
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace CalneDor.Base.ColorManagement
 			long v2 = colorA.Component2 - colorB.Component2;
 			long v3 = colorA.Component3 - colorB.Component3;
 
-			return Math.Sqrt(v1*v1 + v2*v2 + v3*v3);
+			return System.Math.Sqrt(v1*v1 + v2*v2 + v3*v3);
 		}
 
 		/// <summary>
@@ -98,9 +98,9 @@ namespace CalneDor.Base.ColorManagement
 		{
 			// The colour acts as a row vector, so target channel n takes column n of the matrix
 			// (M1n, M2n, M3n). The result is rounded but not clamped.
-			targetColor.Component1 = (int) Math.Round(sourceColor.Component1*matrix.M11 + sourceColor.Component2*matrix.M21 + sourceColor.Component3*matrix.M31);
-			targetColor.Component2 = (int) Math.Round(sourceColor.Component1*matrix.M12 + sourceColor.Component2*matrix.M22 + sourceColor.Component3*matrix.M32);
-			targetColor.Component3 = (int) Math.Round(sourceColor.Component1*matrix.M13 + sourceColor.Component2*matrix.M23 + sourceColor.Component3*matrix.M33);
+			targetColor.Component1 = (int) System.Math.Round(sourceColor.Component1*matrix.M11 + sourceColor.Component2*matrix.M21 + sourceColor.Component3*matrix.M31);
+			targetColor.Component2 = (int) System.Math.Round(sourceColor.Component1*matrix.M12 + sourceColor.Component2*matrix.M22 + sourceColor.Component3*matrix.M32);
+			targetColor.Component3 = (int) System.Math.Round(sourceColor.Component1*matrix.M13 + sourceColor.Component2*matrix.M23 + sourceColor.Component3*matrix.M33);
 		}
 
 		/// <summary>

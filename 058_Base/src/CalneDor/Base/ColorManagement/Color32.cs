@@ -121,9 +121,9 @@ namespace CalneDor.Base.ColorManagement
         {
             // Max runs before Min, so a value below 0 becomes 0 and a value above 1 becomes 1; the
             // color is changed in place.
-            color.Channel1 = Math.Min(Math.Max(color.Channel1, MinValue), MaxValue);
-            color.Channel2 = Math.Min(Math.Max(color.Channel2, MinValue), MaxValue);
-            color.Channel3 = Math.Min(Math.Max(color.Channel3, MinValue), MaxValue);
+            color.Channel1 = System.Math.Min(System.Math.Max(color.Channel1, MinValue), MaxValue);
+            color.Channel2 = System.Math.Min(System.Math.Max(color.Channel2, MinValue), MaxValue);
+            color.Channel3 = System.Math.Min(System.Math.Max(color.Channel3, MinValue), MaxValue);
         }
 
 
@@ -137,7 +137,7 @@ namespace CalneDor.Base.ColorManagement
 
             // Euclidean distance over the three channels. For example, (0,0,0) to (1,1,1) gives
             // the square root of 3, about 1.732.
-            return Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
+            return System.Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
         }
 
 
@@ -155,13 +155,13 @@ namespace CalneDor.Base.ColorManagement
         {
             if (value < 0.0f)
             {
-                value = (float)(value - Math.Ceiling(value));
+                value = (float)(value - System.Math.Ceiling(value));
             }
             else if (value > 1.0f)
             {
                 // Values above 1 keep only their fractional part, so 1.25 becomes 0.25. Values
                 // from 0 to 1 inclusive are left unchanged.
-                value = (float)(value - Math.Floor(value));
+                value = (float)(value - System.Math.Floor(value));
             }
         }
 

@@ -119,9 +119,9 @@ namespace CalneDor.Base.ColorManagement
         {
             // Max runs before Min, so out-of-range values land on 0 or 1; the color is modified in
             // place.
-            color.Channel1 = Math.Min(Math.Max(color.Channel1, MinValue), MaxValue);
-            color.Channel2 = Math.Min(Math.Max(color.Channel2, MinValue), MaxValue);
-            color.Channel3 = Math.Min(Math.Max(color.Channel3, MinValue), MaxValue);
+            color.Channel1 = System.Math.Min(System.Math.Max(color.Channel1, MinValue), MaxValue);
+            color.Channel2 = System.Math.Min(System.Math.Max(color.Channel2, MinValue), MaxValue);
+            color.Channel3 = System.Math.Min(System.Math.Max(color.Channel3, MinValue), MaxValue);
         }
 
 
@@ -133,7 +133,7 @@ namespace CalneDor.Base.ColorManagement
 
             // Euclidean distance. For example, (0,0,0) to (1,1,1) gives the square root of 3,
             // about 1.732.
-            return Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
+            return System.Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
         }
 
 
@@ -151,13 +151,13 @@ namespace CalneDor.Base.ColorManagement
         {
             if (value < 0.0)
             {
-                value = value - Math.Ceiling(value);
+                value = value - System.Math.Ceiling(value);
             }
             else if (value > 1.0)
             {
                 // Values above 1 keep only their fraction, so 2.75 becomes 0.75; values from 0 to
                 // 1 inclusive are untouched.
-                value = value - Math.Floor(value);
+                value = value - System.Math.Floor(value);
             }
         }
 
@@ -234,18 +234,18 @@ namespace CalneDor.Base.ColorManagement
         {
             // Rounds to nearest after scaling, so 0.999 times 255 is 254.7, which gives 255. The
             // Color32 version truncates to 254.
-            return new Color8((short)(byte)Math.Round((Channel1 * 255.0)),
-                              (short)(byte)Math.Round((Channel2 * 255.0)),
-                              (short)(byte)Math.Round((Channel3 * 255.0)));
+            return new Color8((short)(byte)System.Math.Round((Channel1 * 255.0)),
+                              (short)(byte)System.Math.Round((Channel2 * 255.0)),
+                              (short)(byte)System.Math.Round((Channel3 * 255.0)));
         }
 
 
         public override Color16 ToColor16()
         {
             // Rounds to nearest after scaling to 0..65535.
-            return new Color16((int)(ushort)Math.Round((Channel1 * 65535.0)),
-                               (int)(ushort)Math.Round((Channel2 * 65535.0)),
-                               (int)(ushort)Math.Round((Channel3 * 65535.0)));
+            return new Color16((int)(ushort)System.Math.Round((Channel1 * 65535.0)),
+                               (int)(ushort)System.Math.Round((Channel2 * 65535.0)),
+                               (int)(ushort)System.Math.Round((Channel3 * 65535.0)));
         }
 
 

@@ -98,9 +98,9 @@ namespace CalneDor.Base.ColorManagement
         {
             // Clamps each channel into 0..255 in place; the casts keep Math.Min and Math.Max on
             // their short overloads.
-            color.Channel1 = Math.Min(Math.Max(color.Channel1, (short)0), (short)255);
-            color.Channel2 = Math.Min(Math.Max(color.Channel2, (short)0), (short)255);
-            color.Channel3 = Math.Min(Math.Max(color.Channel3, (short)0), (short)255);
+            color.Channel1 = System.Math.Min(System.Math.Max(color.Channel1, (short)0), (short)255);
+            color.Channel2 = System.Math.Min(System.Math.Max(color.Channel2, (short)0), (short)255);
+            color.Channel3 = System.Math.Min(System.Math.Max(color.Channel3, (short)0), (short)255);
         }
 
 
@@ -112,7 +112,7 @@ namespace CalneDor.Base.ColorManagement
             var v2 = colorA.Channel2 - colorB.Channel2;
             var v3 = colorA.Channel3 - colorB.Channel3;
 
-            return Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
+            return System.Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
         }
 
 
@@ -120,9 +120,9 @@ namespace CalneDor.Base.ColorManagement
         {
             // Row vector times matrix, rounded to the nearest integer. Results are not clamped, so
             // they can exceed 255 or go negative.
-            targetColor.Channel1 = (short)Math.Round(sourceColor.Channel1 * matrix.M11 + sourceColor.Channel2 * matrix.M21 + sourceColor.Channel3 * matrix.M31);
-            targetColor.Channel2 = (short)Math.Round(sourceColor.Channel1 * matrix.M12 + sourceColor.Channel2 * matrix.M22 + sourceColor.Channel3 * matrix.M32);
-            targetColor.Channel3 = (short)Math.Round(sourceColor.Channel1 * matrix.M13 + sourceColor.Channel2 * matrix.M23 + sourceColor.Channel3 * matrix.M33);
+            targetColor.Channel1 = (short)System.Math.Round(sourceColor.Channel1 * matrix.M11 + sourceColor.Channel2 * matrix.M21 + sourceColor.Channel3 * matrix.M31);
+            targetColor.Channel2 = (short)System.Math.Round(sourceColor.Channel1 * matrix.M12 + sourceColor.Channel2 * matrix.M22 + sourceColor.Channel3 * matrix.M32);
+            targetColor.Channel3 = (short)System.Math.Round(sourceColor.Channel1 * matrix.M13 + sourceColor.Channel2 * matrix.M23 + sourceColor.Channel3 * matrix.M33);
         }
 
         public static void Rotate(ref short value)

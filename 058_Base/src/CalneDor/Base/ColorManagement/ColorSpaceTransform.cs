@@ -591,17 +591,17 @@ namespace CalneDor.Base.ColorManagement
 				Double x = i / 255.0;
 				
 				Double linear = x > 0.04045 ?
-					Math.Pow((x + 0.055) / 1.055, 2.4) : x / 12.92;
+					System.Math.Pow((x + 0.055) / 1.055, 2.4) : x / 12.92;
 				// Here x is read as a linear value and re-encoded. The result is clamped to 0..255
 				// because the table is indexed by linear values and feeds 8-bit output directly.
 				Double gamma = x > 0.0031308 ?
-					1.055 * Math.Pow(x, 1.0 / 2.4) - 0.055 : x * 12.92;
+					1.055 * System.Math.Pow(x, 1.0 / 2.4) - 0.055 : x * 12.92;
 				
 				// This line needs no clamp: linear values of 0..1 stay within 0..255 after
 				// rounding.
-				linearRgbFromGamma8[i] = (Int32)Math.Round(linear * 255);
-				gammaRgbFromLinear8[i] = (Int16)Math.Min(Math.Max(
-					(Int32)Math.Round(gamma * 255), 0), 255);
+				linearRgbFromGamma8[i] = (Int32)System.Math.Round(linear * 255);
+				gammaRgbFromLinear8[i] = (Int16)System.Math.Min(System.Math.Max(
+					(Int32)System.Math.Round(gamma * 255), 0), 255);
 			}
 			
 			for (Int32 i = 0; i < 65536; i++)
@@ -609,13 +609,13 @@ namespace CalneDor.Base.ColorManagement
 				Double x = i / 65535.0;
 				
 				Double linear = x > 0.04045 ?
-					Math.Pow((x + 0.055) / 1.055, 2.4) : x / 12.92;
+					System.Math.Pow((x + 0.055) / 1.055, 2.4) : x / 12.92;
 				Double gamma = x > 0.0031308 ?
-					1.055 * Math.Pow(x, 1.0 / 2.4) - 0.055 : x * 12.92;
+					1.055 * System.Math.Pow(x, 1.0 / 2.4) - 0.055 : x * 12.92;
 				
-				linearRgbFromGamma16[i] = (Int32)Math.Round(linear * 65535);
-				gammaRgbFromLinear16[i] = Math.Min(Math.Max(
-					(Int32)Math.Round(gamma * 65535), 0), 65535);
+				linearRgbFromGamma16[i] = (Int32)System.Math.Round(linear * 65535);
+				gammaRgbFromLinear16[i] = System.Math.Min(System.Math.Max(
+					(Int32)System.Math.Round(gamma * 65535), 0), 65535);
 			}
 		}
 
@@ -649,9 +649,9 @@ namespace CalneDor.Base.ColorManagement
 				Double a = (x * 240.0 - 120.0) / 500.0;
 				Double b = (x * 240.0 - 120.0) / 200.0;
 
-				fyFromLightness8[i] = (Int32)Math.Round(l * 65535);
-				fxOffsetFromA8[i] = (Int32)Math.Round(a * 65535);
-				fzOffsetFromB8[i] = (Int32)Math.Round(b * 65535);
+				fyFromLightness8[i] = (Int32)System.Math.Round(l * 65535);
+				fxOffsetFromA8[i] = (Int32)System.Math.Round(a * 65535);
+				fzOffsetFromB8[i] = (Int32)System.Math.Round(b * 65535);
 			}
 			
 			for (Int32 i = 0; i < baseCount2; i++)
@@ -662,9 +662,9 @@ namespace CalneDor.Base.ColorManagement
 				Double a = (x * 240.0 - 120.0) / 500.0;
 				Double b = (x * 240.0 - 120.0) / 200.0;
 				
-				fyFromLightness16[i] = (Int32)Math.Round(l * 65535);
-				fxOffsetFromA16[i] = (Int32)Math.Round(a * 65535);
-				fzOffsetFromB16[i] = (Int32)Math.Round(b * 65535);
+				fyFromLightness16[i] = (Int32)System.Math.Round(l * 65535);
+				fxOffsetFromA16[i] = (Int32)System.Math.Round(a * 65535);
+				fzOffsetFromB16[i] = (Int32)System.Math.Round(b * 65535);
 			}
 			
 			// The fy range covers every 16-bit lightness, 9039..65535. The inverse table therefore
@@ -683,16 +683,16 @@ namespace CalneDor.Base.ColorManagement
 
 				// This is the inverse of the CIE f function: a cube above 6/29, and the linear
 				// segment below it, so the curve stays continuous at the joint.
-				Double x = l > (6.0 / 29.0) ? Math.Pow(l, 3) :
-					(l - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
+				Double x = l > (6.0 / 29.0) ? System.Math.Pow(l, 3) :
+					(l - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
 				
 				// The cast to Int16 happens before the clamp. Any cube that would exceed 510 after
 				// scaling by 255 is bounded by SNorm8Max.
 				yFromFy8[i] = 
-					Math.Min(Math.Max((Int16)Math.Round(x * 255), 
+					System.Math.Min(System.Math.Max((Int16)System.Math.Round(x * 255), 
 					SNorm8Min), SNorm8Max);
 				yFromFy16[i] =
-					Math.Min(Math.Max((Int32)Math.Round(x * 65535), 
+					System.Math.Min(System.Math.Max((Int32)System.Math.Round(x * 65535), 
 					SNorm16Min), SNorm16Max);
 			}
 
@@ -710,18 +710,18 @@ namespace CalneDor.Base.ColorManagement
 			{
 				Double l = (i - xFromFxBase) / 65535.0;
 				
-				Double x = l > (6.0 / 29.0) ? Math.Pow(l, 3) :
-					(l - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
+				Double x = l > (6.0 / 29.0) ? System.Math.Pow(l, 3) :
+					(l - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
 				
 				// This scales by the X of the D65 reference white (0.95047) to undo the
 				// normalisation applied when going from XYZ to Lab.
 				x *= 0.95047;
 				
 				xFromFx8[i] = 
-					Math.Min(Math.Max((Int16)Math.Round(x * 255), 
+					System.Math.Min(System.Math.Max((Int16)System.Math.Round(x * 255), 
 					SNorm8Min), SNorm8Max);
 				xFromFx16[i] = 
-					Math.Min(Math.Max((Int32)Math.Round(x * 65535), 
+					System.Math.Min(System.Math.Max((Int32)System.Math.Round(x * 65535), 
 					SNorm16Min), SNorm16Max);
 			}
 			
@@ -738,17 +738,17 @@ namespace CalneDor.Base.ColorManagement
 			{
 				Double l = (i - zFromFzBase) / 65535.0;
 				
-				Double x = l > (6.0 / 29.0) ? Math.Pow(l, 3) :
-					(l - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
+				Double x = l > (6.0 / 29.0) ? System.Math.Pow(l, 3) :
+					(l - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
 				
 				// This scales by the Z of the D65 reference white (1.08883).
 				x *= 1.08883;
 				
 				zFromFz8[i] = 
-					Math.Min(Math.Max((Int16)Math.Round(x * 255), 
+					System.Math.Min(System.Math.Max((Int16)System.Math.Round(x * 255), 
 					SNorm8Min), SNorm8Max);
 				zFromFz16[i] = 
-					Math.Min(Math.Max((Int32)Math.Round(x * 65535), 
+					System.Math.Min(System.Math.Max((Int32)System.Math.Round(x * 65535), 
 					SNorm16Min), SNorm16Max);
 			}
 			
@@ -776,25 +776,25 @@ namespace CalneDor.Base.ColorManagement
 				// The threshold (6/29)^3 splits the cube-root part of the CIE f function from its
 				// linear part. x is divided by the white-point X or Z before the root, so fx and
 				// fz are already normalised.
-				if (x > Math.Pow(6.0 / 29.0, 3))
+				if (x > System.Math.Pow(6.0 / 29.0, 3))
 				{
-					fxFromX8[i] = (Int32)Math.Round(
-						Math.Pow(x / 0.95047, 1.0 / 3.0) * 65535);
-					fyFromY8[i] = (Int32)Math.Round(
-						Math.Pow(x, 1.0 / 3.0) * 65535);
-					fzFromZ8[i] = (Int32)Math.Round(
-						Math.Pow(x / 1.08883, 1.0 / 3.0) * 65535);
+					fxFromX8[i] = (Int32)System.Math.Round(
+						System.Math.Pow(x / 0.95047, 1.0 / 3.0) * 65535);
+					fyFromY8[i] = (Int32)System.Math.Round(
+						System.Math.Pow(x, 1.0 / 3.0) * 65535);
+					fzFromZ8[i] = (Int32)System.Math.Round(
+						System.Math.Pow(x / 1.08883, 1.0 / 3.0) * 65535);
 				}
 				else
 				{
-					fxFromX8[i] = (Int32)Math.Round
-						((x / 0.95047 * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fxFromX8[i] = (Int32)System.Math.Round
+						((x / 0.95047 * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
-					fyFromY8[i] = (Int32)Math.Round
-						((x * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fyFromY8[i] = (Int32)System.Math.Round
+						((x * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
-					fzFromZ8[i] = (Int32)Math.Round
-						((x / 1.08883 * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fzFromZ8[i] = (Int32)System.Math.Round
+						((x / 1.08883 * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
 				}
 			}
@@ -803,25 +803,25 @@ namespace CalneDor.Base.ColorManagement
 			{
 				Double x = (i - labFromXyzBase16) / 65535.0;
 				
-				if (x > Math.Pow(6.0 / 29.0, 3))
+				if (x > System.Math.Pow(6.0 / 29.0, 3))
 				{
-					fxFromX16[i] = (Int32)Math.Round
-						(Math.Pow(x / 0.95047, 1.0 / 3.0) * 65535);
-					fyFromY16[i] = (Int32)Math.Round
-						(Math.Pow(x, 1.0 / 3.0) * 65535);
-					fzFromZ16[i] = (Int32)Math.Round
-						(Math.Pow(x / 1.08883, 1.0 / 3.0) * 65535);
+					fxFromX16[i] = (Int32)System.Math.Round
+						(System.Math.Pow(x / 0.95047, 1.0 / 3.0) * 65535);
+					fyFromY16[i] = (Int32)System.Math.Round
+						(System.Math.Pow(x, 1.0 / 3.0) * 65535);
+					fzFromZ16[i] = (Int32)System.Math.Round
+						(System.Math.Pow(x / 1.08883, 1.0 / 3.0) * 65535);
 				}
 				else
 				{
-					fxFromX16[i] = (Int32)Math.Round
-						((x / 0.95047 * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fxFromX16[i] = (Int32)System.Math.Round
+						((x / 0.95047 * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
-					fyFromY16[i] = (Int32)Math.Round
-						((x * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fyFromY16[i] = (Int32)System.Math.Round
+						((x * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
-					fzFromZ16[i] = (Int32)Math.Round
-						((x / 1.08883 * (1.0 / 3.0) * Math.Pow(29.0 / 6.0, 2) + 
+					fzFromZ16[i] = (Int32)System.Math.Round
+						((x / 1.08883 * (1.0 / 3.0) * System.Math.Pow(29.0 / 6.0, 2) + 
 						4.0 / 29.0) * 65535);
 				}
 			}
@@ -842,9 +842,9 @@ namespace CalneDor.Base.ColorManagement
 				
 				// L* = 116 fy - 16 is stored divided by 100 and clamped to 0..255 (0..65535
 				// below). Negative or above-white Y saturates rather than wrapping.
-				lightnessFromFy8[i] = Math.Min(Math.Max((Int16)Math.Round(
+				lightnessFromFy8[i] = System.Math.Min(System.Math.Max((Int16)System.Math.Round(
 					(116.0 * f - 16.0) / 100.0 * 255), (Int16)0), (Int16)255);
-				lightnessFromFy16[i] = Math.Min(Math.Max((Int32)Math.Round(
+				lightnessFromFy16[i] = System.Math.Min(System.Math.Max((Int32)System.Math.Round(
 					(116.0 * f - 16.0) / 100.0 * 65535), 0), 65535);
 			}
 			
@@ -864,9 +864,9 @@ namespace CalneDor.Base.ColorManagement
 				
 				// a* = 500 (fx - fy) is stored as (a* + 120) / 240. The clamp makes anything
 				// beyond ±120 saturate at 0 or full scale.
-				aFromFxFy8[i] = Math.Min(Math.Max((Int16)Math.Round(
+				aFromFxFy8[i] = System.Math.Min(System.Math.Max((Int16)System.Math.Round(
 					(500.0 * f + 120.0) / 240.0 * 255), (Int16)0), (Int16)255);
-				aFromFxFy16[i] = Math.Min(Math.Max((Int32)Math.Round(
+				aFromFxFy16[i] = System.Math.Min(System.Math.Max((Int32)System.Math.Round(
 					(500.0 * f + 120.0) / 240.0 * 65535), 0), 65535);
 			}
 			
@@ -883,9 +883,9 @@ namespace CalneDor.Base.ColorManagement
 				Double f = ((Double)i - bFromFyFzBase) / 65535.0;
 				
 				// b* = 200 (fy - fz) uses the same ±120 storage range as a*.
-				bFromFyFz8[i] = Math.Min(Math.Max((Int16)Math.Round(
+				bFromFyFz8[i] = System.Math.Min(System.Math.Max((Int16)System.Math.Round(
 					(200.0 * f + 120.0) / 240.0 * 255), (Int16)0), (Int16)255);
-				bFromFyFz16[i] = Math.Min(Math.Max((Int32)Math.Round(
+				bFromFyFz16[i] = System.Math.Min(System.Math.Max((Int32)System.Math.Round(
 					(200.0 * f + 120.0) / 240.0 * 65535), 0), 65535);
 			}
 			
@@ -908,23 +908,23 @@ namespace CalneDor.Base.ColorManagement
 			{
 				Double x = i / 255.0;
 				
-				Double angle = x * 2 * Math.PI;
+				Double angle = x * 2 * System.Math.PI;
 				
 				// For example, at hue 64 of 255 the angle is about 1.577 rad, cos is about -0.006
 				// and sin is about 1. Chroma 255 then gives a ≈ 127 and b ≈ 127.5 + 180 = 307
 				// before the Lab tables.
-				cosFromHue8[i] = Math.Cos(angle) * Math.Sqrt(0.5);
-				sinFromHue8[i] = Math.Sin(angle) * Math.Sqrt(0.5);
+				cosFromHue8[i] = System.Math.Cos(angle) * System.Math.Sqrt(0.5);
+				sinFromHue8[i] = System.Math.Sin(angle) * System.Math.Sqrt(0.5);
 			}
 			
 			for (Int32 i = 0; i < 65536; i++)
 			{
 				Double x = i / 65535.0;
 				
-				Double angle = x * 2 * Math.PI;
+				Double angle = x * 2 * System.Math.PI;
 				
-				cosFromHue16[i] = Math.Cos(angle) * Math.Sqrt(0.5);
-				sinFromHue16[i] = Math.Sin(angle) * Math.Sqrt(0.5);
+				cosFromHue16[i] = System.Math.Cos(angle) * System.Math.Sqrt(0.5);
+				sinFromHue16[i] = System.Math.Sin(angle) * System.Math.Sqrt(0.5);
 			}
 
 			lengthFromSquaredLength = new Int32[65536];
@@ -933,7 +933,7 @@ namespace CalneDor.Base.ColorManagement
 			{
 				Double x = i / 65535.0;
 				
-				lengthFromSquaredLength[i] = (Int32)Math.Round(Math.Sqrt(x));
+				lengthFromSquaredLength[i] = (Int32)System.Math.Round(System.Math.Sqrt(x));
 			}
 		}
 		
@@ -1878,7 +1878,7 @@ namespace CalneDor.Base.ColorManagement
 							case ColorComponents.One:
 								for (Int32 x = 0; x < width; x++)
 								{
-									colors[x].V1 = dataSourceCpu[0, y, x];
+									colors[x].Component1 = dataSourceCpu[0, y, x];
 								}
 								break;
 							
@@ -1886,9 +1886,9 @@ namespace CalneDor.Base.ColorManagement
 								for (Int32 x = 0; x < width; x++)
 								{
 									colorSource = colors[x];
-									colorSource.V1 = dataSourceCpu[0, y, x];
-									colorSource.V2 = dataSourceCpu[1, y, x];
-									colorSource.V3 = dataSourceCpu[2, y, x];
+									colorSource.Component1 = dataSourceCpu[0, y, x];
+									colorSource.Component2 = dataSourceCpu[1, y, x];
+									colorSource.Component3 = dataSourceCpu[2, y, x];
 								}
 								break;
 						}
@@ -1899,16 +1899,16 @@ namespace CalneDor.Base.ColorManagement
 								for (Int32 x = 0; x < width; x++)
 								{
 									convert(colors[x], colorTarget);
-									dataTargetCpu[0, y, x] = (UInt16)colorTarget.V1;
+									dataTargetCpu[0, y, x] = (UInt16)colorTarget.Component1;
 								}
 								break;
 							case ColorComponents.Three:
 								for (Int32 x = 0; x < width; x++)
 								{
 									convert(colors[x], colorTarget);
-									dataTargetCpu[0, y, x] = (UInt16)colorTarget.V1;
-									dataTargetCpu[1, y, x] = (UInt16)colorTarget.V2;
-									dataTargetCpu[2, y, x] = (UInt16)colorTarget.V3;
+									dataTargetCpu[0, y, x] = (UInt16)colorTarget.Component1;
+									dataTargetCpu[1, y, x] = (UInt16)colorTarget.Component2;
+									dataTargetCpu[2, y, x] = (UInt16)colorTarget.Component3;
 								}
 								break;
 						}
@@ -2096,9 +2096,9 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			color16.V1 = sourceColor.V1;
-			color16.V2 = sourceColor.V1;
-			color16.V3 = sourceColor.V1;
+			color16.Component1 = sourceColor.Component1;
+			color16.Component2 = sourceColor.Component1;
+			color16.Component3 = sourceColor.Component1;
 			
 			ConvertRgbToXyz16(color16, targetColor);
 		}
@@ -2171,8 +2171,8 @@ namespace CalneDor.Base.ColorManagement
 			ConvertRgbFromXyz16(sourceColor, color16);
 			// The largest sum is 32768 * 65535 = 2,147,450,880, just under Int32.MaxValue. Larger
 			// weights would overflow.
-			targetColor.V1 = 
-				(9798 * color16.V1 + 19235 * color16.V2 + 3735 * color16.V3) >> 15;
+			targetColor.Component1 = 
+				(9798 * color16.Component1 + 19235 * color16.Component2 + 3735 * color16.Component3) >> 15;
 		}
 		
 		/// <summary>
@@ -2188,7 +2188,7 @@ namespace CalneDor.Base.ColorManagement
 			ConvertRgbFromXyz32(sourceColor, color32);
 			// This clamps to 0..1 because the weighted sum of clamped channels can drift past 1
 			// through rounding.
-			targetColor.Channel1 = Math.Min(Math.Max(0.299f * color32.Channel1 + 
+			targetColor.Channel1 = System.Math.Min(System.Math.Max(0.299f * color32.Channel1 + 
 				0.587f * color32.Channel2 + 0.114f * color32.Channel3, 0f), 1f);
 		}
 		
@@ -2203,7 +2203,7 @@ namespace CalneDor.Base.ColorManagement
 			Color64 targetColor)
 		{
 			ConvertRgbFromXyz64(sourceColor, color64);
-			targetColor.Channel1 = Math.Min(Math.Max(0.299 * color64.Channel1 + 
+			targetColor.Channel1 = System.Math.Min(System.Math.Max(0.299 * color64.Channel1 + 
 				0.587 * color64.Channel2 + 0.114 * color64.Channel3, 0.0), 1.0);
 		}
 		
@@ -2427,9 +2427,9 @@ namespace CalneDor.Base.ColorManagement
 			
 		private static void ConvertBase16(Color16 sourceColor, Color16 targetColor)
 		{
-			targetColor.V1 = sourceColor.V1;
-			targetColor.V2 = sourceColor.V2;
-			targetColor.V3 = sourceColor.V3;
+			targetColor.Component1 = sourceColor.Component1;
+			targetColor.Component2 = sourceColor.Component2;
+			targetColor.Component3 = sourceColor.Component3;
 		}
 			
 		private static void ConvertBase32(Color32 sourceColor, Color32 targetColor)
@@ -2484,13 +2484,13 @@ namespace CalneDor.Base.ColorManagement
 			Color16 targetColor)
 		{
 			// The same scheme at 16 bits, with XYZ input limited to -65535..131070.
-			Int32 x = fxFromX16[sourceColor.V1 + labFromXyzBase16];
-			Int32 y = fyFromY16[sourceColor.V2 + labFromXyzBase16];
-			Int32 z = fzFromZ16[sourceColor.V3 + labFromXyzBase16];
+			Int32 x = fxFromX16[sourceColor.Component1 + labFromXyzBase16];
+			Int32 y = fyFromY16[sourceColor.Component2 + labFromXyzBase16];
+			Int32 z = fzFromZ16[sourceColor.Component3 + labFromXyzBase16];
 
-			targetColor.V1 = lightnessFromFy16[y + lightnessFromFyBase];
-			targetColor.V2 = aFromFxFy16[x - y + aFromFxFyBase];
-			targetColor.V3 = bFromFyFz16[y - z + bFromFyFzBase];
+			targetColor.Component1 = lightnessFromFy16[y + lightnessFromFyBase];
+			targetColor.Component2 = aFromFxFy16[x - y + aFromFxFyBase];
+			targetColor.Component3 = bFromFyFz16[y - z + bFromFyFzBase];
 		}
 		
 		/// <summary>
@@ -2512,12 +2512,12 @@ namespace CalneDor.Base.ColorManagement
 			x /= 0.95047;
 			z /= 1.08883;
 			
-			x = x > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(x, 1.0 / 3.0) :
-				x / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
-			y = y > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(y, 1.0 / 3.0) :
-				y / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
-			z = z > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(z, 1.0 / 3.0) :
-				z / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			x = x > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(x, 1.0 / 3.0) :
+				x / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			y = y > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(y, 1.0 / 3.0) :
+				y / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			z = z > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(z, 1.0 / 3.0) :
+				z / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
 			
 			Double l = 116.0 * y - 16;
 			Double a = 500 * (x - y);
@@ -2553,12 +2553,12 @@ namespace CalneDor.Base.ColorManagement
 			x /= 0.95047;
 			z /= 1.08883;
 			
-			x = x > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(x, 1.0 / 3.0) :
-				x / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
-			y = y > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(y, 1.0 / 3.0) :
-				y / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
-			z = z > Math.Pow(6.0 / 29.0, 3) ? Math.Pow(z, 1.0 / 3.0) :
-				z / 3.0 * Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			x = x > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(x, 1.0 / 3.0) :
+				x / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			y = y > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(y, 1.0 / 3.0) :
+				y / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
+			z = z > System.Math.Pow(6.0 / 29.0, 3) ? System.Math.Pow(z, 1.0 / 3.0) :
+				z / 3.0 * System.Math.Pow(29.0 / 6.0, 2) + 4.0 / 29.0;
 			
 			Double l = 116.0 * y - 16;
 			Double a = 500 * (x - y);
@@ -2611,13 +2611,13 @@ namespace CalneDor.Base.ColorManagement
 			Color16 targetColor)
 		{
 			// A 16-bit channel must be 0..65535 to index these tables.
-			Int32 fy = fyFromLightness16[sourceColor.V1];
-			Int32 fx = fy + fxOffsetFromA16[sourceColor.V2];
-			Int32 fz = fy - fzOffsetFromB16[sourceColor.V3];
+			Int32 fy = fyFromLightness16[sourceColor.Component1];
+			Int32 fx = fy + fxOffsetFromA16[sourceColor.Component2];
+			Int32 fz = fy - fzOffsetFromB16[sourceColor.Component3];
 			
-			targetColor.V1 = xFromFx16[fx + xFromFxBase];
-			targetColor.V2 = yFromFy16[fy + yFromFyBase];
-			targetColor.V3 = zFromFz16[fz + zFromFzBase];
+			targetColor.Component1 = xFromFx16[fx + xFromFxBase];
+			targetColor.Component2 = yFromFy16[fy + yFromFyBase];
+			targetColor.Component3 = zFromFz16[fz + zFromFzBase];
 		}
 		
 		/// <summary>
@@ -2641,12 +2641,12 @@ namespace CalneDor.Base.ColorManagement
 			Double fx = fy + a / 500;
 			Double fz = fy - b / 200;
 			
-			fx = fx > (6.0 / 29.0) ? Math.Pow(fx, 3) :
-				(fx - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
-			fy = fy > (6.0 / 29.0) ? Math.Pow(fy, 3) :
-				(fy - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
-			fz = fz > (6.0 / 29.0) ? Math.Pow(fz, 3) :
-				(fz - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
+			fx = fx > (6.0 / 29.0) ? System.Math.Pow(fx, 3) :
+				(fx - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
+			fy = fy > (6.0 / 29.0) ? System.Math.Pow(fy, 3) :
+				(fy - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
+			fz = fz > (6.0 / 29.0) ? System.Math.Pow(fz, 3) :
+				(fz - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
 			
 			fx *= 0.95047;
 			fz *= 1.08883;
@@ -2677,12 +2677,12 @@ namespace CalneDor.Base.ColorManagement
 			Double fx = fy + a / 500;
 			Double fz = fy - b / 200;
 			
-			fx = fx > (6.0 / 29.0) ? Math.Pow(fx, 3) :
-				(fx - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
-			fy = fy > (6.0 / 29.0) ? Math.Pow(fy, 3) :
-				(fy - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
-			fz = fz > (6.0 / 29.0) ? Math.Pow(fz, 3) :
-				(fz - 4.0 / 29.0) * 3 * Math.Pow(6.0 / 29.0, 2);
+			fx = fx > (6.0 / 29.0) ? System.Math.Pow(fx, 3) :
+				(fx - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
+			fy = fy > (6.0 / 29.0) ? System.Math.Pow(fy, 3) :
+				(fy - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
+			fz = fz > (6.0 / 29.0) ? System.Math.Pow(fz, 3) :
+				(fz - 4.0 / 29.0) * 3 * System.Math.Pow(6.0 / 29.0, 2);
 			
 			fx *= 0.95047;
 			fz *= 1.08883;
@@ -3022,13 +3022,13 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			color16.V1 = sourceColor.V1;
+			color16.Component1 = sourceColor.Component1;
 			// The 16-bit midpoint is 32767.5. The hue channel must be 0..65535 to index the 16-bit
 			// tables.
-			color16.V2 = (Int32)(cosFromHue16[sourceColor.V3] * 
-				sourceColor.V2 + 32767.5);
-			color16.V3 = (Int32)(sinFromHue16[sourceColor.V3] * 
-				sourceColor.V2 + 32767.5);
+			color16.Component2 = (Int32)(cosFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5);
+			color16.Component3 = (Int32)(sinFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5);
 			
 			ConvertLabToXyz16(color16, targetColor);
 		}
@@ -3048,11 +3048,11 @@ namespace CalneDor.Base.ColorManagement
 			
 			// Chroma 1 reaches sqrt(0.5) of the a/b square, and the hue 0..1 covers a full turn.
 			// The 0.5 offsets re-centre a and b on neutral.
-			c *= Math.Sqrt(0.5);
+			c *= System.Math.Sqrt(0.5);
 
-			h = h * 2 * Math.PI;
-			Double a = Math.Cos(h) * c + 0.5;
-			Double b = Math.Sin(h) * c + 0.5;
+			h = h * 2 * System.Math.PI;
+			Double a = System.Math.Cos(h) * c + 0.5;
+			Double b = System.Math.Sin(h) * c + 0.5;
 			
 			color32.Channel1 = (Single)l;
 			color32.Channel2 = (Single)a;
@@ -3074,11 +3074,11 @@ namespace CalneDor.Base.ColorManagement
 			Double c = sourceColor.Channel2;
 			Double h = sourceColor.Channel3;
 			
-			c *= Math.Sqrt(0.5);
+			c *= System.Math.Sqrt(0.5);
 
-			h = h * 2 * Math.PI;
-			Double a = Math.Cos(h) * c + 0.5;
-			Double b = Math.Sin(h) * c + 0.5;
+			h = h * 2 * System.Math.PI;
+			Double a = System.Math.Cos(h) * c + 0.5;
+			Double b = System.Math.Sin(h) * c + 0.5;
 			
 			color64.Channel1 = l;
 			color64.Channel2 = a;
@@ -3109,11 +3109,11 @@ namespace CalneDor.Base.ColorManagement
 			
 			// Multiplying by 2 inside the root undoes the sqrt(0.5) scaling. For example, a = b =
 			// 90.2 gives sqrt(2 * 16272) ≈ 180.4.
-			targetColor.Channel2 = (Int16)Math.Sqrt((a * a + b * b) * 2);
+			targetColor.Channel2 = (Int16)System.Math.Sqrt((a * a + b * b) * 2);
 			
 			// 40.58451 is 255 / (2π), so a full turn maps to 255. Negative angles from Atan2 are
 			// wrapped up by 255.
-			Int32 h = (Int32)(Math.Atan2(b, a) * 40.58451);
+			Int32 h = (Int32)(System.Math.Atan2(b, a) * 40.58451);
 			
 			targetColor.Channel3 = (Int16)(h < 0 ? h + 255 : h);
 		}
@@ -3126,20 +3126,20 @@ namespace CalneDor.Base.ColorManagement
 		public static void ConvertLchFromXyz16(Color16 sourceColor, Color16 targetColor)
 		{
 			ConvertLabFromXyz16(sourceColor, color16);
-			targetColor.V1 = color16.V1;
+			targetColor.Component1 = color16.Component1;
 			
 			// 32767 is used as the centre here.
-			Int32 a = color16.V2 - 32767;
-			Int32 b = color16.V3 - 32767;
+			Int32 a = color16.Component2 - 32767;
+			Int32 b = color16.Component3 - 32767;
 			
 			// Int64 keeps a² + b² and its doubling from overflowing: 32768² * 4 exceeds Int32.
-			targetColor.V2 = (Int32)Math.Sqrt(
+			targetColor.Component2 = (Int32)System.Math.Sqrt(
 				(Double)(((Int64)a * a + b * b) << 1));
 			
 			// 10430.2192 is 65535 / (2π).
-			Int32 h = (Int32)(Math.Atan2(b, a) * 10430.2192);
+			Int32 h = (Int32)(System.Math.Atan2(b, a) * 10430.2192);
 			
-			targetColor.V3 = h < 0 ? h + 65535 : h;
+			targetColor.Component3 = h < 0 ? h + 65535 : h;
 		}
 		
 		/// <summary>
@@ -3157,12 +3157,12 @@ namespace CalneDor.Base.ColorManagement
 			
 			// Dividing by sqrt(0.5) makes the corner of the a/b square equal chroma 1. Chroma
 			// above 1 is stored unclamped here.
-			Double c = Math.Sqrt(a * a + b * b) / Math.Sqrt(0.5);
+			Double c = System.Math.Sqrt(a * a + b * b) / System.Math.Sqrt(0.5);
 			
-			Double h = Math.Atan2(b, a);
+			Double h = System.Math.Atan2(b, a);
 			// Atan2 returns -π..π. Wrapping it to 0..2π keeps the stored hue within 0..1.
-			if (h < 0) h += 2 * Math.PI;
-			h /= 2 * Math.PI;
+			if (h < 0) h += 2 * System.Math.PI;
+			h /= 2 * System.Math.PI;
 			
 			targetColor.Channel1 = (Single)l;
 			targetColor.Channel2 = (Single)c;
@@ -3182,11 +3182,11 @@ namespace CalneDor.Base.ColorManagement
 			Double a = color64.Channel2 - 0.5;
 			Double b = color64.Channel3 - 0.5;
 			
-			Double c = Math.Sqrt(a * a + b * b) / Math.Sqrt(0.5);
+			Double c = System.Math.Sqrt(a * a + b * b) / System.Math.Sqrt(0.5);
 
-			Double h = Math.Atan2(b, a);
-			if (h < 0) h += 2 * Math.PI;
-			h /= 2 * Math.PI;
+			Double h = System.Math.Atan2(b, a);
+			if (h < 0) h += 2 * System.Math.PI;
+			h /= 2 * System.Math.PI;
 			
 			targetColor.Channel1 = l;
 			targetColor.Channel2 = c;
@@ -3223,7 +3223,7 @@ namespace CalneDor.Base.ColorManagement
 			// kernel.
 			c *= GMath.Sqrt(0.5f);
 
-			h = h * 2 * (Single)Math.PI;
+			h = h * 2 * (Single)System.Math.PI;
 			Single a = GMath.Cos(h) * c + 0.5f;
 			Single b = GMath.Sin(h) * c + 0.5f;
 			
@@ -3278,7 +3278,7 @@ namespace CalneDor.Base.ColorManagement
 			
 			c *= GMath.Sqrt(0.5f);
 
-			h = h * 2 * (Single)Math.PI;
+			h = h * 2 * (Single)System.Math.PI;
 			Single a = GMath.Cos(h) * c + 0.5f;
 			Single b = GMath.Sin(h) * c + 0.5f;
 			
@@ -3333,7 +3333,7 @@ namespace CalneDor.Base.ColorManagement
 			
 			c *= GMath.Sqrt(0.5f);
 
-			h = h * 2 * (Single)Math.PI;
+			h = h * 2 * (Single)System.Math.PI;
 			Single a = GMath.Cos(h) * c + 0.5f;
 			Single b = GMath.Sin(h) * c + 0.5f;
 			
@@ -3412,8 +3412,8 @@ namespace CalneDor.Base.ColorManagement
 			Single c = GMath.Sqrt(a * a + b * b) / GMath.Sqrt(0.5f);
 			
 			Single h = GMath.Atan2(b, a);
-			if (h < 0) h += 2 * (Single)Math.PI;
-			h /= 2 * (Single)Math.PI;
+			if (h < 0) h += 2 * (Single)System.Math.PI;
+			h /= 2 * (Single)System.Math.PI;
 
 			dataTarget[0, y, x] = (Byte)GMath.Round(GMath.Min(GMath.Max
 				(l, 0), 1) * 255);
@@ -3469,8 +3469,8 @@ namespace CalneDor.Base.ColorManagement
 			Single c = GMath.Sqrt(a * a + b * b) / GMath.Sqrt(0.5f);
 			
 			Single h = GMath.Atan2(b, a);
-			if (h < 0) h += 2 * (Single)Math.PI;
-			h /= 2 * (Single)Math.PI;
+			if (h < 0) h += 2 * (Single)System.Math.PI;
+			h /= 2 * (Single)System.Math.PI;
 
 			dataTarget[0, y, x] = (UInt16)GMath.Round(GMath.Min(GMath.Max
 				(l, 0), 1) * 65535);
@@ -3526,8 +3526,8 @@ namespace CalneDor.Base.ColorManagement
 			Single c = GMath.Sqrt(a * a + b * b) / GMath.Sqrt(0.5f);
 			
 			Single h = GMath.Atan2(b, a);
-			if (h < 0) h += 2 * (Single)Math.PI;
-			h /= 2 * (Single)Math.PI;
+			if (h < 0) h += 2 * (Single)System.Math.PI;
+			h /= 2 * (Single)System.Math.PI;
 			
 			dataTarget[0, y, x] = GMath.Min(GMath.Max(l, 0), 1);
 			dataTarget[1, y, x] = GMath.Min(GMath.Max(c, 0), 1);
@@ -3571,14 +3571,14 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			Int32 r = linearRgbFromGamma16[sourceColor.V1];
-			Int32 g = linearRgbFromGamma16[sourceColor.V2];
-			Int32 b = linearRgbFromGamma16[sourceColor.V3];
+			Int32 r = linearRgbFromGamma16[sourceColor.Component1];
+			Int32 g = linearRgbFromGamma16[sourceColor.Component2];
+			Int32 b = linearRgbFromGamma16[sourceColor.Component3];
 			
 			// The largest sum, 8920 * 65535 ≈ 5.85e8, fits in Int32.
-			targetColor.V1 = (r * 3378 + g * 2929 + b * 1479) >> 13;
-			targetColor.V2 = (r * 1742 + g * 5859 + b *  591) >> 13;
-			targetColor.V3 = (r *  158 + g *  976 + b * 7786) >> 13;
+			targetColor.Component1 = (r * 3378 + g * 2929 + b * 1479) >> 13;
+			targetColor.Component2 = (r * 1742 + g * 5859 + b *  591) >> 13;
+			targetColor.Component3 = (r *  158 + g *  976 + b * 7786) >> 13;
 		}
 		
 		/// <summary>
@@ -3597,9 +3597,9 @@ namespace CalneDor.Base.ColorManagement
 			
 			// This is the sRGB decoding curve. The matrix that follows is the standard sRGB-to-XYZ
 			// matrix for the D65 white.
-			r = r > 0.04045 ? Math.Pow((r + 0.055) / 1.055, 2.4) : r / 12.92;
-			g = g > 0.04045 ? Math.Pow((g + 0.055) / 1.055, 2.4) : g / 12.92;
-			b = b > 0.04045 ? Math.Pow((b + 0.055) / 1.055, 2.4) : b / 12.92;
+			r = r > 0.04045 ? System.Math.Pow((r + 0.055) / 1.055, 2.4) : r / 12.92;
+			g = g > 0.04045 ? System.Math.Pow((g + 0.055) / 1.055, 2.4) : g / 12.92;
+			b = b > 0.04045 ? System.Math.Pow((b + 0.055) / 1.055, 2.4) : b / 12.92;
 			
 			Double x = r * 0.4124 + g * 0.3576 + b * 0.1805;
 			Double y = r * 0.2126 + g * 0.7152 + b * 0.0722;
@@ -3624,9 +3624,9 @@ namespace CalneDor.Base.ColorManagement
 			Double g = sourceColor.Channel2;
 			Double b = sourceColor.Channel3;
 			
-			r = r > 0.04045 ? Math.Pow((r + 0.055) / 1.055, 2.4) : r / 12.92;
-			g = g > 0.04045 ? Math.Pow((g + 0.055) / 1.055, 2.4) : g / 12.92;
-			b = b > 0.04045 ? Math.Pow((b + 0.055) / 1.055, 2.4) : b / 12.92;
+			r = r > 0.04045 ? System.Math.Pow((r + 0.055) / 1.055, 2.4) : r / 12.92;
+			g = g > 0.04045 ? System.Math.Pow((g + 0.055) / 1.055, 2.4) : g / 12.92;
+			b = b > 0.04045 ? System.Math.Pow((b + 0.055) / 1.055, 2.4) : b / 12.92;
 			
 			Double x = r * 0.4124 + g * 0.3576 + b * 0.1805;
 			Double y = r * 0.2126 + g * 0.7152 + b * 0.0722;
@@ -3663,9 +3663,9 @@ namespace CalneDor.Base.ColorManagement
 			
 			// Linear RGB is clamped to 0..255 before the lookup, because the table has 256
 			// entries.
-			targetColor.Channel1 = gammaRgbFromLinear8[Math.Min(Math.Max(r, 0), 255)];
-			targetColor.Channel2 = gammaRgbFromLinear8[Math.Min(Math.Max(g, 0), 255)];
-			targetColor.Channel3 = gammaRgbFromLinear8[Math.Min(Math.Max(b, 0), 255)];
+			targetColor.Channel1 = gammaRgbFromLinear8[System.Math.Min(System.Math.Max(r, 0), 255)];
+			targetColor.Channel2 = gammaRgbFromLinear8[System.Math.Min(System.Math.Max(g, 0), 255)];
+			targetColor.Channel3 = gammaRgbFromLinear8[System.Math.Min(System.Math.Max(b, 0), 255)];
 		}
 		
 		/// <summary>
@@ -3678,20 +3678,20 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			Int32 r = sourceColor.V1 *  26550 + sourceColor.V2 * -12594 + 
-				sourceColor.V3 *  -4085 >> 13;
-			Int32 g = sourceColor.V1 *  -7943 + sourceColor.V2 *  15368 + 
-				sourceColor.V3 *    341 >> 13;
-			Int32 b = sourceColor.V1 *    455 + sourceColor.V2 *  -1671 + 
-				sourceColor.V3 *   8659 >> 13;
+			Int32 r = sourceColor.Component1 *  26550 + sourceColor.Component2 * -12594 + 
+				sourceColor.Component3 *  -4085 >> 13;
+			Int32 g = sourceColor.Component1 *  -7943 + sourceColor.Component2 *  15368 + 
+				sourceColor.Component3 *    341 >> 13;
+			Int32 b = sourceColor.Component1 *    455 + sourceColor.Component2 *  -1671 + 
+				sourceColor.Component3 *   8659 >> 13;
 			
 			// This clamps to the 65536-entry table range.
-			targetColor.V1 = gammaRgbFromLinear16[
-				Math.Min(Math.Max(r, 0), 65535)];
-			targetColor.V2 = gammaRgbFromLinear16[
-				Math.Min(Math.Max(g, 0), 65535)];
-			targetColor.V3 = gammaRgbFromLinear16[
-				Math.Min(Math.Max(b, 0), 65535)];
+			targetColor.Component1 = gammaRgbFromLinear16[
+				System.Math.Min(System.Math.Max(r, 0), 65535)];
+			targetColor.Component2 = gammaRgbFromLinear16[
+				System.Math.Min(System.Math.Max(g, 0), 65535)];
+			targetColor.Component3 = gammaRgbFromLinear16[
+				System.Math.Min(System.Math.Max(b, 0), 65535)];
 		}
 		
 		/// <summary>
@@ -3714,13 +3714,13 @@ namespace CalneDor.Base.ColorManagement
 			
 			// Linear RGB is clamped before encoding, because the power function is only used on
 			// 0..1.
-			r = Math.Min(Math.Max(r, 0), 1);
-			g = Math.Min(Math.Max(g, 0), 1);
-			b = Math.Min(Math.Max(b, 0), 1);
+			r = System.Math.Min(System.Math.Max(r, 0), 1);
+			g = System.Math.Min(System.Math.Max(g, 0), 1);
+			b = System.Math.Min(System.Math.Max(b, 0), 1);
 			
-			r = r > 0.0031308 ? 1.055 * Math.Pow(r, 1.0 / 2.4) - 0.055 : r * 12.92;
-			g = g > 0.0031308 ? 1.055 * Math.Pow(g, 1.0 / 2.4) - 0.055 : g * 12.92;
-			b = b > 0.0031308 ? 1.055 * Math.Pow(b, 1.0 / 2.4) - 0.055 : b * 12.92;
+			r = r > 0.0031308 ? 1.055 * System.Math.Pow(r, 1.0 / 2.4) - 0.055 : r * 12.92;
+			g = g > 0.0031308 ? 1.055 * System.Math.Pow(g, 1.0 / 2.4) - 0.055 : g * 12.92;
+			b = b > 0.0031308 ? 1.055 * System.Math.Pow(b, 1.0 / 2.4) - 0.055 : b * 12.92;
 			
 			targetColor.Channel1 = (Single)r;
 			targetColor.Channel2 = (Single)g;
@@ -3745,13 +3745,13 @@ namespace CalneDor.Base.ColorManagement
 			Double g =  x * -0.9696 + y *  1.8760 + z *  0.0416;
 			Double b =  x *  0.0556 + y * -0.2040 + z *  1.0570;
 			
-			r = Math.Min(Math.Max(r, 0), 1);
-			g = Math.Min(Math.Max(g, 0), 1);
-			b = Math.Min(Math.Max(b, 0), 1);
+			r = System.Math.Min(System.Math.Max(r, 0), 1);
+			g = System.Math.Min(System.Math.Max(g, 0), 1);
+			b = System.Math.Min(System.Math.Max(b, 0), 1);
 			
-			r = r > 0.0031308 ? 1.055 * Math.Pow(r, 1.0 / 2.4) - 0.055 : r * 12.92;
-			g = g > 0.0031308 ? 1.055 * Math.Pow(g, 1.0 / 2.4) - 0.055 : g * 12.92;
-			b = b > 0.0031308 ? 1.055 * Math.Pow(b, 1.0 / 2.4) - 0.055 : b * 12.92;
+			r = r > 0.0031308 ? 1.055 * System.Math.Pow(r, 1.0 / 2.4) - 0.055 : r * 12.92;
+			g = g > 0.0031308 ? 1.055 * System.Math.Pow(g, 1.0 / 2.4) - 0.055 : g * 12.92;
+			b = b > 0.0031308 ? 1.055 * System.Math.Pow(b, 1.0 / 2.4) - 0.055 : b * 12.92;
 			
 			targetColor.Channel1 = r;
 			targetColor.Channel2 = g;
@@ -4047,20 +4047,20 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			if (sourceColor.V3 != 0)
+			if (sourceColor.Component3 != 0)
 			{
 				// The widening to Int64 matters: 65535 * 131070 exceeds Int32.
-				targetColor.V1 = (Int32)(((Int64)(sourceColor.V2)) * 
-					sourceColor.V1 / sourceColor.V3);
-				targetColor.V2 = sourceColor.V1;
-				targetColor.V3 = (Int32)(((Int64)(65535 - sourceColor.V2 - 
-					sourceColor.V3)) * sourceColor.V1 / sourceColor.V3);
+				targetColor.Component1 = (Int32)(((Int64)(sourceColor.Component2)) * 
+					sourceColor.Component1 / sourceColor.Component3);
+				targetColor.Component2 = sourceColor.Component1;
+				targetColor.Component3 = (Int32)(((Int64)(65535 - sourceColor.Component2 - 
+					sourceColor.Component3)) * sourceColor.Component1 / sourceColor.Component3);
 			}
 			else
 			{
-				targetColor.V1 = 0;
-				targetColor.V2 = 0;
-				targetColor.V3 = 0;
+				targetColor.Component1 = 0;
+				targetColor.Component2 = 0;
+				targetColor.Component3 = 0;
 			}
 		}
 		
@@ -4152,20 +4152,20 @@ namespace CalneDor.Base.ColorManagement
 			Color16 sourceColor, 
 			Color16 targetColor)
 		{
-			Int64 summa = sourceColor.V1 + sourceColor.V2 + sourceColor.V3;
+			Int64 summa = sourceColor.Component1 + sourceColor.Component2 + sourceColor.Component3;
 			
 			if (summa != 0)
 			{
-				targetColor.V1 = sourceColor.V2;
+				targetColor.Component1 = sourceColor.Component2;
 				// 65535L widens the product: 131070 * 65535 exceeds Int32.
-				targetColor.V2 = (Int32)(sourceColor.V1 * 65535L / summa);
-				targetColor.V3 = (Int32)(sourceColor.V2 * 65535L / summa);
+				targetColor.Component2 = (Int32)(sourceColor.Component1 * 65535L / summa);
+				targetColor.Component3 = (Int32)(sourceColor.Component2 * 65535L / summa);
 			}
 			else
 			{
-				targetColor.V1 = 0;
-				targetColor.V2 = 0;
-				targetColor.V3 = 0;
+				targetColor.Component1 = 0;
+				targetColor.Component2 = 0;
+				targetColor.Component3 = 0;
 			}
 		}
 		
@@ -4342,9 +4342,9 @@ namespace CalneDor.Base.ColorManagement
 			Single x1 = xx / (xx + yy + zz);
 			Single y1 = yy / (xx + yy + zz);
 			
-			dataTarget[0, y, x] = (Byte)Math.Round(xxx * 255);
-			dataTarget[1, y, x] = (Byte)Math.Round(x1 * 255);
-			dataTarget[2, y, x] = (Byte)Math.Round(y1 * 255);
+			dataTarget[0, y, x] = (Byte)System.Math.Round(xxx * 255);
+			dataTarget[1, y, x] = (Byte)System.Math.Round(x1 * 255);
+			dataTarget[2, y, x] = (Byte)System.Math.Round(y1 * 255);
 		}
 
 		/// <summary>
@@ -4373,9 +4373,9 @@ namespace CalneDor.Base.ColorManagement
 			Single x1 = xx / (xx + yy + zz);
 			Single y1 = yy / (xx + yy + zz);
 			
-			dataTarget[0, y, x] = (UInt16)Math.Round(xxx * 65535);
-			dataTarget[1, y, x] = (UInt16)Math.Round(x1 * 65535);
-			dataTarget[2, y, x] = (UInt16)Math.Round(y1 * 65535);
+			dataTarget[0, y, x] = (UInt16)System.Math.Round(xxx * 65535);
+			dataTarget[1, y, x] = (UInt16)System.Math.Round(x1 * 65535);
+			dataTarget[2, y, x] = (UInt16)System.Math.Round(y1 * 65535);
 		}
 
 		/// <summary>

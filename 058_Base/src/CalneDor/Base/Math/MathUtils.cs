@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CalneDor.Core;
+using JetBrains.Annotations;
 using CalneDor.Licensing;
 using Cudafy;
 using MathNet.Numerics;

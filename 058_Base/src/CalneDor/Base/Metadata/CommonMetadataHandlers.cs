@@ -26,7 +26,7 @@ namespace CalneDor.Base.Metadata
         /// The array is built once in the static initializer, and this class only exposes it
         /// through the enumerators below.
         /// </summary>
-        private static readonly string[] handlers = { ProcessingInfo.GetCalneDorSuite() };
+        private static readonly string[] handlers = { LicenseProcessingInfo.CalneDorSuite.ToString() };
 
         #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Text;
-using CalneDor.Base.Metadata.Xmp;
 using CalneDor.Core;
 
 namespace CalneDor.Base.Metadata

@@ -203,7 +203,7 @@ namespace CalneDor.Base.Metadata
             Checks.CheckFileExists(path);
             Checks.CheckNotNull(metadata);
 
-            ImageFormat imf = ImageCodec.FindImageFormatFromFile(path);
+            ImageFormat imf = ImageCodec.FindImageFormatFromFile(path, false);
             if (imf.IsUnknown)
                 return false;
 

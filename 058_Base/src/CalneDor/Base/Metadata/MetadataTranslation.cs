@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using CalneDor.Base.Pictures;
-using CalneDor.Core.Resources;
 
 namespace CalneDor.Base.Metadata
 {

@@ -52,7 +52,7 @@ namespace CalneDor.Base.Pictures
             var l = targetSize.Height / expandedSource.Height;
             // Example: source 200x100 into 100x100 gives k=0.5, l=1; inside picks 0.5 (100x50),
             // outside picks 1 (200x100).
-            var max = fromOutside ? Math.Max(k, l) : Math.Min(k, l);
+            var max = fromOutside ? System.Math.Max(k, l) : System.Math.Min(k, l);
             return new FloatingSize(expandedSource.Width * max, expandedSource.Height * max);
         }
 

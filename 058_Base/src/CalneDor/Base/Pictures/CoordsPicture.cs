@@ -154,7 +154,7 @@ namespace CalneDor.Base.Pictures
 
                         // A pixel with a near-zero weight has no usable coordinate, so all three
                         // planes are set to zero.
-                        if (Math.Abs(cw) < WeightEpsilon)
+                        if (System.Math.Abs(cw) < WeightEpsilon)
                         {
                             dataCoords[0, j, i] = 0.0f;
                             dataCoords[1, j, i] = 0.0f;

@@ -16,13 +16,13 @@ namespace CalneDor.Base.Pictures
 
         public const string IdValue = "gdi";
 
-        public static readonly ImageFormat FormatBmp = new ImageFormat("gdi", "bmp", "BMP", new[] { "image/bmp" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
-        public static readonly ImageFormat FormatEmf = new ImageFormat("gdi", "emf", "EMF", new[] { "image/x-emf" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.StreamRead);
-        public static readonly ImageFormat FormatGif = new ImageFormat("gdi", "gif", "Graphical Interchange Format", new[] { "image/gif" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.StreamRead);
-        public static readonly ImageFormat FormatJpeg = new ImageFormat("gdi", "jpeg", "JPEG", new[] { "image/jpeg", "image/jpeg2000", "image/pjpeg", "image/jpeg2000-image" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
-        public static readonly ImageFormat FormatPng = new ImageFormat("gdi", "png", "Portable Network Graphic", new[] { "image/png" }, BitDepths.Bpp8 | BitDepths.Bpp16, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
-        public static readonly ImageFormat FormatTiff = new ImageFormat("gdi", "tiff", "TIFF", new[] { "image/tiff", "image/tiff-x" }, BitDepths.Bpp8 | BitDepths.Bpp16, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
-        public static readonly ImageFormat FormatWmf = new ImageFormat("gdi", "wmf", "WMF", new[] { "image/x-wmf" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
+        public static readonly ImageFormat FormatBmp = new ImageFormat("gdi", "bmp", "BMP", new[] { ".bmp" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
+        public static readonly ImageFormat FormatEmf = new ImageFormat("gdi", "emf", "EMF", new[] { ".emf" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.StreamRead);
+        public static readonly ImageFormat FormatGif = new ImageFormat("gdi", "gif", "Graphical Interchange Format", new[] { ".gif" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.StreamRead);
+        public static readonly ImageFormat FormatJpeg = new ImageFormat("gdi", "jpeg", "JPEG", new[] { ".jpg", ".jpeg", ".jpe", ".jfif" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
+        public static readonly ImageFormat FormatPng = new ImageFormat("gdi", "png", "Portable Network Graphic", new[] { ".png" }, BitDepths.Bpp8 | BitDepths.Bpp16, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
+        public static readonly ImageFormat FormatTiff = new ImageFormat("gdi", "tiff", "TIFF", new[] { ".tif", ".tiff" }, BitDepths.Bpp8 | BitDepths.Bpp16, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
+        public static readonly ImageFormat FormatWmf = new ImageFormat("gdi", "wmf", "WMF", new[] { ".wmf" }, BitDepths.Bpp8, ImageFormatOptions.FileRead | ImageFormatOptions.FileWrite | ImageFormatOptions.StreamRead | ImageFormatOptions.StreamWrite);
 
         private static readonly IEnumerable<ImageFormat> _supportedImageFormats = new[] { FormatBmp, FormatEmf, FormatGif, FormatJpeg, FormatPng, FormatTiff, FormatWmf };
 
@@ -93,7 +93,7 @@ namespace CalneDor.Base.Pictures
                 {
                     // The size is fitted into the box while keeping the aspect ratio. For example,
                     // a 4000x3000 image in a 200x200 box gives 200x150.
-                    outputSize = Conversions.ToIsotropicSize(new IntegerSize(bitmap.Width, bitmap.Height), gdiOptions.ThumbnailSize);
+                    outputSize = Conversions.ToIsotropicSize(new IntegerSize(bitmap.Width, bitmap.Height), gdiOptions.ThumbnailSize, false, false);
                     interpolationMode = InterpolationMode.HighQualityBicubic;
                     pixelOffsetMode = PixelOffsetMode.HighQuality;
                 }
@@ -115,13 +115,13 @@ namespace CalneDor.Base.Pictures
                 graphics.SmoothingMode = SmoothingMode.None;
                 // The image is drawn over black, so any transparent source areas come out black in
                 // the 32bpp ARGB output.
-                graphics.Clear(Color.Black);
+                graphics.Clear(System.Drawing.Color.Black);
                 graphics.DrawImage(bitmap, new Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, attr);
                 graphics.Dispose();
                 attr.Dispose();
             }
-            // BitDepth.Other is not a concrete depth, so it falls back to 8 bits per channel.
-            BitDepth targetBitDepth = (gdiOptions.BitDepth == BitDepth.Other) ? BitDepth.Bpp8 : gdiOptions.BitDepth;
+            // BitDepth.Undefined is not a concrete depth, so it falls back to 8 bits per channel.
+            BitDepth targetBitDepth = (gdiOptions.BitDepth == BitDepth.Undefined) ? BitDepth.Bpp8 : gdiOptions.BitDepth;
             SpatialPicture picture = SpatialPicture.FromBitmap(outputBitmap, targetBitDepth, resolution);
             // release image resource(s)
             bitmap.Dispose();

@@ -4,16 +4,10 @@ using System.Linq;
 using Cudafy;
 using Cudafy.Host;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Cuda;
 using CalneDor.Base.Math;
-using CalneDor.Base.Pictures.Drawing;
-using CalneDor.Base.Serialization;
 using CalneDor.Core;
-using CalneDor.Core.Enumerations;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Jobs.Managed;
-using CalneDor.Core.Jobs.Native;
 
 namespace CalneDor.Base.Pictures
 {

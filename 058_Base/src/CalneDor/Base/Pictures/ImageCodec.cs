@@ -13,6 +13,11 @@ namespace CalneDor.Base.Pictures {
 	///</summary>
 	public abstract class ImageCodec : IPlugin {
 		static readonly Dictionary<string, ImageCodec> Codecs;
+
+		///<summary>
+		/// Identificador del formato de imagen desconocido, que pide descubrir el formato.
+		///</summary>
+		public const string UnknownFormatId = CommonImageFormats.Unknown;
 		static readonly Dictionary<string, string> CodecReferences;
 
 		///<summary>
@@ -96,6 +101,19 @@ namespace CalneDor.Base.Pictures {
 			CalneDor.Core.Checks.CheckTrue(ImageFormat.IsValidFormatId(formatId, false));
 			string codecId;
 			return CodecReferences.TryGetValue(formatId, out codecId) ? FromId(codecId) : null;
+		}
+
+		///<summary>
+		/// Devuelve el indicador de BitDepths que corresponde a una profundidad de bits.
+		///</summary>
+		private static BitDepths ToBitDepths(BitDepth bitDepth) {
+			switch (bitDepth) {
+				case BitDepth.Bpp8: return BitDepths.Bpp8;
+				case BitDepth.Bpp16: return BitDepths.Bpp16;
+				case BitDepth.Bpp32: return BitDepths.Bpp32;
+				case BitDepth.Bpp64: return BitDepths.Bpp64;
+				default: return BitDepths.None;
+			}
 		}
 
 		///<summary>
@@ -267,7 +285,7 @@ namespace CalneDor.Base.Pictures {
 			// is touched.
 			Checks.CheckPicture(picture, true);
 			CalneDor.Core.Checks.CheckPath(path);
-			CalneDor.Core.Checks.CheckEqual(picture.Location, PictureLocation.Center);
+			CalneDor.Core.Checks.CheckEqual(picture.Location, PictureLocation.Memory);
 			CalneDor.Core.Checks.CheckTrue(IsFormatSupported(formatId));
 			CalneDor.Core.Checks.CheckNotNull(options);
 			ImageFormat imageFormat = GetImageFormatFromId(formatId);
@@ -325,13 +343,13 @@ namespace CalneDor.Base.Pictures {
 			BitDepth bitDepthSource) {
 			// Automatic never throws here; it picks the nearest depth the format supports for the
 			// source depth.
-			if (encodingOptions.BitDepth == BitDepth.Automatic)
+			if (encodingOptions.BitDepth == BitDepth.Undefined)
 				return Picture.GetNearestSupportedBitDepth(bitDepthSource, imageFormat.SupportedBitDepths);
 			BitDepth bitDepthTarget = encodingOptions.BitDepth;
 			// This is a flag test. For example, if SupportedBitDepths holds the 8 and 16 flags and
 			// the target is 16, the AND gives 16, which equals the target, so it passes. A target
 			// holding any unsupported flag fails the test.
-			if ((imageFormat.SupportedBitDepths & bitDepthTarget) != bitDepthTarget) throw new
+			if ((imageFormat.SupportedBitDepths & ToBitDepths(bitDepthTarget)) != ToBitDepths(bitDepthTarget)) throw new
 				InvalidOperationException(String.Format(Resources.CODECS_UNSUPPORTED_BITDEPTH_F1, bitDepthTarget));
 			return bitDepthTarget;
 		}

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CalneDor.Core;
+using JetBrains.Annotations;
 namespace CalneDor.Base.Pictures
 {
     /// <summary>
@@ -23,6 +24,11 @@ namespace CalneDor.Base.Pictures
         readonly string id;
         readonly BitDepths supportedBitDepths;
         readonly ImageFormatOptions supportedOptions;
+
+        /// <summary>
+        /// ID of the JPEG 2000 image format, which is not among the common image formats.
+        /// </summary>
+        public const string Jpeg2000 = "Jpeg2000";
 
         /// <summary>
         /// "Unknown" image format.

@@ -553,6 +553,12 @@ public abstract partial class Picture : ICloneable, IDisposable
     item.EncodeFile(this, path, formatId, item.GetCompatibleEncodingOptions(options), updateStatus, checkStop);
   }
 
+  public void SaveFile(string path)
+  {
+    // The format follows from the file's extension, e.g. ".tif" or ".png".
+    this.SaveFile(path, ImageCodec.FindImageFormatFromFile(path, false).Id);
+  }
+
   public void SaveStream(Stream stream, string formatId, BitDepth bitDepth, SimpleStatusEventHandler updateStatus = null, SimpleCheckStopEventHandler checkStop = null)
   {
     this.SaveStream(stream, formatId, new EncodingOptions(null)

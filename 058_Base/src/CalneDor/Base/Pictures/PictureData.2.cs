@@ -1,13 +1,12 @@
 using System;
 using Cudafy;
 using CalneDor.Core;
-using CalneDor.Core.Annotations;
+using JetBrains.Annotations;
 using CalneDor.Core.Collections;
 using CalneDor.Core.Gpu;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Math;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Picture;
 
 namespace CalneDor.Base.Pictures
 {

@@ -2,10 +2,10 @@ using System;
 using System.Globalization;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Core;
+using JetBrains.Annotations;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
 using MathNet.Numerics;
-using CalneDor.Base.Properties;
 using Cudafy;
 using Cudafy.Atomics;
 using Cudafy.Host;
@@ -489,8 +489,8 @@ namespace CalneDor.Base.Pictures
 					{
 						// The double bounds are fractions of 255 here, so they are scaled back to
 						// integer levels. For example, 0.2 * 255 = 51.
-						short minInt8 = (short)Math.Round(minValue * byte.MaxValue);
-						short maxInt8 = (short)Math.Round(maxValue * byte.MaxValue);
+						short minInt8 = (short)System.Math.Round(minValue * byte.MaxValue);
+						short maxInt8 = (short)System.Math.Round(maxValue * byte.MaxValue);
 						// Either the bounds collapse to one value, or they already cover the full
 						// -255..255 scale.
 						if (minInt8 == maxInt8 || minInt8 == byte.MinValue - 255 && maxInt8 == 255)
@@ -520,8 +520,8 @@ namespace CalneDor.Base.Pictures
 					{
 						// The double bounds are fractions of 65535 here. For example, -0.5 * 65535
 						// = -32767.5, which Math.Round (banker's rounding) turns into -32768.
-						int minInt16 = (int)Math.Round(minValue * ushort.MaxValue);
-						int maxInt16 = (int)Math.Round(maxValue * ushort.MaxValue);
+						int minInt16 = (int)System.Math.Round(minValue * ushort.MaxValue);
+						int maxInt16 = (int)System.Math.Round(maxValue * ushort.MaxValue);
 						// Either the bounds collapse to one value, or they already span the full
 						// -65535..65535 scale.
 						if (minInt16 == maxInt16 || minInt16 == ushort.MinValue - 65535 && maxInt16 == 65535)

@@ -6,11 +6,8 @@ using Cudafy.Translator;
 using MathNet.Numerics;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Math;
-using CalneDor.Base.PropertyManagement;
-using CalneDor.Base.EmguCV;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
-using CalneDor.Base.DataTypes;
 using CalneDor.Core;
 using System.Numerics;
 

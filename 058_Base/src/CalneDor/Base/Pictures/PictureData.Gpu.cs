@@ -655,17 +655,5 @@ namespace CalneDor.Base.Pictures
 				}
 			}
 		}
-
-		private sealed partial class NormalizeContext2
-		{
-			public GpuProcessingInfo GpuInfo;
-			public int SizeX;
-			public int Height3;
-			public PictureData Source;
-			public PictureData Target;
-			public double MinValue;
-			public double MaxValue;
-			public ProcessingOptions Options;
-		}
     }
 }

@@ -6,7 +6,6 @@ using CalneDor.Base.Math;
 using CalneDor.Core;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Logging;
 using Cudafy;
 using CalneDor.Base.Math.Geometry;
 

@@ -1,9 +1,6 @@
 using CalneDor.Base.ColorManagement;
-using CalneDor.Core.Calculations;
-using CalneDor.Core.Drawing;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -340,7 +337,7 @@ namespace CalneDor.Base.Pictures
             /// </summary>
             private static short ScaleToSigned8(double value)
             {
-                return (short)Math.Round(value * 255d);
+                return (short)System.Math.Round(value * 255d);
             }
 
             /// <summary>
@@ -349,7 +346,7 @@ namespace CalneDor.Base.Pictures
             /// </summary>
             private static int ScaleToSigned16(double value)
             {
-                return (int)Math.Round(value * 65535d);
+                return (int)System.Math.Round(value * 65535d);
             }
 
             /// <summary>
@@ -358,7 +355,7 @@ namespace CalneDor.Base.Pictures
             /// </summary>
             private static short ScaleToSignedByteRange(double value)
             {
-                return (short)Math.Round(value * 255d);
+                return (short)System.Math.Round(value * 255d);
             }
 
             /// <summary>
@@ -367,7 +364,7 @@ namespace CalneDor.Base.Pictures
             /// </summary>
             private static int ScaleToSignedShortRange(double value)
             {
-                return (int)Math.Round(value * 65535d);
+                return (int)System.Math.Round(value * 65535d);
             }
         }
 

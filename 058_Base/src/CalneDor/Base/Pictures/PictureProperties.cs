@@ -351,9 +351,9 @@ namespace CalneDor.Base.Pictures
         {
             // Planes follows from the color space's component count, so the two stay consistent;
             // SetPlanes instead marks the space Custom.
-            Checks.CheckTrue(colorSpace.IsContextColorSpace());
+            Checks.CheckTrue(ColorSpaceTransform.IsContextColorSpace(colorSpace));
             ColorSpace = colorSpace;
-            Planes = (Int32)colorSpace.GetColorComponents();
+            Planes = (Int32)ColorSpaceTransform.GetColorComponents(colorSpace);
         }
 
         /// <summary>

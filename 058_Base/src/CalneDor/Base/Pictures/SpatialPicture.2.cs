@@ -40,7 +40,7 @@ namespace CalneDor.Base.Pictures
         {
             Checks.CheckPicture(picture, true);
             CalneDor.Core.Checks.CheckTrue(ColorSpaceTransform.IsContextColorSpace(targetColorSpace));
-            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Unknown);
+            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Undefined);
 
             SpatialPicture newPicture = picture.ToFormat(targetColorSpace, targetBitDepth, true, processingOptions);
 
@@ -181,13 +181,13 @@ namespace CalneDor.Base.Pictures
 
         /// <summary>
         /// Converts each sample to targetBitDepth through the Color.GetValue* helpers, keeping
-        /// size, planes and colour space. Cached pictures and BitDepth.Unknown are rejected.
+        /// size, planes and colour space. Cached pictures and BitDepth.Undefined are rejected.
         /// </summary>
         public SpatialPicture ToBitDepth(BitDepth targetBitDepth, bool keepSame = false,
             ProcessingOptions processingOptions = null)
         {
             CalneDor.Core.Checks.CheckFalse(IsCached);
-            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Unknown);
+            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Undefined);
 
             // Because this returns early, the inner switches below never need a same-depth case.
             // With keepSame false the caller always gets a separate picture.
@@ -402,7 +402,7 @@ namespace CalneDor.Base.Pictures
         {
             CalneDor.Core.Checks.CheckFalse(IsCached);
             CalneDor.Core.Checks.CheckTrue(ColorSpaceTransform.IsContextColorSpace(targetColorSpace));
-            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Unknown);
+            CalneDor.Core.Checks.CheckNotEqual(targetBitDepth, BitDepth.Undefined);
 
             // This also covers the case where neither value changes. ToBitDepth then returns this
             // or a clone, depending on keepSame.

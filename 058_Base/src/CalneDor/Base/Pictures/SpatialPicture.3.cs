@@ -69,7 +69,7 @@ namespace CalneDor.Base.Pictures
             Checks.CheckFalse(this.IsCached);
             // Data is cast straight to managed arrays below, so a picture whose pixels live on the
             // GPU cannot be read here.
-            Checks.CheckEqual(this.Location, PictureLocation.Cpu);
+            Checks.CheckEqual(this.Location, PictureLocation.Memory);
             Checks.CheckNotNull(bitmap);
             Checks.CheckEqual(bitmap.PixelFormat, PixelFormat.Format32bppPArgb);
             Checks.CheckEqual(this.Width, bitmap.Width);
@@ -89,7 +89,7 @@ namespace CalneDor.Base.Pictures
 
             switch (components)
             {
-                case ColorComponents.ColorA:
+                case ColorComponents.One:
                     switch (this.BitDepth)
                     {
                         case BitDepth.Bpp8:
@@ -195,7 +195,7 @@ namespace CalneDor.Base.Pictures
 
                     break;
 
-                case ColorComponents.ColorABC:
+                case ColorComponents.Three:
 
                     switch (this.BitDepth)
                     {

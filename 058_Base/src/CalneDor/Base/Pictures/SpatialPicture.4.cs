@@ -32,8 +32,8 @@ namespace CalneDor.Base.Pictures
 				int height = Height;
 				// Only the overlap of the picture and the bitmap is written. Pixels of the larger
 				// side beyond it are left untouched.
-				int width2 = Math.Min(width, widthBitmap);
-				int height2 = Math.Min(height, heightBitmap);
+				int width2 = System.Math.Min(width, widthBitmap);
+				int height2 = System.Math.Min(height, heightBitmap);
 
 				// The row pointer is recomputed from backBuffer at the start of every row, so
 				// padding bytes in the stride are never written.
@@ -42,7 +42,7 @@ namespace CalneDor.Base.Pictures
 				ColorComponents colorComponents = ColorSpaceTransform.GetColorComponents(ColorSpace);
 				switch (colorComponents)
 				{
-					case ColorComponents.Gray:
+					case ColorComponents.One:
 						switch (BitDepth)
 						{
 							case BitDepth.Bpp8:
@@ -116,7 +116,7 @@ namespace CalneDor.Base.Pictures
 						}
 
 						break;
-					case ColorComponents.RGB:
+					case ColorComponents.Three:
 						switch (BitDepth)
 						{
 							case BitDepth.Bpp8:
@@ -198,7 +198,7 @@ namespace CalneDor.Base.Pictures
 			{
 				BitDepth = bitDepth,
 				Height = height,
-				Location = PictureLocation.Ram,
+				Location = PictureLocation.Memory,
 				Width = width,
 				CachePath = cachePath
 			};
@@ -213,7 +213,7 @@ namespace CalneDor.Base.Pictures
 			{
 				BitDepth = bitDepth,
 				Height = height,
-				Location = PictureLocation.Ram,
+				Location = PictureLocation.Memory,
 				Width = width,
 				CachePath = cachePath
 			};

@@ -1,10 +1,5 @@
 using Cudafy;
 using Cudafy.Host;
-using CalneDor.Base.Cudafies;
-using CalneDor.Base.Extensions;
-using CalneDor.Base.GeometricPrimitives;
-using CalneDor.Base.Inscriptions;
-using CalneDor.Core.Configuration;
 using System.Numerics;
 
 namespace CalneDor.Base.Pictures

@@ -14,6 +14,7 @@ namespace CalneDor.Base.Pictures
     /// </summary>
     public partial class SpatialPicture : Picture, ICacheablePicture
     {
+#if SPATIALPICTURE6_PROPERTIES // an older version of IsCached/Properties/Data/PictureData; the fuller one is built from SpatialPicture.4.cs
         /// <summary>
         /// Gets a flag determining whether the picture is cached or not.
         /// </summary>
@@ -47,6 +48,7 @@ namespace CalneDor.Base.Pictures
         {
             get { return pictureData; }
         }
+#endif
 
         /// <summary>
         /// Transpose the data in thread block.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Imaging.Interpolation;
 using CalneDor.Base.Imaging.Jobs;
-using CalneDor.Base.Operations.Gpu;
 using CalneDor.Core;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
@@ -373,7 +372,7 @@ namespace CalneDor.Base.Pictures
 			// Sizes are rounded from the scaled dimensions. For example, width 3 at scale 0.5
 			// gives 1.5, which Math.Round turns into 2 by rounding to even. A very small scale can
 			// round a side to 0, which the size check in the overload below then rejects.
-			IntegerSize targetSize = new IntegerSize((int)Math.Round(this.Width * scale), (int)Math.Round(this.Height * scale));
+			IntegerSize targetSize = new IntegerSize((int)System.Math.Round(this.Width * scale), (int)System.Math.Round(this.Height * scale));
 			return this.Resize(targetSize, resizingFilterType);
 		}
 

@@ -507,11 +507,11 @@ namespace CalneDor.Base.Pictures
 
         /// <summary>
         /// Masks over the whole picture. inPlace chooses MaskingMode.InPlace; otherwise
-        /// MaskingMode.Insert is used.
+        /// MaskingMode.NoClip is used.
         /// </summary>
         public SpatialPicture Mask(SpatialPicture pictureMask, double maskValue, bool inPlace = false, ProcessingOptions processingOptions = null)
         {
-            return this.Mask(pictureMask, maskValue, new IntegerBounds(this.Size), inPlace ? MaskingMode.InPlace : MaskingMode.Insert, processingOptions);
+            return this.Mask(pictureMask, maskValue, new IntegerBounds(this.Size), inPlace ? MaskingMode.InPlace : MaskingMode.NoClip, processingOptions);
         }
 
         #endregion

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using MathNet.Numerics.LinearAlgebra.Double;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.CpuAffinity;
-using CalneDor.Base.Pictures.Tools;
-using CalneDor.Base.Pictures.Tools.Scaling;
 using CalneDor.Core;
-using CalneDor.Core.Filter;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
 
@@ -594,13 +590,13 @@ namespace CalneDor.Base.Pictures
             }
 
             /// <summary>
-            /// The grid covers the crop rectangle in Crop mode and the whole source otherwise. The
+            /// The grid covers the crop rectangle in Clip mode and the whole source otherwise. The
             /// kernels therefore get one thread per output pixel, with the bounds and origin passed
             /// in maskInfo.
             /// </summary>
             public void Execute()
             {
-                IntegerSize size = this.Mode == MaskingMode.Crop ? this.Bounds.Size : this.Source.Size;
+                IntegerSize size = this.Mode == MaskingMode.Clip ? this.Bounds.Size : this.Source.Size;
 
                 CalneDor.Core.Gpu.GpuLaunchInfo launch = this.GpuInfo.GetLaunchInfo(size.Width, size.Height);
                 Cudafy.Host.GPGPU gpu = this.GpuInfo.Device.Gpu;

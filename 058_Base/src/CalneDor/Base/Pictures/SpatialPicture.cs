@@ -23,7 +23,7 @@ namespace CalneDor.Base.Pictures
 		Picture ICacheablePicture.Load(ProcessingOptions processingOptions, bool createNew)
 		{
 			// A DeviceId of -1 selects the CPU; any other id reloads onto the GPU.
-			var location = DeviceId == -1 ? PictureLocation.Cpu : PictureLocation.Gpu;
+			var location = DeviceId == -1 ? PictureLocation.Memory : PictureLocation.Gpu;
 			// With createNew a relocated copy is returned and this instance is left where it is;
 			// otherwise this instance moves and is returned.
 			if (createNew)
@@ -95,8 +95,8 @@ namespace CalneDor.Base.Pictures
 			CoreChecks.CheckNotNull(data);
 			// Only the overlapping region is copied, so a smaller or larger source array is
 			// accepted; pixels outside it keep their old values.
-			int width = Math.Min(Width, data.GetLength(1));
-			int height = Math.Min(Height, data.GetLength(0));
+			int width = System.Math.Min(Width, data.GetLength(1));
+			int height = System.Math.Min(Height, data.GetLength(0));
 
 			// On the GPU path the method returns right after launching, so the CPU loops below run
 			// only for pictures not on the GPU.
@@ -126,7 +126,7 @@ namespace CalneDor.Base.Pictures
 								else if (value > 255)
 									array8[0, y, x] = 255;
 								else
-									array8[0, y, x] = (byte)Math.Round(value);
+									array8[0, y, x] = (byte)System.Math.Round(value);
 							}
 						}
 						break;
@@ -143,7 +143,7 @@ namespace CalneDor.Base.Pictures
 								else if (value > 65535)
 									array16[0, y, x] = 65535;
 								else
-									array16[0, y, x] = (ushort)Math.Round(value);
+									array16[0, y, x] = (ushort)System.Math.Round(value);
 							}
 						}
 						break;
@@ -190,7 +190,7 @@ namespace CalneDor.Base.Pictures
 								else if (value > 255)
 									array8[0, y, x] = 255;
 								else
-									array8[0, y, x] = (byte)Math.Round(value);
+									array8[0, y, x] = (byte)System.Math.Round(value);
 							}
 						}
 						break;
@@ -207,7 +207,7 @@ namespace CalneDor.Base.Pictures
 								else if (value > 65535)
 									array16[0, y, x] = 65535;
 								else
-									array16[0, y, x] = (ushort)Math.Round(value);
+									array16[0, y, x] = (ushort)System.Math.Round(value);
 							}
 						}
 						break;
@@ -296,7 +296,7 @@ namespace CalneDor.Base.Pictures
 							{
 								for (int x = 0; x < width; x++)
 								{
-									array8[p, y, x] = (byte)Math.Round((array[y, x] + offset)*scale8);
+									array8[p, y, x] = (byte)System.Math.Round((array[y, x] + offset)*scale8);
 								}
 							}
 						}
@@ -311,7 +311,7 @@ namespace CalneDor.Base.Pictures
 							{
 								for (int x = 0; x < width; x++)
 								{
-									array16[p, y, x] = (ushort)Math.Round((array[y, x] + offset)*scale16);
+									array16[p, y, x] = (ushort)System.Math.Round((array[y, x] + offset)*scale16);
 								}
 							}
 						}
@@ -468,7 +468,7 @@ namespace CalneDor.Base.Pictures
 							{
 								// Each pixel value is computed once and copied to every plane, so
 								// all planes end up identical.
-								var v = (byte)Math.Round((array[y, x] + offset)*scale8);
+								var v = (byte)System.Math.Round((array[y, x] + offset)*scale8);
 								for (int p = 0; p < Planes; p++)
 									array8[p, y, x] = v;
 							}
@@ -482,7 +482,7 @@ namespace CalneDor.Base.Pictures
 						{
 							for (int x = 0; x < width; x++)
 							{
-								var v = (ushort)Math.Round((array[y, x] + offset)*scale16);
+								var v = (ushort)System.Math.Round((array[y, x] + offset)*scale16);
 								for (int p = 0; p < Planes; p++)
 									array16[p, y, x] = v;
 							}
@@ -638,7 +638,7 @@ namespace CalneDor.Base.Pictures
 							{
 								for (int x = 0; x < width; x++)
 								{
-									array8[p, y, x] = (byte)Math.Round((array[y, x] + offset)*scale8);
+									array8[p, y, x] = (byte)System.Math.Round((array[y, x] + offset)*scale8);
 								}
 							}
 						}
@@ -653,7 +653,7 @@ namespace CalneDor.Base.Pictures
 							{
 								for (int x = 0; x < width; x++)
 								{
-									array16[p, y, x] = (ushort)Math.Round((array[y, x] + offset)*scale16);
+									array16[p, y, x] = (ushort)System.Math.Round((array[y, x] + offset)*scale16);
 								}
 							}
 						}
@@ -767,8 +767,8 @@ namespace CalneDor.Base.Pictures
 			CoreChecks.CheckNotNull(data);
 			// Copies only the overlap of picture and destination; destination cells outside it are
 			// left unchanged.
-			int width = Math.Min(Width, data.GetLength(1));
-			int height = Math.Min(Height, data.GetLength(0));
+			int width = System.Math.Min(Width, data.GetLength(1));
+			int height = System.Math.Min(Height, data.GetLength(0));
 
 			GetProcessingInfo(ref gpuCopy.Options, out gpuCopy.GpuInfo);
 			if (gpuCopy.GpuInfo.UseGpu)

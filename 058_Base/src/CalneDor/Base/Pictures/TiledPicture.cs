@@ -40,7 +40,7 @@ namespace CalneDor.Base.Pictures
                                 CacheDirectory      = cacheDirectory,
                                 DeviceId            = device?.Id ?? -1,
                                 Height              = height,
-                                Location            = device != null ? PictureLocation.Gpu : PictureLocation.Host,
+                                Location            = device != null ? PictureLocation.Gpu : PictureLocation.Memory,
                                 MaximumLoadedTiles  = maximumLoadedTiles,
                                 TileWidth           = tileWidth,
                                 TileHeight          = tileHeight,
@@ -74,7 +74,7 @@ namespace CalneDor.Base.Pictures
                                 CacheDirectory      = cacheDirectory,
                                 DeviceId            = device?.Id ?? -1,
                                 Height              = height,
-                                Location            = device != null ? PictureLocation.Gpu : PictureLocation.Host,
+                                Location            = device != null ? PictureLocation.Gpu : PictureLocation.Memory,
                                 MaximumLoadedTiles  = maximumLoadedTiles,
                                 TileWidth           = tileWidth,
                                 TileHeight          = tileHeight,
@@ -841,6 +841,41 @@ namespace CalneDor.Base.Pictures
             this.ProcessTiles((tileX, tileY, tile) => tile.Clear(processingOptions));
         }
 
+        /// <summary>
+        /// Copies the content of this picture into a picture of the same size and format: a spatial
+        /// picture receives the whole canvas, a tiled picture receives it tile by tile.
+        /// </summary>
+        /// <param name="pictureTarget">The target picture.</param>
+        /// <param name="processingOptions">The options to be used when processing the data.</param>
+        /// <exception cref="ObjectDisposedException">This instance has been disposed of.</exception>
+
+        public override void CopyTo(Picture pictureTarget, ProcessingOptions processingOptions = null)
+        {
+            CalneDor.Core.Checks.CheckFalse(this.IsDisposed);
+            CalneDor.Core.Checks.CheckNotNull(pictureTarget);
+            CalneDor.Core.Checks.CheckFalse(ReferenceEquals(this, pictureTarget));
+            CalneDor.Core.Checks.CheckTrue(this.IsCompatibleWith(pictureTarget, PictureComparisons.BitDepth | PictureComparisons.Height |
+                PictureComparisons.Planes | PictureComparisons.Width));
+
+            var spatialTarget = pictureTarget as SpatialPicture;
+            if (spatialTarget != null)
+            {
+                this.GetViewport(spatialTarget, new IntegerBounds(this.Size), processingOptions);
+                return;
+            }
+
+            var tiledTarget = (TiledPicture)pictureTarget;
+            for (var tileY = 0; tileY < this.tileCountVertical; tileY++)
+            {
+                for (var tileX = 0; tileX < this.tileCountHorizontal; tileX++)
+                {
+                    var tile = this.GetTile_(tileX, tileY, processingOptions);
+                    var location = new IntegerPoint(tileX * this.TileWidth, tileY * this.TileHeight);
+                    tiledTarget.SetViewport(tile.Picture, new IntegerBounds(location, this.GetTileSize(tileX, tileY)), processingOptions);
+                }
+            }
+        }
+
         #endregion
 
 
@@ -877,7 +912,7 @@ namespace CalneDor.Base.Pictures
 
             this.Properties.DeviceId = deviceIdTarget;
             // A device id of -1 stands for the host, as in the constructors.
-            this.Properties.Location = deviceIdTarget != -1 ? PictureLocation.Gpu : PictureLocation.Host;
+            this.Properties.Location = deviceIdTarget != -1 ? PictureLocation.Gpu : PictureLocation.Memory;
         }
 
         #region Static Methods

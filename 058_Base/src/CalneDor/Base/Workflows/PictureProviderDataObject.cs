@@ -11,6 +11,11 @@ namespace CalneDor.Base.Workflows
     {
         internal const string PictureProviderId = "PictureProvider";
 
+        /// <summary>
+        /// The id under which workflow tasks find this data object in the repository.
+        /// </summary>
+        public const string Name = PictureProviderId;
+
         private PictureProvider pictureProvider;
 
         public PictureProvider PictureProvider

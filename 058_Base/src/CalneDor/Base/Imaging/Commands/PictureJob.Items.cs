@@ -79,7 +79,7 @@ namespace CalneDor.Base.Imaging.Commands
         /// Clears the input items.
         /// </summary>
         /// <param name="dispose">TRUE to dispose the items; otherwise, FALSE.</param>
-        public void ClearInputItems(bool dispose, ProcessingOptions processingOptions = null)
+        public void ClearInputItems(bool dispose = false, ProcessingOptions processingOptions = null)
         {
 			// This function must be used with caution. There exist image used together by many commands at the same time!
             if (dispose)
@@ -99,7 +99,7 @@ namespace CalneDor.Base.Imaging.Commands
         /// Clears the output items.
         /// </summary>
         /// <param name="dispose">TRUE to dispose the items; otherwise, FALSE.</param>
-        public void ClearOutputItems(bool dispose, ProcessingOptions processingOptions = null)
+        public void ClearOutputItems(bool dispose = false, ProcessingOptions processingOptions = null)
         {
             // This function must be used with caution. There exist image used together by many commands at the moment!
             if (dispose)

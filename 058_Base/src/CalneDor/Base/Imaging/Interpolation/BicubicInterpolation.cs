@@ -52,8 +52,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		{
 			// Floor rather than a cast keeps the base index below x for negative x. For -0.5 it
 			// gives -1, not 0, so dx stays in [0, 1).
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			// The fractional offset from column i. Its square and cube are computed once and
 			// reused for every row and plane.
@@ -68,13 +68,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			// Neighbour indices are clamped, so at an edge the border sample is repeated. With i =
 			// 0, x0 is 0, and with i = boundX, x1 and x2 both equal boundX. The centre indices i
 			// and j are used unclamped and must already lie in range.
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			// Four horizontal cubics, one per row y0, j, y1, y2, are combined by a vertical cubic
 			// in dy. Rows are interpolated first, so swapping the roles of dx and dy here would
@@ -88,7 +88,7 @@ namespace CalneDor.Base.Imaging.Interpolation
 
 				// Overshoot of the cubic can leave the 0..255 range near sharp edges. Clamping
 				// before the cast stops values such as 260 from wrapping around.
-				values[k] = (byte) Math.Round(Math.Min(Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0D), 0xFFUL));
+				values[k] = (byte) System.Math.Round(System.Math.Min(System.Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0D), 0xFFUL));
 			}
 		}
 
@@ -104,8 +104,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		/// <param name="values">The interpolated values for each individual plane.</param>
 		public override void GetPixel16(ushort[, ,] source, int planes, int boundX, int boundY, double x, double y, ushort[] values)
 		{
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			double dx = x - (double)i;
 			double dx2 = dx * dx;
@@ -115,13 +115,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			double dy2 = dy * dy;
 			double dy3 = dy2 * dy;
 
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			for (int k = 0x0; k < planes; k++)
 			{
@@ -131,7 +131,7 @@ namespace CalneDor.Base.Imaging.Interpolation
 				double rowt3 = GetCubic(source[k, y2, x0], source[k, y2, i], source[k, y2, x1], source[k, y2, x2], dx, dx2, dx3);
 
 				// Clamped to 0..65535 before the cast for the same reason as the 8-bit case.
-				values[k] = (ushort)Math.Round(Math.Min(Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0D), 0xFFFFUL));
+				values[k] = (ushort)System.Math.Round(System.Math.Min(System.Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0D), 0xFFFFUL));
 			}
 		}
 
@@ -147,8 +147,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		/// <param name="values">The interpolated values for each individual plane.</param>
 		public override void GetPixel16(short[, ,] source, int planes, int boundX, int boundY, double x, double y, short[] values)
 		{
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			double dx = x - (double)i;
 			double dx2 = dx * dx;
@@ -158,13 +158,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			double dy2 = dy * dy;
 			double dy3 = dy2 * dy;
 
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			for (int k = 0x0; k < planes; k++)
 			{
@@ -174,7 +174,7 @@ namespace CalneDor.Base.Imaging.Interpolation
 				double rowt3 = GetCubic(source[k, y2, x0], source[k, y2, i], source[k, y2, x1], source[k, y2, x2], dx, dx2, dx3);
 
 				// Signed data is clamped to the full short range rather than to zero.
-				values[k] = (short)Math.Round(Math.Min(Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), (double)short.MinValue), (double)short.MaxValue));
+				values[k] = (short)System.Math.Round(System.Math.Min(System.Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), (double)short.MinValue), (double)short.MaxValue));
 			}
 		}
 
@@ -190,8 +190,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		/// <param name="values">The interpolated values for each individual plane.</param>
 		public override void GetPixel32(int[, ,] source, int planes, int boundX, int boundY, double x, double y, int[] values)
 		{
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			double dx = x - (double)i;
 			double dx2 = dx * dx;
@@ -201,13 +201,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			double dy2 = dy * dy;
 			double dy3 = dy2 * dy;
 
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			for (int k = 0x0; k < planes; k++)
 			{
@@ -218,7 +218,7 @@ namespace CalneDor.Base.Imaging.Interpolation
 
 				// The double result is clamped to the int range before rounding, so overshoot past
 				// int.MaxValue cannot overflow the cast.
-				values[k] = (int)Math.Round(Math.Min(Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), (double)int.MinValue), (double)int.MaxValue));
+				values[k] = (int)System.Math.Round(System.Math.Min(System.Math.Max(GetCubic(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), (double)int.MinValue), (double)int.MaxValue));
 			}
 		}
 
@@ -234,8 +234,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		/// <param name="values">The interpolated values for each individual plane.</param>
 		public override void GetPixel32(float[, ,] source, int planes, int boundX, int boundY, double x, double y, float[] values)
 		{
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			double dx = x - (double)i;
 			double dx2 = dx * dx;
@@ -245,13 +245,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			double dy2 = dy * dy;
 			double dy3 = dy2 * dy;
 
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			for (int k = 0x0; k < planes; k++)
 			{
@@ -277,8 +277,8 @@ namespace CalneDor.Base.Imaging.Interpolation
 		/// <param name="values">The interpolated values for each individual plane.</param>
 		public override void GetPixel64(double[, ,] source, int planes, int boundX, int boundY, double x, double y, double[] values)
 		{
-			int i = (int)Math.Floor(x);
-			int j = (int)Math.Floor(y);
+			int i = (int)System.Math.Floor(x);
+			int j = (int)System.Math.Floor(y);
 
 			double dx = x - (double)i;
 			double dx2 = dx * dx;
@@ -288,13 +288,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 			double dy2 = dy * dy;
 			double dy3 = dy2 * dy;
 
-			int x0 = Math.Max(i - 0x1, 0x0);
-			int x1 = Math.Min(i + 0x1, boundX);
-			int x2 = Math.Min(i + 0x2, boundX);
+			int x0 = System.Math.Max(i - 0x1, 0x0);
+			int x1 = System.Math.Min(i + 0x1, boundX);
+			int x2 = System.Math.Min(i + 0x2, boundX);
 
-			int y0 = Math.Max(j - 0x1, 0x0);
-			int y1 = Math.Min(j + 0x1, boundY);
-			int y2 = Math.Min(j + 0x2, boundY);
+			int y0 = System.Math.Max(j - 0x1, 0x0);
+			int y1 = System.Math.Min(j + 0x1, boundY);
+			int y2 = System.Math.Min(j + 0x2, boundY);
 
 			for (int k = 0x0; k < planes; k++)
 			{
@@ -437,13 +437,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 				float dy2 = dy * dy;
 				float dy3 = dy2 * dy;
 
-				int x0 = Math.Max(j - 0x1, 0x0);
-				int x1 = Math.Min(j + 0x1, boundX);
-				int x2 = Math.Min(j + 0x2, boundX);
+				int x0 = System.Math.Max(j - 0x1, 0x0);
+				int x1 = System.Math.Min(j + 0x1, boundX);
+				int x2 = System.Math.Min(j + 0x2, boundX);
 
-				int y0 = Math.Max(k - 0x1, 0x0);
-				int y1 = Math.Min(k + 0x1, boundY);
-				int y2 = Math.Min(k + 0x2, boundY);
+				int y0 = System.Math.Max(k - 0x1, 0x0);
+				int y1 = System.Math.Min(k + 0x1, boundY);
+				int y2 = System.Math.Min(k + 0x2, boundY);
 
 				// Every source plane is written to the same plane index in the target. Target
 				// planes beyond the source plane count are left untouched.
@@ -502,13 +502,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 				float dy2 = dy * dy;
 				float dy3 = dy2 * dy;
 
-				int x0 = Math.Max(j - 0x1, 0x0);
-				int x1 = Math.Min(j + 0x1, boundX);
-				int x2 = Math.Min(j + 0x2, boundX);
+				int x0 = System.Math.Max(j - 0x1, 0x0);
+				int x1 = System.Math.Min(j + 0x1, boundX);
+				int x2 = System.Math.Min(j + 0x2, boundX);
 
-				int y0 = Math.Max(k - 0x1, 0x0);
-				int y1 = Math.Min(k + 0x1, boundY);
-				int y2 = Math.Min(k + 0x2, boundY);
+				int y0 = System.Math.Max(k - 0x1, 0x0);
+				int y1 = System.Math.Min(k + 0x1, boundY);
+				int y2 = System.Math.Min(k + 0x2, boundY);
 
 				int num = dataSource.GetLength(0x0);
 
@@ -564,13 +564,13 @@ namespace CalneDor.Base.Imaging.Interpolation
 				float dy2 = dy * dy;
 				float dy3 = dy2 * dy;
 
-				int x0 = Math.Max(j - 0x1, 0x0);
-				int x1 = Math.Min(j + 0x1, boundX);
-				int x2 = Math.Min(j + 0x2, boundX);
+				int x0 = System.Math.Max(j - 0x1, 0x0);
+				int x1 = System.Math.Min(j + 0x1, boundX);
+				int x2 = System.Math.Min(j + 0x2, boundX);
 
-				int y0 = Math.Max(k - 0x1, 0x0);
-				int y1 = Math.Min(k + 0x1, boundY);
-				int y2 = Math.Min(k + 0x2, boundY);
+				int y0 = System.Math.Max(k - 0x1, 0x0);
+				int y1 = System.Math.Min(k + 0x1, boundY);
+				int y2 = System.Math.Min(k + 0x2, boundY);
 
 				int num = dataSource.GetLength(0x0);
 

@@ -3,9 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Cudafy;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Pictures;
-using CalneDor.Core.Common;
 using CalneDor.Core.Gpu;
-using CalneDor.Core.Logging;
 
 namespace CalneDor.Base.Imaging.Interpolation
 {
@@ -56,13 +54,13 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel8(Byte[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Byte[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // Example: x = 2.25 gives il = 2 and ir = 3. On a whole number, such as x = 4, both
             // indices are 4.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
             // ib and it are the rows above and below y, found the same way as il and ir.
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);
@@ -71,7 +69,7 @@ namespace CalneDor.Base.Imaging.Interpolation
             for (Int32 p = 0 ; p < planes ; p++)
             {
                 //* Compute the interpolated color value
-                values[p] = (Byte)Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) +
+                values[p] = (Byte)System.Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) +
                                             rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
             }
         }
@@ -82,11 +80,11 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel16(UInt16[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, UInt16[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // Example: x = 7.5 gives il = 7, ir = 8 and weights of 0.5 each.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);
@@ -95,7 +93,7 @@ namespace CalneDor.Base.Imaging.Interpolation
             for (Int32 p = 0 ; p < planes ; p++)
             {
                 //* Compute the interpolated color value
-                values[p] = (UInt16)Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) + rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
+                values[p] = (UInt16)System.Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) + rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
             }
         }
 
@@ -106,12 +104,12 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel16(Int16[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Int16[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // On a whole number il equals ir, and the weight branch below gives that column the
             // full weight.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);
@@ -120,7 +118,7 @@ namespace CalneDor.Base.Imaging.Interpolation
             for (Int32 p = 0 ; p < planes ; p++)
             {
                 //* Compute the interpolated color value
-                values[p] = (Int16)Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) + rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
+                values[p] = (Int16)System.Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) + rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
             }
         }
 
@@ -130,11 +128,11 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel32(Int32[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Int32[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // Example: x = 0.75 gives il = 0, ir = 1, rh = 0.75 and rh1 = 0.25.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);
@@ -143,7 +141,7 @@ namespace CalneDor.Base.Imaging.Interpolation
             for (Int32 p = 0 ; p < planes ; p++)
             {
                 //* Compute the interpolated color value
-                values[p] = (Int32)Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) +
+                values[p] = (Int32)System.Math.Round(rv1 * (rh1 * source[p, ib, il] + rh * source[p, ib, ir]) +
                                        rv * (rh1 * source[p, it, il] + rh * source[p, it, ir]));
             }
         }
@@ -154,11 +152,11 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel32(Single[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Single[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // On a whole number il equals ir, so only one column is read.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);
@@ -177,11 +175,11 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel64(Double[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Double[] values)
         {
             //* Compute the bounding interpolation indices
-            Int32 il = (Int32)Math.Floor(x);
+            Int32 il = (Int32)System.Math.Floor(x);
             // Example: x = 3.1 gives il = 3, ir = 4, rh ≈ 0.1 and rh1 ≈ 0.9.
-            Int32 ir = (Int32)Math.Ceiling(x);
-            Int32 ib = (Int32)Math.Floor(y);
-            Int32 it = (Int32)Math.Ceiling(y);
+            Int32 ir = (Int32)System.Math.Ceiling(x);
+            Int32 ib = (Int32)System.Math.Floor(y);
+            Int32 it = (Int32)System.Math.Ceiling(y);
 
             //* Compute the bilinear ratios
             Double rh = (il == ir ? 0.0 : x - il), rh1 = (il == ir ? 1.0 : ir - x), rv = (ib == it ? 0.0 : y - ib), rv1 = (ib == it ? 1.0 : it - y);

@@ -3,9 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Cudafy;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Pictures;
-using CalneDor.Core.Common;
 using CalneDor.Core.Gpu;
-using CalneDor.Core.Logging;
 
 namespace CalneDor.Base.Imaging.Interpolation
 {
@@ -56,7 +54,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel8(Byte[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Byte[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)
@@ -72,7 +70,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel16(UInt16[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, UInt16[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)
@@ -89,7 +87,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel16(Int16[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Int16[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)
@@ -105,7 +103,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel32(Int32[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Int32[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)
@@ -121,7 +119,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel32(Single[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Single[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)
@@ -137,7 +135,7 @@ namespace CalneDor.Base.Imaging.Interpolation
         public override void GetPixel64(Double[,,] source, Int32 planes, Int32 boundX, Int32 boundY, Double x, Double y, Double[] values)
         {
             //* Compute the integer interpolation indices
-            Int32 cx = (Int32)Math.Round(x), cy = (Int32)Math.Round(y);
+            Int32 cx = (Int32)System.Math.Round(x), cy = (Int32)System.Math.Round(y);
 
             //* Iterate through the pixel color components
             for (Int32 p = 0 ; p < planes ; p++)

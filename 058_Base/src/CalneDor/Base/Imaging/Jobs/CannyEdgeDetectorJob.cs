@@ -245,7 +245,7 @@ namespace CalneDor.Base.Imaging.Jobs {
             var spatialOutputPictureG = new SpatialPicture(outputPictureG);
             var outputDataX = (float[,,])spatialOutputPictureG.Data;
 
-            var interpolation = Interpolation.Interpolation.FromType(InterpolationType.Bilinear, 1);
+            var interpolation = Interpolation.FromType(InterpolationType.Bilinear, 1);
             var interpolationData = new float[1];
             for (int row = 1; row < lastRow; row++) {
                 for (int column = 1; column < lastColumn; column++) {

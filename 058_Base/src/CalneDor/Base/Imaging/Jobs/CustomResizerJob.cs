@@ -126,7 +126,7 @@ namespace CalneDor.Base.Imaging.Jobs
             long progressTotal = source.Planes * (source.Height + targetWidth);
             // Reports roughly ten times per run; at least 1 so the modulo below never divides by
             // zero.
-            long progressStep = Math.Max((int)Math.Ceiling((double)progressTotal / 10.0), 1);
+            long progressStep = System.Math.Max((int)System.Math.Ceiling((double)progressTotal / 10.0), 1);
             FilterKernel kernel;
             double kernelRadius;
             GetFilter(this.resizingFilterType, out kernel, out kernelRadius);
@@ -151,7 +151,7 @@ namespace CalneDor.Base.Imaging.Jobs
                         contributions[target].TapCount = 0;
                         // Capacity of 2 * width + 1 taps covers every index from left to right
                         // that can get a nonzero weight.
-                        contributions[target].Taps = new WeightedTap[(int)Math.Floor(2.0 * width + 1.0)];
+                        contributions[target].Taps = new WeightedTap[(int)System.Math.Floor(2.0 * width + 1.0)];
                         contributions[target].WeightSum = 0.0;
                         // Pixel centers sit at half-integer positions, so target pixel t maps to
                         // source coordinate (t + 0.5) / scale; with scale 0.5, t = 0 maps to 1.0.
@@ -194,11 +194,11 @@ namespace CalneDor.Base.Imaging.Jobs
                     {
                         contributions[target].TapCount = 0;
                         // When enlarging, the kernel keeps its own radius in source pixels.
-                        contributions[target].Taps = new WeightedTap[(int)Math.Floor(2.0 * kernelRadius + 1.0)];
+                        contributions[target].Taps = new WeightedTap[(int)System.Math.Floor(2.0 * kernelRadius + 1.0)];
                         contributions[target].WeightSum = 0.0;
                         double center = ((double)target + 0.5) / scaleX;
-                        int left = (int)Math.Floor(center - kernelRadius);
-                        int right = (int)Math.Ceiling(center + kernelRadius);
+                        int left = (int)System.Math.Floor(center - kernelRadius);
+                        int right = (int)System.Math.Ceiling(center + kernelRadius);
                         for (int i = left; i <= right; i++)
                         {
                             double weight = kernel(center - (double)i - 0.5);
@@ -247,7 +247,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)sourceData[plane, row, index] * weight;
                                             }
                                         }
-                                        intermediateData[plane, row, x] = (byte)Math.Min(Math.Max(Math.Round(sum / contributions[x].WeightSum), 0.0), 255.0);
+                                        intermediateData[plane, row, x] = (byte)System.Math.Min(System.Math.Max(System.Math.Round(sum / contributions[x].WeightSum), 0.0), 255.0);
                                     }
                                     // Stop requests are polled only on progress steps, so
                                     // cancelling leaves the output partly written.
@@ -284,7 +284,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)sourceData[plane, row, index] * weight;
                                             }
                                         }
-                                        intermediateData[plane, row, x] = (ushort)Math.Min(Math.Max(Math.Round(sum / contributions[x].WeightSum), 0.0), 65535.0);
+                                        intermediateData[plane, row, x] = (ushort)System.Math.Min(System.Math.Max(System.Math.Round(sum / contributions[x].WeightSum), 0.0), 65535.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -319,7 +319,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)sourceData[plane, row, index] * weight;
                                             }
                                         }
-                                        intermediateData[plane, row, x] = (float)Math.Min(Math.Max(sum / contributions[x].WeightSum, 0.0), 1.0);
+                                        intermediateData[plane, row, x] = (float)System.Math.Min(System.Math.Max(sum / contributions[x].WeightSum, 0.0), 1.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -354,7 +354,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += sourceData[plane, row, index] * weight;
                                             }
                                         }
-                                        intermediateData[plane, row, x] = Math.Min(Math.Max(sum / contributions[x].WeightSum, 0.0), 1.0);
+                                        intermediateData[plane, row, x] = System.Math.Min(System.Math.Max(sum / contributions[x].WeightSum, 0.0), 1.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -382,7 +382,7 @@ namespace CalneDor.Base.Imaging.Jobs
                     while (target < targetHeight)
                     {
                         contributions[target].TapCount = 0;
-                        contributions[target].Taps = new WeightedTap[(int)Math.Floor(2.0 * width + 1.0)];
+                        contributions[target].Taps = new WeightedTap[(int)System.Math.Floor(2.0 * width + 1.0)];
                         contributions[target].WeightSum = 0.0;
                         double center = ((double)target + 0.5) / scaleY;
                         int left = (int)(center - width);
@@ -417,7 +417,7 @@ namespace CalneDor.Base.Imaging.Jobs
                     while (target < targetHeight)
                     {
                         contributions[target].TapCount = 0;
-                        contributions[target].Taps = new WeightedTap[(int)Math.Floor(2.0 * kernelRadius + 1.0)];
+                        contributions[target].Taps = new WeightedTap[(int)System.Math.Floor(2.0 * kernelRadius + 1.0)];
                         contributions[target].WeightSum = 0.0;
                         double center = ((double)target + 0.5) / scaleY;
                         int left = (int)(center - kernelRadius);
@@ -470,7 +470,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)intermediateData[plane, index, column] * weight;
                                             }
                                         }
-                                        outputData[plane, y, column] = (byte)Math.Min(Math.Max(Math.Round(sum / contributions[y].WeightSum), 0.0), 255.0);
+                                        outputData[plane, y, column] = (byte)System.Math.Min(System.Math.Max(System.Math.Round(sum / contributions[y].WeightSum), 0.0), 255.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -505,7 +505,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)intermediateData[plane, index, column] * weight;
                                             }
                                         }
-                                        outputData[plane, y, column] = (ushort)Math.Min(Math.Max(Math.Round(sum / contributions[y].WeightSum), 0.0), 65535.0);
+                                        outputData[plane, y, column] = (ushort)System.Math.Min(System.Math.Max(System.Math.Round(sum / contributions[y].WeightSum), 0.0), 65535.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -540,7 +540,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += (double)intermediateData[plane, index, column] * weight;
                                             }
                                         }
-                                        outputData[plane, y, column] = (float)Math.Min(Math.Max(sum / contributions[y].WeightSum, 0.0), 1.0);
+                                        outputData[plane, y, column] = (float)System.Math.Min(System.Math.Max(sum / contributions[y].WeightSum, 0.0), 1.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -575,7 +575,7 @@ namespace CalneDor.Base.Imaging.Jobs
                                                 sum += intermediateData[plane, index, column] * weight;
                                             }
                                         }
-                                        outputData[plane, y, column] = Math.Min(Math.Max(sum / contributions[y].WeightSum, 0.0), 1.0);
+                                        outputData[plane, y, column] = System.Math.Min(System.Math.Max(sum / contributions[y].WeightSum, 0.0), 1.0);
                                     }
                                     if (progress % progressStep == 0L)
                                     {
@@ -840,8 +840,8 @@ namespace CalneDor.Base.Imaging.Jobs
             {
                 return 1.0;
             }
-            x *= Math.PI;
-            return Math.Sin(x) / x;
+            x *= System.Math.PI;
+            return System.Math.Sin(x) / x;
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using CalneDor.Core;
 using CalneDor.Core.Jobs;
 using CalneDor.Core.Gpu;
 using CalneDor.Base.Imaging.Commands;
-using CalneDor.Core.System;
 
 namespace CalneDor.Base.Imaging.Jobs
 {
@@ -101,7 +100,7 @@ namespace CalneDor.Base.Imaging.Jobs
         /// Initializes a new instance of the <see cref="DecompositionJob"/> class.
         /// </summary>
         public DecompositionJob()
-            : base(OutputImageDisposing.Keep)
+            : base(OutputImageDisposing.DisposeNone)
         {
         }
 

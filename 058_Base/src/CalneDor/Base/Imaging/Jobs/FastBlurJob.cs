@@ -43,11 +43,11 @@ namespace CalneDor.Base.Imaging.Jobs
             CalneDor.Core.Checks.CheckTrue(sigma > Precision.DoublePrecision);
             // The clamp runs after the checks, so a tiny positive sigma is accepted and then
             // treated as 2.
-            sigma = Math.Max(sigma, 2);
+            sigma = System.Math.Max(sigma, 2);
 
             // Adding 0.5 before Math.Floor rounds to the nearest integer. The result can be odd or
             // even, and RunProcessing handles the two cases differently.
-            return (int)Math.Floor(sigma * 3 * Math.Sqrt(2 * Math.PI) / 4 + 0.5);
+            return (int)System.Math.Floor(sigma * 3 * System.Math.Sqrt(2 * System.Math.PI) / 4 + 0.5);
         }
 
         /// <summary>
@@ -59,8 +59,8 @@ namespace CalneDor.Base.Imaging.Jobs
         public static double SigmaFromKernelSize(int size)
         {
             CalneDor.Core.Checks.CheckTrue(size > 0);
-            double sigma = (4.0 * size - 2) / (3 * Math.Sqrt(2 * Math.PI));
-            sigma = Math.Max(sigma, 2);
+            double sigma = (4.0 * size - 2) / (3 * System.Math.Sqrt(2 * System.Math.PI));
+            sigma = System.Math.Max(sigma, 2);
 
             return sigma;
         }
@@ -74,7 +74,7 @@ namespace CalneDor.Base.Imaging.Jobs
         {
             CalneDor.Core.Checks.CheckTrue(width > 1);
             CalneDor.Core.Checks.CheckTrue(height > 1);
-            int delta = Math.Min(width, height) - 1;
+            int delta = System.Math.Min(width, height) - 1;
             // Shifting left by one doubles the value. A window of 2 * (side - 1) is the widest one
             // whose mirrored reads stay inside the picture on a single reflection.
             int kernelSize = delta << 1;

@@ -23,7 +23,7 @@ namespace CalneDor.Base.Imaging.Jobs
 
         public abstract bool CanResize(int sourceWidth, int sourceHeight, int targetWidth, int targetHeight);
 
-        protected ResizerJob() : base(Commands.OutputImageDisposing.Keep)
+        protected ResizerJob() : base(Commands.OutputImageDisposing.DisposeNone)
         {
         }
 

@@ -2,10 +2,8 @@ using System;
 using Cudafy;
 using Cudafy.Host;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Helpers;
 using CalneDor.Base.Imaging.Interpolation;
 using CalneDor.Base.Pictures;
-using CalneDor.Base.Processing;
 using CalneDor.Core;
 using CalneDor.Core.Gpu;
 
@@ -45,7 +43,7 @@ namespace CalneDor.Base.Imaging.Jobs
             // This gives about 50 status updates per run. For example, 3 planes of 100x100 make
             // 30000 samples, so an update comes every 600. The floor of 1 keeps the modulo below
             // from dividing by zero when the image has fewer than 50 samples or none.
-            long mask = Math.Max(maximum / 50, 1); // number of elements to be processed before UI status update
+            long mask = System.Math.Max(maximum / 50, 1); // number of elements to be processed before UI status update
 
             // Reports 0 of maximum before any work, so progress starts from a defined point even
             // if the first check stops the job.
@@ -346,7 +344,7 @@ namespace CalneDor.Base.Imaging.Jobs
 
             long current = 0; // processed data elements of picture
             long maximum = pictureInput.Planes * width * height; // complete number of data elements to be processed
-            long mask = Math.Max(maximum / 50, 1); // number of elements to be processed before UI status update
+            long mask = System.Math.Max(maximum / 50, 1); // number of elements to be processed before UI status update
 
             UpdateStatus(current, maximum); // initial status update
 

@@ -108,7 +108,7 @@ namespace CalneDor.Base.Imaging.Transforms
                         Color16 color = palette[labelValue];
                         // The 16-bit palette is written with the same reversed channel order as
                         // the 8-bit one.
-                        rgb[0, i, j] = (UInt16)color.V3; rgb[1, i, j] = (UInt16)color.V2; rgb[2, i, j] = (UInt16)color.V1;
+                        rgb[0, i, j] = (UInt16)color.Component3; rgb[1, i, j] = (UInt16)color.Component2; rgb[2, i, j] = (UInt16)color.Component1;
                     }
                 }
             }

@@ -666,7 +666,7 @@ namespace CalneDor.Base.Imaging.Utils
                     return (row, column) => data64[0, row, column] == maskValue;
 
                 default:
-                    throw new ApplicationException(string.Format(Resources.Strings.Error_ColorModelNotSupported, picture.BitDepth));
+                    throw new ApplicationException(string.Format(Strings.Error_ColorModelNotSupported, picture.BitDepth));
             }
         }
         #endregion

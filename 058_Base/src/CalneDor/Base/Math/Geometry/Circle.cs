@@ -193,7 +193,7 @@ namespace CalneDor.Base.Math.Geometry
       var result = solver.Estimate(new CurveFitModel(), points, estimationSettings, ref solution);
 
       // An iteration-limit result is still accepted, and the last iterate is used.
-      if (result != EstimationResult.Success && result != EstimationResult.IterationLimit)
+      if (result != EstimationResult.Success && result != EstimationResult.MaximumIterationsReached)
         return Zero;
 
       double x = solution[0];

@@ -124,7 +124,7 @@ namespace CalneDor.Base.Math.Geometry
 
       // This is a distance only if the normal (Nx, Ny) has unit length; the value is then the
       // offset from the line Nx*x + Ny*y = D.
-      return System.Math.Abs(line.Nx * point.X + line.Ny * point.Y - line.D);
+      return System.Math.Abs(line.Nx * point.X + line.Ny * point.Y - line.Distance);
     }
 
     public static Double GetDistance(FloatingPoint pointA, FloatingPoint pointB)

@@ -1,0 +1,10 @@
+namespace CalneDor.Core
+{
+    /// <summary>
+    /// Hash algorithms.
+    /// </summary>
+    public enum HashType
+    {
+        SHA1
+    }
+}
