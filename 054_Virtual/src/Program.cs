@@ -231,7 +231,7 @@ namespace Virtual
 					return false;
 				}
 			}
-			catch (Exception ex)
+			catch (System.Exception ex)
 			{
 				System.Windows.Forms.MessageBox.Show(ex.Message, "Real3D");
 				throw ex;

@@ -38,7 +38,7 @@ namespace Virtual
             //PARTE 2 : Quote da punti per interrogazione Surface
             double []cZArray;
 
-            bool bOk = RensavikPromptMng.FindElevationsFromSurfaces(Program.LandDocument.Database.TargetSurface, 
+            RensavikPromptMng.FindElevationsFromSurfaces(Program.LandDocument.Database.TargetSurface, 
                         Program.LandDocument.Database.OtherSurfaces, cPointList, out cZArray);
         
             //PARTE 3 : filtro minima quota

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Globalization;
 using System.Collections.Generic;
-using Core;
-using Civil3DWrapper;
 
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;

@@ -1733,7 +1733,7 @@ namespace Virtual
                     {
                         if (acBlockDef.Name == csBlockName)
                         {
-                            int ptr = acBlockDef.ObjectID;
+                            long ptr = acBlockDef.ObjectID;
                             cBlockId = new ObjectId(new IntPtr(ptr));
 
                             return true;
@@ -1816,9 +1816,9 @@ namespace Virtual
             using (DocumentLock itoker = acDoc.LockDocument())
             {
 
-                // Only AECC_SURFACE is queried through Civil 3D. Every other type, mass elements
+                // Only CVL3D_SURFACE is queried through Civil 3D. Every other type, mass elements
                 // included, is read as a layer of faces.
-                if (cTargetSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                if (cTargetSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                 {
                     dZTarget = cTargetSurface.FindElevetionFromAeccSurface(cPoint.X, cPoint.Y);
                 }
@@ -1904,7 +1904,7 @@ namespace Virtual
             using (DocumentLock itoker = acDoc.LockDocument())
             {
 
-                if (cTargetSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                if (cTargetSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                 {
                     dZTarget = cTargetSurface.FindElevetionFromAeccSurface(cPoint.X, cPoint.Y);
                 }
@@ -1966,7 +1966,7 @@ namespace Virtual
 
                 // Processing order does not change the result because each step keeps the maximum.
                 // A target of any other surface type adds nothing.
-                if (cTargetSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                if (cTargetSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                 {
                     FindElevetionsFromAeccSurface(cTargetSurface, cPoints, ref cElevations);
                 }
@@ -1988,7 +1988,7 @@ namespace Virtual
                 
                 foreach (RensavikSurface cRensavikSurface in cOtherSurfaces)
                 {
-                    if (cRensavikSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                    if (cRensavikSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                     {
                         FindElevetionsFromAeccSurface(cRensavikSurface, cPoints, ref cElevations);
                     }
@@ -2028,7 +2028,7 @@ namespace Virtual
             using (DocumentLock itoker = acDoc.LockDocument())
             {
 
-                if (cTargetSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                if (cTargetSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                 {
                     FindElevetionsFromAeccSurface(cTargetSurface, cPoints, ref cElevations);
                 }
@@ -2043,7 +2043,7 @@ namespace Virtual
 
                 foreach (RensavikSurface cRensavikSurface in cOtherSurfaces)
                 {
-                    if (cRensavikSurface.SurfaceType == RensavikSurfaceType.AECC_SURFACE)
+                    if (cRensavikSurface.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
                     {
                         FindElevetionsFromAeccSurface(cRensavikSurface, cPoints, ref cElevations);
                     }

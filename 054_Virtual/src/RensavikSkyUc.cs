@@ -223,7 +223,7 @@ namespace Virtual
             {
                 m_ckCirroEnabled.Checked = true;
             }
-            if (RensavikSky.CirrusType == RensavikCloudCirrusTypes.CIRRUS_CIRRUS)
+            if (RensavikSky.CirrusType == RensavikCloudCirrusTypes.CIRROCUMULUS)
             {
                 m_rbCirroCum.Checked = true;
             }

@@ -25,7 +25,7 @@ namespace Virtual
             m_cCmbSurface.DisplayMember = "Name";
             // The same handler is removed in FormClosing. Delegates with the same target and
             // method compare equal, so the new instance there still unsubscribes this one.
-            Program.LandDocument.documentDestroyedEvent += new RensavikLandDocument.documentDestroyedEventHandler(OnDocumentDestroyedAction);
+            Program.LandDocument.documentDestroyedEvent += new documentDestroyedEventHandler(OnDocumentDestroyedAction);
         }
 
         //-----------------------------------------------------------------------------------------
@@ -318,7 +318,7 @@ namespace Virtual
             // The main panel is enabled on every close path, including cancel.
             Program.EnableMainPanel();
             Program.LandDocument.FormSurfacesClosedEvent(this);
-            Program.LandDocument.documentDestroyedEvent -= new RensavikLandDocument.documentDestroyedEventHandler(OnDocumentDestroyedAction);
+            Program.LandDocument.documentDestroyedEvent -= new documentDestroyedEventHandler(OnDocumentDestroyedAction);
             RensavikUtil.AcSetFocus();
         }
 
@@ -366,7 +366,7 @@ namespace Virtual
             //Select more layers
             RensavikLayerMngr cLayerMngr = new RensavikLayerMngr();
             List<string> lstLayers;
-            bool ok = cLayerMngr.GetLayersByEntities("POLYLINE,3DFACE", "Seleziona Face3D", out lstLayers);
+            cLayerMngr.GetLayersByEntities("POLYLINE,3DFACE", "Seleziona Face3D", out lstLayers);
             foreach (ListViewItem lvItem in m_cLVOtherSurface.Items)
             {
                 // Ticks are only ever added here. Surfaces already ticked are left alone, and

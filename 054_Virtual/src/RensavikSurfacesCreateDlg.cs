@@ -587,7 +587,7 @@ namespace Virtual
             // DTM surfaces are always built; AutoCAD surfaces are built only when the Civil 3D
             // surface option is checked, otherwise every other case, including any other surface
             // type, only writes the XData tags.
-            if (cSurfaceTarget.SurfaceType == RensavikSurfaceType.DTM_SURFACE)
+            if (cSurfaceTarget.SurfaceType == RensavikSurfaceType.CVL3D_SURFACE)
             { bRes = CreateSurfaces(cSurfaceTarget, cCorridorsSel, cOtherSurfacesSel, nStepProgr); }
             else if ((cSurfaceTarget.SurfaceType == RensavikSurfaceType.ACAD_SURFACE) && (m_ckCreateCvl3dSurface.Checked))
             { bRes = CreateAcadSurfaces(cSurfaceTarget, cCorridorsSel, cOtherSurfacesSel, nStepProgr); }

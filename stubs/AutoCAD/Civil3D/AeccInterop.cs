@@ -46,13 +46,13 @@ namespace Autodesk.AECC.Interop.Land
 
     public partial interface AeccSurface
     {
-        object Boundaries { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; set; }
         object Copy();
         void Delete();
         double FindElevationAtXY(double value, double value1);
         string Layer { get; set; }
         string Name { get; set; }
-        long ObjectID { get; set; }
+        int ObjectID { get; set; }
     }
 
     public partial interface AeccTinCreationData
@@ -76,15 +76,15 @@ namespace Autodesk.AECC.Interop.Land
 
     public partial interface AeccTinSurface
     {
-        object Boundaries { get; set; }
-        object DefinitionProperties { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; set; }
+        Autodesk.AECC.Interop.Land.AeccTinSurfaceDefinitionProperties DefinitionProperties { get; set; }
         void Delete();
         string Layer { get; set; }
         string Name { get; set; }
-        long ObjectID { get; set; }
+        int ObjectID { get; set; }
         object OutputTriangles { get; set; }
         void PasteSurface(Autodesk.AECC.Interop.Land.AeccTinSurface aeccTinSurface);
-        object PointFiles { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfacePointFiles PointFiles { get; set; }
         object Points { get; set; }
     }
 }
@@ -97,7 +97,7 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccAppliedAssembly
     {
-        object GetLinks();
+        Autodesk.AECC.Interop.Roadway.AeccCalculatedLinks GetLinks();
     }
 
     public partial interface AeccAssembly
@@ -106,7 +106,7 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccBaseline
     {
-        object BaselineRegions { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; set; }
     }
 
     public partial interface AeccBaselineFeatureLines
@@ -127,8 +127,8 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccCalculatedLink
     {
-        object CalculatedPoints { get; set; }
-        object SubassemblyBelongedTo { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccCalculatedPoints CalculatedPoints { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccAppliedSubassembly SubassemblyBelongedTo { get; set; }
     }
 
     public partial interface AeccCalculatedPoint
@@ -173,7 +173,7 @@ namespace Autodesk.AECC.Interop.UiLand
 
     public partial interface IAeccDocument
     {
-        object Surfaces { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaces Surfaces { get; set; }
     }
 }
 
@@ -186,7 +186,7 @@ namespace Autodesk.AECC.Interop.UiRoadway
 
     public partial interface IAeccRoadwayDocument
     {
-        object Corridors { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccCorridors Corridors { get; set; }
         Autodesk.AECC.Interop.Roadway.AeccRoadwayState RoadwayState { get; set; }
     }
 }
