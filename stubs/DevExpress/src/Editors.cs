@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.XtraEditors (SplitContainerControl, XtraMessageBox, repository items,
-// editor buttons, colour lists): the members the callers use, over Windows Forms.
+// editor buttons and their events, editor validation, colour lists): the members the callers use, over Windows Forms.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -57,16 +57,38 @@ namespace DevExpress.XtraEditors.Controls
 
     public enum ButtonPredefines { Glyph, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Combo, Ellipsis, Delete, DropDown, SpinUp, SpinDown, SpinRight, SpinLeft, Search, Clear }
 
+    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+
     public class EditorButton
     {
         public ButtonPredefines Kind { get; set; }
         public EditorButton() : this(ButtonPredefines.Ellipsis) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; }
+
+        /// <summary>Caption shown for the button.</summary>
+        public string Caption => Kind == ButtonPredefines.Delete ? "X" : Kind == ButtonPredefines.Ellipsis ? "..." : Kind.ToString();
     }
 
     public class EditorButtonCollection : List<EditorButton> { }
 
     public class ComboBoxItemCollection : List<object> { }
+
+    public class ButtonPressedEventArgs : EventArgs
+    {
+        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+        public EditorButton Button { get; }
+    }
+    public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
+
+    /// <summary>The value an editor is about to store; Valid = false keeps the editor open.</summary>
+    public class BaseContainerValidateEditorEventArgs : EventArgs
+    {
+        public BaseContainerValidateEditorEventArgs(object value) { Value = value; }
+        public object Value { get; set; }
+        public bool Valid { get; set; } = true;
+        public string ErrorText { get; set; }
+    }
+    public delegate void BaseContainerValidateEditorEventHandler(object sender, BaseContainerValidateEditorEventArgs e);
 }
 
 namespace DevExpress.XtraEditors.Mask
@@ -82,8 +104,8 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItem : Component, ISupportInitialize
     {
         public string Name { get; set; }
+        public bool AutoHeight { get; set; } = true;
         public bool UseParentBackground { get; set; }
-        public Controls.EditorButtonCollection Buttons { get; } = new Controls.EditorButtonCollection();
         public event EventHandler EditValueChanged;
         public event EventHandler Click;
 
@@ -96,15 +118,26 @@ namespace DevExpress.XtraEditors.Repository
     }
 
     public class RepositoryItemTextEdit : RepositoryItem { }
-    public class RepositoryItemButtonEdit : RepositoryItem { }
-    public class RepositoryItemFontEdit : RepositoryItem { }
 
-    public class RepositoryItemComboBox : RepositoryItem
+    /// <summary>A text editor with buttons; TextEditStyle hides or shows the text part.</summary>
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    {
+        public Controls.EditorButtonCollection Buttons { get; } = new Controls.EditorButtonCollection();
+        public Controls.TextEditStyles TextEditStyle { get; set; }
+        public event Controls.ButtonPressedEventHandler ButtonClick;
+
+        /// <summary>Raises ButtonClick as a press of the editor's button does.</summary>
+        public void PerformClick(Controls.EditorButton button) => ButtonClick?.Invoke(this, new Controls.ButtonPressedEventArgs(button));
+    }
+
+    public class RepositoryItemFontEdit : RepositoryItemButtonEdit { }
+
+    public class RepositoryItemComboBox : RepositoryItemButtonEdit
     {
         public Controls.ComboBoxItemCollection Items { get; } = new Controls.ComboBoxItemCollection();
     }
 
-    public class RepositoryItemSpinEdit : RepositoryItem
+    public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
     {
         public bool IsFloatValue { get; set; }
         public decimal MaxValue { get; set; }

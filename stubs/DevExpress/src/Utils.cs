@@ -1,18 +1,21 @@
-// Stand-in for DevExpress.Utils (ImageCollection, AppearanceObject, alignment enums, ControlUtils),
-// DevExpress.Utils.Drawing.GraphicsCache, DevExpress.LookAndFeel.DefaultLookAndFeel and
-// DevExpress.Skins.SkinManager: the members the callers use, over System.Drawing.
+// Stand-in for DevExpress.Utils (ImageCollection, AppearanceObject, alignment enums, DefaultBoolean, ControlUtils),
+// DevExpress.Utils.Drawing.GraphicsCache, DevExpress.Utils.Menu (DXMenuItem, DXMenuCheckItem, DXPopupMenu),
+// DevExpress.LookAndFeel.DefaultLookAndFeel and DevExpress.Skins.SkinManager: the members the callers use,
+// over System.Drawing and Windows Forms menus.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
     public enum HorzAlignment { Default, Near, Center, Far }
     public enum VertAlignment { Default, Top, Center, Bottom }
     public enum Locations { Default, Left, Top, Right, Bottom }
+    public enum DefaultBoolean { True, False, Default }
 
     /// <summary>
     /// Serialised image list of an ImageCollection: PNG images one after another, each preceded by
@@ -90,12 +93,14 @@ namespace DevExpress.Utils
 
         public Font Font { get; set; } = DefaultFont;
         public Color ForeColor { get; set; } = SystemColors.ControlText;
+        /// <summary>Colour a cell is filled with; Empty keeps the control's own.</summary>
+        public Color BackColor { get; set; } = Color.Empty;
         public AppearanceOptions Options { get; } = new AppearanceOptions();
         public TextOptions TextOptions { get; } = new TextOptions();
 
         public object Clone()
         {
-            var a = new AppearanceObject { Font = Font, ForeColor = ForeColor };
+            var a = new AppearanceObject { Font = Font, ForeColor = ForeColor, BackColor = BackColor };
             a.Options.UseFont = Options.UseFont; a.Options.UseTextOptions = Options.UseTextOptions; a.Options.UseForeColor = Options.UseForeColor;
             a.TextOptions.HAlignment = TextOptions.HAlignment; a.TextOptions.VAlignment = TextOptions.VAlignment;
             return a;
@@ -150,6 +155,64 @@ namespace DevExpress.Utils.Drawing
         public void FillRectangle(Brush brush, Rectangle r) { Graphics.FillRectangle(brush, r); }
 
         public void Dispose() { foreach (var b in m_brushes.Values) b.Dispose(); m_brushes.Clear(); }
+    }
+}
+
+namespace DevExpress.Utils.Menu
+{
+    public class DXMenuItem
+    {
+        public DXMenuItem() { }
+        public DXMenuItem(string caption, EventHandler click) { Caption = caption; if (click != null) Click += click; }
+        public string Caption { get; set; }
+        public Image Image { get; set; }
+        public object Tag { get; set; }
+        public bool Enabled { get; set; } = true;
+        public event EventHandler Click;
+
+        /// <summary>Runs the item as a click on it does.</summary>
+        public void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
+
+        internal virtual ToolStripMenuItem ToToolStrip()
+        {
+            var t = new ToolStripMenuItem(Caption, Image) { Enabled = Enabled };
+            t.Click += (s, e) => PerformClick();
+            return t;
+        }
+    }
+
+    public class DXMenuCheckItem : DXMenuItem
+    {
+        public DXMenuCheckItem() { }
+        public DXMenuCheckItem(string caption, bool check, Image image, EventHandler click) : base(caption, click)
+        {
+            Checked = check;
+            Image = image;
+        }
+        public bool Checked { get; set; }
+
+        internal override ToolStripMenuItem ToToolStrip()
+        {
+            var t = base.ToToolStrip();
+            t.Checked = Checked;
+            return t;
+        }
+    }
+
+    public class DXMenuItemCollection : List<DXMenuItem> { }
+
+    public class DXPopupMenu : DXMenuItem
+    {
+        public DXMenuItemCollection Items { get; } = new DXMenuItemCollection();
+
+        /// <summary>Shows the items as a context menu at the point of the control.</summary>
+        public void ShowPopup(Control control, Point pt)
+        {
+            if (Items.Count == 0) return;
+            var menu = new ContextMenuStrip();
+            foreach (DXMenuItem i in Items) menu.Items.Add(i.ToToolStrip());
+            menu.Show(control, pt);
+        }
     }
 }
 

@@ -1,8 +1,11 @@
 // Stand-in for DevExpress.XtraGrid (GridControl, GridView, GridColumn and the view events): the members
-// 039_ANTarTreeCtrl calls. The view holds the rows, columns, focus, selection and editing state; the control
-// shows them in a Windows Forms DataGridView.
+// 039_ANTarTreeCtrl and 043_MelbelixRTK call. The view holds the rows, columns (made from the source's fields
+// unless the caller gave its own), focus, selection and editing state; the control shows them in a Windows Forms
+// DataGridView, a column whose ColumnEdit is a button edit as a button that raises its Click on its row.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -11,34 +14,42 @@ using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public class OptionsColumn { public bool AllowEdit { get; set; } = true; }
+    public class OptionsColumn { public bool AllowEdit { get; set; } = true; public DefaultBoolean AllowGroup { get; set; } = DefaultBoolean.Default; }
 
     /// <summary>One field of the rows; AbsoluteIndex is its place among all columns, VisibleIndex among the shown ones (-1 hidden).</summary>
     public class GridColumn
     {
         internal ColumnView View;
         internal PropertyDescriptor Property;
-        public string FieldName { get; set; }
-        public string Name => "col" + FieldName;
+        internal bool Auto;
+        private string name;
+        public string FieldName { get; set; } = "";
+        public string Name { get => name ?? "col" + FieldName; set => name = value; }
         public string Caption { get; set; }
         public int Width { get; set; } = 75;
-        public int AbsoluteIndex { get; internal set; }
+        public int AbsoluteIndex => View?.Columns.IndexOf(this) ?? -1;
+        public RepositoryItem ColumnEdit { get; set; }
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         private bool visible = true;
         public bool Visible { get => visible; set { visible = value; View?.LayoutChanged(); } }
-        public int VisibleIndex => View == null || !Visible ? -1 : View.VisibleColumns.IndexOf(this);
+        /// <summary>Setting it shows (0 and up) or hides (-1) the column; the columns keep the order they were added in.</summary>
+        public int VisibleIndex { get => View == null || !Visible ? -1 : View.VisibleColumns.IndexOf(this); set => Visible = value >= 0; }
     }
 
-    public class GridColumnCollection : List<GridColumn>
+    public class GridColumnCollection : Collection<GridColumn>
     {
+        private readonly ColumnView view;
+        internal GridColumnCollection(ColumnView view) { this.view = view; }
         public GridColumn this[string fieldName] => this.FirstOrDefault(c => c.FieldName == fieldName);
-        public GridColumn ColumnByFieldName(string fieldName) => this[fieldName];
+        public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) Add(c); }
+        protected override void InsertItem(int index, GridColumn item) { item.View = view; base.InsertItem(index, item); }
     }
 }
 
@@ -82,7 +93,8 @@ namespace DevExpress.XtraGrid.Views.Base
         private readonly List<int> selected = new List<int>();
         private int focusedRow = -1;
 
-        public GridColumnCollection Columns { get; } = new GridColumnCollection();
+        public ColumnView() { Columns = new GridColumnCollection(this); }
+        public GridColumnCollection Columns { get; }
         public List<GridColumn> VisibleColumns => Columns.Where(c => c.Visible).ToList();
         public GridColumn FocusedColumn { get; set; }
         public int TopRowIndex { get; set; }
@@ -93,25 +105,21 @@ namespace DevExpress.XtraGrid.Views.Base
         public event BaseContainerValidateEditorEventHandler ValidatingEditor;
         public event CancelEventHandler ShowingEditor;
 
-        /// <summary>Reads the rows again; the columns are made when the source's item type changes.</summary>
+        /// <summary>Reads the rows again; unless the caller gave its own columns, they are made when the source's item type changes.</summary>
         internal override void DataSourceChanged()
         {
             object ds = GridControl?.DataSource;
             Rows = DataSourceReader.Rows(ds);
             PropertyDescriptorCollection fields = DataSourceReader.Fields(ds);
             bool sameFields = Columns.Count == fields.Count && Columns.Select(c => c.FieldName).SequenceEqual(fields.Cast<PropertyDescriptor>().Select(p => p.Name));
-            if (!sameFields)
+            if (!sameFields && Columns.All(c => c.Auto))
             {
                 Columns.Clear();
-                int i = 0;
                 foreach (PropertyDescriptor p in fields)
-                    Columns.Add(new GridColumn { View = this, Property = p, FieldName = p.Name, Caption = p.DisplayName, AbsoluteIndex = i++, });
+                    Columns.Add(new GridColumn { Auto = true, FieldName = p.Name, Caption = p.DisplayName });
                 FocusedColumn = VisibleColumns.FirstOrDefault();
             }
-            else
-            {
-                for (int i = 0; i < fields.Count; i++) Columns[i].Property = fields[i];
-            }
+            foreach (GridColumn c in Columns) c.Property = fields.Find(c.FieldName ?? "", false);
             selected.RemoveAll(r => r >= Rows.Count);
             if (focusedRow >= Rows.Count) focusedRow = Rows.Count - 1;
             if (focusedRow < 0 && Rows.Count > 0) focusedRow = 0;
@@ -215,9 +223,13 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class GridOptionsBehavior { public bool Editable { get; set; } = true; }
     public class GridOptionsEditForm { public int PopupEditFormWidth { get; set; } }
-    public class GridOptionsSelection { public bool MultiSelect { get; set; } }
+    public class GridOptionsSelection { public bool MultiSelect { get; set; } public DefaultBoolean ShowCheckBoxSelectorInColumnHeader { get; set; } public bool UseIndicatorForSelection { get; set; } = true; }
     public class GridOptionsView { public bool ShowGroupPanel { get; set; } = true; public bool AllowCellMerge { get; set; } }
     public class GridOptionsNavigation { public bool EnterMoveNextColumn { get; set; } }
+    public class GridOptionsCustomization { public bool AllowColumnMoving { get; set; } = true; public bool AllowFilter { get; set; } = true; public bool AllowGroup { get; set; } = true; }
+    public class GridOptionsDragDrop { public bool AllowDataReordering { get; set; } public bool AllowSortedDataDragDrop { get; set; } }
+    public class GridOptionsMenu { public bool EnableColumnMenu { get; set; } = true; }
+    public class GridOptionsPrint { public bool PrintGroupFooter { get; set; } = true; }
 
     public class GridView : ColumnView
     {
@@ -229,6 +241,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsNavigation OptionsNavigation { get; } = new GridOptionsNavigation();
+        public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
+        public GridOptionsDragDrop OptionsDragDrop { get; } = new GridOptionsDragDrop();
+        public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
+        public GridOptionsPrint OptionsPrint { get; } = new GridOptionsPrint();
+        public bool ActiveFilterEnabled { get; set; } = true;
         internal override bool Editable => OptionsBehavior.Editable;
 
         public event PopupMenuShowingEventHandler PopupMenuShowing;
@@ -253,11 +270,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid
 {
-    public class ViewRepositoryCollection : List<BaseView>
-    {
-        public new void AddRange(IEnumerable<BaseView> views) => base.AddRange(views);
-    }
-
     public class EmbeddedNavigator { public Padding Margin { get; set; } }
 
     /// <summary>Shows its main view's rows in a DataGridView and passes clicks, keys and edits to the view.</summary>
@@ -283,11 +295,13 @@ namespace DevExpress.XtraGrid
             table.CellClick += (s, e) => { OnClick(e); mainView?.RaiseClick(); };
             table.CellDoubleClick += (s, e) => { OnDoubleClick(e); mainView?.RaiseDoubleClick(); };
             table.CellMouseClick += Table_CellMouseClick;
+            table.CellContentClick += Table_CellContentClick;
             Controls.Add(table);
         }
 
         public EmbeddedNavigator EmbeddedNavigator { get; } = new EmbeddedNavigator();
-        public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
+        public List<BaseView> ViewCollection { get; } = new List<BaseView>();
+        public List<RepositoryItem> RepositoryItems { get; } = new List<RepositoryItem>();
         public event KeyEventHandler ProcessGridKey;
 
         public BaseView MainView
@@ -297,11 +311,20 @@ namespace DevExpress.XtraGrid
         }
         public BaseView DefaultView => MainView;
 
+        /// <summary>The rows shown; a collection that reports its changes is followed as it changes.</summary>
         public object DataSource
         {
             get => dataSource;
-            set { dataSource = value; MainView.DataSourceChanged(); }
+            set
+            {
+                if (dataSource is INotifyCollectionChanged old) old.CollectionChanged -= Source_CollectionChanged;
+                dataSource = value;
+                if (value is INotifyCollectionChanged now) now.CollectionChanged += Source_CollectionChanged;
+                MainView.DataSourceChanged();
+            }
         }
+
+        private void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RefreshDataSource();
 
         /// <summary>Reads the rows of the data source again.</summary>
         public void RefreshDataSource() => MainView.DataSourceChanged();
@@ -321,7 +344,13 @@ namespace DevExpress.XtraGrid
                 table.Rows.Clear();
                 table.Columns.Clear();
                 foreach (GridColumn c in v.Columns)
-                    table.Columns.Add(new DataGridViewTextBoxColumn { Name = c.FieldName, HeaderText = c.Caption, Width = Math.Max(c.Width, 5), Visible = c.Visible, ReadOnly = !c.OptionsColumn.AllowEdit });
+                {
+                    DataGridViewColumn col = c.ColumnEdit is RepositoryItemButtonEdit be
+                        ? new DataGridViewButtonColumn { Text = be.Buttons.LastOrDefault()?.Caption ?? "...", UseColumnTextForButtonValue = true }
+                        : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+                    col.Name = c.Name; col.HeaderText = c.Caption; col.Width = Math.Max(c.Width, 5); col.Visible = c.Visible; col.ReadOnly = !c.OptionsColumn.AllowEdit;
+                    table.Columns.Add(col);
+                }
                 table.ReadOnly = !v.Editable;
                 for (int r = 0; r < v.RowCount; r++)
                     table.Rows.Add(v.Columns.Select(c => v.GetRowCellValue(r, c)).ToArray());
@@ -344,7 +373,7 @@ namespace DevExpress.XtraGrid
         private void Table_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             ColumnView v = View;
-            if (v == null || e.RowIndex < 0 || e.ColumnIndex >= v.Columns.Count) return;
+            if (v == null || e.RowIndex < 0 || e.ColumnIndex >= v.Columns.Count || v.Columns[e.ColumnIndex].ColumnEdit is RepositoryItemButtonEdit) return;
             GridColumn col = v.Columns[e.ColumnIndex];
             e.Value = v.GetRowCellDisplayText(e.RowIndex, col);
             e.FormattingApplied = true;
@@ -383,6 +412,17 @@ namespace DevExpress.XtraGrid
             if (v == null || !v.IsEditing || !table.IsCurrentCellInEditMode) return;
             v.EditingValue = e.FormattedValue;
             if (!v.PostEditor()) e.Cancel = true;
+        }
+
+        /// <summary>A press on a button edit's cell acts on its own row: the row is selected, then the editor's Click and ButtonClick run.</summary>
+        private void Table_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+            ColumnView v = View;
+            if (v == null || e.RowIndex < 0 || e.ColumnIndex < 0 || e.ColumnIndex >= v.Columns.Count || !(v.Columns[e.ColumnIndex].ColumnEdit is RepositoryItemButtonEdit be)) return;
+            v.FocusedRowHandle = e.RowIndex;
+            v.SetSelection(new[] { e.RowIndex });
+            be.RaiseClick(this);
+            be.PerformClick(be.Buttons.LastOrDefault());
         }
 
         private void Table_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)

@@ -47,7 +47,6 @@ namespace DevExpress.XtraTreeList.Columns
     public class TreeListColumnCollection : List<TreeListColumn>
     {
         public TreeListColumn this[string fieldName] => this.FirstOrDefault(c => c.FieldName == fieldName);
-        public TreeListColumn ColumnByFieldName(string fieldName) => this[fieldName];
     }
 }
 

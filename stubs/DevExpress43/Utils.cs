@@ -1,5 +1,0 @@
-// Stand-in for DevExpress.Utils.DefaultBoolean.
-namespace DevExpress.Utils
-{
-    public enum DefaultBoolean { True, False, Default }
-}
