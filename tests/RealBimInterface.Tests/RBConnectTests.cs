@@ -42,13 +42,15 @@ namespace RealBimInterface.Tests
         private static void Answer(Action<Form> cAct)
         {
             var cDone = new HashSet<Form>();
-            EventHandler cIdle = (s, e) =>
+            // A timer, not Application.Idle: Mono may raise no Idle while a modal dialog waits.
+            var cTimer = new Timer { Interval = 50 };
+            cTimer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     if (f.Visible && cDone.Add(f))
                         cAct(f);
             };
-            Application.Idle += cIdle;
+            cTimer.Start();
         }
 
         private static T Find<T>(Form f, string csName) where T : Control
