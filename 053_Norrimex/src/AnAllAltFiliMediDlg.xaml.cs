@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using anUtility;
 
 namespace Norrimex
 {

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 
 
 namespace Norrimex

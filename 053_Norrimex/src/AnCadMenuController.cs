@@ -6,7 +6,7 @@ using System.Windows;
 
 namespace Norrimex
 {
-  static class AnCadMenuController
+  static partial class AnCadMenuController
   {
     static internal void NewDwg(string csFileName)
     { }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Forms;
 using System.Reflection;
-using anUtility;
 using System.Diagnostics;
 using Microsoft.Win32;
 
@@ -457,6 +456,46 @@ namespace Norrimex
                 {
                     Directory.CreateDirectory(path);
                 }
+                return path;
+            }
+        }
+
+        // file dei dati metrici InDocfa per la stampa (documento ANLSXML)
+        public static string InDocfaXmlDatiMetriciPath
+        {
+            get
+            {
+                string path = LocalFolderPath + "\\InDocfaDatiMetrici.xml";
+                return path;
+            }
+        }
+
+        // modello di stampa dei dati metrici, categorie A e B
+        public static string InDocfaABPath
+        {
+            get
+            {
+                string path = ExecutingAssemblyFolderPath + "\\Template\\InDocfaAB.txd";
+                return path;
+            }
+        }
+
+        // modello di stampa dei dati metrici, categoria C
+        public static string InDocfaCPath
+        {
+            get
+            {
+                string path = ExecutingAssemblyFolderPath + "\\Template\\InDocfaC.txd";
+                return path;
+            }
+        }
+
+        // cartella dei modelli (DWG) dei cartigli InDocfa
+        public static string ModelliFolderPath
+        {
+            get
+            {
+                string path = ExecutingAssemblyFolderPath + "\\Modelli";
                 return path;
             }
         }

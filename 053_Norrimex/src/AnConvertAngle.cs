@@ -125,14 +125,14 @@ namespace Norrimex
 					csssss = atoks[2];
 			}
 
-			if (!AnUtility.IsNumeric(csdddd))
+			if (!AnUtility.IsNumber(csdddd))
 				return false;
 
-			if (!AnUtility.IsNumeric(csmmmm))
+			if (!AnUtility.IsNumber(csmmmm))
 				return false;
 
 			csssss = csssss.Replace("N", "").Replace("E", "");
-			if (!AnUtility.IsNumeric(csssss))
+			if (!AnUtility.IsNumber(csssss))
 				return false;
 
 			return true;

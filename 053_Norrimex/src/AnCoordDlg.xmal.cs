@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using AnJobs;
 

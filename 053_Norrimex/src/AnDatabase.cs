@@ -611,5 +611,18 @@ namespace Norrimex
 
             return true;
         }
+
+        //****************************************************************
+        //* nome del file dell'estratto (EMP) del libretto importato da
+        //* Pregeo, per il timbro "Ex."
+        //****************************************************************
+        public void SetAEstrattoNameEX(string csName)
+        {
+            long nId;
+
+            Program.PromptMng.CreateBlock(AnCommon.AppBlockName, out nId);
+
+            SetXData(nId, AnCommon.AppXDataName, "AN_ESTRATTO_NAME_EX", csName);
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Autodesk.AutoCAD.Runtime;
-using DataGridTextColumn = Microsoft.Windows.Controls.DataGridTextColumn;
+using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 using LanguageMelbelix = Norrimex.LanguageRes.Language;
 
 namespace Norrimex

@@ -57,6 +57,12 @@ namespace Norrimex
         public string Natura { get { return m_csNatura; } set { m_csNatura = value; } }
         public AnData Qualita { get { return m_csQualita; } set { m_csQualita = value; } }
         public string Classe { get { return m_csClasse; } set { m_csClasse = value; } }
+        /// <summary>Numero della particella (dal poligono del motore; senza poligono, il nome).</summary>
+        public string Particella { get { return m_cAnPolygon != null ? m_cAnPolygon.Particella : m_csName; } }
+        /// <summary>True se il poligono dell'area è chiuso.</summary>
+        public bool IsClosed { get { return m_cAnPolygon != null && m_cAnPolygon.Closed; } }
+        /// <summary>Perimetro del poligono dell'area (0 senza poligono).</summary>
+        public double Perimetro { get { return m_cAnPolygon != null ? m_cAnPolygon.Perimetro : 0.0; } }
 
 
         public AnGlobalArea(string csName, string csType, double dArea)

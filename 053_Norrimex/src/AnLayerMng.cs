@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 
-using Norrimex.AnJobs;
 
 
 namespace Norrimex
@@ -17,7 +16,7 @@ namespace Norrimex
     /// Layer operations on the active drawing. Each public method locks the document itself, so
     /// callers outside the command context can use them.
     /// </summary>
-    internal class AnLayerMng : IAnLayerMng
+    internal partial class AnLayerMng : IAnLayerMng
     {
 #region Proprietà
         public Document ActiveDocument

@@ -7,8 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Interop;
 
-using Norrimex.Dll;
-using MelbelixInterTAF;
 
 namespace Norrimex
 {
@@ -275,7 +273,7 @@ namespace Norrimex
             {
                 // The product code here must match the one passed to ActivationFrm, and so must
                 // both registry paths.
-                ActivationKeyCode.AnlLicServiceSupp lClient = new ActivationKeyCode.AnlLicServiceSupp("773");
+                ActivationKeyCode.AnlLicServiceSupp lClient = new ActivationKeyCode.AnlLicServiceSupp("773", false);
                 if (lClient.IsEnabled("SOFTWARE\\Microsoft\\Windows\\SimmCadInch1\\DataInst", "Software\\Melbelix Group\\SimmCad\\CurrentVersion") == false)
                 {
                     ActivationKeyCode.ActivationFrm dlg = new ActivationKeyCode.ActivationFrm("773", "SimmCad", "SOFTWARE\\Microsoft\\Windows\\SimmCadInch1\\DataInst", "Software\\Melbelix Group\\SimmCad\\CurrentVersion");

@@ -22,7 +22,7 @@ namespace Norrimex
     /// returning bool gives false when the user cancels or a precondition fails, and in that case
     /// the engine is usually left untouched.
     /// </summary>
-    public static class AnMenuController
+    public static partial class AnMenuController
     {
         /// <summary>
         /// Values returned as int by the SelectPointName overload that takes a colour flag. The
@@ -571,7 +571,7 @@ namespace Norrimex
             // and their points retyped, then switched back straight afterwards. If EngineExport
             // throws between the two calls, the libretto stays in its converted state.
             Program.EngineMng.ReplaceLibrettoPointsTipologia(alStazGPS, false);
-            AnJobs.Melbelix.EngineExport(Program.EngineMng.m_hEngine, is32, 1);
+            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, is32, 1);
             Program.EngineMng.ReplaceLibrettoPointsTipologia(alStazGPS, true);
 
             //Write in c:\dat\doc file prp
@@ -583,7 +583,7 @@ namespace Norrimex
             //Write in c:\dat\doc file lib
             string is32ex = AnCommon.WorkLibFilePath;
             // Format code 4 writes the lib file; format 1 above wrote the work file.
-            AnJobs.Melbelix.EngineExport(Program.EngineMng.m_hEngine, is32ex, 4);
+            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, is32ex, 4);
 
             //START PREGEO EXE
             string strKey = @"SOFTWARE\Melbelix Group\Melbelix\";
@@ -842,14 +842,14 @@ namespace Norrimex
             // X/Y. When nothing matches, a new name following "1001" with the "@" marker is
             // created, and the picked coordinates are stored in coordinate dictionary 2. In both
             // cases the method returns true once a point was picked.
-            bool bFound = AnJobs.Melbelix.GetPointNear(Program.EngineMng.m_hEngine, cPnt3d.X, cPnt3d.Y, 0.01, out csName, out dEmpX, out dEmpY, out dEmpZ);
+            bool bFound = AnJobs.Analist.GetPointNear(Program.EngineMng.m_hEngine, cPnt3d.X, cPnt3d.Y, 0.01, out csName, out dEmpX, out dEmpY, out dEmpZ);
             if (!bFound)
             {
-                AnJobs.Melbelix.GetNextName(Program.EngineMng.m_hEngine, "1001", "@", out csName);
+                AnJobs.Analist.GetNextName(Program.EngineMng.m_hEngine, "1001", "@", out csName);
                 dEmpX = cPnt3d.X;
                 dEmpY = cPnt3d.Y;
                 dEmpZ = cPnt3d.Z;
-                AnJobs.Melbelix.CoordDicSet(Program.EngineMng.m_hEngine, 2, csName, dEmpX, dEmpY, dEmpZ, false);
+                AnJobs.Analist.CoordDicSet(Program.EngineMng.m_hEngine, 2, csName, dEmpX, dEmpY, dEmpZ, false);
             }
             else
             {
@@ -1097,7 +1097,7 @@ namespace Norrimex
                 Program.EngineMng.Survey.DeleteItem(objRemoved);
             }
 
-            AnJobs.Melbelix.CelCreateStaz(Program.EngineMng.m_hEngine, cCurrentName, cPnt3d.X, cPnt3d.Y, dStationH, cStationSel.Name, dStrumentH);
+            AnJobs.Analist.CelCreateStaz(Program.EngineMng.m_hEngine, cCurrentName, cPnt3d.X, cPnt3d.Y, dStationH, cStationSel.Name, dStrumentH);
             Program.EngineMng.DrawLibretto(true, true, true);
             return true;
         }

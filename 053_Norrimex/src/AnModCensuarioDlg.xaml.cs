@@ -12,7 +12,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Threading;
 using System.Windows.Forms.Integration;
-using Norrimex.GestioneGrafo;
 using Norrimex.Properties;
 
 
@@ -238,7 +237,7 @@ namespace Norrimex
             FillGriglie();
         }
 
-        private void m_dgLines_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void m_dgLines_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             AnModCensRow row = e.Row.DataContext as AnModCensRow;
 

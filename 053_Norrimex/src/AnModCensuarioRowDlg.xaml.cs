@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 
-using InterTAF.WPF;
 
 namespace Norrimex
 {

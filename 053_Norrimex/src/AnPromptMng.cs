@@ -13,7 +13,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Norrimex
 {
-    class AnPromptMng : IAnPromptMng 
+    partial class AnPromptMng : IAnPromptMng 
     {
         #region Win32 API
 

@@ -244,9 +244,9 @@ namespace Norrimex
         /// <summary>
         /// The picker only writes into the text box; the text box is what OK reads.
         /// </summary>
-        private void dateTimePicker1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        private void dateTimePicker1_ValueChanged(object sender, SelectionChangedEventArgs e)
         {
-            DateTime? value = m_cDataSel.Value;
+            DateTime? value = m_cDataSel.SelectedDate;
             if (!value.HasValue)
                 return;
             m_txtData.Text = value.Value.ToString("ddMMyyyy");

@@ -905,5 +905,19 @@ namespace Norrimex
          }
          return false;
       }
+
+      /// <summary>
+      /// Estremi (minimo e massimo di X, Y e Z) di una lista di punti.
+      /// </summary>
+      public static void GetMinMaxPoints(List<AnPoint3d> cPoints, out AnPoint3d cMinPoint, out AnPoint3d cMaxPoint)
+      {
+         cMinPoint = new AnPoint3d(double.MaxValue, double.MaxValue, double.MaxValue);
+         cMaxPoint = new AnPoint3d(double.MinValue, double.MinValue, double.MinValue);
+         foreach (AnPoint3d cPt in cPoints)
+         {
+            cMinPoint = new AnPoint3d(Math.Min(cMinPoint.X, cPt.X), Math.Min(cMinPoint.Y, cPt.Y), Math.Min(cMinPoint.Z, cPt.Z));
+            cMaxPoint = new AnPoint3d(Math.Max(cMaxPoint.X, cPt.X), Math.Max(cMaxPoint.Y, cPt.Y), Math.Max(cMaxPoint.Z, cPt.Z));
+         }
+      }
    }
 }

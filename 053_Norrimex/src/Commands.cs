@@ -21,7 +21,7 @@ namespace Norrimex
     /// Entry point for the add-in's commands. All palette and document state is static, so one
     /// palette set serves every open drawing.
     /// </summary>
-    public class Commands
+    public partial class Commands
     {
         private static PaletteSet m_cPaletteSet;
         public static AnPaletteMainWpf m_cMainPalette;
@@ -540,8 +540,8 @@ namespace Norrimex
                 // Empty state means no survey records, the affine transform reset and transform 0
                 // made active.
                 Program.EngineMng.Survey.Clear();
-                AnJobs.Melbelix.AffineReset(Program.EngineMng.m_hEngine);
-                AnJobs.Melbelix.AffineSetActive(Program.EngineMng.m_hEngine, 0);
+                AnJobs.Analist.AffineReset(Program.EngineMng.m_hEngine);
+                AnJobs.Analist.AffineSetActive(Program.EngineMng.m_hEngine, 0);
             }
 
             InitializeControls();
@@ -569,7 +569,7 @@ namespace Norrimex
         {
             try
             {
-                AnlLicServiceSupp cLicManagerSupp = new AnlLicServiceSupp("746");
+                AnlLicServiceSupp cLicManagerSupp = new AnlLicServiceSupp("746", false);
 
                 // The same two registry paths are given to the checker and to the activation form.
                 // They must stay identical, or a successful activation is not seen by the next
@@ -607,7 +607,7 @@ namespace Norrimex
         {
             try
             {
-                AnlLicServiceSupp cLicManagerSupp = new AnlLicServiceSupp("746");
+                AnlLicServiceSupp cLicManagerSupp = new AnlLicServiceSupp("746", false);
 
                 if (!(cLicManagerSupp.IsEnabled("SOFTWARE\\Microsoft\\Windows\\NorrimexInch1\\DataInst", "Software\\Melbelix Group\\Norrimex\\CurrentVersion")))
                 {

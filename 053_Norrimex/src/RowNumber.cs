@@ -13,7 +13,7 @@ namespace Norrimex
             Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             object item = values[0];
-            Microsoft.Windows.Controls.DataGrid dataGrid = values[1] as Microsoft.Windows.Controls.DataGrid;
+            System.Windows.Controls.DataGrid dataGrid = values[1] as System.Windows.Controls.DataGrid;
             // An item not in Items gives IndexOf -1, so "00".
             return (dataGrid.Items.IndexOf(item) + 1).ToString().PadLeft(2, '0');
         }

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Autodesk.AutoCAD.ApplicationServices;
-using AMultiLanguage;
 
 namespace Norrimex
 {
@@ -630,7 +629,7 @@ namespace Norrimex
 
         private void m_linkOpenFileAnalist_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            AnMenuController.OpenFileAnalist();
+            AnMenuController.OpenFileMelbelix();
         }
 
         private void m_linkImportFile_MouseDown(object sender, MouseButtonEventArgs e)

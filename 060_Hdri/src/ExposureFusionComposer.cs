@@ -38,15 +38,15 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
         foreach (var picture in inputPictures)
         {
-            Checks.CheckPicture(picture, ColorSpace.RGB);
+            Checks.CheckPicture(picture, ColorSpace.Rgb);
             // Only 8-bit and 16-bit inputs are processed. Every switch below handles only these
             // two depths.
-            CalneDor.Core.Checks.CheckTrue(picture.BitDepth <= BitDepth.Bits16);
+            CalneDor.Core.Checks.CheckTrue(picture.BitDepth <= BitDepth.Bpp16);
         }
         SpatialPicture inputPicture0 = inputPictures.First();
         // The output is a 3-channel, 32-bit float RGB picture, sized like the first input.
-        SpatialPicture outputPicture = (SpatialPicture)GetOutputPicture(ColorSpace.RGB, BitDepth.Bits32,
-            PreferredSize.FirstInput, PreferredResolution.FirstInput, 3);
+        SpatialPicture outputPicture = (SpatialPicture)GetOutputPicture(ColorSpace.Rgb, BitDepth.Bpp32,
+            PreferredSize.First, PreferredResolution.First, 3);
 
         ExposureFusionHdrComposerData settings = (ExposureFusionHdrComposerData)data;
         double contrast = settings.Contrast;
@@ -111,11 +111,11 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
             switch (inputPicture0.BitDepth)
             {
-                case BitDepth.Bits8:
+                case BitDepth.Bpp8:
                 {
                     for (int i = 0; i < picturesCount; i++)
                     {
-                        weightPictures[i, 0] = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits8, W, H);
+                        weightPictures[i, 0] = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, W, H);
 
                         SpatialPicture inputPicture = laplacianPictures[i, 0];
                         // This grey copy feeds the contrast and well-exposedness measures. It is
@@ -190,11 +190,11 @@ internal sealed class ExposureFusionComposer : HdrComposer
                     break;
                 }
 
-                case BitDepth.Bits16:
+                case BitDepth.Bpp16:
                 {
                     for (int i = 0; i < picturesCount; i++)
                     {
-                        weightPictures[i, 0] = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits16, W, H);
+                        weightPictures[i, 0] = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, W, H);
 
                         SpatialPicture inputPicture = laplacianPictures[i, 0];
                         SpatialPicture inputPictureRgb = laplacianPictures[i, 0].ToColorSpace(ColorSpace.Gray, false, null);
@@ -256,7 +256,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
             switch (inputPicture0.BitDepth)
             {
-                case BitDepth.Bits8:
+                case BitDepth.Bpp8:
                 {
                     byte[][,,] buffers = new byte[picturesCount][,,];
                     for (int i = 0; i < picturesCount; i++)
@@ -271,7 +271,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
                     // unfiltered neighbours.
                     for (int i = 0; i < picturesCount; i++)
                     {
-                        SpatialPicture tempPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits8, W, H);
+                        SpatialPicture tempPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, W, H);
                         byte[,,] sourceBuffer = buffers[i];
                         byte[,,] tempBuffer = (byte[,,])tempPicture.Data;
 
@@ -325,7 +325,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
                     break;
                 }
 
-                case BitDepth.Bits16:
+                case BitDepth.Bpp16:
                 {
                     ushort[][,,] buffers = new ushort[picturesCount][,,];
                     for (int i = 0; i < picturesCount; i++)
@@ -337,7 +337,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
                     for (int i = 0; i < picturesCount; i++)
                     {
-                        SpatialPicture tempPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits16, W, H);
+                        SpatialPicture tempPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, W, H);
                         ushort[,,] sourceBuffer = buffers[i];
                         ushort[,,] tempBuffer = (ushort[,,])tempPicture.Data;
 
@@ -398,7 +398,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
             switch (inputPicture0.BitDepth)
             {
-                case BitDepth.Bits8:
+                case BitDepth.Bpp8:
                 {
                     byte[][,,] buffers = new byte[picturesCount][,,];
                     for (int i = 0; i < picturesCount; i++)
@@ -440,7 +440,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
                 }
                 break;
 
-                case BitDepth.Bits16:
+                case BitDepth.Bpp16:
                 {
                     ushort[][,,] buffers = new ushort[picturesCount][,,];
                     for (int i = 0; i < picturesCount; i++)
@@ -576,7 +576,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
             switch (inputPicture0.BitDepth)
             {
-                case BitDepth.Bits8:
+                case BitDepth.Bpp8:
                 {
                     for (int y = 0; y < H; y++)
                     {
@@ -641,7 +641,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
                 }
                 break;
 
-                case BitDepth.Bits16:
+                case BitDepth.Bpp16:
                 {
                     for (int y = 0; y < H; y++)
                     {
@@ -740,8 +740,8 @@ internal sealed class ExposureFusionComposer : HdrComposer
     {
         if (precise)
         {
-            job = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Normal);
-            ConvolutionKernel kernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian, ConvolutionKernel.GetRadius(sigma));
+            job = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial2D);
+            ConvolutionKernel kernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian2D, ConvolutionKernel.GetRadius(sigma));
             data = new ConvolutionJobData(kernel, false);
         }
         else

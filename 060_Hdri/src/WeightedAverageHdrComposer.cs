@@ -20,19 +20,19 @@ internal sealed class WeightedAverageHdrComposer : HdrComposer
     {
         CalneDor.Core.Checks.CheckType(data, typeof(WeightedAverageHdrComposerData), false);
         // At least two exposures are required; there is no upper limit.
-        CheckInputs(2, int.MaxValue);
+        CheckInputs(2, int.MaxValue, 0, 1);
         var inputPictures = new List<SpatialPicture>(InputPictures.Cast<SpatialPicture>().ToList());
         foreach (var inputPicture in inputPictures)
         {
             CalneDor.Base.Checks.CheckPicture(inputPicture, ColorSpace.Rgb);
             // Only 8- and 16-bit sources are accepted, matching the two lookup-table branches in
             // ComposeSummaryPicture.
-            CalneDor.Core.Checks.CheckTrue(inputPicture.BitDepth <= BitDepth.BitDepth16);
+            CalneDor.Core.Checks.CheckTrue(inputPicture.BitDepth <= BitDepth.Bpp16);
         }
         // The first picture's bit depth selects the branch for all pictures, so every input is
         // expected to share it.
         var maskPicture = inputPictures.First();
-        var summaryPicture = (SpatialPicture)GetOutputPicture(ColorSpace.Rgb, BitDepth.BitDepth32, PreferredSize.Master);
+        var summaryPicture = (SpatialPicture)GetOutputPicture(ColorSpace.Rgb, BitDepth.Bpp32, PreferredSize.First);
         var composerData = (WeightedAverageHdrComposerData)data;
         var pictureMasks = new SpatialPicture[inputPictures.Count];
         ComposeSummaryPicture(inputPictures, maskPicture, summaryPicture, composerData, pictureMasks);
@@ -64,7 +64,7 @@ internal sealed class WeightedAverageHdrComposer : HdrComposer
         var summaryPictureData = (float[,,])summaryPicture.Data;
         switch (maskPicture.BitDepth)
         {
-            case BitDepth.BitDepth8:
+            case BitDepth.Bpp8:
                 // Lookup table mapping a channel value to its weight, so the formula is evaluated
                 // 256 times instead of once per pixel.
                 var values8 = new byte[256];
@@ -109,7 +109,7 @@ internal sealed class WeightedAverageHdrComposer : HdrComposer
                 {
                     // The mask is built from the first channel of an HSB copy of the input. The
                     // input picture itself is left untouched.
-                    var mask = inputPictures[picIndex].ToColorSpace(ColorSpace.Hsb, false, null);
+                    var mask = inputPictures[picIndex].ToColorSpace(ColorSpace.Gray, false, null);
                     var maskData = (byte[,,])mask.Data;
                     for (var y = 0; y < pictureHeight; y++)
                     {
@@ -210,7 +210,7 @@ internal sealed class WeightedAverageHdrComposer : HdrComposer
                 }
                 break;
 
-            case BitDepth.BitDepth16:
+            case BitDepth.Bpp16:
                 // Same scheme as the 8-bit branch, with a table of 65536 entries.
                 var values16 = new ushort[65536];
                 switch (composerData.WeightingType)
@@ -245,7 +245,7 @@ internal sealed class WeightedAverageHdrComposer : HdrComposer
                 }
                 for (var picIndex = 0; picIndex < picturesCount; picIndex++)
                 {
-                    var mask = inputPictures[picIndex].ToColorSpace(ColorSpace.Hsb, false, null);
+                    var mask = inputPictures[picIndex].ToColorSpace(ColorSpace.Gray, false, null);
                     var maskData = (ushort[,,])mask.Data;
                     for (var y = 0; y < pictureHeight; y++)
                     {

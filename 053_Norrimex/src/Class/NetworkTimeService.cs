@@ -73,14 +73,11 @@ namespace Norrimex.Class
 
     private static HttpClient CreateHttpClient()
     {
-      // Pooled connections are recycled after 5 minutes, so the static client picks up DNS changes
-      // during a long session.
-      SocketsHttpHandler handler = new SocketsHttpHandler
+      // On .NET Framework the handler is HttpClientHandler (SocketsHttpHandler is .NET Core only): the
+      // 5-second client timeout bounds the connection too, and connection pooling is the framework's.
+      HttpClientHandler handler = new HttpClientHandler
       {
-        ConnectTimeout = TimeSpan.FromSeconds(2),
-        PooledConnectionLifetime = TimeSpan.FromMinutes(5),
-        PooledConnectionIdleTimeout = TimeSpan.FromMinutes(2),
-        AutomaticDecompression = System.Net.DecompressionMethods.All,
+        AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate,
       };
 
       HttpClient client = new HttpClient(handler, disposeHandler: true)

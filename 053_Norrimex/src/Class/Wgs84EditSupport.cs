@@ -1,5 +1,4 @@
 using System;
-using Norrimex.Class.Support.eCAD;
 
 namespace Norrimex.Class
 {

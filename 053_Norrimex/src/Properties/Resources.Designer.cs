@@ -50,6 +50,13 @@ namespace Norrimex.Properties {
                 resourceCulture = value;
             }
         }
+        
+        internal static System.Drawing.Bitmap _1403877722_common_logout_signout_exit_ {
+            get {
+                object obj = ResourceManager.GetObject("_1403877722_common_logout_signout_exit_", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
 
     }
 }

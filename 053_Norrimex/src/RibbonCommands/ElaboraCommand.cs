@@ -1,5 +1,4 @@
 using Norrimex.Dialogs;
-using Norrimex.Functions;
 using System;
 using System.Windows.Input;
 

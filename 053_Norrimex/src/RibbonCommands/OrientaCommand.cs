@@ -1,5 +1,3 @@
-using Norrimex.Dialogs.Utils;
-using Norrimex.Functions;
 using GeoCalc;
 using System;
 using System.Collections.ObjectModel;

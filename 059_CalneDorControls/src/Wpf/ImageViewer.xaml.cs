@@ -10,9 +10,6 @@ namespace CalneDor.Controls.Wpf
     using System.Windows.Input;
     using System.Windows.Markup;
     using System.Windows.Media;
-    using CalneDor.Base.Common;
-    using CalneDor.Base.Extensions;
-    using CalneDor.Base.Wpf.Extensions;
     using CalneDor.Controls.Wpf.Tools;
     using CalneDor.Licensing;
 
@@ -1037,7 +1034,7 @@ namespace CalneDor.Controls.Wpf
 
             int columnCount;
             int rowCount;
-            panel.GetTileCount(out columnCount, out rowCount);
+            panel.ComputeDims(out columnCount, out rowCount);
 
             if (tileX >= 0 && tileX < columnCount && tileY >= 0 && tileY < rowCount)
             {

@@ -5,8 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using CalneDor.Base.Math;
-using CalneDor.Base.Properties;
 using CalneDor.Licensing;
+using static CalneDor.Core.MathExtensions;
 using Point = System.Windows.Point;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using Norrimex.Class.Diagnostic;
 using Norrimex.Class.ListDictionary;
 using Norrimex.Properties;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using Norrimex.Class;
 using Norrimex.Class.AcadEntityManager;
 using Norrimex.Class.AcadUtility.LibUtility;

@@ -183,7 +183,7 @@ namespace Norrimex.Class.JIG_Interactive
             // This changes only the model; the preview keeps its old colour until ApplyStyle runs
             // again.
             _model.Style.ColorMode = _model.Style.ColorMode == LineColorMode.Red
-                ? LineColorMode.White : LineColorMode.Red;
+                ? LineColorMode.AutoContrast : LineColorMode.Red;
         }
 
         private void CycleLinePattern()

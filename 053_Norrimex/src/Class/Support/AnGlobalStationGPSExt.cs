@@ -13,6 +13,6 @@ namespace Norrimex.Class.Support
     /// <summary>
     /// Public parameterless constructor, as Activator.CreateInstance in ParentToChild requires.
     /// </summary>
-    public AnGlobalStationGPSExt() { }
+    public AnGlobalStationGPSExt() : base(string.Empty) { }
   }
 }

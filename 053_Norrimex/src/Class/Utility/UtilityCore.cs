@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
-using Norrimex.Class.Support.eCAD;
 using ADWindows = System.Windows.Forms;
 
 namespace Norrimex.Class.Utility

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Norrimex.LanguageRes;
 using Norrimex.Class.JIG_Interactive;
-using AnalistJobsNet;
+using AnJobs;
 
 using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
 using BindingSource = System.Windows.Forms.BindingSource;

@@ -94,9 +94,9 @@ namespace Norrimex.Dialogs.LibrettoWinForm
 
                 // The grid is filled only on a successful connection, yet Create still returns
                 // true when the connection fails.
-                if (ret == AnPregeoInterface.AnPregeoStatus.ANPREGEO_STATUS_OK)
+                if (ret == AnPregeoInterface.AnPregeoStatus.Ok)
                 {
-                    m_cPregeoInterface.FillGrid(AnPregeoInterface.AnPregeoElab.ANPREGEO_ELAB_NORMAL);
+                    m_cPregeoInterface.FillGrid(AnPregeoInterface.AnPregeoElab.Tutti);
                 }
 
                 return true;
@@ -140,7 +140,7 @@ namespace Norrimex.Dialogs.LibrettoWinForm
                 // The "dat" record is pipe-separated: field 2 is kept as the number and field 1 as
                 // the year source. Fewer than three fields throws, which the handler below
                 // reports.
-                if (m_cPregeoInterface.GetDataFromField("dat", ref cs, ref nCoord) == AnPregeoStatus.ANPREGEO_STATUS_OK)
+                if (m_cPregeoInterface.GetDataFromField("dat", ref cs, ref nCoord) == AnPregeoStatus.Ok)
                 {
                     string[] cArrSt = cs.Split('|');
                     //Recupero progressivo e anno della proposta per utilizzarla poi nella nomenclatura Pregeo

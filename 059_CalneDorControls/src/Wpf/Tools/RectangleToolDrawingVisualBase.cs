@@ -280,7 +280,7 @@ namespace CalneDor.Controls.Wpf.Tools
 		public void SetPoints(Point[] points)
 		{
 			const int pointCount = 4;
-			Checks.CheckCollection(points, pointCount, pointCount);
+			Checks.CheckArray(points, pointCount);
 
 			points.CopyTo(_points, 0);
 			RefreshDrawing();

@@ -67,7 +67,7 @@ namespace CalneDor.Controls.Wpf.Tools
             if (visual != null)
             {
                 Point startPoint, endPoint;
-                visual.GetLinePoints(out startPoint, out endPoint);
+                visual.GetPoints(out startPoint, out endPoint);
                 if (IsNearLine(startPoint, endPoint, point))
                     return new VisualToolHitTest(VisualToolHitTestType.Line, 0);
             }
@@ -168,7 +168,7 @@ namespace CalneDor.Controls.Wpf.Tools
         void Update(ImageViewer imageViewer, TrackToolDrawingVisual visual, Point pointImage)
         {
             bool isHorizontal = IsHorizontal;
-            ImageViewerImagePanel imagePanel = imageViewer.ImagePanel;
+            ImagePanel imagePanel = imageViewer.ImagePanel;
             Size extentSize = imagePanel.ExtentSize;
             // Clamped to [0, extent], for example X = -12 gives 0 and X = 900 on an 800-wide
             // extent gives 800.

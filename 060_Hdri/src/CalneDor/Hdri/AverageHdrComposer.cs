@@ -135,10 +135,10 @@ namespace CalneDor.Hdri
 
             foreach(var input in inputs)
             {
-                CalneDor.Base.Checks.CheckPicture(input, ColorSpace.RGB);
+                CalneDor.Base.Checks.CheckPicture(input, ColorSpace.Rgb);
                 // Only integer depths of up to 16 bits are accepted, because the lookups index
                 // arrays by the raw sample value.
-                CalneDor.Core.Checks.CheckTrue(input.BitDepth <= BitDepth.Integer16);
+                CalneDor.Core.Checks.CheckTrue(input.BitDepth <= BitDepth.Bpp16);
             }
 
             // Each picture must have exactly one exposure value, keyed by its position.
@@ -147,7 +147,7 @@ namespace CalneDor.Hdri
             // Bit depth and dimensions come from the first picture. Other inputs are not compared
             // to it here, so they must match.
             var reference = inputs.First();
-            var output = (SpatialPicture)GetOutputPicture(ColorSpace.RGB, BitDepth.Real32);
+            var output = (SpatialPicture)GetOutputPicture(ColorSpace.Rgb, BitDepth.Bpp32);
 
             {
                 var count = inputs.Count;
@@ -166,7 +166,7 @@ namespace CalneDor.Hdri
                 // Depths other than these two fall through and leave the cleared output.
                 switch(reference.BitDepth)
                 {
-                    case BitDepth.Integer8:
+                    case BitDepth.Bpp8:
                     {
                         var lookup = GetReferenceLookup8(inputs.Count);
 
@@ -216,7 +216,7 @@ namespace CalneDor.Hdri
 
                         break;
                     }
-                    case BitDepth.Integer16:
+                    case BitDepth.Bpp16:
                     {
                         var lookup = GetReferenceLookup16(inputs.Count);
 

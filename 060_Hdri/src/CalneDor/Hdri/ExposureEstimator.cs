@@ -23,7 +23,7 @@ namespace CalneDor.Hdri
             CalneDor.Licensing.Checks.CheckLicense(60);
         }
 
-        public ExposureEstimator() : base(OutputImageDisposing.WhenInputDisposed) { }
+        public ExposureEstimator() : base(OutputImageDisposing.DisposeDifferent) { }
 
         protected override void RunProcessing(Object data)
         {
@@ -47,7 +47,7 @@ namespace CalneDor.Hdri
                 // Unlike the composer, any colour space passes this check, but reading three
                 // channels below assumes at least three planes.
                 CalneDor.Base.Checks.CheckPicture(input, true);
-                CalneDor.Core.Checks.CheckTrue(input.BitDepth <= BitDepth.Integer16);
+                CalneDor.Core.Checks.CheckTrue(input.BitDepth <= BitDepth.Bpp16);
             }
 
             var reference = inputs.First();
@@ -89,7 +89,7 @@ namespace CalneDor.Hdri
                 
                 switch(bitDepth)
                 {
-                    case BitDepth.Integer8:
+                    case BitDepth.Bpp8:
                     {
                         var data1 = (Byte[,,])source.Data;
                         var data2 = (Byte[,,])destination.Data;
@@ -169,7 +169,7 @@ namespace CalneDor.Hdri
 
                         break;
                     }
-                    case BitDepth.Integer16:
+                    case BitDepth.Bpp16:
                     {
                         var data1 = (UInt16[,,])source.Data;
                         var data2 = (UInt16[,,])destination.Data;

@@ -51,10 +51,10 @@ namespace CalneDor.Hdri
 
         protected override void SetPresetProperties(PresetPropertyCollection properties)
         {
-            // Values are read back as single precision, so a loaded exposure may differ slightly
-            // from the saved double. Duplicate keys make ToDictionary throw.
+            // Values are read back as doubles, so a loaded exposure equals the saved one.
+            // Duplicate keys make ToDictionary throw.
             var keyValues = properties.GetGroup(ExposureValuesID).Cast<SimplePresetProperty>().
-                            Select(t => new KeyValuePair<Int32, Double>(XmlConversions.ToInt32(t.Key), XmlConversions.ToSingle(t.Value)));
+                            Select(t => new KeyValuePair<Int32, Double>(XmlConversions.ToInt32(t.Key), XmlConversions.ToDouble(t.Value)));
 
             ExposureValues = new ReadOnlyDictionary<Int32, Double>(keyValues.ToDictionary(t => t.Key, t => t.Value));
         }

@@ -1,5 +1,7 @@
 namespace CalneDor.Hdri
 {
+using StringResolver = global::ResourceStrings;
+
 /// <summary>
 /// Preset data for the exposure-fusion merge method: three weight exponents in [0, 1], a pyramid
 /// level cap and a base sigma, each readable from and writable to a preset property collection.

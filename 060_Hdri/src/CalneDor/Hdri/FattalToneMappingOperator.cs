@@ -8,6 +8,7 @@ using CalneDor.Base.Imaging.Jobs;
 using CalneDor.Base.Math.Solvers;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Core.Jobs;
 using CalneDor.Core.Presets;
 using CalneDor.Hdri;
@@ -323,11 +324,11 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 	/// </summary>
 	/// <param name="originalPicture">The original spatial picture.</param>
 	/// <returns>
-	/// <para>A copy of the original picture in the <see cref="ColorSpace.LinX"/> color space without the alpha channel data.</para>
+	/// <para>A copy of the original picture in the <see cref="ColorSpace.Gray"/> color space without the alpha channel data.</para>
 	/// </returns>
 	private static SpatialPicture ConvertAndRemoveAlpha(SpatialPicture originalPicture)
 	{
-		return originalPicture.ToColorSpace(ColorSpace.LinX, false, null);
+		return originalPicture.ToColorSpace(ColorSpace.Gray, false, null);
 	}
 
 	/// <summary>
@@ -335,8 +336,8 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 	/// </summary>
 	/// <param name="originalPicture">The spatial picture containing the luminance values.</param>
 	/// <returns>
-	/// <para>A spatial picture in the <see cref="ColorSpace.LinX"/> color space with
-	/// <see cref="BitDepth.Bits32"/> bit depth per channel that contains the logarithm values calculated for each pixel of the
+	/// <para>A spatial picture in the <see cref="ColorSpace.Gray"/> color space with
+	/// <see cref="BitDepth.Bpp32"/> bit depth per channel that contains the logarithm values calculated for each pixel of the
 	/// original picture.</para>
 	/// </returns>
 	private static SpatialPicture CalculateLog(SpatialPicture originalPicture)
@@ -344,7 +345,7 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 		// Maps the luminance linearly onto [0, e - 1] and takes log(1 + v), so the result lies in
 		// [0, 1]. For example, with min 0.2 and max 1.2, ratio ≈ 1.718, and a pixel of 0.7 becomes
 		// log(1 + 0.859) ≈ 0.62.
-		var log = new SpatialPicture(ColorSpace.LinX, BitDepth.Bits32, originalPicture.Width, originalPicture.Height);
+		var log = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, originalPicture.Width, originalPicture.Height);
 
 		// Because of these starting values, minimum is never above 1 and maximum is never below 0,
 		// so the range always spans at least [min(data), 1] ∪ [0, max(data)].
@@ -544,7 +545,7 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 			}
 
 			// Reduce the size of the blurred picture
-			levels.Add(((SpatialPicture)blur.OutputPictures.First()).Resize(new IntegerSize(width, height), ResizingFilterType.NearestNeighbor, null));
+			levels.Add(((SpatialPicture)blur.OutputPictures.First()).Resize(new IntegerSize(width, height), ResizingFilterType.Box, null));
 			blur.ClearInputItems(false, null);
 			// The output pictures are cleared with disposal after the resized copy has been taken,
 			// and the input references are released without disposing them, because the pyramid
@@ -612,7 +613,7 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 	{
 		var width = picture.Width;
 		var height = picture.Height;
-		gradient = new SpatialPicture(ColorSpace.LinX, BitDepth.Bits32, width, height);
+		gradient = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, width, height);
 		// Central differences span two pixels, and each coarser level halves the resolution. The
 		// scale is therefore 0.5 at level 0, 0.25 at level 1, and so on.
 		var scale = 1.0 / Math.Pow(2, level + 1);
@@ -679,10 +680,10 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 		var height = gradientPyramid[0].Height;
 		// The map has level-0 size, and each coarser level is written into its top-left
 		// width×height corner. Only the last pass, level 0, covers it completely.
-		attenuationMap = new SpatialPicture(ColorSpace.LinX, BitDepth.Bits32, width, height);
+		attenuationMap = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, width, height);
 		// This buffer holds the attenuation of the coarser level. It is half of level 0, which is
 		// exactly the size of level 1, so every coarser level fits.
-		var previousLevel = new SpatialPicture(ColorSpace.LinX, BitDepth.Bits32, Math.Max(width >> 1, 1), Math.Max(height >> 1, 1));
+		var previousLevel = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, Math.Max(width >> 1, 1), Math.Max(height >> 1, 1));
 		var interpolation = Interpolation.FromType(InterpolationType.Bilinear, 1);
 		var pixel = new float[1];
 		var attenuationData = (float[,,])attenuationMap.Data;

@@ -51,6 +51,6 @@ namespace CalneDor.Hdri
             }
         }
 
-        protected HdrComposer() : base(OutputImageDisposing.WhenInputDisposed) { }
+        protected HdrComposer() : base(OutputImageDisposing.DisposeDifferent) { }
 	}
 }

@@ -10,6 +10,8 @@ using CalneDor.Base.Imaging.Commands;
 using CalneDor.Base.Metadata;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
+using Checks = CalneDor.Core.Checks;
+using StringResolver = global::ResourceStrings;
 using CalneDor.Core.Jobs;
 
 /// <summary>
@@ -51,7 +53,7 @@ public HdrProcessingOptions HdrProcessingOptions { get; set; } = DefaultHdrProce
 /// <param name="hdr">
 /// An HDR image to process.
 /// </param>
-public HdrJob(Hdr hdr) : base(OutputImageDisposing.DisposeSourceImages)
+public HdrJob(Hdr hdr) : base(OutputImageDisposing.DisposeDifferent)
 {
 	Checks.CheckNotNull(hdr);
 	this.hdr = hdr;
@@ -75,15 +77,15 @@ public static void GetExposureValues(IList<MetadataCollection> metadata, ref Dic
 	for (var i = 0; i < metadata.Count; i++)
 	{
 		var m = metadata[i];
-		if (!m.ContainsTag(TagKey.ExposureTime) && !m.ContainsTag(TagKey.LightValue))
+		if (!m.ContainsTag(TagKey.ExposureTime) && !m.ContainsTag(TagKey.ExposureValue))
 		{
 			usable = false;
 			break;
 		}
-		if (m.ContainsTag(TagKey.LightValue))
+		if (m.ContainsTag(TagKey.ExposureValue))
 		{
 			// Rounded to one decimal so tiny metadata noise does not count as a different value.
-			var lv = Math.Round(Convert.ToDouble(m.GetTagValue(TagKey.LightValue)), 1);
+			var lv = Math.Round(Convert.ToDouble(m.GetTagValue(TagKey.ExposureValue)), 1);
 			if (lightValue == null)
 			{
 				lightValue = lv;
@@ -110,9 +112,9 @@ public static void GetExposureValues(IList<MetadataCollection> metadata, ref Dic
 				break;
 			}
 		}
-		if (m.ContainsTag(TagKey.ISOSpeedRatings))
+		if (m.ContainsTag(TagKey.IsoSpeed))
 		{
-			var iso = (int)Convert.ToInt64(m.GetTagValue(TagKey.ISOSpeedRatings));
+			var iso = (int)Convert.ToInt64(m.GetTagValue(TagKey.IsoSpeed));
 			if (isoSpeed == null)
 			{
 				isoSpeed = iso;
@@ -134,7 +136,7 @@ public static void GetExposureValues(IList<MetadataCollection> metadata, ref Dic
 				var m = metadata[i];
 				// A picture without a light value tag gets 0 here, though others in the set have
 				// one.
-				var lv = Convert.ToDouble(m.GetTagValue(TagKey.LightValue, 0d));
+				var lv = Convert.ToDouble(m.GetTagValue(TagKey.ExposureValue, 0d));
 				var exposureValue = Math.Min(Math.Max(lv, -20d), 20d);
 				exposureValues.Add(i, exposureValue);
 			}
@@ -338,7 +340,7 @@ protected override void RunProcessing(object data)
 		{
 			// Without composition the first picture, converted to 32-bit float, stands in as the
 			// composed image so later stages still have float input.
-			Picture firstLdrImage = this.hdr.LdrImages[0].ToBitDepth(BitDepth.IEEEFloat32, false, null);
+			Picture firstLdrImage = this.hdr.LdrImages[0].ToBitDepth(BitDepth.Bpp32, false, null);
 			this.hdr.SetComposedImage(firstLdrImage);
 		}
 	}

@@ -209,17 +209,16 @@ namespace CalneDor.Hdri
         protected override void SetPresetProperties(PresetPropertyCollection properties)
         {
             ExposureEstimationMode = properties.GetValue(exposureEstimationModePropertyName).ToEnum<ExposureEstimationMode>();
-            // Order matters: setting HdrComposerType on the next line replaces HdrComposerData, so
-            // the sub-preset applied here is lost whenever the type property is assigned
-            // afterwards.
-            HdrComposerData.SetPreset(properties.GetPreset(hdrComposerDataPropertyName));
+            // Order matters: setting HdrComposerType replaces HdrComposerData, so the type is set
+            // first and the sub-preset is applied to the new settings object.
             HdrComposerType = properties.GetValue(hdrComposerTypePropertyName).ToEnum<HdrComposerType>();
+            HdrComposerData.SetPreset(properties.GetPreset(hdrComposerDataPropertyName));
             PostprocessorData.SetPreset(properties.GetPreset(postprocessorDataPropertyName));
             ResponseCurveEstimationMode = properties.GetValue(responseCurveEstimationModePropertyName).ToEnum<ResponseCurveEstimationMode>();
-            // Same ordering as the composer: the ToneMappingOperatorType assignment below rebuilds
-            // this object and drops the preset just applied.
-            ToneMappingOperatorData.SetPreset(properties.GetPreset(toneMappingOperatorDataPropertyName));
+            // Same ordering as the composer: the ToneMappingOperatorType assignment rebuilds
+            // ToneMappingOperatorData, so it comes before the preset is applied.
             ToneMappingOperatorType = properties.GetValue(toneMappingOperatorTypePropertyName).ToEnum<ToneMappingOperatorType>();
+            ToneMappingOperatorData.SetPreset(properties.GetPreset(toneMappingOperatorDataPropertyName));
         }
 
         #endregion

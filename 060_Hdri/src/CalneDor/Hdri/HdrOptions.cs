@@ -11,7 +11,7 @@ namespace CalneDor.Hdri
     {
         #region Private fields and constants
 
-        private const BitDepth DefaultBitDepth = BitDepth.Bits8;
+        private const BitDepth DefaultBitDepth = BitDepth.Bpp8;
         private const string ldrBitDepthPropertyName = "LdrBitDepth";
 
         private BitDepth ldrBitDepth;
@@ -30,7 +30,7 @@ namespace CalneDor.Hdri
             {
                 // Prohibiting unsupported values.
                 Checks.CheckNotEqual(value, BitDepth.Undefined);
-                Checks.CheckTrue(value <= BitDepth.Bits16);
+                Checks.CheckTrue(value <= BitDepth.Bpp16);
 
                 ldrBitDepth = value;
             }

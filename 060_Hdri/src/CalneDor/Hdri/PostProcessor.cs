@@ -259,10 +259,10 @@ namespace CalneDor.Hdri
             // hold before the input can be indexed with the output's planes and size.
             var pictureOutput =
                 (SpatialPicture) GetOutputPicture
-                    (ColorSpace.RGB,
-                     BitDepth.UInt16,
-                     PreferredSize.Source,
-                     PreferredResolution.Source,
+                    (ColorSpace.Rgb,
+                     BitDepth.Bpp16,
+                     PreferredSize.First,
+                     PreferredResolution.First,
                      3);
 
             Checks.CheckTrue
@@ -491,7 +491,7 @@ namespace CalneDor.Hdri
         /// done.
         /// </summary>
         public Postprocessor():
-            base(OutputImageDisposing.Input)
+            base(OutputImageDisposing.DisposeDifferent)
             {
             // nop
             }

@@ -30,7 +30,7 @@ namespace CalneDor.Hdri
         /// back.
         /// </summary>
         protected ToneMappingOperator()
-            : base(OutputImageDisposing.Manual)
+            : base(OutputImageDisposing.DisposeNone)
         {
         }
 
@@ -74,11 +74,11 @@ namespace CalneDor.Hdri
             SpatialPicture input = (SpatialPicture)InputPicture;
 
             // Getting the output picture.
-            SpatialPicture output = (SpatialPicture)GetOutputPicture(ColorSpace.LinearSrgb, BitDepth.Bits32);
+            SpatialPicture output = (SpatialPicture)GetOutputPicture(ColorSpace.Rgb, BitDepth.Bpp32);
 
             // The following two checks must pass or else something is wrong with the code implemented in this function.
-            CalneDor.Base.Checks.CheckPicture(input, ColorSpace.LinearSrgb, BitDepth.Bits32);
-            Checks.CheckTrue(input.IsCompatibleWith(output, PictureComparisons.AllButBuffer));
+            CalneDor.Base.Checks.CheckPicture(input, ColorSpace.Rgb, BitDepth.Bpp32);
+            Checks.CheckTrue(input.IsCompatibleWith(output, PictureComparisons.All & ~PictureComparisons.Location));
 
             ToneMappingOperatorData operatorData = (ToneMappingOperatorData)data;
             // A PreGamma near 1 would change nothing, so the extra pass is skipped.

@@ -253,7 +253,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
                 r.AddError("Il frazionamento richiede almeno 2 particelle derivate.");
 
             // Tutte le origine devono essere terreni
-            if (ParticelleOrigine.Any(p => p.Tipo != TipoUnita.Terreni))
+            if (ParticelleOrigine.Any(p => p.Tipo != TipoUnita.Particella))
                 r.AddError("Il frazionamento opera solo su particelle terreni.");
 
             // Sanity check superfici: somma derivate ≈ somma origini
@@ -317,7 +317,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
                 r.AddError("L'accorpamento richiede unità dello stesso tipo (tutte Particelle o tutte Fabbricati).");
 
             // Sanity: superficie risultante ≈ somma origini (solo terreni)
-            if (tipi.FirstOrDefault() == TipoUnita.Terreni && UnitaRisultante is not null)
+            if (tipi.FirstOrDefault() == TipoUnita.Particella && UnitaRisultante is not null)
             {
                 // A missing area counts as 0. The warning needs both sides to be positive and
                 // unequal; for example, 0.5 + 0.3 against 0.9 warns.
@@ -381,7 +381,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
 
             if (ParticellaRicevente is null)
                 r.AddError("Particella ricevente non specificata.");
-            else if (ParticellaRicevente.Tipo != TipoUnita.Terreni)
+            else if (ParticellaRicevente.Tipo != TipoUnita.Particella)
                 r.AddError("L'unità ricevente deve essere una Particella.");
 
             // The result's type is not checked, only that a result exists.

@@ -152,7 +152,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
             AnModCensRow rigaV = BuildRow("V", tr.UnitaTrasformata, mq);
             // The quality depends on the type of the original unit, not the transformed one: a
             // former land parcel gets "000", anything else "282", and the class is always cleared.
-            rigaV.Qualita = tr.UnitaOriginale.Tipo == TipoUnita.Terreno ? "000" : "282";
+            rigaV.Qualita = tr.UnitaOriginale.Tipo == TipoUnita.Particella ? "000" : "282";
             rigaV.Classe = "";
             yield return rigaV;
         }
@@ -371,7 +371,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
             }
             // A land unit without a land register, or a unit of another type, leaves quality and
             // class as they were.
-            if (unita.Tipo == TipoUnita.Terreno && unita.CensuarioTerreni != null)
+            if (unita.Tipo == TipoUnita.Particella && unita.CensuarioTerreni != null)
             {
                 // The coded quality is preferred over the descriptive one; a missing value gives
                 // an empty quality.

@@ -1,10 +1,3 @@
-using Norrimex.Logic.AcadSql;
-using Norrimex.Logic.AcadSql.RentaRo;
-using Norrimex.Logic.AcadSql.RentaRo.Models.Geometri;
-using Norrimex.Logic.AcadSql.RentaRo.Models.Particelle;
-using Norrimex.Logic.Profile;
-using Norrimex.Tools;
-using Norrimex.Tools.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Norrimex
+{
+    partial class AnPromptMng
+    {
+        /// <summary>
+        /// Blocca il documento solo se non è già bloccato (comando modale o chiamata esterna);
+        /// restituisce null quando il blocco c'è già, e using(null) non fa nulla.
+        /// </summary>
+        public IDisposable LockIfNeeded(Document doc)
+        {
+            if (doc.LockMode() == DocumentLockMode.NotLocked)
+                return doc.LockDocument();
+            return null;
+        }
+
+        /// <summary>
+        /// Il blocco dell'applicazione (definizione nella tabella blocchi) su cui si appoggiano i
+        /// dati del disegno: creato se manca, come CreateBlock.
+        /// </summary>
+        public bool CreateOrGetBlock(string csBlockName, out long nBlockId)
+        {
+            return CreateBlock(csBlockName, out nBlockId);
+        }
+
+        /// <summary>
+        /// Come sopra, con l'ObjectId; con bOnlyGet il blocco non viene creato e, se manca, il
+        /// risultato è false.
+        /// </summary>
+        public bool CreateOrGetBlock(string csBlockName, out ObjectId cBlockId, bool bOnlyGet)
+        {
+            cBlockId = ObjectId.Null;
+            Document doc = ActiveDocument;
+            if (doc == null)
+                return false;
+            Database db = doc.Database;
+            using (LockIfNeeded(doc))
+            using (Transaction ta = db.TransactionManager.StartTransaction())
+            {
+                BlockTable table = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
+                if (table.Has(csBlockName))
+                {
+                    cBlockId = table[csBlockName];
+                    ta.Commit();
+                    return true;
+                }
+                if (bOnlyGet)
+                    return false;
+            }
+            long nId;
+            if (!CreateBlock(csBlockName, out nId))
+                return false;
+            using (Transaction ta = db.TransactionManager.StartTransaction())
+            {
+                BlockTable table = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
+                cBlockId = table[csBlockName];
+                ta.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Gli identificativi delle entità del disegno dei tipi DXF dati (es. "POLYLINE,LWPOLYLINE").
+        /// </summary>
+        public bool GetEntitiesIdByType(string csTypes, out List<long> cIds)
+        {
+            cIds = new List<long>();
+            TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, csTypes) };
+            SelectionFilter filter = new SelectionFilter(values);
+            PromptSelectionResult result = ActiveEditor.SelectAll(filter);
+            if (result.Status != PromptStatus.OK)
+                return false;
+            foreach (ObjectId id in result.Value.GetObjectIds())
+                cIds.Add(GetObjectIdValue(id));
+            return true;
+        }
+
+        /// <summary>
+        /// Scelta di un colore dalla finestra dei colori; false se annullata.
+        /// </summary>
+        public bool SelectColor(out short nColorIndex)
+        {
+            nColorIndex = 0;
+            Autodesk.AutoCAD.Windows.ColorDialog dlg = new Autodesk.AutoCAD.Windows.ColorDialog();
+            dlg.IncludeByBlockByLayer = false;
+            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return false;
+            nColorIndex = dlg.Color.ColorIndex;
+            return true;
+        }
+
+        /// <summary>
+        /// Componenti RGB del colore con quell'indice.
+        /// </summary>
+        public void GetColor(short nIndex, out byte nRed, out byte nGreen, out byte nBlue)
+        {
+            System.Drawing.Color cColor = GetColor(nIndex);
+            nRed = cColor.R;
+            nGreen = cColor.G;
+            nBlue = cColor.B;
+        }
+
+        /// <summary>
+        /// Scala un'immagine raster con il comando SCALA di AutoCAD (punto base e fattore, o
+        /// riferimento, chiesti dal comando).
+        /// </summary>
+        public void ScaleImage()
+        {
+            SetFocusToActiveDocument();
+            SendCommand("_SCALE ");
+        }
+
+        /// <summary>
+        /// Orienta (sposta, ruota e scala) un'immagine raster su due coppie di punti con il comando
+        /// ALLINEA di AutoCAD.
+        /// </summary>
+        public void OrientaImage()
+        {
+            SetFocusToActiveDocument();
+            SendCommand("_ALIGN ");
+        }
+
+        /// <summary>
+        /// Testo con rotazione (radianti) sul layer dato.
+        /// </summary>
+        public bool AddText(string csText, double dPosX, double dPosY, double dPosZ, double dHeight, double dRotation, string csLayer, out long nId)
+        {
+            if (!AddText(csText, dPosX, dPosY, dPosZ, dHeight, csLayer, out nId))
+                return false;
+            if (dRotation == 0)
+                return true;
+            Document doc = ActiveDocument;
+            using (LockIfNeeded(doc))
+            using (Transaction ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                DBText text = (DBText)ta.GetObject(GetObjectId(nId), OpenMode.ForWrite);
+                text.Rotation = dRotation;
+                ta.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>True se l'entità è una polilinea (leggera, 2D o 3D).</summary>
+        public bool IsPolyline(long nId)
+        {
+            DBObject cEntity;
+            if (!GetEntityById(GetObjectId(nId), out cEntity))
+                return false;
+            return cEntity is Polyline || cEntity is Polyline2d || cEntity is Polyline3d;
+        }
+
+        /// <summary>
+        /// Inserisce esploso nel punto dato il blocco del file DWG (importato nel disegno se non
+        /// c'è): restituisce gli identificativi delle entità create.
+        /// </summary>
+        public bool AddBlockReferenceExpl(string csBlockName, string csDwgPath, AnJobs.AnPoint3d cPosition, string csLayer, out List<long> cIds)
+        {
+            cIds = new List<long>();
+            Document doc = ActiveDocument;
+            Database db = doc.Database;
+            using (LockIfNeeded(doc))
+            {
+                using (Transaction ta = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable table = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    if (!table.Has(csBlockName))
+                    {
+                        using (Database cSource = new Database(false, true))
+                        {
+                            cSource.ReadDwgFile(csDwgPath, System.IO.FileShare.Read, true, "");
+                            db.Insert(csBlockName, cSource, true);
+                        }
+                    }
+                    ta.Commit();
+                }
+                using (Transaction ta = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable table = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    BlockTableRecord space = (BlockTableRecord)ta.GetObject(table[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                    using (BlockReference cRef = new BlockReference(new Point3d(cPosition.X, cPosition.Y, cPosition.Z), table[csBlockName]))
+                    {
+                        DBObjectCollection cParts = new DBObjectCollection();
+                        cRef.Explode(cParts);
+                        foreach (DBObject cPart in cParts)
+                        {
+                            Entity cEnt = cPart as Entity;
+                            if (cEnt == null)
+                                continue;
+                            if (!string.IsNullOrEmpty(csLayer))
+                                cEnt.Layer = csLayer;
+                            space.AppendEntity(cEnt);
+                            ta.AddNewlyCreatedDBObject(cEnt, true);
+                            cIds.Add(GetObjectIdValue(cEnt.ObjectId));
+                        }
+                    }
+                    ta.Commit();
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Scrive in un file DXF (R12, sola sezione ENTITIES) le polilinee date e il contorno del
+        /// foglio, con le coordinate riferite al vertice minimo del foglio; false se non si può scrivere.
+        /// </summary>
+        public bool CreateFileDxfInDocfa(string csFileOut, List<long> cPolyIds, AnJobs.AnPoint3d cMinPoint, AnJobs.AnPoint3d cMaxPoint, long nFoglioId)
+        {
+            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            sb.Append("0\nSECTION\n2\nENTITIES\n");
+            List<long> cAll = new List<long> { nFoglioId };
+            cAll.AddRange(cPolyIds.Where(id => id != nFoglioId));
+            foreach (long nId in cAll)
+            {
+                DBObject cObj;
+                if (!GetEntityById(GetObjectId(nId), out cObj))
+                    continue;
+                Polyline cPoly = cObj as Polyline;
+                if (cPoly == null)
+                    continue;
+                sb.Append("0\nPOLYLINE\n8\n").Append(cPoly.Layer).Append("\n66\n1\n70\n").Append(cPoly.Closed ? 1 : 0).Append("\n");
+                for (int i = 0; i < cPoly.NumberOfVertices; i++)
+                {
+                    Autodesk.AutoCAD.Geometry.Point2d p = cPoly.GetPoint2dAt(i);
+                    sb.Append("0\nVERTEX\n8\n").Append(cPoly.Layer)
+                      .Append("\n10\n").Append((p.X - cMinPoint.X).ToString("0.######", ci))
+                      .Append("\n20\n").Append((p.Y - cMinPoint.Y).ToString("0.######", ci)).Append("\n30\n0\n");
+                }
+                sb.Append("0\nSEQEND\n");
+            }
+            sb.Append("0\nENDSEC\n0\nEOF\n");
+            try
+            {
+                System.IO.File.WriteAllText(csFileOut, sb.ToString());
+                return true;
+            }
+            catch (System.Exception exc)
+            {
+                Program.MessageBox(exc.Message);
+                return false;
+            }
+        }
+    }
+}
