@@ -60,6 +60,15 @@ namespace InterTAF
         }
 
         /// <summary>
+        /// File di scambio con Melbelix (ANLSXML: i punti fiduciali o le misurate da caricare), nella
+        /// cartella "Melbelix 2009" dei dati dell'utente.
+        /// </summary>
+        public static string AnlsTmpXmlPath
+        {
+            get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + "Melbelix Group" + "\\" + "Melbelix 2009" + "\\" + "anlstmp.xml"; }
+        }
+
+        /// <summary>
         /// Indirizzi del sito dei file TAF e delle monografie.
         /// </summary>
         public const string TAFDownloadUrl = "http://www.pfviewer.example/taf/";

@@ -18,6 +18,9 @@ namespace InterTAF
         public double DQuota { get; set; }
         public double DLatitudine { get; set; }
         public double DLongitudine { get; set; }
+        /// <summary>Attendibilità planimetrica e altimetrica del punto (0 se il file TAF non le riporta).</summary>
+        public int NAttend { get; set; }
+        public int NAttAlt { get; set; }
 
         /// <summary>Numero del punto (due cifre), dal nome.</summary>
         public string CsNumPF
@@ -44,7 +47,8 @@ namespace InterTAF
         }
 
         /// <summary>
-        /// Riga del file TAF: Nome PF|Mappali|Rif. Plan.|Rif. Alt.|Nord|Est|Quota (numeri col punto decimale).
+        /// Riga del file TAF: Nome PF|Mappali|Rif. Plan.|Rif. Alt.|Nord|Est|Quota (numeri col punto decimale),
+        /// eventualmente seguiti da |Attendibilità plan.|Attendibilità alt.
         /// </summary>
         public static bool TryParse(string csLine, out ItfTAF cTAF)
         {
@@ -67,6 +71,11 @@ namespace InterTAF
                 DEst = dEst,
                 DQuota = dQuota
             };
+            int nAtt;
+            if (cFields.Length > 7 && int.TryParse(cFields[7], out nAtt))
+                cTAF.NAttend = nAtt;
+            if (cFields.Length > 8 && int.TryParse(cFields[8], out nAtt))
+                cTAF.NAttAlt = nAtt;
             return true;
         }
     }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Xml.Linq;
 using System.Windows.Forms;
 
 namespace InterTAF
@@ -181,7 +182,7 @@ namespace InterTAF
             if (!cDb.GetComuni("", out cComuni) || !cDb.GetProvince(out cProvince))
                 return;
 
-            foreach (string csLine in File.ReadAllLines(csFile))
+            foreach (string csLine in ReadNames(csFile))
             {
                 string csName = csLine.Trim();
                 if (csName.Length == 0)
@@ -209,6 +210,51 @@ namespace InterTAF
                 if (!cListPF_Comm.Contains(csCode))
                     cListPF_Comm.Add(csCode);
             }
+        }
+
+        /// <summary>
+        /// Nomi dei punti dell'elenco: i NAME del file ANLSXML di Melbelix, altrimenti le righe del file.
+        /// </summary>
+        private static IEnumerable<string> ReadNames(string csFile)
+        {
+            string[] cLines = File.ReadAllLines(csFile);
+            if (cLines.Length == 0 || cLines[0].Trim() != "<ANLSXML>")
+                return cLines;
+            return XDocument.Load(csFile).Root.Elements("NAME").Select(x => x.Value);
+        }
+
+        /// <summary>
+        /// Misurate inviate da Melbelix nel file ANLSXML: per ogni NAME i due punti "PF1$PF2" e la
+        /// distanza rilevata nell'attributo value.
+        /// </summary>
+        public bool GetMisurateFromAnlsXml(string csFile, out List<string> cListComm, out List<ItfDist> cListDist)
+        {
+            cListComm = new List<string>();
+            cListDist = new List<ItfDist>();
+            try
+            {
+                foreach (XElement cName in XDocument.Load(csFile).Root.Elements("NAME"))
+                {
+                    string[] cPF = cName.Value.Split('$');
+                    double dDist;
+                    if (cPF.Length < 2 || !double.TryParse((string)cName.Attribute("value"), NumberStyles.Float, CultureInfo.CurrentCulture, out dDist))
+                        continue;
+                    ItfDist cDist = new ItfDist { CsPF1 = cPF[0].Trim(), CsPF2 = cPF[1].Trim(), DDist = dDist };
+                    cListDist.Add(cDist);
+                    foreach (string csPF in new[] { cDist.CsPF1, cDist.CsPF2 })
+                    {
+                        string csCode = new ItfTAF { Name = csPF }.CsCodComune;
+                        if (csCode.Length > 0 && !cListComm.Contains(csCode))
+                            cListComm.Add(csCode);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "InterTAF");
+                return false;
+            }
+            return true;
         }
 
         /// <summary>

@@ -183,6 +183,67 @@ namespace InterTAF
         }
         
         /// <summary>
+        /// InterTAF come libreria di Melbelix: finestra principale aperta sulla finestra indicata
+        /// </summary>
+        public static void ITF_INTERTAF(IWin32Window cOwner)
+        {
+            m_cMainFrm = new ItfMainFrm();
+            m_cMainFrm.ShowDialog(cOwner);
+        }
+
+        /// <summary>
+        /// InterTAF come libreria di Melbelix: Carica Monografie
+        /// </summary>
+        public static void ITF_MONOGRAF(IWin32Window cOwner)
+        {
+            m_cMainFrm = new ItfMainFrm();
+            m_cMainFrm.ViewMonograf();
+
+            m_cMainFrm.ShowDialog(cOwner);
+        }
+
+        /// <summary>
+        /// InterTAF come libreria di Melbelix: Carica Punti Fiduciali. Cerca nei file TAF i punti
+        /// elencati da Melbelix nel file di scambio (ItfCommon.AnlsTmpXmlPath), li mostra se bShow
+        /// e restituisce quelli trovati.
+        /// </summary>
+        public static System.Collections.Generic.List<ItfTAF> ITF_LPF(IWin32Window cOwner, bool bShow)
+        {
+            System.Collections.Generic.List<ItfTAF> cListPF_F, cListPF_D;
+            System.Collections.Generic.List<string> cListPF_Tipo, cListPF_Comm;
+            if (!System.IO.File.Exists(ItfCommon.AnlsTmpXmlPath))
+                return new System.Collections.Generic.List<ItfTAF>();
+
+            ItfTAFManagement cMng = new ItfTAFManagement();
+            cMng.GetFiducialiFromFile(ItfCommon.AnlsTmpXmlPath, out cListPF_F, out cListPF_D, out cListPF_Comm, out cListPF_Tipo);
+            if (bShow)
+            {
+                m_cMainFrm = new ItfMainFrm();
+                m_cMainFrm.ViewTAF(cListPF_F, cListPF_D, cListPF_Comm, cListPF_Tipo);
+                m_cMainFrm.ShowDialog(cOwner);
+            }
+            return cListPF_D;
+        }
+
+        /// <summary>
+        /// InterTAF come libreria di Melbelix: Carica Mutue Distanze inviate da Melbelix nel file di
+        /// scambio (ItfCommon.AnlsTmpXmlPath)
+        /// </summary>
+        public static void ITF_LMIS(IWin32Window cOwner)
+        {
+            System.Collections.Generic.List<ItfDist> cListMutDis;
+            System.Collections.Generic.List<string> cListMutDis_Comm;
+            ItfTAFManagement cMng = new ItfTAFManagement();
+            // If loading does not finish, the form is not opened.
+            if (!System.IO.File.Exists(ItfCommon.AnlsTmpXmlPath) || !cMng.GetMisurateFromAnlsXml(ItfCommon.AnlsTmpXmlPath, out cListMutDis_Comm, out cListMutDis))
+                return;
+            m_cMainFrm = new ItfMainFrm();
+            m_cMainFrm.ViewMisurate(cListMutDis_Comm, cListMutDis);
+
+            m_cMainFrm.ShowDialog(cOwner);
+        }
+
+        /// <summary>
         /// Eventi dei documenti di AutoCAD
         /// </summary>
         static void  DocumentManager_DocumentActivated(object sender, DocumentCollectionEventArgs e)

@@ -1,6 +1,6 @@
 // Stand-in for ActivationKeyCode.AnlLicServiceSupp, the vendor's local activation support
 // (the real library can't be had). The vendor's validation of a stored activation is unknown,
-// so IsEnabled ALWAYS refuses: no stored value, of any kind, enables a product here.
+// so IsEnabled ALWAYS refuses and IsDemo always says demo: no stored value, of any kind, enables a product here.
 // LicCalcCode builds the activation request text sent to the licence service (command 1000).
 using System;
 using System.Linq;
@@ -23,6 +23,12 @@ namespace ActivationKeyCode
         public bool IsEnabled(string csRegFirstInstall, string csRegProgram)
         {
             return false;
+        }
+
+        /// <summary>Whether the product runs as a demo (not a full activation): always, in this stand-in.</summary>
+        public bool IsDemo(string csRegProgram, string csRegFirstInstall)
+        {
+            return true;
         }
 
         /// <summary>Request text "A509R|serial|machine|product" (machine: the MAC of the first active network card).</summary>

@@ -29,7 +29,7 @@ namespace InterTAF.Tests
             {
                 "PF01/0010/H501|12|PF01 spigolo fabbricato|caposaldo|4640000.00|2310000.00|21.50",
                 "PF05/0010/H501|15|PF05 pilastro|caposaldo|4640030.00|2310040.00|22.00",
-                "PF05/0020/H501|7|PF05 chiodo|caposaldo|4641000.00|2311000.00|30.25",
+                "PF05/0020/H501|7|PF05 chiodo|caposaldo|4641000.00|2311000.00|30.25|52|4",
                 "PF02/0003/A062|3|PF02 cippo|caposaldo|4650000.00|2330000.00|650.00",
                 "riga non valida"
             });
@@ -38,6 +38,7 @@ namespace InterTAF.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
             File.Delete(Path.Combine(m_csBin, "Province.txt"));
             File.Delete(Path.Combine(m_csBin, "Comuni.txt"));
             Directory.Delete(m_csHome, true);
@@ -91,10 +92,11 @@ namespace InterTAF.Tests
         public void ProgramStopsAtTheLicenceCheck()
         {
             string csDialog = null;
+            ItfMainFrm cBefore = Program.MainFrm;
             MethodInfo cMain = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             WithModal(() => cMain.Invoke(null, null), cForm => { csDialog = cForm.Text; cForm.Close(); });
             Assert.Equal("InterTaf", csDialog);
-            Assert.Null(Program.MainFrm);
+            Assert.Same(cBefore, Program.MainFrm);
         }
 
         [Fact]
@@ -201,6 +203,46 @@ namespace InterTAF.Tests
             Assert.True(new ItfTAFManagement().GetMonografiaUrl(new ItfTAF { Name = "PF05/0010/H501" }, out csUrl));
             Assert.EndsWith("PF05%2F0010%2FH501", csUrl);
             Assert.False(new ItfTAFManagement().GetMonografiaUrl(new ItfTAF(), out csUrl));
+        }
+
+        /// <summary>Writes the exchange file (ANLSXML) as Melbelix does before it calls the InterTAF library.</summary>
+        private void WriteAnlsXml(params string[] cNames)
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_csHome);
+            string csXml = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Melbelix Group\\Melbelix 2009\\anlstmp.xml";
+            Directory.CreateDirectory(csXml.Substring(0, csXml.LastIndexOf('\\')));
+            File.WriteAllLines(csXml, new[] { "<ANLSXML>" }.Concat(cNames).Concat(new[] { "</ANLSXML>" }));
+        }
+
+        [Fact]
+        public void MelbelixPointsAreLookedUpInTheTAFFiles()
+        {
+            WriteAnlsXml("<NAME>PF05/0020/H501</NAME>", "<VALUE></VALUE>", "<NAME>PF09/0001/Z999</NAME>", "<VALUE></VALUE>");
+            ItfTAF cPF = Assert.Single(Program.ITF_LPF(null, false));
+            Assert.Equal("PF05/0020/H501", cPF.Name);
+            Assert.Equal(new[] { 4641000.0, 2311000.0, 30.25 }, new[] { cPF.DNord, cPF.DEst, cPF.DQuota });
+            Assert.Equal(new[] { 52, 4 }, new[] { cPF.NAttend, cPF.NAttAlt });
+        }
+
+        [Fact]
+        public void MelbelixMeasuredDistancesAreShown()
+        {
+            WriteAnlsXml("<NAME value=\"" + 50.02.ToString() + "\">PF01/0010/H501$PF05/0010/H501</NAME>");
+            List<ItfDist> cShown = null;
+            using (Timer cTimer = new Timer { Interval = 100 })
+            {
+                cTimer.Tick += (s, e) =>
+                {
+                    if (Program.MainFrm == null || !Program.MainFrm.Visible) return;
+                    cShown = (List<ItfDist>)((DataGridView)Program.MainFrm.CurrentView).DataSource;
+                    Program.MainFrm.Close();
+                };
+                cTimer.Start();
+                Program.ITF_LMIS(null);
+            }
+            ItfDist cDist = Assert.Single(cShown);
+            Assert.Equal(new[] { "PF01/0010/H501", "PF05/0010/H501" }, new[] { cDist.CsPF1, cDist.CsPF2 });
+            Assert.Equal(50.02, cDist.DDist);
         }
 
         [Fact]
