@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using AnpCommon;
-using AnpPromptEd;
-using AnpEntFilterEd;
+using static ZenriTra.AnpCommon;
 
 using Autodesk.AutoCAD.ApplicationServices;
 

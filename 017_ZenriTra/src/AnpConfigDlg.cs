@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ZenriTra.GoogleEarth;
 using System.Windows;
 
 using Autodesk.AutoCAD;

@@ -7,17 +7,13 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
 using MetadataExtractor;
-using ZenriTra.MitSDK;
 using static ZenriTra.Form_ChooseRasterAreas;
 using ActivationKeyCode;
-using AnGeoInCiv;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using AnDataManager;
 
 using Trans = Autodesk.AutoCAD.DatabaseServices.TransactionManager;
-using ZenriTra.Cls_TriangleNet_Voronoi.Meshing;
 
 
 namespace ZenriTra

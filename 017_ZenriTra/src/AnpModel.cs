@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Interop;
 using MapMobData.Net.Models;
-using AnPtCloudEngine;
 using System.ComponentModel;
 using Exception = System.Exception;
 

@@ -7,8 +7,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Xml;
 using ZenriTra.Class;
-using ZenriTra.Class.AbacusModel;
-using ZenriTra.FormGUI;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;

@@ -1,4 +1,4 @@
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;

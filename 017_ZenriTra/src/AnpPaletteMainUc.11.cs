@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Windows;
 
-using AnalistSlam;
 
 using System.Windows.Input;
 using System.IO;
@@ -21,7 +20,6 @@ using Autodesk.AutoCAD.PointClouds;
 using SharpKml.Dom;
 using SharpKml.Engine;
 using Autodesk.AutoCAD.EditorInput;
-using static ZenriTra.ImportOBJ;
 
 
 

@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Interop;
 using Acad = Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
-using ZenriTra.Class.ProgettoCtx.Sync;
 using ZenriTra.Dialogs;
 using System.Drawing;
 using System.Threading;
@@ -21,9 +20,6 @@ using System.Diagnostics;
 using System.ComponentModel;
 
 using System.IO;
-using AnCommonUtils;
-using ZenriTra.Dialogs.Abacus;
-using ZenriTra.Dialogs.Abacus.Manutenzioni;
 using ZenriTra.Dialogs.Superfici;
 using Autodesk.AutoCAD.PlottingServices;
 using MetadataExtractor;
@@ -33,43 +29,18 @@ using System.Text.Json;
 using System.Net.Http;
 using ZenriTra.Class;
 using ZenriTra.Class.AcadUtility;
-using ZenriTra.Class.SyncUtility;
 using ZenriTra.Class.Utility;
 using LicUtility;
-using ZenriTra.Class.MobileStatus;
-using ZenriTra.Dialogs.ProductItems;
 
 
 namespace ZenriTra
 {
-    using ZenriTra.Class.ModelSubItems;
-    using ZenriTra.Class.ProgettoCtx.ProjectView;
-    using ZenriTra.Class.ProgettoCtx.Project.Car;
-    using ZenriTra.Class.ProgettoCtx.Project.Lnk;
-    using ZenriTra.Class.ProgettoCtx.Project.Sic;
-    using ZenriTra.Class.Profili;
-    using ZenriTra.Class.Abacus;
-    using ZenriTra.Class.Globe;
-    using ZenriTra.Class.WebApi;
+    using static ZenriTra.Class.Abacus;
     using Melbelix.SlamImport;
-    using ZenriTra.Class.ProgettoCtx;
     using ZenriTra.Dialogs.GeoMap;
-    using ZenriTra.Class.MetaData.ExifMetaTag;
     using GeoTileTransform.MercatorProjection;
-    using ZenriTra.Class.AcadUtility.VDBInspector;
-    using ZenriTra.Dialogs.BIM.Abacus;
-    using ZenriTra.Dialogs.Abacus.ElencoPrezzi;
-    using ZenriTra.Dialogs.Abacus.CapitoliAbacus;
-    using ZenriTra.Dialogs.Abacus.Labour;
-    using ZenriTra.Dialogs.Abacus.DatabasePrezzi;
-    using ZenriTra.Class.Abacus.Take_Off;
     using System.Net.Http.Headers;
     using System.Net.NetworkInformation;
-    using ZenriTra.Class.AcadUtility.Sync;
-    using ZenriTra.Class.WebApi.Sync;
-    using ZenriTra.Class.Abacus.Project_Product_Items;
-    using ZenriTra.Class.AcadUtility.Abacus;
-    using ZenriTra.Abacus.ExportFIC;
 
     #region MelbelixPaletteController
 

@@ -17,7 +17,6 @@ using Microsoft.Win32;
 using RentaRo.Api.Net;
 using ZenteTix;
 using System.Net.Http;
-using ZenriTra.Windows;
 
 #pragma warning disable CA1416
 
@@ -25,8 +24,6 @@ using ZenriTra.Windows;
 // ReSharper disable UseMethodIsInstanceOfType
 // ReSharper disable InconsistentNaming
 
-using ZenriTra.Tools;
-using ZenriTra.Utils;
 
 namespace ZenriTra
 {

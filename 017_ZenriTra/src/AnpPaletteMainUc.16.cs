@@ -1,10 +1,7 @@
 using ZenriTra.Class.AnpBase;
-using ZenriTra.Class.AnpCore;
 using ZenriTra.Class.AnpManagement;
-using ZenriTra.DlgForm;
 using ZenriTra.Properties;
-using ZenriTra.Util;
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using LicUtility;

@@ -16,15 +16,9 @@ using Autodesk.AutoCAD.EditorInput;
 using System.ComponentModel;
 
 using ZenriTra.Dialogs;
-using ZenriTra.Dialogs.BlockManage;
-using ZenriTra.Dialogs.Prints;
 using ZenriTra.Dialogs.Superfici;
-using ZenriTra.Forms;
-using ZenriTra.Importers.FlightPath;
 using ZenriTra.JigClasses;
 using ZenriTra.Properties;
-using ZenriTra.StImageSplpitter;
-using Analist_SlamImport;
 
 using AcadColor = Autodesk.AutoCAD.Interop.Common.AcadColor;
 using ACAD_MOD_Image = Autodesk.AutoCAD.Interop.AcadObject;

@@ -19,11 +19,6 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Color = Autodesk.AutoCAD.Colors.Color;
 using Acad = Autodesk.AutoCAD.Interop.Common;
 
-using AnPC = AnPointCloudLib;
-using AnIO = AnPoint2Pt.Io;
-using AnIoExt = AnPoint2Pt.Io.Extern;
-using AnPoint2Pt.Execute;
-using AnGIS.Manager;
 
 namespace ZenriTra
 {

@@ -13,7 +13,6 @@ using System.Diagnostics;
 
 using System.Windows.Forms;
 using System.Drawing;
-using ZenriTra.ImportFile;
 using ZenriTra.Properties;
 using ZenriTra.SurfaceMngr;
 #endregion

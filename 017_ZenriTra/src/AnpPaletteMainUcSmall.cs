@@ -10,6 +10,7 @@ using Autodesk.AutoCAD.Runtime;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Exception = System.Exception;
 
 namespace ZenriTra
 {

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Dynamic;
 using System.Numerics;
-using ZenriTra.Dialogs.Util;
 using System.Linq;
 using ZenriTra.Class.Utility;
 using ZenriTra.Dialogs.GeoMap;

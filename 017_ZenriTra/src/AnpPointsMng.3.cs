@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.Interop.Common;
 using ZenriTra.Properties;
 using System.Diagnostics;
-using ZenriTra.InterpolationSplines;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Internal.Reactors;

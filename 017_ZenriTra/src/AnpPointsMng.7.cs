@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Geometry;
-using AnPtCloudEngine;
 using Autodesk.AutoCAD.Colors;
 
 namespace ZenriTra

@@ -1,4 +1,3 @@
-using AnPtCloudEngine;
 using AnReportsPlug;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using ZenriTra.Win;
 using Autodesk.AutoCAD.BoundaryRepresentation;
 
 namespace ZenriTra

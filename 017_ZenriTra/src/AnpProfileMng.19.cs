@@ -1,8 +1,4 @@
 using ZenriTra.SurfaceMngr;
-using MelbelixPP.FadeMng;
-using MelbelixPP.PickAssistMng;
-using MelbelixPP.PointCloudMng;
-using MelbelixPP.PoleMng;
 using AutoCADapp = Autodesk.AutoCAD.ApplicationServices.Application;
 using AutoCAD = Autodesk.AutoCAD.Interop;
 using AutoCADcommon = Autodesk.AutoCAD.Interop.Common;

@@ -1,6 +1,6 @@
 using ApplicationServices = Autodesk.AutoCAD.ApplicationServices.Application;
 using Ed = Autodesk.AutoCAD.EditorInput;
-using StatusI = AnpCommon.Status;
+using StatusI = ZenriTra.AnpCommon.Status;
 
 namespace ZenriTra
 {

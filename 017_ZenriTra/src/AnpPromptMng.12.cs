@@ -10,7 +10,7 @@ using Autodesk.AutoCAD.Runtime;
 using MapMobData.Net;
 using Microsoft.Win32;
 using System.Reflection;
-using static AnpCommon;
+using static ZenriTra.AnpCommon;
 using Exception = Autodesk.AutoCAD.Runtime.Exception;
 using Path = System.IO.Path;
 

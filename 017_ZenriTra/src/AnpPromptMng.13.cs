@@ -13,30 +13,20 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Microsoft.Win32;
 using MetadataExtractor;
-using GeoTiff;
 using MetadataExtractor.Formats.Exif;
 using System.Drawing;
-using ZenriTra.Entities;
-using AnpReportsPlug;
 using Melbelix.SlamImport;
-using SharpKml.Core;
-using AnPtCloudEngine;
 using Line = Autodesk.AutoCAD.DatabaseServices.Line;
-using LicenseMng;
 using ZenriTra.Class.Utility;
-using ZenriTra.Commands;
 using Face = Autodesk.AutoCAD.DatabaseServices.Face;
 using ZenriTra.Dialogs.GeoMap;
 using ZenriTra.Class;
 using ICSharpCode.SharpZipLib.Tar;
 using static RentaRo_GE.ControlFrm;
 using System.Xml.Serialization;
-using ProVEC.Entities;
 using Task = System.Threading.Tasks.Task;
 using Newtonsoft.Json;
 using System.Reflection.Metadata.Ecma335;
-using GaussKruger;
-using AnpLaserScannerLib;
 
 
 namespace ZenriTra

@@ -7,9 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ZenriTra.Properties;
-using static ZenriTra.AnpConvexHull;
 
 using acApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Surface = Autodesk.AutoCAD.DatabaseServices.Surface;
 
 namespace ZenriTra
 {
@@ -173,7 +173,7 @@ namespace ZenriTra
         /// Explodes the surface once, then each piece once more, and keeps only the Line objects;
         /// arcs and other curves are dropped. The lines returned are not added to any database.
         /// </summary>
-        public static void ExtractLinesFromSurface(Surface cSurface, out List<Autodesk.AutoCAD.DatabaseServices.Line> cLinesOut)
+        public static void ExtractLinesFromSurface(Autodesk.AutoCAD.DatabaseServices.Surface cSurface, out List<Autodesk.AutoCAD.DatabaseServices.Line> cLinesOut)
         {
             cLinesOut = new List<Autodesk.AutoCAD.DatabaseServices.Line>();
             DBObjectCollection ents = new DBObjectCollection();

@@ -11,7 +11,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsSystem;
 using Autodesk.AutoCAD.Interop.Common;
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using ZenriTra.Class.Utility;
 using ZenriTra.Dialogs.GeoMap;
 using MetadataExtractor;

@@ -31,6 +31,9 @@ namespace ZenriTra
 {
     public partial class AnpPromptMng
     {
+        //Posizione dell'immagine rispetto al punto di inserimento
+        public enum AnImageStyle { normal, centered }
+
         /// <summary>
         /// Attach a raster image reference to AutoCAD.
         /// </summary>

@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Colors;
-using AnalistTrials;
 using ZenriTra.Properties;
 
 namespace ZenriTra

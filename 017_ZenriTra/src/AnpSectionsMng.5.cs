@@ -11,11 +11,9 @@ using Autodesk.AutoCAD.Runtime;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using CommonLib;
 using Autodesk.AutoCAD.Colors;
 using System.Drawing.Imaging;
 using Newtonsoft.Json;
-using ProVEC;
 using ZenriTra;
 namespace ZenriTra
 {

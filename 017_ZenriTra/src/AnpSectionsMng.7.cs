@@ -7,6 +7,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using System.Drawing.Imaging;
 using System.Windows.Threading;
+using Surface = Autodesk.AutoCAD.DatabaseServices.Surface;
 
 namespace ZenriTra
 {

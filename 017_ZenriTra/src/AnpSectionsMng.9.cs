@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZenriTra;
-using ANP_UTILITY.XData;
-using ANP_UTILITY.XRecord;
-using AnpCloudEngine;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -11,7 +8,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
-using AutoCadModuler;
 using System.Linq;
 using Autodesk.AutoCAD.EditorInput;
 

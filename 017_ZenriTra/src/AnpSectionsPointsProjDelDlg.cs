@@ -10,6 +10,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
 
 namespace ZenriTra
 {

@@ -9,12 +9,9 @@ using AcCo = Autodesk.AutoCAD.Colors;
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using AcCm3d = Autodesk.AutoCAD.Modeler;
 using AcGn = Autodesk.AutoCAD.Geometry;
-using static ClCommon.ClCommon;
 using System.Drawing.Drawing2D;
 using Autodesk.AutoCAD.DatabaseServices;
 using AcEd = Autodesk.AutoCAD.EditorInput;
-using T3DComponents;
-using ZenriTra.GestioneComandiInterfaccia;
 using ZenriTra.Properties;
 
 namespace ZenriTra

@@ -4,8 +4,6 @@ using Autodesk.AutoCAD.Geometry;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Windows;
-using AnalistMessage;
-using AnalistTranslatorAPI;
 
 namespace ZenriTra
 {

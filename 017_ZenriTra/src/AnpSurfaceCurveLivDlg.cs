@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Geometry;
 using System.Drawing;
 using System.Windows.Forms;
-using ColorGarage;
 using ZenriTra.Class;
 using ZenriTra.Properties;
 

@@ -8,7 +8,6 @@ using ZenriTra.Class;
 using Fade25DNet;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Colors;
-using ZenriTra.Class.Rilievo;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
 namespace ZenriTra
@@ -55,7 +54,7 @@ namespace ZenriTra
                 Program.ProgressBarChanged(Properties.AnpCustomResource.msgCalcVol, true, 1);
                 // Areas and the cut and fill triangle lists are read from Fade only after this
                 // call has succeeded.
-                if (Fade25DNet.Fade25DNet.CFCalcVolume(cContex.DetailFileName) != Fade25DNet.Status.Ok)
+                if (Fade25DNet.Fade25DNet.CFCalcVolume(cContex.DetailFileName) != Fade25DNet.Status.SUCCESS)
                     throw new Exception("Error on calculate volume");
 
                 Program.ProgressBarChanged(Properties.AnpCustomResource.msgCalcVol, false, 1);
@@ -200,7 +199,7 @@ namespace ZenriTra
 
                 //chiamata calcolo volume
                 Program.ProgressBarChanged(Properties.AnpCustomResource.msgCalcVol, true, 1);
-                if (Fade25DNet.Fade25DNet.CFCalcVolume(cContex.DetailFileName) != Fade25DNet.Status.Ok)
+                if (Fade25DNet.Fade25DNet.CFCalcVolume(cContex.DetailFileName) != Fade25DNet.Status.SUCCESS)
                     throw new Exception("Error on calculate volume");
 
                 Program.ProgressBarChanged(Properties.AnpCustomResource.msgCalcVol, false, 1);

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
-using sttp;
 using System;
 using System.Collections;
 using System.Collections.Generic;

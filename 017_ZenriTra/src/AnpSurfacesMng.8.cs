@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ViewCAD = Analist.ViewCAD;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using AcadDb = Autodesk.AutoCAD.DatabaseServices;
@@ -23,7 +22,6 @@ using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Geometry;
 using static ZenriTra.AnpSectionsMng;
 using System.Runtime.ConstrainedExecution;
-using Analist.IO;
 using System.Reflection.Emit;
 using System.Linq;
 using System.ComponentModel.Design;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZenriTra.Extensions;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.Customization;
 using Autodesk.AutoCAD.Runtime;

@@ -6,8 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Interop.Common;
-using OsgeoTriangle_NS;
-using ProVEC;
 using ZenriTra.Properties;
 using System.Windows.Forms;
 using Application = System.Windows.Forms.Application;

@@ -9,7 +9,6 @@ using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Colors;
 
-using AnMapProject;
 
 using ZenriTra.Class.AnpManagement;
 using Autodesk.AutoCAD.Interop.Common;

@@ -1,13 +1,9 @@
-using ZenriTra.ProAziende;
-using ZenriTra.ProCampionamento;
-using Melbelix_SlamImport;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
-using dotnetLibLAS;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.Logging;
 using System;

@@ -19,8 +19,6 @@ using static Autodesk.AutoCAD.Internal.Utils;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Internal.Reactors;
 using Autodesk.AutoCAD.Colors;
-using AnalistIni;
-using AnalistGlobals;
 using Autodesk.Gis.Map;
 
 #endregion
@@ -326,7 +324,7 @@ namespace ZenriTra
                 Fade25DNet.Fade25DNet.TrSetGenerateMesh(false);
 
                 Fade25DNet.Status nStatus = Fade25DNet.Fade25DNet.TrTriangulate();
-                if (nStatus != Fade25DNet.Status.OK)
+                if (nStatus != Fade25DNet.Status.SUCCESS)
                 {
                     throw new System.Exception("failure Triangulate");
                 }

@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop.Common;
 using AutoCAD = Autodesk.AutoCAD.Interop;
-using TIN_Module;
 using System.Security.Cryptography;
 using ZenriTra.Properties;
 
@@ -248,7 +247,7 @@ namespace ZenriTra
                     // TrGetVtxTriangleAt.
                     Fade25DNet.Fade25DNet.TrSetGenerateMesh(false);
                     // Do the Triangulation
-                    if (Fade25DNet.Fade25DNet.TrTriangulate() != Fade25DNet.Status.EOk)
+                    if (Fade25DNet.Fade25DNet.TrTriangulate() != Fade25DNet.Status.SUCCESS)
                     {
                         throw new Exception("Incorrect Mesh");
                     }

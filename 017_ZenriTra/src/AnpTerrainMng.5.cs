@@ -204,7 +204,7 @@ namespace ZenriTra
                 Stopwatch cWatch = Stopwatch.StartNew();
                 // Any status other than Ok aborts through the outer catch, which reports the
                 // message and returns Error.
-                if (Fade25DNet.Fade25DNet.TrTriangulate() != Fade25DNet.Status.Ok)
+                if (Fade25DNet.Fade25DNet.TrTriangulate() != Fade25DNet.Status.SUCCESS)
                 {
                     throw new Exception("Incorrect Mesh");
                 }

@@ -4,7 +4,6 @@ using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop.Common;
-using ColorGarage;
 using System.Xml;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Colors;
@@ -13,10 +12,8 @@ using ZenriTra.Properties;
 
 namespace ZenriTra
 {
-	internal class AnpTerrainMng
+	internal partial class AnpTerrainMng
 	{
-		public string LastError;
-		double ANGOLOMASSIMO;
 
 		public bool CreateSurfaceCurveLivelloTransaction(CtxContourLine cContext, double dQuotaMin, double dQuotaMax, string csLayerTriangoli, string csLayer, ObjectId cGroupId, double interfond, double intercurv, short nColorFOND, short nColorINT, double dSmooth, double dArrot,
 								  double dIntTesti, bool bIsExtremeText, double dHeight, int nCifre, bool bCurve2D, double dQuota2D, ref List<AcadEntity> cEntitiesList)

@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Forms;
 using AcadApp = Autodesk.AutoCAD.Interop.Common;
-using ZenriTra.C3DSurfaceJson;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;

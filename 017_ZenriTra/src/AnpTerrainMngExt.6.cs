@@ -11,6 +11,7 @@ using AcCm = Autodesk.AutoCAD.Colors;
 using AcGe = Autodesk.AutoCAD.Geometry;
 using Objc = System.Runtime.InteropServices.ComTypes;
 using System.Linq;
+using AcadObject = Autodesk.AutoCAD.Interop.Common.AcadObject;
 
 namespace ZenriTra
 {

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.IO;
 using System;
-using static ZenriTra.Class.AnpBase;
+using ZenriTra.Class.AnpBase;
 
 namespace ZenriTra
 {

@@ -16,6 +16,7 @@ using AE = Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Windows.Data;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
+using Color = System.Drawing.Color;
 
 namespace ZenriTra
 {

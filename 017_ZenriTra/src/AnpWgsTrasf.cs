@@ -1,4 +1,3 @@
-using Idetum;
 using System;
 using System.Linq;
 

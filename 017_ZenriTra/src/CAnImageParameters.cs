@@ -1,4 +1,4 @@
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using System.Windows.Forms;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ProVEC;
 using ZenriTra.Properties;
 using System.Text;
 using System.IO.Compression;
@@ -14,6 +13,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Colors;
+using Color = System.Drawing.Color;
 
 namespace ZenriTra
 {

@@ -1,31 +1,17 @@
 using ZenriTra.Class;
 using ZenriTra.Class.AnpCloud;
-using ZenriTra.Class.AnpGroups;
-using ZenriTra.Class.AnpImport;
-using ZenriTra.Class.AnpImport.MsProject;
 using ZenriTra.Class.AnpManagement;
-using ZenriTra.Class.AnpSnap;
 using ZenriTra.Class.Mapping;
 using ZenriTra.Dialogs;
 using ZenriTra.Dialogs.MelbelixPlus;
-using ZenriTra.Dialogs.Git;
-using ZenriTra.Dialogs.Google;
-using ZenriTra.Dialogs.Gps;
 using ZenriTra.Dialogs.GeoMap;
 using ZenriTra.Dialogs.Matterport;
 using ZenriTra.Dialogs.Project;
-using ZenriTra.Dialogs.Router;
 using ZenriTra.Dialogs.TakeOff;
-using ZenriTra.Dialogs.Waypoint;
 using ZenriTra.Dialogs.InfraPro;
 using ZenriTra.Dialogs.Abacos;
-using ZenriTra.Dialogs.Gml;
 using ZenriTra.Dialogs.Solid;
-using ZenriTra.Dialogs.SlamProvider;
 using ZenriTra.Dialogs.Agro;
-using ZenriTra.Dialogs.OneRender;
-using ZenriTra.Dialogs.Viacad;
-using ZenriTra.Dialogs.AbacosGo;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -36,10 +22,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
 using ICSharpCode.SharpZipLib.Zip;
 using RentaRo.Api.Net;
-using RentaRo.Api.Net.Entity;
-using RentaRo.Api.Net.Parameters;
 using Newtonsoft.Json;
-using SharpKml.Engine;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -56,16 +39,11 @@ using Exception = System.Exception;
 using System.Threading.Tasks;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 
-using GeoMath;
-using GeoTile;
 using ValsaRix.Dialogs.License;
-using Parameter;
 using Autodesk.AutoCAD.LayerManager;
 using ImageVectorizerTool;
 using System.Runtime;
 
-using ValsaRix.Tools;
-using ProVecSmooth;
 using SupportLibrary;
 
 [assembly: ExtensionApplication(typeof(ZenriTra.Program))]
@@ -278,7 +256,7 @@ namespace ZenriTra
 
         #region Variabili
 
-        static PaletteSet m_cPaletteSet;
+        static Autodesk.AutoCAD.Windows.PaletteSet m_cPaletteSet;
 
         static AnpDocument m_cDocument;
 
@@ -536,7 +514,7 @@ namespace ZenriTra
                 {
                     // The fixed Guid lets AutoCAD restore this palette set's position and state
                     // across sessions; changing it loses the saved layout.
-                    m_cPaletteSet = new PaletteSet("ZenriTra", "AnpPalette", new Guid("309912F5-E0EE-4b97-A059-FA908EE1D521"));
+                    m_cPaletteSet = new Autodesk.AutoCAD.Windows.PaletteSet("ZenriTra", "AnpPalette", new Guid("309912F5-E0EE-4b97-A059-FA908EE1D521"));
                     m_cPaletteSet.Load += new PalettePersistEventHandler(LoadPS);
                     m_cPaletteSet.Save += new PalettePersistEventHandler(ps_Save);
                     m_cPaletteSet.Style = PaletteSetStyles.ShowPropertiesMenu | PaletteSetStyles.ShowAutoHideButton | PaletteSetStyles.ShowCloseButton | PaletteSetStyles.Snappable;

@@ -1,12 +1,9 @@
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using ArchiProjectLib.AnpDataObjects;
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Runtime;
-using ArchiProjectLib.Utl;
-using ArchiProjectLib.AnpMath.Generics;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 
 

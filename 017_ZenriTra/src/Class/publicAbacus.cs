@@ -1,10 +1,10 @@
 using ZenriTra.Class;
-using ZenriTra.Comune;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Surface = Autodesk.AutoCAD.Geometry.Surface;
 
 namespace ZenriTra.Class
 {

@@ -1,6 +1,5 @@
 #region
 
-using ZenriTra.MelbelixPanel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

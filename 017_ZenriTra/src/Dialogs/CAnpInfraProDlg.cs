@@ -1,6 +1,6 @@
+using ZenriTra.Class.InfraPro;
 #region
 
-using ZenriTra.MelbelixPanel;
 using ZenriTra.Class;
 using FolderSelect;
 using Microsoft.Win32;

@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
 using ZenriTra;
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using Melbelix_Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace ZenriTra.JigClasses

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using ZenriTra.Class;
-using ZenriTra.Class.AnpAcad;
 using ZenriTra.Class.AnpManagement;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.Colors;

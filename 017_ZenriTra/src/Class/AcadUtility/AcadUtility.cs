@@ -1,3 +1,4 @@
+using ZenriTra.Class.AnpBase;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-using ZenriTra.Base;
 using ZenriTra.Class;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -1,3 +1,4 @@
+using ZenriTra.Matterport;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using AcCol = Autodesk.AutoCAD.Colors;
 using Exception = System.Exception;
-using ZenriTra.Class.GeoBase;
 using ZenriTra.Class.AnpBase;
 using Autodesk.AutoCAD.Runtime;
 

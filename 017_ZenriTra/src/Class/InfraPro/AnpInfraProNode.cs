@@ -1,7 +1,4 @@
 using Autodesk.AutoCAD.Geometry;
-using ZenriTra.Class.MapBox;
-using AnpDtm;
-using AnDataMng;
 
 namespace ZenriTra.Class.InfraPro
 {

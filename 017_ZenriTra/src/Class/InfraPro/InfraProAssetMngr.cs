@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using AnPhotoBrowser;
 using ZenriTra.Class.AcadUtility;
 using AnGdalNet;
 using ZenriTra.Class.AnpManagement;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Text.Json;
 using Newtonsoft.Json;
 using System.Windows;
-using GlobalMapperDLLWrapper;
 namespace ZenriTra.Class.Mapping
 {
     /// <summary>

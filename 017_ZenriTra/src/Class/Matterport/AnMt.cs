@@ -21,7 +21,6 @@ using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 
-using GlobalMapperDLLWrapper;
 
 using ZenriTra;
 using Analist.SlamImport;

@@ -1,4 +1,3 @@
-using ZenriTra.Class.DocumentModel;
 
 namespace ZenriTra.Class.Service
 {

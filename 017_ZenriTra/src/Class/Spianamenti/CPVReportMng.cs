@@ -1,4 +1,3 @@
-using ZenriTra.UI.Main.Win;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;

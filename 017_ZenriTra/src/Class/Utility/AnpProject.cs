@@ -1,5 +1,4 @@
 using ZenriTra;
-using ZenriTra.Dialogs.File_Gis;
 using ZenriTra.Dialogs.Punti;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.DatabaseServices;

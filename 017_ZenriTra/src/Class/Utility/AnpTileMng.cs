@@ -7,7 +7,6 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Newtonsoft.Json.Linq;
-using GeoTileTransform;
 using System.Text;
 
 using ICSharpCode.SharpZipLib.Zip;

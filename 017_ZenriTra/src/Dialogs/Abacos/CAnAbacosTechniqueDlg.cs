@@ -1,7 +1,6 @@
 using ZenriTra.Class;
 using AnPlugPub;
 using ZenriTra;
-using AnpMng;
 using Autodesk.AutoCAD.DatabaseServices;
 using AnTakeOffData;
 using Newtonsoft.Json;

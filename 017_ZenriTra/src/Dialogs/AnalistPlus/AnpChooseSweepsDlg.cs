@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Windows.Forms;
 using System.Data;
 using ZenriTra.Class.AnpCloud;
 

@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace ZenriTra.Dialogs.CDE

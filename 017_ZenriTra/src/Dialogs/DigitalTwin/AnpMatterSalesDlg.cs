@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Windows.Forms;
 namespace ZenriTra.Dialogs.DigitalTwin
 {
     public partial class AnpMatterSalesDlg : Form

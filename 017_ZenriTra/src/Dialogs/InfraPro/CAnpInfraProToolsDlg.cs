@@ -6,11 +6,10 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using AnGdalNet;
 
-using AnpCommon;
+using static ZenriTra.AnpCommon;
 using ZenriTra.Dialogs.InfraPro;
 using ZenriTra.Class.AcadUtility;
 using ZenriTra.Class.AnpManagement;
-using ZenriTra.Resources.Win32Interfaces;
 using ZenriTra.Class.Commands;
 
 using Autodesk.AutoCAD.Geometry;

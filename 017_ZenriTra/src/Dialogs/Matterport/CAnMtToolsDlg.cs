@@ -1,4 +1,3 @@
-using ZenriTra.Class.Mrf;
 using ZenriTra.Matterport;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -10,8 +9,6 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
 using LicUtility;
-using MapMobData.Geotag;
-using RLogger;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -23,9 +20,7 @@ using System.Windows.Forms;
 using System.Xml;
 //Plugin project
 using ZenriTra.Class.AcadUtility;
-using ZenriTra.Commands;
 using ZenriTra.Matterport;
-using static ZenriTra.Class.Hby.CrossTool;
 namespace ZenriTra.Dialogs.Matterport
 {
     public partial class CAnMtToolsDlg : Form

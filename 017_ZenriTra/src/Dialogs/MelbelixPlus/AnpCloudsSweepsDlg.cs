@@ -1,6 +1,5 @@
 using ZenriTra.Class.AnpCloud;
 using ZenriTra.Properties;
-using ZenriTra.Service;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;

@@ -1,8 +1,9 @@
-using Melbelix.Core.Services;
+using ZenriTra.Matterport;
+using System.Drawing;
+using System.Windows.Forms;
 using ZenriTra.Dialogs;
 using ZenriTra.Dialogs.Matterport;
 using ZenriTra.Properties;
-using ANetLib;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;

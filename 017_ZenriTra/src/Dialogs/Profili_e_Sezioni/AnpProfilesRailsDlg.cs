@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ZenriTra.Profili_e_Sezioni;
 
 namespace ZenriTra.Dialogs.Profili_e_Sezioni
 {

@@ -1,6 +1,5 @@
 using ZenriTra.Class;
 using ZenriTra.Class.Spianamenti;
-using ZenriTra.Dialogs.ReportUI;
 using ZenriTra.Properties;
 
 using Autodesk.AutoCAD.DatabaseServices;

@@ -1,3 +1,4 @@
+using ZenriTra.Matterport;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,10 +13,8 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 
-using ZenriTra.Dialogs.Tools;
 using ZenriTra.Class.AnpManagement;
 
-using ZenriTra.Dialogs.Anpak;
 
 namespace ZenriTra.Dialogs.Superfici
 {

@@ -3,6 +3,7 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using Analist.PointCloud;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
