@@ -514,7 +514,7 @@ namespace ZenriTra
                 List<Point3d> pts3d = AnpPolylineMng.GetPoints3DFromPolyline(cEntity.ObjectId);
 
                 //Open image
-                AnGdalNet.Status nStatus = AnGdalNet.AnGdalNet.DataSetOpen(csDsmPath, AnGdalNet.GBand.Red);
+                AnGdalNet.Status nStatus = AnGdalNet.AnGdalNet.DataSetOpen(csDsmPath, AnGdalNet.GBand.One);
                 if (nStatus != AnGdalNet.Status.Ok) throw new System.Exception(AnGdalNet.AnGdalNet.LastError);
 
                 //Get profile altimetry data

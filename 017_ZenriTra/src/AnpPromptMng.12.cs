@@ -54,7 +54,7 @@ namespace ZenriTra
                 float cvalue = 0.0f;
                 int x, y;
                 Point3d pt1 = new Point3d(), pt2 = new Point3d();
-                if (AnGdalNet.AnGdalNet.DataSetOpen(m_csTifFilePath, GBand.GA_ReadOnly) != AnGdalNet.Status.Ok)
+                if (AnGdalNet.AnGdalNet.DataSetOpen(m_csTifFilePath, GBand.One) != AnGdalNet.Status.Ok)
                 {
                     System.Windows.Forms.MessageBox.Show(AnGdalNet.AnGdalNet.LastError);
                     return AnpCommon.Status.Error;

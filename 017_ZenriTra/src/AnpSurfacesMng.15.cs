@@ -305,8 +305,8 @@ namespace ZenriTra
                     dRIHeight = ( ( cExt.MaxPoint.Y - cExt.MinPoint.Y) / dGridSample );
 
                     //Get Image Max and Min Height
-                    dMax = AnGdalNet.AnGdalNet.DataSetGetMax(csImagePath, AnGdalNet.GBand.B1);
-                    dMin = AnGdalNet.AnGdalNet.DataSetGetMin(csImagePath, AnGdalNet.GBand.B1);
+                    dMax = AnGdalNet.AnGdalNet.DataSetGetMax(csImagePath, AnGdalNet.GBand.One);
+                    dMin = AnGdalNet.AnGdalNet.DataSetGetMin(csImagePath, AnGdalNet.GBand.One);
 
                     //Get DSM points Collection
                     Point3dCollection vPointsTemp;

@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
     using CalneDor.Base;
+    using Checks = CalneDor.Core.Checks;
     using CalneDor.Core;
     using System;
     using System.Collections.Generic;

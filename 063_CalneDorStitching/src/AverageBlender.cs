@@ -42,7 +42,7 @@ namespace CalneDor.Stitching
 
                                                                      switch (pictureImage.BitDepth)
                                                                      {
-                                                                        case BitDepth.Integer8:
+                                                                        case BitDepth.Bpp8:
                                                                            {
                                                                               processingInfo.Device.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelAverageBlenderBlendImages8,
                                                                                  (byte[,,])pictureImage.Data, (byte[,,])pictureCanvas.Data, (byte[,,])pictureBlendMask.Data);
@@ -50,7 +50,7 @@ namespace CalneDor.Stitching
                                                                               break;
                                                                            }
 
-                                                                        case BitDepth.Integer16:
+                                                                        case BitDepth.Bpp16:
                                                                            {
                                                                               processingInfo.Device.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelAverageBlenderBlendImages16,
                                                                                  (ushort[,,])pictureImage.Data, (ushort[,,])pictureCanvas.Data, (ushort[,,])pictureBlendMask.Data);
@@ -58,7 +58,7 @@ namespace CalneDor.Stitching
                                                                               break;
                                                                            }
 
-                                                                        case BitDepth.Real32:
+                                                                        case BitDepth.Bpp32:
                                                                            {
                                                                               processingInfo.Device.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelAverageBlenderBlendImages32,
                                                                                  (float[,,])pictureImage.Data, (float[,,])pictureCanvas.Data, (float[,,])pictureBlendMask.Data);
@@ -74,7 +74,7 @@ namespace CalneDor.Stitching
 
          switch (pictureImage.BitDepth)
          {
-            case BitDepth.Integer8:
+            case BitDepth.Bpp8:
                {
                   byte[,,] dataImage = (byte[,,])pictureImage.Data;
                   byte[,,] dataCanvas = (byte[,,])pictureCanvas.Data;
@@ -102,7 +102,7 @@ namespace CalneDor.Stitching
                   break;
                }
 
-            case BitDepth.Integer16:
+            case BitDepth.Bpp16:
                {
                   ushort[,,] dataImage = (ushort[,,])pictureImage.Data;
                   ushort[,,] dataCanvas = (ushort[,,])pictureCanvas.Data;
@@ -125,7 +125,7 @@ namespace CalneDor.Stitching
                   break;
                }
 
-            case BitDepth.Real32:
+            case BitDepth.Bpp32:
                {
                   float[,,] dataImage = (float[,,])pictureImage.Data;
                   float[,,] dataCanvas = (float[,,])pictureCanvas.Data;

@@ -78,7 +78,7 @@ namespace CalneDor.Stitching
          Core.Checks.CheckTrue(StitchingJob.IsSupportedBitDepth(pictureBlendMask.BitDepth));
          Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureCanvas, PictureComparisons.All));
          Core.Checks.CheckEqual(pictureImage.Size, pictureCanvas.Size);
-         Base.Checks.CheckPicture(pictureLabelMask, 1, BitDepth.Integer16);
+         Base.Checks.CheckPicture(pictureLabelMask, 1, BitDepth.Bpp16);
          Base.Checks.CheckPicture(pictureBlendMask, 1);
          Core.Checks.CheckEqual(pictureImage.Size, pictureLabelMask.Size);
          Core.Checks.CheckEqual(pictureImage.Size, pictureBlendMask.Size);
@@ -129,10 +129,10 @@ namespace CalneDor.Stitching
                                                                      // taking it again.
                                                                      ProcessingOptions processingOptions2 = ProcessingOptions.WithoutLock();
 
-                                                                     pictureImage = m_pictureImage.RelocateNew(PictureLocation.Cpu, processingOptions2);
-                                                                     pictureCanvas = m_pictureCanvas.RelocateNew(PictureLocation.Cpu, processingOptions2);
-                                                                     pictureLabelMask = m_pictureLabelMask.RelocateNew(PictureLocation.Cpu, processingOptions2);
-                                                                     pictureBlendMask = m_pictureBlendMask.RelocateNew(PictureLocation.Cpu, processingOptions2);
+                                                                     pictureImage = m_pictureImage.RelocateNew(PictureLocation.Memory, processingOptions2);
+                                                                     pictureCanvas = m_pictureCanvas.RelocateNew(PictureLocation.Memory, processingOptions2);
+                                                                     pictureLabelMask = m_pictureLabelMask.RelocateNew(PictureLocation.Memory, processingOptions2);
+                                                                     pictureBlendMask = m_pictureBlendMask.RelocateNew(PictureLocation.Memory, processingOptions2);
                                                                   });
          }
          else
@@ -150,7 +150,7 @@ namespace CalneDor.Stitching
          {
             SpatialPicture debugPicture = pictureCanvas.ToRepresentativePicture();
 
-            debugPicture.SaveFile(string.Format("{0}\\blender-{1}-image.png", DebugUtils.Path, m_nodeIndex), "PNG", BitDepth.Integer8);
+            debugPicture.SaveFile(string.Format("{0}\\blender-{1}-image.png", DebugUtils.Path, m_nodeIndex), "PNG", BitDepth.Bpp8);
             debugPicture.Dispose();
          }
 
@@ -177,7 +177,7 @@ namespace CalneDor.Stitching
          {
             SpatialPicture debugPicture = pictureCanvas.ToRepresentativePicture();
 
-            debugPicture.SaveFile(string.Format("{0}\\blender-image-{1}.png", DebugUtils.Path, m_nodeIndex), "PNG", BitDepth.Integer8);
+            debugPicture.SaveFile(string.Format("{0}\\blender-image-{1}.png", DebugUtils.Path, m_nodeIndex), "PNG", BitDepth.Bpp8);
             debugPicture.Dispose();
          }
 

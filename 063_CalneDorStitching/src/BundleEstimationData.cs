@@ -4,7 +4,7 @@ using MathNet.Numerics.LinearAlgebra;
 using CalneDor.Core;
 using CalneDor.Licensing;
 using Checks = CalneDor.Core.Checks;
-using Point = CalneDor.Base.Geometry.Point;
+using Point = CalneDor.Stitching.Point;
 
 namespace CalneDor.Stitching
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CalneDor.Base.Math;
 using CalneDor.Core;
 using MathNet.Numerics.LinearAlgebra;
@@ -73,6 +74,35 @@ namespace CalneDor.Stitching
 			{
 				return this.lensModel;
 			}
+		}
+
+		/// <summary>
+		/// Holds the nodes being estimated and their map to bundle blocks, the current transforms
+		/// of all nodes (the fixed ones are read from their matrices) and the shared lens model.
+		/// One working transform of the mosaic's kind is reused for every evaluation.
+		/// </summary>
+		public BundleEstimationModel(IList<int> nodeIndices, IDictionary<int, int> mapBundleIndices, IDictionary<int, Transform> transforms,
+			IList<BundleEstimationPair> pairs, LensModel lensModel, LensModelEstimation lensModelEstimation)
+			: base(ErrorMetric.Transfer)
+		{
+			Checks.CheckNotNull(nodeIndices);
+			Checks.CheckNotNull(mapBundleIndices);
+			Checks.CheckNotNull(transforms);
+			Checks.CheckNotNull(pairs);
+			Checks.CheckNotNull(lensModel);
+			Checks.CheckTrue(transforms.Count > 0);
+
+			this.nodeIndices = nodeIndices;
+			this.mapBundleIndices = mapBundleIndices;
+			this.transforms = transforms;
+			this.forwardMatrices = transforms.ToDictionary(pair => pair.Key, pair => pair.Value.ToMatrix());
+			this.inverseMatrices = transforms.ToDictionary(pair => pair.Key, pair => pair.Value.GetInverse().ToMatrix());
+			this.transform = (Transform)transforms.Values.First().Clone();
+			this.lensModel = (LensModel)lensModel.Clone();
+			this.lensModelEstimation = lensModelEstimation;
+			this.transformParameterCount = this.transform.Parameters.Length;
+			this.lensParameterCount = lensModel.GetParameterCount(lensModelEstimation);
+			this.parameterCount = GetModelParameterCount(this.transformParameterCount, this.lensParameterCount, Math.Max(1, mapBundleIndices.Count));
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;
@@ -70,7 +71,7 @@ namespace CalneDor.Stitching
 
             // Rough sequential alignment if needed.
 
-            if (data2.PreAlignMode == PreAlignmentMode.Sequential)
+            if (data2.PreAlignMode == PreAlignmentMode.AllImages)
             {
                 // Estimate transforms.
 
@@ -103,7 +104,7 @@ namespace CalneDor.Stitching
                     UpdateStatus(jobStatus, false);
                     // A failed or stopped rough pass ends the whole estimation as cancelled, and
                     // the sequential estimator is left undisposed on this path.
-                    estimationResult = EstimationResult.Cancelled;
+                    estimationResult = EstimationResult.Undefined;
                     return false;
                 }
 
@@ -145,7 +146,7 @@ namespace CalneDor.Stitching
 
                 // Unlike the incremental branch, a stalled solver counts as failure here, and even
                 // on success the method returns false without storing the refined transforms.
-                if (estimationResult != EstimationResult.ReachingLimits)
+                if (estimationResult != EstimationResult.Success)
                 {
                     return false;
                 }
@@ -252,8 +253,8 @@ namespace CalneDor.Stitching
 
                             // A stalled solver is accepted as a usable result; any other outcome
                             // aborts the estimation.
-                            if (estimationResult != EstimationResult.ReachingLimits &&
-                                estimationResult != EstimationResult.StallingLimits)
+                            if (estimationResult != EstimationResult.Success &&
+                                estimationResult != EstimationResult.MaximumIterationsReached)
                             {
                                 return false;
                             }
@@ -285,8 +286,8 @@ namespace CalneDor.Stitching
                         indicesPlaced,
                         string.Format("Global alignment after placing {0} images", i));
 
-                    if (estimationResult != EstimationResult.ReachingLimits &&
-                        estimationResult != EstimationResult.StallingLimits)
+                    if (estimationResult != EstimationResult.Success &&
+                        estimationResult != EstimationResult.MaximumIterationsReached)
                     {
                         return false;
                     }
@@ -295,7 +296,7 @@ namespace CalneDor.Stitching
                     // stored before this call, not the partial ones.
                     if (CheckStop())
                     {
-                        estimationResult = EstimationResult.ReachingLimits;
+                        estimationResult = EstimationResult.Success;
                         return true;
                     }
 
@@ -308,7 +309,7 @@ namespace CalneDor.Stitching
             Transforms = transforms2;
 
             // We are fine.
-            estimationResult = EstimationResult.ReachingLimits;
+            estimationResult = EstimationResult.Success;
             return true;
         }
 
@@ -451,7 +452,7 @@ namespace CalneDor.Stitching
                     pairs.Count, estimationSettings.ErrorTolerance),
                 MaximumIterations = estimationSettings.MaximumIterations,
                 MinimumIterations = estimationSettings.MinimumIterations,
-                Mode = EstimationMode.MinimumIterations
+                Mode = EstimationMode.HessianGradient
             };
 
             NonlinearLeastSquaresSolverIterationEventHandler<BundleEstimationPair>
@@ -473,8 +474,8 @@ namespace CalneDor.Stitching
 
             // On failure the transforms and lens model are left unchanged, and the debug handler
             // is not detached.
-            if ((estimationResult != EstimationResult.ReachingLimits) &&
-                (estimationResult != EstimationResult.StallingLimits))
+            if ((estimationResult != EstimationResult.Success) &&
+                (estimationResult != EstimationResult.MaximumIterationsReached))
             {
                 return estimationResult;
             }
@@ -507,7 +508,7 @@ namespace CalneDor.Stitching
 
             // A stalled solve is reported as reaching limits, so callers cannot tell the two
             // apart.
-            return EstimationResult.ReachingLimits;
+            return EstimationResult.Success;
         }
 
         /// <summary>

@@ -7,16 +7,14 @@ using Cudafy.Host;
 using MathNet.Numerics.LinearAlgebra;
 using CalneDor.Base;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Geometry;
 using CalneDor.Base.Pictures;
-using CalneDor.Base.Pictures.Projections;
 using CalneDor.Core;
 using CalneDor.Core.Debug;
 using CalneDor.Core.Jobs;
 using CalneDor.Licensing;
 using Checks = CalneDor.Core.Checks;
-using Point = CalneDor.Base.Geometry.Point;
-using Projection = CalneDor.Base.Pictures.Projections.Projection;
+using Point = CalneDor.Stitching.Point;
+using Projection = CalneDor.Stitching.Projection;
 
 namespace CalneDor.Stitching
 {
@@ -244,7 +242,7 @@ namespace CalneDor.Stitching
 			string path;
 
 			// MAIN CANVAS:
-			var outputPicture = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bit8, canvas.Width, canvas.Height);
+			var outputPicture = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, canvas.Width, canvas.Height);
 			var outputData = (Byte[,,])outputPicture.Data;
 
 			// Draw origin:
@@ -269,9 +267,9 @@ namespace CalneDor.Stitching
 							{
 								// This blends 25% draw color with 75% of the existing pixel, so
 								// overlapping bounds build up darker shades.
-								outputData[0, y, x] = (Byte)Math.Round(drawColor.V1 * RenderingHackPercentage + outputData[0, y, x] * RenderingPercentage);
-								outputData[1, y, x] = (Byte)Math.Round(drawColor.V2 * RenderingHackPercentage + outputData[1, y, x] * RenderingPercentage);
-								outputData[2, y, x] = (Byte)Math.Round(drawColor.V3 * RenderingHackPercentage + outputData[2, y, x] * RenderingPercentage);
+								outputData[0, y, x] = (Byte)Math.Round(drawColor.Channel1 * RenderingHackPercentage + outputData[0, y, x] * RenderingPercentage);
+								outputData[1, y, x] = (Byte)Math.Round(drawColor.Channel2 * RenderingHackPercentage + outputData[1, y, x] * RenderingPercentage);
+								outputData[2, y, x] = (Byte)Math.Round(drawColor.Channel3 * RenderingHackPercentage + outputData[2, y, x] * RenderingPercentage);
 							}
 						}
 					}

@@ -7,7 +7,6 @@ namespace CalneDor.Stitching
     using CalneDor.Base.ColorManagement;
     using CalneDor.Core.Jobs;
     using CalneDor.Core.Gpu;
-    using CalneDor.Core.Native;
     using CalneDor.Licensing;
 
     /// <summary>
@@ -59,7 +58,7 @@ namespace CalneDor.Stitching
         public CanvasData(BitDepth bitDepth, int width, int height, int tileWidth, int tileHeight,
             string cacheDirectory, int maximumLoadedTiles, GpuDevice device = null)
         {
-            m_pictureLabel = new TiledPicture(ColorSpace.Gray, BitDepth.Bits16U, width, height,
+            m_pictureLabel = new TiledPicture(ColorSpace.Gray, BitDepth.Bpp16, width, height,
                 tileWidth, tileHeight, cacheDirectory, maximumLoadedTiles, device);
             m_pictureCanvas = new TiledPicture(ColorSpace.Rgb, bitDepth, width, height, tileWidth, tileHeight,
                 cacheDirectory, maximumLoadedTiles, device);

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -112,7 +113,7 @@ namespace CalneDor.Stitching
 			// Each ImageBounds child becomes one entry, in document order, so indexes survive a
 			// save and load.
 			var aImageBounds = element.Elements(imageBoundsNodeName).Select(a => IntegerBounds.FromXmlString(a.Value)).ToArray();
-			var aReprojection = Reprojection.FromXml(element.Element(Stitching.Reprojection.XmlName));
+			var aReprojection = Reprojection.FromXml(element.Element(CalneDor.Stitching.Reprojection.XmlName));
 
 			return new CanvasImageBounds(aIndex, aImageBounds, aReprojection);
 		}

@@ -1,4 +1,5 @@
 using System.Linq;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using CalneDor.Base;
 using CalneDor.Core;

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Xml.Linq;
 using CalneDor.Base;
 using CalneDor.Core;

@@ -68,7 +68,7 @@ namespace CalneDor.Stitching
             // A bit depth other than these three leaves the blend mask untouched on both paths.
             switch (pictureBlendMask.BitDepth)
             {
-              case BitDepth.Bit8:
+              case BitDepth.Bpp8:
                 gpu.Launch<ushort[,,], byte[,,], int[]>(launchInfo.BlocksPerGrid, 
                   launchInfo.ThreadsPerBlock,
                   KernelConstantMaskMakerUpdateBlendMask8,
@@ -76,7 +76,7 @@ namespace CalneDor.Stitching
                   (byte[,,])pictureBlendMask.Data, bounds);
                 break;
 
-              case BitDepth.Bit16:
+              case BitDepth.Bpp16:
                 gpu.Launch<ushort[,,], ushort[,,], int[]>(launchInfo.BlocksPerGrid, 
                   launchInfo.ThreadsPerBlock,
                   KernelConstantMaskMakerUpdateBlendMask16,
@@ -84,7 +84,7 @@ namespace CalneDor.Stitching
                   (ushort[,,])pictureBlendMask.Data, bounds);
                 break;
 
-              case BitDepth.Bit32:
+              case BitDepth.Bpp32:
                 gpu.Launch<ushort[,,], float[,,], int[]>(launchInfo.BlocksPerGrid,
                   launchInfo.ThreadsPerBlock,
                   KernelConstantMaskMakerUpdateBlendMask32,
@@ -104,7 +104,7 @@ namespace CalneDor.Stitching
 
         switch (pictureBlendMask.BitDepth)
         {
-          case BitDepth.Bit8:
+          case BitDepth.Bpp8:
             byte[,,] dataBlendMask8 = (byte[,,])pictureBlendMask.Data;
 
             // Bottom and Right are inclusive, which matches the kernels' use of ">" in their
@@ -139,7 +139,7 @@ namespace CalneDor.Stitching
 
             break;
 
-          case BitDepth.Bit16:
+          case BitDepth.Bpp16:
             ushort[,,] dataBlendMask16 = (ushort[,,])pictureBlendMask.Data;
 
             for (int i = overlapBounds.Top; i <= overlapBounds.Bottom; i++)
@@ -169,7 +169,7 @@ namespace CalneDor.Stitching
 
             break;
 
-          case BitDepth.Bit32:
+          case BitDepth.Bpp32:
             float[,,] dataBlendMask32 = (float[,,])pictureBlendMask.Data;
 
             for (int i = overlapBounds.Top; i <= overlapBounds.Bottom; i++)

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Linq;
 using System.Xml.Linq;
 using Cudafy;

@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
     using System;
+    using Checks = CalneDor.Core.Checks;
     using System.Collections.Generic;
     using System.Linq;
     using Cudafy;

@@ -145,10 +145,10 @@ namespace CalneDor.Stitching
         }
 
         /// <summary>
-        /// Gets the <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// Gets the <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </summary>
         /// <returns>
-        /// The <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// The <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </returns>
         public override TransformInfo GetTransformInfo()
         {

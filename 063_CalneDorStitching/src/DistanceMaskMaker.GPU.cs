@@ -333,8 +333,8 @@ namespace CalneDor.Stitching {
 				public void InitializeDistanceMaps() {
 					GpuDevice device = GpuInfo.Device;
 
-					DistanceMapImage = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits32, Width, Height, device, Options);
-					DistanceMapCanvas = new SpatialPicture(ColorSpace.Gray, BitDepth.Bits32, Width, Height, device, Options);
+					DistanceMapImage = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, Width, Height, device, Options);
+					DistanceMapCanvas = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, Width, Height, device, Options);
 
 					// Launch size comes from Width and Height, which must match the distance map
 					// size because the kernels test bounds against it.
@@ -361,19 +361,19 @@ namespace CalneDor.Stitching {
 
 					// Any other bit depth launches nothing and leaves BlendMask unchanged.
 					switch (BlendMask.BitDepth) {
-						case BitDepth.Bits8:
+						case BitDepth.Bpp8:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], Byte[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskTransition8),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (Byte[,,])BlendMask.Data, offset);
 							break;
 
-						case BitDepth.Bits16:
+						case BitDepth.Bpp16:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], UInt16[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskTransition16),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (UInt16[,,])BlendMask.Data, offset);
 							break;
 
-						case BitDepth.Bits32:
+						case BitDepth.Bpp32:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], Single[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskTransition32),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (Single[,,])BlendMask.Data, offset);
@@ -390,19 +390,19 @@ namespace CalneDor.Stitching {
 					Int32[] offset = gpu.CopyToDevice(new Int32[] { Bounds.Left, Bounds.Top });
 
 					switch (BlendMask.BitDepth) {
-						case BitDepth.Bits8:
+						case BitDepth.Bpp8:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], Byte[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskSeam8),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (Byte[,,])BlendMask.Data, offset);
 							break;
 
-						case BitDepth.Bits16:
+						case BitDepth.Bpp16:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], UInt16[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskSeam16),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (UInt16[,,])BlendMask.Data, offset);
 							break;
 
-						case BitDepth.Bits32:
+						case BitDepth.Bpp32:
 							gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock,
 								new Action<GThread, UInt16[,,], Single[,,], Single[,,], Single[,,], Int32[]>(KernelDistanceMaskMakerUpdateBlendMaskSeam32),
 								(UInt16[,,])LabelMask.Data, (Single[,,])DistanceMapImage.Data, (Single[,,])DistanceMapCanvas.Data, (Single[,,])BlendMask.Data, offset);

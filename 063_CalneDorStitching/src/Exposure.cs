@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
    using System;
+   using Checks = CalneDor.Core.Checks;
    using System.Xml.Linq;
    using Base;
    using Base.ColorManagement;
@@ -273,7 +274,7 @@ namespace CalneDor.Stitching
          Double factor = this.ExposureFactor;
 
          // The output is always tagged CIE XYZ, whatever colour space the input carried.
-         return new Color64(color.V1 * factor, color.V2 * factor, color.V3 * factor, ColorSpace.CieXyz);
+         return new Color64(color.Channel1 * factor, color.Channel2 * factor, color.Channel3 * factor, ColorSpace.Rgb);
       }
 
       /// <summary>
@@ -288,7 +289,7 @@ namespace CalneDor.Stitching
 
          // Division by the factor gives infinities if bias or time is zero. IsValid reports that
          // case, but this method does not check it.
-         return new Color64(color.V1 / factor, color.V2 / factor, color.V3 / factor, ColorSpace.CieXyz);
+         return new Color64(color.Channel1 / factor, color.Channel2 / factor, color.Channel3 / factor, ColorSpace.Rgb);
       }
 
       /// <summary>
@@ -317,16 +318,16 @@ namespace CalneDor.Stitching
 
             colorDerivatives[0] =
                new Color64(
-                  MathUtils.ProductD(color.V1, factor, colorDerivatives[0].V1, factorDerivate),
-                  MathUtils.ProductD(color.V2, factor, colorDerivatives[0].V2, factorDerivate),
-                  MathUtils.ProductD(color.V3, factor, colorDerivatives[0].V3, factorDerivate), ColorSpace.CieXyz);
+                  MathUtils.ProductD(color.Channel1, factor, colorDerivatives[0].Channel1, factorDerivate),
+                  MathUtils.ProductD(color.Channel2, factor, colorDerivatives[0].Channel2, factorDerivate),
+                  MathUtils.ProductD(color.Channel3, factor, colorDerivatives[0].Channel3, factorDerivate), ColorSpace.Rgb);
          }
          else
          {
             colorDerivatives[0] =
                new Color64(
-                  MathUtils.ProductD(color.V1, factor, colorDerivatives[0].V1, 0),
-                  MathUtils.ProductD(color.V2, factor, colorDerivatives[0].V2, 0), MathUtils.ProductD(color.V3, factor, colorDerivatives[0].V3, 0), ColorSpace.CieXyz);
+                  MathUtils.ProductD(color.Channel1, factor, colorDerivatives[0].Channel1, 0),
+                  MathUtils.ProductD(color.Channel2, factor, colorDerivatives[0].Channel2, 0), MathUtils.ProductD(color.Channel3, factor, colorDerivatives[0].Channel3, 0), ColorSpace.Rgb);
          }
       }
 
@@ -353,16 +354,16 @@ namespace CalneDor.Stitching
 
             colorDerivatives[0] =
                new Color64(
-                  MathUtils.QuotientD(color.V1, factor, colorDerivatives[0].V1, factorDerivate), 
-                  MathUtils.QuotientD(color.V2, factor, colorDerivatives[0].V2, factorDerivate),
-                  MathUtils.QuotientD(color.V3, factor, colorDerivatives[0].V3, factorDerivate), ColorSpace.CieXyz);
+                  MathUtils.QuotientD(color.Channel1, factor, colorDerivatives[0].Channel1, factorDerivate), 
+                  MathUtils.QuotientD(color.Channel2, factor, colorDerivatives[0].Channel2, factorDerivate),
+                  MathUtils.QuotientD(color.Channel3, factor, colorDerivatives[0].Channel3, factorDerivate), ColorSpace.Rgb);
          }
          else
          {
             colorDerivatives[0] =
                new Color64(
-                  MathUtils.QuotientD(color.V1, factor, colorDerivatives[0].V1, 0),
-                  MathUtils.QuotientD(color.V2, factor, colorDerivatives[0].V2, 0), MathUtils.QuotientD(color.V3, factor, colorDerivatives[0].V3, 0), ColorSpace.CieXyz);
+                  MathUtils.QuotientD(color.Channel1, factor, colorDerivatives[0].Channel1, 0),
+                  MathUtils.QuotientD(color.Channel2, factor, colorDerivatives[0].Channel2, 0), MathUtils.QuotientD(color.Channel3, factor, colorDerivatives[0].Channel3, 0), ColorSpace.Rgb);
          }
       }
 
@@ -404,11 +405,19 @@ namespace CalneDor.Stitching
          const Double Iden = 0.0;
 
          return new ColorMatrix(
-            MathUtils.QuotientD(color.V1, factor, 1.0, Iden),
-            MathUtils.QuotientD(color.V2, factor, 1.0, Iden), MathUtils.QuotientD(color.V3, factor, 1.0, Iden));
+            MathUtils.QuotientD(color.Channel1, factor, 1.0, Iden),
+            MathUtils.QuotientD(color.Channel2, factor, 1.0, Iden), MathUtils.QuotientD(color.Channel3, factor, 1.0, Iden));
       }
 
       #endregion
+      /// <summary>
+      ///   Applies the function to every pixel of the picture in place.
+      /// </summary>
+      public override void Apply(SpatialPicture picture, bool forward, ProcessingOptions processingOptions = null)
+      {
+         PhotometricPictureMapper.Map(picture, false, (location, color) => forward ? ApplyForward(location, color) : ApplyInverse(location, color));
+      }
+
       #region Xml Methods
 
       /// <summary>

@@ -34,7 +34,7 @@ namespace CalneDor.Stitching
         private float _scale = ScaleDefaultValue;
         private float _strength = StrengthDefaultValue;
         private float _orientation = OrientationDefaultValue;
-        private Color64 _color = new Color64(ColorSpace.Rgba);
+        private Color64 _color = new Color64(ColorSpace.Rgb);
         private double _gradient;
         private float[] _descriptor = new float[0];
         private byte[,] _patch;

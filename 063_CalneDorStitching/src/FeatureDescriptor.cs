@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;
@@ -96,7 +97,7 @@ namespace CalneDor.Stitching
             Checks.CheckNotNull(picture);
             // Only 8-bit single-plane pictures are accepted, because the data is cast to byte[,,]
             // and sampled with one plane.
-            Checks.CheckEqual(picture.BitDepth, BitDepth.Bits8);
+            Checks.CheckEqual(picture.BitDepth, BitDepth.Bpp8);
             Checks.CheckEqual(picture.Planes, 1);
             Checks.CheckNotNull(features);
 
@@ -111,7 +112,7 @@ namespace CalneDor.Stitching
             // halved), so a rotated patch stays inside the picture.
             double pHalfDiagonal = patchSize / Math.Sqrt(2);
 
-            var pInterpolation = Interpolation.FromType(InterpolationType.Zero, picture.Planes);
+            var pInterpolation = Interpolation.FromType(InterpolationType.NearestNeighbor, picture.Planes);
 
             int pPatchSize = patchSize;
 
@@ -174,7 +175,7 @@ namespace CalneDor.Stitching
                     double pXr = pX * pCosAngle - pY * pSinAngle;
                     double pYr = pX * pSinAngle + pY * pCosAngle;
 
-                    // Sampling uses InterpolationType.Zero, as set in ComputePatches.
+                    // Sampling uses InterpolationType.NearestNeighbor, as set in ComputePatches.
                     interpolation.GetPixel8(pixels, 1, width, height, pLocation.X + pXr, pLocation.Y + pYr, pDataBuffer);
                     pPatch[k, m] = pDataBuffer[0];
                 }

@@ -203,6 +203,72 @@ namespace CalneDor.Stitching
         }
 
         /// <summary>
+        /// Detects the features of the node's picture: the picture is loaded at the pre-scaling
+        /// factor (not below the minimum size), made grayscale and, where the detector needs it,
+        /// pre-smoothed; the features found are filtered by the data's feature filters and their
+        /// locations brought back to the original picture size.
+        /// </summary>
+        /// <param name="data">A <see cref="FeatureDetectorData"/> object.</param>
+        protected override void Run(object data)
+        {
+            Core.Checks.CheckType(data, typeof(FeatureDetectorData), false);
+            var detectorData = (FeatureDetectorData)data;
+
+            var size = this._graphNode.PictureSize;
+            double scale = detectorData.PreScalingFactor;
+            int shortSide = Math.Min(size.Width, size.Height);
+            if (shortSide * scale < detectorData.PreScalingMinimumSize)
+                scale = Math.Min(1.0, (double)detectorData.PreScalingMinimumSize / shortSide);
+
+            var picture = (Base.Pictures.SpatialPicture)this._pictureProvider.LoadPicture(this._graphNode.Index, size, Base.ColorManagement.BitDepth.Bpp8, ref scale);
+            Base.Pictures.SpatialPicture.ToGrayscale(ref picture);
+
+            if (RequiresPreSmooth && detectorData.PreSmoothingSigma > 0)
+            {
+                var smoothed = new Base.Pictures.SpatialPicture(picture.ColorSpace, picture.BitDepth, picture.Width, picture.Height);
+                var convolutionJob = Base.Imaging.Jobs.ConvolutionJob.FromConvolutionMethod(Base.Imaging.Jobs.ConvolutionMethod.Spatial1D);
+                convolutionJob.CheckStopEvent += CheckStop;
+                convolutionJob.SetInputPictures(picture);
+                convolutionJob.SetOutputPictures(smoothed);
+                convolutionJob.Start(new Base.Imaging.Jobs.ConvolutionJobData(
+                    Base.Imaging.Jobs.ConvolutionKernel.Create(Base.Imaging.Jobs.ConvolutionKernelType.Gaussian2D, Base.Imaging.Jobs.ConvolutionKernel.GetRadius(detectorData.PreSmoothingSigma)), false));
+                convolutionJob.CheckStopEvent -= CheckStop;
+                picture.Dispose();
+                picture = smoothed;
+            }
+
+            FeatureDescriptor featureDescriptor = HasDefaultDescriptor ? null : detectorData.CreateFeatureDescriptor();
+
+            List<Feature> features;
+            bool detected = DetectFeatures(data, this._graphNode.Index, picture, featureDescriptor, detectorData.FeatureDescriptorData, out features);
+            int width = picture.Width, height = picture.Height;
+            picture.Dispose();
+
+            if (!detected || CheckStop())
+            {
+                UpdateStatus(CheckStop() ? Core.Jobs.JobStatus.Aborted : Core.Jobs.JobStatus.Error);
+                return;
+            }
+
+            foreach (var info in detectorData.FeatureFilters)
+            {
+                if (features.Count == 0)
+                    break;
+
+                var filter = info.CreateFeatureFilter(this._pictureProvider);
+                var created = this._featureFilterCreated;
+                if (created != null)
+                    created(filter, scale);
+                features = filter.FilterFeatures(this._graphNode, features, scale, width, height);
+            }
+
+            foreach (var feature in features)
+                feature.Location = new Point(feature.Location.X / scale, feature.Location.Y / scale);
+
+            Features = features;
+        }
+
+        /// <summary>
         /// Checks whether the job should be stopped.
         /// </summary>
         /// <param name="job">The job associated with this instance.</param>
@@ -281,7 +347,7 @@ namespace CalneDor.Stitching
                 countY++;
             }
 
-            Base.Pictures.SpatialPicture picture = new Base.Pictures.SpatialPicture(Base.ColorManagement.ColorSpace.Grayscale, Base.ColorManagement.BitDepth.Depth8, countX * patchSize, countY * patchSize);
+            Base.Pictures.SpatialPicture picture = new Base.Pictures.SpatialPicture(Base.ColorManagement.ColorSpace.Gray, Base.ColorManagement.BitDepth.Bpp8, countX * patchSize, countY * patchSize);
             byte[, ,] data = (byte[, ,])picture.Data;
 
             for (int i = 0; i < patches.Count; i++)
@@ -317,7 +383,7 @@ namespace CalneDor.Stitching
             int descriptorSize = features.Max(a => a.Descriptor.Length);
             // One row per feature, as wide as the longest descriptor; shorter descriptors leave
             // zeros at the end of their rows. An empty list throws in Max.
-            Base.Pictures.SpatialPicture picture = new Base.Pictures.SpatialPicture(Base.ColorManagement.ColorSpace.Grayscale, Base.ColorManagement.BitDepth.Depth64Float, descriptorSize, features.Count);
+            Base.Pictures.SpatialPicture picture = new Base.Pictures.SpatialPicture(Base.ColorManagement.ColorSpace.Gray, Base.ColorManagement.BitDepth.Bpp64, descriptorSize, features.Count);
             double[, ,] data = (double[, ,])picture.Data;
 
             for (int feature = 0; feature < features.Count; feature++)
@@ -332,7 +398,7 @@ namespace CalneDor.Stitching
             // Values are stretched to the full range before the image is saved at 8 bits, so
             // unit-length descriptors stay visible.
             picture.Normalize(true, null);
-            picture.SaveFile(Debug.DebugUtils.Path + String.Format(@"FeatureSetDescriptors{0}.png", indexNode), "PNG", Base.ColorManagement.BitDepth.Depth8, null, null);
+            picture.SaveFile(Debug.DebugUtils.Path + String.Format(@"FeatureSetDescriptors{0}.png", indexNode), "PNG", Base.ColorManagement.BitDepth.Bpp8, null, null);
             picture.Dispose();
         }
     }

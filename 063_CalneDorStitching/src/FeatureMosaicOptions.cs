@@ -407,10 +407,10 @@ namespace CalneDor.Stitching
         }
 
         /// <summary>
-        /// Gets the <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// Gets the <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </summary>
         /// <returns>
-        /// The <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// The <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </returns>
         public override TransformInfo GetTransformInfo()
         {
@@ -486,7 +486,7 @@ namespace CalneDor.Stitching
                         string.Format("{0}/{1}", XmlNameTargetProjectionInfo, ProjectionInfo.XmlName)));
             // Both levels of this path are named TransformInfo.
             this.TransformInfo =
-                Stitching.TransformInfo.FromXml(
+                CalneDor.Stitching.TransformInfo.FromXml(
                     element.XPathSelectElement(
                         string.Format(
                             "{0}/{1}",

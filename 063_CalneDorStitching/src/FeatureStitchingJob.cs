@@ -3,9 +3,7 @@ namespace CalneDor.Stitching
     using System;
     using CalneDor.Core;
     using CalneDor.Core.Jobs;
-    using FeatureDetectors;
 
-    using ImageCalibration;
 
     /// <summary>
     /// Provides functionality that stitches a collection of source images based on detecting 

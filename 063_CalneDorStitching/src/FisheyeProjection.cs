@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
     using System;
+    using Checks = CalneDor.Core.Checks;
     using Cudafy;
     using Base;
     using Base.Math;

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Linq;
@@ -7,7 +8,6 @@ using CalneDor.Core;
 using CalneDor.Core.Collections;
 using CalneDor.Core.Debug;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Math;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace CalneDor.Stitching

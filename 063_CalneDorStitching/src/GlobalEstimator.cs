@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -221,7 +222,7 @@ namespace CalneDor.Stitching
 
             RendererData rendererData = new RendererData
             {
-                InterpolationType = InterpolationType.Nearest,
+                InterpolationType = InterpolationType.NearestNeighbor,
                 MaskMakerType = MaskMakerType.Constant,
                 BlenderType = BlenderType.Average,
                 RenderingOptions = RenderingOptions.Borders | RenderingOptions.Correspondences | RenderingOptions.Mosaic
@@ -237,9 +238,9 @@ namespace CalneDor.Stitching
 
             // Converted to RGB so the preview can be written as a PNG.
             SpatialPicture picture = (SpatialPicture)renderer.CanvasData.PictureCanvas.
-                Convert(PictureDomain.Rgb, null, false, null);
+                Convert(PictureDomain.Spatial, null, false, null);
 
-            picture.SaveFile(string.Format("{0}_{1}.png", DebugUtils.Path, postfix), null, BitDepth.SixteenBit,
+            picture.SaveFile(string.Format("{0}_{1}.png", DebugUtils.Path, postfix), null, BitDepth.Bpp16,
                 null, null);
 
             picture.Dispose();

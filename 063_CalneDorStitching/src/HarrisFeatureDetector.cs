@@ -5,6 +5,7 @@ using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Imaging.Jobs;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Core.Jobs;
 
 namespace CalneDor.Stitching
@@ -84,7 +85,7 @@ namespace CalneDor.Stitching
             }
 
             var convolutionKernel = ConvolutionKernel.Create(
-                ConvolutionKernelType.DiscreteApproximation,
+                ConvolutionKernelType.Gaussian1D,
                 ConvolutionKernel.GetRadius(GaussKernelRadius));
 
             // A level must hold at least one full patch plus a margin, e.g. PatchRadius 8 gives 18
@@ -102,11 +103,11 @@ namespace CalneDor.Stitching
                 var pyramidHeight = height / 2;
 
                 var smoothedPicture =
-                    new SpatialPicture(ColorSpace.Rgb, BitDepth.Bits8, width, height);
+                    new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, width, height);
 
                 var convolutionJobData = new ConvolutionJobData(convolutionKernel, false);
 
-                var convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.CpuDefault);
+                var convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial1D);
                 // Lets the convolution abort as soon as a stop is requested.
                 convolutionJob.CheckStopEvent += OnJobCheckStop;
                 convolutionJob.SetInputPictures(pictureInput);
@@ -127,7 +128,7 @@ namespace CalneDor.Stitching
                 }
 
                 var pyramidPicture =
-                    new SpatialPicture(ColorSpace.Rgb, BitDepth.Bits8, pyramidWidth, pyramidHeight);
+                    new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, pyramidWidth, pyramidHeight);
 
                 var smoothedPictureData = (byte[,,])smoothedPicture.Data;
                 var pyramidPictureData = (byte[,,])pyramidPicture.Data;

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;
@@ -248,7 +249,7 @@ namespace CalneDor.Stitching
                 model,
                 calibratorData.ErrorMetric);
             var estimationSolver = new NonlinearLeastSquaresSolver<PhotometricEstimationPair>();
-            var estimationSettings = new EstimationSettings { Mode = EstimationMode.Estimate };
+            var estimationSettings = new EstimationSettings { Mode = EstimationMode.Jacobian };
             // The estimate is refined in place through ref, and the extraction below reads the
             // solved vector.
             estimationSolver.Estimate(

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;
@@ -457,7 +458,7 @@ sealed partial class LensCalibrationModel: INonlinearModel<LensCalibrationPair>
 			// This is the signed distance of the point from the fitted line, assuming the normal
 			// from Line.Estimate has unit length. Its sign shows which side of the line the point
 			// lies on.
-			residual[i] = line.Nx * point.X + line.Ny * point.Y - line.D;
+			residual[i] = line.Nx * point.X + line.Ny * point.Y - line.Distance;
 		}
 	}
 
@@ -481,6 +482,16 @@ sealed partial class LensCalibrationModel: INonlinearModel<LensCalibrationPair>
 		WriteParameters(parameters, _cameraMatrix, _distortion);
 
 		_distortion.GetWeights(ref weights);
+	}
+
+	/// <summary>
+	/// Removes the lens distortion from a pixel: into normalized coordinates by the inverse camera
+	/// matrix, undistorted, and back into pixels by the forward camera matrix.
+	/// </summary>
+	Point GetProjection(Point point)
+	{
+		Point point2DNoDist = _cameraMatrix.MultiplyPointInverse(point);
+		return _cameraMatrix.MultiplyPointForward(_distortion.DistortPointInverse(point2DNoDist));
 	}
 
 	void ComputeDistortionDerivatives(Point point, ref Point[] point2D)

@@ -59,7 +59,7 @@ namespace CalneDor.Stitching
             }
             else
             {
-                mask = PictureProvider.LoadPicture(node.Index, node.PictureSize, BitDepth.SixteenBit, ref scale, MosaicOptions.MosaicMaskPrefix) as SpatialPicture;
+                mask = PictureProvider.LoadPicture(node.Index, node.PictureSize, BitDepth.Bpp16, ref scale, MosaicOptions.MosaicMaskPrefix) as SpatialPicture;
             }
 
             // A mask is mandatory for this filter, so it fails instead of passing features through

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Linq;
 using CalneDor.Base;
 using CalneDor.Base.ColorManagement;
@@ -109,9 +110,9 @@ namespace CalneDor.Stitching
             CalneDor.Core.Checks.CheckTrue(nodeIndex >= 0);
             CalneDor.Base.Checks.CheckPicture(pictureImage, true);
             CalneDor.Base.Checks.CheckPicture(pictureCanvas, true);
-            CalneDor.Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureCanvas, PictureComparisons.AllButNotEqualsNorKeys));
-            CalneDor.Base.Checks.CheckPicture(pictureMask, ColorSpace.Gray, BitDepth.B16);
-            CalneDor.Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureMask, PictureComparisons.Geometric));
+            CalneDor.Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureCanvas, PictureComparisons.Spatial));
+            CalneDor.Base.Checks.CheckPicture(pictureMask, ColorSpace.Gray, BitDepth.Bpp16);
+            CalneDor.Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureMask, PictureComparisons.Size));
             CalneDor.Core.Checks.CheckFalse(overlapBounds.IsZero);
             // Run checks this flag, so Run fails unless SetInput has been called.
             _inputChanged = true;
@@ -138,7 +139,7 @@ namespace CalneDor.Stitching
             // GPU input is processed on a CPU copy of the label mask. That copy is disposed at the
             // end of Run.
             SpatialPicture pictureMask = processingInfo.GpuInput
-                                             ? _pictureMask.RelocateNew(PictureLocation.Cpu, processingOptions)
+                                             ? _pictureMask.RelocateNew(PictureLocation.Memory, processingOptions)
                                              : _pictureMask;
             UInt16[,,] mask = (UInt16[,,])pictureMask.Data;
             Int32 width = _pictureImage.Width;
@@ -149,14 +150,14 @@ namespace CalneDor.Stitching
             {
                 SpatialPicture pictureDebugMask = processingInfo.GpuInput
                                                       ? _pictureMask.RelocateNew(
-                                                          PictureLocation.Cpu, processingOptions)
+                                                          PictureLocation.Memory, processingOptions)
                                                       : _pictureMask;
                 // ReSharper disable once PossibleNullReferenceException
                 // ReSharper disable once AssignNullToNotNullAttribute
                 pictureDebugMask.SaveFile(
                     String.Format(DebugMessages.LabelMaskDebugPath_S_I, DebugUtils.Path, _nodeIndex),
-                    ImageFormats.Png,
-                    BitDepth.B8);
+                    CommonImageFormats.Png,
+                    BitDepth.Bpp8);
                 if (processingInfo.GpuInput)
                 {
                     // ReSharper disable once PossibleNullReferenceException
@@ -175,10 +176,10 @@ namespace CalneDor.Stitching
                 Int32 maskWidthPOne = _overlapBounds.Width + 2;
                 Int32 maskHeightPOne = _overlapBounds.Height + 2;
                 SpatialPicture pictureOverlapMask = new SpatialPicture(ColorSpace.Gray,
-                                                                       BitDepth.B8,
+                                                                       BitDepth.Bpp8,
                                                                        maskWidthPOne,
                                                                        maskHeightPOne);
-                pictureOverlapMask.Clear<byte>(0, null);
+                pictureOverlapMask.Clear((byte)0, null);
                 Byte[,,] overlapMask = (Byte[,,])pictureOverlapMask.Data;
                 // The output indices start at 1 to leave room for the zero border.
                 for (Int32 yIn = _overlapBounds.Top, yOut = 1; yIn <= _overlapBounds.Bottom; yIn++, yOut++)
@@ -191,7 +192,7 @@ namespace CalneDor.Stitching
                 }
                 ComponentLabelingTransform componentLabeling = new ComponentLabelingTransform
                 {
-                    Connectivity = Connectivity.AllNeighbors
+                    Connectivity = Connectivity.EightConnected
                 };
                 Int32 segmentsCount;
                 componentLabeling.Compute(ref pictureOverlapMask, out segmentsCount);
@@ -380,8 +381,8 @@ namespace CalneDor.Stitching
                     // ReSharper disable once PossibleNullReferenceException
                     pictureMask.SaveFile(
                         String.Format(DebugMessages.ImagePostDebugPath_S_I, DebugUtils.Path, _nodeIndex),
-                        ImageFormats.Png,
-                        BitDepth.B8);
+                        CommonImageFormats.Png,
+                        BitDepth.Bpp8);
                 }
             }
             // The new blend mask takes the image's bit depth. Only canvas, image and padding
@@ -392,7 +393,7 @@ namespace CalneDor.Stitching
                 ColorSpace.Gray, _pictureImage.BitDepth, width, height);
             switch (_pictureImage.BitDepth)
             {
-                case BitDepth.B8:
+                case BitDepth.Bpp8:
                 {
                     Byte[,,] blendMask = (Byte[,,])pictureBlendMask.Data;
                     for (Int32 y = 0; y < height; y++)
@@ -415,7 +416,7 @@ namespace CalneDor.Stitching
                     }
                 }
                     break;
-                case BitDepth.B16:
+                case BitDepth.Bpp16:
                 {
                     UInt16[,,] blendMask = (UInt16[,,])pictureBlendMask.Data;
                     for (Int32 y = 0; y < height; y++)
@@ -438,7 +439,7 @@ namespace CalneDor.Stitching
                     }
                 }
                     break;
-                case BitDepth.B32:
+                case BitDepth.Bpp32:
                 {
                     Single[,,] blendMask = (Single[,,])pictureBlendMask.Data;
                     for (Int32 y = 0; y < height; y++)
@@ -500,13 +501,13 @@ namespace CalneDor.Stitching
                 {
                     // ReSharper disable once PossibleNullReferenceException
                     pictureDebugImage = _pictureImage.RelocateNew(
-                        PictureLocation.Cpu, processingOptions);
+                        PictureLocation.Memory, processingOptions);
                     // ReSharper disable once PossibleNullReferenceException
                     pictureDebugCanvas = _pictureCanvas.RelocateNew(
-                        PictureLocation.Cpu, processingOptions);
+                        PictureLocation.Memory, processingOptions);
                     // ReSharper disable once PossibleNullReferenceException
                     pictureDebugBlendMask = _pictureBlendMask.RelocateNew(
-                        PictureLocation.Cpu, processingOptions);
+                        PictureLocation.Memory, processingOptions);
                 }
                 else
                 {
@@ -518,16 +519,16 @@ namespace CalneDor.Stitching
                 // ReSharper disable once AssignNullToNotNullAttribute
                 pictureDebugImage.SaveFile(
                     String.Format(DebugMessages.ImageDebugPath_S_I, DebugUtils.Path, _nodeIndex),
-                    ImageFormats.Png,
-                    BitDepth.B8);
+                    CommonImageFormats.Png,
+                    BitDepth.Bpp8);
                 pictureDebugCanvas.SaveFile(
                     String.Format(DebugMessages.ImagePreDebugPath_S_I, DebugUtils.Path, _nodeIndex),
-                    ImageFormats.Png,
-                    BitDepth.B8);
+                    CommonImageFormats.Png,
+                    BitDepth.Bpp8);
                 pictureDebugBlendMask.SaveFile(
                     String.Format(DebugMessages.ImageMaskDebugPath_S_I, DebugUtils.Path, _nodeIndex),
-                    ImageFormats.Png,
-                    BitDepth.B8);
+                    CommonImageFormats.Png,
+                    BitDepth.Bpp8);
                 if (processingInfo.GpuInput)
                 {
                     // ReSharper disable once PossibleNullReferenceException

@@ -4,7 +4,6 @@ namespace CalneDor.Stitching {
     using CalneDor.Core;
     using CalneDor.Core.Presets;
 
-    using CalneDor.Stitching.Properties;
 
     /// <summary>
     /// Options shared by all mask makers, saved to and restored from presets under fixed keys.

@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
     using System;
+    using Checks = CalneDor.Core.Checks;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -346,7 +347,7 @@ namespace CalneDor.Stitching
         /// <param name="convert">
         /// Specify true if the transforms should be inverted.
         /// </param>
-        public void SetTransforms(IDictionary<int, Transform> transforms, bool convert)
+        public void SetTransforms(IDictionary<int, Transform> transforms, bool convert = true)
         {
             Checks.CheckCollection(transforms);
             foreach (var keyValue in transforms)

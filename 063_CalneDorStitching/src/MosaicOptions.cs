@@ -18,12 +18,17 @@ namespace CalneDor.Stitching
         /// <summary>
         /// The default bit depth to be assigned to the <see cref="BitDepth"/> property.
         /// </summary>
-        public const BitDepth DefaultBitDepth = BitDepth.Bits16;
+        public const BitDepth DefaultBitDepth = BitDepth.Bpp16;
 
         /// <summary>
         /// The name of the XML element representing a <see cref="MosaicOptions"/> object.
         /// </summary>
         public const string XmlName = "MosaicOptions";
+
+        /// <summary>
+        /// The name under which the picture provider holds the mask picture of a source picture.
+        /// </summary>
+        public const string MosaicMaskPrefix = CalneDorResources._PictureMask;
 
         private const string XmlNameAttributeBitDepth = "bitDepth";
 
@@ -72,9 +77,9 @@ namespace CalneDor.Stitching
                 // A bit depth of Bits8 is rejected outright. The upper bound relies on the
                 // declaration order of the BitDepth members, because it compares enum values, so
                 // reordering that enum changes which depths pass.
-                Core.Checks.CheckNotEqual(value, BitDepth.Bits8);
+                Core.Checks.CheckNotEqual(value, BitDepth.Bpp8);
                 // Any member declared after Bits24 fails this check.
-                Core.Checks.CheckTrue(value <= BitDepth.Bits24);
+                Core.Checks.CheckTrue(value <= BitDepth.Bpp32);
 
                 this.bitDepth = value;
             }
@@ -298,10 +303,10 @@ namespace CalneDor.Stitching
         public abstract Rotation GetRotation();
 
         /// <summary>
-        /// Gets the <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// Gets the <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </summary>
         /// <returns>
-        /// The <see cref="Stitching.TransformInfo"/> that reflects how the images are combined.
+        /// The <see cref="CalneDor.Stitching.TransformInfo"/> that reflects how the images are combined.
         /// </returns>
         public abstract TransformInfo GetTransformInfo();
 

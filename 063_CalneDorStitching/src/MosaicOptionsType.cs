@@ -1,4 +1,3 @@
-using CalneDor.Core.Text;
 
 namespace CalneDor.Stitching
 {

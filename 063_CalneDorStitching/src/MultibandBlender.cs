@@ -1,6 +1,6 @@
 using CalneDor.Base;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Data;
 using CalneDor.Base.Imaging.Commands;
 using CalneDor.Base.Imaging.Jobs;
 using CalneDor.Base.Pictures;
@@ -127,7 +127,7 @@ namespace CalneDor.Stitching
 
                         // The smooth mask has the overlap size and the picture bit depth, so the
                         // decomposition can pair it with each cropped input.
-                        SpatialPicture pictureSmoothMask = new SpatialPicture(ColorSpace.Binary, pictureBitDepth, overlapWidth, overlapHeight, device, processingOptionsWithoutLock);
+                        SpatialPicture pictureSmoothMask = new SpatialPicture(ColorSpace.Gray, pictureBitDepth, overlapWidth, overlapHeight, device, processingOptionsWithoutLock);
                         // The overlap offset is copied to device memory because the kernel reads
                         // the label mask in canvas coordinates but writes the mask in overlap
                         // coordinates. It is freed after the launch.
@@ -138,21 +138,21 @@ namespace CalneDor.Stitching
                         // unfilled.
                         switch (pictureBitDepth)
                         {
-                            case BitDepth.Bits8:
+                            case BitDepth.Bpp8:
                                 device.Gpu.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderCreateSmoothMask8,
                                     (UInt16[, ,])pictureLabelMask.Data, (Byte[, ,])pictureSmoothMask.Data, overlapOffset
                                 );
                                 break;
-                            case BitDepth.Bits16:
+                            case BitDepth.Bpp16:
                                 device.Gpu.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderCreateSmoothMask16,
                                     (UInt16[, ,])pictureLabelMask.Data, (UInt16[, ,])pictureSmoothMask.Data, overlapOffset
                                 );
                                 break;
-                            case BitDepth.Precise:
+                            case BitDepth.Bpp64:
                                 device.Gpu.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderCreateSmoothMask32,
@@ -178,7 +178,7 @@ namespace CalneDor.Stitching
                 // On the CPU the smooth mask is built from the label map. Labels 0x9999, 0xCCCC
                 // and 0x6666 get the full value (255, 65535 or 1), and every other label gets
                 // zero.
-                pictureBlendMaskClone = new SpatialPicture(ColorSpace.Binary, pictureBitDepth, overlapWidth, overlapHeight);
+                pictureBlendMaskClone = new SpatialPicture(ColorSpace.Gray, pictureBitDepth, overlapWidth, overlapHeight);
 
                 UInt16[, ,] dataLabelMask = (UInt16[, ,])pictureLabelMask.Data;
                 Byte[, ,] dataSmoothMaskUInt8 = null;
@@ -187,13 +187,13 @@ namespace CalneDor.Stitching
 
                 switch (pictureBitDepth)
                 {
-                    case BitDepth.Bits8:
+                    case BitDepth.Bpp8:
                         dataSmoothMaskUInt8 = (Byte[, ,])pictureBlendMaskClone.Data;
                         break;
-                    case BitDepth.Bits16:
+                    case BitDepth.Bpp16:
                         dataSmoothMaskUInt16 = (UInt16[, ,])pictureBlendMaskClone.Data;
                         break;
-                    case BitDepth.Precise:
+                    case BitDepth.Bpp64:
                         dataSmoothMaskFloat = (Single[, , ])pictureBlendMaskClone.Data;
                         break;
                 }
@@ -208,13 +208,13 @@ namespace CalneDor.Stitching
 
                         switch (pictureBitDepth)
                         {
-                            case BitDepth.Bits8:
+                            case BitDepth.Bpp8:
                                 dataSmoothMaskUInt8[0, y, x] = ((label == 0x9999) || (label == 0xCCCC) || (label == 0x6666)) ? Byte.MaxValue : (Byte)0;
                                 break;
-                            case BitDepth.Bits16:
+                            case BitDepth.Bpp16:
                                 dataSmoothMaskUInt16[0, y, x] = ((label == 0x9999) || (label == 0xCCCC) || (label == 0x6666)) ? UInt16.MaxValue : (UInt16)0;
                                 break;
-                            case BitDepth.Precise:
+                            case BitDepth.Bpp64:
                                 dataSmoothMaskFloat[0, y, x] = ((label == 0x9999) || (label == 0xCCCC) || (label == 0x6666)) ? 1f : 0f;
                                 break;
                         }
@@ -228,17 +228,17 @@ namespace CalneDor.Stitching
             substractOperationJob.Start(substractOperationData);
             // The first output is the stacked band picture. ClearOutputItems below lets the next
             // Start produce a fresh output instead of adding to this one.
-            pictureImageOverlapMultiband = substractOperationJob.OutputPictures.First();
+            pictureImageOverlapMultiband = (SpatialPicture)substractOperationJob.OutputPictures.First();
             substractOperationJob.ClearOutputItems();
 
             substractOperationJob.SetInputPictures(pictureCanvasOverlap, pictureBlendMaskClone);
             substractOperationJob.Start(substractOperationData);
-            pictureCanvasOverlapMultiband = substractOperationJob.OutputPictures.First();
+            pictureCanvasOverlapMultiband = (SpatialPicture)substractOperationJob.OutputPictures.First();
             substractOperationJob.ClearOutputItems();
 
             substractOperationJob.SetInputPictures(pictureBlendMaskOverlap, pictureBlendMaskClone);
             substractOperationJob.Start(substractOperationData);
-            pictureBlendMaskOverlapMultiband = substractOperationJob.OutputPictures.First();
+            pictureBlendMaskOverlapMultiband = (SpatialPicture)substractOperationJob.OutputPictures.First();
             substractOperationJob.ClearOutputItems();
 
             // Verbose debug level only. The band pictures and the smooth mask are written as 8-bit
@@ -250,10 +250,10 @@ namespace CalneDor.Stitching
                 SpatialPicture pictureBlendMaskOverlapRepresentative = pictureBlendMaskOverlapMultiband.ToRepresentativePicture();
                 SpatialPicture pictureBlendMaskCloneRepresentative = pictureBlendMaskClone.ToRepresentativePicture();
 
-                pictureImageOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_a_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bits8);
-                pictureCanvasOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_b_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bits8);
-                pictureBlendMaskOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_w_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bits8);
-                pictureBlendMaskCloneRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_z_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bits8);
+                pictureImageOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_a_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bpp8);
+                pictureCanvasOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_b_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bpp8);
+                pictureBlendMaskOverlapRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_w_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bpp8);
+                pictureBlendMaskCloneRepresentative.SaveFile(String.Format("{0}stitching_blending-augmentation_{1}_z_before.tiff", DebugUtils.Path, nodeIndex), "TIFF", BitDepth.Bpp8);
 
                 pictureImageOverlapRepresentative.Dispose();
                 pictureCanvasOverlapRepresentative.Dispose();
@@ -315,21 +315,21 @@ namespace CalneDor.Stitching
 
                         switch (pictureBitDepth)
                         {
-                            case BitDepth.Bits8:
+                            case BitDepth.Bpp8:
                                 device.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderBlendImages8,
                                     (Byte[, ,])pictureImageOverlapMultiband.Data, (Byte[, ,])pictureCanvasOverlapMultiband.Data, (Byte[, ,])pictureBlendMaskOverlapMultiband.Data, (UInt16[, ,])pictureLabelMask.Data, (Byte[, ,])pictureCanvas.Data, gpuOverlapBounds, gpuBandMax
                                 );
                                 break;
-                            case BitDepth.Bits16:
+                            case BitDepth.Bpp16:
                                 device.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderBlendImages16,
                                     (UInt16[, ,])pictureImageOverlapMultiband.Data, (UInt16[, ,])pictureCanvasOverlapMultiband.Data, (UInt16[, ,])pictureBlendMaskOverlapMultiband.Data, (UInt16[, ,])pictureLabelMask.Data, (UInt16[, ,])pictureCanvas.Data, gpuOverlapBounds, gpuBandMax
                                 );
                                 break;
-                            case BitDepth.Precise:
+                            case BitDepth.Bpp64:
                                 device.Launch
                                 (
                                     gpuLaunchInfo.BlocksPerGrid, gpuLaunchInfo.ThreadsPerBlock, KernelMultibandBlenderBlendImages32,
@@ -349,7 +349,7 @@ namespace CalneDor.Stitching
 
                 switch (pictureBitDepth)
                 {
-                    case BitDepth.Bits8:
+                    case BitDepth.Bpp8:
                         Byte[, ,] dataCanvased = (Byte[, ,])pictureCanvas.Data;
                         Byte[, ,] dataImageOverlapMultiband = (Byte[, ,])pictureImageOverlapMultiband.Data;
                         Byte[, ,] dataCanvasOverlapMultiband = (Byte[, ,])pictureCanvasOverlapMultiband.Data;
@@ -410,7 +410,7 @@ namespace CalneDor.Stitching
                         }
 
                         break;
-                    case BitDepth.Bits16:
+                    case BitDepth.Bpp16:
                         UInt16[, ,] dataCanvasel = (UInt16[, ,])pictureCanvas.Data;
                         UInt16[, ,] dataImageOverlapMultibander = (UInt16[, ,])pictureImageOverlapMultiband.Data;
                         UInt16[, ,] dataCanvasOverlapMultibander = (UInt16[, ,])pictureCanvasOverlapMultiband.Data;
@@ -472,7 +472,7 @@ namespace CalneDor.Stitching
                         }
 
                         break;
-                    case BitDepth.Precise:
+                    case BitDepth.Bpp64:
                         Single[, ,] dataCanvaseld = (Single[, ,])pictureCanvas.Data;
                         Single[, ,] dataImageOverlapMultiblander = (Single[, ,])pictureImageOverlapMultiband.Data;
                         Single[, ,] dataCanvasOverlapMultiblander = (Single[, ,])pictureCanvasOverlapMultiband.Data;

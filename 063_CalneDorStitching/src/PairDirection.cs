@@ -1,5 +1,4 @@
 using CalneDor.Base;
-using CalneDor.Core.Serialization;
 
 using MathNet.Numerics.LinearAlgebra.Double;
 

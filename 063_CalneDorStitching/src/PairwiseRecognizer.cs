@@ -1,11 +1,11 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;
 using CalneDor.Core;
 using CalneDor.Core.Debug;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Utility;
 
 namespace CalneDor.Stitching
 {

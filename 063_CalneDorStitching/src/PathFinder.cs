@@ -9,7 +9,6 @@ using CalneDor.Core.Jobs;
 
 using CalneDor.Licensing;
 
-using CalneDor.Strings;
 
 namespace CalneDor.Stitching
 {

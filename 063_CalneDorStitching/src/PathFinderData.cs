@@ -3,7 +3,6 @@ using System;
 using CalneDor.Core;
 using CalneDor.Core.Presets;
 
-using CalneDor.Strings;
 
 namespace CalneDor.Stitching
 {

@@ -154,15 +154,15 @@ namespace CalneDor.Stitching
                 exposures: element.Element(ExposuresName).Elements(ItemName).Select(a => new
                     {
                         index = CalneDor.Core.XmlConversions.ToInt32(a.Attribute(IndexName).Value),
-                        exposure = Stitching.Exposure.FromXml(a.Element(Exposure.XmlName))
+                        exposure = CalneDor.Stitching.Exposure.FromXml(a.Element(Exposure.XmlName))
                     }).ToDictionary(a => a.index, a => a.exposure),
                 whiteBalances: element.Element(WhiteBalancesName).Elements(ItemName).Select(a => new
                     {
                         index = CalneDor.Core.XmlConversions.ToInt32(a.Attribute(IndexName).Value),
-                        whiteBalance = Stitching.WhiteBalance.FromXml(a.Element(WhiteBalance.XmlName))
+                        whiteBalance = CalneDor.Stitching.WhiteBalance.FromXml(a.Element(WhiteBalance.XmlName))
                     }).ToDictionary(a => a.index, a => a.whiteBalance),
-                vignetting: Stitching.Vignetting.FromXml(element.Element(Vignetting.XmlName)),
-                responseFunction: Stitching.ResponseFunction.FromXml(element.Element(ResponseFunction.XmlName)));
+                vignetting: CalneDor.Stitching.Vignetting.FromXml(element.Element(Vignetting.XmlName)),
+                responseFunction: CalneDor.Stitching.ResponseFunction.FromXml(element.Element(ResponseFunction.XmlName)));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace CalneDor.Stitching
 {
    using System;
+   using Checks = CalneDor.Core.Checks;
    using System.Collections.Generic;
    using Base;
    using Base.ColorManagement;
@@ -264,14 +265,14 @@ namespace CalneDor.Stitching
                   color3Source = this.m_ModelTarget.ApplyForward(locationTarget, color3Source);
                   Color64 color3Target = this.m_ModelTarget.ApplyInverse(locationTarget, colorTarget);
                   color3Target = this.m_ModelSource.ApplyForward(locationSource, color3Target);
-                  residual[kRow] = color3Source.V1 - colorTarget.V1;
-                  residual[kRow + 1] = color3Source.V2 - colorTarget.V2;
-                  residual[kRow + 2] = color3Source.V3 - colorTarget.V3;
+                  residual[kRow] = color3Source.Channel1 - colorTarget.Channel1;
+                  residual[kRow + 1] = color3Source.Channel2 - colorTarget.Channel2;
+                  residual[kRow + 2] = color3Source.Channel3 - colorTarget.Channel3;
                   // The second three residuals run the reverse direction, target into source, so
                   // both images are pulled toward each other.
-                  residual[kRow + 3] = color3Target.V1 - colorSource.V1;
-                  residual[kRow + 4] = color3Target.V2 - colorSource.V2;
-                  residual[kRow + 5] = color3Target.V3 - colorSource.V3;
+                  residual[kRow + 3] = color3Target.Channel1 - colorSource.Channel1;
+                  residual[kRow + 4] = color3Target.Channel2 - colorSource.Channel2;
+                  residual[kRow + 5] = color3Target.Channel3 - colorSource.Channel3;
 
                   kRow += VectorSizeSymmetricTransfer;
                }
@@ -289,9 +290,9 @@ namespace CalneDor.Stitching
                   Color64 color3 = this.m_ModelSource.ApplyInverse(locationSource, colorSource);
                   color3 = this.m_ModelTarget.ApplyForward(locationTarget, color3);
                   {
-                     residual[kRow] = color3.V1 - colorTarget.V1;
-                     residual[kRow + 1] = color3.V2 - colorTarget.V2;
-                     residual[kRow + 2] = color3.V3 - colorTarget.V3;
+                     residual[kRow] = color3.Channel1 - colorTarget.Channel1;
+                     residual[kRow + 1] = color3.Channel2 - colorTarget.Channel2;
+                     residual[kRow + 2] = color3.Channel3 - colorTarget.Channel3;
                      // The step must equal VectorSizeTransfer so that rows line up with
                      // GetJacobian and GetHessianGradient.
                      kRow += VectorSizeTransfer;
@@ -411,9 +412,9 @@ namespace CalneDor.Stitching
          this.m_InnerDerivativesLocal.ForEach(derivateTarget.Multiply);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[0, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[1, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[2, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[0, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[1, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // The source model is the outer function on the reverse path, so its forward inner
@@ -421,18 +422,18 @@ namespace CalneDor.Stitching
          this.m_ModelSource.GetDerivativesInnerLocalForward(this.m_Model, locationSource, k2, this.m_InnerDerivativesLocal, false);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[3, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[4, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[5, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[3, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[4, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[5, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // Inner Derivatives w.r.t. Parameters: Target Sample
          this.m_ModelTarget.GetDerivativesInnerLocalForward(this.m_Model, locationTarget, k1, this.m_InnerDerivativesLocal, false);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[0, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[1, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[2, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[0, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[1, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // The target's inverse derivative feeds the source's forward model, so it is scaled by
@@ -441,9 +442,9 @@ namespace CalneDor.Stitching
          this.m_InnerDerivativesLocal.ForEach(derivateSource.Multiply);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[3, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[4, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[5, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[3, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[4, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[5, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // Inner Derivatives w.r.t. Parameters: Global
@@ -451,10 +452,10 @@ namespace CalneDor.Stitching
          this.m_ModelTarget.GetDerivativesInnerGlobalForward(this.m_Model, locationTarget, k1, this.m_InnerDerivativesGlobal, true);
          for (int i = 0; i < this.m_ParameterCountGlobal; i++)
          {
-            this.m_RowValues[0, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
+            this.m_RowValues[0, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
             // All three rows take V1 here, while the Transfer version uses V1, V2 and V3.
-            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
-            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
+            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
          }
 
          // This is the reverse path: the target inverse is combined with the source forward
@@ -463,9 +464,9 @@ namespace CalneDor.Stitching
          this.m_ModelSource.GetDerivativesInnerGlobalForward(this.m_Model, locationSource, k2, this.m_InnerDerivativesGlobal, true);
          for (int i = 0; i < this.m_ParameterCountGlobal; i++)
          {
-            this.m_RowValues[3, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
-            this.m_RowValues[4, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
-            this.m_RowValues[5, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
+            this.m_RowValues[3, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            this.m_RowValues[4, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            this.m_RowValues[5, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
          }
       }
 
@@ -494,18 +495,18 @@ namespace CalneDor.Stitching
          this.m_InnerDerivativesLocal.ForEach(derivateTarget.Multiply);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[0, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[1, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[2, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[0, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[1, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexSource + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // Inner Derivatives w.r.t. Parameters: Target Sample
          this.m_ModelTarget.GetDerivativesInnerLocalForward(this.m_Model, locationTarget, k1, this.m_InnerDerivativesLocal, false);
          for (int i = 0; i < this.m_ParameterCountLocal; i++)
          {
-            this.m_RowValues[0, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V1;
-            this.m_RowValues[1, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V2;
-            this.m_RowValues[2, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].V3;
+            this.m_RowValues[0, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel1;
+            this.m_RowValues[1, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexTarget + i] = this.m_InnerDerivativesLocal[i].Channel3;
          }
 
          // Inner Derivatives w.r.t. Parameters: Global
@@ -515,9 +516,9 @@ namespace CalneDor.Stitching
          this.m_ModelTarget.GetDerivativesInnerGlobalForward(this.m_Model, locationTarget, k1, this.m_InnerDerivativesGlobal, true);
          for (int i = 0; i < this.m_ParameterCountGlobal; i++)
          {
-            this.m_RowValues[0, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V1;
-            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V2;
-            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].V3;
+            this.m_RowValues[0, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel3;
          }
       }
 

@@ -1,5 +1,6 @@
 namespace CalneDor.Stitching
 {
+   using System;
    using Base;
    using Base.ColorManagement;
 

@@ -2,7 +2,6 @@
 
 using CalneDor.Base;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Multithreading;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
 using CalneDor.Core.Jobs;

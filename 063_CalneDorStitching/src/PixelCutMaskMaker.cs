@@ -4,7 +4,6 @@ using System.IO;
 using CalneDor.Base;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Imaging.Commands;
-using CalneDor.Base.Imaging.Filters.HighLevel;
 using CalneDor.Base.Imaging.Jobs;
 using CalneDor.Base.Math.Graphs;
 using CalneDor.Base.Pictures;
@@ -70,7 +69,7 @@ namespace CalneDor.Stitching
 
 			PixelCutMaskMakerData blendData = (PixelCutMaskMakerData)data;
 
-				Array labelMaskData = pictureLabelMask.Data;
+				Array labelMaskData = (Array)pictureLabelMask.Data;
 
 				UInt16[,,] labelMask;
 
@@ -83,7 +82,7 @@ namespace CalneDor.Stitching
 				// Only one or three planes and 8, 16 or 32-bit samples are handled. The switches
 				// below rely on this check and fall to their default cases otherwise.
 				CalneDor.Base.Checks.CheckPlanes(planes, 1, 3);
-				CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.BitDepth8, BitDepth.BitDepth16, BitDepth.BitDepth32);
+				CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.Bpp8, BitDepth.Bpp16, BitDepth.Bpp32);
 
 				int overlapWidth = overlapBounds.Width;
 				int overlapHeight = overlapBounds.Height;
@@ -94,7 +93,7 @@ namespace CalneDor.Stitching
 
 				switch (bitDepth)
 				{
-					case BitDepth.BitDepth8:
+					case BitDepth.Bpp8:
 						{
 							byte[, ,] pictureImageData;
 							byte[, ,] pictureCanvasData;
@@ -142,7 +141,7 @@ namespace CalneDor.Stitching
 					break;
 					}
 
-				case BitDepth.BitDepth16:
+				case BitDepth.Bpp16:
 					{
 						UInt16[, ,] pictureImageData;
 						UInt16[, ,] pictureCanvasData;
@@ -185,7 +184,7 @@ namespace CalneDor.Stitching
 					break;
 				}
 
-				case BitDepth.BitDepth32:
+				case BitDepth.Bpp32:
 					{
 						float[, ,] pictureImageData;
 						float[, ,] pictureCanvasData;
@@ -237,10 +236,10 @@ namespace CalneDor.Stitching
 			{
 				double radius = ConvolutionKernel.GetRadius(blendData.PreSmoothingSigma);
 
-				ConvolutionKernel kernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian, radius);
+				ConvolutionKernel kernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian2D, radius);
 				ConvolutionJobData convolutionData = new ConvolutionJobData(kernel, true);
 
-				ConvolutionJob job = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Direct);
+				ConvolutionJob job = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial2D);
 
 				job.SetInputPictures(pictureImageOverlap, pictureLabelMaskOverlap);
 				job.SetOutputPictures(pictureImageOverlap);
@@ -278,9 +277,9 @@ namespace CalneDor.Stitching
 
 				if (DebugUtils.GetLevel(typeof(MaskMaker)) == DebugLevel.DirectWrite)
 				{
-					pictureImageOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Blurred_Image.png", DebugUtils.Path, nodeIndex), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
-					pictureCanvasOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Blurred_Canvas.png", DebugUtils.Path, nodeIndex), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
-					pictureLabelMaskOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Label.png", DebugUtils.Path, nodeIndex), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
+					pictureImageOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Blurred_Image.png", DebugUtils.Path, nodeIndex), CommonImageFormats.Png, BitDepth.Bpp8);
+					pictureCanvasOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Blurred_Canvas.png", DebugUtils.Path, nodeIndex), CommonImageFormats.Png, BitDepth.Bpp8);
+					pictureLabelMaskOverlap.SaveFile(string.Format(@"{0}\Node{1}_Overlap_Label.png", DebugUtils.Path, nodeIndex), CommonImageFormats.Png, BitDepth.Bpp8);
 				}
 			}
 
@@ -394,7 +393,7 @@ namespace CalneDor.Stitching
 
 			switch (bitDepth)
 			{
-				case BitDepth.BitDepth8:
+				case BitDepth.Bpp8:
 					{
 						byte[, ,] labelOverlapData = (byte[, ,])pictureLabelMaskOverlap.Data;
 
@@ -404,7 +403,7 @@ namespace CalneDor.Stitching
 						break;
 					}
 
-				case BitDepth.BitDepth16:
+				case BitDepth.Bpp16:
 					{
 						UInt16[, ,] labelOverlapData = (UInt16[, ,])pictureLabelMaskOverlap.Data;
 
@@ -414,7 +413,7 @@ namespace CalneDor.Stitching
 						break;
 					}
 
-				case BitDepth.BitDepth32:
+				case BitDepth.Bpp32:
 					{
 						float[, ,] labelOverlapData = (float[, ,])pictureLabelMaskOverlap.Data;
 
@@ -439,7 +438,7 @@ namespace CalneDor.Stitching
 					{
 						switch (bitDepth)
 						{
-							case BitDepth.BitDepth8:
+							case BitDepth.Bpp8:
 								{
 									byte[, ,] pictureImageOverlapData = (byte[, ,])pictureImageOverlap.Data;
 									byte[, ,] pictureCanvasOverlapData = (byte[, ,])pictureCanvasOverlap.Data;
@@ -460,7 +459,7 @@ namespace CalneDor.Stitching
 									break;
 								}
 
-							case BitDepth.BitDepth16:
+							case BitDepth.Bpp16:
 								{
 									UInt16[, ,] pictureImageOverlapData = (UInt16[, ,])pictureImageOverlap.Data;
 									UInt16[, ,] pictureCanvasOverlapData = (UInt16[, ,])pictureCanvasOverlap.Data;
@@ -478,7 +477,7 @@ namespace CalneDor.Stitching
 									break;
 								}
 
-							case BitDepth.BitDepth32:
+							case BitDepth.Bpp32:
 								{
 									float[, ,] pictureImageOverlapData = (float[, ,])pictureImageOverlap.Data;
 									float[, ,] pictureCanvasOverlapData = (float[, ,])pictureCanvasOverlap.Data;
@@ -507,7 +506,7 @@ namespace CalneDor.Stitching
 					{
 						switch (bitDepth)
 						{
-							case BitDepth.BitDepth8:
+							case BitDepth.Bpp8:
 								{
 									byte[, ,] pictureImageOverlapData = (byte[, ,])pictureImageOverlap.Data;
 									byte[, ,] pictureCanvasOverlapData = (byte[, ,])pictureCanvasOverlap.Data;
@@ -536,7 +535,7 @@ namespace CalneDor.Stitching
 									break;
 								}
 
-							case BitDepth.BitDepth16:
+							case BitDepth.Bpp16:
 								{
 									UInt16[, ,] pictureImageOverlapData = (UInt16[, ,])pictureImageOverlap.Data;
 									UInt16[, ,] pictureCanvasOverlapData = (UInt16[, ,])pictureCanvasOverlap.Data;
@@ -561,7 +560,7 @@ namespace CalneDor.Stitching
 									break;
 								}
 
-							case BitDepth.BitDepth32:
+							case BitDepth.Bpp32:
 								{
 									float[, ,] pictureImageOverlapData = (float[, ,])pictureImageOverlap.Data;
 									float[, ,] pictureCanvasOverlapData = (float[, ,])pictureCanvasOverlap.Data;
@@ -599,7 +598,7 @@ namespace CalneDor.Stitching
 			// One weight is stored for each horizontal link, so this picture is one column
 			// narrower than the overlap. Links with an end outside the overlap keep weight 0, but
 			// those links never get a weighted arc.
-			SpatialPicture pictureWeights = new SpatialPicture(ColorSpace.Gray, BitDepth.BitDepth16, overlapWidth - 1, overlapHeight);
+			SpatialPicture pictureWeights = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, overlapWidth - 1, overlapHeight);
 
 			UInt16[, ,] pictureWeightsData = (UInt16[, ,])pictureWeights.Data;
 
@@ -616,7 +615,7 @@ namespace CalneDor.Stitching
 
 			// One weight is stored for each vertical link, so this picture is one row shorter than
 			// the overlap.
-			SpatialPicture pictureWeightsDown = new SpatialPicture(ColorSpace.Gray, BitDepth.BitDepth16, overlapWidth, overlapHeight - 1);
+			SpatialPicture pictureWeightsDown = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, overlapWidth, overlapHeight - 1);
 
 			UInt16[, ,] pictureWeightsDownData = (UInt16[, ,])pictureWeightsDown.Data;
 
@@ -733,7 +732,7 @@ namespace CalneDor.Stitching
 
 				pictureWeightsClone.Normalize(true);
 
-				pictureWeightsClone.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_Weights_Right.png", DebugUtils.Path, nodeIndex, componentIndex), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
+				pictureWeightsClone.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_Weights_Right.png", DebugUtils.Path, nodeIndex, componentIndex), CommonImageFormats.Png, BitDepth.Bpp8);
 
 				pictureWeightsClone.Dispose();
 
@@ -741,7 +740,7 @@ namespace CalneDor.Stitching
 
 				pictureWeightsClone.Normalize(true);
 
-				pictureWeightsClone.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_Weights_Down.png", DebugUtils.Path, nodeIndex, componentIndex), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
+				pictureWeightsClone.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_Weights_Down.png", DebugUtils.Path, nodeIndex, componentIndex), CommonImageFormats.Png, BitDepth.Bpp8);
 
 				pictureWeightsClone.Dispose();
 			}
@@ -790,7 +789,7 @@ namespace CalneDor.Stitching
 
 			// The max-flow call takes the graph and gives its free nodes a source or sink label.
 			// graph.Fill is then called on the result.
-			MaxFlowAlgorithm maxflow = MaxFlowAlgorithm.FromType(MaxFlowAlgorithmType.Boykov);
+			MaxFlowAlgorithm maxflow = MaxFlowAlgorithm.FromType(MaxFlowAlgorithmType.BoykovKolmogorov);
 			maxflow.ComputeMaxFlow(graph);
 
 			graph.Fill();
@@ -802,7 +801,7 @@ namespace CalneDor.Stitching
 
 			switch (pictureBlendMask.BitDepth)
 			{
-				case BitDepth.BitDepth8:
+				case BitDepth.Bpp8:
 					{
 						byte[, ,] pictureBlendMaskData = (byte[, ,])pictureBlendMask.Data;
 
@@ -853,7 +852,7 @@ namespace CalneDor.Stitching
 					break;
 				}
 
-				case BitDepth.BitDepth16:
+				case BitDepth.Bpp16:
 					{
 						UInt16[, ,] pictureBlendMaskData = (UInt16[, ,])pictureBlendMask.Data;
 
@@ -897,7 +896,7 @@ namespace CalneDor.Stitching
 					break;
 				}
 
-				case BitDepth.BitDepth32:
+				case BitDepth.Bpp32:
 					{
 						float[, ,] pictureBlendMaskData = (float[, ,])pictureBlendMask.Data;
 
@@ -958,7 +957,7 @@ namespace CalneDor.Stitching
 		/// </summary>
 		private static void saveNodes(LabelEdge[,] graphEdgeInputs, GraphNode[] nodes, int width, int height, int nodeIndex, int componentIndex, string index)
 		{
-				SpatialPicture pictureGraph = new SpatialPicture(ColorSpace.RGB, BitDepth.BitDepth8, width, height);
+				SpatialPicture pictureGraph = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, width, height);
 
 				byte[, ,] pictureGraphData = (byte[, ,])pictureGraph.Data;
 
@@ -996,7 +995,7 @@ namespace CalneDor.Stitching
 				}
 			}
 
-			pictureGraph.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_GraphNodes{3}.png", DebugUtils.Path, nodeIndex, componentIndex, index), Constants.PicturesFileTypeByExtensionStd, BitDepth.BitDepth8);
+			pictureGraph.SaveFile(string.Format(@"{0}\Node{1}_Part{2}_GraphCutsNodeMask_GraphNodes{3}.png", DebugUtils.Path, nodeIndex, componentIndex, index), CommonImageFormats.Png, BitDepth.Bpp8);
 			pictureGraph.Dispose();
 		}
 	}

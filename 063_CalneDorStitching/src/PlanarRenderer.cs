@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using Cudafy;
@@ -100,7 +101,7 @@ namespace CalneDor.Stitching
 					Reprojection reprojection = (Reprojection)bounds.Reprojection.Clone();
 					double factor = reprojection.CameraMatrixTarget.Scale;
 					SpatialPicture imageSrc = (SpatialPicture)Mosaic.PictureProvider.LoadPicture(node.Index, node.PictureSize, CanvasData.BitDepth, ref factor);
-					SpatialPicture imageLabel = (SpatialPicture)Mosaic.PictureProvider.LoadPicture(node.Index, node.PictureSize, BitDepth.Eight, ref factor, CalneDorResources._PictureMask);
+					SpatialPicture imageLabel = (SpatialPicture)Mosaic.PictureProvider.LoadPicture(node.Index, node.PictureSize, BitDepth.Bpp8, ref factor, CalneDorResources._PictureMask);
 					// The picture provider may load a scaled version and return the scale it
 					// actually used in factor. The camera matrix scale and principal point are
 					// multiplied by it so that reprojection matches the loaded pixels. For
@@ -112,8 +113,8 @@ namespace CalneDor.Stitching
 					SpatialPicture imageLabelWork;
 					if (useGpu)
 					{
-						imageSrcWork = imageSrc.RelocateNew(PictureLocation.Device, ProcessingOptions);
-						imageLabelWork = imageLabel != null ? imageLabel.RelocateNew(PictureLocation.Device, ProcessingOptions) : null;
+						imageSrcWork = imageSrc.RelocateNew(PictureLocation.Gpu, ProcessingOptions);
+						imageLabelWork = imageLabel != null ? imageLabel.RelocateNew(PictureLocation.Gpu, ProcessingOptions) : null;
 					}
 					else
 					{
@@ -135,8 +136,8 @@ namespace CalneDor.Stitching
 					SpatialPicture imageLabelDst;
 					if (useGpu)
 					{
-						imageDst = new SpatialPicture(ColorSpace.Bgra, CanvasData.BitDepth, renderingArea.Width, renderingArea.Height, gpu, ProcessingOptions);
-						imageLabelDst = new SpatialPicture(ColorSpace.Gray, BitDepth.Sixteen, renderingArea.Width, renderingArea.Height, gpu, ProcessingOptions);
+						imageDst = new SpatialPicture(ColorSpace.Rgb, CanvasData.BitDepth, renderingArea.Width, renderingArea.Height, gpu, ProcessingOptions);
+						imageLabelDst = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, renderingArea.Width, renderingArea.Height, gpu, ProcessingOptions);
 
 						// Device buffers are cleared before the viewport copy fills them.
 						imageDst.Clear(processingOptionsWork);
@@ -144,8 +145,8 @@ namespace CalneDor.Stitching
 					}
 					else
 					{
-						imageDst = new SpatialPicture(ColorSpace.Bgra, CanvasData.BitDepth, renderingArea.Width, renderingArea.Height);
-						imageLabelDst = new SpatialPicture(ColorSpace.Gray, BitDepth.Sixteen, renderingArea.Width, renderingArea.Height);
+						imageDst = new SpatialPicture(ColorSpace.Rgb, CanvasData.BitDepth, renderingArea.Width, renderingArea.Height);
+						imageLabelDst = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, renderingArea.Width, renderingArea.Height);
 					}
 					// The canvas and label contents already present in this area are read in
 					// first, so the overlap tests see every earlier picture in the path.
@@ -232,13 +233,13 @@ namespace CalneDor.Stitching
 							imageBlendCanvas = null;
 							GpuProvider.Launch(ProcessingOptions, gpuInfo, () =>
 							{
-								imageBlendCanvas = new SpatialPicture(ColorSpace.Bgra, CanvasData.BitDepth, renderingWidth, renderingHeight, gpu, processingOptionsWork);
+								imageBlendCanvas = new SpatialPicture(ColorSpace.Rgb, CanvasData.BitDepth, renderingWidth, renderingHeight, gpu, processingOptionsWork);
 								imageBlendCanvas.Clear(processingOptionsWork);
 							});
 						}
 						else
 						{
-							imageBlendCanvas = new SpatialPicture(ColorSpace.Bgra, CanvasData.BitDepth, renderingWidth, renderingHeight);
+							imageBlendCanvas = new SpatialPicture(ColorSpace.Rgb, CanvasData.BitDepth, renderingWidth, renderingHeight);
 						}
 						// When blending, the new picture is kept apart from the canvas so the
 						// blender can merge the two. Without blending, it is written over the
@@ -259,7 +260,7 @@ namespace CalneDor.Stitching
 							imageLabelMaskWork = null;
 							GpuProvider.Launch(ProcessingOptions, gpuInfo, () =>
 							{
-								imageLabelMaskWork = new SpatialPicture(ColorSpace.Gray, BitDepth.Sixteen, renderingArea.Width, renderingArea.Height, gpu, processingOptionsWork);
+								imageLabelMaskWork = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, renderingArea.Width, renderingArea.Height, gpu, processingOptionsWork);
 								GpuLaunchInfo launchInfo = gpuInfo.GetLaunchInfo(renderingArea.Width, renderingArea.Height);
 								int[] padding = gpu.Gpu.CopyToDevice(new int[] { 1 });
 								gpu.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelPlanarRendererUpdateLabelMaskWork,
@@ -269,7 +270,7 @@ namespace CalneDor.Stitching
 						}
 						else
 						{
-							imageLabelMaskWork = new SpatialPicture(ColorSpace.Gray, BitDepth.Sixteen, renderingArea.Width, renderingArea.Height);
+							imageLabelMaskWork = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, renderingArea.Width, renderingArea.Height);
 
 							ushort[,,] dataLabelDst = (ushort[,,])imageLabelDst.Data;
 							float[,,] dataCoordsWork = (float[,,])mappedRaster.Data;
@@ -307,8 +308,8 @@ namespace CalneDor.Stitching
 						if (DebugUtils.GetLevel(typeof(Renderer)) == DebugLevel.Full)
 						{
 							SpatialPicture result;
-							result = useGpu ? imageBlendCanvas.RelocateNew(PictureLocation.Host, ProcessingOptions) : imageBlendCanvas;
-							result.SaveFile(String.Format(CalneDorResources._PicturePlanesPattern, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Eight);
+							result = useGpu ? imageBlendCanvas.RelocateNew(PictureLocation.Memory, ProcessingOptions) : imageBlendCanvas;
+							result.SaveFile(String.Format(CalneDorResources._PicturePlanesPattern, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Bpp8);
 							if (useGpu)
 								result.Dispose();
 						}
@@ -349,8 +350,8 @@ namespace CalneDor.Stitching
 					if (DebugUtils.GetLevel(typeof(Renderer)) == DebugLevel.Full)
 					{
 						SpatialPicture result;
-						result = useGpu ? imageDst.RelocateNew(PictureLocation.Host, ProcessingOptions) : imageDst;
-						result.SaveFile(String.Format(CalneDorResources._PicturePattern, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Eight);
+						result = useGpu ? imageDst.RelocateNew(PictureLocation.Memory, ProcessingOptions) : imageDst;
+						result.SaveFile(String.Format(CalneDorResources._PicturePattern, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Bpp8);
 						if (useGpu)
 							result.Dispose();
 					}
@@ -445,15 +446,15 @@ namespace CalneDor.Stitching
 								ushort[] labelDevice = gpu.Gpu.CopyToDevice(new ushort[] { label });
 								switch (CanvasData.BitDepth)
 								{
-									case BitDepth.Eight:
+									case BitDepth.Bpp8:
 										gpu.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelPlanarRendererUpdateOverlap8,
 											(byte[,,])imageDst.Data, (byte[,,])imageBlendCanvas.Data, (ushort[,,])imageLabelMaskWork.Data, (ushort[,,])imageLabelDst.Data, (byte[,,])imageBlendMask.Data, labelDevice);
 										break;
-									case BitDepth.Sixteen:
+									case BitDepth.Bpp16:
 										gpu.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelPlanarRendererUpdateOverlap16,
 											(ushort[,,])imageDst.Data, (ushort[,,])imageBlendCanvas.Data, (ushort[,,])imageLabelMaskWork.Data, (ushort[,,])imageLabelDst.Data, (ushort[,,])imageBlendMask.Data, labelDevice);
 										break;
-									case BitDepth.ThirtyTwo:
+									case BitDepth.Bpp32:
 										gpu.Gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelPlanarRendererUpdateOverlap32,
 											(float[,,])imageDst.Data, (float[,,])imageBlendCanvas.Data, (ushort[,,])imageLabelMaskWork.Data, (ushort[,,])imageLabelDst.Data, (float[,,])imageBlendMask.Data, labelDevice);
 										break;
@@ -468,7 +469,7 @@ namespace CalneDor.Stitching
 
 							switch (CanvasData.BitDepth)
 							{
-								case BitDepth.Eight:
+								case BitDepth.Bpp8:
 									{
 										byte[,,] dataDst = (byte[,,])imageDst.Data;
 										byte[,,] dataSrcWork = (byte[,,])imageBlendCanvas.Data;
@@ -501,7 +502,7 @@ namespace CalneDor.Stitching
 										}
 									}
 									break;
-								case BitDepth.Sixteen:
+								case BitDepth.Bpp16:
 									{
 										ushort[,,] dataDst = (ushort[,,])imageDst.Data;
 										ushort[,,] dataSrcWork = (ushort[,,])imageBlendCanvas.Data;
@@ -531,7 +532,7 @@ namespace CalneDor.Stitching
 										}
 									}
 									break;
-								case BitDepth.ThirtyTwo:
+								case BitDepth.Bpp32:
 									{
 										float[,,] dataDst = (float[,,])imageDst.Data;
 										float[,,] dataSrcWork = (float[,,])imageBlendCanvas.Data;
@@ -575,11 +576,11 @@ namespace CalneDor.Stitching
 						SpatialPicture labelView = CanvasData.PictureLabel.ToRepresentativePicture();
 						if (useGpu)
 						{
-							framework.Relocate(PictureLocation.Host, ProcessingOptions);
-							labelView.Relocate(PictureLocation.Host, ProcessingOptions);
+							framework.Relocate(PictureLocation.Memory, ProcessingOptions);
+							labelView.Relocate(PictureLocation.Memory, ProcessingOptions);
 						}
-						framework.SaveFile(String.Format(CalneDorResources._PicturePatternUnit, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Eight);
-						DebugDrawLabels(labelView, path, n, CalneDorResources._PictureSummaryPattern);
+						framework.SaveFile(String.Format(CalneDorResources._PicturePatternUnit, DebugUtils.Path, n), CalneDorResources._PicturePlaneSuffix, BitDepth.Bpp8);
+						DebugDrawLabels(labelView, path.ToList(), n, CalneDorResources._PictureSummaryPattern);
 						framework.Dispose();
 						labelView.Dispose();
 					}

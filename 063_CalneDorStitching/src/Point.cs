@@ -1,4 +1,5 @@
 using CalneDor.Base;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Base.Math;
 using CalneDor.Core;
 using MathNet.Numerics;

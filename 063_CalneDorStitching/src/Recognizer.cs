@@ -1,4 +1,5 @@
 using CalneDor.Base;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Base.ColorManagement;
 using CalneDor.Base.Pictures;
 using CalneDor.Core;
@@ -8,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using Color = System.Drawing.Color;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Drawing.Drawing2D;
 using System.Linq;
 
@@ -191,8 +194,8 @@ namespace CalneDor.Stitching
             // scale is passed by ref to LoadPicture, and its value after loading is used to map
             // feature coordinates onto the loaded bitmaps.
             double scale = DebugUtils.ImageScaling;
-            SpatialPicture pictureA = (SpatialPicture)pictureProvider.LoadPicture(graphNodeSource.Index, graphNodeSource.PictureSize, BitDepth.Bits8, ref scale, null);
-            SpatialPicture pictureB = (SpatialPicture)pictureProvider.LoadPicture(graphNodeTarget.Index, graphNodeTarget.PictureSize, BitDepth.Bits8, ref scale, null);
+            SpatialPicture pictureA = (SpatialPicture)pictureProvider.LoadPicture(graphNodeSource.Index, graphNodeSource.PictureSize, BitDepth.Bpp8, ref scale, null);
+            SpatialPicture pictureB = (SpatialPicture)pictureProvider.LoadPicture(graphNodeTarget.Index, graphNodeTarget.PictureSize, BitDepth.Bpp8, ref scale, null);
             Bitmap bitmapA = pictureA.ToBitmap();
             Bitmap bitmapB = pictureB.ToBitmap();
             // The canvas is as wide as both pictures together and as tall as the taller one. The

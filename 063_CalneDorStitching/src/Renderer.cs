@@ -49,7 +49,7 @@ namespace CalneDor.Stitching
             // Prepare
             var width = pictureLabels.Width;
             var height = pictureLabels.Height;
-            var tempPicture = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bit8,
+            var tempPicture = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8,
                 width, height);
             var labels = (ushort[, ,])pictureLabels.Data;
             var visualization = (byte[, ,])tempPicture.Data;
@@ -275,7 +275,7 @@ namespace CalneDor.Stitching
                 // On the GPU the tile is copied to host memory for GDI+ drawing, then written back
                 // through FromBitmap at the end; the host copy is disposed only in that case,
                 // because otherwise it is the canvas tile itself.
-                var pictureTemp = useGpu ? pictureOutput.RelocateNew(PictureLocation.Host, ProcessingOptions) : pictureOutput;
+                var pictureTemp = useGpu ? pictureOutput.RelocateNew(PictureLocation.Memory, ProcessingOptions) : pictureOutput;
                 var bitmap = pictureTemp.ToBitmap();
                 var graphics = Graphics.FromImage(bitmap);
                 graphics.SmoothingMode = SmoothingMode.HighQuality;
@@ -283,7 +283,7 @@ namespace CalneDor.Stitching
                 if ((jobData.RenderingOptions & RenderingOptions.Seams) == RenderingOptions.Seams)
                 {
                     var pictureMask = mCanvasData.PictureLabel.GetTile(0, 0);
-                    var pictureMaskTemp = useGpu ? pictureMask.RelocateNew(PictureLocation.Host, ProcessingOptions) : pictureMask;
+                    var pictureMaskTemp = useGpu ? pictureMask.RelocateNew(PictureLocation.Memory, ProcessingOptions) : pictureMask;
                     var labels = (ushort[, ,])pictureMaskTemp.Data;
 
                     var crosses = new Dictionary<uint, List<IntegerPoint>>();
@@ -607,11 +607,11 @@ namespace CalneDor.Stitching
             var colorXyz = new Color64(default(ColorSpace));
             var colorRgb = new Color64(default(ColorSpace));
 
-            colorHxc.V1 = 0.5;
-            colorHxc.V2 = 1;
+            colorHxc.Channel1 = 0.5;
+            colorHxc.Channel2 = 1;
             // The hue spreads nodes evenly around the circle. Example: node 3 of 12 gets hue 0.25.
             // An index equal to n would get hue 1, the same as index 0.
-            colorHxc.V3 = (double)i / n;
+            colorHxc.Channel3 = (double)i / n;
 
             ColorSpaceTransform.ConvertLchToXyz64(colorHxc, colorXyz);
             ColorSpaceTransform.ConvertRgbFromXyz64(colorXyz, colorRgb);

@@ -153,6 +153,39 @@ namespace CalneDor.Stitching
 			return pTarget;
 		}
 
+		/// <summary>
+		/// Projects a point of the target space onto the canvas (target projection, then target
+		/// camera matrix).
+		/// </summary>
+		public Point ToCanvas(Point pSpace)
+		{
+			return CameraMatrixTarget.MultiplyPointForward(ProjectionTarget.ProjectPointForward(pSpace));
+		}
+
+		/// <summary>
+		/// Casts a canvas point back into the target space (the inverse of <see cref="ToCanvas"/>).
+		/// </summary>
+		public Point FromCanvas(Point pCanvas)
+		{
+			return ProjectionTarget.ProjectPointInverse(CameraMatrixTarget.MultiplyPointInverse(pCanvas));
+		}
+
+		/// <summary>
+		/// Maps a point of the external image onto the canvas.
+		/// </summary>
+		public Point ReprojectPointForward(Point pImage)
+		{
+			return ToCanvas(FromImage(pImage));
+		}
+
+		/// <summary>
+		/// Maps a canvas point back into the external image.
+		/// </summary>
+		public Point ReprojectPointInverse(Point pCanvas)
+		{
+			return ToImage(FromCanvas(pCanvas));
+		}
+
 
 		#region ICloneable
 		public object Clone()

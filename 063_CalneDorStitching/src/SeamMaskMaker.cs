@@ -58,7 +58,7 @@ namespace CalneDor.Stitching
             // The energy loops iterate over planes, so images with one to three planes are
             // accepted.
             CalneDor.Base.Checks.CheckPlanes(planes, 1, 3);
-            CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.Gray8, BitDepth.Gray16, BitDepth.Gray32);
+            CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.Bpp8, BitDepth.Bpp16, BitDepth.Bpp32);
 
 
             var device = processingInfo.Device;
@@ -116,7 +116,7 @@ namespace CalneDor.Stitching
                             offset1 = gpu.CopyToDevice(offset);
 
                         var launchInfo = processingInfo.GetLaunchInfo(maskWidth, maskHeight);
-                        var mask = new SpatialPicture(ColorSpace.Gray, BitDepth.Gray8, maskWidth, maskHeight, device, maskProcessingOptions);
+                        var mask = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, maskWidth, maskHeight, device, maskProcessingOptions);
                         gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerCreateMask8,
                             (ushort[,,])pictureLabelMask1.Data, (byte[,,])mask.Data, offset1);
                         gpu.Free(offset1);
@@ -126,7 +126,7 @@ namespace CalneDor.Stitching
             }
             else
             {
-                var mask = new SpatialPicture(ColorSpace.Gray, BitDepth.Gray8, maskWidth, maskHeight);
+                var mask = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, maskWidth, maskHeight);
 
                 var dataLabelMask = (ushort[,,])pictureLabelMask1.Data;
                 var dataMask = (byte[,,])mask.Data;
@@ -153,15 +153,15 @@ namespace CalneDor.Stitching
             // the overlap do not bleed in.
             if (dataT.PreSmoothingSigma.AlmostEqual(0d))
             {
-                pictureA = pictureImage1.Mask(pictureLabelMask1, Color.GetValue64(OverlapLabel), overlapBounds, MaskingMode.Selection, processingOptions);
-                pictureCanvas1 = pictureCanvas1.Mask(pictureLabelMask1, Color.GetValue64(OverlapLabel), overlapBounds, MaskingMode.Selection, processingOptions);
+                pictureA = pictureImage1.Mask(pictureLabelMask1, Color.GetValue64(OverlapLabel), overlapBounds, MaskingMode.Clip, processingOptions);
+                pictureCanvas1 = pictureCanvas1.Mask(pictureLabelMask1, Color.GetValue64(OverlapLabel), overlapBounds, MaskingMode.Clip, processingOptions);
             }
             else
             {
                 var radius = ConvolutionKernel.GetRadius(dataT.PreSmoothingSigma);
-                var convolutionKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian, radius);
+                var convolutionKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian2D, radius);
                 var convolutionJobData = new ConvolutionJobData(convolutionKernel, true);
-                var convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Optimal);
+                var convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial1D);
                 convolutionJob.TrySetProcessingOptions(ProcessingOptions);
 
                 // Both pictures are cropped to overlap size first, so that they line up pixel for
@@ -174,7 +174,7 @@ namespace CalneDor.Stitching
                 // The masked convolution takes a mask with the image's bit depth. The Gray8
                 // overlap mask can be reused directly; the other depths need a matching copy. That
                 // copy is disposed after both convolutions.
-                if (bitDepth == BitDepth.Gray8)
+                if (bitDepth == BitDepth.Bpp8)
                 {
                     pictureMask1 = pictureMask;
                 }
@@ -196,14 +196,14 @@ namespace CalneDor.Stitching
 
                                 switch (bitDepth)
                                 {
-                                    case BitDepth.Gray16:
+                                    case BitDepth.Bpp16:
                                         // The 16-bit and 32-bit mask kernels follow the same rule
                                         // as the Gray8 one: full scale (ushort.MaxValue or 1f)
                                         // inside the overlap, zero elsewhere.
                                         gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerCreateMask16,
                                             (ushort[,,])pictureLabelMask1.Data, (ushort[,,])mask.Data, offset1);
                                         break;
-                                    case BitDepth.Gray32:
+                                    case BitDepth.Bpp32:
                                         gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerCreateMask32,
                                             (ushort[,,])pictureLabelMask1.Data, (float[,,])mask.Data, offset1);
                                         break;
@@ -221,7 +221,7 @@ namespace CalneDor.Stitching
 
                         switch (bitDepth)
                         {
-                            case BitDepth.Gray16:
+                            case BitDepth.Bpp16:
                                 var dataMask = (ushort[,,])pictureMask1.Data;
 
                                 for (y = 0; y < maskHeight; y++)
@@ -232,7 +232,7 @@ namespace CalneDor.Stitching
                                     }
                                 }
                                 break;
-                            case BitDepth.Gray32:
+                            case BitDepth.Bpp32:
                                 var dataMask32 = (float[,,])pictureMask1.Data;
 
                                 for (y = 0; y < maskHeight; y++)
@@ -297,9 +297,9 @@ namespace CalneDor.Stitching
                 var picture1 = pictureA.ToRepresentativePicture(processingOptions);
                 var picture2 = pictureCanvas1.ToRepresentativePicture(processingOptions);
                 var picture3 = pictureMask.ToRepresentativePicture(processingOptions);
-                picture1.SaveFile(string.Format(Resources.filenameImage1, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
-                picture2.SaveFile(string.Format(Resources.filenameImage2, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
-                picture3.SaveFile(string.Format(Resources.filenameImageMask1, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
+                picture1.SaveFile(string.Format(Resources.filenameImage1, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
+                picture2.SaveFile(string.Format(Resources.filenameImage2, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
+                picture3.SaveFile(string.Format(Resources.filenameImageMask1, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
                 picture1.Dispose();
                 picture2.Dispose();
                 picture3.Dispose();
@@ -327,18 +327,18 @@ namespace CalneDor.Stitching
                             maximumEnergy1 = gpu.CopyToDevice(maximumEnergy);
 
                         var launchInfo = processingInfo.GetLaunchInfo(maskWidth, maskHeight);
-                        var energy = new SpatialPicture(ColorSpace.Gray, BitDepth.Gray32, maskWidth, maskHeight, device, maskProcessingOptions);
+                        var energy = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, maskWidth, maskHeight, device, maskProcessingOptions);
                         switch (bitDepth)
                         {
-                            case BitDepth.Gray8:
+                            case BitDepth.Bpp8:
                                 gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerGetEnergy8,
                                     (byte[,,])pictureA.Data, (byte[,,])pictureCanvas1.Data, (byte[,,])pictureMask.Data, (float[,,])energy.Data, maximumEnergy1);
                                 break;
-                            case BitDepth.Gray16:
+                            case BitDepth.Bpp16:
                                 gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerGetEnergy16,
                                     (ushort[,,])pictureA.Data, (ushort[,,])pictureCanvas1.Data, (byte[,,])pictureMask.Data, (float[,,])energy.Data, maximumEnergy1);
                                 break;
-                            case BitDepth.Gray32:
+                            case BitDepth.Bpp32:
                                 gpu.Launch(launchInfo.BlocksPerGrid, launchInfo.ThreadsPerBlock, KernelSeamMaskMakerGetEnergy32,
                                     (float[,,])pictureA.Data, (float[,,])pictureCanvas1.Data, (byte[,,])pictureMask.Data, (float[,,])energy.Data, maximumEnergy1);
                                 break;
@@ -350,7 +350,7 @@ namespace CalneDor.Stitching
             }
             else
             {
-                var pictureEnergy1 = new SpatialPicture(ColorSpace.Gray, BitDepth.Gray32, maskWidth, maskHeight);
+                var pictureEnergy1 = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, maskWidth, maskHeight);
 
                 var dataMask = (byte[,,])pictureMask.Data;
                 var dataEnergy = (float[,,])pictureEnergy1.Data;
@@ -359,7 +359,7 @@ namespace CalneDor.Stitching
                 y = 0;
                 switch (pictureImage1.BitDepth)
                 {
-                    case BitDepth.Gray8:
+                    case BitDepth.Bpp8:
                         {
                             var dataImage = (byte[,,])pictureA.Data;
                             var dataCanvas = (byte[,,])pictureCanvas1.Data;
@@ -394,7 +394,7 @@ namespace CalneDor.Stitching
                         }
                         break;
 
-                    case BitDepth.Gray16:
+                    case BitDepth.Bpp16:
                         {
                             var dataImage = (ushort[,,])pictureA.Data;
                             var dataCanvas = (ushort[,,])pictureCanvas1.Data;
@@ -428,7 +428,7 @@ namespace CalneDor.Stitching
                         }
                         break;
 
-                    case BitDepth.Gray32:
+                    case BitDepth.Bpp32:
                         {
                             var dataImage = (float[,,])pictureA.Data;
                             var dataCanvas = (float[,,])pictureCanvas1.Data;
@@ -476,7 +476,7 @@ namespace CalneDor.Stitching
                     (plane, row, column) =>
                         !dataPicture4[plane, row, column].AlmostEqual(onePerMax) ? dataPicture4[plane, row, column] : 0f);
                 picture4.Normalize(true);
-                picture4.SaveFile(string.Format(Resources.filenameImageMask2, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
+                picture4.SaveFile(string.Format(Resources.filenameImageMask2, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
                 picture4.Dispose();
             }
 
@@ -643,7 +643,7 @@ namespace CalneDor.Stitching
             {
                 var picture8 = pictureEnergy.ToRepresentativePicture(null);
                 picture8.Equalize(true);
-                picture8.SaveFile(string.Format(Resources.filenameImageMask3, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
+                picture8.SaveFile(string.Format(Resources.filenameImageMask3, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
                 picture8.Dispose();
             }
 
@@ -655,9 +655,9 @@ namespace CalneDor.Stitching
                 // The seam backtracking and the area count below run on the CPU, so the GPU
                 // pictures they read are copied to RAM. The label mask is copied only when it is
                 // not already there.
-                pictureLabelMask2 = pictureLabelMask1.Location != PictureLocation.RandomAccessMemory ? pictureLabelMask1.RelocateNew(PictureLocation.RandomAccessMemory, processingOptions) : pictureLabelMask1;
-                pictureMask2 = pictureMask.RelocateNew(PictureLocation.RandomAccessMemory, processingOptions);
-                pictureEnergy2 = pictureEnergy.RelocateNew(PictureLocation.RandomAccessMemory, processingOptions);
+                pictureLabelMask2 = pictureLabelMask1.Location != PictureLocation.Memory ? pictureLabelMask1.RelocateNew(PictureLocation.Memory, processingOptions) : pictureLabelMask1;
+                pictureMask2 = pictureMask.RelocateNew(PictureLocation.Memory, processingOptions);
+                pictureEnergy2 = pictureEnergy.RelocateNew(PictureLocation.Memory, processingOptions);
             }
             else
             {
@@ -818,7 +818,7 @@ namespace CalneDor.Stitching
             {
                 // Debug picture of the label mask colour-coded by label, with the seam drawn in
                 // white.
-                var pictureM = new SpatialPicture(ColorSpace.Rgb, BitDepth.Gray8, maskWidth, maskHeight);
+                var pictureM = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, maskWidth, maskHeight);
                 var dataPictureM = (byte[,,])pictureM.Data;
                 for (y = 0; y < maskHeight; y++)
                 {
@@ -883,7 +883,7 @@ namespace CalneDor.Stitching
                         dataPictureM[2, seam[x], x] = 255;
                     }
                 }
-                pictureM.SaveFile(string.Format(Resources.filenameImageMask4, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Gray8);
+                pictureM.SaveFile(string.Format(Resources.filenameImageMask4, DebugUtils.Path, nodeIndex, componentIndex), Resources.extensionBmp, BitDepth.Bpp8);
                 pictureM.Dispose();
             }
 
@@ -949,7 +949,7 @@ namespace CalneDor.Stitching
 
                         switch (bitDepth)
                         {
-                            case BitDepth.Gray8:
+                            case BitDepth.Bpp8:
                                 Byte v1, v2;
                                 // Index 0 of the two-element value array is used on or before the
                                 // seam, and index 1 past it.
@@ -980,7 +980,7 @@ namespace CalneDor.Stitching
 
                                 gpu.Free(values1);
                                 break;
-                            case BitDepth.Gray16:
+                            case BitDepth.Bpp16:
                                 ushort v3, v4;
                                 if (area >= 0)
                                 {
@@ -1010,7 +1010,7 @@ namespace CalneDor.Stitching
 
                                 gpu.Free(values21);
                                 break;
-                            case BitDepth.Gray32:
+                            case BitDepth.Bpp32:
                                 float v5, v6;
                                 if (area >= 0)
                                 {
@@ -1057,7 +1057,7 @@ namespace CalneDor.Stitching
             {
                 switch (bitDepth)
                 {
-                    case BitDepth.Gray8:
+                    case BitDepth.Bpp8:
                         {
                             var dataBlendMask = (byte[,,])pictureBlendMask1.Data;
 
@@ -1110,7 +1110,7 @@ namespace CalneDor.Stitching
                         }
                         break;
 
-                    case BitDepth.Gray16:
+                    case BitDepth.Bpp16:
                         {
                             var dataBlendMask = (ushort[,,])pictureBlendMask1.Data;
 
@@ -1158,7 +1158,7 @@ namespace CalneDor.Stitching
                         }
                         break;
 
-                    case BitDepth.Gray32:
+                    case BitDepth.Bpp32:
                         {
                             var dataBlendMask = (float[,,])pictureBlendMask1.Data;
 

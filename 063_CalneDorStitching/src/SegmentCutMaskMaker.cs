@@ -60,7 +60,7 @@ namespace CalneDor.Stitching
             // Only one or three planes and 8-bit, 16-bit or float depth are handled. The switches
             // below have no branch for anything else.
             CalneDor.Base.Checks.CheckPlanes(planes, 1, 3);
-            CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.U8, BitDepth.U16, BitDepth.F32);
+            CalneDor.Base.Checks.CheckBitDepth(bitDepth, BitDepth.Bpp8, BitDepth.Bpp16, BitDepth.Bpp32);
 
             #region Creating Image and Canvas Pictures
 
@@ -70,13 +70,13 @@ namespace CalneDor.Stitching
             int height = overlapBounds.Height;
             SpatialPicture pictureImage2 = new SpatialPicture(colorSpace, bitDepth, width, height);
             SpatialPicture pictureCanvas2 = new SpatialPicture(colorSpace, bitDepth, width, height);
-            SpatialPicture pictureOverlapMask = new SpatialPicture(ColorSpace.Grayscale, bitDepth, width, height);
+            SpatialPicture pictureOverlapMask = new SpatialPicture(ColorSpace.Gray, bitDepth, width, height);
 
             switch (bitDepth)
             {
                 #region U8
 
-                case BitDepth.U8:
+                case BitDepth.Bpp8:
                     {
                         byte[,,] imageData = (byte[,,])pictureImage.Data;
                         byte[,,] canvasData = (byte[,,])pictureCanvas.Data;
@@ -106,7 +106,7 @@ namespace CalneDor.Stitching
 
                 #region U16
 
-                case BitDepth.U16:
+                case BitDepth.Bpp16:
                     {
                         ushort[,,] imageData = (ushort[,,])pictureImage.Data;
                         ushort[,,] canvasData = (ushort[,,])pictureCanvas.Data;
@@ -136,7 +136,7 @@ namespace CalneDor.Stitching
 
                 #region F32
 
-                case BitDepth.F32:
+                case BitDepth.Bpp32:
                     {
                         float[,,] imageData = (float[,,])pictureImage.Data;
                         float[,,] canvasData = (float[,,])pictureCanvas.Data;
@@ -171,10 +171,10 @@ namespace CalneDor.Stitching
             if (maskMakerData.PreSmoothingSigma > Precision.DoublePrecision)
             {
                 double radius = ConvolutionKernel.GetRadius(maskMakerData.PreSmoothingSigma);
-                ConvolutionKernel gaussianKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian, radius);
+                ConvolutionKernel gaussianKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian2D, radius);
                 ConvolutionJobData convolutionJobData = new ConvolutionJobData(gaussianKernel, true);
 
-                ConvolutionJob convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial);
+                ConvolutionJob convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial2D);
                 convolutionJob.SetInputPictures(pictureImage2, pictureOverlapMask);
                 convolutionJob.SetOutputPictures(pictureImage2);
 
@@ -205,11 +205,11 @@ namespace CalneDor.Stitching
                 if (DebugUtils.GetLevel(typeof(MaskMaker)) == DebugLevel.High)
                 {
                     ((Picture)pictureImage2).SaveFile(string.Format(Strings.DebugPathSegmentCutImage, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                        BitDepth.U8, null, null);
+                        BitDepth.Bpp8, null, null);
                     ((Picture)pictureCanvas2).SaveFile(string.Format(Strings.DebugPathSegmentCutCanvas, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                        BitDepth.U8, null, null);
+                        BitDepth.Bpp8, null, null);
                     ((Picture)pictureOverlapMask).SaveFile(string.Format(Strings.DebugPathSegmentCutOverlapMask, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                        BitDepth.U8, null, null);
+                        BitDepth.Bpp8, null, null);
                 }
             }
 
@@ -217,7 +217,7 @@ namespace CalneDor.Stitching
 
             #region Building Compound Image
 
-            SpatialPicture pictureCompound = new SpatialPicture(ColorSpace.Grayscale, BitDepth.U8, width, height);
+            SpatialPicture pictureCompound = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, width, height);
             byte[,,] compoundMaskData = (byte[,,])pictureCompound.Data;
 
             switch (planes)
@@ -229,7 +229,7 @@ namespace CalneDor.Stitching
                     {
                         #region U8
 
-                        case BitDepth.U8:
+                        case BitDepth.Bpp8:
                             {
                                 byte[,,] imageData = (byte[,,])pictureImage2.Data;
                                 byte[,,] canvasData = (byte[,,])pictureCanvas2.Data;
@@ -249,7 +249,7 @@ namespace CalneDor.Stitching
 
                         #region U16
 
-                        case BitDepth.U16:
+                        case BitDepth.Bpp16:
                             {
                                 ushort[,,] imageData = (ushort[,,])pictureImage2.Data;
                                 ushort[,,] canvasData = (ushort[,,])pictureCanvas2.Data;
@@ -269,7 +269,7 @@ namespace CalneDor.Stitching
 
                         #region F32
 
-                        case BitDepth.F32:
+                        case BitDepth.Bpp32:
                             {
                                 float[,,] imageData = (float[,,])pictureImage2.Data;
                                 float[,,] canvasData = (float[,,])pictureCanvas2.Data;
@@ -299,27 +299,27 @@ namespace CalneDor.Stitching
                     {
                         #region U8
 
-                        case BitDepth.U8:
+                        case BitDepth.Bpp8:
                             {
                                 byte[,,] imageData = (byte[,,])pictureImage2.Data;
                                 byte[,,] canvasData = (byte[,,])pictureCanvas2.Data;
                                 byte[,,] overlapMaskData = (byte[,,])pictureOverlapMask.Data;
 
-                                Action<Color8, Color8> colorSpaceTransform = ColorSpaceTransform.CreateTransform8(colorSpace, ColorSpace.Grayscale);
-                                Color8 colorSrc1 = new Color8(ColorSpace.Cmyk), colorDst1 = new Color8(ColorSpace.Cmyk);
-                                Color8 colorSrc2 = new Color8(ColorSpace.Cmyk), colorDst2 = new Color8(ColorSpace.Cmyk);
+                                Action<Color8, Color8> colorSpaceTransform = ColorSpaceTransform.CreateTransform8(colorSpace, ColorSpace.Gray);
+                                Color8 colorSrc1 = new Color8(ColorSpace.Rgb), colorDst1 = new Color8(ColorSpace.Rgb);
+                                Color8 colorSrc2 = new Color8(ColorSpace.Rgb), colorDst2 = new Color8(ColorSpace.Rgb);
 
                                 for (int y = 0; y < height; y++)
                                     for (int x = 0; x < width; x++)
                                         if (overlapMaskData[0, y, x] == 0xFF)
                                         {
-                                            colorSrc1.V1 = imageData[0, y, x];
-                                            colorSrc1.V2 = imageData[1, y, x];
-                                            colorSrc1.V3 = imageData[2, y, x];
+                                            colorSrc1.Channel1 = imageData[0, y, x];
+                                            colorSrc1.Channel2 = imageData[1, y, x];
+                                            colorSrc1.Channel3 = imageData[2, y, x];
 
-                                            colorSrc2.V1 = canvasData[0, y, x];
-                                            colorSrc2.V2 = canvasData[1, y, x];
-                                            colorSrc2.V3 = canvasData[2, y, x];
+                                            colorSrc2.Channel1 = canvasData[0, y, x];
+                                            colorSrc2.Channel2 = canvasData[1, y, x];
+                                            colorSrc2.Channel3 = canvasData[2, y, x];
 
                                             colorSpaceTransform(colorSrc1, colorDst1);
                                             colorSpaceTransform(colorSrc2, colorDst2);
@@ -329,7 +329,7 @@ namespace CalneDor.Stitching
                                             // (bright). Pixels outside the overlap are also set to
                                             // 255, so their area reads as having no difference in
                                             // the compound image.
-                                            compoundMaskData[0, y, x] = (byte)(0xFF - Math.Abs(colorDst1.V1 - colorDst2.V1));
+                                            compoundMaskData[0, y, x] = (byte)(0xFF - Math.Abs(colorDst1.Channel1 - colorDst2.Channel1));
                                         }
                                         else
                                             compoundMaskData[0, y, x] = 0xFF;
@@ -341,32 +341,32 @@ namespace CalneDor.Stitching
 
                         #region U16
 
-                        case BitDepth.U16:
+                        case BitDepth.Bpp16:
                             {
                                 ushort[,,] imageData = (ushort[,,])pictureImage2.Data;
                                 ushort[,,] canvasData = (ushort[,,])pictureCanvas2.Data;
                                 ushort[,,] overlapMaskData = (ushort[,,])pictureOverlapMask.Data;
 
-                                Action<Color16, Color16> colorSpaceTransform = ColorSpaceTransform.CreateTransform16(colorSpace, ColorSpace.Grayscale);
-                                Color16 colorSrc1 = new Color16(ColorSpace.Cmyk), colorDst1 = new Color16(ColorSpace.Cmyk);
-                                Color16 colorSrc2 = new Color16(ColorSpace.Cmyk), colorDst2 = new Color16(ColorSpace.Cmyk);
+                                Action<Color16, Color16> colorSpaceTransform = ColorSpaceTransform.CreateTransform16(colorSpace, ColorSpace.Gray);
+                                Color16 colorSrc1 = new Color16(ColorSpace.Rgb), colorDst1 = new Color16(ColorSpace.Rgb);
+                                Color16 colorSrc2 = new Color16(ColorSpace.Rgb), colorDst2 = new Color16(ColorSpace.Rgb);
 
                                 for (int y = 0; y < height; y++)
                                     for (int x = 0; x < width; x++)
                                         if (overlapMaskData[0, y, x] == 65535)
                                         {
-                                            colorSrc1.V1 = imageData[0, y, x];
-                                            colorSrc1.V2 = imageData[1, y, x];
-                                            colorSrc1.V3 = imageData[2, y, x];
+                                            colorSrc1.Component1 = imageData[0, y, x];
+                                            colorSrc1.Component2 = imageData[1, y, x];
+                                            colorSrc1.Component3 = imageData[2, y, x];
 
-                                            colorSrc2.V1 = canvasData[0, y, x];
-                                            colorSrc2.V2 = canvasData[1, y, x];
-                                            colorSrc2.V3 = canvasData[2, y, x];
+                                            colorSrc2.Component1 = canvasData[0, y, x];
+                                            colorSrc2.Component2 = canvasData[1, y, x];
+                                            colorSrc2.Component3 = canvasData[2, y, x];
 
                                             colorSpaceTransform(colorSrc1, colorDst1);
                                             colorSpaceTransform(colorSrc2, colorDst2);
 
-                                            compoundMaskData[0, y, x] = Color.GetValue8((ushort)(65535 - Math.Abs(colorDst1.V1 - colorDst2.V1)));
+                                            compoundMaskData[0, y, x] = Color.GetValue8((ushort)(65535 - Math.Abs(colorDst1.Component1 - colorDst2.Component1)));
                                         }
                                         else
                                             compoundMaskData[0, y, x] = 0xFF;
@@ -378,32 +378,32 @@ namespace CalneDor.Stitching
 
                         #region F32
 
-                        case BitDepth.F32:
+                        case BitDepth.Bpp32:
                             {
                                 float[,,] imageData = (float[,,])pictureImage2.Data;
                                 float[,,] canvasData = (float[,,])pictureCanvas2.Data;
                                 float[,,] overlapMaskData = (float[,,])pictureOverlapMask.Data;
 
-                                Action<Color32, Color32> colorSpaceTransform = ColorSpaceTransform.CreateTransform32(colorSpace, ColorSpace.Grayscale);
-                                Color32 colorSrc1 = new Color32(ColorSpace.Cmyk), colorDst1 = new Color32(ColorSpace.Cmyk);
-                                Color32 colorSrc2 = new Color32(ColorSpace.Cmyk), colorDst2 = new Color32(ColorSpace.Cmyk);
+                                Action<Color32, Color32> colorSpaceTransform = ColorSpaceTransform.CreateTransform32(colorSpace, ColorSpace.Gray);
+                                Color32 colorSrc1 = new Color32(ColorSpace.Rgb), colorDst1 = new Color32(ColorSpace.Rgb);
+                                Color32 colorSrc2 = new Color32(ColorSpace.Rgb), colorDst2 = new Color32(ColorSpace.Rgb);
 
                                 for (int y = 0; y < height; y++)
                                     for (int x = 0; x < width; x++)
                                         if (overlapMaskData[0, y, x] == 1)
                                         {
-                                            colorSrc1.V1 = imageData[0, y, x];
-                                            colorSrc1.V2 = imageData[1, y, x];
-                                            colorSrc1.V3 = imageData[2, y, x];
+                                            colorSrc1.Channel1 = imageData[0, y, x];
+                                            colorSrc1.Channel2 = imageData[1, y, x];
+                                            colorSrc1.Channel3 = imageData[2, y, x];
 
-                                            colorSrc2.V1 = canvasData[0, y, x];
-                                            colorSrc2.V2 = canvasData[1, y, x];
-                                            colorSrc2.V3 = canvasData[2, y, x];
+                                            colorSrc2.Channel1 = canvasData[0, y, x];
+                                            colorSrc2.Channel2 = canvasData[1, y, x];
+                                            colorSrc2.Channel3 = canvasData[2, y, x];
 
                                             colorSpaceTransform(colorSrc1, colorDst1);
                                             colorSpaceTransform(colorSrc2, colorDst2);
 
-                                            compoundMaskData[0, y, x] = Color.GetValue8(1 - Math.Abs(colorDst1.V1 - colorDst2.V1));
+                                            compoundMaskData[0, y, x] = Color.GetValue8(1 - Math.Abs(colorDst1.Channel1 - colorDst2.Channel1));
                                         }
                                         else
                                             compoundMaskData[0, y, x] = 0xFF;
@@ -421,7 +421,7 @@ namespace CalneDor.Stitching
 
             if (DebugUtils.GetLevel(typeof(MaskMaker)) == DebugLevel.High)
                 ((Picture)pictureCompound).SaveFile(string.Format(Strings.DebugPathSegmentCutCompound, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                    BitDepth.U8, null, null);
+                    BitDepth.Bpp8, null, null);
 
             // This blur smooths the compound image before the watershed step. A larger sigma gives
             // fewer and larger regions, and so a smaller graph. When the sigma is at or below
@@ -429,10 +429,10 @@ namespace CalneDor.Stitching
             if (maskMakerData.SegmentationSigma > Precision.DoublePrecision)
             {
                 double radius = ConvolutionKernel.GetRadius(maskMakerData.SegmentationSigma);
-                ConvolutionKernel gaussianKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian, radius);
+                ConvolutionKernel gaussianKernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian2D, radius);
                 ConvolutionJobData convolutionJobData = new ConvolutionJobData(gaussianKernel, false);
 
-                ConvolutionJob convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial);
+                ConvolutionJob convolutionJob = ConvolutionJob.FromConvolutionMethod(ConvolutionMethod.Spatial2D);
                 convolutionJob.SetInputPictures(pictureCompound);
                 convolutionJob.SetOutputPictures(pictureCompound);
 
@@ -464,7 +464,7 @@ namespace CalneDor.Stitching
 
             switch (bitDepth)
             {
-                case BitDepth.U8:
+                case BitDepth.Bpp8:
                     {
                         byte[,,] maskData = (byte[,,])pictureOverlapMask.Data;
                         compoundMaskFunc1 = (x, y) => maskData[0, y, x] == 0;
@@ -472,7 +472,7 @@ namespace CalneDor.Stitching
                         break;
                     }
 
-                case BitDepth.U16:
+                case BitDepth.Bpp16:
                     {
                         ushort[,,] maskData = (ushort[,,])pictureOverlapMask.Data;
                         compoundMaskFunc1 = (x, y) => maskData[0, y, x] == 0;
@@ -480,7 +480,7 @@ namespace CalneDor.Stitching
                         break;
                     }
 
-                case BitDepth.F32:
+                case BitDepth.Bpp32:
                     {
                         float[,,] maskData = (float[,,])pictureOverlapMask.Data;
                         compoundMaskFunc1 = (x, y) => maskData[0, y, x] == 0;
@@ -501,7 +501,7 @@ namespace CalneDor.Stitching
                     {
                         switch (bitDepth)
                         {
-                            case BitDepth.U8:
+                            case BitDepth.Bpp8:
                                 {
                                     byte[,,] imageData8 = (byte[,,])pictureImage2.Data;
                                     byte[,,] canvasData8 = (byte[,,])pictureCanvas2.Data;
@@ -514,7 +514,7 @@ namespace CalneDor.Stitching
                                     break;
                                 }
 
-                            case BitDepth.U16:
+                            case BitDepth.Bpp16:
                                 {
                                     ushort[,,] imageData16 = (ushort[,,])pictureImage2.Data;
                                     ushort[,,] canvasData16 = (ushort[,,])pictureCanvas2.Data;
@@ -527,7 +527,7 @@ namespace CalneDor.Stitching
                                     break;
                                 }
 
-                            case BitDepth.F32:
+                            case BitDepth.Bpp32:
                                 {
 
                                     float[,,] imageData32 = (float[,,])pictureImage2.Data;
@@ -553,7 +553,7 @@ namespace CalneDor.Stitching
                     {
                         switch (bitDepth)
                         {
-                            case BitDepth.U8:
+                            case BitDepth.Bpp8:
                                 {
                                     byte[,,] imageData8 = (byte[,,])pictureImage2.Data;
                                     byte[,,] canvasData8 = (byte[,,])pictureCanvas2.Data;
@@ -584,7 +584,7 @@ namespace CalneDor.Stitching
                                     break;
                                 }
 
-                            case BitDepth.U16:
+                            case BitDepth.Bpp16:
                                 {
                                     ushort[,,] imageData16 = (ushort[,,])pictureImage2.Data;
                                     ushort[,,] canvasData16 = (ushort[,,])pictureCanvas2.Data;
@@ -607,7 +607,7 @@ namespace CalneDor.Stitching
                                     break;
                                 }
 
-                            case BitDepth.F32:
+                            case BitDepth.Bpp32:
                                 {
                                     float[,,] imageData32 = (float[,,])pictureImage2.Data;
                                     float[,,] canvasData32 = (float[,,])pictureCanvas2.Data;
@@ -717,7 +717,7 @@ namespace CalneDor.Stitching
 
             if (DebugUtils.GetLevel(typeof(MaskMaker)) == DebugLevel.High)
             {
-                SpatialPicture edgeMapPicture = new SpatialPicture(ColorSpace.Grayscale, BitDepth.F32, width, height);
+                SpatialPicture edgeMapPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp32, width, height);
                 float[,,] edgeMapData = (float[,,])edgeMapPicture.Data;
 
                 for (int y = 1; y < height - 1; y++)
@@ -745,7 +745,7 @@ namespace CalneDor.Stitching
 
                 edgeMapPicture.Normalize(true, null);
                 ((Picture)edgeMapPicture).SaveFile(string.Format(Strings.DebugPathSegmentCutEdgeMap, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                    BitDepth.U8, null, null);
+                    BitDepth.Bpp8, null, null);
                 ((Picture)edgeMapPicture).Dispose();
             }
 
@@ -789,9 +789,9 @@ namespace CalneDor.Stitching
             if (DebugUtils.GetLevel(typeof(MaskMaker)) == DebugLevel.High)
             {
                 ((Picture)pictureCompound).SaveFile(string.Format(Strings.DebugPathSegmentCutOriginalImage, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                    BitDepth.U8, null, null);
+                    BitDepth.Bpp8, null, null);
 
-                SpatialPicture segmentCutImage = new SpatialPicture(ColorSpace.Rgb, BitDepth.U8, width, height);
+                SpatialPicture segmentCutImage = new SpatialPicture(ColorSpace.Rgb, BitDepth.Bpp8, width, height);
                 byte[,,] segmentCutImageData = (byte[,,])segmentCutImage.Data;
 
                 System.Drawing.Color[] colors = CalneDor.Base.PaletteGenerator.GeneratePalette8(maxLabel).Select(color => ((Color)color).ToGdipColor()).ToArray();
@@ -806,7 +806,7 @@ namespace CalneDor.Stitching
                     }
 
                 ((Picture)segmentCutImage).SaveFile(string.Format(Strings.DebugPathSegmentCutSegmentedImage, DebugUtils.Path, nodeIndex, componentIndex), Strings.ImageFormatPng,
-                    BitDepth.U8, null, null);
+                    BitDepth.Bpp8, null, null);
                 ((Picture)segmentCutImage).Dispose();
 
                 // Saving labels.
@@ -814,7 +814,7 @@ namespace CalneDor.Stitching
             }
 
             // Runing max flow algorithm.
-            MaxFlowAlgorithm maxFlowAlgorithm = MaxFlowAlgorithm.FromType(MaxFlowAlgorithmType.KolmogorovMalervich);
+            MaxFlowAlgorithm maxFlowAlgorithm = MaxFlowAlgorithm.FromType(MaxFlowAlgorithmType.BoykovKolmogorov);
             // After the flow is computed, Fill assigns a side to every node, including free nodes
             // that were only joined to others through edges.
             maxFlowAlgorithm.ComputeMaxFlow(graph);
@@ -829,7 +829,7 @@ namespace CalneDor.Stitching
 
             switch (pictureBlendMask.BitDepth)
             {
-                case BitDepth.U8:
+                case BitDepth.Bpp8:
                     {
                         byte[,,] blendMaskData = (byte[,,])pictureBlendMask.Data;
 
@@ -841,7 +841,7 @@ namespace CalneDor.Stitching
                         break;
                     }
 
-                case BitDepth.U16:
+                case BitDepth.Bpp16:
                     {
                         ushort[,,] blendMaskData = (ushort[,,])pictureBlendMask.Data;
 
@@ -853,7 +853,7 @@ namespace CalneDor.Stitching
                         break;
                     }
 
-                case BitDepth.F32:
+                case BitDepth.Bpp32:
                     {
                         float[,,] blendMaskData = (float[,,])pictureBlendMask.Data;
 

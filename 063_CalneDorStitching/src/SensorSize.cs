@@ -1,4 +1,5 @@
 using CalneDor.Base.Math;
+using Checks = CalneDor.Core.Checks;
 using MathNet.Numerics;
 using System;
 using System.Xml.Linq;

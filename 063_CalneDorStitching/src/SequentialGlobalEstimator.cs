@@ -3,6 +3,7 @@ namespace CalneDor.Stitching
     #region Using Directives
 
     using System;
+    using Checks = CalneDor.Core.Checks;
     using System.Collections.Generic;
     using CalneDor.Base.Math.Solvers;
     using CalneDor.Base;
@@ -121,7 +122,7 @@ namespace CalneDor.Stitching
             // Only nodes reached along the path get a transform.
             Transforms = transformDictionary;
 
-            estimationResult = EstimationResult.ConvergenceDxRelative;
+            estimationResult = EstimationResult.Success;
 
             return true;
         }

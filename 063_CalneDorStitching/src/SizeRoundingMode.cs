@@ -1,4 +1,3 @@
-using CalneDor.Core.Serialization;
 
 namespace CalneDor.Stitching
 {

@@ -1,4 +1,5 @@
 using Cudafy;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Base;
 using CalneDor.Base.Math;
 using CalneDor.Core;

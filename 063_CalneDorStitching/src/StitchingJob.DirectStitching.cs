@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -29,7 +30,7 @@ namespace CalneDor.Stitching
     protected override void RunProcessingInternal(object data)
     {
       Checks.CheckType(data, typeof(DirectStitchingJobData), false);
-      Checks.CheckEqual(this.Mosaic.Options.Type, MosaicOptionsType.SetKind);
+      Checks.CheckEqual(this.Mosaic.Options.Type, MosaicOptionsType.Direct);
 
       bool status;
       DirectStitchingJobData stitchingJobData = (DirectStitchingJobData)data;
@@ -382,8 +383,8 @@ namespace CalneDor.Stitching
         return;
       }
 
-      var picture0 = (SpatialPicture)pictureProvider.LoadPicture(nodeA.Index, nodeA.PictureSize, BitDepth.Integer8);
-      var picture1 = (SpatialPicture)pictureProvider.LoadPicture(nodeB.Index, nodeB.PictureSize, BitDepth.Integer8);
+      var picture0 = (SpatialPicture)pictureProvider.LoadPicture(nodeA.Index, nodeA.PictureSize, BitDepth.Bpp8);
+      var picture1 = (SpatialPicture)pictureProvider.LoadPicture(nodeB.Index, nodeB.PictureSize, BitDepth.Bpp8);
 
       var picture0Size = picture0.Size;
       var picture1Size = picture1.Size;
@@ -395,8 +396,8 @@ namespace CalneDor.Stitching
       if (pictureProvider.Contains(nodeA.Index, StringTable.GetString(21928)) &&
           pictureProvider.Contains(nodeB.Index, StringTable.GetString(21928)))
       {
-        maskA = (SpatialPicture)pictureProvider.LoadPicture(nodeA.Index, nodeA.PictureSize, BitDepth.Integer8, StringTable.GetString(21928));
-        maskB = (SpatialPicture)pictureProvider.LoadPicture(nodeB.Index, nodeB.PictureSize, BitDepth.Integer8, StringTable.GetString(21928));
+        maskA = (SpatialPicture)pictureProvider.LoadPicture(nodeA.Index, nodeA.PictureSize, BitDepth.Bpp8, StringTable.GetString(21928));
+        maskB = (SpatialPicture)pictureProvider.LoadPicture(nodeB.Index, nodeB.PictureSize, BitDepth.Bpp8, StringTable.GetString(21928));
       }
       else
       {

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using CalneDor.Base;
 using CalneDor.Core;
 using CalneDor.Core.Presets;

@@ -1,7 +1,5 @@
 using CalneDor.Base;
 using CalneDor.Core;
-using CalneDor.Core.Serialization;
-using CalneDor.Core.Text;
 
 using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra.Double;

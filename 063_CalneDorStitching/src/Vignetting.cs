@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Diagnostics;
 using System.Xml.Linq;
 using CalneDor.Base;
@@ -72,7 +73,7 @@ namespace CalneDor.Stitching
 
 			// All three channels get the same factor; e.g. beta3 = -0.1 at r^2 = 1 gives c = 0.9
 			// and halves nothing, just scales by 0.9.
-			return new Color64(c * color.V1, c * color.V2, c * color.V3, ColorSpace.Linear);
+			return new Color64(c * color.Channel1, c * color.Channel2, c * color.Channel3, ColorSpace.Rgb);
 		}
 
 		/// <summary>
@@ -85,7 +86,7 @@ namespace CalneDor.Stitching
 			Analyze(location, out r2, out r4, out r6);
 			double c = Factor(r2, r4, r6);
 
-			return new Color64(color.V1 / c, color.V2 / c, color.V3 / c, ColorSpace.Linear);
+			return new Color64(color.Channel1 / c, color.Channel2 / c, color.Channel3 / c, ColorSpace.Rgb);
 		}
 
 		public override void GetDerivativesInnerForward(FloatingPoint location, Color64 color, ref Color64[] colorDerivatives, bool composite)
@@ -103,22 +104,22 @@ namespace CalneDor.Stitching
 			// ProductD combines it with this factor's derivative by the product rule.
 			if (composite)
 			{
-				colorDerivatives[0] = new Color64(((double)color.V1).ProductD(c, colorDerivatives[0].V1, dc1), ((double)color.V2).ProductD(c, colorDerivatives[0].V2, dc1),
-					((double)color.V3).ProductD(c, colorDerivatives[0].V3, dc1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).ProductD(c, colorDerivatives[0].Channel1, dc1), ((double)color.Channel2).ProductD(c, colorDerivatives[0].Channel2, dc1),
+					((double)color.Channel3).ProductD(c, colorDerivatives[0].Channel3, dc1), ColorSpace.Rgb);
 
-				colorDerivatives[1] = new Color64(((double)color.V1).ProductD(c, colorDerivatives[1].V1, dc2), ((double)color.V2).ProductD(c, colorDerivatives[1].V2, dc2),
-					((double)color.V3).ProductD(c, colorDerivatives[1].V3, dc2), ColorSpace.Linear);
+				colorDerivatives[1] = new Color64(((double)color.Channel1).ProductD(c, colorDerivatives[1].Channel1, dc2), ((double)color.Channel2).ProductD(c, colorDerivatives[1].Channel2, dc2),
+					((double)color.Channel3).ProductD(c, colorDerivatives[1].Channel3, dc2), ColorSpace.Rgb);
 
-				colorDerivatives[2] = new Color64(((double)color.V1).ProductD(c, colorDerivatives[2].V1, dc3), ((double)color.V2).ProductD(c, colorDerivatives[2].V2, dc3),
-					((double)color.V3).ProductD(c, colorDerivatives[2].V3, dc3), ColorSpace.Linear);
+				colorDerivatives[2] = new Color64(((double)color.Channel1).ProductD(c, colorDerivatives[2].Channel1, dc3), ((double)color.Channel2).ProductD(c, colorDerivatives[2].Channel2, dc3),
+					((double)color.Channel3).ProductD(c, colorDerivatives[2].Channel3, dc3), ColorSpace.Rgb);
 			}
 			else
 			{
 				// Without composite the color is taken as constant, so each derivative is the
 				// color times the power of r for that beta.
-				colorDerivatives[0] = new Color64(color.V1 * dc1, color.V2 * dc1, color.V3 * dc1, ColorSpace.Linear);
-				colorDerivatives[1] = new Color64(color.V1 * dc2, color.V2 * dc2, color.V3 * dc2, ColorSpace.Linear);
-				colorDerivatives[2] = new Color64(color.V1 * dc3, color.V2 * dc3, color.V3 * dc3, ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(color.Channel1 * dc1, color.Channel2 * dc1, color.Channel3 * dc1, ColorSpace.Rgb);
+				colorDerivatives[1] = new Color64(color.Channel1 * dc2, color.Channel2 * dc2, color.Channel3 * dc2, ColorSpace.Rgb);
+				colorDerivatives[2] = new Color64(color.Channel1 * dc3, color.Channel2 * dc3, color.Channel3 * dc3, ColorSpace.Rgb);
 			}
 		}
 
@@ -137,27 +138,27 @@ namespace CalneDor.Stitching
 
 			if (composite)
 			{
-				colorDerivatives[0] = new Color64(((double)color.V1).QuotientD(c, colorDerivatives[0].V1, dc1), ((double)color.V2).QuotientD(c, colorDerivatives[0].V2, dc1),
-					((double)color.V3).QuotientD(c, colorDerivatives[0].V3, dc1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).QuotientD(c, colorDerivatives[0].Channel1, dc1), ((double)color.Channel2).QuotientD(c, colorDerivatives[0].Channel2, dc1),
+					((double)color.Channel3).QuotientD(c, colorDerivatives[0].Channel3, dc1), ColorSpace.Rgb);
 
-				colorDerivatives[1] = new Color64(((double)color.V1).QuotientD(c, colorDerivatives[1].V1, dc2), ((double)color.V2).QuotientD(c, colorDerivatives[1].V2, dc2),
-					((double)color.V3).QuotientD(c, colorDerivatives[1].V3, dc2), ColorSpace.Linear);
+				colorDerivatives[1] = new Color64(((double)color.Channel1).QuotientD(c, colorDerivatives[1].Channel1, dc2), ((double)color.Channel2).QuotientD(c, colorDerivatives[1].Channel2, dc2),
+					((double)color.Channel3).QuotientD(c, colorDerivatives[1].Channel3, dc2), ColorSpace.Rgb);
 
-				colorDerivatives[2] = new Color64(((double)color.V1).QuotientD(c, colorDerivatives[2].V1, dc3), ((double)color.V2).QuotientD(c, colorDerivatives[2].V2, dc3),
-					((double)color.V3).QuotientD(c, colorDerivatives[2].V3, dc3), ColorSpace.Linear);
+				colorDerivatives[2] = new Color64(((double)color.Channel1).QuotientD(c, colorDerivatives[2].Channel1, dc3), ((double)color.Channel2).QuotientD(c, colorDerivatives[2].Channel2, dc3),
+					((double)color.Channel3).QuotientD(c, colorDerivatives[2].Channel3, dc3), ColorSpace.Rgb);
 			}
 			else
 			{
 				// A zero incoming derivative treats the color as constant with respect to the
 				// betas.
-				colorDerivatives[0] = new Color64(((double)color.V1).QuotientD(c, 0, dc1), ((double)color.V2).QuotientD(c, 0, dc1),
-					((double)color.V3).QuotientD(c, 0, dc1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).QuotientD(c, 0, dc1), ((double)color.Channel2).QuotientD(c, 0, dc1),
+					((double)color.Channel3).QuotientD(c, 0, dc1), ColorSpace.Rgb);
 
-				colorDerivatives[1] = new Color64(((double)color.V1).QuotientD(c, 0, dc2), ((double)color.V2).QuotientD(c, 0, dc2),
-					((double)color.V3).QuotientD(c, 0, dc2), ColorSpace.Linear);
+				colorDerivatives[1] = new Color64(((double)color.Channel1).QuotientD(c, 0, dc2), ((double)color.Channel2).QuotientD(c, 0, dc2),
+					((double)color.Channel3).QuotientD(c, 0, dc2), ColorSpace.Rgb);
 
-				colorDerivatives[2] = new Color64(((double)color.V1).QuotientD(c, 0, dc3), ((double)color.V2).QuotientD(c, 0, dc3),
-					((double)color.V3).QuotientD(c, 0, dc3), ColorSpace.Linear);
+				colorDerivatives[2] = new Color64(((double)color.Channel1).QuotientD(c, 0, dc3), ((double)color.Channel2).QuotientD(c, 0, dc3),
+					((double)color.Channel3).QuotientD(c, 0, dc3), ColorSpace.Rgb);
 			}
 		}
 
@@ -178,7 +179,7 @@ namespace CalneDor.Stitching
 			Analyze(location, out r2, out r4, out r6);
 			double c = Factor(r2, r4, r6);
 
-			return new ColorMatrix(((double)color.V1).QuotientD(c, 1, 0), ((double)color.V2).QuotientD(c, 1, 0), ((double)color.V3).QuotientD(c, 1, 0));
+			return new ColorMatrix(((double)color.Channel1).QuotientD(c, 1, 0), ((double)color.Channel2).QuotientD(c, 1, 0), ((double)color.Channel3).QuotientD(c, 1, 0));
 		}
 
 		/// <summary>
@@ -192,6 +193,14 @@ namespace CalneDor.Stitching
 			r6 = r4 * r2;
 		}
 		#endregion PhotometricFunction members - Operation
+
+		/// <summary>
+		///   Applies the function to every pixel of the picture in place.
+		/// </summary>
+		public override void Apply(Base.Pictures.SpatialPicture picture, bool forward, Core.Jobs.ProcessingOptions processingOptions = null)
+		{
+			PhotometricPictureMapper.Map(picture, true, (location, color) => forward ? ApplyForward(location, color) : ApplyInverse(location, color));
+		}
 
 		#region Helpers
 

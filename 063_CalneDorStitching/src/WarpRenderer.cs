@@ -3,6 +3,8 @@ namespace CalneDor.Stitching
 	using System;
 	using System.Drawing;
 	using System.Drawing.Imaging;
+	using Color = System.Drawing.Color;
+	using ImageFormat = System.Drawing.Imaging.ImageFormat;
 	using System.Linq;
 	using CalneDor.Base;
 	using CalneDor.Base.ColorManagement;
@@ -149,7 +151,7 @@ namespace CalneDor.Stitching
 
 				// Load canvas viewport and its labels.
 				var imageCanvasColorSpace = new SpatialPicture(this.CanvasData.ColorSpace, this.CanvasData.BitDepth, viewportWidth, viewportHeight);
-				var imageLabelPicture = new SpatialPicture(ColorSpace.Grayscale, BitDepth.Bit16, viewportWidth, viewportHeight);
+				var imageLabelPicture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, viewportWidth, viewportHeight);
 				var bounds = new IntegerBounds(image.Size);
 				var imageLabelPictureData = (ushort[,,])imageLabelPicture.Data;
 				foreach (var j in rect)
@@ -163,7 +165,7 @@ namespace CalneDor.Stitching
 				var imageCoordinates = new CoordsPicture(viewportWidth, viewportHeight);
 
 				// Calculate sampling mask.
-				var imageCanvasMask = new SpatialPicture(ColorSpace.Grayscale, BitDepth.Bit16, viewportWidth, viewportHeight);
+				var imageCanvasMask = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp16, viewportWidth, viewportHeight);
 				var imageCanvasMapData = (float[,,])((SpatialPicture)imageCoordinates).Data;
 				var imageCanvasMaskData = (ushort[,,])imageCanvasMask.Data;
 				bool hasEnclosingBounds = false;
@@ -273,9 +275,9 @@ namespace CalneDor.Stitching
 				{
 					if (image3 != null)
 					{
-						image3.SaveFile($"{DebugUtils.Path}\\{i}_image_dst.tif", StringTable.GetString(21608), BitDepth.Bit8, null, null);
+						image3.SaveFile($"{DebugUtils.Path}\\{i}_image_dst.tif", StringTable.GetString(21608), BitDepth.Bpp8, null, null);
 					}
-					imageCanvasColorSpace.SaveFile($"{DebugUtils.Path}\\{i}_image_src.tif", StringTable.GetString(21608), BitDepth.Bit8, null, null);
+					imageCanvasColorSpace.SaveFile($"{DebugUtils.Path}\\{i}_image_src.tif", StringTable.GetString(21608), BitDepth.Bpp8, null, null);
 				}
 
 				// Apply mask making algorithm.
@@ -336,7 +338,7 @@ namespace CalneDor.Stitching
 					{
 						switch (this.CanvasData.BitDepth)
 						{
-							case BitDepth.Bit8:
+							case BitDepth.Bpp8:
 							{
 								var picture1 = (byte[,,])imageCanvasColorSpace.Data;
 								var picture2 = (byte[,,])image3.Data;
@@ -389,7 +391,7 @@ namespace CalneDor.Stitching
 							}
 								break;
 
-							case BitDepth.Bit16:
+							case BitDepth.Bpp16:
 							{
 								var picture1 = (ushort[,,])imageCanvasColorSpace.Data;
 								var picture2 = (ushort[,,])image3.Data;
@@ -431,7 +433,7 @@ namespace CalneDor.Stitching
 							}
 								break;
 
-							case BitDepth.Float:
+							case BitDepth.Bpp32:
 							{
 								var picture1 = (float[,,])imageCanvasColorSpace.Data;
 								var picture2 = (float[,,])image3.Data;
@@ -504,10 +506,10 @@ namespace CalneDor.Stitching
 					var representativeLabelPicture = this.CanvasData.PictureLabel.ToRepresentativePicture(null);
 					if (this.CanvasData.UseGpu)
 					{
-						representativePicture.Relocate(PictureLocation.Cpu, this.ProcessingOptions, false);
-						representativeLabelPicture.Relocate(PictureLocation.Cpu, this.ProcessingOptions, false);
+						representativePicture.Relocate(PictureLocation.Memory, this.ProcessingOptions, false);
+						representativeLabelPicture.Relocate(PictureLocation.Memory, this.ProcessingOptions, false);
 					}
-					representativePicture.SaveFile($"{DebugUtils.Path}\\{i}_canvas_out.tif", StringTable.GetString(21608), BitDepth.Bit8, null, null);
+					representativePicture.SaveFile($"{DebugUtils.Path}\\{i}_canvas_out.tif", StringTable.GetString(21608), BitDepth.Bpp8, null, null);
 					Renderer.DebugDrawLabels(representativeLabelPicture, path, i, "_canvas_out");
 					representativePicture.Dispose();
 					representativeLabelPicture.Dispose();

@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Diagnostics;
 using System.Xml.Linq;
 using CalneDor.Base;
@@ -63,14 +64,14 @@ namespace CalneDor.Stitching
 		{
 			// V1 is scaled by the red gain and V3 by the blue gain; e.g. gains 1.2 and 0.8 turn
 			// (1, 1, 1) into (1.2, 1, 0.8).
-			return new Color64(color.V1 * WeightRed, color.V2, color.V3 * WeightBlue, ColorSpace.Linear);
+			return new Color64(color.Channel1 * WeightRed, color.Channel2, color.Channel3 * WeightBlue, ColorSpace.Rgb);
 		}
 
 		public override Color64 ApplyInverse(FloatingPoint location, Color64 color)
 		{
 			// Divides by the gains, so a zero gain gives infinite or NaN channels; IsValid rejects
 			// gains at or below Epsilon.
-			return new Color64(color.V1 / WeightRed, color.V2, color.V3 / WeightBlue, ColorSpace.Linear);
+			return new Color64(color.Channel1 / WeightRed, color.Channel2, color.Channel3 / WeightBlue, ColorSpace.Rgb);
 		}
 
 		public override void GetDerivativesInnerForward(FloatingPoint location, Color64 color,
@@ -80,15 +81,15 @@ namespace CalneDor.Stitching
 			// each gain only reaches its own channel, so the other channels stay zero.
 			if (composite)
 			{
-				colorDerivatives[0] = new Color64(((double)color.V1).ProductD(WeightRed, colorDerivatives[0].V1, 1), 0, 0, ColorSpace.Linear);
-				colorDerivatives[1] = new Color64(0, 0, ((double)color.V3).ProductD(WeightBlue, colorDerivatives[1].V3, 1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).ProductD(WeightRed, colorDerivatives[0].Channel1, 1), 0, 0, ColorSpace.Rgb);
+				colorDerivatives[1] = new Color64(0, 0, ((double)color.Channel3).ProductD(WeightBlue, colorDerivatives[1].Channel3, 1), ColorSpace.Rgb);
 			}
 			else
 			{
 				// Without composite the color is taken as constant, so the derivative is the
 				// color's own red or blue value.
-				colorDerivatives[0] = new Color64(((double)color.V1).ProductD(WeightRed, 0, 1), 0, 0, ColorSpace.Linear);
-				colorDerivatives[1] = new Color64(0, 0, ((double)color.V3).ProductD(WeightBlue, 0, 1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).ProductD(WeightRed, 0, 1), 0, 0, ColorSpace.Rgb);
+				colorDerivatives[1] = new Color64(0, 0, ((double)color.Channel3).ProductD(WeightBlue, 0, 1), ColorSpace.Rgb);
 			}
 		}
 
@@ -99,13 +100,13 @@ namespace CalneDor.Stitching
 			{
 				// Composite mode folds the derivative already in the slot through the quotient
 				// rule for color / gain.
-				colorDerivatives[0] = new Color64(((double)color.V1).QuotientD(WeightRed, colorDerivatives[0].V1, 1), 0, 0, ColorSpace.Linear);
-				colorDerivatives[1] = new Color64(0, 0, ((double)color.V3).QuotientD(WeightBlue, colorDerivatives[1].V3, 1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).QuotientD(WeightRed, colorDerivatives[0].Channel1, 1), 0, 0, ColorSpace.Rgb);
+				colorDerivatives[1] = new Color64(0, 0, ((double)color.Channel3).QuotientD(WeightBlue, colorDerivatives[1].Channel3, 1), ColorSpace.Rgb);
 			}
 			else
 			{
-				colorDerivatives[0] = new Color64(((double)color.V1).QuotientD(WeightRed, 0, 1), 0, 0, ColorSpace.Linear);
-				colorDerivatives[1] = new Color64(0, 0, ((double)color.V3).QuotientD(WeightBlue, 0, 1), ColorSpace.Linear);
+				colorDerivatives[0] = new Color64(((double)color.Channel1).QuotientD(WeightRed, 0, 1), 0, 0, ColorSpace.Rgb);
+				colorDerivatives[1] = new Color64(0, 0, ((double)color.Channel3).QuotientD(WeightBlue, 0, 1), ColorSpace.Rgb);
 			}
 		}
 
@@ -118,7 +119,7 @@ namespace CalneDor.Stitching
 
 		public override ColorMatrix GetDerivativesOuterInverse(FloatingPoint location, Color64 value)
 		{
-			return new ColorMatrix(((double)value.V1).QuotientD(WeightRed, 1, 0), 1, ((double)value.V3).QuotientD(WeightBlue, 1, 0));
+			return new ColorMatrix(((double)value.Channel1).QuotientD(WeightRed, 1, 0), 1, ((double)value.Channel3).QuotientD(WeightBlue, 1, 0));
 		}
 		#endregion PhotometricFunction Members - Operation 
 
@@ -189,6 +190,14 @@ namespace CalneDor.Stitching
 			WeightBlue = parameters[1];
 		}
 		#endregion IParameterizable Members - Custom
+
+		/// <summary>
+		///   Applies the function to every pixel of the picture in place.
+		/// </summary>
+		public override void Apply(Base.Pictures.SpatialPicture picture, bool forward, Core.Jobs.ProcessingOptions processingOptions = null)
+		{
+			PhotometricPictureMapper.Map(picture, false, (location, color) => forward ? ApplyForward(location, color) : ApplyInverse(location, color));
+		}
 
 		#region Xml-Processing
 

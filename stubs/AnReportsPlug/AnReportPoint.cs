@@ -12,5 +12,7 @@ namespace AnReportsPlug.Class
         public string UtmX { get; set; }
         public string UtmY { get; set; }
         public string UTMZone { get; set; }
+        public string Timestamp { get; set; }
+        public string PhotoPath { get; set; }
     }
 }

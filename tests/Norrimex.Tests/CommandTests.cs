@@ -26,10 +26,7 @@ namespace Norrimex.Tests
             return output.ToString();
         }
 
-        private const string Waiting = "Waits for the host stand-in's CommandHost.Load to skip the WPF types Mono cannot load "
-            + "(TypeLoadException from IsAssignableFrom) and for 053 to build whole (ActivationKeyCode.ActivationFrm, InterTAF library API).";
-
-        [Fact(Skip = Waiting)]
+        [Fact]
         public void LoadRegistersTheModelloCensuarioCommands()
         {
             Run("");
@@ -38,7 +35,7 @@ namespace Norrimex.Tests
                 Assert.Contains(name, CommandHost.CommandNames);
         }
 
-        [Fact(Skip = Waiting)]
+        [Fact]
         public void FrazionamentoDemoIsValidatedAndSavedInTheApplicationBlock()
         {
             string log = Run("PREGEO_FRAZIONAMENTO_DEMO\n");

@@ -39,8 +39,11 @@ namespace ZenriTra.Tests
         [Fact]
         public void GenpatWritesOnePatternRowPerSelectedLine()
         {
-            // the command saves to its own fixed path; on this system that is a file name in the working folder
+            // the command saves to its own fixed path; with MONO_IOMAP that is a folder from the root, without it a
+            // file name in the working folder: the folder is made for the test either way
             string csFile = @"C:\Users\melbelix\Desktop\pat feature\MELBELIX.pat";
+            string csDir = Path.GetDirectoryName(csFile);
+            if (csDir.Length > 0) Directory.CreateDirectory(csDir);
             File.Delete(csFile);
             try
             {

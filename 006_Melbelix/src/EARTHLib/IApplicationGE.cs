@@ -13,20 +13,20 @@ namespace EARTHLib
 	public interface IApplicationGE
 	{
 		[DispId(4)]
-		int StreamingProgressPercentage { [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(4)] get; }
-		[MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+		int StreamingProgressPercentage { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(4)] get; }
+		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		[DispId(5)]
 		void SaveScreenShot([In][MarshalAs(UnmanagedType.BStr)] string fileName, [In] int quality);
 		[DispId(13)]
 		[return: MarshalAs(UnmanagedType.Interface)]
-		[MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		PointOnTerrainGE GetPointOnTerrainFromScreenCoords([In] double screen_x, [In] double screen_y);
 		[DispId(28)]
-		double ElevationExaggeration { [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)] [DispId(28)] get; [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)] [DispId(28)] [param: In] set; }
+		double ElevationExaggeration { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] [DispId(28)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] [DispId(28)] [param: In] set; }
 		/// <summary>
 		/// The window handle is returned as an int, so it must be converted to IntPtr before use.
 		/// </summary>
-		[MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		[DispId(33)]
 		int GetRenderHwnd();
 	}

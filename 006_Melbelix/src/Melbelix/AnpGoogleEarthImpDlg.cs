@@ -28,7 +28,7 @@ namespace Melbelix
         /// is skipped and the getters return 0 or false.
         /// </summary>
         private bool geIsReady = false;
-        Melbelix.Class.AnWebServer cWebSErver = null;
+        Analist.Class.AnWebServer cWebSErver = null;
         public string GoogleKey
         {
             get { return m_csGoogleKey; }

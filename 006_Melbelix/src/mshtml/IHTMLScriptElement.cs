@@ -15,6 +15,6 @@ namespace mshtml
 		/// Gets and sets the script element's source text as a BSTR.
 		/// </summary>
 		[DispId(1006)]
-		string text { [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(1006)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(1006)] [param: In] [param: MarshalAs(UnmanagedType.BStr)] set; }
+		string text { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(1006)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(1006)] [param: In] [param: MarshalAs(UnmanagedType.BStr)] set; }
 	}
 }

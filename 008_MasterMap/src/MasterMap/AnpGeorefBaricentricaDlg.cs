@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace MasterMap
 {
-    public class AnpGeorefBaricentricaDlg : AnBaseDlg
+    public partial class AnpGeorefBaricentricaDlg : AnBaseDlg
     {
         private ObjectId m_cBlockId;
         private ListView m_cLVPoints;

@@ -29,7 +29,7 @@ namespace MasterMap
     /// Static helpers for the drawing tool. Most members lock the active document before touching
     /// it, and return early when Program.AnpDocument reports the document destroyed.
     /// </summary>
-    class AnpPromptMng
+    public class AnpPromptMng
     {
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         static extern IntPtr SetFocus(IntPtr hwnd);

@@ -14,7 +14,6 @@ using Autodesk.AutoCAD.Colors;
 using System.Windows.Forms;
 using ReMap;
 
-using ActivationKeyCodeDLL;
 
 namespace ReMap
 {

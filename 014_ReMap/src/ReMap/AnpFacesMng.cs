@@ -117,7 +117,7 @@ namespace ReMap
                 for (int i = 0; i < nFaces; i++)
                 {
                     var sub = new SubentityId(SubentityType.Face, new IntPtr(i));
-                    var plane = mesh.GetFacePlane(sub);
+                    var plane = (Plane)mesh.GetFacePlane(sub);
                     var path = new FullSubentityPath(ids, sub);
                     var faceMesh = mesh.GetSubentity(path) as PolyFaceMesh;
                     string cMat;

@@ -254,8 +254,8 @@ namespace ReMap {
 				int pageCount = cSrcReader.NumberOfPages;
 				for( int iPage = 1 ; iPage <= pageCount ; iPage++ ) {
 					PdfDictionary pageDict = cSrcReader.GetPageN( iPage );
-					PdfDictionary resources = (PdfDictionary)PdfReader.GetPdfObject( pageDict.Get( PdfName.RESOURCES ) );
-					PdfDictionary xObject = (PdfDictionary)PdfReader.GetPdfObject( resources.Get( PdfName.XOBJECT ) );
+					PdfDictionary resources = (PdfDictionary)PdfReader.GetPdfObject( pageDict.Get( PdfName.Resources ) );
+					PdfDictionary xObject = (PdfDictionary)PdfReader.GetPdfObject( resources.Get( PdfName.Xobject ) );
 					if( xObject != null ) {
 						// Only indirect XObjects whose subtype is Image are considered. Forms and
 						// inline objects are skipped.
@@ -263,17 +263,17 @@ namespace ReMap {
 							PdfObject obj = xObject.Get( name );
 							if( obj.IsIndirect() ) {
 								PdfDictionary tg = (PdfDictionary)PdfReader.GetPdfObject( obj );
-								PdfName type = (PdfName)PdfReader.GetPdfObject( tg.Get( PdfName.SUBTYPE ) );
-								if( PdfName.IMAGE.Equals( type ) ) {
-									int xrefIdx = ( (PRIndirectReference)obj ).Number;
+								PdfName type = (PdfName)PdfReader.GetPdfObject( tg.Get( PdfName.Subtype ) );
+								if( PdfName.Image.Equals( type ) ) {
+									int xrefIdx = ( (PrIndirectReference)obj ).Number;
 									PdfObject pdfObj = cSrcReader.GetPdfObject( xrefIdx );
 									PdfStream pdfStrem = (PdfStream)pdfObj;
-									byte[] bytes = PdfReader.GetStreamBytesRaw( (PRStream)pdfStrem );
-									iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance( (PRIndirectReference)obj );
-									string csFilter = ( tg.Get( PdfName.FILTER ) ).ToString();
-									string csWidth = ( tg.Get( PdfName.WIDTH ) ).ToString();
-									string csHeight = ( tg.Get( PdfName.HEIGHT ) ).ToString();
-									string csBit = ( tg.Get( PdfName.BITSPERCOMPONENT ) ).ToString();
+									byte[] bytes = PdfReader.GetStreamBytesRaw( (PrStream)pdfStrem );
+									iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance( (PrIndirectReference)obj );
+									string csFilter = ( tg.Get( PdfName.Filter ) ).ToString();
+									string csWidth = ( tg.Get( PdfName.Width ) ).ToString();
+									string csHeight = ( tg.Get( PdfName.Height ) ).ToString();
+									string csBit = ( tg.Get( PdfName.Bitspercomponent ) ).ToString();
 
 									// DCTDecode streams hold JPEG data, so the raw bytes can be
 									// loaded by GDI+ directly and re-encoded as PNG.

@@ -30,8 +30,8 @@ namespace ReMap
                     iTextSharp.text.pdf.PdfDictionary pg = reader.GetPageN(pageNumber);
 
                     iTextSharp.text.pdf.PdfDictionary res = (iTextSharp.text.pdf.PdfDictionary)iTextSharp.text.pdf.PdfReader.GetPdfObject(
-                                                            (PdfObject)pg.Get(iTextSharp.text.pdf.PdfName.RESOURCES));
-                    iTextSharp.text.pdf.PdfDictionary xobj = (iTextSharp.text.pdf.PdfDictionary)iTextSharp.text.pdf.PdfReader.GetPdfObject(res.Get(iTextSharp.text.pdf.PdfName.XOBJECT));
+                                                            (PdfObject)pg.Get(iTextSharp.text.pdf.PdfName.Resources));
+                    iTextSharp.text.pdf.PdfDictionary xobj = (iTextSharp.text.pdf.PdfDictionary)iTextSharp.text.pdf.PdfReader.GetPdfObject(res.Get(iTextSharp.text.pdf.PdfName.Xobject));
 
                     if (xobj != null)
                     {
@@ -42,20 +42,20 @@ namespace ReMap
                             {
                                 iTextSharp.text.pdf.PdfDictionary tg = (iTextSharp.text.pdf.PdfDictionary)iTextSharp.text.pdf.PdfReader.GetPdfObject(obj);
                                 {
-                                    iTextSharp.text.pdf.PdfName type = (iTextSharp.text.pdf.PdfName)iTextSharp.text.pdf.PdfReader.GetPdfObject(tg.Get(iTextSharp.text.pdf.PdfName.SUBTYPE));
+                                    iTextSharp.text.pdf.PdfName type = (iTextSharp.text.pdf.PdfName)iTextSharp.text.pdf.PdfReader.GetPdfObject(tg.Get(iTextSharp.text.pdf.PdfName.Subtype));
 
                                     // check to see if we have a jpeg in an image
-                                    if (iTextSharp.text.pdf.PdfName.IMAGE.Equals(type))
+                                    if (iTextSharp.text.pdf.PdfName.Image.Equals(type))
                                     {
                                         // The indirect reference number is the xref index used to
                                         // load the stream object.
-                                        int xrefIdx = Convert.ToInt32(((iTextSharp.text.pdf.PRIndirectReference)obj).Number.ToString(CultureInfo.InvariantCulture));
+                                        int xrefIdx = Convert.ToInt32(((iTextSharp.text.pdf.PrIndirectReference)obj).Number.ToString(CultureInfo.InvariantCulture));
                                         iTextSharp.text.pdf.PdfObject pdfObj = reader.GetPdfObject(xrefIdx);
                                         iTextSharp.text.pdf.PdfStream pdfStrem = (iTextSharp.text.pdf.PdfStream)pdfObj;
                                         // The raw, still-encoded stream bytes are used, so only
                                         // images that System.Drawing can decode from those bytes
                                         // get through. Other images throw from FromStream.
-                                        byte[] bytes = iTextSharp.text.pdf.PdfReader.GetStreamBytesRaw((iTextSharp.text.pdf.PRStream)pdfStrem);
+                                        byte[] bytes = iTextSharp.text.pdf.PdfReader.GetStreamBytesRaw((iTextSharp.text.pdf.PrStream)pdfStrem);
 
                                         if (bytes != null)
                                         {

@@ -433,7 +433,7 @@ namespace ReMap
             if (cArrayVtx.Count == 0) return false;
 
             List<VelsabexPoint> cVelsabexPoints;
-            VelsabexUtil.GetVelsabexPoints(cArrayVtx, TalroVio.MODELPOINT, out cVelsabexPoints);
+            VelsabexUtil.GetVelsabexPoints(cArrayVtx, AnpPointType.MODELPOINT, out cVelsabexPoints);
             cArrayNewVtx.Add(cVelsabexPoints[0]);
 
             AcadPolyline cAcadPoly = VelsabexPromptMng.DrawPolyline(cArrayVtx, "");
@@ -461,7 +461,7 @@ namespace ReMap
                     break;
 
                 Point3d cP = cPolyModel.GetPointAtDist(dAdd);
-                cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+                cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
                 dAdd = dAdd + dLen;
             }
 
@@ -487,13 +487,13 @@ namespace ReMap
             dLen = cPolyModel.Length / dLen;
 
             List<VelsabexPoint> cVelsabexPoints;
-            VelsabexUtil.GetVelsabexPoints(cArrayVtx, TalroVio.MODELPOINT, out cVelsabexPoints);
+            VelsabexUtil.GetVelsabexPoints(cArrayVtx, AnpPointType.MODELPOINT, out cVelsabexPoints);
             cArrayNewVtx.Add(cVelsabexPoints[0]);
 
             // A section point 0.1 past the start and one 0.1 before the end bracket the whole
             // sequence.
             Point3d cP = cPolyModel.GetPointAtDist(0.1);
-            cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+            cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
 
             double dAdd = dLen;
             double dLenPoly = cPolyModel.Length;
@@ -517,13 +517,13 @@ namespace ReMap
                                 if (dL > 0.1)
                                 {
                                     cP = cPolyModel.GetPointAtDist(dL - 0.1);
-                                    cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+                                    cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
                                 }
                                 cArrayNewVtx.Add(cVelsabexPointI);
                                 if (dL < cPolyModel.Length - 1)
                                 {
                                     cP = cPolyModel.GetPointAtDist(dL + 0.1);
-                                    cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+                                    cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
                                 }
                             }   
 
@@ -537,12 +537,12 @@ namespace ReMap
                     break;
 
                 cP = cPolyModel.GetPointAtDist(dAdd);
-                cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+                cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
                 dAdd = dAdd + dLen;
             }
 
             cP = cPolyModel.GetPointAtDist(cPolyModel.Length - 0.1);
-            cArrayNewVtx.Add(new VelsabexPoint("", cP, TalroVio.SECTIONPOINT));
+            cArrayNewVtx.Add(new VelsabexPoint("", cP, AnpPointType.SECTIONPOINT));
 
 
             return true;

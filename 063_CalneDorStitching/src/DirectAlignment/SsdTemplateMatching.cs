@@ -3,6 +3,7 @@
 #define CUDAFY_TRANSLATE_VISUAL_STUDIO
 
 using System;
+using Checks = CalneDor.Core.Checks;
 using Cudafy;
 using Cudafy.Host;
 using Cudafy.Translator;
@@ -11,7 +12,6 @@ using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
 using CalneDor.Base;
 using CalneDor.Base.Pictures;
-using CalneDor.Stitching.Core;
 using MathNet.Numerics;
 
 namespace CalneDor.Stitching.DirectAlignment

@@ -1,7 +1,5 @@
 using CalneDor.Base;
 using CalneDor.Core;
-using CalneDor.Core.Graphics;
-using CalneDor.Core.Text;
 using MathNet.Numerics.LinearAlgebra.Double;
 
 namespace CalneDor.Stitching.DirectAlignment

@@ -5,16 +5,12 @@ using System.Linq;
 
 using CalneDor.Base;
 using CalneDor.Base.ColorManagement;
-using CalneDor.Base.Containers;
 using CalneDor.Base.Pictures;
 using CalneDor.Base.Math;
 using CalneDor.Core;
 using CalneDor.Core.Gpu;
-using CalneDor.Core.Character;
 using CalneDor.Core.Debug;
 using CalneDor.Core.Jobs;
-using CalneDor.Core.Parallel;
-using CalneDor.Core.Xml;
 using CalneDor.Licensing;
 
 namespace CalneDor.Stitching.DirectAlignment
@@ -172,7 +168,7 @@ namespace CalneDor.Stitching.DirectAlignment
             }
 
             int w = m.GetLength(1), h = m.GetLength(0);
-            var picture = new SpatialPicture(ColorSpace.Grain, BitDepth.Byte, w, h);
+            var picture = new SpatialPicture(ColorSpace.Gray, BitDepth.Bpp8, w, h);
             // The error map is written to an 8 bit grey picture, so the errors are scaled to that
             // range.
             picture.FromDoubleArray(m, true);
@@ -211,7 +207,7 @@ namespace CalneDor.Stitching.DirectAlignment
             // The main picture must be 8 bits per component, and the template must be compatible
             // with it in every respect except location. Weights are optional, but they must be
             // given or omitted together.
-            Base.Checks.CheckPicture(pictureImage, BitDepth.Byte);
+            Base.Checks.CheckPicture(pictureImage, BitDepth.Bpp8);
             Base.Checks.CheckPicture(pictureTemplate, true);
             Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureTemplate, PictureComparisons.All
                 & ~PictureComparisons.Location));
@@ -224,7 +220,7 @@ namespace CalneDor.Stitching.DirectAlignment
 
                 // The image weights must match the image geometry. The template weights are tied
                 // to the template only through their compatibility with the image weights.
-                Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureWeightImage, PictureComparisons.Geometry));
+                Core.Checks.CheckTrue(pictureImage.IsCompatibleWith(pictureWeightImage, PictureComparisons.Size));
             }
             else
             {
@@ -366,13 +362,13 @@ namespace CalneDor.Stitching.DirectAlignment
 
                 GpuProvider.Launch(options, processingInfo, () =>
                 {
-                    imageSource = PictureImage.RelocateNew(PictureLocation.GpuMemory, unlockedOptions);
-                    templateSource = PictureTemplate.RelocateNew(PictureLocation.GpuMemory, unlockedOptions);
+                    imageSource = PictureImage.RelocateNew(PictureLocation.Gpu, unlockedOptions);
+                    templateSource = PictureTemplate.RelocateNew(PictureLocation.Gpu, unlockedOptions);
 
                     if (PictureWeightImage != null)
                     {
-                        weightImageSource = PictureWeightImage.RelocateNew(PictureLocation.GpuMemory, unlockedOptions);
-                        weightTemplateSource = PictureWeightTemplate.RelocateNew(PictureLocation.GpuMemory, unlockedOptions);
+                        weightImageSource = PictureWeightImage.RelocateNew(PictureLocation.Gpu, unlockedOptions);
+                        weightTemplateSource = PictureWeightTemplate.RelocateNew(PictureLocation.Gpu, unlockedOptions);
                     }
                 });
             }
@@ -489,7 +485,7 @@ namespace CalneDor.Stitching.DirectAlignment
                     var propertiesGradient = new GradientPictureProperties(imageResult.GetProperties())
                     {
                         Format = matchingData.Format == TemplateMatchingFormat.GradientMagnitude
-                        ? GradientFormat.Magnitude : GradientFormat.Gradient,
+                        ? GradientFormat.Magnitude : GradientFormat.Vector,
                     };
 
                     var gradientPictureImage = (GradientPicture)imageResult.Convert(PictureDomain.Gradient, propertiesGradient);
@@ -560,8 +556,8 @@ namespace CalneDor.Stitching.DirectAlignment
 
                             if (processingInfo.GpuInput)
                             {
-                                normalizedPictureWeightImage.Relocate(PictureLocation.HostMemory, options, false);
-                                normalizedPictureWeightTemplate.Relocate(PictureLocation.HostMemory, options, false);
+                                normalizedPictureWeightImage.Relocate(PictureLocation.Memory, options, false);
+                                normalizedPictureWeightTemplate.Relocate(PictureLocation.Memory, options, false);
                             }
 
                             normalizedPictureWeightImage.SaveFile(string.Format("{0}\\{1}_{2}_wi.bmp",
@@ -782,7 +778,7 @@ namespace CalneDor.Stitching.DirectAlignment
                     // copy is disposed at the end. An input that is already on the GPU is never
                     // disposed here.
                     var picture = gpuInfo.GpuInput 
-                        ? sourcePicture : sourcePicture.RelocateNew(PictureLocation.GpuMemory, unlockedOptions);
+                        ? sourcePicture : sourcePicture.RelocateNew(PictureLocation.Gpu, unlockedOptions);
 
                     var cropped = cropNeeded ? picture.Crop(cropBounds, unlockedOptions) : picture;
                     if (downsampleNeeded)

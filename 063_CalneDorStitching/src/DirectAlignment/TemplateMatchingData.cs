@@ -1,4 +1,5 @@
 using System;
+using Checks = CalneDor.Core.Checks;
 using System.Collections.Generic;
 using System.Linq;
 using CalneDor.Base;

@@ -7,6 +7,9 @@ using System.Xml.Linq;
 
 namespace CalneDor.Stitching.Workflows {
   public sealed class MosaicNodesDataObject : DataObject {
+    /// <summary>The id the nodes are kept under in a workflow repository.</summary>
+    public const String Name = "7a836b03-e31f-431c-a080-09c698f14647";
+
     public Dictionary<Int32, MosaicGraphNode> Nodes { get; private set; }
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace CalneDor.Stitching.Workflows {
       set {
         // Accepts only depths up to Float32 and never Undefined, so a file holding any other value
         // fails on load at this setter.
-        Checks.CheckTrue(value <= BitDepth.Float32);
+        Checks.CheckTrue(value <= BitDepth.Bpp32);
         Checks.CheckNotEqual(value, BitDepth.Undefined);
 
         bitDepth = value;
@@ -89,10 +89,10 @@ namespace CalneDor.Stitching.Workflows {
       BitDepth = element.Element(DataObjectResources.ElementBitDepth).Value.ToEnum<BitDepth>();
       // Most values sit one level down, inside a wrapper element; CanvasSize, Rotation and
       // TransformInfo use the same name for the wrapper and the inner element.
-      CanvasSize = Stitching.CanvasSize.FromXml(
+      CanvasSize = CalneDor.Stitching.CanvasSize.FromXml(
         element.Element(DataObjectResources.ElementCanvasSize).Element(DataObjectResources.ElementCanvasSize)
       );
-      Rotation = Stitching.Rotation.FromXml(
+      Rotation = CalneDor.Stitching.Rotation.FromXml(
         element.Element(DataObjectResources.ElementRotation).Element(DataObjectResources.ElementRotation)
       );
       SourceLensDistortionType = element.Element(DataObjectResources.ElementSourceLensDistortionType).Value.ToEnum<LensDistortionType>();
@@ -114,7 +114,7 @@ namespace CalneDor.Stitching.Workflows {
       TargetProjectionInfo = ProjectionInfo.FromXml(
         element.Element(DataObjectResources.ElementTargetProjectionInfo).Element(DataObjectResources.ElementProjectionInfo)
       );
-      TransformInfo = Stitching.TransformInfo.FromXml(
+      TransformInfo = CalneDor.Stitching.TransformInfo.FromXml(
         element.Element(DataObjectResources.ElementTransformInfo).Element(DataObjectResources.ElementTransformInfo)
       );
     }
@@ -141,10 +141,10 @@ namespace CalneDor.Stitching.Workflows {
     /// Defaults used until a load or an assignment: Float16 depth, planar source and spherical
     /// target projection, and a rotation transform.
     /// </summary>
-    private BitDepth bitDepth = BitDepth.Float16;
+    private BitDepth bitDepth = BitDepth.Bpp16;
     private CanvasSize canvasSize = CanvasSize.Default;
     private Rotation rotation = EmptyRotation.Instance;
-    private CameraMatrixInfo sourceCameraMatrixInfo = new CameraMatrixInfo(FloatingPoint.Zero);
+    private CameraMatrixInfo sourceCameraMatrixInfo = new CameraMatrixInfo(Base.FloatingPoint.Zero);
     private Fov sourceFov = Fov.Empty;
     private LensDistortionType sourceLensDistortionType;
     private ProjectionInfo sourceProjectionInfo = new ProjectionInfo(ProjectionType.Planar);

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace AnGdalNet
 {
-    public static class AnGdalNet
+    public static partial class AnGdalNet
     {
         private const string Lib = "libgdal.so.32";
 

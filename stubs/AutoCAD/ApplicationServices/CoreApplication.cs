@@ -19,7 +19,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
         public static DocumentWindowCollection DocumentWindowCollection { get; } = new DocumentWindowCollection();
-        public static Windows.Window MainWindow { get; } = new Windows.Window();
+        /// <summary>The host window; its title is the application name.</summary>
+        public static Windows.Window MainWindow { get; } = new Windows.Window { Text = "AutoCAD" };
         public static Windows.StatusBar StatusBar { get; } = new Windows.StatusBar();
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
         public static object AcadApplication { get; set; }

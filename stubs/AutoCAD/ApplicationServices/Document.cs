@@ -70,19 +70,20 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static object GetAcadDocument(this Document document) => document.AcadDocument;
     }
 
-    /// <summary>The open documents; the stand-in starts with one new drawing.</summary>
+    /// <summary>The open documents; the stand-in starts with one new drawing, opened on first use of the collection.</summary>
     public partial class DocumentCollection : IEnumerable<Document>
     {
         private readonly List<Document> documents = new List<Document>();
         private Document active;
         private int counter;
+        private bool started;
 
         internal DocumentCollection() { }
 
         /// <summary>The active document (a new drawing is opened on first use).</summary>
         public Document MdiActiveDocument
         {
-            get { if (active == null) MdiActiveDocument = Add(null); return active; }
+            get { started = true; if (active == null) MdiActiveDocument = Add(null); return active; }
             set
             {
                 if (active == value) return;
@@ -94,7 +95,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         public Document CurrentDocument => MdiActiveDocument;
-        public int Count => documents.Count;
+        public int Count { get { Start(); return documents.Count; } }
         public bool IsApplicationContext => false;
         public bool DocumentActivationEnabled { get; set; } = true;
 
@@ -115,7 +116,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public Document Open(string fileName) => Open(fileName, false);
         public Document Open(string fileName, bool forReadOnly) => throw new Runtime.Exception(Runtime.ErrorStatus.NotImplementedYet, "The AutoCAD stand-in cannot open DWG files (" + fileName + ").");
-        public Document GetDocument(Database db) => documents.FirstOrDefault(d => d.Database == db);
+        public Document GetDocument(Database db) { Start(); return documents.FirstOrDefault(d => d.Database == db); }
 
         internal void Close(Document doc)
         {
@@ -127,12 +128,15 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         /// <summary>Closes every document (a fresh session starts with a new one on first use).</summary>
-        internal void CloseAll() { foreach (Document d in documents.ToList()) Close(d); counter = 0; }
+        internal void CloseAll() { foreach (Document d in documents.ToList()) Close(d); counter = 0; started = false; }
+
+        /// <summary>The first use of the collection opens the session's first drawing.</summary>
+        private void Start() { if (!started) _ = MdiActiveDocument; }
 
         /// <summary>Runs the callback at once, as the stand-in is always in command context.</summary>
         public void ExecuteInCommandContextAsync(Func<object, System.Threading.Tasks.Task> callback, object data) => callback(data).GetAwaiter().GetResult();
 
-        public IEnumerator<Document> GetEnumerator() => documents.GetEnumerator();
+        public IEnumerator<Document> GetEnumerator() { Start(); return documents.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -377,7 +377,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>Runs the command line tokens (command names and answers) before the next input line.</summary>
         public void Command(params object[] parameters) => CommandHost.Send(parameters.Select(p => p is Point3d pt ? pt.X.ToString(CultureInfo.InvariantCulture) + "," + pt.Y.ToString(CultureInfo.InvariantCulture) + "," + pt.Z.ToString(CultureInfo.InvariantCulture) : Convert.ToString(p, CultureInfo.InvariantCulture)), true);
-        public object CommandAsync(params object[] parameters) { Command(parameters); return System.Threading.Tasks.Task.CompletedTask; }
+        /// <summary>Queues the tokens as Command does; the returned task is already complete (the tokens run before the next input line).</summary>
+        public System.Threading.Tasks.Task CommandAsync(params object[] parameters) { Command(parameters); return System.Threading.Tasks.Task.CompletedTask; }
 
         public int GetCommandVersion() => 1;
         public int InitCommandVersion(int version) => 1;

@@ -58,7 +58,7 @@ namespace Autodesk.AutoCAD.StandIn
 
             var appTypes = assembly.GetCustomAttributes<ExtensionApplicationAttribute>().Select(a => a.Type).Where(t => t != null).ToList();
             if (appTypes.Count == 0)
-                appTypes = types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract).ToList();
+                appTypes = types.Where(IsExtensionApplication).ToList();
             foreach (Type t in appTypes)
             {
                 var app = (IExtensionApplication)Activator.CreateInstance(t, true);
@@ -84,6 +84,14 @@ namespace Autodesk.AutoCAD.StandIn
                     }
                 }
             }
+        }
+
+        /// <summary>True for a class implementing IExtensionApplication; a type whose base types fail to load is skipped, as AutoCAD registers the rest.</summary>
+        private static bool IsExtensionApplication(Type t)
+        {
+            try { return typeof(IExtensionApplication).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract; }
+            catch (TypeLoadException) { return false; }
+            catch (FileNotFoundException) { return false; }
         }
 
         /// <summary>Queues typed input ahead of the next line: each item is split at spaces and line breaks, as AutoCAD reads them.</summary>

@@ -2,20 +2,23 @@
 
 namespace Autodesk.AutoCAD.Windows
 {
+    [System.Flags]
     public enum DockSides
     {
-        Left,
-        Right,
+        None = 0,
+        Left = 1,
+        Right = 2,
     }
 
+    [System.Flags]
     public enum PaletteSetStyles
     {
-        NameEditable,
-        ShowAutoHideButton,
-        ShowCloseButton,
-        ShowPropertiesMenu,
-        ShowTabForSingle,
-        Snappable,
+        NameEditable = 1,
+        ShowAutoHideButton = 2,
+        ShowCloseButton = 4,
+        ShowPropertiesMenu = 8,
+        ShowTabForSingle = 16,
+        Snappable = 32,
     }
 
     public enum StateEventIndex

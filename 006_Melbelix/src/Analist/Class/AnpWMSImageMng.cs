@@ -96,7 +96,7 @@ namespace Analist.Class
             // The id taken here makes the screenshot file name distinct, for example
             // AN_GOOGLE_EARTH_IMG_5.jpg.
             int iScreenShotNumIncrement = AnCommon.GetImageGoogleId();
-            string csImageFilePath = Analist.Class.AnCommon.LocalFolderPathGEImage + "\\AN_GOOGLE_EARTH_IMG_" + iScreenShotNumIncrement.ToString() + ".jpg";
+            string csImageFilePath = Melbelix.AnCommon.LocalFolderPathGEImage + "\\AN_GOOGLE_EARTH_IMG_" + iScreenShotNumIncrement.ToString() + ".jpg";
             // The capture is saved before the XML that points to it is written.
             SaveAsJpeg(cWebCtrl, csImageFilePath, nLeft, nTop);
 
@@ -115,7 +115,7 @@ namespace Analist.Class
             // The image path is stored as the text content of IMAGE rather than as an attribute.
             XmlText SubsubNodeValue = XmlDoc.CreateTextNode(csImageFilePath);
             nodeParent.AppendChild(SubsubNodeValue);
-            string csImportFilePath = Analist.Class.AnCommon.FileXmlImportTmpPath;
+            string csImportFilePath = Melbelix.AnCommon.FileXmlImportTmpPath;
             // Each call overwrites the same temporary import file.
             XmlDoc.Save(csImportFilePath);
         }

@@ -58,7 +58,7 @@ namespace ZenriTra.Class.Gis
                 s_bDataSetOpen = false;
             }
             // Apri il nuovo dataset GDAL (banda 1)
-            var status = AnGdalNet.AnGdalNet.DataSetOpen(csMapFileName, AnGdalNet.GBand.BAND_1);
+            var status = AnGdalNet.AnGdalNet.DataSetOpen(csMapFileName, AnGdalNet.GBand.One);
             if (status != AnGdalNet.Status.Ok)
             {
                 LastError = AnGdalNet.AnGdalNet.LastError;

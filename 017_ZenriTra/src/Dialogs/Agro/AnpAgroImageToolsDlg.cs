@@ -107,7 +107,7 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
             // This is an unmanaged buffer of 5120 longs (40960 bytes) filled by the native
             // histogram call. It is copied into a managed array and then freed.
             nint iptr = Marshal.AllocHGlobal(sizeof(long) * iSize);
-            if(AnGdalNet.AnGdalNet.TiffHistogram(file, AnGdalNet.GBand.GB1, iptr, lstCounts.Length) != AnGdalNet.Status.OK)
+            if(AnGdalNet.AnGdalNet.TiffHistogram(file, AnGdalNet.GBand.One, iptr, lstCounts.Length) != AnGdalNet.Status.Ok)
                 throw new System.Exception("Error on get Tiff Histogram values");
             long[] lHistogram = new long[5120];
             Marshal.Copy(iptr, lHistogram,0,lstCounts.Length);
@@ -126,12 +126,12 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
 
             m_RasterChart.Series.Add(cSeries);
             
-            double dMax = (double)AnGdalNet.AnGdalNet.DataSetGetMax(file, AnGdalNet.GBand.GB1);
+            double dMax = (double)AnGdalNet.AnGdalNet.DataSetGetMax(file, AnGdalNet.GBand.One);
             // The maximum must be positive and the minimum must be above -100. Otherwise the band
             // statistics are treated as a failure.
             if(dMax <= 0)
                 throw new System.Exception("Error on get Max index value");
-            double dMin = (double)AnGdalNet.AnGdalNet.DataSetGetMin(file, AnGdalNet.GBand.GB1);
+            double dMin = (double)AnGdalNet.AnGdalNet.DataSetGetMin(file, AnGdalNet.GBand.One);
             if(dMin <= -100)
                 throw new System.Exception("Error on get Min index value");
 

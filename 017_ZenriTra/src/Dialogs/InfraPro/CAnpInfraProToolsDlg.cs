@@ -123,8 +123,8 @@ namespace ZenriTra.Dialogs.InfraPro
                 // The native call fills this buffer, not the managed array.
                 IntPtr pValuesRaster = System.Runtime.InteropServices.Marshal.AllocHGlobal(8 * iSize);
 
-                if (AnGdalNet.AnGdalNet.TiffHistogram(irReflectancePath, GBand.GBAND_1, pValuesRaster,
-                                                    ValuesRaster.Length) != AnGdalNet.Status.S_OK)
+                if (AnGdalNet.AnGdalNet.TiffHistogram(irReflectancePath, GBand.One, pValuesRaster,
+                                                    ValuesRaster.Length) != AnGdalNet.Status.Ok)
                 {
                     throw new System.Exception("Error on get Tiff Histogram values");
                 }
@@ -146,14 +146,14 @@ namespace ZenriTra.Dialogs.InfraPro
                 };
                 this.m_RasterChart.Series.Add(series1);
 
-                double dMax = AnGdalNet.AnGdalNet.DataSetGetMax(irReflectancePath, GBand.GBAND_1);
+                double dMax = AnGdalNet.AnGdalNet.DataSetGetMax(irReflectancePath, GBand.One);
                 // A maximum of zero or below is treated as a failed read. The error message is
                 // shown and the window stays on the main menu.
                 if (dMax <= 0)
                 {
                     throw new System.Exception("Error on get Max Temperature");
                 }
-                double dMin = AnGdalNet.AnGdalNet.DataSetGetMin(irReflectancePath, GBand.GBAND_1);
+                double dMin = AnGdalNet.AnGdalNet.DataSetGetMin(irReflectancePath, GBand.One);
                 // A minimum of -100 or below is likewise treated as a failed read.
                 if (dMin <= -100)
                 {

@@ -3,7 +3,6 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using Analist.PointCloud;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;

@@ -199,7 +199,7 @@ public static class BimQuantityExtractor
             AreaM2: area,
             ParentWallHandle: string.IsNullOrEmpty(parentWall) ? null : parentWall,
             PrezziarioCode: string.IsNullOrEmpty(code) ? null : code,
-            Layer: entity.Layer);
+            LayerName: entity.Layer);
     }
 
     private static QuantityItem? OpeningToQuantityItem(Database db, Transaction tr,

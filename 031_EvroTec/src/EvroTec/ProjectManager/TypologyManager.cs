@@ -104,7 +104,7 @@ namespace EvroTec.ProjectManager
             return _catalog.TryGetValue(typologyId, out var t) ? t : null;
         }
 
-        public static IReadOnlySet<string> GetEntitiesForTypology(
+        public static IReadOnlyCollection<string> GetEntitiesForTypology(
             Autodesk.AutoCAD.DatabaseServices.Database db, string typologyId)
         {
             EnsureLoaded(db);
@@ -377,79 +377,79 @@ namespace EvroTec.ProjectManager
             {
                 // --- Mura ---
                 new("WALL_PERIMETRALE", "Muro Perimetrale Portante", BimElementType.Wall,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("WALL_PORTANTE_INT", "Muro Portante Interno", BimElementType.Wall,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("WALL_TRAMEZZO", "Tramezza", BimElementType.Wall,
-                    sortOrder: 30),
+                    SortOrder: 30),
                 new("WALL_CONTRO", "Contro-parete", BimElementType.Wall,
-                    sortOrder: 40),
+                    SortOrder: 40),
                 new("WALL_INTERRATO", "Muro Interrato / Fondazione", BimElementType.Wall,
-                    sortOrder: 50),
+                    SortOrder: 50),
 
                 // --- Solai ---
                 new("FLOOR_STRUTTURALE", "Solaio Strutturale", BimElementType.Floor,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("FLOOR_BAGNO", "Pavimento Bagno / WC", BimElementType.Floor,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("FLOOR_LIVING", "Pavimento Zona Living", BimElementType.Floor,
-                    sortOrder: 30),
+                    SortOrder: 30),
                 new("FLOOR_CUCINA", "Pavimento Cucina", BimElementType.Floor,
-                    sortOrder: 40),
+                    SortOrder: 40),
                 new("FLOOR_CAMERA", "Pavimento Camera da Letto", BimElementType.Floor,
-                    sortOrder: 50),
+                    SortOrder: 50),
                 new("FLOOR_SCALE", "Pavimento Zona Scale", BimElementType.Floor,
-                    sortOrder: 60),
+                    SortOrder: 60),
                 new("FLOOR_ESTERNO", "Pavimentazione Esterna", BimElementType.Floor,
-                    sortOrder: 70),
+                    SortOrder: 70),
 
                 // --- Coperture ---
                 new("ROOF_PIANO", "Copertura Piana", BimElementType.Roof,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("ROOF_FALDE", "Copertura a Falde", BimElementType.VaultedRoof,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("ROOF_TERRAZZA", "Terrazza Praticabile", BimElementType.Roof,
-                    sortOrder: 30),
+                    SortOrder: 30),
 
                 // --- Strutturali ---
                 new("PILLAR_CA", "Pilastro in C.A.", BimElementType.Pillar,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("COLUMN_ARCH", "Colonna Architettonica", BimElementType.Column,
-                    sortOrder: 10),
+                    SortOrder: 10),
 
                 // --- Scale ---
                 new("STAIR_CA", "Scala in C.A.", BimElementType.Stair,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("STAIR_LEGNO", "Scala in Legno", BimElementType.Stair,
-                    sortOrder: 20),
+                    SortOrder: 20),
 
                 // --- Infissi ---
                 new("DOOR_INTERNA", "Porta Interna", BimElementType.Door,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("DOOR_ESTERNA", "Porta Esterna / Blindata", BimElementType.Door,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("WINDOW_STD", "Finestra Standard", BimElementType.Window,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("WINDOW_VASISTAS", "Vasistas / Velux", BimElementType.Window,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("DOORWIN_STD", "Portafinestra Standard", BimElementType.DoorWindow,
-                    sortOrder: 10),
+                    SortOrder: 10),
 
                 // --- MEP ---
                 new("MEP_ACS", "Tubazione ACS", BimElementType.Mep,
-                    sortOrder: 10),
+                    SortOrder: 10),
                 new("MEP_ACF", "Tubazione Acqua Fredda", BimElementType.Mep,
-                    sortOrder: 20),
+                    SortOrder: 20),
                 new("MEP_SCARICO", "Tubazione Scarico", BimElementType.Mep,
-                    sortOrder: 30),
+                    SortOrder: 30),
                 new("MEP_ELETTRICO", "Impianto Elettrico", BimElementType.Mep,
-                    sortOrder: 40),
+                    SortOrder: 40),
                 new("MEP_HVAC", "Distribuzione Aria", BimElementType.Mep,
-                    sortOrder: 50),
+                    SortOrder: 50),
                 new("MEP_GAS", "Impianto Gas", BimElementType.Mep,
-                    sortOrder: 60),
+                    SortOrder: 60),
                 new("MEP_ANTINCENDIO", "Impianto Antincendio", BimElementType.Mep,
-                    sortOrder: 70),
+                    SortOrder: 70),
             };
         }
 

@@ -5403,6 +5403,12 @@ namespace EvroTec.Properties {
             }
         }
         
+        internal static string wallSplineKwJustification {
+            get {
+                return ResourceManager.GetString("wallSplineKwJustification", resourceCulture);
+            }
+        }
+        
         internal static string wallSplineKwUndo {
             get {
                 return ResourceManager.GetString("wallSplineKwUndo", resourceCulture);

@@ -62,13 +62,13 @@ public sealed class ChecklistBuilder
         return new ChecklistDocument(
             ProjectName:             projectName,
             GeneratedAt:             DateTime.Now,
-            EngineVersion:           "1.0.0",
+            CorpusVersion:           "1.0.0",
             Sections:                sections.AsReadOnly(),
-            AggregatedDpi:           allDpi,
-            AggregatedNormative:     allNorms,
-            MaxSeverity:             maxSev,
-            TotalCheckItems:         totalItems,
-            HighSeverityItemsCount:  highSevCount);
+            AllDpi:                  allDpi,
+            AllNormativeArticles:    allNorms,
+            OverallSeverity:         maxSev,
+            TotalItems:              totalItems,
+            HighRiskItems:           highSevCount);
     }
 
     // ------------------------------------------------------------------ //
@@ -136,7 +136,7 @@ public sealed class ChecklistBuilder
             var itemId = $"CH_{(int)phase:D3}_{risk}_{itemSeq:D3}";
 
             items.Add(new ChecklistItem(
-                ItemId:               itemId,
+                Id:                   itemId,
                 Phase:                phase,
                 LevelName:            levelName,
                 Risk:                 risk,
@@ -147,7 +147,7 @@ public sealed class ChecklistBuilder
                 RequiredCollective:   coll,
                 BimContext:           bimContext,
                 PscMapping:           pscRef,
-                IsExpandable:         IsExpandable(risk)));
+                IsLlmExpandable:      IsExpandable(risk)));
         }
 
         // Aggregati sezione
@@ -167,11 +167,11 @@ public sealed class ChecklistBuilder
         return new ChecklistSection(
             SectionId:             sectionId,
             Phase:                 phase,
-            PhaseDisplayName:      displayName,
+            PhaseName:             displayName,
             LevelName:             levelName,
             MaxSeverity:           sectionMaxSev,
-            TotalExposedAreaM2:    Math.Round(totalArea, 1),
-            MaxExposureHeightM:    Math.Round(maxH, 2),
+            TotalAreaM2:           Math.Round(totalArea, 1),
+            MaxHeightM:            Math.Round(maxH, 2),
             Items:                 items.AsReadOnly(),
             AggregatedDpi:         secDpi,
             AggregatedCollective:  secColl,

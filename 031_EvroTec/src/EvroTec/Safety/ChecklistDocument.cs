@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EvroTec.Safety.ContextGathering;
-using EvroTec.Safety.Orchestration;
 
 namespace EvroTec.Safety;
 

@@ -271,7 +271,7 @@ public sealed class VerbaleRtfExporter
                 state.TryGetValue(key, out var ns);
                 result.Add(new VerbaleItem(
                     item,
-                    ns?.Completion ?? default(CompletionState),
+                    (CompletionState)(ns?.Completion ?? 0),
                     ns?.ExclusionReason ?? "",
                     section.PhaseName,
                     section.LevelName));

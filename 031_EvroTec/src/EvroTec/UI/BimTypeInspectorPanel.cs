@@ -1,3 +1,4 @@
+using ColumnStyle = System.Windows.Forms.ColumnStyle;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Windows;
-using EvroTec.Support.Interfaces;
 using Application = System.Windows.Forms.Application;
 
 namespace EvroTec.UI;

@@ -18,7 +18,7 @@ namespace Autodesk.AutoCAD.Interop {
         Autodesk.AutoCAD.Interop.Common.AcadPaperSpace PaperSpace {
             [DispId(2)]
             [return: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             get;
         }
 
@@ -26,7 +26,7 @@ namespace Autodesk.AutoCAD.Interop {
         Autodesk.AutoCAD.Interop.Common.AcadLayouts Layouts {
             [DispId(20)]
             [return: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             get;
         }
 
@@ -36,12 +36,12 @@ namespace Autodesk.AutoCAD.Interop {
         /// </summary>
         [DispId(42)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         AcadDocument Open([In(), MarshalAs(UnmanagedType.BStr)] string FullName, [In(), Optional()] [MarshalAs(UnmanagedType.Struct)] object Password);
 
         [DispId(46)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         AcadDocument New([In(), MarshalAs(UnmanagedType.BStr)] string TemplateFileName);
 
         /// <summary>
@@ -49,19 +49,19 @@ namespace Autodesk.AutoCAD.Interop {
         /// or both.
         /// </summary>
         [DispId(58)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void Close([In(), Optional()] [MarshalAs(UnmanagedType.Struct)] object SaveChanges, [In(), Optional()] [MarshalAs(UnmanagedType.Struct)] object FileName);
         
         [DispId(62)]
         Autodesk.AutoCAD.Interop.Common.AcadLayout ActiveLayout {
             [DispId(62)]
             [return: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             get;
             [DispId(62)]
             [param: In()]
             [param: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             set;
         }
         
@@ -70,11 +70,11 @@ namespace Autodesk.AutoCAD.Interop {
         /// step.
         /// </summary>
         [DispId(68)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void StartUndoMark();
 
         [DispId(69)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void EndUndoMark();
     }
 
@@ -88,7 +88,7 @@ namespace Autodesk.AutoCAD.Interop {
     [DefaultMemberAttribute("Item")]
     public interface IAcadDocuments : IEnumerable {
         [DispId(0)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
         AcadDocument Item([In(), MarshalAs(UnmanagedType.Struct)] object Index);
 
@@ -97,7 +97,7 @@ namespace Autodesk.AutoCAD.Interop {
         /// </summary>
         [DispId(1610743812)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         AcadDocument Add([In(), Optional()] [MarshalAs(UnmanagedType.Struct)] object TemplateName);
     }
 }

@@ -111,7 +111,7 @@ namespace Autodesk.AutoCAD.Interop {
             AcadModelSpace ModelSpace {
                 [DispId(1)]
                 [return: MarshalAs(UnmanagedType.Interface)]
-                [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+                [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
                 get;
             }
             
@@ -119,7 +119,7 @@ namespace Autodesk.AutoCAD.Interop {
             AcadBlocks Blocks {
                 [DispId(3)]
                 [return: MarshalAs(UnmanagedType.Interface)]
-                [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+                [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
                 get;
             }
             
@@ -127,13 +127,13 @@ namespace Autodesk.AutoCAD.Interop {
             AcadGroups Groups {
                 [DispId(5)]
                 [return: MarshalAs(UnmanagedType.Interface)]
-                [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+                [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
                 get;
             }
 
             [DispId(19)]
             [return: MarshalAs(UnmanagedType.IDispatch)]
-            [MethodImpl(DorbeVan.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
             object ObjectIdToObject([In()] long ObjectID);
         }
     }

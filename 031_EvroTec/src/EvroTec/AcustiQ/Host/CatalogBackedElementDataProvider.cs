@@ -78,13 +78,13 @@ public static class CatalogBackedElementDataProvider
     public delegate string? AssemblyResolver(string elementHandle, Database db);
 
     /// <summary>
-    /// Any catalogue type besides Homogeneous and Lightweight, including values added later, maps
-    /// to Staggered.
+    /// Any catalogue type besides TypeA (heavy) and TypeB (lightweight), including values added later, maps
+    /// to Unknown.
     /// </summary>
     private static StructuralType MapStructuralType(CatalogStructuralType s) => s switch
     {
-        CatalogStructuralType.Homogeneous => StructuralType.Heavy,
-        CatalogStructuralType.Lightweight => StructuralType.Lightweight,
-        _ => StructuralType.Staggered
+        CatalogStructuralType.TypeA => StructuralType.TypeA,
+        CatalogStructuralType.TypeB => StructuralType.TypeB,
+        _ => StructuralType.Unknown
     };
 }

@@ -122,7 +122,7 @@ namespace EvroTec.Core.BIM
                         SolidTagRepository.Save(tr, solid, tagParams);
                         tagged++;
                     }
-                    catch (System.Exception ex)
+                    catch (global::System.Exception ex)
                     {
                         errored++;
                         errors.Add($"[{id.Handle}]: {ex.Message}");

@@ -27,8 +27,8 @@ public sealed class RailGeometryResult
         Solid3d handrail,
         IReadOnlyList<string> warnings)
     {
-        Posts    = posts    ?? System.Array.Empty<Solid3d>();
+        Posts    = posts    ?? global::System.Array.Empty<Solid3d>();
         Handrail = handrail;
-        Warnings = warnings ?? System.Array.Empty<string>();
+        Warnings = warnings ?? global::System.Array.Empty<string>();
     }
 }

@@ -191,7 +191,7 @@ namespace EvroTec.Core.BIM
             {
                 zSamples = RayCastUtils.SampleCurve(
                     hostCurve, railParams.BaseLevelZ, railParams.BaseLayerName, db, tr,
-                    railParams.SampleCount, samplingLayerSuffixes: GetSamplingLayerSuffixes(railParams));
+                    railParams.SampleCount, layerSuffixes: GetSamplingLayerSuffixes(railParams));
             }
 
             // Lunghezza totale della spezzata
@@ -462,7 +462,7 @@ namespace EvroTec.Core.BIM
             {
                 // At least 16 samples, or two per vertex on longer polylines.
                 zSamples = RayCastUtils.SampleCurve(
-                    pline, railParams.BaseLevelZ, railParams.BaseLayerName, db, tr, Math.Max(numVertices * 2, 16), samplingLayerSuffixes: GetSamplingLayerSuffixes(railParams));
+                    pline, railParams.BaseLevelZ, railParams.BaseLayerName, db, tr, Math.Max(numVertices * 2, 16), layerSuffixes: GetSamplingLayerSuffixes(railParams));
             }
 
             // Processa ogni segmento della spezzata

@@ -402,7 +402,7 @@ namespace EvroTec.Core.BIM
         /// delle curve sugli edge. Usato per il test di contenimento (in-box)
         /// e il fit di piano.
         /// </summary>
-        private static List<Point3d> SampleFaceBoundary(Face face)
+        private static List<Point3d> SampleFaceBoundary(Autodesk.AutoCAD.BoundaryRepresentation.Face face)
         {
             var pts = new List<Point3d>();
             try

@@ -1,4 +1,5 @@
 #nullable enable
+using Exception = System.Exception;
 using System;
 using System.Collections.Generic;
 using System.Text;

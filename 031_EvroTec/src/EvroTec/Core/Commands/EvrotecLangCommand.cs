@@ -1,3 +1,4 @@
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
@@ -13,7 +14,7 @@ namespace EvroTec.Core.Commands
         /// editor returns match regardless of how it was typed.
         /// </summary>
         private static readonly IReadOnlyDictionary<string, string> _cultures =
-            new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase)
+            new Dictionary<string, string>(global::System.StringComparer.OrdinalIgnoreCase)
             {
                 { "IT", "it-IT" }, { "EN", "en-US" }, { "DE", "de-DE" }, { "FR", "fr-FR" },
             };
@@ -46,7 +47,7 @@ namespace EvroTec.Core.Commands
                 LocalizationService.SetCulture(cultureName);
                 ed.WriteMessage($"\nEvroTec: lingua → {cultureName}");
             }
-            catch (System.Globalization.CultureNotFoundException ex)
+            catch (global::System.Globalization.CultureNotFoundException ex)
             {
                 ed.WriteMessage($"\nEvroTec: cultura non trovata: {ex.Message}");
             }

@@ -1,3 +1,4 @@
+using Exception = System.Exception;
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;

@@ -1,3 +1,5 @@
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Exception = System.Exception;
 using System;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;

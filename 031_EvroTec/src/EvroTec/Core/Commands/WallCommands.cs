@@ -312,7 +312,7 @@ namespace EvroTec.Core.Commands
                     wallModel.Params.FlipNormal),
                 new PBWallEditDialogOptions(StyleManager.GetStyleNames()));
 
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dialog) != System.Windows.Forms.DialogResult.OK)
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dialog) != global::System.Windows.Forms.DialogResult.OK)
                 return;
 
             // A style typed in the dialog that does not exist yet is created here; returning when
@@ -362,7 +362,7 @@ namespace EvroTec.Core.Commands
                 // has already been saved and flushed.
                 Wall3DCommand.ExecuteWall3D(doc, new WallParams { SourceLayer = wallLayer });
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage("\n  " + string.Format(Res.wallWarnRegen3DFailed, ex.Message));
             }
@@ -582,7 +582,7 @@ namespace EvroTec.Core.Commands
             {
                 Wall3DCommand.ExecuteWall3D(doc, new WallParams { SourceLayer = wallLayer });
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage("\n  " + string.Format(Res.wallWarnRegen3DFailed, ex.Message));
                 ed.WriteMessage("\n  " + Res.wallHintRunWall3DManually);
@@ -639,9 +639,9 @@ namespace EvroTec.Core.Commands
             }
         }
 
-        internal static System.Collections.Generic.List<BimWallProxy> GetWallProxies(Database db)
+        internal static global::System.Collections.Generic.List<BimWallProxy> GetWallProxies(Database db)
         {
-            var result = new System.Collections.Generic.List<BimWallProxy>();
+            var result = new global::System.Collections.Generic.List<BimWallProxy>();
 
             using (var tr = db.TransactionManager.StartOpenCloseTransaction())
             {

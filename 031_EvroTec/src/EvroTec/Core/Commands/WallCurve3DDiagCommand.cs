@@ -1,3 +1,4 @@
+using Exception = System.Exception;
 using System;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
@@ -17,7 +18,7 @@ public sealed class WallCurve3DDiagCommand
         var ed = doc.Editor;
         var db = doc.Database;
 
-        var report = new System.Text.StringBuilder();
+        var report = new global::System.Text.StringBuilder();
 
         report.AppendLine("\n╔══════════════════════════════════════════════════════════╗");
         report.AppendLine("║         WALL_CURVE_3D_DIAG — State-Space Map            ║");

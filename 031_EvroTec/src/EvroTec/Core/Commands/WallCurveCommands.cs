@@ -194,7 +194,7 @@ namespace EvroTec.Core.Commands
                     // not applied, unlike WALL_ARC_DRAW.
                     new WallFactory(db)
                         .WithStyle(styleName)
-                        .WithHeight(wallH, baseHeight: 0.0)
+                        .WithHeight(wallH, baseElev: 0.0)
                         .WithJustification(justification)
                         .WithFlipNormal(flipNormal)
                         .Register(entityId, tr);
@@ -204,7 +204,7 @@ namespace EvroTec.Core.Commands
                     isBimWall = true;
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // An exception is reported but is counted neither as skipped nor as registered.
                 ed.WriteMessage($"\n  {string.Format(Resource.wallCurveErrException, ex.Message)}");
@@ -661,7 +661,7 @@ namespace EvroTec.Core.Commands
                         tr.Commit();
                     }
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     editor.WriteMessage($"\n  {string.Format(Resource.wallCurveErrException, ex.Message)}");
                     // After a failure the loop continues without dirty marking or topology, and

@@ -272,7 +272,7 @@ public class WallDiagCommand
                 var dict = (DBDictionary)tr.GetObject(
                     entity.ExtensionDictionary, OpenMode.ForRead);
                 sb.AppendLine($"  ExtensionDictionary : OK  ({dict.Count} chiavi)");
-                foreach (System.Collections.DictionaryEntry kv in dict)
+                foreach (global::System.Collections.DictionaryEntry kv in dict)
                     sb.AppendLine($"    '{(string)kv.Key}'");
             }
         }

@@ -526,7 +526,7 @@ namespace EvroTec.Core.Commands
                     // This cast holds because BuildWallFootprint always returns a Polyline.
                     reg = CreateRegionFromClosedCurve((Polyline)footprint);
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     if (trace != null) trace.RegionStatus = $"FAIL: {ex.Message}";
                     ed.WriteMessage($"{PfxWall(wallId)}{string.Format(Properties.Resource.wallExplodeWarnRegionThrew, ex.Message)}");
@@ -566,7 +566,7 @@ namespace EvroTec.Core.Commands
                             trace.IncludedInUnion = true;
                         }
                     }
-                    catch (System.Exception ex)
+                    catch (global::System.Exception ex)
                     {
                         if (trace != null) trace.RegionStatus = $"FAIL: BoolUnite — {ex.Message}";
                         ed.WriteMessage($"{PfxWall(wallId)}{string.Format(Properties.Resource.wallExplodeWarnUnionFailed, ex.Message)}");
@@ -593,7 +593,7 @@ namespace EvroTec.Core.Commands
                 {
                     voidReg = CreateRegionFromClosedCurve((Polyline)voidCurve);
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage($"{PfxLayer(sourceLayer)}{string.Format(Properties.Resource.wallExplodeWarnOpeningRegionFailed, ex.Message)}");
                     continue;
@@ -614,7 +614,7 @@ namespace EvroTec.Core.Commands
                     merged.Dispose();
                     merged = tmp;
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage($"{PfxLayer(sourceLayer)}{string.Format(Properties.Resource.wallExplodeWarnSubtractFailed, ex.Message)}");
                     if (!tmp.IsDisposed) tmp.Dispose();
@@ -627,7 +627,7 @@ namespace EvroTec.Core.Commands
             {
                 return ExtractLoopsAsPolylines(merged, sourceLayer, ed);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage($"{PfxLayer(sourceLayer)}{string.Format(Properties.Resource.wallExplodeWarnLoopExtractFailed, ex.Message)}");
                 return new List<Polyline>();

@@ -1,3 +1,4 @@
+using Exception = System.Exception;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -287,10 +288,10 @@ public class WallFromCurveCommand
         entOpts.SetRejectMessage(
             "\n  " + Resource.wallFromCurveErrSelectReject);
         // Exact subclass matching leaves out types derived from these four classes.
-        entOpts.AddAllowedClass(typeof(Line),     exactSubClass: true);
-        entOpts.AddAllowedClass(typeof(Arc),      exactSubClass: true);
-        entOpts.AddAllowedClass(typeof(Spline),   exactSubClass: true);
-        entOpts.AddAllowedClass(typeof(Polyline), exactSubClass: true);
+        entOpts.AddAllowedClass(typeof(Line),     true);
+        entOpts.AddAllowedClass(typeof(Arc),      true);
+        entOpts.AddAllowedClass(typeof(Spline),   true);
+        entOpts.AddAllowedClass(typeof(Polyline), true);
         entOpts.AllowNone = false;
 
         PromptEntityResult entRes = ed.GetEntity(entOpts);

@@ -303,7 +303,7 @@ namespace EvroTec.Core.Commands
                     TopologyOrchestrator.Run(db);
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // Any exception from the loads, the transaction or the topology pass is reported
                 // on the command line and is not rethrown; ed.Regen and the success message are
@@ -524,7 +524,7 @@ namespace EvroTec.Core.Commands
                 ed.WriteMessage(
                     "═══════════════════════════════════════════════════════\n");
                 ed.WriteMessage("  STILI MURO — " +
-                    System.IO.Path.GetFileName(db.Filename) + "\n");
+                    global::System.IO.Path.GetFileName(db.Filename) + "\n");
                 ed.WriteMessage(
                     "═══════════════════════════════════════════════════════\n");
 

@@ -1,3 +1,4 @@
+using AcAp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -128,7 +129,7 @@ public class WallSplineCommands
                         tr.Commit();
                     }
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     // Only a spline that never reached the database is disposed here, since one
                     // already added there belongs to it.

@@ -1,3 +1,4 @@
+using AcAp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using EvroTec.Core.Styles;

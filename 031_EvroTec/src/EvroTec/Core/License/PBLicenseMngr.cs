@@ -1,10 +1,8 @@
 namespace EvroTec.Core.License;
 
-using EvroTec.Core.Preferences;
-using EvroTec.Core.Utility;
 using RalleRix.License.Managers;
 using System;
-using System.Threading.Tasks;
+using global::System.Threading.Tasks;
 
 public class PBLicenseMngr
 {

@@ -54,7 +54,7 @@ namespace EvroTec.Core.Styles
             StyleName = styleName.Trim();
             Layers = new List<WallLayer>
             {
-                new WallLayer(thickness, 1, isCore: true, wraps: false, layerColorIndex: colorIndex)
+                new WallLayer(thickness, 1, isCore: true, wraps: false, colorIndex: colorIndex)
             };
 
             Priority = priority;
@@ -111,9 +111,9 @@ namespace EvroTec.Core.Styles
             // Esempio STRATIFICATO (3 strati: SX perm. + core portante + DX perm.)
             var stratificatoLayers = new List<WallLayer>
             {
-                new WallLayer(0.02, functionPriority: 4, isCore: false, wraps: true,  layerColorIndex: 254),
-                new WallLayer(0.12, functionPriority: 1, isCore: true,  wraps: false, layerColorIndex: 14),
-                new WallLayer(0.02, functionPriority: 4, isCore: false, wraps: true,  layerColorIndex: 254)
+                new WallLayer(0.02, priority: 4, isCore: false, wraps: true,  colorIndex: 254),
+                new WallLayer(0.12, priority: 1, isCore: true,  wraps: false, colorIndex: 14),
+                new WallLayer(0.02, priority: 4, isCore: false, wraps: true,  colorIndex: 254)
             };
             // The layer list here must match the one rebuilt for the same name in
             // TryBuildWallStyle.
@@ -552,9 +552,9 @@ namespace EvroTec.Core.Styles
                 {
                     var stratificatoLayers = new List<WallLayer>
                     {
-                        new WallLayer(0.02, functionPriority: 4, isCore: false, wraps: true,  layerColorIndex: 254),
-                        new WallLayer(0.12, functionPriority: 1, isCore: true,  wraps: false, layerColorIndex: 14),
-                        new WallLayer(0.02, functionPriority: 4, isCore: false, wraps: true,  layerColorIndex: 254)
+                        new WallLayer(0.02, priority: 4, isCore: false, wraps: true,  colorIndex: 254),
+                        new WallLayer(0.12, priority: 1, isCore: true,  wraps: false, colorIndex: 14),
+                        new WallLayer(0.02, priority: 4, isCore: false, wraps: true,  colorIndex: 254)
                     };
                     style = new WallStyle(styleName, stratificatoLayers, priority: 250, colorIndex: 14, dxfColor: 14);
                     return true;

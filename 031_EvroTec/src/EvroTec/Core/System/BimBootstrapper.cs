@@ -14,13 +14,11 @@ using Autodesk.Windows;
 
 using EvroTec.Core.BIM.Geometry;
 using EvroTec.Core.BIM.Graphics;
-using EvroTec.Core.Extensions;
 using EvroTec.Core.Graphics;
 using EvroTec.Core.License;
 
 using RibbonControl = Autodesk.Windows.RibbonControl;
 using RibbonEventArgs = Autodesk.Windows.RibbonItemEventArgs;
-using EvroTec.Core.Utilities;
 using EvroTec.Gui.Core;
 using EvroTec.Properties;
 using EvroTec.UI;
@@ -342,17 +340,17 @@ namespace EvroTec.Core.System {
             // 10. "creator" and "road maker" are the only panels not marked always visible.
             var reg = new PanelRegistry();
 
-            reg.Register(new PanelDescriptor("wall",               () => new PBWallPanel(),             0,   alwaysVisible: true));
-            reg.Register(new PanelDescriptor("door",               () => new PBDoorPanel(),             10,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("floor",              () => new PBFloorPanel(),            20,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("pillar",             () => new PBPillarPanel(),            30,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("roof",               () => new PBRoofPanel(),               40,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("stairs",             () => new PBStairsPanel(),             50,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("point cloud",        () => new PBPointCloudPanel(), 60,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("dim",                () => new PBDimPanel(),                  70,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("bimtype_inspector",  () => new BimTypeInspectorPanel(),       80,  alwaysVisible: true));
-            reg.Register(new PanelDescriptor("creator",            () => new PBCreatorPanel(),           90,  alwaysVisible: false));
-            reg.Register(new PanelDescriptor("road maker",         () => new PBRoadMaker(),               100, alwaysVisible: false));
+            reg.Register(new PanelDescriptor("wall",               () => new PBWallPanel(),             0,   LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("door",               () => new PBDoorPanel(),             10,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("floor",              () => new PBFloorPanel(),            20,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("pillar",             () => new PBPillarPanel(),            30,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("roof",               () => new PBRoofPanel(),               40,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("stairs",             () => new PBStairsPanel(),             50,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("point cloud",        () => new PBPointCloudPanel(), 60,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("dim",                () => new PBDimPanel(),                  70,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("bimtype_inspector",  () => new BimTypeInspectorPanel(),       80,  LoadOnStartup: true));
+            reg.Register(new PanelDescriptor("creator",            () => new PBCreatorPanel(),           90,  LoadOnStartup: false));
+            reg.Register(new PanelDescriptor("road maker",         () => new PBRoadMaker(),               100, LoadOnStartup: false));
 
             return reg;
         }

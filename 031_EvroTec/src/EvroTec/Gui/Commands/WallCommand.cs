@@ -9,7 +9,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Windows;
 
-using EvroTec.Modules.WorkItem;
 using EvroTec.Core.System;
 
 

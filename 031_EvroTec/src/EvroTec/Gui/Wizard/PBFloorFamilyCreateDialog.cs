@@ -3,7 +3,7 @@ using EvroTec.Core.BIM.Model;
 using Autodesk.AutoCAD.DatabaseServices;
 using System;
 using System.Windows.Forms;
-using static EvroTec.Gui.Wizard.PBFloorAddAndEditDialog;
+using EvroTec.Gui.Wizard.PBFloorAddAndEditDialog;
 
 namespace EvroTec.Gui.Wizard
 {

@@ -91,8 +91,8 @@ namespace EvroTec.Gui.Wizard
 
             //-----------------------Leggo il tipo di loft (smooth/ruled)-------------
             paramOutputResut.prmLoftType = Equals(pbCmbLoftType.SelectedItem, Properties.Resource.prmLoftTypeRuled)
-                ? Core.BIM.Model.LoftType.Ruled
-                : Core.BIM.Model.LoftType.Smooth;
+                ? EvroTec.Core.BIM.Model.LoftType.Ruled
+                : EvroTec.Core.BIM.Model.LoftType.Smooth;
         }
         #endregion ---------------------------Click OK----------------------
 
@@ -133,8 +133,8 @@ namespace EvroTec.Gui.Wizard
                 }
                 // Ensures the level data is loaded for this database and looks up the current
                 // layer; the return value of Get is not used.
-                Core.BIM.Model.LevelManager.EnsureLoaded(db);
-                Core.BIM.Model.LevelManager.Get(requiredLayer);
+                EvroTec.Core.BIM.Model.LevelManager.EnsureLoaded(db);
+                EvroTec.Core.BIM.Model.LevelManager.Get(requiredLayer);
 
                 //------------------------ Chiedi la curva ----------------------
                 var opt = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions(

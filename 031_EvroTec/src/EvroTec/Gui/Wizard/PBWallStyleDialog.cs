@@ -14,7 +14,7 @@ namespace EvroTec.Gui.Wizard
         /// Public so the caller can read the style after the dialog closes; it may be null if
         /// StyleManager has no style with the current name.
         /// </summary>
-        public Core.Styles.WallStyle CurWallStyle;
+        public EvroTec.Core.Styles.WallStyle CurWallStyle;
 
         //===========================================================================
         // COSTRUTTORE
@@ -24,8 +24,8 @@ namespace EvroTec.Gui.Wizard
             InitializeComponent();
             // The style to edit is whatever StyleManager.Get returns for the current wall style
             // name.
-            CurWallStyle = Core.Styles.StyleManager.Get(
-                Core.Commands.WallCurrentStyle.StyleName);
+            CurWallStyle = EvroTec.Core.Styles.StyleManager.Get(
+                EvroTec.Core.Commands.WallCurrentStyle.StyleName);
            
         }
 
@@ -76,15 +76,15 @@ namespace EvroTec.Gui.Wizard
             {
                 // After a duplicate, the style is read again using the current style name, so the
                 // fields show whatever is current now.
-                CurWallStyle = Core.Styles.StyleManager.Get(
-                    Core.Commands.WallCurrentStyle.StyleName);
+                CurWallStyle = EvroTec.Core.Styles.StyleManager.Get(
+                    EvroTec.Core.Commands.WallCurrentStyle.StyleName);
                 SetItems();
             }
         }
         
         #region--------------Inserimento parametri stile parete-----------------
 
-        private string SuggestNewName() => Core.Commands.WallCurrentStyle.StyleName + "_new";
+        private string SuggestNewName() => EvroTec.Core.Commands.WallCurrentStyle.StyleName + "_new";
 
         #endregion--------------Inserimento parametri stile parete-----------------
         
@@ -114,7 +114,7 @@ namespace EvroTec.Gui.Wizard
             }
             
             // Nuovo nome
-            if ( nameStyle != CurWallStyle.StyleName && Core.Styles.StyleManager.GetStyleNames().Contains(nameStyle) )
+            if ( nameStyle != CurWallStyle.StyleName && EvroTec.Core.Styles.StyleManager.GetStyleNames().Contains(nameStyle) )
             {
                 // This assignment is later overwritten by PBOKButton_Click from the return value,
                 // so the update below still runs.
@@ -122,12 +122,12 @@ namespace EvroTec.Gui.Wizard
             }
             //=====================================================================
             // aggiorna stile corrente
-            Core.Styles.WallStyle newWallStyle = new Core.Styles.WallStyle(
+            EvroTec.Core.Styles.WallStyle newWallStyle = new EvroTec.Core.Styles.WallStyle(
                 nameStyle, thicknss, CurWallStyle.Priority, CurWallStyle.ColorIndex, CurWallStyle.DxfColor);
             // The update is looked up by the old name, so renaming goes through the old entry.
             Support.Manager.AnStyleMngr.UpdateStyle(CurWallStyle.StyleName, newWallStyle);
             // Reads the style again by the old name; after a rename this lookup may return null.
-            CurWallStyle = Core.Styles.StyleManager.Get(CurWallStyle.StyleName); // questo corrente
+            CurWallStyle = EvroTec.Core.Styles.StyleManager.Get(CurWallStyle.StyleName); // questo corrente
             SetItems();
             return true;
         }

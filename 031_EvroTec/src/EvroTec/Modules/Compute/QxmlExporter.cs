@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using EvroTec.Modules.VaniMelteRex;
-using EvroTec.Modules.Prezziario;
 using Autodesk.AutoCAD.EditorInput;
 
 namespace EvroTec.Modules.Compute

@@ -289,7 +289,7 @@ public sealed class SweepCommands
     Editor ed = doc.Editor;
     Database db = doc.Database;
 
-    using var _ = doc.LockDocument();
+    using var docLock = doc.LockDocument();
     using var tr = db.TransactionManager.StartTransaction();
 
     try

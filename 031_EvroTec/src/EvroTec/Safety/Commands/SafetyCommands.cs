@@ -2,9 +2,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
-using EvroTec.Safety.BIMData;
-using EvroTec.Safety.Export;
-using EvroTec.Safety.Rules;
 
 namespace EvroTec.Safety.Commands;
 

@@ -15,6 +15,8 @@ using System.Drawing.Imaging;
 
 namespace EvroTec.Support.Imaging
 {
+    using Manager = Autodesk.AutoCAD.GraphicsSystem.Manager;
+
     /// <summary>
     /// Off-screen capture of the active drawing's model space to PNG files.
     /// </summary>

@@ -158,20 +158,19 @@ namespace EvroTec.Support.Imaging
 
 		/// <summary>
 		/// HttpClient condiviso per il download di immagini.
-		/// Usa <see cref="SocketsHttpHandler"/> con pool di connessioni persistente.
+		/// Usa un HttpClientHandler condiviso.
 		/// </summary>
 		private static readonly HttpClient s_httpClient = CreateHttpClient();
 
 		/// <summary>
-		/// PooledConnectionLifetime recycles pooled connections every 5 minutes, so a long-lived
-		/// static client picks up DNS changes.
+		/// On .NET Framework the handler is HttpClientHandler (SocketsHttpHandler and
+		/// DecompressionMethods.All are .NET Core only); redirects and gzip/deflate are kept.
 		/// </summary>
-		private static HttpClient CreateHttpClient() => new(new SocketsHttpHandler
+		private static HttpClient CreateHttpClient() => new(new HttpClientHandler
 		{
-			PooledConnectionLifetime = TimeSpan.FromMinutes(5),
 			AllowAutoRedirect = true,
 			MaxAutomaticRedirections = 5,
-			AutomaticDecompression = System.Net.DecompressionMethods.All,
+			AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate,
 		});
 
 		/// <summary>
@@ -264,7 +263,7 @@ namespace EvroTec.Support.Imaging
 
 			// Lettura con cap dinamico (protegge da risposte senza Content-Length)
 			byte[] imageBytes;
-			await using (var bodyStream = await response.Content.ReadAsStreamAsync(cts.Token)
+			using (var bodyStream = await response.Content.ReadAsStreamAsync(cts.Token)
 											.ConfigureAwait(false))
 			{
 				imageBytes = await ReadWithSizeLimitAsync(bodyStream, options.MaxSizeBytes, cts.Token)
@@ -311,11 +310,11 @@ namespace EvroTec.Support.Imaging
 			}
 
 			return new UrlDownloadResult(
-				FilePath: Path.GetFullPath(destPath),
+				SavedPath: Path.GetFullPath(destPath),
 				Format: format,
 				MimeType: meta.MimeType,
 				SizeBytes: imageBytes.LongLength,
-				OriginalUrl: uri);
+				SourceUrl: uri);
 		}
 
 		// -----------------------------------------------------------------------
@@ -426,8 +425,8 @@ namespace EvroTec.Support.Imaging
 			string dataUrl = "data:" + mimeType + ";base64," + base64;
 
 			return new ImageBase64Result(
-				Base64: base64,
-				DataUrl: dataUrl,
+				Base64Data: base64,
+				DataUri: dataUrl,
 				MimeType: mimeType,
 				Format: format,
 				SizeBytes: bytes.LongLength);

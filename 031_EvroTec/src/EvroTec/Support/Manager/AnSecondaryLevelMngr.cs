@@ -8,7 +8,6 @@ using EvroTec.Core.BIM.Model;
 using EvroTec.Core.Graphics;
 
 using System;
-using Xbim.Ifc.Extensions;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace EvroTec.Support.Manager

@@ -1,4 +1,3 @@
-using EvroTec.Support.Engine.Configurator;
 using EvroTec.Support.Imaging;
 using EvroTec.Support.Manager;
 using System;

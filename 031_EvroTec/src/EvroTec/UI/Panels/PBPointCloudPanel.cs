@@ -1,19 +1,14 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Internal;
-using EvroTec.Core.Bim.BimStandard;
 using EvroTec.Core.BIM.Model;
-using EvroTec.Core.Commands.Levels;
-using EvroTec.Core.Commands.PointCloud;
 using EvroTec.Core.Commands.View;
-using EvroTec.Core.Util.Logging;
 using EvroTec.Gui.Wizard;
 using EvroTec.Properties;
 using EvroTec.Support.Manager;
 using EvroTec.UI.UserControlsUI;
 using System;
 using System.Windows.Forms;
-using static UtilityNet.UN_Utility;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace EvroTec.UI.Panels

@@ -5,8 +5,6 @@ using EvroTec.Catalog;
 using EvroTec.Catalog.Commands;
 using EvroTec.Core.BIM.Commands;
 using EvroTec.Core.System;
-using EvroTec.Support.Controls;
-using EvroTec.Support.Export;
 using EvroTec.Support.Manager;
 using EvroTec.Properties;
 using GalleRel;
@@ -295,7 +293,7 @@ public class PBUCActions : System.Windows.Forms.UserControl, ILocalizableControl
         }
 
         // Only 2D blocks are imported.
-        if (AnParserBlockMngr.GetBLOCK_TYPE(e.FileName) != AnParserBlockMngr.BLOCK_TYPE._2D_BLOCK)
+        if (AnParserBlockMngr.GetBLOCK_TYPE(e.FileName) != BLOCK_TYPE._2D_BLOCK)
             return;
 
         // The document is locked here because the event may be raised outside a command context.

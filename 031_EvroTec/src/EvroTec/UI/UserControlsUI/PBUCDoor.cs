@@ -14,7 +14,6 @@ using static System.Net.Mime.MediaTypeNames;
 using ACApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using AcDoc = Autodesk.AutoCAD.ApplicationServices.Document;
 using EvroTec.Catalog;
-using EvroTec.Messenger;
 using System.IO;
 
 namespace EvroTec.UI.UserControlsUI

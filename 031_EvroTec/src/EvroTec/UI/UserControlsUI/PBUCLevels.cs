@@ -1,9 +1,7 @@
 using Autodesk.AutoCAD.EditorInput;
 using EvroTec.Core.BIM.Model;
 using EvroTec.Properties;
-using EvroTec.Support.AcadCad;
 using EvroTec.Support.Manager;
-using EvroTec.Support.Transaction;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using EvroTec.Core.BIM.Model;
 using EvroTec.Core.Commands;
 using EvroTec.Properties;
 using EvroTec.Support.Manager;
-using EvroTec.Support.Transaction;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -394,17 +394,17 @@ public class BIMDimPanel : Form
         Point2d? center = _staticManualCenter ?? _manualCenter;
 
         CurrentParams = new BimDimParams(
-            area: emptyArea,
-            hierarchy: hierarchy,
-            baseOffset: baseOffsetDrawing,
-            layerSpacing: layerSpacingDrawing,
-            styleName: "EVROTEC_DIM",
-            includeOpenings: _chkOpenings.Checked,
-            includeGrid: _chkGrid.Checked,
-            includeStructural: _chkStructural.Checked,
-            layer: layer,
-            quadrantMode: _chkQuadrant.Checked,
-            manualCenterPoint: center);
+            SelectionBox: emptyArea,
+            Hierarchy: hierarchy,
+            BaseOffset: baseOffsetDrawing,
+            LayerSpacing: layerSpacingDrawing,
+            DimStyleName: "EVROTEC_DIM",
+            IncludeOpenings: _chkOpenings.Checked,
+            IncludeGrid: _chkGrid.Checked,
+            IncludeStructural: _chkStructural.Checked,
+            WallLayerFilter: layer,
+            QuadrantMode: _chkQuadrant.Checked,
+            DimensioningCenter: center);
     }
 
     /// <summary>Aggiorna i controlli UI con i valori di <paramref name="p"/> (es. dopo import).</summary>

@@ -38,8 +38,8 @@ namespace EvroTec.Core.BIM.Blocks
         private static bool _isAttached = false;
 
         // Set dei blocchi BIM modificati da aggiornare in idle
-        private static readonly System.Collections.Generic.HashSet<ObjectId> _pendingUpdates
-            = new System.Collections.Generic.HashSet<ObjectId>();
+        private static readonly global::System.Collections.Generic.HashSet<ObjectId> _pendingUpdates
+            = new global::System.Collections.Generic.HashSet<ObjectId>();
         /// <summary>
         /// Keeps the Idle handler from being added more than once; it is reset in OnIdle right
         /// after the handler is removed.
@@ -129,7 +129,7 @@ namespace EvroTec.Core.BIM.Blocks
             ProcessPendingUpdates(ids);
         }
 
-        private static void ProcessPendingUpdates(System.Collections.Generic.List<ObjectId> blockIds)
+        private static void ProcessPendingUpdates(global::System.Collections.Generic.List<ObjectId> blockIds)
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
             if (doc?.Database == null) return;

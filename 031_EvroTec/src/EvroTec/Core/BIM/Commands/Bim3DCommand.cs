@@ -1,3 +1,4 @@
+using Exception = System.Exception;
 using System;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -6,7 +7,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using EvroTec.Core.BIM.Data;
 using EvroTec.Properties;
-using EvroTec.Utils.LogUtils;
 
 namespace EvroTec.Core.BIM.Commands
 {
@@ -66,7 +66,7 @@ namespace EvroTec.Core.BIM.Commands
             "EvroTec.Compute.EvroTecElementReader",
         };
 
-            var asm = System.Reflection.Assembly.GetExecutingAssembly();
+            var asm = global::System.Reflection.Assembly.GetExecutingAssembly();
             var cmdAttrT = typeof(CommandMethodAttribute);
 
             // Each type is checked in its own try, so one failing type does not prevent the rest
@@ -85,13 +85,13 @@ namespace EvroTec.Core.BIM.Commands
                     }
 
                     // Forza l'esecuzione del costruttore statico del tipo prima di leggere gli attributi.
-                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    global::System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 
                     int n = 0;
                     // Only public static methods are counted; instance command methods on the same
                     // types are not included in n.
                     foreach (var m in t.GetMethods(
-                        System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
+                        global::System.Reflection.BindingFlags.Static | global::System.Reflection.BindingFlags.Public))
                     {
                         // inherit false counts only attributes declared directly on the method.
                         if (m.GetCustomAttributes(cmdAttrT, inherit: false).Length > 0)

@@ -454,7 +454,7 @@ namespace EvroTec.Core.BIM.Commands
         {
             // InvariantCulture keeps the decimal point fixed in the log, whatever the machine
             // locale. For example, 1.5 is written as "1.500".
-            return d.ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+            return d.ToString("F3", global::System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // Aperture: curve delle finestre esplose, blocchi delle porte

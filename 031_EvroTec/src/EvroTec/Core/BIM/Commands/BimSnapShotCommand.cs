@@ -107,9 +107,9 @@ namespace EvroTec.Core.BIM.Commands
                     return;
                 }
 
-                using (Bitmap bmp = new(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                using (Bitmap bmp = new(width, height, global::System.Drawing.Imaging.PixelFormat.Format32bppArgb))
                 {
-                    using (Graphics g = Graphics.FromImage(bmp))
+                    using (global::System.Drawing.Graphics g = global::System.Drawing.Graphics.FromImage(bmp))
                     {
                         // Copies pixels currently on screen, so any window overlapping the view is
                         // captured as well.
@@ -120,7 +120,7 @@ namespace EvroTec.Core.BIM.Commands
 
                 ed.WriteMessage("\nScreenshot della vista grafica copiato negli appunti.");
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage("\nErrore durante la copia della viewport: " + ex.Message);
             }
@@ -177,7 +177,7 @@ namespace EvroTec.Core.BIM.Commands
                     }
                 }
                 return true;
-            }, nint.Zero);
+            }, IntPtr.Zero);
 
             return best;
         }

@@ -66,7 +66,7 @@ namespace EvroTec.Core.BIM.Commands
                 wallEntries = AnalyzeWalls(db);
                 floorCandidates = AnalyzeUnassignedFloors(db);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage($"\n  Errore durante l'analisi: {ex.Message}");
                 return;
@@ -197,7 +197,7 @@ namespace EvroTec.Core.BIM.Commands
                 using var __lockApply = doc.LockDocument();
                 ApplyWallRealign(db, applicable);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage($"\n  Errore durante l'applicazione: {ex.Message}\n");
                 return;

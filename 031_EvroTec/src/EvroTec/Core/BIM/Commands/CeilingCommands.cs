@@ -1,3 +1,6 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using EvroTec.Core.BIM.Data;
@@ -236,7 +239,7 @@ namespace EvroTec.Core.BIM.Commands
 
             PBCeilAddAndEditDialogDTO dto = new(0.30, 0.00, PBCeilAddAndEditTypeOP.OP_TYPE_ADD);
             PBCeilAddAndEditDialog dlg = new(dto);
-            if (Application.ShowModalDialog(dlg) != System.Windows.Forms.DialogResult.OK)
+            if (Application.ShowModalDialog(dlg) != global::System.Windows.Forms.DialogResult.OK)
                 return;
 
             PBCeilAddAndEditDialogDTO? result = dlg.result;
@@ -732,7 +735,7 @@ namespace EvroTec.Core.BIM.Commands
                     srcId = ResolveSourceFromSolid(tr, db, solidSel);
                     if (srcId.IsNull || srcId.IsErased)
                     {
-                        System.Windows.Forms.MessageBox.Show(Resource.strErrUnableToFindSourceCurve);
+                        global::System.Windows.Forms.MessageBox.Show(Resource.strErrUnableToFindSourceCurve);
                         tr.Abort();
                         return;
                     }
@@ -745,7 +748,7 @@ namespace EvroTec.Core.BIM.Commands
                 model = CeilingRepository.Load(tr, srcId);
                 if (model == null)
                 {
-                    System.Windows.Forms.MessageBox.Show(Resource.strErrSelectedEntityIsNotBIMCeiling);
+                    global::System.Windows.Forms.MessageBox.Show(Resource.strErrSelectedEntityIsNotBIMCeiling);
                     tr.Abort();
                     return;
                 }
@@ -754,7 +757,7 @@ namespace EvroTec.Core.BIM.Commands
                 // case-sensitive, unlike the layer checks elsewhere.
                 if (string.Compare(currentLayer, layerName) != 0)
                 {
-                    System.Windows.Forms.MessageBox.Show(Resource.strEntitySelectedOnAnotherLayer);
+                    global::System.Windows.Forms.MessageBox.Show(Resource.strEntitySelectedOnAnotherLayer);
                     tr.Abort();
                     return;
                 }
@@ -767,7 +770,7 @@ namespace EvroTec.Core.BIM.Commands
                 model.UpperOffset,
                 PBCeilAddAndEditTypeOP.OP_TYPE_MODIFY);
             PBCeilAddAndEditDialog dlg = new(dtoIn);
-            if (Application.ShowModalDialog(dlg) != System.Windows.Forms.DialogResult.OK)
+            if (Application.ShowModalDialog(dlg) != global::System.Windows.Forms.DialogResult.OK)
                 return;
 
             PBCeilAddAndEditDialogDTO? result = dlg.result;

@@ -132,7 +132,7 @@ namespace EvroTec.Core.BIM.Commands
                 res.Value = next;
                 res.Status = CounterStatus.Ok;
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 Fail(res, CounterStatus.Error, "Errore: " + ex.Message);
             }

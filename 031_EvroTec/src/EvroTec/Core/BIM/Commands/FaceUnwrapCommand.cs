@@ -154,7 +154,7 @@ public class FaceUnwrapCommand
                 long solidVal = Convert.ToInt64(udata.SolidHandle.ToString(), 16);
                 solidId = db.GetObjectId(false, new Handle(solidVal), 0);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             { ed.WriteMessage("\nHandle non valido: " + ex.Message); return; }
 
             if (solidId == ObjectId.Null) { ed.WriteMessage("\nSolid3d non trovato."); return; }
@@ -210,7 +210,7 @@ public class FaceUnwrapCommand
                     appliedCount++;
                     ed.WriteMessage($"\n  Foratura {appliedCount} applicata.");
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage("\n  Errore booleana: " + ex.Message);
                 }
@@ -341,7 +341,7 @@ public class FaceUnwrapCommand
                 }
             }
         }
-        catch (System.Exception ex) { ed.WriteMessage("\nBRep error: " + ex.Message); }
+        catch (global::System.Exception ex) { ed.WriteMessage("\nBRep error: " + ex.Message); }
 
         ed.WriteMessage($"\nFacce totali: {totalFaces}");
         // This returns null only when the B-Rep yields no face with a loop of at least 3 points.
@@ -458,7 +458,7 @@ public class FaceUnwrapCommand
                 }
             }
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             ed?.WriteMessage("\n    TryGetCylinderParams exception: " + ex.Message);
             return false;
@@ -647,7 +647,7 @@ public class FaceUnwrapCommand
             result.CreateExtrudedSolid(poly3d, extDir, new SweepOptions());
             return result;
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             ed.WriteMessage("\n  CreateExtrudedSolid (tangente): " + ex.Message);
             result?.Dispose(); result = null;
@@ -1131,7 +1131,7 @@ public class FaceUnwrapCommand
             solid.CreateExtrudedSolid(profile, dir.GetNormal() * depth, new SweepOptions());
             return solid;
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             ed.WriteMessage("\n  CreateExtruded: " + ex.Message);
             return null;
@@ -1244,7 +1244,7 @@ public class FaceUnwrapCommand
 
             return data;
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             ed.WriteMessage("\nErrore parsing XData: " + ex.Message);
             return null;

@@ -330,13 +330,13 @@ namespace EvroTec.Core.BIM.Commands
                 // open AddFamily dialog
                 dto = new PBFloorAddAndEditDialogDTO(
                     Properties.Resource.strFloorCreateGenericFloor,
-                    baseElevation: 0.0,
+                    upperOffset: 0.0,
                     thickness: 0.3,
-                    typeOP: PBFloorAddAndEditTypeOP.OP_TYPE_ADD_FAMILY
+                    opType: PBFloorAddAndEditTypeOP.OP_TYPE_ADD_FAMILY
                 );
                 PBFloorFamilyCreateDialog dlgFamilyCreate = new PBFloorFamilyCreateDialog(dto,
                                                                        new PBFloorAddAndEditDialogOptions(floorFamilies));
-                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgFamilyCreate) != System.Windows.Forms.DialogResult.OK)
+                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgFamilyCreate) != global::System.Windows.Forms.DialogResult.OK)
                     return;
 
                 dto = dlgFamilyCreate.result;
@@ -350,16 +350,16 @@ namespace EvroTec.Core.BIM.Commands
             {
                 dto = new PBFloorAddAndEditDialogDTO(
                     floorFamilies[0].name,
-                    baseElevation: 0.0,
+                    upperOffset: 0.0,
                     thickness: floorFamilies[0].thickness,
-                    typeOP: PBFloorAddAndEditTypeOP.OP_TYPE_ADD
+                    opType: PBFloorAddAndEditTypeOP.OP_TYPE_ADD
                 );
             }
 
             // ---- Apri dialog ----
             PBFloorAddAndEditDialog dlg = new PBFloorAddAndEditDialog(dto,
                                                                    new PBFloorAddAndEditDialogOptions(floorFamilies));
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) != System.Windows.Forms.DialogResult.OK)
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) != global::System.Windows.Forms.DialogResult.OK)
                 return;
 
             dto = dlg.result;
@@ -771,7 +771,7 @@ namespace EvroTec.Core.BIM.Commands
                     sourceId = ResolveSourceFromSolid(tr, db, solid);
                     if (sourceId.IsNull || sourceId.IsErased)
                     {
-                        System.Windows.Forms.MessageBox.Show(Properties.Resource.strErrUnableToFindSourceCurve);
+                        global::System.Windows.Forms.MessageBox.Show(Properties.Resource.strErrUnableToFindSourceCurve);
                         tr.Abort();
                         return;
                     }
@@ -784,7 +784,7 @@ namespace EvroTec.Core.BIM.Commands
                 existingData = FloorRepository.Load(tr, sourceId);
                 if (existingData == null)
                 {
-                    System.Windows.Forms.MessageBox.Show(Properties.Resource.strErrSelectedEntityIsNotBIMFloor);
+                    global::System.Windows.Forms.MessageBox.Show(Properties.Resource.strErrSelectedEntityIsNotBIMFloor);
                     tr.Abort();
                     return;
                 }
@@ -792,7 +792,7 @@ namespace EvroTec.Core.BIM.Commands
                 layerName = sourceElementEnt.Layer;
                 if (sourceElementEnt.LayerId != db.Clayer)
                 {
-                    System.Windows.Forms.MessageBox.Show(Properties.Resource.strEntitySelectedOnAnotherLayer );
+                    global::System.Windows.Forms.MessageBox.Show(Properties.Resource.strEntitySelectedOnAnotherLayer );
                     tr.Abort();
                     return;
                 }
@@ -837,7 +837,7 @@ namespace EvroTec.Core.BIM.Commands
                                                      PBFloorAddAndEditTypeOP.OP_TYPE_MODIFY);
             PBFloorAddAndEditDialog dlg = new PBFloorAddAndEditDialog(dto,
                                                                    new PBFloorAddAndEditDialogOptions(floorFamilies));
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) != System.Windows.Forms.DialogResult.OK)
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) != global::System.Windows.Forms.DialogResult.OK)
                 return;
 
             // The dialog result is used without a null check, unlike in FloorAddEX.
@@ -1066,7 +1066,7 @@ namespace EvroTec.Core.BIM.Commands
                             ent.ExtensionDictionary, OpenMode.ForRead);
                         var keys = new List<string>();
                         foreach (DBDictionaryEntry e in eDict)
-                            keys.Add((string)((System.Collections.DictionaryEntry)e).Key);
+                            keys.Add((string)((global::System.Collections.DictionaryEntry)e).Key);
                         extKeys = string.Join(", ", keys);
                         ed.WriteMessage($"\n     ExtKeys  : [{extKeys}]");
 
@@ -1076,7 +1076,7 @@ namespace EvroTec.Core.BIM.Commands
                                 eDict.GetAt(BIM_DATA_DICT_KEY), OpenMode.ForRead);
                             var bimKeys = new List<string>();
                             foreach (DBDictionaryEntry e in bimDict)
-                                bimKeys.Add((string)((System.Collections.DictionaryEntry)e).Key);
+                                bimKeys.Add((string)((global::System.Collections.DictionaryEntry)e).Key);
                             ed.WriteMessage($"\n     BIM_Data : [{string.Join(", ", bimKeys)}]");
                         }
                     }
@@ -1521,7 +1521,7 @@ namespace EvroTec.Core.BIM.Commands
             {
                 // Keys are compared case-insensitively, so a differently cased floor tag still
                 // counts as the floor tag.
-                string key = ((System.Collections.DictionaryEntry)entry).Key as string;
+                string key = ((global::System.Collections.DictionaryEntry)entry).Key as string;
                 if (!string.Equals(key, FLOOR_TAG_KEY, StringComparison.OrdinalIgnoreCase))
                     return true;
             }

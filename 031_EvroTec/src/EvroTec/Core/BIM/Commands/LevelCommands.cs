@@ -1,3 +1,4 @@
+using Exception = System.Exception;
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -11,8 +12,6 @@ using LevelMgr = EvroTec.Core.BIM.Model.LevelManager;
 using EvroTec.Core.BIM.Logic;
 using EvroTec.Core.Commands;
 
-using EvroTec.Core.BIM.Configuration;
-using EvroTec.Core.BIM.UI;
 
 namespace EvroTec.Core.BIM.Commands;
 

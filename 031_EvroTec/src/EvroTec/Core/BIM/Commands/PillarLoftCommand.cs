@@ -435,7 +435,7 @@ namespace EvroTec.Core.BIM.Commands
             {
                 if (Support.Manager.AnLevelMngr.HaveAtLeastABIMLevel())
                 {
-                    System.Windows.Forms.MessageBox.Show(Properties.ResCtrls.strSelectBIMLevel);
+                    global::System.Windows.Forms.MessageBox.Show(Properties.ResCtrls.strSelectBIMLevel);
                     return;
                 }
                 if (Support.Manager.AnLevelMngr.CreateNewBIMLevelAndSetCurrent() == false)
@@ -451,7 +451,7 @@ namespace EvroTec.Core.BIM.Commands
             LevelData currentLevelData = LevelManager.Get(currentLayer);
 
             Gui.Wizard.PBRoofAndPillarLoftDialog dlg = new Gui.Wizard.PBRoofAndPillarLoftDialog(typOfEntity);
-            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (dlg.ShowDialog() != global::System.Windows.Forms.DialogResult.OK)
             {
                 return;
             }

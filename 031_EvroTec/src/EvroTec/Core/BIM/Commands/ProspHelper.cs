@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EvroTec.Core.BIM.Enums;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -51,7 +50,7 @@ namespace EvroTec.Core.BIM.Commands
                 ProspResult res = ExecuteTag(doc, p);
                 foreach (string m in res.Messages) ed.WriteMessage(m);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage("\n  " + string.Format(Properties.Resource.prospErrCommand, "EVROTEC_PRSP", ex.Message) + "\n");
             }
@@ -152,7 +151,7 @@ namespace EvroTec.Core.BIM.Commands
                     ProspResult res = ExecuteLines(doc, p);
                     foreach (string s in res.Messages) ed.WriteMessage(s);
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage("\n  " + string.Format(Properties.Resource.prospErrGeneric, ex.Message) + "\n");
                     break;

@@ -265,7 +265,7 @@ namespace EvroTec.Core.BIM.Commands
 
             // Without a host curve there is nothing to inspect for Z variation, so a stair without
             // a curve is always placed in Planar mode.
-            RailPlacementParams plParams = d.ToPlacementParams(zMode, useZRayCast: true);
+            RailPlacementParams plParams = d.ToPlacementParams(zMode);
 
             // ── 4. Leggi SectionProfile stili input ────────────────────────
             SectionProfile postProfile, handrailProfile;
@@ -320,7 +320,7 @@ namespace EvroTec.Core.BIM.Commands
                     posts = RailPostPlacer.PlaceOnCurve(hostCurve, plParams, db, tr);
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage($"\n  ERR [{xrecKey}]: posizionamento montanti — {ex.Message}");
                 return false;
@@ -345,7 +345,7 @@ namespace EvroTec.Core.BIM.Commands
                     posts, postProfile, handrailProfile,
                     plParams, buildHostCurve, db, tr);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage($"\n  ERR [{xrecKey}]: geometria 3D — {ex.Message}");
                 return false;
@@ -452,7 +452,7 @@ namespace EvroTec.Core.BIM.Commands
                 if (!db.TryGetObjectId(h, out ObjectId id)) return null;
                 return tr.GetObject(id, OpenMode.ForRead) as Curve;
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed?.WriteMessage($"\n  ERR [{context}]: handle curva non valido — {ex.Message}");
                 return null;

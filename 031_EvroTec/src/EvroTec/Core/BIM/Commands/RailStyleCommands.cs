@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
-using EvroTec.Core.BIM.Section;
 
 namespace EvroTec.Core.BIM.Commands
 {
@@ -44,7 +43,7 @@ namespace EvroTec.Core.BIM.Commands
                  dialogName :"EvroTec_StyleLoad",
                  flags      :OpenFileDialog.OpenFileDialogFlags.DefaultIsFolder);
 
-            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (dlg.ShowDialog() != global::System.Windows.Forms.DialogResult.OK)
             { ed.WriteMessage("\n  RAIL_STYLE_LOAD annullato."); return; }
 
             string filePath = dlg.Filename;
@@ -93,7 +92,7 @@ namespace EvroTec.Core.BIM.Commands
 
                     tr.Commit();
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     // Returning here disposes the transaction without Commit, so both the loaded
                     // styles and any NEEDS_REGEN marks are rolled back; the per-style log is not
@@ -185,7 +184,7 @@ namespace EvroTec.Core.BIM.Commands
                     tr.Commit();
                     ed.WriteMessage($"\n  Stile '{profile.Name}' definito: {profile}");
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     // Without Commit the transaction is discarded on dispose, so a failed
                     // definition leaves any existing style of that name intact.
@@ -229,7 +228,7 @@ namespace EvroTec.Core.BIM.Commands
                     string sizeInfo = p.Type == SectionProfileType.Circle
                         ? $"Circle  r={p.Radius:F1}mm"
                         : $"Polyline v={p.Vertices.Count}" + (p.HasArcs ? " [archi]" : "") + (p.IsParametricHeight ? " [H param]" : "");
-                    string srcTag = p.Source == StyleSource.File ? "[file]" : "[inline]";
+                    string srcTag = p.Source == SectionProfileSource.File ? "[file]" : "[inline]";
                     ed.WriteMessage($"\n  {p.Name,-24} {srcTag,-10} {sizeInfo,-30} — {p.Description}");
                 }
                 ed.WriteMessage("\n  ──────────────────────────────────────────────");

@@ -3,12 +3,9 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using EvroTec.Stair;
 using EvroTec.Core.BIM;
 using EvroTec.Core.BIM.Data;
 using EvroTec.Core.BIM.Model;
-using ProDoc.Drawing.Section.SectionData;
-using StairCad.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -221,7 +218,7 @@ namespace EvroTec.Core.BIM.Commands
 
             // The dialog comes first here and the host is picked afterwards, the reverse of the
             // order in Execute. Cancelling the dialog ends the command with no selection.
-            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+            if (dlg.ShowDialog() != global::System.Windows.Forms.DialogResult.OK) return;
             RailTagParams rp = dlg.getRailTagParam();
 
             // Then select the host entity (same as RailTag)

@@ -343,7 +343,7 @@ public class RampCommands
         TimelineManager.RegisterRamp(srcLayer, polyH);
 
         ed.WriteMessage($"\n\n  ✓ RAMP_ADD [{resPoly.Handle}] \"{rampName}\":");
-        var rows = new System.Collections.Generic.List<(string, string)>
+        var rows = new global::System.Collections.Generic.List<(string, string)>
         {
             ("Layer",   string.Format(Properties.Resource.rampAddTxtLayerTarget, srcLayer, srcLayer + SUFFIX_RMP_3D)),
             (Properties.Resource.rampLblSide, SideLabel(side)),
@@ -470,7 +470,7 @@ public class RampCommands
         }
 
         ed.WriteMessage("\n\n  ✓ RAMP_3D " + Properties.Resource.rampMsgCompleted);
-        var rows = new System.Collections.Generic.List<(string, string)>
+        var rows = new global::System.Collections.Generic.List<(string, string)>
         {
             (Properties.Resource.rampLblRamps,        ramps.Count.ToString()),
             (Properties.Resource.rampLblSlabs3D,      n3d.ToString()),
@@ -610,7 +610,7 @@ public class RampCommands
                 TimelineManager.MarkRegenerated(axisLayer, polyH);
 
                 ed.WriteMessage($"\n\n  ✓ RAMP_EDIT [{polyH}] " + Properties.Resource.rampMsgCompleted);
-                WriteSummaryRows(ed, new System.Collections.Generic.List<(string, string)>
+                WriteSummaryRows(ed, new global::System.Collections.Generic.List<(string, string)>
                 {
                     (Properties.Resource.rampLblSlabs3D, n3d.ToString()),
                     (Properties.Resource.rampLblTransitions, nTrans.ToString()),
@@ -650,7 +650,7 @@ public class RampCommands
             return;
         }
 
-        var toRegen = new System.Collections.Generic.List<(ObjectId, RampModel)>();
+        var toRegen = new global::System.Collections.Generic.List<(ObjectId, RampModel)>();
         foreach (var (objId, model, _) in allRamps)
         {
             string polyH = objId.Handle.ToString();
@@ -708,7 +708,7 @@ public class RampCommands
 
         ed.WriteMessage("\n\n  ✓ RAMP_REGEN " + Properties.Resource.rampMsgCompleted);
         
-        var rows = new System.Collections.Generic.List<(string, string)>
+        var rows = new global::System.Collections.Generic.List<(string, string)>
         {
             (Properties.Resource.rampLblRampsRegen,      toRegen.Count.ToString()),
             (Properties.Resource.rampLblSlabs3D,         n3dTot.ToString()),

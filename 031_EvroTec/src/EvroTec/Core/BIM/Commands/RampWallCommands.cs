@@ -291,7 +291,7 @@ namespace EvroTec.Core.BIM.Commands
                         solid.CreateSweptSolid(region, rail,
                             new SweepOptions());
                     }
-                    catch (System.Exception ex)
+                    catch (global::System.Exception ex)
                     {
                         solid?.Dispose(); solid = null;
                         ed.WriteMessage(

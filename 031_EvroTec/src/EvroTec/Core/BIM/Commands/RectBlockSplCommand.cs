@@ -290,7 +290,7 @@ public class RectBlockSplCommand
                 tr.Commit();
             }
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             // Any exception is turned into a result status; the transaction is disposed without a
             // commit, so no partial block, frames or instance remain.
@@ -443,7 +443,7 @@ public class RectBlockSplCommand
             SymbolUtilityServices.ValidateSymbolName(name, false);
             return true;
         }
-        catch (System.Exception)
+        catch (global::System.Exception)
         {
             err = "Nome blocco non valido: '" + name + "' (caratteri non ammessi nel PREFIX).";
             return false;

@@ -5,8 +5,6 @@ using Autodesk.AutoCAD.Runtime;
 using EvroTec.Core.BIM.Data;
 using EvroTec.Core.BIM.Geometry;
 using EvroTec.Core.BIM.Model;
-using EvroTec.Core.Data;
-using EvroTec.Core.Layouts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -76,7 +76,7 @@ namespace EvroTec.Core.BIM.Commands
                         + (counts.Count == 0 ? "(nessuno)" : string.Join(", ", counts.OrderBy(k => k.Key).Select(k => $"{k.Key}={k.Value}"))));
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // On any failure the partial log is still written. A second failure while writing
                 // is swallowed so the error message still reaches the editor.
@@ -115,7 +115,7 @@ namespace EvroTec.Core.BIM.Commands
                         }
                         walls.Add(new W { Id = id, C = curve, M = model, S = style });
                     }
-                    catch (System.Exception ex) { log.Add($"[{tag}] muro={id.Handle} errore caricamento: {ex.Message}"); }
+                    catch (global::System.Exception ex) { log.Add($"[{tag}] muro={id.Handle} errore caricamento: {ex.Message}"); }
                 }
                 log.Add($"[{tag}] muri nel layer corrente: {walls.Count}");
 
@@ -123,7 +123,7 @@ namespace EvroTec.Core.BIM.Commands
                 {
                     // One bad wall is logged and skipped without stopping the dump of the others.
                     try { DumpWall(tag, w, walls, log, withRender, counts); }
-                    catch (System.Exception ex) { log.Add($"[{tag}] muro={w.Id.Handle} errore dump: {ex.Message}"); }
+                    catch (global::System.Exception ex) { log.Add($"[{tag}] muro={w.Id.Handle} errore dump: {ex.Message}"); }
                 }
                 tr.Commit();
             }
@@ -241,7 +241,7 @@ namespace EvroTec.Core.BIM.Commands
             // e presenza delle caps trasversali.
             List<EvroTec.Core.BIM.Data.WallBorderComputer.Segment> segs;
             try { segs = EvroTec.Core.BIM.Data.WallBorderComputer.ComputeWallSegments(w.C, w.M, w.S, null, null); }
-            catch (System.Exception ex) { log.Add($"[S4]   ComputeWallSegments ERRORE: {ex.Message}"); return; }
+            catch (global::System.Exception ex) { log.Add($"[S4]   ComputeWallSegments ERRORE: {ex.Message}"); return; }
 
             var from = ((Line)w.C).StartPoint;
             var dir = (((Line)w.C).EndPoint - from).GetNormal();

@@ -2096,7 +2096,7 @@ namespace EvroTec.Core.BIM.Commands
                             $"  Curve: GetParameterAtDistance({clamped:F4}) → CenterParam={CenterParam:F4} " +
                             $"startP={_wallCurve.StartParam:F4} endP={_wallCurve.EndParam:F4}");
                     }
-                    catch (System.Exception ex)
+                    catch (global::System.Exception ex)
                     {
                         // Fallback: mappatura lineare se GetParameterAtDistance fallisce
                         double ratio = clamped / _wallLength;

@@ -468,7 +468,7 @@ namespace EvroTec.Core.BIM.Commands
                         // is also released when the calculation throws.
                         hostWallCurve.Dispose();
                     }
-                    catch (System.Exception ex)
+                    catch (global::System.Exception ex)
                     {
                         sb.AppendLine($"  ⛔ Errore nel calcolo S6: {ex.Message}");
                         hostWallCurve?.Dispose();
@@ -498,7 +498,7 @@ namespace EvroTec.Core.BIM.Commands
                         var nomBtrVId = dynBtrV != ObjectId.Null && !dynBtrV.IsErased ? dynBtrV : blkRefVoid.BlockTableRecord;
                         if (tr.GetObject(nomBtrVId, OpenMode.ForRead) is BlockTableRecord nomBtrV)
                         {
-                            var voidEnts = new System.Collections.Generic.List<(ObjectId, Entity)>();
+                            var voidEnts = new global::System.Collections.Generic.List<(ObjectId, Entity)>();
                             foreach (ObjectId v in nomBtrV)
                             {
                                 Entity?ve;
@@ -519,7 +519,7 @@ namespace EvroTec.Core.BIM.Commands
                             {
                                 int closed = 0;
                                 int openLines = 0;
-                                var lineList = new System.Collections.Generic.List<Line>();
+                                var lineList = new global::System.Collections.Generic.List<Line>();
                                 foreach (var (id, ent) in voidEnts)
                                 {
                                     // A Line always counts as open here, because its start and end
@@ -689,7 +689,7 @@ namespace EvroTec.Core.BIM.Commands
                                             nomW3D = Math.Max(nomW3D, dx);
                                             nomH3D = Math.Max(nomH3D, dy);
                                         }
-                                        catch (System.Exception btrEx)
+                                        catch (global::System.Exception btrEx)
                                         {
                                             sb.AppendLine($"    ⛔ GeometricExtents fallito: {btrEx.Message}");
                                         }
@@ -1359,7 +1359,7 @@ namespace EvroTec.Core.BIM.Commands
                     stylesDict.GetAt("MELTEREX_WINDOW_STYLES"), OpenMode.ForRead);
 
                 int count = 0;
-                foreach (System.Collections.DictionaryEntry entry in stylesDictVal)
+                foreach (global::System.Collections.DictionaryEntry entry in stylesDictVal)
                 {
                     string name = (string)entry.Key;
                     try
@@ -1383,7 +1383,7 @@ namespace EvroTec.Core.BIM.Commands
                 if (count == 0)
                     sb.AppendLine("    (nessuno stile nel dizionario)");
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 sb.AppendLine($"    (dump non disponibile: {ex.Message})");
             }
@@ -1637,11 +1637,11 @@ namespace EvroTec.Core.BIM.Commands
         /// (ogni endpoint connette quello successivo per inizio E fine).
         /// Se true → le linee diventerebbero valide dopo JOIN manuale.
         /// </summary>
-        private static bool CheckLinesFormClosedRing(System.Collections.Generic.List<Line> lines, double tol)
+        private static bool CheckLinesFormClosedRing(global::System.Collections.Generic.List<Line> lines, double tol)
         {
             // Fewer than three segments cannot form a closed polygon.
             if (lines.Count < 3) return false;
-            var remaining = new System.Collections.Generic.List<Line>(lines);
+            var remaining = new global::System.Collections.Generic.List<Line>(lines);
             var first = remaining[0];
             remaining.RemoveAt(0);
             var start = first.StartPoint;
@@ -1698,8 +1698,8 @@ namespace EvroTec.Core.BIM.Commands
                     var parts = str.Split(',');
                     if (parts.Length >= 1 &&
                         double.TryParse(parts[0],
-                            System.Globalization.NumberStyles.Any,
-                            System.Globalization.CultureInfo.InvariantCulture,
+                            global::System.Globalization.NumberStyles.Any,
+                            global::System.Globalization.CultureInfo.InvariantCulture,
                             out double ox))
                         return ox;
                 }

@@ -174,7 +174,7 @@ namespace EvroTec.Core.BIM.Commands
                         }
                     }
                 }
-                catch (System.Exception ex2)
+                catch (global::System.Exception ex2)
                 {
                     ed.WriteMessage($"\n  ✗ Eccezione Open/Close: {ex2.Message}");
                 }
@@ -195,7 +195,7 @@ namespace EvroTec.Core.BIM.Commands
                     for (int gi = 0; gi < gripPts.Count; gi++)
                         ed.WriteMessage($"\n    [{gi}] ({gripPts[gi].X:F1},{gripPts[gi].Y:F1})");
                 }
-                catch (System.Exception ex2)
+                catch (global::System.Exception ex2)
                 {
                     ed.WriteMessage($"\n  ✗ Eccezione GetGripPoints: {ex2.Message}");
                 }

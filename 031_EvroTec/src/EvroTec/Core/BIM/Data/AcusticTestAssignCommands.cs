@@ -105,7 +105,7 @@ public static class AcusticTestAssignCommands
                     var handleValue = Convert.ToInt64(hexHandle, 16);
                     oid = db.GetObjectId(false, new Handle(handleValue), 0);
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage($"\n[ACUSTIQ_ASSIGN_STRUCTURE] Handle '{hexHandle}' non valido: {ex.Message}");
                     // Nothing has been changed yet at this point, so the commit only closes the
@@ -227,7 +227,7 @@ public static class AcusticTestAssignCommands
             // name but another StructureId is reused as it is.
             testTypeId = BimTypeRegistry.GetAll(tr, db)
                 .Where(t => string.Equals(t.Name, TEST_TYPE_NAME, StringComparison.OrdinalIgnoreCase))
-                .Select(t => t.Oid)
+                .Select(t => t.Id)
                 .FirstOrDefault();
             // Creating the type once before the loop means every element in this run gets the same
             // type, and a repeat run reuses it.
@@ -258,7 +258,7 @@ public static class AcusticTestAssignCommands
                     else if (assigned == "Floor") floorCount++;
                     else skipped++;
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     skipped++;
                     ed.WriteMessage($"\n[ACUSTIQ_TEST_ASSIGN] Entità {oid.Handle}: saltata ({ex.Message}).");
@@ -306,7 +306,7 @@ public static class AcusticTestAssignCommands
                     var handleValue = Convert.ToInt64(hexHandle, 16);
                     oid = db.GetObjectId(false, new Handle(handleValue), 0);
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage($"\n[ACUSTIQ_TEST_ASSIGN] Handle '{hexHandle}' non valido: {ex.Message}");
                     tr.Commit();
@@ -316,7 +316,7 @@ public static class AcusticTestAssignCommands
                 // Trova (o crea) un Tipo di test riutilizzabile.
                 ObjectId testTypeId = BimTypeRegistry.GetAll(tr, db)
                     .Where(t => string.Equals(t.Name, TEST_TYPE_NAME, StringComparison.OrdinalIgnoreCase))
-                    .Select(t => t.Oid)
+                    .Select(t => t.Id)
                     .FirstOrDefault();
 
                 if (testTypeId.IsNull)

@@ -318,7 +318,7 @@ namespace EvroTec.Core.BIM.Data
 
         #region Enumerazione
 
-        public static List<(ObjectId id, Guid guid, string name)> GetAll(Transaction tr, Database db)
+        public static List<(ObjectId Id, Guid Guid, string Name)> GetAll(Transaction tr, Database db)
         {
             List<(ObjectId, Guid, string)> result = new List<(ObjectId, Guid, string)>();
             DBDictionary nod = (DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead);
@@ -329,7 +329,7 @@ namespace EvroTec.Core.BIM.Data
             DBDictionary registry = (DBDictionary)tr.GetObject(nod.GetAt(REGISTRY_DICT_NAME), OpenMode.ForRead);
             foreach (DBDictionaryEntry entry in registry)
             {
-                var kv = (System.Collections.DictionaryEntry)entry;
+                var kv = (global::System.Collections.DictionaryEntry)entry;
                 ObjectId typeDictId = (ObjectId)kv.Value;
                 // Erased entries can still be enumerated; they are skipped here, and entries that
                 // fail to load are also left out.

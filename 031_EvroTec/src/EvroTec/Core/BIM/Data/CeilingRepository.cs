@@ -135,7 +135,7 @@ namespace EvroTec.Core.BIM.Data
                 Entity ent = (Entity)tr.GetObject(id, OpenMode.ForRead);
                 // Layer names are compared case-insensitively, matching AutoCAD layer name
                 // semantics.
-                if (!ent.Layer.Equals(layerName, System.StringComparison.OrdinalIgnoreCase))
+                if (!ent.Layer.Equals(layerName, global::System.StringComparison.OrdinalIgnoreCase))
                     continue;
 
                 CeilingModel model = Load(tr, id);

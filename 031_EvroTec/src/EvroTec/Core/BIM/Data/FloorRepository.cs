@@ -156,7 +156,7 @@ namespace EvroTec.Core.BIM.Data
                 if (!id.ObjectClass.IsDerivedFrom(polyClass)) continue;
                 var ent = (Entity)tr.GetObject(id, OpenMode.ForRead);
                 // Layer matching ignores case, as it does for columns.
-                if (!ent.Layer.Equals(layerName, System.StringComparison.OrdinalIgnoreCase))
+                if (!ent.Layer.Equals(layerName, global::System.StringComparison.OrdinalIgnoreCase))
                     continue;
 
                 var model = FloorRepository.Load(tr, id);

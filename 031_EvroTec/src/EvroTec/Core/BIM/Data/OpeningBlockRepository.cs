@@ -206,7 +206,7 @@ namespace EvroTec.Core.BIM.Data
             {
                 // Handles are stored as hexadecimal text; malformed text throws and falls to the
                 // catch, yielding ObjectId.Null.
-                long handleVal = System.Convert.ToInt64(handleStr, 16);
+                long handleVal = global::System.Convert.ToInt64(handleStr, 16);
                 var handle = new Handle(handleVal);
                 // The false argument means no object is created when the handle is not found.
                 return db.GetObjectId(false, handle, 0);

@@ -162,7 +162,7 @@ namespace EvroTec.Core.BIM.Data
                 string? dir = Path.GetDirectoryName(defaultPath);
                 if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
                 // The seed is only written at the default path, never at the override path.
-                File.WriteAllText(defaultPath, DefaultSeedJson, System.Text.Encoding.UTF8);
+                File.WriteAllText(defaultPath, DefaultSeedJson, global::System.Text.Encoding.UTF8);
             }
             catch (Exception)
             {

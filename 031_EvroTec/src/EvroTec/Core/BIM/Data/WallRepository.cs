@@ -342,7 +342,7 @@ namespace EvroTec.Core.BIM.Data
 
                 return model;
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 if (isVerbose) PrintState($"[Load ERR] Fallito caricamento Muro {ent.Handle}. Errore: {ex.Message}");
                 return null;

@@ -41,20 +41,20 @@ namespace EvroTec.Core.BIM.Diagnostics
             EnableAllModules();
         }
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Trace(string module, string message) => Emit(DiagLevel.Trace, module, message);
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Info(string module, string message) => Emit(DiagLevel.Info, module, message);
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Warn(string module, string message) => Emit(DiagLevel.Warn, module, message);
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Error(string module, string message) => Emit(DiagLevel.Error, module, message);
 
         /// <summary>Errore con eccezione; lo stack trace viene incluso solo a livello Trace.</summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Error(string module, string message, Exception ex)
         {
             // This checks the level early so the message string is not built when errors are

@@ -44,14 +44,14 @@ namespace EvroTec.Core.BIM.Geometry
         public double EnvelopeArea { get; set; }
 
         /// <summary>Plain-language reason trail.</summary>
-        public System.Collections.Generic.List<string> Notes { get; } = new System.Collections.Generic.List<string>();
+        public global::System.Collections.Generic.List<string> Notes { get; } = new global::System.Collections.Generic.List<string>();
     }
 
     /// <summary>
     /// Result of building a building envelope: the cleaned ring (<see cref="Ring"/>) and the
     /// envelope boundary (<see cref="Envelope"/>).
     /// </summary>
-    public sealed class EnvelopeResult : System.IDisposable
+    public sealed class EnvelopeResult : global::System.IDisposable
     {
         /// <summary>Which mode was used.</summary>
         public EnvelopeMode Mode { get; internal set; }

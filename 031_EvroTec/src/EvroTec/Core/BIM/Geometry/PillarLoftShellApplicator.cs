@@ -61,7 +61,7 @@ internal static class PillarLoftShellApplicator
                 : $"errore nativo code={rc}";
             return false;
         }
-        catch (System.Exception ex)
+        catch (global::System.Exception ex)
         {
             errorMsg = ex.GetType().Name + ": " + ex.Message;
             return false;

@@ -14,7 +14,7 @@ namespace EvroTec.Core.BIM.Logic
     /// </summary>
     public static class BimDirtyTracker
     {
-        [System.Flags]
+        [global::System.Flags]
         public enum DirtyFlags : short
         {
             None = 0,
@@ -175,7 +175,7 @@ namespace EvroTec.Core.BIM.Logic
             if (!_state.TryGetValue(layerName, out var d) || d.Count == 0)
                 return $"Layer \"{layerName}\": tutti CLEAN";
 
-            var sb = new System.Text.StringBuilder();
+            var sb = new global::System.Text.StringBuilder();
             sb.AppendLine($"Layer \"{layerName}\": {d.Count} primitive dirty");
             int gc = d.Count(kv => (kv.Value & DirtyFlags.Geometry) != 0);
             // Counts are prioritised: PARAM only counts entries without GEOM, and OPEN only those
@@ -208,7 +208,7 @@ namespace EvroTec.Core.BIM.Logic
             => _state.ToDictionary(
                    kvp => kvp.Key,
                    kvp => (IReadOnlyDictionary<string, DirtyFlags>)
-                          new System.Collections.ObjectModel.ReadOnlyDictionary<string, DirtyFlags>(kvp.Value),
+                          new global::System.Collections.ObjectModel.ReadOnlyDictionary<string, DirtyFlags>(kvp.Value),
                    StringComparer.OrdinalIgnoreCase);
 
         // ══════════════════════════════════════════════════════════
@@ -235,7 +235,7 @@ namespace EvroTec.Core.BIM.Logic
 
             foreach (DBDictionaryEntry entry in trackDict)
             {
-                var rawEntry = (System.Collections.DictionaryEntry)entry;
+                var rawEntry = (global::System.Collections.DictionaryEntry)entry;
                 string layerKey;
                 ObjectId xrawId;
                 try
@@ -308,7 +308,7 @@ namespace EvroTec.Core.BIM.Logic
 
                 foreach (DBDictionaryEntry entry in oldDict)
                 {
-                    var rawEntry = (System.Collections.DictionaryEntry)entry;
+                    var rawEntry = (global::System.Collections.DictionaryEntry)entry;
                     try { entryIds.Add((ObjectId)rawEntry.Value); }
                     catch { }
                 }

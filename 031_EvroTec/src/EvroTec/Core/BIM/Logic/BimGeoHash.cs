@@ -115,7 +115,7 @@ namespace EvroTec.Core.BIM.Logic
 
             // Sorted keys — Layers.Keys order is not guaranteed equal across two builds
             // of the same logical topology, and the hash must be stable.
-            System.Collections.Generic.List<int> keys = new System.Collections.Generic.List<int>(topo.Layers.Keys);
+            global::System.Collections.Generic.List<int> keys = new global::System.Collections.Generic.List<int>(topo.Layers.Keys);
             keys.Sort();
 
             StringBuilder layerSb = new StringBuilder();
@@ -142,7 +142,7 @@ namespace EvroTec.Core.BIM.Logic
 
         /// <summary>Serialize one end's fill polygon points (rounded) under the S/E channel.</summary>
         private static void AppendFillPoly(StringBuilder sb, char end,
-            System.Collections.Generic.List<Point3d> poly)
+            global::System.Collections.Generic.List<Point3d> poly)
         {
             if (poly == null || poly.Count == 0) return;
             sb.Append(';').Append(end).Append('F').Append(':');

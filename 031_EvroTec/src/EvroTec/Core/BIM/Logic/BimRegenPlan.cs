@@ -457,7 +457,7 @@ namespace EvroTec.Core.BIM.Logic
         public override string ToString()
         {
             if (IsClean) return "Piano CLEAN — nessuna rigenerazione necessaria.";
-            var sb = new System.Text.StringBuilder(256);
+            var sb = new global::System.Text.StringBuilder(256);
             // TotalCount includes orphans, so a plan with only purges still reports a non-zero
             // total.
             sb.AppendLine($"Piano regen — {TotalCount} azioni totali:");

@@ -339,7 +339,7 @@ public static class BimSelectionFilter
                             break;
                     }
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     // A failure on one id is logged and the loop continues, so a single bad entity
                     // never aborts the sort.

@@ -1228,7 +1228,7 @@ namespace EvroTec.Core.BIM.Logic
         /// <summary>
         /// The invariant culture keeps the decimal point in logs whatever the machine locale is.
         /// </summary>
-        private static string TDiagF(double v) => v.ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+        private static string TDiagF(double v) => v.ToString("F3", global::System.Globalization.CultureInfo.InvariantCulture);
 
         // -----------------------------------------------------------------
         // Helper unificati

@@ -480,7 +480,7 @@ namespace EvroTec.Core.BIM.Logic
         }
 
         // ───────────────── T_DIAG helpers (read-only, no graph writes) ─────────────────
-        private static string TDiagF(double v) => v.ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+        private static string TDiagF(double v) => v.ToString("F3", global::System.Globalization.CultureInfo.InvariantCulture);
 
         private static string TDiagLayer0(WallModel m, bool isStart)
         {

@@ -26,14 +26,14 @@ namespace EvroTec.Core.BIM.Model
             => new()
             {
                 Kind = BimPropertyKind.Real,
-                TextValue = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)
+                TextValue = value.ToString("R", global::System.Globalization.CultureInfo.InvariantCulture)
             };
 
         public static BimPropertyValue FromInteger(int value)
             => new()
             {
                 Kind = BimPropertyKind.Integer,
-                TextValue = value.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                TextValue = value.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
             };
 
         public static BimPropertyValue FromBoolean(bool value)
@@ -48,10 +48,10 @@ namespace EvroTec.Core.BIM.Model
         /// for a Text-kind value.
         /// </summary>
         public double AsReal() => double.Parse(TextValue,
-            System.Globalization.CultureInfo.InvariantCulture);
+            global::System.Globalization.CultureInfo.InvariantCulture);
 
         public int AsInteger() => int.Parse(TextValue,
-            System.Globalization.CultureInfo.InvariantCulture);
+            global::System.Globalization.CultureInfo.InvariantCulture);
 
         /// <summary>
         /// Only the exact text "1" counts as true; any other text, including "true", reads as

@@ -186,7 +186,7 @@ namespace EvroTec.Core.BIM.Model
             {
                 // The enumerated entry is cast to DictionaryEntry to read the key and the ObjectId
                 // value.
-                var kv = (System.Collections.DictionaryEntry)entry;
+                var kv = (global::System.Collections.DictionaryEntry)entry;
                 string layerKey = (string)kv.Key;
                 try
                 {
@@ -231,7 +231,7 @@ namespace EvroTec.Core.BIM.Model
                 // Cancella tutti gli Xrecord figli
                 foreach (DBDictionaryEntry e in oldSub)
                 {
-                    var kv = (System.Collections.DictionaryEntry)e;
+                    var kv = (global::System.Collections.DictionaryEntry)e;
                     try
                     {
                         tr.GetObject((ObjectId)kv.Value, OpenMode.ForWrite).Erase();

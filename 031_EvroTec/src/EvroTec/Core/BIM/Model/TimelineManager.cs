@@ -20,7 +20,7 @@ namespace EvroTec.Core.BIM.Model
         {
             // Neither keys nor values are escaped, so a '|' in the command, or a ';' or '=' in a
             // key or value, will not read back the same through Deserialize.
-            var sb = new System.Text.StringBuilder();
+            var sb = new global::System.Text.StringBuilder();
             sb.Append(Command ?? "");
             sb.Append('|');
             bool first = true;

@@ -82,6 +82,11 @@ namespace EvroTec.Core.BIM.Model
         /// e non proviene dalla libreria di default.</summary>
         public bool IsUserDefined { get; set; }
 
+        /// <summary>Chiave del componente finestra letta dal blocco (null se assente).</summary>
+        public string? ComponentKey { get; set; }
+
+        public bool HasComponentKey => !string.IsNullOrEmpty(ComponentKey);
+
         public WindowStyle() { }
 
         public WindowStyle(string name, double width, double height = 1.2, double sillHeight = 0.9, string blockName = null)

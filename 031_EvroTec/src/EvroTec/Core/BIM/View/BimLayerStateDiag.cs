@@ -47,7 +47,7 @@ namespace EvroTec.Core.BIM.View
                     // Special-name methods are property accessors and operators, which would only
                     // repeat the properties in the list.
                     if (m.IsSpecialName) continue;   // salta get_/set_/op_
-                    System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                    global::System.Text.StringBuilder sb = new global::System.Text.StringBuilder();
                     sb.Append($"\n  {m.ReturnType.Name} {m.Name}(");
                     ParameterInfo[] ps = m.GetParameters();
                     for (int i = 0; i < ps.Length; i++)
@@ -92,7 +92,7 @@ namespace EvroTec.Core.BIM.View
                     lsm.SaveLayerState("EvroTec_Diag_Test", (LayerStateMasks)0x30, ObjectId.Null);
                     ed.WriteMessage("\n  SaveLayerState((LayerStateMasks)0x30) → OK");
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     ed.WriteMessage("\n  SaveLayerState((LayerStateMasks)0x30) → FAIL: " + ex.GetType().Name + ": " + ex.Message);
                 }
@@ -104,7 +104,7 @@ namespace EvroTec.Core.BIM.View
                 // no state of that name in the drawing.
                 if (after) { lsm.DeleteLayerState("EvroTec_Diag_Test"); ed.WriteMessage("\n  DeleteLayerState → OK"); }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 ed.WriteMessage("\n[FATAL] " + ex.GetType().Name + ": " + ex.Message);
             }

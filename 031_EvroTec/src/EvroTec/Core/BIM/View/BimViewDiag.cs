@@ -182,7 +182,7 @@ public class BimViewDiag
             }
             if (!any) ed.WriteMessage($"\n{indent}<nessun layer generated presente>");
         }
-        catch (System.Exception ex) { ed.WriteMessage($"\n{indent}<errore: {ex.Message}>"); }
+        catch (global::System.Exception ex) { ed.WriteMessage($"\n{indent}<errore: {ex.Message}>"); }
     }
 
     // ── XRecord / Dict helpers (no MelteRex dependency) ────────────────────

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using EvroTec.Core.BIM.Catalogs;
-using EvroTec.Core.BIM.Layers;
 using EvroTec.Core.BIM.Model;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -420,7 +418,7 @@ namespace EvroTec.Core.BIM.View
                 using (var ot = db.TransactionManager.StartOpenCloseTransaction())
                 {
                     var d = (DBDictionary)ot.GetObject(db.VisualStyleDictionaryId, OpenMode.ForRead);
-                    foreach (System.Collections.DictionaryEntry de in d)
+                    foreach (global::System.Collections.DictionaryEntry de in d)
                         if ((ObjectId)de.Value == vsId) return (string)de.Key;
                     return null;
                 }

@@ -98,7 +98,7 @@ namespace EvroTec.Core.BIM.Views
 
                 ExecuteCamView(doc, p);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // Any exception becomes a message on the command line so that the command never
                 // leaves an unhandled error in AutoCAD.

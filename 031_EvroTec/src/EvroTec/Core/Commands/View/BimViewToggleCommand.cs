@@ -1,3 +1,4 @@
+using AcAp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
@@ -35,7 +36,7 @@ public class BimViewToggleCommand
 
         var mode = BimViewStateManager.GetCurrentMode(doc);
 
-        if (mode == BimViewMode.Mode2D)
+        if (mode == BimViewMode.View2D)
         {
             ed.WriteMessage($"\n[BIM] → 3D (livello: {levelId})...");
             BimViewStateManager.SwitchTo3D(doc, levelId);
@@ -91,7 +92,7 @@ public class BimViewToggleCommand
                 BimViewStateManager.RefreshLayerRule3D(freshDoc, levelId);
                 BimViewStateManager.ApplyView3D(freshDoc, levelId);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // The editor may no longer be usable, so a failure while reporting the warning is
                 // swallowed too.

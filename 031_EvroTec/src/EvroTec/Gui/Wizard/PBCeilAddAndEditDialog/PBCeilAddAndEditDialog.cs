@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using EvroTec.Support.Interface;
 using EvroTec.Support.Manager;
 
 namespace EvroTec.Gui.Wizard.PBCeilAddAndEditDialog
@@ -33,7 +32,7 @@ namespace EvroTec.Gui.Wizard.PBCeilAddAndEditDialog
             {
                 // Only ADD gets the add title; every other operation type falls through to the
                 // edit title.
-                case PBCeilAddAndEditTypeOP.ADD: this.Text = Properties.Resource.strNameDialogForCeilAdd; break;
+                case PBCeilAddAndEditTypeOP.OP_TYPE_ADD: this.Text = Properties.Resource.strNameDialogForCeilAdd; break;
                 default: this.Text = Properties.Resource.strNameDialogForCeilEdit; break;
             }
             UpdateUI(); // Update UI               

@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 namespace EvroTec.Gui.Wizard.PBFloorAddAndEditDialog
 {
     partial class PBFloorAddAndEditDialog

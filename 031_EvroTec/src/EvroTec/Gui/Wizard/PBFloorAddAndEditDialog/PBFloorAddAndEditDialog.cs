@@ -1,5 +1,5 @@
 using Autodesk.AutoCAD.ApplicationServices;
-using EvroTec.Gui.Wizard.PBFloorFamilyCreateDialog;
+using static EvroTec.Gui.Wizard.PBFloorFamilyCreateDialog;
 using EvroTec.Properties;
 using EvroTec.Support.Manager;
 using System;
@@ -173,7 +173,7 @@ PBFloorAddAndEditTypeOP opType)
         {
             // The sub-dialog gets the current state marked as a family-add operation plus the same
             // list of families.
-            var floorFamilyCreateDialog = new PBFloorFamilyCreateDialog.PBFloorFamilyCreateDialog(new PBFloorAddAndEditDialogDTO(current.family, current.upperOffset, current.thickness, PBFloorAddAndEditTypeOP.OP_TYPE_ADD_FAMILY),
+            var floorFamilyCreateDialog = new PBFloorFamilyCreateDialog(new PBFloorAddAndEditDialogDTO(current.family, current.upperOffset, current.thickness, PBFloorAddAndEditTypeOP.OP_TYPE_ADD_FAMILY),
                 availableOptions);
             if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(floorFamilyCreateDialog) != DialogResult.OK)
             {

@@ -178,7 +178,7 @@ namespace MelteRex.Core.BIM.Export {
         //  HELPERS — prima passata (Mesh2d → raw arrays)
         // ═════════════════════════════════════════════════════════
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static int GetOrAddVertex(
             Point3d pt,
             List<Point3d> positions,
@@ -206,7 +206,7 @@ namespace MelteRex.Core.BIM.Export {
         /// Drops triangles that collapsed to fewer than three distinct vertices after welding. Such
         /// triangles would give zero-length normals.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void EmitTriangle(
             List<int> indices, int a, int b, int c)
         {

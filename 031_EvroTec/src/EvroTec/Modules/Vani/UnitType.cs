@@ -1,0 +1,7 @@
+namespace EvroTec.Modules.Vani;
+
+/// <summary>Destinazione d'uso di un'unità immobiliare.</summary>
+public enum UnitType
+{
+    Residenziale
+}

@@ -1,0 +1,8 @@
+namespace MelteRex.Core.BIM.Section;
+
+/// <summary>Tipo di vista: sezione o prospetto.</summary>
+public enum SectionViewType
+{
+    Section,
+    Elevation
+}

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using Analist;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.StandIn;
+using Melbelix;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Melbelix.Tests
+{
+    public class MelbelixTests : IDisposable
+    {
+        public void Dispose() => CommandHost.Reset();
+
+        /// <summary>WGS84 to geocentric and back (the conversion the booklet and map imports rest on).</summary>
+        [Fact]
+        public void Wgs84AndCartesian_RoundTrip()
+        {
+            double lon = AnConvertAngle.GetRadianti(11.5), lat = AnConvertAngle.GetRadianti(45.25);
+            AnConvertAngle.ConvertWGS84ToCartesiane(lon, lat, 120.0, out double x, out double y, out double z);
+            // On the WGS84 ellipsoid, |(x,y,z)| lies between the polar and the equatorial radius (plus the height).
+            double r = Math.Sqrt(x * x + y * y + z * z);
+            Assert.InRange(r, 6356752.0, 6378137.0 + 120.0);
+
+            AnConvertAngle.ConvertCartesianeToWGS84(x, y, z, out double lon2, out double lat2, out double alt2);
+
+            Assert.Equal(11.5, AnConvertAngle.GetGradi(lon2), 6);
+            Assert.Equal(45.25, AnConvertAngle.GetGradi(lat2), 6);
+            Assert.Equal(120.0, alt2, 3);
+        }
+
+        /// <summary>
+        /// The booklet exported to KML: a GPS station and its GPS point (geocentric coordinates) come out as
+        /// placemarks at their latitude/longitude.
+        /// </summary>
+        [Fact]
+        public void Libretto_GpsStation_ConvertsToKml()
+        {
+            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.0), AnConvertAngle.GetRadianti(45.0), 0, out double x, out double y, out double z);
+            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.001), AnConvertAngle.GetRadianti(45.001), 0, out double px, out double py, out double pz);
+            string I(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+            string xml = "<?xml version=\"1.0\"?><Libretto><StazioneGps><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
+                "<GpsX>" + I(x) + "</GpsX><GpsY>" + I(y) + "</GpsY><GpsZ>" + I(z) + "</GpsZ><PuntiGps><Punto><Name>P7</Name><Commento>spigolo</Commento>" +
+                "<GpsX>" + I(px - x) + "</GpsX><GpsY>" + I(py - y) + "</GpsY><GpsZ>" + I(pz - z) + "</GpsZ></Punto></PuntiGps></StazioneGps></Libretto>";
+            // The part joins its paths with '\\': the file test is made on that name, the XML reader reads the '/' form.
+            File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
+            string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
+            Directory.CreateDirectory(Path.GetDirectoryName(slashed));
+            File.WriteAllText(slashed, xml);
+
+            var libretto = new Libretto();
+            libretto.ReadLibretto();
+            string kml = "";
+            Assert.True(libretto.IsGps());
+            Assert.True(libretto.ConvertLibrettoToKml(ref kml));
+
+            Assert.Contains("<name>S1</name>", kml);
+            Assert.Contains("11.0000000,45.0000000", kml);
+            Assert.Contains("<name>P7</name>", kml);
+            Assert.Contains("11.0010000,45.0010000", kml);
+            Assert.EndsWith("</kml>\n", kml);
+        }
+
+        [Fact]
+        public void Dms_ParsesAndFormats()
+        {
+            // 45 + 30/60 + 15.5/3600
+            Assert.Equal(45.5043055556, AnConvertAngle.DmsToDeg("45°30'15.5\""), 8);
+            Assert.Equal(45.5043055556, AnConvertAngle.DmsToDeg(AnConvertAngle.DegToDms(45.5043055556)), 6);
+        }
+
+        /// <summary>The layer helper works on the drawing of the host (through Program.AnDocument).</summary>
+        [Fact]
+        public void LayerManager_CreatesTheLayerInTheDrawing()
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Reset();
+            var layers = new AnLayerMngr();
+            Assert.False(layers.Exist("ANP_TEST"));
+
+            Assert.True(layers.Create("ANP_TEST", false, Color.FromColorIndex(ColorMethod.ByAci, 3), false, out ObjectId id));
+
+            Assert.True(layers.Exist("ANP_TEST"));
+            Assert.False(id.IsNull);
+        }
+    }
+}
