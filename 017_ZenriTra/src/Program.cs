@@ -45,6 +45,9 @@ using ImageVectorizerTool;
 using System.Runtime;
 
 using SupportLibrary;
+using Microsoft.Win32;
+using ZenriTra.Matterport;
+using ZenriTra.Dialogs.Gml;
 
 [assembly: ExtensionApplication(typeof(ZenriTra.Program))]
 namespace ZenriTra
@@ -1715,13 +1718,13 @@ namespace ZenriTra
         {
             // A full or cloud licence is enough; otherwise cloud activation, subscription and the
             // activation form are tried in order, stopping at the first success.
-            if (License2020Mngr.IsMelbelix() || License2020Mngr.IsMelbelixCloud())
+            if (LicenseMngr.IsMelbelix() || LicenseMngr.IsCloud())
             {
                 return true;
             }
-            return License2020Mngr.CheckActivationCloud() ||
-                   License2020Mngr.CheckActivationCloudSub() ||
-                   License2020Mngr.ShowActivationForm();
+            return LicenseMngr.CheckActivationCloud() ||
+                   LicenseMngr.CheckActivationCloudSub() ||
+                   LicenseMngr.ShowActivationForm();
         }
 
         #endregion License New function

@@ -609,7 +609,8 @@ namespace Norrimex
 
         public static AnEngineMng EngineMng
         {
-            get { return Program.m_cEngineMng; }
+            // Il motore si crea al primo uso: i lavori che non lo usano partono anche senza analistjobs.dll.
+            get { return Program.m_cEngineMng ?? (Program.m_cEngineMng = new AnEngineMng()); }
             set { Program.m_cEngineMng = value; }
         }//fine EngineMng
 
@@ -658,7 +659,6 @@ namespace Norrimex
         {
             InitializeLanguage();
 
-            m_cEngineMng = new AnEngineMng();
             m_cDatabase = new AnDatabase();
 
             LoadSnapModes();

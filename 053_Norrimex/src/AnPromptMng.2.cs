@@ -246,5 +246,63 @@ namespace Norrimex
                 return false;
             }
         }
+
+        /// <summary>
+        /// Polilinea sul layer indicato restituendone la lunghezza (per i bordi e le dividenti del CXF);
+        /// con bRegen ridisegna subito, altrimenti il chiamante rigenera una volta alla fine.
+        /// </summary>
+        public bool AddPolyline(List<AnJobs.AnPoint3d> cPolyPoints, string csLayerName, bool bIsClosed, out double dLength, out long dObjectId, bool bRegen)
+        {
+            dLength = 0;
+            bool bRc = AddPolyline(cPolyPoints, csLayerName, bIsClosed, out double dArea, out dObjectId);
+            if (!bRc)
+                return false;
+            int nSegs = bIsClosed ? cPolyPoints.Count : cPolyPoints.Count - 1;
+            for (int i = 0; i < nSegs; i++)
+            {
+                AnJobs.AnPoint3d p1 = cPolyPoints[i];
+                AnJobs.AnPoint3d p2 = cPolyPoints[(i + 1) % cPolyPoints.Count];
+                dLength += Math.Sqrt((p2.X - p1.X) * (p2.X - p1.X) + (p2.Y - p1.Y) * (p2.Y - p1.Y));
+            }
+            if (bRegen)
+                Regen();
+            return true;
+        }
+
+        /// <summary>Linea con colore e tipo linea; con bRegen ridisegna subito.</summary>
+        public bool AddLine(double dPointX, double dPointY, double dPointZ,
+            double dPointX2, double dPointY2, double dPointZ2,
+            string csLayer, int nColorIndex, string csLineType, out long nId, bool bRegen)
+        {
+            bool bRc = AddLine(dPointX, dPointY, dPointZ, dPointX2, dPointY2, dPointZ2, csLayer, nColorIndex, csLineType, out nId);
+            if (bRc && bRegen)
+                Regen();
+            return bRc;
+        }
+
+        /// <summary>
+        /// Orienta un'immagine raster inserita: origine in (dX, dY), assi ruotati di dRotation attorno a Z e poi
+        /// delle rotazioni attorno agli assi X, Y e Z (radianti).
+        /// </summary>
+        public bool SetImageOrientation(long nImageId, double dX, double dY, double dRotation, double dXAxisRotation, double dYAxisRotation, double dZAxisRotation)
+        {
+            Document doc = ActiveDocument;
+            using (LockIfNeeded(doc))
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                RasterImage cImage = tr.GetObject(GetObjectId(nImageId), OpenMode.ForWrite) as RasterImage;
+                if (cImage == null)
+                    return false;
+                Point3d cOrigin = new Point3d(dX, dY, 0);
+                Matrix3d m = Matrix3d.Rotation(dZAxisRotation, Vector3d.ZAxis, cOrigin)
+                           * Matrix3d.Rotation(dYAxisRotation, Vector3d.YAxis, cOrigin)
+                           * Matrix3d.Rotation(dXAxisRotation, Vector3d.XAxis, cOrigin)
+                           * Matrix3d.Rotation(dRotation, Vector3d.ZAxis, cOrigin);
+                CoordinateSystem3d cOld = cImage.Orientation;
+                cImage.Orientation = new CoordinateSystem3d(cOrigin, cOld.Xaxis.TransformBy(m), cOld.Yaxis.TransformBy(m));
+                tr.Commit();
+                return true;
+            }
+        }
     }
 }

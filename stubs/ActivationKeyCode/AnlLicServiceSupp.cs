@@ -31,6 +31,24 @@ namespace ActivationKeyCode
             return true;
         }
 
+        /// <summary>Check of the installation date stored under the two registry keys: always refused.</summary>
+        public bool ChkDateInstall(string csRegFirstInstall, string csRegProgram)
+        {
+            return false;
+        }
+
+        /// <summary>Whether the licence stored under the two registry keys has expired: always, in this stand-in.</summary>
+        public bool IsLicScaduta(string csRegFirstInstall, string csRegProgram)
+        {
+            return true;
+        }
+
+        /// <summary>Manual activation (serial and activation code): always refused; csOut is left as it is.</summary>
+        public bool OnProcessCodeCalcAttMan(string csSerial, string csActivationCode, ref string csOut)
+        {
+            return false;
+        }
+
         /// <summary>Request text "A509R|serial|machine|product" (machine: the MAC of the first active network card).</summary>
         public string LicCalcCode(string csSerial)
         {

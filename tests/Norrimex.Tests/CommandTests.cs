@@ -1,6 +1,10 @@
+using System;
 using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
+using System.Linq;
+using Norrimex.Class.Model.ModelloCensuario;
 using Norrimex.Class.Support;
 using Xunit;
 
@@ -21,6 +25,8 @@ namespace Norrimex.Tests
             CommandHost.Output = output;
             CommandHost.Reset();
             CommandHost.Load(typeof(Norrimex.Class.Model.ModelloCensuario.PraticaPregeo).Assembly);
+            // In AutoCAD the first NORRIMEX/AN2_* command runs it (Commands.InitPaletteSet); DwgPersistence.Load needs it.
+            Program.Initialize();
             CommandHost.Input = new StringReader(script);
             CommandHost.RunScript();
             return output.ToString();
@@ -51,6 +57,72 @@ namespace Norrimex.Tests
                 string json = AnXrecordDataHelper.GetData(table["MELBELIX"], "NORRIMEX", "AN_PRATICA_PREGEO", tr);
                 Assert.Contains("\"A509\"", json);
                 Assert.Contains("Frazionamento per vendita parziale", json);
+            }
+        }
+
+        [Fact]
+        public void AccorpamentoDemoSavesAConfirmedMerger()
+        {
+            string log = Run("PREGEO_ACCORPAMENTO_DEMO\n");
+            Assert.DoesNotContain("Error in", log);
+            Assert.True(DwgPersistence.Exists(CommandHost.ActiveDocument));
+            PraticaPregeo pratica = DwgPersistence.Load();
+            Assert.Equal(StatoOperazione.Confermata, Assert.Single(pratica.Operazioni).Stato);
+            Assert.Equal(2, pratica.Operazioni[0].GetOrigini().Count());
+        }
+
+        [Fact]
+        public void ResumeListsTheAnnessioneSavedInTheDrawing()
+        {
+            Assert.Contains("Nessuna pratica Pregeo trovata", Run("PREGEO_RESUME\n"));
+
+            string log = Run("PREGEO_ANNESSIONE_DEMO\nPREGEO_RESUME\n");
+            Assert.DoesNotContain("Error in", log);
+            Assert.Contains("Comune: Avellino (A509)", log);
+            Assert.Contains("Operazioni: 1", log);
+            Assert.Contains("Handle risolti: 0", log);
+            Assert.Contains("Auto-save riattivato.", log);
+        }
+
+        [Fact]
+        public void DiagDividentiReachesTheHostErrorPath()
+        {
+            // It shows its report in a WPF MessageBox (no PresentationFramework under Mono); the report itself needs the
+            // engine (JobsTests.EngineJobsStopAtTheMissingEngine).
+            Assert.Contains("Error in DIAG_DIVIDENTI:", Run("DIAG_DIVIDENTI\n"));
+        }
+
+        [Fact]
+        public void CxfImportDrawsBordersLinesAndTexts()
+        {
+            // A CXF map sheet at 1:2000 (text heights /5): a parcel border, a line, a text and a fiducial point.
+            string cxf = string.Join("\n", "MAPPA", "A509_001200", "2000",
+                "BORDO", "345", "5", "0", "50", "50", "", "", "0", "5", "0", "0", "100", "0", "100", "100", "0", "100", "0", "0",
+                "LINEA", "1", "0", "0", "0", "100", "100",
+                "TESTO", "Strada", "5", "0", "10", "20",
+                "FIDUCIALE", "PF01/0012/A509", "", "30", "40", "", "",
+                "EOF");
+            string path = Path.Combine(Path.GetTempPath(), "norrimex_test.cxf");
+            File.WriteAllText(path, cxf);
+            Run("");
+            // Its last step, ZoomExtents, opens Editor.ActiveViewportId, which the AutoCAD stand-in still gives as Null.
+            Exception zoom = Record.Exception(() => AnCxfMng.ImportCxfFile(path));
+            Assert.True(zoom == null || zoom.StackTrace.Contains("ZoomExtents"), zoom?.ToString());
+
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                var ents = ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
+                var bordo = (Polyline)ents.Single(e => e.Layer == "BORDO");
+                Assert.Equal(5, bordo.NumberOfVertices);
+                Assert.Equal(400.0, bordo.Length, 6);
+                var label = (DBText)ents.Single(e => e.Layer == "BORDO_TESTO");
+                Assert.Equal(("345", 50.0, 49.0, 1.0), (label.TextString, label.Position.X, label.Position.Y, label.Height));
+                Assert.Equal(new Point3d(100, 100, 0), ((Line)ents.Single(e => e.Layer == "LINEA")).EndPoint);
+                Assert.Equal(new Point3d(10, 19, 0), ((DBText)ents.Single(e => e.Layer == "TESTO")).Position);
+                Assert.Equal("PF01/0012/A509", ((DBText)ents.Single(e => e.Layer == "FIDUCIALE")).TextString);
             }
         }
     }

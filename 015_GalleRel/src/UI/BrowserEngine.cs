@@ -214,7 +214,7 @@ internal sealed class BrowserEngine : IDisposable
 
     internal void Attach(nint parent, System.Drawing.Rectangle bounds, bool visible)
     {
-        if (_controller is null || parent == nint.Zero) return;
+        if (_controller is null || parent == IntPtr.Zero) return;
         try
         {
             if (_currentParent != parent)

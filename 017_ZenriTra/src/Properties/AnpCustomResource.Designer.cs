@@ -6674,6 +6674,24 @@ namespace ZenriTra.Properties {
             }
         }
         
+        internal static string lbl_ErrorCreateDrawImportBlock {
+            get {
+                return ResourceManager.GetString("lbl_ErrorCreateDrawImportBlock", resourceCulture);
+            }
+        }
+        
+        internal static string lbl_ErrorCreateDrawLayer {
+            get {
+                return ResourceManager.GetString("lbl_ErrorCreateDrawLayer", resourceCulture);
+            }
+        }
+        
+        internal static string lbl_ErrorNotFindSerial {
+            get {
+                return ResourceManager.GetString("lbl_ErrorNotFindSerial", resourceCulture);
+            }
+        }
+        
         internal static string msgSelPointInPolygon {
             get {
                 return ResourceManager.GetString("msgSelPointInPolygon", resourceCulture);

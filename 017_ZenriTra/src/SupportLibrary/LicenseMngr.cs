@@ -1,8 +1,6 @@
 using System;
 using ActivationKeyCode;
-using ActivationKeyCode.Enum;
 using ActivationKeyCode.Event;
-using ActivationKeyCode.Manager;
 using System.Windows.Forms;
 using ZenriTra.Properties;
 using System.Net.Cache;
@@ -166,6 +164,22 @@ namespace SupportLibrary
             // editions in declaration order.
             m_eCurrentProve = eActiveVersion.Melbelix;
             return _onCheckActivation(COD_PROD_MELBELIX, PROGRAM_NAME, FILE_REG_FIRST_INSTALL_MELBELIX, FILE_REG_PROGRAM_MELBELIX);
+        }
+        /// <summary>
+        /// Activation check of the cloud edition.
+        /// </summary>
+        public static bool CheckActivationCloud()
+        {
+            m_eCurrentProve = eActiveVersion.MelbelixCloud;
+            return _onCheckActivation(COD_PROD_CLOUD, PROGRAM_NAME_CLOUD, FILE_REG_FIRST_INSTALL_CLOUD, FILE_REG_PROGRAM_CLOUD);
+        }
+        /// <summary>
+        /// Activation check of the cloud subscription edition.
+        /// </summary>
+        public static bool CheckActivationCloudSub()
+        {
+            m_eCurrentProve = eActiveVersion.MelbelixSub;
+            return _onCheckActivation(COD_PROD_SUB, PROGRAM_NAME_SUB, FILE_REG_FIRST_INSTALL_SUB, FILE_REG_PROGRAM_SUB);
         }
         /// <summary>
         /// If no edition is active yet, this runs the normal check. Otherwise it reopens the dialog

@@ -145,7 +145,7 @@ public static class SurveyExtractor
                         {
                             // Only direct text children of a memo count as transcripts; anything
                             // deeper is not scanned.
-                            memo.Transcripts.Add(ReadText(memoChild, SurveyTextRelation.OfMemo));
+                            memo.Transcripts.Add(ReadText(memoChild, SurveyTextRelation.ChildOfMemo));
                         }
                         else
                         {
@@ -158,7 +158,7 @@ public static class SurveyExtractor
                 }
                 else if (SurveyExtractor.IsText(attachment))
                 {
-                    observation.Texts.Add(ReadText(attachment, SurveyTextRelation.OfPhoto));
+                    observation.Texts.Add(ReadText(attachment, SurveyTextRelation.Attached));
                 }
                 else
                 {

@@ -30,7 +30,7 @@ public static class SurveyMarkdownWriter
         sb.Append("---\n");
         Yaml(sb, "schema", Schema);
         Yaml(sb, "source_file", Path.GetFileName(source.SourcePath));
-        Yaml(sb, "source_format", source.Kind == MobileFileKind.Anlz ? "ANLZ" : "ANLS");
+        Yaml(sb, "source_format", source.Kind == MobileSourceKind.Anlz ? "ANLZ" : "ANLS");
         Yaml(sb, "anls_version", source.Document.Version ?? "");
         Yaml(sb, "project_name", root.Name);
         Yaml(sb, "project_identifier", root.Identifier);

@@ -112,7 +112,7 @@ public static class MobileTreeBuilder
         if (!string.IsNullOrEmpty(a.MediaType)) parts.Add(a.MediaType!);
         // Size 0 or negative is left out of the detail rather than shown as "0 B".
         if (a.Size > 0) parts.Add(FormatSize(a.Size));
-        if (a.FileState == AnlsIoFileState.Offline) parts.Add("offline");
+        if (a.FileState == AnlsFileState.Remote) parts.Add("offline");
 
         // Other resource states add nothing to the detail.
         switch (c.GetResourceState(a))

@@ -73,7 +73,7 @@ public sealed class MobileViewModel : INotifyPropertyChanged
 
         var doc = content.Document;
         // Any kind other than the archive kind is labelled ANLS.
-        var format = content.Kind == AnlzMobileFileKind.Anl ? "ANLZ" : "ANLS";
+        var format = content.Kind == MobileSourceKind.Anlz ? "ANLZ" : "ANLS";
         var version = doc.Version != null ? "ANLS " + doc.Version : "versione assente";
         var info = Path.GetFileName(content.SourcePath) + " · " + format + " · " + version;
         if (content.Archive != null)

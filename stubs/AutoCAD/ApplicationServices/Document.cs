@@ -133,8 +133,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>The first use of the collection opens the session's first drawing.</summary>
         private void Start() { if (!started) _ = MdiActiveDocument; }
 
-        /// <summary>Runs the callback at once, as the stand-in is always in command context.</summary>
-        public void ExecuteInCommandContextAsync(Func<object, System.Threading.Tasks.Task> callback, object data) => callback(data).GetAwaiter().GetResult();
+        /// <summary>Runs the callback at once, as the stand-in is always in command context; the task is the callback's.</summary>
+        public System.Threading.Tasks.Task ExecuteInCommandContextAsync(Func<object, System.Threading.Tasks.Task> callback, object data) => callback(data);
 
         public IEnumerator<Document> GetEnumerator() { Start(); return documents.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -240,7 +240,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public virtual double MaxAngleBetweenNormals { get; set; }
         public virtual double MaxAspectRatio { get; set; }
         public virtual double MaxNodeSpacing { get; set; }
-        public virtual int MaxSubdivisions { get; set; }
+        public virtual uint MaxSubdivisions { get; set; }
     }
 
     public partial class Mesh2dElement2dCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>

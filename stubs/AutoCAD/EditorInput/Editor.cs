@@ -24,7 +24,16 @@ namespace Autodesk.AutoCAD.EditorInput
         public ApplicationServices.Document Document { get; }
         private Database Db => Document.Database;
         public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
-        public ObjectId ActiveViewportId => ObjectId.Null;
+        /// <summary>The drawing's "*Active" viewport record (made on first use, 1x1 looking down Z).</summary>
+        public ObjectId ActiveViewportId
+        {
+            get
+            {
+                if (Db.CurrentViewportTableRecordId.IsNull)
+                    Db.CurrentViewportTableRecordId = ((ViewportTable)Db.Lookup(Db.ViewportTableId)).Add(new ViewportTableRecord { Name = "*Active", Width = 1, Height = 1, ViewDirection = Vector3d.ZAxis });
+                return Db.CurrentViewportTableRecordId;
+            }
+        }
         public ObjectId CurrentViewportObjectId => ObjectId.Null;
         public bool IsDragging => false;
         public bool IsQuiescent => true;

@@ -12,7 +12,7 @@ namespace Autodesk.AutoCAD.Geometry
         public virtual double Tolerance { get; set; } = 1e-12;
         public virtual double Length => UpperBound - LowerBound;
         public virtual double Element => LowerBound;
-        public virtual bool IsBounded() => !double.IsInfinity(LowerBound) && !double.IsInfinity(UpperBound);
+        public virtual bool IsBounded => !double.IsInfinity(LowerBound) && !double.IsInfinity(UpperBound);
         public virtual bool Contains(double value) => value >= LowerBound - Tolerance && value <= UpperBound + Tolerance;
     }
 }

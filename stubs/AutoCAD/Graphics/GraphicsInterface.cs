@@ -15,6 +15,20 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public virtual bool WorldDraw(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.WorldDraw worldDraw) { return default; }
     }
 
+    /// <summary>The traits (colour) the following geometry of a draw is drawn with.</summary>
+    public partial class SubEntityTraits
+    {
+        public SubEntityTraits() { }
+        /// <summary>Colour index (256 = ByLayer).</summary>
+        public virtual short Color { get; set; } = 256;
+    }
+
+    /// <summary>The traits an overrule's SetAttributes sets for the whole drawable.</summary>
+    public partial class DrawableTraits : Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits
+    {
+        public DrawableTraits() { }
+    }
+
     public partial class TextStyle
     {
         public TextStyle() { }
@@ -36,7 +50,7 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     {
         public ViewportDraw() { }
         public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; }
-        public virtual object SubEntityTraits { get; set; }
+        public virtual Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits SubEntityTraits { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits();
     }
 
     public partial class VisualStyle
@@ -49,7 +63,7 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     {
         public WorldDraw() { }
         public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; }
-        public virtual object SubEntityTraits { get; set; }
+        public virtual Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits SubEntityTraits { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits();
     }
 
     public partial class WorldGeometry

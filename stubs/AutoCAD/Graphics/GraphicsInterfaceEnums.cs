@@ -2,11 +2,6 @@
 
 namespace Autodesk.AutoCAD.GraphicsInterface
 {
-    public enum DrawableTraits
-    {
-        Color,
-    }
-
     public enum DrawableType
     {
         PointLight,

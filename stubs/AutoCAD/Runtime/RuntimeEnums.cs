@@ -33,5 +33,6 @@ namespace Autodesk.AutoCAD.Runtime
     public enum LispDataType
     {
         None = 5000,
+        Text = 5005,
     }
 }

@@ -5,10 +5,14 @@ namespace Autodesk.AutoCAD.Windows
     public partial class OpenFileDialog
     {
         public OpenFileDialog() { }
-        public OpenFileDialog(string title, string defaultName, string extension, string dialogName, object flags) { }
+        public OpenFileDialog(string title, string defaultName, string extension, string dialogName, Autodesk.AutoCAD.Windows.OpenFileDialog.OpenFileDialogFlags flags) { }
         public virtual string Filename { get; set; }
         public virtual object GetFilenames() { return default; }
-        public static object OpenFileDialogFlags { get; set; }
+        [System.Flags]
+        public enum OpenFileDialogFlags
+        {
+            DefaultIsFolder = 0x2,
+        }
         public virtual System.Windows.Forms.DialogResult ShowDialog() { return default; }
     }
 }

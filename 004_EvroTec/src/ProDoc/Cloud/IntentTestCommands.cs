@@ -1,5 +1,6 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
+using Exception = System.Exception;
 using EvroTec.ProDoc;
 
 namespace EvroTec.ProDoc.Cloud
@@ -49,7 +50,7 @@ namespace EvroTec.ProDoc.Cloud
 
             ed?.WriteMessage($"\nlogin...");
 
-            var lic = new RalleRix.License.Managers.PDLicenseMngr();
+            var lic = new RalleRix.License.Managers.PDLicenseMngr(new RalleRix.License.Models.PDLicenseContext());
             
             // Check the connection before reading credentials or opening the dialog, so an offline
             // user is never asked to log in.

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using Autodesk.AutoCAD.Runtime;
+using Exception = System.Exception;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using EvroTec.ProDoc.Session;

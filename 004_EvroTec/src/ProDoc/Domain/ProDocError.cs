@@ -8,5 +8,5 @@ using System.Text.Json.Serialization;
 public sealed record ProDocError(
     ProDocErrorKind Kind,
     string Message,
-    bool Retryable,
+    bool Retryable = false,
     [property: JsonIgnore] Exception? Inner = null);

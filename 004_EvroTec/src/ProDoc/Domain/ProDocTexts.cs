@@ -14,7 +14,7 @@ public static class ProDocTexts
     public static string SendInterruptedMessage
         => GetString("Error_SendInterrupted", null) ?? "Sending was interrupted.";
 
-    public static string? GetString(string name, CultureInfo? culture) => ResourceManager.GetString(name, culture);
+    public static string? GetString(string name, CultureInfo? culture = null) => ResourceManager.GetString(name, culture);
 
     /// <summary>
     /// Created on first use. Resources are looked up under this type's full name.

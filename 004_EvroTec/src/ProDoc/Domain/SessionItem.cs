@@ -46,6 +46,12 @@ public sealed class SessionItem : IJsonOnDeserialized
     /// </summary>
     public bool IsPendingSend() => SentAt is null || NeedsResend;
 
+    /// <summary>Item sent at least once.</summary>
+    public bool IsSent() => SentAt is not null;
+
+    [JsonIgnore]
+    public bool WasSent => IsSent();
+
     // --- Formato antigo ---
     // Campos lidos apenas na leitura e convertidos para Intent quando este vem vazio; a escrita produz só "intent".
 

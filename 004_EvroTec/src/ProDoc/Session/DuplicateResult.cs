@@ -2,8 +2,7 @@ namespace EvroTec.ProDoc.Session;
 
 using EvroTec.ProDoc.Domain;
 
-/// Result of a duplication.
-public enum DuplicateStatus { Succeeded, DrawingUnavailable }
+// DuplicateStatus: the fuller enum, the one the callers use, is in ProDocSessionService.cs.
 
 /// <summary>
 /// Outcome of <see cref="ISessionService.DuplicateSessionAsync"/>.

@@ -559,7 +559,7 @@ namespace EvroTec.ProDoc.Session
                 var previous = CloneItem(FindItem(owned.Session, itemId));
 
                 bool reopened = false;
-                var mode = source == ItemSource.LiveCapture
+                var mode = source == ItemSource.Capture
                     ? ImageImportMode.RenderCacheMove
                     : ImageImportMode.Copy;
                 // The new image is written before the metadata. If the metadata save fails, the
@@ -580,7 +580,7 @@ namespace EvroTec.ProDoc.Session
                             ? Path.GetFileName(imagePath)
                             : null;
                         // A context is kept only for live captures; other sources clear it.
-                        item.Context = source == ItemSource.LiveCapture
+                        item.Context = source == ItemSource.Capture
                             ? WithPixelSize(context, imported)
                             : null;
                         if (s.IsEditing() && item.IsSent())
@@ -976,7 +976,7 @@ namespace EvroTec.ProDoc.Session
                     if (wasEdit)
                     {
                         // The editing pass ends here in both cases.
-                        s.State = success ? SessionState.Completed : SessionState.EditSendFailed;
+                        s.State = success ? SessionState.Completed : SessionState.Editing;
                         s.LastEditError = success
                             ? null
                             : new SessionEditError
@@ -988,7 +988,7 @@ namespace EvroTec.ProDoc.Session
                     }
                     else
                     {
-                        s.State = success ? SessionState.Completed : SessionState.FirstSendFailed;
+                        s.State = success ? SessionState.Completed : SessionState.Failed;
                         s.LastEditError = null;
                         s.Outcome = new SessionOutcome
                         {
@@ -1551,7 +1551,7 @@ namespace EvroTec.ProDoc.Session
             var store = target.Owner.Store;
             // Live captures are moved out of the render cache; other sources are copied so the
             // caller's file stays in place.
-            var mode = source == ItemSource.LiveCapture
+            var mode = source == ItemSource.Capture
                 ? ImageImportMode.RenderCacheMove
                 : ImageImportMode.Copy;
             // The file is imported before the metadata is written. On a failed save the imported

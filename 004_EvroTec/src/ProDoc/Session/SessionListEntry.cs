@@ -6,13 +6,7 @@ using EvroTec.ProDoc.Domain;
 using EvroTec.ProDoc.Storage;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 
-/// <summary>Kind of one entry in the session list.</summary>
-public enum SessionListEntryKind
-{
-    NewSession,
-    Available,
-    Unavailable,
-}
+// SessionListEntryKind: the fuller enum (NewSession, Draft, Historical, Unavailable) is in ProDocSessionStore.cs.
 
 /// <summary>
 /// One entry of the session dropdown. "New session" is a fixed
@@ -54,12 +48,10 @@ public sealed class SessionListEntry
     internal static SessionListEntry NewSession() => new(SessionListEntryKind.NewSession, null);
 
     /// <summary>
-    /// Any state other than Active gives an Unavailable entry that still keeps its name and
-    /// details. With no UnavailableReason, DisplayText then shows the "not available on this PC"
-    /// label, not the name.
+    /// A draft gives a Draft entry, any other state a Historical entry; both keep name and details.
     /// </summary>
     internal static SessionListEntry FromSession(ProDocSession session) => new(
-        session.State == SessionState.Active ? SessionListEntryKind.Available : SessionListEntryKind.Unavailable,
+        session.IsDraft() ? SessionListEntryKind.Draft : SessionListEntryKind.Historical,
         session.Id)
     {
         Name = session.Name,

@@ -36,5 +36,7 @@ public enum ImageImportMode
     /// <summary>Lascia il file sorgente al suo posto.</summary>
     Copy,
     /// <summary>File locale spostato definitivamente.</summary>
-    Move
+    Move,
+    /// <summary>Cattura dal vivo: il file temporaneo della cattura viene spostato nella sessione.</summary>
+    RenderCacheMove
 }

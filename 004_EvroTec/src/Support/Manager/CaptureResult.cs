@@ -18,5 +18,5 @@ public sealed record CaptureResult(CaptureDecision Decision, string Intent)
     /// <summary>
     /// Decisioni per cui l'orchestratore deve eliminare l'immagine precedente.
     /// </summary>
-    public bool ReplacesImage => Decision is CaptureDecision.ReplaceImage or CaptureDecision.ReplaceAccepted;
+    public bool ReplacesImage => Decision is CaptureDecision.ReplaceFromCapture or CaptureDecision.ReplaceFromFile;
 }

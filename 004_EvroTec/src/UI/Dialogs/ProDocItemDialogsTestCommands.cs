@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.Runtime;
 using EvroTec.ProDoc.Domain;
 using EvroTec.ProDoc.Session;
+using DocumentSessionState = EvroTec.ProDoc.Domain.SessionState;
 
 namespace EvroTec.UI.Dialogs
 {

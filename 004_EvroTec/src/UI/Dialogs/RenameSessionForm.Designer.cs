@@ -1,4 +1,5 @@
 namespace EvroTec.UI.Dialogs;
+using System.Windows.Forms;
 
 partial class RenameSessionForm
 {

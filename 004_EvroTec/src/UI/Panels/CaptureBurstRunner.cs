@@ -303,7 +303,7 @@ namespace EvroTec.UI.Panels
                 CaptureContext context = BuildContext(doc);
 
                 CaptureResult shot = ShowPreview(path, contentSize);
-                if (shot.Decision != CaptureDecision.Capture)
+                if (shot.Decision != CaptureDecision.Continue)
                     return CaptureBurstEnd.Cancelled;
 
                 SessionItem item = AddToSession(doc, targetSessionId, path, shot.Intent, context);
@@ -354,7 +354,7 @@ namespace EvroTec.UI.Panels
                 CaptureContext context = BuildContext(doc);
 
                 CaptureResult shot = ShowPreview(path, contentSize);
-                if (shot.Decision != CaptureDecision.Capture)
+                if (shot.Decision != CaptureDecision.Continue)
                     return CaptureBurstEnd.Cancelled;
 
                 SessionItem item = AddToSession(doc, targetSessionId, path, shot.Intent, context);

@@ -1,5 +1,4 @@
 using ZenriTra.Class;
-using AnPlugPub;
 using ZenriTra;
 using Autodesk.AutoCAD.DatabaseServices;
 using AnTakeOffData;

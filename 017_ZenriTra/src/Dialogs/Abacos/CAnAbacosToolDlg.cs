@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using ZenriTra.Class.Utility;
 using ZenriTra.Properties;
-using AnPlugPub;
 using ZenriTra;
 using ZenriTra.Class;
 

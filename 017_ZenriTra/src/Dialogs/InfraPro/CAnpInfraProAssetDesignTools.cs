@@ -8,5 +8,12 @@ namespace ZenriTra.Dialogs.InfraPro
         public CAnpInfraProAssetDesignTools()
         {
         }
+
+        // Dimensione fissa della barra strumenti, come CAnpInfraProDesignTools.SetSize.
+        public void SetSize()
+        {
+            this.Width = 150;
+            this.Height = 330;
+        }
     }
 }

@@ -7,6 +7,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public MLeaderStyle() { }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ArrowSymbolId { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId BlockId { get; set; }
-        public virtual object ContentType { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.ContentType ContentType { get; set; }
     }
 }

@@ -6,7 +6,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public DynamicBlockReferenceProperty() { }
         public virtual string Description { get; set; }
-        public virtual object GetAllowedValues() { return default; }
+        /// <summary>The values the property may take; the stand-in's properties have no value set, so none.</summary>
+        public virtual object[] GetAllowedValues() { return new object[0]; }
         public virtual string PropertyName { get; set; }
         public virtual short PropertyTypeCode { get; set; }
         public virtual bool ReadOnly { get; set; }

@@ -11,7 +11,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual int AddLeaderLine(int index) { return default; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ArrowSymbolId { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId BlockContentId { get; set; }
-        public virtual object ContentType { get; set; }
+        public virtual Autodesk.AutoCAD.DatabaseServices.ContentType ContentType { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.MText MText { get; set; }
     }
 }

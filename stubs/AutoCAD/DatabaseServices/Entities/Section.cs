@@ -9,7 +9,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void GenerateSectionGeometry(Autodesk.AutoCAD.DatabaseServices.Entity entity, out object value, out object value2, out object value3, out object value4, out object value5) { value = default; value2 = default; value3 = default; value4 = default; value5 = default; }
         public virtual string Name { get; set; }
         public virtual void SetHeight(object value, double value1) { }
-        public virtual object Settings { get; set; }
+        /// <summary>The section's SectionSettings object, made in the drawing on first use.</summary>
+        public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId Settings
+        {
+            get
+            {
+                if (settings.IsNull && Database != null) settings = Database.AddObject(new Autodesk.AutoCAD.DatabaseServices.SectionSettings(), ObjectId);
+                return settings;
+            }
+        }
+        private Autodesk.AutoCAD.DatabaseServices.ObjectId settings;
         public virtual object State { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.Vector3d VerticalDirection { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewingDirection { get; set; }

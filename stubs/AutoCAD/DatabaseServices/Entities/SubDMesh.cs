@@ -7,9 +7,33 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public SubDMesh() { }
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d ConvertToSolid(bool flag, bool flag1) { return default; }
         public virtual object FaceArray { get; set; }
-        public virtual object GetFacePlane(Autodesk.AutoCAD.DatabaseServices.SubentityId subentityId) { return default; }
+        /// <summary>The plane through the face (origin its first vertex, normal by Newell's method).</summary>
+        public virtual Autodesk.AutoCAD.Geometry.Plane GetFacePlane(Autodesk.AutoCAD.DatabaseServices.SubentityId subentityId)
+        {
+            int index = subentityId.IndexPtr.ToInt32();
+            if (index < 0 || index >= faces.Count) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput, "No such face.");
+            int[] face = faces[index];
+            var n = new Autodesk.AutoCAD.Geometry.Vector3d();
+            for (int i = 0; i < face.Length; i++)
+            {
+                Autodesk.AutoCAD.Geometry.Point3d p = vertices[face[i]], q = vertices[face[(i + 1) % face.Length]];
+                n += new Autodesk.AutoCAD.Geometry.Vector3d((p.Y - q.Y) * (p.Z + q.Z), (p.Z - q.Z) * (p.X + q.X), (p.X - q.X) * (p.Y + q.Y));
+            }
+            return new Autodesk.AutoCAD.Geometry.Plane(vertices[face[0]], n.GetNormal());
+        }
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> vertices = new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>();
+        private readonly System.Collections.Generic.List<int[]> faces = new System.Collections.Generic.List<int[]>();
         public virtual int NumberOfFaces { get; set; }
-        public virtual void SetSubDMesh(Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection, object value, int index) { }
+        /// <summary>Sets the vertices and the face list (per face: its vertex count, then the vertex indices).</summary>
+        public virtual void SetSubDMesh(Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection, object value, int index)
+        {
+            vertices.Clear(); faces.Clear();
+            foreach (Autodesk.AutoCAD.Geometry.Point3d p in point3dCollection) vertices.Add(p);
+            var list = new System.Collections.Generic.List<int>();
+            foreach (object o in (System.Collections.IEnumerable)value) list.Add(System.Convert.ToInt32(o));
+            for (int i = 0; i < list.Count; i += list[i] + 1) faces.Add(list.GetRange(i + 1, list[i]).ToArray());
+            NumberOfFaces = faces.Count;
+        }
         public virtual object Vertices { get; set; }
     }
 }

@@ -45,10 +45,10 @@ public static class CatalogBackedElementDataProvider
 
             // Fornisce avvisi espliciti quando il problema è nella QUALITÀ del dato,
             // non solo nella sua assenza.
-            if (assembly.Rigor == CatalogDataRigor.WeightedApproximation)
+            if (assembly.Rigor == CatalogDataRigor.DescrizioneSintetica)
                 warnings?.Add($"Elemento {handle}: stratigrafia da '{assembly.Name}' — {assembly.RwSourceLabel}.");
             // Separate ifs, not else-if; a rigor other than these two values adds no warning.
-            if (assembly.Rigor == CatalogDataRigor.DerivedFromIndex)
+            if (assembly.Rigor == CatalogDataRigor.DatoTabellare)
                 warnings?.Add($"Elemento {handle}: dato da '{assembly.Name}' è solo indice a numero singolo, " +
                               $"senza dati in frequenza né tracciabilità del rapporto di prova (UNI 11175-2) — " +
                               $"preferire una fonte con dati in frequenza quando disponibile.");
@@ -61,14 +61,14 @@ public static class CatalogBackedElementDataProvider
             return new AcusticElement(
                 handle,
                 new Stratigraphy(layers),
-                RwDb: assembly.RwLab,
-                RwSource: assembly.RwLab.HasValue
-                    ? (assembly.Rigor == CatalogDataRigor.WeightedApproximation ? RwSource.BimParameter : RwSource.DeclaredIndex)
+                RwLab: assembly.RwLab,
+                RwSourceHint: assembly.RwLab.HasValue
+                    ? (assembly.Rigor == CatalogDataRigor.DescrizioneSintetica ? RwSource.UnvalidatedCatalog : RwSource.Catalog)
                     : null,
                 Structural: MapStructuralType(assembly.Structural),
-                LnEq0WDb: assembly.LnEq0WLab,
-                LnEq0WSource: assembly.LnEq0WLab.HasValue
-                    ? (assembly.Rigor == CatalogDataRigor.WeightedApproximation ? RwSource.BimParameter : RwSource.DeclaredIndex)
+                LnEq0WLab: assembly.LnEq0WLab,
+                LnSourceHint: assembly.LnEq0WLab.HasValue
+                    ? (assembly.Rigor == CatalogDataRigor.DescrizioneSintetica ? RwSource.UnvalidatedCatalog : RwSource.Catalog)
                     : null
             );
         });

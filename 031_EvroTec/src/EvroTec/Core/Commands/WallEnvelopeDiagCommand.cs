@@ -15,6 +15,7 @@ using EvroTec.Core.BIM.Model;
 using EvroTec.Core.Graphics;
 using EvroTec.Core.Styles;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Exception = System.Exception;
 
 namespace EvroTec.Core.Commands
 {
@@ -158,7 +159,7 @@ namespace EvroTec.Core.Commands
                         var model = BimOverrule.GetFromCache(wallId);
                         if (model == null)
                         {
-                            model = WallRepository.Peek(ent, extendedData: false);
+                            model = WallRepository.Peek(ent, isVerbose: false);
                             modelSource = "peek";
                         }
                         if (model == null)

@@ -132,9 +132,8 @@ public static class ComputeOrchestrator
                           VanoName:             item.VanoName,
                           SecondaryQuantity:    item.SecondaryQuantity,
                           SecondaryUdM:         item.SecondaryUdM,
-                          MaterialCode:         null,
                           LevelName:            item.LevelName,
-                          WbsLabel:             wbsLabel);
+                          WbsNodeLabel:         wbsLabel);
     }
 
     // ── Calcola totali WBS ────────────────────────────────────────────────
@@ -290,20 +289,20 @@ public static class ComputeOrchestrator
 
         // Currency is taken from the active document rather than the db passed to Build, and the
         // call needs an open document.
-        string currency = MeasurementProfileManager.GetEffectiveCurrency(
+        CurrencyCode currency = MeasurementProfileManager.GetEffectiveCurrency(
             Autodesk.AutoCAD.ApplicationServices.Core.Application
                     .DocumentManager.MdiActiveDocument!.Database);
 
         return new ComputeSummary(
             ProfileId:        profile.Id,
-            ContractSubtotal: contractSubtotal,
-            UnpricedSubtotal: unpricedSubtotal,
-            SubtotalPreTax:   runningTotal,
+            TotaleLavori:       contractSubtotal,
+            TotaleNonAssegnato: unpricedSubtotal,
+            Imponibile:         runningTotal,
             Extras:           extras,
-            GrandTotal:       grandTotal,
+            TotaleGenerale:     grandTotal,
             Currency:         currency,
             DiscrepancyCount: rows.Count(r => r.HasDiscrepancy),
-            UnpricedCount:    rows.Count(r => string.IsNullOrEmpty(r.PrezziarioCode)));
+            UnassignedCount:  rows.Count(r => string.IsNullOrEmpty(r.PrezziarioCode)));
     }
 
     // ── Descrizione fallback ──────────────────────────────────────────────

@@ -304,20 +304,20 @@ namespace EvroTec.Modules.Compute
             // The base rules are copied first so that the assignments below never change the
             // profile's shared rules object. Each field takes the override value when it is
             // non-null and the base value otherwise.
-            var result = baseRules with { };
-
-            result.DeductOpeningsInWalls = over.DeductOpeningsInWalls ?? baseRules.DeductOpeningsInWalls;
-            result.OpeningDeductionThresholdM2 = over.OpeningDeductionThresholdM2 ?? baseRules.OpeningDeductionThresholdM2;
-            result.WallMeasureUnit = over.WallMeasureUnit ?? baseRules.WallMeasureUnit;
-            result.IncludePreliminaries = over.IncludePreliminaries ?? baseRules.IncludePreliminaries;
-            result.PreliminaryPercent = over.PreliminaryPercent ?? baseRules.PreliminaryPercent;
-            result.IncludeContingency = over.IncludeContingency ?? baseRules.IncludeContingency;
-            result.ContingencyPercent = over.ContingencyPercent ?? baseRules.ContingencyPercent;
-            result.IncludeSicurezza = over.IncludeSicurezza ?? baseRules.IncludeSicurezza;
-            result.SicurezzaPercent = over.SicurezzaPercent ?? baseRules.SicurezzaPercent;
-            result.IncludeIva = over.IncludeIva ?? baseRules.IncludeIva;
-            result.IvaPercent = over.IvaPercent ?? baseRules.IvaPercent;
-
+            var result = baseRules with
+            {
+                DeductOpeningsInWalls = over.DeductOpeningsInWalls ?? baseRules.DeductOpeningsInWalls,
+                OpeningDeductionThresholdM2 = over.OpeningDeductionThresholdM2 ?? baseRules.OpeningDeductionThresholdM2,
+                WallMeasureUnit = over.WallMeasureUnit ?? baseRules.WallMeasureUnit,
+                IncludePreliminaries = over.IncludePreliminaries ?? baseRules.IncludePreliminaries,
+                PreliminaryPercent = over.PreliminaryPercent ?? baseRules.PreliminaryPercent,
+                IncludeContingency = over.IncludeContingency ?? baseRules.IncludeContingency,
+                ContingencyPercent = over.ContingencyPercent ?? baseRules.ContingencyPercent,
+                IncludeSicurezza = over.IncludeSicurezza ?? baseRules.IncludeSicurezza,
+                SicurezzaPercent = over.SicurezzaPercent ?? baseRules.SicurezzaPercent,
+                IncludeIva = over.IncludeIva ?? baseRules.IncludeIva,
+                IvaPercent = over.IvaPercent ?? baseRules.IvaPercent,
+            };
             return result;
         }
 

@@ -167,7 +167,7 @@ namespace EvroTec.Modules.Compute
         public static void UpdateSingleItem(PrezziarioItem item)
         {
             ArgumentNullException.ThrowIfNull(item);
-            var dict = new Dictionary<string, PrezziarioItem>(_cache, StringComparer.OrdinalIgnoreCase)
+            var dict = new Dictionary<string, PrezziarioItem>((IDictionary<string, PrezziarioItem>)_cache, StringComparer.OrdinalIgnoreCase)
             {
                 [item.Code] = item
             };

@@ -16,4 +16,13 @@ public enum QuantitySource
     /// Preferred when the 2D entity is missing or known to be incorrect.
     /// </summary>
     Prefer3D,
+
+    /// <summary>Quantity read from the 2D tag (polyline) only.</summary>
+    Tag2D,
+
+    /// <summary>Quantity measured on the 3D solid only.</summary>
+    Solid3D,
+
+    /// <summary>2D quantity checked against the 3D solid; the 3D value is kept.</summary>
+    Reconciled,
 }

@@ -1,3 +1,4 @@
+using LispDataType = Autodesk.AutoCAD.Runtime.LispDataType;
 using Autodesk.AutoCAD.DatabaseServices;
 using System;
 using System.Collections.Generic;

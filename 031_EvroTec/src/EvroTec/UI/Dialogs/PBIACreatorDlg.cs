@@ -9,7 +9,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text.Json;
 using System.Windows.Forms;
-using RentaRo.Api.Apis.RentaRo.ApiResults;
+//using RentaRo.Api.Apis.RentaRo.ApiResults;
 using AiApi.Api.Client;
 using AiApi.Api.Ai.Result;
 

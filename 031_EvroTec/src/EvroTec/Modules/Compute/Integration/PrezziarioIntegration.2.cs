@@ -97,9 +97,9 @@ public sealed class PrezziarioToolAdapter : IPrezziarioProvider, IDisposable
         return new PrezziarioItem(
             Code: node.Code,
             Description: node.Description,
-            Unit: node.UnitOfMeasure,
+            UdM: node.UnitOfMeasure,
             UnitPrice: node.UnitPrice,
-            WbsCode: wbsSuggestion);
+            WbsNodeId: wbsSuggestion);
     }
 
     /// <summary>
