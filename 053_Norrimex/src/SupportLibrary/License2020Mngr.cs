@@ -491,7 +491,7 @@ namespace SupportLibrary
 
                 // The command sent depends on whether a sentinel key is required and present. Only
                 // these two command values are used here.
-                if (cActivationForm.CheckSentinelKey && LicUtility.AnlSentinelKey.ExistKey() == LicService.eStatus.LIC_SERVICE_SUCCESS)
+                if (cActivationForm.CheckSentinelKey && LicUtility.AnlSentinelKey.ExistKey() == 0)
                     cActivationForm.Cmd = "8000";
                 else
                     cActivationForm.Cmd = "1000";
@@ -572,10 +572,10 @@ namespace SupportLibrary
 
             long nRes = 0;
             UInt16 crc = 0;
-            LicUtility.LicService.eStatus eReturnValue = LicUtility.LicService.eStatus.LIC_SERVICE_SUCCESS;
+            LicUtility.LicService.eStatus eReturnValue = LicUtility.LicService.eStatus.SUCCESS;
             var cclient = new LicUtility.LicRemoteService();
-            eReturnValue = cclient.ExecuteCommand(csCommand, csParam, ref csMsg);
-            if (eReturnValue != LicUtility.LicService.eStatus.LIC_SERVICE_SUCCESS)
+            eReturnValue = cclient.ExecuteCommand(csCommand, csParam, out csMsg);
+            if (eReturnValue != LicUtility.LicService.eStatus.SUCCESS)
             {
                 nRes = 0;
                 csMsg="ERROR-"+ csMsg;

@@ -258,7 +258,7 @@ namespace ValsaRix.Dialogs.License
             ushort nCrc = 0;
             long lRet = 0L;
             LicRemoteService ws = new LicRemoteService();
-            if (ws.ExecuteCommand(command, csParam, ref csValueOut) != LicService.eStatus.ANL_SERVICEOK)
+            if (ws.ExecuteCommand(command, csParam, out csValueOut) != LicService.eStatus.SUCCESS)
             {
                 lRet = 0L;
                 csValueOut = "ERROR-" + csValueOut;
