@@ -222,7 +222,7 @@ namespace ZenriTra
           return cPath;
 
         // IF NO PATH FOUND IN REGISTER, WE TRY WITH : ApplicationStartupPath + @"\BeldaLio\BeldaLio.exe"
-        cPath = AnpCommon.ApplicationStartupPath + @"\BeldaLio\BeldaLio.exe";
+        cPath = Path.Combine(AnpCommon.ApplicationStartupPath, "BeldaLio", "BeldaLio.exe");
         if ( System.IO.File.Exists(cPath) )
           return cPath;
 
@@ -255,7 +255,7 @@ namespace ZenriTra
           return cPath;
 
         // IF NO PATH FOUND IN REGISTER, WE TRY WITH : ExecutingAssemblyFolderPath + @"\BeldaLio\BeldaLio.exe"
-        cPath = AnpCommon.ExecutingAssemblyFolderPath + @"\BeldaLio\BeldaLio.exe";
+        cPath = Path.Combine(AnpCommon.ExecutingAssemblyFolderPath, "BeldaLio", "BeldaLio.exe");
         if ( System.IO.File.Exists(cPath) )
           return cPath;
 

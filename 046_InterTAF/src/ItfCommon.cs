@@ -43,7 +43,7 @@ namespace InterTAF
         /// </summary>
         public static string ANTextWordPath
         {
-            get { return ExecutingAssemblyFolderPath + "\\" + "BeldaLio.exe"; }
+            get { return Path.Combine(ExecutingAssemblyFolderPath, "BeldaLio.exe"); }
         }
 
         /// <summary>

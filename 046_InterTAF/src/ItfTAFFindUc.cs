@@ -840,15 +840,15 @@ namespace InterTAF
 
             try
             {
-                string csTemplateFile = ItfCommon.ExecutingAssemblyFolderPath + @"\" + "ElencoPFTemplate.txd";
+                string csTemplateFile = Path.Combine(ItfCommon.ExecutingAssemblyFolderPath, "ElencoPFTemplate.txd");
 
-                if (!Directory.Exists(ItfCommon.LocalFolderPathAG + @"\" + "BeldaLio"))
+                if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Analist Group\BeldaLio"))
                 {
-                    Directory.CreateDirectory(ItfCommon.LocalFolderPathAG + @"\" + "BeldaLio");
+                    Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Analist Group\BeldaLio");
                 }
                 // WriteXml replaces Tables.xml on each run, so only the current selection is in
                 // the file.
-                cTableSet.WriteXml(ItfCommon.LocalFolderPathAG + @"\" + "BeldaLio" + @"\" + "Tables.xml");
+                cTableSet.WriteXml(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Analist Group\BeldaLio" + @"\" + "Tables.xml");
 
 
                 // The editor is started with the template path only. The using block releases the

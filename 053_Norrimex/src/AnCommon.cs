@@ -274,7 +274,7 @@ namespace Norrimex
             {
                 // Tables.xml and Values.xml share this one subfolder, so renaming it means
                 // changing both getters.
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Melbelix Group";
+                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Analist Group";
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
@@ -293,7 +293,7 @@ namespace Norrimex
         {
             get
             {
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Melbelix Group";
+                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Analist Group";
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
@@ -303,7 +303,7 @@ namespace Norrimex
                 {
                     Directory.CreateDirectory(path);
                 }
-                path = path + "\\Values.xml";
+                path = path + "\\values.xml";
                 return path;
             }
         }
@@ -376,7 +376,7 @@ namespace Norrimex
                 }
                 
                 // mi creo un path per fare girare il programma word
-                csWordPath = AnCommon.ExecutingAssemblyFolderPath + @"\BeldaLio\BeldaLio.exe";
+                csWordPath = Path.Combine(AnCommon.ExecutingAssemblyFolderPath, "BeldaLio", "BeldaLio.exe");
 
                 if (File.Exists(csWordPath))
                 {

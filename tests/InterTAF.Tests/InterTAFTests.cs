@@ -280,5 +280,69 @@ namespace InterTAF.Tests
             int nPoint = Array.IndexOf(cLines, "POINT");
             Assert.Equal(new[] { "2310000.0", "4640000.0", "21.5" }, new[] { cLines[nPoint + 6], cLines[nPoint + 8], cLines[nPoint + 10] });
         }
+            [Fact]
+        public void PrintStartsBeldaLioWithTheSelectedPointsTable()
+        {
+            // %APPDATA% under Mono follows XDG_CONFIG_HOME; BeldaLio inherits it and reads the hand-over there.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(m_csHome, "config"));
+            string csTemplate = Path.Combine(m_csBin, "ElencoPFTemplate.txd");
+            File.WriteAllText(csTemplate, @"{\rtf1\ansi \pard Elenco PF\par
+\trowd\cellx2000\cellx4000\cellx6000\cellx8000\cellx9000\cellx10000\cellx11000
+\pard\intbl @Table1$\cell\cell\cell\cell\cell\cell\cell\row
+\pard\par}");
+            int nPid = 0;
+            try
+            {
+                using (ItfMainFrm cFrm = new ItfMainFrm())
+                {
+                    cFrm.Show();
+                    ItfTAFFindUc cUc = (ItfTAFFindUc)cFrm.CurrentView;
+                    ComboBox cProv = Find<ComboBox>(cUc, "m_cmbProvince");
+                    cProv.SelectedIndex = cProv.Items.Cast<ItfProvince>().ToList().FindIndex(p => p.Sigla == "RM");
+                    Find<Button>(cUc, "m_btnFind").PerformClick();
+                    DataGridView cGrid = Find<DataGridView>(cUc, "m_dgTAF");
+                    cGrid.ClearSelection();
+                    cGrid.Rows[0].Selected = true;
+                    cGrid.Rows[1].Selected = true;
+                    typeof(ItfTAFFindUc).GetMethod("m_LinkPrint_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(cUc, new object[] { null, null });
+                }
+
+                // The print job started BeldaLio.exe (beside InterTAF, where ItfCommon.ANTextWordPath looks) with the template.
+                string[] cArgs = null;
+                for (int i = 0; i < 100 && cArgs == null; i++, System.Threading.Thread.Sleep(100))
+                    foreach (string csDir in Directory.GetDirectories("/proc"))
+                    {
+                        string[] cCmd;
+                        try { cCmd = File.ReadAllText(Path.Combine(csDir, "cmdline")).Split('\0'); } catch { continue; }
+                        int n = Array.FindIndex(cCmd, a => a == Path.Combine(m_csBin, "BeldaLio.exe"));
+                        if (n >= 0 && int.TryParse(Path.GetFileName(csDir), out nPid))
+                        {
+                            cArgs = cCmd.Skip(n + 1).Where(a => a.Length > 0).ToArray();
+                            break;
+                        }
+                    }
+                Assert.True(cArgs != null, "BeldaLio was not started");
+                Assert.Equal(new[] { csTemplate }, cArgs);
+                System.Threading.Thread.Sleep(3000);
+                Assert.False(System.Diagnostics.Process.GetProcessById(nPid).HasExited, "BeldaLio stopped");
+
+                // What BeldaLio reads from those arguments and the hand-over folder: the selected points as @Table1$.
+                Type cProgram = Assembly.LoadFrom(Path.Combine(m_csBin, "BeldaLio.exe")).GetType("BeldaLio.Program");
+                object[] cOut = { cArgs, null, null, null, null, null };
+                cProgram.GetMethod("GetElements", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, cOut);
+                Assert.Equal(csTemplate, cOut[1]);
+                System.Data.DataTable cTable = ((System.Data.DataSet)cOut[2]).Tables["@Table1$"];
+                Assert.Equal(new[] { "PF01/0010/H501", "PF05/0010/H501" }, cTable.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["NomePF"]));
+                Assert.Equal(Math.Round(4640000.00, 2).ToString(), cTable.Rows[0]["Nord"]);
+                Assert.False(File.Exists(Path.Combine(m_csHome, "config") + @"\Analist Group\beldalio_log.txt"), "BeldaLio logged an error");
+            }
+            finally
+            {
+                if (nPid > 0)
+                    try { System.Diagnostics.Process.GetProcessById(nPid).Kill(); } catch { }
+                File.Delete(csTemplate);
+            }
+        }
     }
 }

@@ -1,18 +1,17 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.StandIn;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
-namespace MasterMap.Tests
+namespace ReMap.Tests
 {
-    /// <summary>A session of the host stand-in with the plug-in loaded, and helpers on its drawing.</summary>
-    internal static class Drawing
+    /// <summary>
+    /// The session helper of tests/ReMap.Tests/Session.cs (linked into this project, named Drawing here), with the
+    /// plug-in of this project loaded and the helpers only these tests use.
+    /// </summary>
+    internal static partial class Session
     {
         public static StringWriter Start()
         {
@@ -22,54 +21,6 @@ namespace MasterMap.Tests
             CommandHost.Reset();
             CommandHost.Load(typeof(MasterMap.Program).Assembly);
             return output;
-        }
-
-        /// <summary>Runs the typed lines (commands and answers) through the dispatcher.</summary>
-        public static void Type(params string[] lines)
-        {
-            CommandHost.Input = new StringReader(string.Join("\n", lines) + "\n");
-            CommandHost.RunScript();
-        }
-
-        /// <summary>Runs the typed lines; each modal window that opens is handed to the next handler.</summary>
-        public static void TypeWithDialogs(string[] lines, params Action<Form>[] handlers)
-        {
-            var queue = new System.Collections.Generic.Queue<Action<Form>>(handlers);
-            var handled = new System.Collections.Generic.HashSet<Form>();
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (!f.Modal || handled.Contains(f)) continue;
-                    handled.Add(f);
-                    timer.Stop();
-                    try { if (queue.Count > 0) queue.Dequeue()(f); else f.Close(); }
-                    finally { timer.Start(); }
-                }
-            };
-            timer.Start();
-            try { Type(lines); }
-            finally { timer.Stop(); timer.Dispose(); }
-        }
-
-        public static ObjectId Add(Entity e, string layer)
-        {
-            Database db = CommandHost.ActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                if (layer != null)
-                {
-                    var lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
-                    if (!lt.Has(layer)) { var l = new LayerTableRecord { Name = layer }; lt.Add(l); tr.AddNewlyCreatedDBObject(l, true); }
-                    e.Layer = layer;
-                }
-                ObjectId id = ms.AppendEntity(e);
-                tr.AddNewlyCreatedDBObject(e, true);
-                tr.Commit();
-                return id;
-            }
         }
 
         public static T Get<T>(ObjectId id) where T : DBObject

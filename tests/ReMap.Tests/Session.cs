@@ -11,19 +11,10 @@ using Autodesk.AutoCAD.StandIn;
 
 namespace ReMap.Tests
 {
-    /// <summary>A session of the host stand-in with ReMap loaded, typed input, and a driver for the modal windows.</summary>
-    internal static class Session
+    /// <summary>A session of the host stand-in with the plug-in loaded, typed input, and a driver for the modal windows.
+    /// Shared with tests/MasterMap.Tests (linked there); each test project's Start loads its own plug-in.</summary>
+    internal static partial class Session
     {
-        public static StringWriter Start()
-        {
-            var output = new StringWriter();
-            CommandHost.Output = output;
-            CommandHost.Input = new StringReader("");
-            CommandHost.Reset();
-            CommandHost.Load(typeof(ReMap.Program).Assembly);
-            return output;
-        }
-
         public static void Type(params string[] lines)
         {
             CommandHost.Input = new StringReader(string.Join("\n", lines) + "\n");

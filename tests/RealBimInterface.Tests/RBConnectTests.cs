@@ -48,7 +48,11 @@ namespace RealBimInterface.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     if (f.Visible && cDone.Add(f))
-                        cAct(f);
+                    {
+                        // a form the test doesn't expect (a message box) is closed, so the run fails instead of waiting
+                        try { cAct(f); }
+                        catch (Exception) { f.Close(); }
+                    }
             };
             cTimer.Start();
         }

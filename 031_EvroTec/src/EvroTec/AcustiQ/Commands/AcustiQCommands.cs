@@ -55,7 +55,7 @@ namespace EvroTec.AcustiQ.Commands
                         catalogService,
                         assemblyResolver: (handle, database) =>
                             BimTypeBridgeAssemblyResolver.Resolve(handle, database, BimElementType.Wall),
-                        providerWarnings: warnings);
+                        warnings: warnings);
 
                     // Two lists are passed in: builderWarningsList collects topology warnings,
                     // while builderWarnings receives per-joint flanking detail that is printed in
@@ -120,7 +120,7 @@ namespace EvroTec.AcustiQ.Commands
                         catalogService,
                         assemblyResolver: (handle, database) =>
                             BimTypeBridgeAssemblyResolver.Resolve(handle, database, BimElementType.Floor),
-                        providerWarnings: warnings);
+                        warnings: warnings);
 
                     // For impact, the assembly resolver works on Floor elements while the airborne
                     // command resolves Wall. That determines which element category each catalogue

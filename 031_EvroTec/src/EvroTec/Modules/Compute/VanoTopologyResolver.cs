@@ -580,9 +580,9 @@ namespace EvroTec.Modules.Compute
             string floorHandle = null;
             // The floor is searched on the upper level and the ceiling on the lower level, each
             // matched against the room on that side; the first overlapping element wins.
-            foreach (var tuple in FloorService.GetTaggedFloorsOnLayer(db, aboveLayer))
+            foreach (var tuple in FloorRepository.GetFloorsOnLayer(db, tr, aboveLayer))
             {
-                var id = tuple.id;
+                var id = tuple.Id;
                 var curve = TryGetCurve(tr, id);
                 if (curve != null && OverlapsInPlan(curve, curveAbove))
                 {
@@ -594,7 +594,7 @@ namespace EvroTec.Modules.Compute
             string ceilingHandle = null;
             foreach (var tuple in CeilingCommands.GetTaggedCeilingsOnLayer(db, belowLayer))
             {
-                var id = tuple.id;
+                var id = tuple.Id;
                 var curve = TryGetCurve(tr, id);
                 if (curve != null && OverlapsInPlan(curve, curveBelow))
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
+using EvroTec.Modules.Compute;
 
 namespace EvroTec.Modules.Vani
 {
