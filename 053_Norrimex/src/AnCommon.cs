@@ -26,6 +26,15 @@ namespace Norrimex
             get { return "MELBELIX"; }
         }
         
+        // apre la pagina web nel browser predefinito
+        public static void GoToUrl(string csUrl)
+        {
+            if (String.IsNullOrEmpty(csUrl))
+                return;
+
+            Process.Start(csUrl);
+        }
+
         // director dove si trova l'eseguibile
         public static string ExecutingAssemblyFolderPath
         {

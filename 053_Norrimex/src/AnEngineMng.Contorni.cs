@@ -61,6 +61,24 @@ namespace Norrimex
                 cPoly.AddVertex(cPnt.Nome, ColorFromCode(cPnt.Colore), LineFromCode(cPnt.Stile));
         }
 
+        /// <summary>
+        /// Scrive nel libretto il contorno (nuovo, o quello dato) con commento, particella e particella madre, e ridisegna
+        /// il libretto.
+        /// </summary>
+        public void DrawContorno(bool bIsNew, AnPolygon cPoly, string csCommento, string csParticella, string csPartMadre, IEnumerable<AnGlobalPoint> cPoints)
+        {
+            if (bIsNew)
+                cPoly = InsertContorno(csCommento, cPoints);
+            else
+                ModifyContorno(cPoly, csCommento, cPoints);
+            if (cPoly == null)
+                return;
+
+            cPoly.Particella = csParticella;
+            cPoly.ParticellaMadre = csPartMadre;
+            DrawLibretto(true, true, false);
+        }
+
         /// <summary>I vertici del contorno, con colore e tratto dei lati e le coordinate.</summary>
         public void GetContornoPoints(AnPolygon cPoly, out ObservableCollection<AnGlobalPoint> cPoints)
         {

@@ -778,6 +778,25 @@ namespace Norrimex
             Commands.InitializeControls();
         }//fine InitializeControls
 
+        // Ascolto delle modifiche al disegno (Commands.Database_ObjectModified): sospeso mentre il programma
+        // stesso modifica il disegno, poi riattivato.
+        public static void StartListner()
+        {
+            Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+            if (doc == null)
+                return;
+            doc.Database.ObjectModified -= Commands.Database_ObjectModified;
+            doc.Database.ObjectModified += Commands.Database_ObjectModified;
+        }//fine StartListner
+
+        public static void StopListner()
+        {
+            Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+            if (doc == null)
+                return;
+            doc.Database.ObjectModified -= Commands.Database_ObjectModified;
+        }//fine StopListner
+
         public static void ViewLibretto()
         {
             Commands.CmdLibretto();

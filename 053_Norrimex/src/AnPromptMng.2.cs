@@ -304,5 +304,90 @@ namespace Norrimex
                 return true;
             }
         }
+
+        /// <summary>
+        /// Il messaggio dell'ultimo errore delle funzioni che restituiscono false (GetPointsFromObjectIdArray).
+        /// </summary>
+        public string LastError { get; private set; } = "";
+
+        /// <summary>
+        /// Gli identificativi delle entità di un tipo DXF (es. "POINT") su un layer; nessuna: cIds è null e false.
+        /// </summary>
+        public bool GetEntitiesIdByLayerType(string csType, string csLayer, out ObjectId[] cIds)
+        {
+            cIds = null;
+            TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, csType), new TypedValue((int)DxfCode.LayerName, csLayer) };
+            PromptSelectionResult result = ActiveEditor.SelectAll(new SelectionFilter(values));
+            if (result.Status != PromptStatus.OK)
+                return false;
+            cIds = result.Value.GetObjectIds();
+            return true;
+        }
+
+        /// <summary>
+        /// I punti (DBPoint) con quegli identificativi; false con LastError se mancano o uno non è un punto.
+        /// </summary>
+        public bool GetPointsFromObjectIdArray(ObjectId[] cIds, out List<DBPoint> cPoints)
+        {
+            cPoints = new List<DBPoint>();
+            if (cIds == null || cIds.Length == 0)
+            {
+                LastError = "Nessun punto trovato nel disegno.";
+                return false;
+            }
+            using (Transaction tr = ActiveDatabase.TransactionManager.StartTransaction())
+            {
+                foreach (ObjectId id in cIds)
+                {
+                    DBPoint cPoint = tr.GetObject(id, OpenMode.ForRead) as DBPoint;
+                    if (cPoint == null)
+                    {
+                        LastError = "L'entità " + id.Handle + " non è un punto.";
+                        return false;
+                    }
+                    cPoints.Add(cPoint);
+                }
+                tr.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Il punto della lista più vicino a cPosition e la sua distanza; null (distanza 0) con la lista vuota.
+        /// </summary>
+        public DBPoint FindNearestPoint(List<DBPoint> cPoints, Point3d cPosition, out double dDist)
+        {
+            DBPoint cNearest = null;
+            dDist = 0;
+            foreach (DBPoint cPoint in cPoints)
+            {
+                double d = cPoint.Position.DistanceTo(cPosition);
+                if (cNearest == null || d < dDist)
+                {
+                    cNearest = cPoint;
+                    dDist = d;
+                }
+            }
+            return cNearest;
+        }
+
+        /// <summary>
+        /// Cancella le entità in una sola transazione, senza rigenerare.
+        /// </summary>
+        public void EraseObjectsFast(List<ObjectId> cIds)
+        {
+            Document doc = ActiveDocument;
+            using (LockIfNeeded(doc))
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                foreach (ObjectId id in cIds)
+                {
+                    if (id.IsNull || id.IsErased)
+                        continue;
+                    tr.GetObject(id, OpenMode.ForWrite).Erase();
+                }
+                tr.Commit();
+            }
+        }
     }
 }

@@ -13,10 +13,23 @@ using Autodesk.AutoCAD.Geometry;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using ActivationKeyCode;
+using static Norrimex.AnPalettes;
 
 
 namespace Norrimex
 {
+    /// <summary>
+    /// The palettes of the palette set, created by the first command (InitPaletteSet). They are kept out of
+    /// Commands so that the command class loads even where the WPF assemblies can't be loaded.
+    /// </summary>
+    internal static class AnPalettes
+    {
+        public static AnPaletteMainWpf m_cMainPalette;
+        public static AnPaletteProposta m_cPropostaPalette;
+        public static AnPaletteInfo m_cHelpPalette;
+        public static AnPaletteInDocfa m_cInDocfaPalette;
+    }
+
     /// <summary>
     /// Entry point for the add-in's commands. All palette and document state is static, so one
     /// palette set serves every open drawing.
@@ -24,10 +37,6 @@ namespace Norrimex
     public partial class Commands
     {
         private static PaletteSet m_cPaletteSet;
-        public static AnPaletteMainWpf m_cMainPalette;
-        private static AnPaletteProposta m_cPropostaPalette;
-        private static AnPaletteInfo m_cHelpPalette;
-        private static AnPaletteInDocfa m_cInDocfaPalette;
 
         public static void InitializeControls()
         {

@@ -12,8 +12,7 @@ namespace Norrimex.Tests
 {
     /// <summary>
     /// 053 loaded by the host stand-in and its commands typed as a user would, one session each. Under Mono
-    /// (no WPF) only the modello censuario commands register: Norrimex.Commands holds its WPF palettes in
-    /// static fields, so that class cannot be loaded here.
+    /// (no WPF) the Norrimex.Commands commands stop where their first step builds the WPF palette set.
     /// </summary>
     [Collection("AcadHost")]
     public class CommandTests
@@ -32,13 +31,35 @@ namespace Norrimex.Tests
             return output.ToString();
         }
 
+        private static readonly string[] PaletteCommands = { "NORRIMEX", "PROPOSTA", "PROFAC", "INDOCFA", "DC_SELFOLDER", "DC_CP_A" };
+
+        private static readonly string[] FileAndToolCommands =
+        {
+            "AN2_NEWFILE", "AN2_OPENFILE", "AN2_IMPORTDATA", "AN2_EXPORTDATA", "AN2_PREGEOIMP", "AN2_PREGEOOPEN", "AN2_PREGEOEXP",
+            "AN2_SAVEFILEPREGEO", "AN2_PREGEOALL", "AN2_PREGEOALLALT", "AN2_PREGEOCONTORNO", "AN2_PREGEOPOLIGONALE",
+            "AN2_PREGEOCOMMENTO", "AN2_PREGEORELTECNICA", "AN2_INSFIDUCIALI", "AN2_INSMODCENS", "AN2_INTERTAF", "AN2_MONOGRAFIA",
+            "AN2_GEOCALC", "AN2_PRINTLIB", "AN2_PRINTCOORD", "AN2_PROPIETA"
+        };
+
         [Fact]
-        public void LoadRegistersTheModelloCensuarioCommands()
+        public void LoadRegistersEveryCommand()
         {
             Run("");
-            foreach (string name in new[] { "PREGEO_FRAZIONAMENTO_DEMO", "PREGEO_ACCORPAMENTO_DEMO", "PREGEO_ANNESSIONE_DEMO",
-                                             "PREGEO_RESUME", "DIAG_DIVIDENTI" })
+            foreach (string name in PaletteCommands.Concat(FileAndToolCommands).Concat(new[] { "PREGEO_FRAZIONAMENTO_DEMO",
+                         "PREGEO_ACCORPAMENTO_DEMO", "PREGEO_ANNESSIONE_DEMO", "PREGEO_RESUME", "DIAG_DIVIDENTI" }))
                 Assert.Contains(name, CommandHost.CommandNames);
+        }
+
+        [Fact]
+        public void PaletteAndLibrettoCommandsStopAtTheWpfPaletteSet()
+        {
+            // Each of them opens (or first builds) the palette set, whose tabs are WPF controls in ElementHosts: under Mono
+            // WindowsFormsIntegration/PresentationFramework can't be loaded, so the host reports it and the next command runs.
+            string[] names = PaletteCommands.Concat(FileAndToolCommands).ToArray();
+            string log = Run(string.Join("\n", names) + "\n");
+            foreach (string name in names)
+                Assert.Contains("Error in " + name + ": FileNotFoundException", log);
+            Assert.Contains("Drawing Drawing1.dwg: 0 entities", log);
         }
 
         [Fact]

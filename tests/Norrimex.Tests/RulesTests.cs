@@ -52,5 +52,23 @@ namespace Norrimex.Tests
             Assert.Empty(r.Errors);
             Assert.Contains(r.Warnings, w => w.Contains("Incongruenza superfici"));
         }
+
+        [Fact]
+        public void CoordinatesGoFromWgs84ToGeocentricAndBack()
+        {
+            // The conversion under the GPS stations and the Google Earth export: sexagesimal text, radians, geocentric X/Y/Z.
+            double dLat = AnConvertAngle.DmsToDeg("40°54'36\"N");
+            Assert.Equal(40.91, dLat, 9);
+            Assert.Equal(dLat, AnConvertAngle.DmsToDeg("40 54 36"), 9);
+            Assert.Equal("40°54'36.00\"", AnConvertAngle.DegToDms(dLat));
+
+            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(14.79), AnConvertAngle.GetRadianti(dLat), 350.0,
+                out double dX, out double dY, out double dZ);
+            Assert.InRange(Math.Sqrt(dX * dX + dY * dY + dZ * dZ), 6356752.314 + 350.0, 6378137.0 + 350.0);
+            AnConvertAngle.ConvertCartesianeToWGS84(dX, dY, dZ, out double dLong2, out double dLat2, out double dAlt2);
+            Assert.Equal(14.79, AnConvertAngle.GetGradi(dLong2), 7);
+            Assert.Equal(dLat, AnConvertAngle.GetGradi(dLat2), 7);
+            Assert.Equal(350.0, dAlt2, 2);
+        }
     }
 }

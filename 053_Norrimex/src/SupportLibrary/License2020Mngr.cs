@@ -653,7 +653,7 @@ namespace SupportLibrary
         public static bool GetManualRequestCodes(string csSerialCode, out List<string> cCodeList)
         {
             cCodeList = new List<string>();
-            List<LicService.LicUtenteProdAttiv> cListLic;
+            List<LicUtility.LicService.LicUtenteProdAttiv> cListLic;
             string csError;
             var cclient = new LicUtility.LicRemoteService();
             cclient.GetActivationBySeriale2(csSerialCode, false, out cListLic, out csError);
@@ -868,7 +868,7 @@ namespace SupportLibrary
             csActivatedProduct = string.Empty;
             try
             {
-                if (!LicenseMngr.CheckInternetConnection())
+                if (!Norrimex.NetSupport.IsConnectedToInternet())
                 {
                     bNotInternetConnection = true;
                     throw new Exception("No Internet access");
@@ -877,10 +877,10 @@ namespace SupportLibrary
                 AnRentaRoApiMngr.InitLicenseCloud();
                 // The password is trimmed but the e-mail is not. A customer whose Oid is zero or
                 // negative counts as a failed login.
-                if (!AnRentaRoApiMngr.LoginCustomer(csEmail, csPassword.Trim(), out RentaRo.Api.Models.MPVisitorRestModel cCustomer) || cCustomer == null || cCustomer.Oid <= 0)
+                if (!AnRentaRoApiMngr.LoginCustomer(csEmail, csPassword.Trim(), out WelraTor.Api.Models.MPVisitorRestModel cCustomer) || cCustomer == null || cCustomer.Oid <= 0)
                     throw new Exception("Invalid Login!");
 
-                if (!AnRentaRoApiMngr.GetCustomerDetail(out RentaRo.Api.Models.PersonRestModel cCustomerDetail) || cCustomerDetail == null || cCustomerDetail.Oid <= 0)
+                if (!AnRentaRoApiMngr.GetCustomerDetail(out WelraTor.Api.Models.PersonRestModel cCustomerDetail) || cCustomerDetail == null || cCustomerDetail.Oid <= 0)
                     throw new Exception("Invalid customer!");
 
                 csSerialCode = cCustomerDetail.Serial;
@@ -888,7 +888,7 @@ namespace SupportLibrary
                     throw new Exception("Invalid serial!");
 
 
-                if (!AnRentaRoApiMngr.GetLicenseBySeriale(csSerialCode, out List<RentaRo.Api.Models.LicenseRestModel> cLicenseList) || cLicenseList == null || cLicenseList.Count <= 0)
+                if (!AnRentaRoApiMngr.GetLicenseBySeriale(csSerialCode, out List<WelraTor.Api.Models.LicenseRestModel> cLicenseList) || cLicenseList == null || cLicenseList.Count <= 0)
                     throw new Exception("No license for you!");
 
 
@@ -897,7 +897,7 @@ namespace SupportLibrary
                 if (cLicenseAvailable.Count <= 0)
                     throw new Exception("No license for you!");
 
-                List<RentaRo.Api.Models.LicenseRestModel> cValidLicenseList = new List<RentaRo.Api.Models.LicenseRestModel>();
+                List<WelraTor.Api.Models.LicenseRestModel> cValidLicenseList = new List<WelraTor.Api.Models.LicenseRestModel>();
                 bool bExistValidLicense = false;
                 bool bIsExpired = false;
                 bool bMaxActivationReached = false;
@@ -954,7 +954,7 @@ namespace SupportLibrary
 
                 if (cValidLicenseList.Count >= 1)
                 {
-                    RentaRo.Api.Models.LicenseRestModel cLic = cValidLicenseList[0];
+                    WelraTor.Api.Models.LicenseRestModel cLic = cValidLicenseList[0];
                     if (cLic.LicenseCode == License2020Mngr.COD_PROD_MELBELIX)
                     {
                         // An existing local activation is used as is. Only when it is missing is

@@ -58,26 +58,26 @@ namespace Norrimex.Class.Diagnostic
         // ---------------------------------------------------------------
         // Emissione
         // ---------------------------------------------------------------
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Trace(string module, string message) => Emit(DiagLevel.Trace, module, message);
 
         /// <summary>
         /// Levels are ordered so that a message is printed only when its level is at least Level.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Info(string module, string message) => Emit(DiagLevel.Info, module, message);
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Warn(string module, string message) => Emit(DiagLevel.Warn, module, message);
 
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Error(string module, string message) => Emit(DiagLevel.Error, module, message);
 
         /// <summary>
         /// Variante che aggiunge lo stack trace al TRACE e ne taglia il dettaglio
         /// agli altri livelli. Usare nei catch di trasferimento.
         /// </summary>
-        [MethodImpl(DorbeVan.AggressiveInlining)]
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Error(string module, string message, Exception ex)
         {
             // Checked here as well so the formatted text, possibly with a stack trace, is not

@@ -1,15 +1,15 @@
 using System;
 using System.Threading.Tasks;
 using Utility.Status;
-using RentaRo.Api;
-using RentaRo.Api.Apis.MPLicenseWeb.ApiResults;
-using RentaRo.Api.Models;
+using WelraTor.Api;
+using static WelraTor.Api.Api.MPLicenseWeb.ApiResults;
+using WelraTor.Api.Models;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Net.Sockets;
 using Microsoft.Win32;
-using RentaRo.Api.Managers;
-using RentaRo.Api.Apis.RentaRo.ApiResults;
+using WelraTor.Api.Managers;
+using static WelraTor.Api.Api.RentaRo.ApiResults;
 using System.Collections.Generic;
 
 namespace Norrimex.Class.Support

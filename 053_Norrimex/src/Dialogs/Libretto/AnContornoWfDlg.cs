@@ -269,7 +269,7 @@ namespace Norrimex.Dialogs.Libretto
                     }
 
                     string csName;
-                    Program.Database.GetPointName(cPoint.ObjectId, out csName);
+                    Program.Database.GetPointName(cManager.GetObjectIdValue(cPoint.ObjectId), out csName);
 
                     AnGlobalPoint cPt = new AnGlobalPoint(csName, "");
                     // Both vertices of the first segment take that segment's colour and style.
@@ -291,7 +291,7 @@ namespace Norrimex.Dialogs.Libretto
                             continue;
                         }
 
-                        Program.Database.GetPointName(cPoint.ObjectId, out csName);
+                        Program.Database.GetPointName(cManager.GetObjectIdValue(cPoint.ObjectId), out csName);
 
                         AnGlobalPoint cPt1 = new AnGlobalPoint(csName, "");
                         cPt1.Colore = GetColoredColor(segment.SegmentColor);

@@ -9,7 +9,6 @@ using AnCommon = Norrimex.AnCommon;
 using SupportLibrary;
 using System.Collections.Generic;
 using System.Windows.Media;
-using Norrimex.Class.Config;
 
 namespace Norrimex.Dialogs.Licenza
 {

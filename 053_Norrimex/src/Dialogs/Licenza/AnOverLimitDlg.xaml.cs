@@ -1,5 +1,4 @@
 using System.Windows;
-using Norrimex.Class.Config;
 using Norrimex.Class.Controller;
 
 namespace Norrimex.Dialogs.Licenza
