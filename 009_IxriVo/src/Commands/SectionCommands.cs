@@ -146,7 +146,6 @@ public static class SectionCommands
     public static void Calibrate2Cmd()
     {
         var ed = ActiveDoc.Editor;
-        var vp = Plugin.Instance.PaletteHost!.GetViewport();
 
         var r = ed.GetString("\nDistanza mesh: ");
         if (r.Status != EditorInput.PromptStatus.OK) return;
@@ -174,8 +173,10 @@ public static class SectionCommands
         double scale = realDist / meshDist;
         ed.WriteMessage($"\n[IxriVo] Scala: {scale:F6}");
         // Without an open viewport, the scale is still reported but is not applied anywhere.
-        vp?.ApplyCalibration(meshDist, realDist);
+        ApplyToViewport();
         ed.WriteMessage("\n[IxriVo] ✓ Calibrazione applicata.");
+        // The WPF viewport is looked up in a function of its own, so that the steps above run where WPF can't be loaded.
+        void ApplyToViewport() => Plugin.Instance.PaletteHost!.GetViewport()?.ApplyCalibration(meshDist, realDist);
     }
 
     [CommandMethod("ATSECTSCALETEST")]
@@ -268,6 +269,9 @@ public static class SectionCommands
             ed.WriteMessage($"\n  Con texture: {withTex}");
         }
 
+        WriteViewport();
+        // The WPF viewport is read in a function of its own, so that the lines above run where WPF can't be loaded.
+        void WriteViewport() {
         var vp = Plugin.Instance.PaletteHost!.GetViewport();
         if (vp != null)
         {
@@ -278,6 +282,7 @@ public static class SectionCommands
             ed.WriteMessage($"\n  TiffPixels:  {vp.LastTiffPixelWidth} x {vp.LastTiffPixelHeight}");
             ed.WriteMessage($"\n  TexLoaded:   {vp.LoadedTextureCount}");
             ed.WriteMessage($"\n  LastTIFF:    {vp.LastTiffPath ?? "nessuno"}");
+        }
         }
 
         ed.WriteMessage($"\n  INSUNITS:    {doc.Database.Insunits}");

@@ -5,8 +5,17 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.Windows;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using static IxriVo.UI.PaletteHostWpf;
 
 namespace IxriVo.UI;
+
+/// <summary>
+/// The WPF palette, kept out of PaletteHost so that it loads where the WPF assemblies can't be loaded.
+/// </summary>
+internal static class PaletteHostWpf
+{
+    public static SectionPalette? _palette;
+}
 
 /// <summary>
 /// Owns one AutoCAD PaletteSet hosting the WPF SectionPalette. The user's wish to see it is tracked
@@ -21,7 +30,6 @@ public sealed class PaletteHost : IDisposable
         new Guid("B7A1C2D3-E4F5-6789-ABCD-123456789ABC");
 
     private PaletteSet? _paletteSet;
-    private SectionPalette? _palette;
 
     private const string PaletteSetName = "IxriVo Manager";
     private const string RegSection     = "IxriVo";
