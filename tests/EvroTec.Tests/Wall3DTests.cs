@@ -93,4 +93,73 @@ public class Wall3DTests : IDisposable
         Assert.True(CommandHost.Execute("WALL_3D"));
         Assert.Single(Solidi(doc.Database, "MURI_W3D"));
     }
+    [Fact]
+    public void WallExtendFalda_AlzaIlMuroFinoAllaFaldaSopraDiLui()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(Wall3DCommand).Assembly);
+        ObjectId muro = AggiungiMuro(doc.Database, 0.5);
+        // A pitch over the wall on the same layer: perimeter (-1,-1)-(5,1), plane rising 0.5 per metre in Y from z 5 at y -1.
+        string per;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline { Layer = "MURI" };
+            pl.AddVertexAt(0, new Point2d(-1, -1), 0, 0, 0); pl.AddVertexAt(1, new Point2d(5, -1), 0, 0, 0);
+            pl.AddVertexAt(2, new Point2d(5, 1), 0, 0, 0); pl.AddVertexAt(3, new Point2d(-1, 1), 0, 0, 0);
+            pl.Closed = true;
+            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+            per = pl.Handle.ToString();
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader(per + "\n0.25\n0,-1\n5\n4,-1\n5\n0,1\n6\n");
+        Assert.True(CommandHost.Execute("FALDA_TAG"));
+
+        Assert.Equal(1, Wall3DCommand.ExecuteWallExtendFalda(doc, WallExtendFaldaParams.FromCurrentLayer(doc)));
+        using (var tr = doc.Database.TransactionManager.StartTransaction()) { ComeNelDwg(tr, muro); tr.Commit(); }
+        Assert.True(CommandHost.Execute("WALL_3D"));
+
+        // At the wall's midpoint (2,0) the pitch is at z 5.5: the 4 m wall, 0.30 thick, now rises 5.5 m.
+        var solid = Assert.Single(Solidi(doc.Database, "MURI_W3D"));
+        Assert.Equal(4 * 0.30 * 5.5, solid.MassProperties.Volume, 6);
+    }
+    [Fact]
+    public void WallEnvelope_DisegnaIlContornoDelMuroSulLayerCorrente()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(Wall3DCommand).Assembly);
+        ObjectId muro = AggiungiMuro(doc.Database, 0.5);
+        CommandHost.Input = new StringReader(muro.Handle + "\n\n");
+        Assert.True(CommandHost.Execute("WALL_ENVELOPE"));
+
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var envelope = Assert.Single(ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Polyline>());
+        Assert.True(envelope.Closed);
+        Assert.Equal("MURI", envelope.Layer);
+        Assert.Equal(4 * 0.30, envelope.Area, 6);
+    }
+
+    [Fact]
+    public void BimPlot_BloccoInScalaDalleLineeEsplose()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(Wall3DCommand).Assembly);
+        AggiungiMuro(doc.Database, 0.5);
+        CommandHost.Input = new StringReader("100\n0,0\n2D\n");
+        Assert.True(CommandHost.Execute("BIM_PLOT"));
+
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var ents = ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
+        var br = Assert.Single(ents.OfType<BlockReference>());
+        Assert.Equal("MURI_PLT", br.Layer);
+        Assert.DoesNotContain(ents, e => e.Layer == "MURI_EXP");
+        var def = (BlockTableRecord)tr.GetObject(br.BlockTableRecord, OpenMode.ForRead);
+        Assert.Equal("BIM_PLOT_MURI_1_100", def.Name);
+        var inBlock = def.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
+        Assert.Equal(4, inBlock.Count);
+        // 1:100 in millimetres: the 4 m wall side is 40 long in the block.
+        Assert.Contains(inBlock.OfType<Curve>(), c => Math.Abs(c.GetDistanceAtParameter(c.EndParam) - 40.0) < 1e-6);
+    }
 }

@@ -5,12 +5,14 @@ using EvroTec.ProDoc;
 
 namespace EvroTec.ProDoc.Cloud
 {
+    // The cloud address of the ProDoc tools; also used by the "publish GLB" action of the EvroTec palette.
+    internal class UrlLocalContext
+    {
+        public string UrlCloud = "https://intent-cloud.example/";
+    }
+
     public class IntentTestCommands
     {
-        private class UrlLocalContext
-        {
-            public string UrlCloud = "https://intent-cloud.example/";
-        }
 
         [CommandMethod("TEST_INTENT_STATE")]
         public static void TestIntentState()

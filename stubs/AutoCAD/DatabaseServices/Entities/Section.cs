@@ -6,7 +6,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Section() { }
         public Section(Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection, Autodesk.AutoCAD.Geometry.Vector3d vector3d) { }
-        public virtual void GenerateSectionGeometry(Autodesk.AutoCAD.DatabaseServices.Entity entity, out object value, out object value2, out object value3, out object value4, out object value5) { value = default; value2 = default; value3 = default; value4 = default; value5 = default; }
+        public virtual void GenerateSectionGeometry(Autodesk.AutoCAD.DatabaseServices.Entity entity, out System.Array value, out System.Array value2, out System.Array value3, out System.Array value4, out System.Array value5) { value = default; value2 = default; value3 = default; value4 = default; value5 = default; }
         public virtual string Name { get; set; }
         public virtual void SetHeight(object value, double value1) { }
         /// <summary>The section's SectionSettings object, made in the drawing on first use.</summary>

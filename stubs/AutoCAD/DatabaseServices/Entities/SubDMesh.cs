@@ -6,7 +6,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public SubDMesh() { }
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d ConvertToSolid(bool flag, bool flag1) { return default; }
-        public virtual object FaceArray { get; set; }
+        /// <summary>The face list as SetSubDMesh takes it: per face its vertex count, then the vertex indices.</summary>
+        public virtual Autodesk.AutoCAD.Geometry.Int32Collection FaceArray
+        {
+            get
+            {
+                var list = new System.Collections.Generic.List<int>();
+                foreach (int[] face in faces) { list.Add(face.Length); list.AddRange(face); }
+                return new Autodesk.AutoCAD.Geometry.Int32Collection(list.ToArray());
+            }
+        }
         /// <summary>The plane through the face (origin its first vertex, normal by Newell's method).</summary>
         public virtual Autodesk.AutoCAD.Geometry.Plane GetFacePlane(Autodesk.AutoCAD.DatabaseServices.SubentityId subentityId)
         {
@@ -34,6 +43,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             for (int i = 0; i < list.Count; i += list[i] + 1) faces.Add(list.GetRange(i + 1, list[i]).ToArray());
             NumberOfFaces = faces.Count;
         }
-        public virtual object Vertices { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Point3dCollection Vertices => new Autodesk.AutoCAD.Geometry.Point3dCollection(vertices.ToArray());
     }
 }

@@ -20,4 +20,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         ForegroundGeometry = 8,
         CurveTangencyLines = 16
     }
+
+    /// <summary>How far a section cuts: a plane, a boundary or a closed volume.</summary>
+    public enum SectionState
+    {
+        Plane = 1,
+        Boundary = 2,
+        Volume = 4
+    }
+
+    /// <summary>Which height of a section boundary or volume is set.</summary>
+    public enum SectionHeight
+    {
+        HeightAboveSectionLine = 1,
+        HeightBelowSectionLine = 2
+    }
 }

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Autodesk.AutoCAD.EditorInput;
+// PrezziarioManager lives in this namespace; the code names it through "Prezziario.".
+using Prezziario = EvroTec.Modules.Compute;
 
 namespace EvroTec.Modules.Compute
 {

@@ -68,7 +68,11 @@ namespace EvroTec.Modules.Compute
                 double area = Math.Abs(ClosedCurveGeometry.GetArea(crv));
                 double height = LevelManager.HasLevel(baseLayer) ? LevelManager.Get(baseLayer).LevelHeight : 0.0;
                 string handle = id.Handle.ToString();
-                _vani.Add(new BimVano(handle, crv.Layer, $"VANO {handle} - {baseLayer}", BimVanoType.Room,
+                string name = $"VANO {handle} - {baseLayer}";
+                // Name and height set by VANO_EDIT.
+                var edited = crv.GetXRecordData(tr, VanoCommands.VanoKey)?.AsArray();
+                if (edited != null && edited.Length >= 2) { name = (string)edited[0].Value; height = (double)edited[1].Value; }
+                _vani.Add(new BimVano(handle, crv.Layer, name, BimVanoType.Room,
                     area, height, area * height, baseLayer));
             }
             tr.Commit();

@@ -9,7 +9,7 @@ namespace EvroTec.Support.ParameterClass
 	/// <summary>
 	/// Each entry pairs an entity id with the height used for it.
 	/// </summary>
-	public List<(ObjectId id, double height)> prmEntities = new List<(ObjectId id, double height)>();
+	public List<(ObjectId Id, double OffsetZ)> prmEntities = new List<(ObjectId Id, double OffsetZ)>();
 		public LoftType prmLoftType = LoftType.Ruled;  // Valore di default coerente
 		public bool prmShellEnabled = false;
 		/// <summary>

@@ -119,7 +119,7 @@ namespace EvroTec.UI.Dialogs
 				// Conversione in Base64
 				ImageBase64Result base64 = ImageHelper.ConvertPngImageToBase64(png.OutputPath);
 				Console.WriteLine("Base64:");
-				Console.WriteLine(base64.Base64Value);
+				Console.WriteLine(base64.Base64Data);
 
 				// Decodifica e salvataggio della nuova immagine
 				string outputFilePath = @"C:\\gitrep\Melbelix Group\ImageConverters\NewImageBack.png";
@@ -150,7 +150,7 @@ namespace EvroTec.UI.Dialogs
 								string apiKey = results.apiKey;
 
 								AiEditImageResult AiResults = await client.Apis.Ai.ExecuteEditImgAsync("YOUR-AI-APP-ID", apiKey, outputFilePath, cntrPrompt.Text, png.Dimension);
-								UrlModel = AiResults.Url;
+								UrlModel = AiResults.ImageUrl;
 								break;
 							}
 						case "Living room":
@@ -160,7 +160,7 @@ namespace EvroTec.UI.Dialogs
 								string apiKey = results.apiKey;
 
 								AiEditImageResult AiResults = await client.Apis.Ai.ExecuteEditImgAsync("YOUR-AI-APP-ID", apiKey, outputFilePath, cntrPrompt.Text, png.Dimension);
-								UrlModel = AiResults.Url;
+								UrlModel = AiResults.ImageUrl;
 								break;
 							}
 						case "Logo":
@@ -185,9 +185,9 @@ namespace EvroTec.UI.Dialogs
 
 					// Salviamo il file nella cartella di output
 					string OutPath = Path.Combine(OutputPath, fileName);
-					File.WriteAllBytes(OutPath, value.ImageBytes);
+					File.WriteAllBytes(OutPath, File.ReadAllBytes(value.SavedPath));
 
-					pctImage.SetImageSafe(value.ImageBytes);
+					pctImage.SetImageSafe(File.ReadAllBytes(value.SavedPath));
 					MessageBox.Show("Salvato in: " + OutPath);
 				}
 			}

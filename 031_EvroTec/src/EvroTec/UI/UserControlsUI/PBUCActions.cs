@@ -5,6 +5,7 @@ using EvroTec.Catalog;
 using EvroTec.Catalog.Commands;
 using EvroTec.Core.BIM.Commands;
 using EvroTec.Core.System;
+using EvroTec.ProDoc.Cloud;
 using EvroTec.Support.Manager;
 using EvroTec.Properties;
 using GalleRel;

@@ -15,6 +15,7 @@ using ACApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using AcDoc = Autodesk.AutoCAD.ApplicationServices.Document;
 using EvroTec.Catalog;
 using System.IO;
+using Exception = System.Exception;
 
 namespace EvroTec.UI.UserControlsUI
 {

@@ -15,7 +15,7 @@ namespace EvroTec.Core.BIM.Commands
     /// Ogni solido porta nell'Extension Dictionary l'xrecord WALL_SRC con l'handle della
     /// curva sorgente, da cui <see cref="ResolveWallSourceFromSolid"/> risale al muro.
     /// </summary>
-    public class Wall3DCommand
+    public partial class Wall3DCommand
     {
         private const double TOLL = 0.001;
 

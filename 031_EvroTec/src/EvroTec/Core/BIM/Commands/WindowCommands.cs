@@ -708,7 +708,7 @@ namespace EvroTec.Core.BIM.Commands
                 var s = WindowStyleManager.Get(name);
                 // The list shows styles whose name starts with OP_, styles with a block, and
                 // styles in the Opening category; everything else is left out.
-                if (!name.StartsWith("OP_") && !s.HasBlock && s.Category != WindowCategory.Opening)
+                if (!name.StartsWith("OP_") && !s.HasBlock && s.Category != OpeningCategory.Opening)
                     continue;
 
                 string marker = (name == _currentOpeningStyle) ? " ←" : "";

@@ -26,6 +26,7 @@ namespace EvroTec.Core.BIM.Model
     /// <summary>Origine di un pilastro.</summary>
     public enum PillarSource
     {
-        Block
+        Block,
+        Section
     }
 }

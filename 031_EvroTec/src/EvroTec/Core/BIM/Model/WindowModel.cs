@@ -14,7 +14,8 @@ namespace EvroTec.Core.BIM.Model
     public enum OpeningCategory
     {
         Window,
-        Door
+        Door,
+        Opening
     }
 
     /// <summary>
