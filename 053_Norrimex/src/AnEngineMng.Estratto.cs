@@ -212,7 +212,7 @@ namespace Norrimex
         public bool LoadEstratto(string csEmpPath, string csStralcioPath)
         {
             m_cSurvey.EstrattoClear();
-            if (Analist.EngineImport(m_hEngine, csEmpPath, Analist.eEmp) == 0)
+            if (Analist.EngineImport(m_hEngine, csEmpPath, Analist.eEmp) != Analist.eOk)
                 return false;
             Analist.EngineProcess(m_hEngine, m_hHandleHost);
             AnDrawMng.LayersEstrattoCreate();

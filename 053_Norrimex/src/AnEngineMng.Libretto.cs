@@ -147,7 +147,7 @@ namespace Norrimex
         /// <summary>Salva la proposta di aggiornamento in formato Pregeo (.prp).</summary>
         public bool SaveFilePropostaPregeo(string csFileName)
         {
-            return Analist.EngineExport(m_hEngine, csFileName, Analist.ePregeoPRP) != 0;
+            return Analist.EngineExport(m_hEngine, csFileName, Analist.ePregeoPRP) == Analist.eOk;
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace Norrimex
 
         private bool ImportFile(string csFileName, int nFormat)
         {
-            if (Analist.EngineImport(m_hEngine, csFileName, nFormat) == 0)
+            if (Analist.EngineImport(m_hEngine, csFileName, nFormat) != Analist.eOk)
                 return false;
             Analist.EngineProcess(m_hEngine, m_hHandleHost);
             return true;

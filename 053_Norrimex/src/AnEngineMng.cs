@@ -373,7 +373,7 @@ namespace Norrimex
         /// <summary>Accoda un libretto Pregeo a quello corrente.</summary>
         public bool AccodaFilePregeo(string csFileName)
         {
-            if (Analist.EngineImport(m_hEngine, csFileName, Analist.ePregeo) == 0)
+            if (Analist.EngineImport(m_hEngine, csFileName, Analist.ePregeo) != Analist.eOk)
                 return false;
             Analist.EngineProcess(m_hEngine, m_hHandleHost);
             return true;
@@ -382,7 +382,7 @@ namespace Norrimex
         /// <summary>Salva il libretto in formato Pregeo.</summary>
         public bool SaveFilePregeo(string csFileName)
         {
-            return Analist.EngineExport(m_hEngine, csFileName, Analist.ePregeo) != 0;
+            return Analist.EngineExport(m_hEngine, csFileName, Analist.ePregeo) == Analist.eOk;
         }
 
         /// <summary>Svuota il libretto e cancella dal disegno quanto vi era disegnato.</summary>

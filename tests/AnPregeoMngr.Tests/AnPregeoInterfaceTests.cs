@@ -163,13 +163,24 @@ namespace AnPregeoMngr.Tests
         }
 
         [Fact]
-        public void Import_NeedsTheNativeEngine()
+        public void Import_LoadsTheSelectedLibrettoIntoTheDrawingPane()
         {
-            // Import mode builds the drawing pane on analistjobs.dll, which can't be had here.
+            // Import mode: the pane's CAD host and engine (analistjobs.dll's stand-in); pane 2 writes the selected
+            // row's dat to CurDatFile and loads it.
+            m_cArch.AddLibretto(7, "2024", "F100", "E", "S", "0|20240110|F100|A509|0012|00345|ROSSI|GEOMETRA|AV|\r\n1|100|1.5||\r\n2|101|0|100|50|1.5||\r\n");
+            using (Form cForm = new Form())
             using (AnPregeoInterface cPI = new AnPregeoInterface())
             {
-                Assert.Throws<DllNotFoundException>(() => cPI.ConnectToDb(m_cArch.DbPath, AnPregeoMode.Import, Token("X", "")));
-                Assert.Equal(AnPregeoStatus.BadParam, cPI.ConnectToDb(string.Empty, AnPregeoMode.Import, Token("X", "")));
+                cForm.Controls.Add(cPI);
+                cForm.Show();
+                Assert.Equal(AnPregeoStatus.Ok, cPI.ConnectToDb(m_cArch.DbPath, AnPregeoMode.Import, Token("X", "")));
+                Assert.Equal(AnPregeoStatus.BadParam, cPI.DoStoreLib());
+                Assert.Equal(AnPregeoStatus.Ok, cPI.FillGrid(AnPregeoElab.Tutti));
+                FindGrid(cPI).Rows[0].Selected = true;
+                string csDat = Path.Combine(m_cArch.Dir, "cur.dat");
+                cPI.CurDatFile = csDat;
+                Assert.Equal(AnPregeoStatus.Ok, cPI.DoStoreLib());
+                Assert.StartsWith("0|20240110|F100|", File.ReadAllText(csDat));
             }
         }
 

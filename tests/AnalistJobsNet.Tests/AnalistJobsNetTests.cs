@@ -6,18 +6,50 @@ using Xunit;
 namespace AnalistJobsNet.Tests
 {
     /// <summary>
-    /// The wrapper layer over analistjobs.dll (the native Pregeo survey engine, which can't be had here):
-    /// the calls that reach the engine fail with DllNotFoundException; the guards before them and the plain
-    /// geometry of the layer run.
+    /// The wrapper layer over analistjobs.dll (the native Pregeo survey engine; its stand-in, stubs/AnalistJobs, is
+    /// loaded here): the wrapper's reading of the engine's items, its guards and the plain geometry of the layer.
     /// </summary>
     public class AnalistJobsNetTests
     {
         [Fact]
-        public void EngineCalls_WithoutTheNativeEngine_FailWithDllNotFound()
+        public void SurveyItems_ComeBackWrappedByKind()
         {
-            Assert.Throws<DllNotFoundException>(() => Analist.EngineCreate());
-            Assert.Throws<DllNotFoundException>(() => Analist.EngineImport(UIntPtr.Zero, "libretto.dat", Analist.ePregeo));
-            Assert.Throws<DllNotFoundException>(() => Analist.GetSurvey(new UIntPtr(1)));
+            UIntPtr hEngine = Analist.EngineCreate();
+            try
+            {
+                AnSurvey cSurvey = Analist.GetSurvey(hEngine);
+                AnStationCel cStation = cSurvey.AddStationCel("100", "", 1.5);
+                cStation.AddPoint("101", "spigolo", 0, 100, 50, 1.5);
+                cSurvey.AddCommento("nota");
+                cSurvey.AddPolygon("Confine", Analist.ePoly);
+                cSurvey.AddRelazione("relazione");
+
+                List<AnObject> cItems = new List<AnObject>();
+                cSurvey.GetItems(Analist.ANL_STATION_CEL | Analist.ANL_COMMENTO | Analist.ANL_PLG, cItems);
+                Assert.Equal(new[] { typeof(AnStationCel), typeof(AnCommento), typeof(AnPolygon) }, cItems.ConvertAll(o => o.GetType()));
+                List<AnPointCel> cPoints = new List<AnPointCel>();
+                ((AnStationCel)cItems[0]).GetItems(cPoints);
+                Assert.Equal("101", Assert.Single(cPoints).Name);
+                Assert.True(cSurvey.GetNewName("100", out string csNext));
+                Assert.Equal("102", csNext);
+            }
+            finally
+            {
+                Analist.EngineRelease(hEngine);
+            }
+        }
+
+        [Fact]
+        public void TriangleGetItems_GivesThreePointsATriangle()
+        {
+            // A square in the shared vertex buffer: two triangles, six points, each triangle's corners from the square.
+            Analist.VertexBufferInit();
+            foreach (AnPoint3d cP in new[] { new AnPoint3d(0, 0, 0), new AnPoint3d(10, 0, 0), new AnPoint3d(10, 10, 0), new AnPoint3d(0, 10, 0) })
+                Analist.VertexBufferAdd(cP);
+            List<AnPoint3d> cTriangles = new List<AnPoint3d>();
+            Assert.Equal(6, Analist.TriangleGetItems(UIntPtr.Zero, cTriangles));
+            Assert.Equal(6, cTriangles.Count);
+            Assert.All(cTriangles, p => Assert.True((p.X == 0 || p.X == 10) && (p.Y == 0 || p.Y == 10)));
         }
 
         [Fact]

@@ -108,8 +108,8 @@ namespace Norrimex.Tests
         [Fact]
         public void DiagDividentiReachesTheHostErrorPath()
         {
-            // It shows its report in a WPF MessageBox (no PresentationFramework under Mono); the report itself needs the
-            // engine (JobsTests.EngineJobsStopAtTheMissingEngine).
+            // It shows its report in a WPF MessageBox (no PresentationFramework under Mono); the report itself is
+            // EngineJobsTests.DiagnosticaDividentiNamesTheParcelsAContornoDivides.
             Assert.Contains("Error in DIAG_DIVIDENTI:", Run("DIAG_DIVIDENTI\n"));
         }
 

@@ -11,7 +11,7 @@ namespace Norrimex.Tests
 {
     /// <summary>
     /// The jobs behind the AN2_* commands, called as Norrimex.Commands calls them: that class holds the WPF palettes
-    /// and does not load under Mono. The Pregeo engine (analistjobs.dll) can't be had here.
+    /// and does not load under Mono. The jobs on the Pregeo engine are in EngineJobsTests.
     /// </summary>
     [Collection("AcadHost")]
     public class JobsTests
@@ -119,14 +119,6 @@ namespace Norrimex.Tests
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", csOldConfig);
                 try { Directory.Delete(csHome, true); } catch { }
             }
-        }
-
-        [Fact]
-        public void EngineJobsStopAtTheMissingEngine()
-        {
-            // PRINTCOORD and DIAG_DIVIDENTI (like INSMODCENS and every libretto job) read the survey from analistjobs.dll first.
-            Assert.Throws<DllNotFoundException>(() => AnMenuController.PrintCoordinate());
-            Assert.Throws<DllNotFoundException>(() => Program.EngineMng.DiagnosticaDividenti());
         }
     }
 }
