@@ -19,7 +19,7 @@ namespace TalroVio
         public AnpDatabase() {}
 
         //=====================================================================
-        private bool RB_ExistApp(ResultBuffer rb, string csApp)
+        protected bool RB_ExistApp(ResultBuffer rb, string csApp)
         {
             IEnumerator            iEnum = rb.GetEnumerator();
             while (iEnum.MoveNext())
@@ -58,7 +58,7 @@ namespace TalroVio
         }
 
         //=====================================================================
-        private bool RB_ExistData(ResultBuffer rb, string csKey, out string csValue)
+        protected bool RB_ExistData(ResultBuffer rb, string csKey, out string csValue)
         {
             IEnumerator            iEnum = rb.GetEnumerator();
             while (iEnum.MoveNext())
@@ -118,14 +118,14 @@ namespace TalroVio
         }
 
         //=====================================================================
-        private bool RB_AddData(ResultBuffer rb, string csKey, string csValue)
+        protected bool RB_AddData(ResultBuffer rb, string csKey, string csValue)
         {
             rb.Add(new TypedValue(1000, (string)(csKey + "|" + csValue)));
             return true;            
         }
 
         //=====================================================================
-        private bool RB_ReplaceData(DBObject cEntity, ResultBuffer rb, string csKey, string csValue)
+        protected bool RB_ReplaceData(DBObject cEntity, ResultBuffer rb, string csKey, string csValue)
         {
             ArrayList              sa = new ArrayList();
             sa.AddRange(rb.AsArray());

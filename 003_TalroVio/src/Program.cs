@@ -30,7 +30,7 @@ namespace TalroVio
         public static AnpPaletteWbsUc WbsPalette = new AnpPaletteWbsUc();
         static PaletteSet.AnpPaletteDwgsUc DwgsPalette = new PaletteSet.AnpPaletteDwgsUc();
         private static WbsManager PrjManager;
-        public static AnpDocument AnpDocument { get { return m_cDocument; } }
+        public static AnpDocument AnpDocument { get { return m_cDocument ?? (m_cDocument = new AnpDocument()); } }
 
         static bool m_bIsCommand = false;
         static bool m_bIsOpen = false;

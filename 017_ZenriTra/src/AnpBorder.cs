@@ -12,7 +12,7 @@ namespace ZenriTra
     }
 
     //Bordo di una superficie: polilinea di contorno
-    public class AnpBorder
+    public partial class AnpBorder
     {
         //Nome
         private string m_csName;

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 
 namespace ZenriTra
 {
-  public class AnpCommon
+  public partial class AnpCommon
   {
     /// <summary>
     /// Callers depend on the numeric values, with Error as 0 and so also the default value; keep

@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
 using MetadataExtractor;
-using static ZenriTra.Form_ChooseRasterAreas;
 using ActivationKeyCode;
 using System.Windows.Forms;
 using System.Xml.Serialization;

@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace ZenriTra
 {
-    public partial class AnpDatabase
+    public partial class AnpDatabase : TalroVio.AnpDatabase
     {
         #region Procedure
 

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Windows;
 
-using static ZenriTra.AnpUtilMng;
 using Properties = ZenriTra.Properties;
 
 namespace ZenriTra

@@ -189,20 +189,20 @@ namespace ZenriTra
             Autodesk.AutoCAD.Colors.Color cColor = Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Red);
             ObjectId objId;
             // objId, the points layer, is the one registered with the model below.
-            cLayerMng.Create(csLayerGePnts, true, cColor, false, out objId);
+            AnpLayerMng.Create(csLayerGePnts, true, cColor, false, out objId);
             ObjectId imgLayer;
             string csLayerGeDtm = AnpCommon.LayerGoogleDtm;
-            cLayerMng.Create(csLayerGeDtm, true, cColor, false, out imgLayer);
+            AnpLayerMng.Create(csLayerGeDtm, true, cColor, false, out imgLayer);
              
             string csLayerGeImg = AnpCommon.LayerGoogleImg;
-            cLayerMng.Create(csLayerGeImg, true, null, false, out imgLayer);
+            AnpLayerMng.Create(csLayerGeImg, true, null, false, out imgLayer);
 
             // Layers are emptied on every export, so earlier points, surface and image are
             // replaced. This happens before the transform check, so a failure there leaves them
             // empty.
-            cLayerMng.Clear(csLayerGePnts);
-            cLayerMng.Clear(csLayerGeDtm);
-            cLayerMng.Clear(csLayerGeImg);
+            AnpLayerMng.Clear(csLayerGePnts);
+            AnpLayerMng.Clear(csLayerGeDtm);
+            AnpLayerMng.Clear(csLayerGeImg);
             double dLatitudeN, dLongitudeN, dAltitude11;
             // Screen coordinates are normalised to 0..1. {0,1} and {1,1} are the first and last
             // points of the top grid row sampled below, and their distance sets the scale.
@@ -322,18 +322,18 @@ namespace ZenriTra
             AnpModel cModel;
             // A single model named GOOGLE_EARTH is reused, and when it already exists its layer
             // list is replaced by the points layer.
-            if (!cModelMng.ExistModel("GOOGLE_EARTH"))
+            if (!AnpModelMng.ExistModel("GOOGLE_EARTH"))
             {
                 long handle;
-                cModelMng.CreateModel("GOOGLE_EARTH", cLayerList, out handle);
+                AnpModelMng.CreateModel("GOOGLE_EARTH", cLayerList, out handle);
                 Program.AnpDocument.Database.GetModel(handle, out cModel);
             }
             // Se il modello esiste, lo aggiorno e inizio la creazione delle Superfici
             // controllando l'esistenza di Superfici con lo stesso nome del modello
             else
             {
-                cModelMng.GetModelByName("GOOGLE_EARTH", out cModel);
-                cModelMng.SaveModel("GOOGLE_EARTH", cLayerList, cModel.ObjectId);
+                AnpModelMng.GetModelByName("GOOGLE_EARTH", out cModel);
+                AnpModelMng.SaveModel("GOOGLE_EARTH", cLayerList, cModel.ObjectId);
             }
             var objList = new System.Collections.Generic.List<Autodesk.AutoCAD.Interop.Common.AcadEntity>();
             // SaveSurface runs either way; without triangles it receives an empty list.

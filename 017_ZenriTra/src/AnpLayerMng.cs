@@ -22,7 +22,7 @@ using ed = Autodesk.AutoCAD.EditorInput;
 
 namespace ZenriTra
 {
-	public class AnpLayerMng
+	public partial class AnpLayerMng
 	{
 
 		public static string LastError

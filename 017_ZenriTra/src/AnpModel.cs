@@ -700,7 +700,7 @@ namespace ZenriTra
                             Point3d cPoint1 = cTxt.Position;
                             foreach (Polyline cPolyline in cAreaEntitys)
                             {
-                                if (AnpUtil.PointInPolygon(cPoint1, cPolyline))
+                                if (AnpUtil.PointInPolygon(cPoint1, AnpPolylineMng.GetPoints3DFromPolyline(cPolyline)))
                                 {
                                     cPolylines.Add(cPolyline);
                                 }
@@ -959,7 +959,7 @@ namespace ZenriTra
                         Point3d cPoint1 = cTxt.Position;
                         foreach ( Polyline cPolyline in cAreaEntitys)
                         {
-                            if (AnpUtil.PointInPolygon(cPoint1, cPolyline))
+                            if (AnpUtil.PointInPolygon(cPoint1, AnpPolylineMng.GetPoints3DFromPolyline(cPolyline)))
                             {
                                 cPolylines.Add(cPolyline);
                             }

@@ -31,7 +31,7 @@ namespace ZenriTra
     /// TrHS use the shared transaction in AnpTransactionMng. The other methods do their own reads
     /// and writes.
     /// </summary>
-    public class AnpModelMng
+    public partial class AnpModelMng
     {
         /// <summary>
         /// Holds the message of the last caught exception for some methods. It is shared by every

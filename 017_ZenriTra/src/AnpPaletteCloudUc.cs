@@ -7,6 +7,7 @@ namespace ZenriTra
     {
         public AnpPaletteCloudUc()
         {
+            InitializeComponent();
         }
     }
 }

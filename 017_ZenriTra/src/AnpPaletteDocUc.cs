@@ -322,7 +322,9 @@ namespace ZenriTra
             using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
                 dlg.Description = "Melbelix " + AnpCustomResource.msgSelectFolder;
+#if NETCOREAPP // UseDescriptionForTitle esiste da .NET Core 3.0; in net48 la descrizione resta nel corpo della dialog
                 dlg.UseDescriptionForTitle = true;
+#endif
                 dlg.ShowNewFolderButton = true;
 
                 if (dlg.ShowDialog() == DialogResult.OK)

@@ -323,7 +323,7 @@ namespace ZenriTra
 					}
 				}
 				int maxCount = FaceList.Count;
-				Program.ProgressBarChanged(ZenriTra.Properties.AnpCustomResource.msgLetturaPunti, boolReset: true, maxCount);
+				Program.ProgressBarChanged(ZenriTra.Properties.AnpCustomResource.msgLetturaPunti, bStepStart: true, maxCount);
 				bool[] bElLoad = new bool[m_cMeshPts.Count];
 				int cnt = 0;
 				foreach (AnpEntity cEnt in FaceList)
@@ -337,7 +337,7 @@ namespace ZenriTra
 					pMaxX1 = AnpUtil.GetMinPointY(cEnt.Points);
 					double minY2 = pMaxX1.Y;
 					cnt++;
-					Program.ProgressBarChanged(ZenriTra.Properties.AnpCustomResource.msgReadPointsInProgr, boolReset: false, cnt);
+					Program.ProgressBarChanged(ZenriTra.Properties.AnpCustomResource.msgReadPointsInProgr, bStepStart: false, cnt);
 					for (int i2 = 0; i2 < m_cMeshPts.Count; i2++)
 					{
 						Point3d p3 = m_cMeshPts[i2];
@@ -615,7 +615,7 @@ namespace ZenriTra
 			TreeNode m_SelNode = m_TreeViewMenu.SelectedNode;
 			if (m_SelNode != null)
 			{
-				AnpModelMng.SetVisibility(m_SelNode.Tag as AnpModel, bOn: true);
+				AnpModelMng.SetVisibility(m_SelNode.Tag as AnpModel, true);
 				AnpPromptMng.Regen();
 			}
 		}
@@ -625,7 +625,7 @@ namespace ZenriTra
 			TreeNode m_SelNode = m_TreeViewMenu.SelectedNode;
 			if (m_SelNode != null)
 			{
-				AnpModelMng.SetVisibility(m_SelNode.Tag as AnpModel, bOn: false);
+				AnpModelMng.SetVisibility(m_SelNode.Tag as AnpModel, false);
 				AnpPromptMng.Regen();
 			}
 		}

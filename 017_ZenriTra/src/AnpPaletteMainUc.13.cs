@@ -48,7 +48,7 @@ namespace ZenriTra
     {
         void m_mnuCreateTunnelSection_Click(object sender, EventArgs e)
         {
-            AnpProfileMng.DrawSectionFrom3dPoly();
+            AnpProfileMng.DrawSectionFrom3dPoly(null);
         }
 
         void m_mnuImportDxfFromFolderToolStripMenuItem_Click(object sender, EventArgs e)
@@ -56,7 +56,9 @@ namespace ZenriTra
             using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
             {
                 folderBrowserDialog.Description = "Melbelix " + ZenriTra.Properties.AnpCustomResource.msgSelectFolder;
+#if NETCOREAPP // UseDescriptionForTitle esiste da .NET Core 3.0; in net48 la descrizione resta nel corpo della dialog
                 folderBrowserDialog.UseDescriptionForTitle = true;
+#endif
                 folderBrowserDialog.ShowNewFolderButton = true;
 
                 DialogResult result = folderBrowserDialog.ShowDialog();
@@ -83,7 +85,9 @@ namespace ZenriTra
                 using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
                 {
                     folderBrowserDialog.Description = "Melbelix " + ZenriTra.Properties.AnpCustomResource.msgSelectFolder;
+#if NETCOREAPP // UseDescriptionForTitle esiste da .NET Core 3.0; in net48 la descrizione resta nel corpo della dialog
                     folderBrowserDialog.UseDescriptionForTitle = true;
+#endif
                     folderBrowserDialog.ShowNewFolderButton = true;
 
                     DialogResult resultt = folderBrowserDialog.ShowDialog();
@@ -109,7 +113,7 @@ namespace ZenriTra
             }
             else if (railDlg.RailResult == Dialogs.Profili_e_Sezioni.AnpProfilesRailsDlg.RailRes.eDrawProfileFromPoly)
             {
-                AnpProfileMng.DrawSectionFrom3dPoly();
+                AnpProfileMng.DrawSectionFrom3dPoly(null);
             }
             else if (railDlg.RailResult == Dialogs.Profili_e_Sezioni.AnpProfilesRailsDlg.RailRes.eProfileOnRail)
             {
@@ -124,7 +128,7 @@ namespace ZenriTra
         private void setCurrentToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Autodesk.AutoCAD.DatabaseServices.Entity cEnt;
-            if (AnpPromptMng.SelectEntity(out cEnt) != PromptStatus.OK)
+            if (AnpPromptMng.SelectEntity(out cEnt, "") != 0)
                 return;
 
             // The layer of the picked entity becomes the current layer, and its name is echoed on
@@ -145,7 +149,7 @@ namespace ZenriTra
         private void btnCleanHatchToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Autodesk.AutoCAD.DatabaseServices.Entity cClipEnt;
-            if (AnpPromptMng.SelectEntity(out cClipEnt, "POLYLINE,LWPOLYLINE", "Select clip polyline:", "") != PromptStatus.OK)
+            if (AnpPromptMng.SelectEntity(out cClipEnt, "POLYLINE,LWPOLYLINE", "Select clip polyline:", "") != 0)
                 return;
 
 
@@ -153,7 +157,7 @@ namespace ZenriTra
             // layers are processed, not just the picked objects.
             string currentBorderLayer = cClipEnt.Layer;
             Autodesk.AutoCAD.DatabaseServices.Entity cEnt;
-            if (AnpPromptMng.SelectEntity(out cEnt, "", "Select object to cut:", "") != PromptStatus.OK)
+            if (AnpPromptMng.SelectEntity(out cEnt, "", "Select object to cut:", "") != 0)
                 return;
             string currentLayer = cEnt.Layer;
 
@@ -379,21 +383,21 @@ namespace ZenriTra
                     break;
 
                 case 3:
-                       if(!ZenriTra.Class.ModelSubItems.AnpModelMng.ExportModelToKml(curModel,tmp, out string m_MsgModelToKml))
+                       if(!AnpModelMng.ExportModelToKml(curModel,tmp, out string m_MsgModelToKml))
                     {
                         AnpPromptMng.WriteMessage(m_MsgModelToKml);
                     }
                     break;
 
                 case 4:
-                    if (!ZenriTra.Class.ModelSubItems.AnpModelMng.ExportModelToGpx(curModel,tmp , out string m_MsgModelToGpx))
+                    if (!AnpModelMng.ExportModelToGpx(curModel,tmp , out string m_MsgModelToGpx))
                     {
                         AnpPromptMng.WriteMessage(m_MsgModelToGpx);
                     }
                     break;
 
                 case 5:
-                    if (!ZenriTra.Class.ModelSubItems.AnpModelMng.ExportModelToShp(curModel,tmp , out string m_MsgModelToShp))
+                    if (!AnpModelMng.ExportModelToShp(curModel,tmp , out string m_MsgModelToShp))
                     {
                         AnpPromptMng.WriteMessage(m_MsgModelToShp);
                     }

@@ -10,9 +10,6 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using static AnpCommon.AnpAutoCad.LayerMan;
-using static AnpCommon.PaletteFunImpl;
-using z = AnpCommon.AnpAutoCad.Zoom;
 
 
 namespace ZenriTra

@@ -325,7 +325,7 @@ namespace ZenriTra
         {
             try
             {
-                List<string> dsmLyersList = AnpUtil.GetListImageInDrawing(false);
+                List<Autodesk.AutoCAD.DatabaseServices.RasterImage> dsmLyersList = AnpUtil.GetListImageInDrawing(false);
                 // Interval passed to the DSM surface creation for every image in the drawing.
                 double oInterval = 100;
 
@@ -413,7 +413,7 @@ namespace ZenriTra
                 return;
 
             double value;
-            if (AnpPromptMng.GetValue(0, out value, AnpCustomResource.msgValueDiffQuta) != AnpCommon.Status.Ok )
+            if (AnpPromptMng.GetValue(0, out value, AnpCustomResource.msgValueDiffQuta) != 0 )
                 return;
 
             AnpGroupPoints cGrPoints = oNode.Tag as AnpGroupPoints;
@@ -687,7 +687,7 @@ namespace ZenriTra
                     // export writes only after this id is added.
                     AnpCloudPointsMng.CloudAddId(idCloud.OldIdPtr, 0);
 
-                    if (AnpCloudPointsMng.CloudExportXYZ(csXYZPath, true) != AnpCommon.Status.Ok)
+                    if (AnpCloudPointsMng.CloudExportXYZ(csXYZPath, true) != 0)
                     {
                         throw new Exception("Error creating " + csXYZPath);
                     }

@@ -172,7 +172,7 @@ namespace ZenriTra
             DoCreateSection();
         }
         [CommandMethod("ASECTION")]
-        private void DoCreateSection()
+        public void DoCreateSection()
         {
             //modelli
             List<AnpModel> modelsList;
@@ -204,8 +204,8 @@ namespace ZenriTra
                 Profile = {
                             Sections = { ScaleX = (double)Settings.Default.g_dScalaX/1000,
                                          ScaleY = (double)Settings.Default.g_dScalaY/1000,
-                                         FontSize = Settings.Default.g_dAltezzaTesto,
-                                         HeightFinche = Settings.Default.g_dAltezzaFinche }
+                                         FontSize = (double)Settings.Default.g_dAltezzaTesto,
+                                         HeightFinche = (double)Settings.Default.g_dAltezzaFinche }
                           }
             });
             Application.ShowModalDialog(dlg);
@@ -310,7 +310,7 @@ namespace ZenriTra
 
             this.Cursor = Cursors.WaitCursor;
             AnpSectionsMng AnpSectMng = new AnpSectionsMng();
-            AnpSectMng.DeleteSection(section, true, linePl);
+            AnpSectMng.DeleteSection(section, true, true, linePl);
 
             this.Cursor = Cursors.Arrow;
 
@@ -678,7 +678,8 @@ namespace ZenriTra
             List<AnpLine> lines;
             // A false result means no separate contour could be extracted; the message tells the
             // user the base already exists in the face vertices.
-            if (!AnpFacesMng.ExtractContourn(faces, true, out lines))
+            AnpFacesMng.ExtractContourn(faces, true, out lines);
+            if (lines.Count == 0)
             {
                 //chiudo progressbar
                 Program.AnpProgressBar.Close();
@@ -727,7 +728,8 @@ namespace ZenriTra
                 }
                 List<Point3d> points = AnpFacesMng.GetPointsFromFaces(gripsModel);
                 // calcolo bounding box del lavoro corrente
-                if (AnpUtil.TransformBy(ref points, ucsMatInv) != AnpCommon.Status.Ok)
+                AnpUtil.TransformBy(ref points, ucsMatInv);
+                if (points.Count == 0)
                 {
                     //chiudo progressbar
                     Program.AnpProgressBar.Close();

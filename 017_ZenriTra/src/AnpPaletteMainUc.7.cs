@@ -110,9 +110,9 @@ public partial class AnpPaletteMainUc : UserControl
         dialogProg3.Show();
 
         // IDENTIFICO I RIQUADRI DELLA CARTA CHE SONO CONTENUTI ALL'INTERNO DELLA POLIINEA
-        AnpLayerMng.GetEntitiesArrayFromLayer(csLayerTavole, "LWPOLYLINE,POLYLINE,3DFACE", out var arr_ent);
+        AnpLayerMng.GetEntitiesArrayFromLayer(csLayerTavole, "LWPOLYLINE,POLYLINE,3DFACE", out List<DBObject> arr_ent);
         // GLI ID DELLE TAVOLE CHE POSSONO CONTENERE PUNTI
-        AnpLayerMng.GetEntitiesArrayFromLayer(csLayerTestoTavole, "TEXT,MTEXT", out var arr_ent_text);
+        AnpLayerMng.GetEntitiesArrayFromLayer(csLayerTestoTavole, "TEXT,MTEXT", out List<DBObject> arr_ent_text);
         // FILTRO I RIQUADRI CHE NON CONTENGONO PUNTI
         Hashtable htTavole = [];
         foreach (var dbObject in arr_ent)

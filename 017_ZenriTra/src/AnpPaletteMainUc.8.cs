@@ -332,7 +332,7 @@ namespace ZenriTra
             AnpGroupPoints cGp = cNode.Tag as AnpGroupPoints;
             AnpPointsMng cPt = new AnpPointsMng();
             List<AnpPoint> points = cPt.GetPointsFromLayer(ref cGp);
-            _ = cPt.OrderPoints(ref points);
+            cPt.OrderPoints(ref points);
             cGp.Points = points;
             cNode.Tag = cGp;
             _ = MessageBox.Show(AnpCustomResource.msgExecSuccess);
@@ -632,7 +632,7 @@ namespace ZenriTra
                             }
                             pPtPlot = new Point3d(pPtPlot.X, pPtPlot.Y, 0);
                         }
-                        _ = dlpProfile.CreateProfile(true, pPtPlot);
+                        dlpProfile.CreateProfile(true, pPtPlot, "", false);
                     }
                 }
                 else if (isModel)

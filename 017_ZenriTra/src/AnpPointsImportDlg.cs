@@ -299,7 +299,7 @@ namespace ZenriTra
                             if (m_rbImportPoint.Checked)
                             {
                                 List<object> fullData = new List<object>();
-                                bRes = AnpPointsMng.ImportFileJsonAnalistRtk(csPointLayer, f, cPointsBorder, bTestiNomi, bQuote,
+                                bRes = AnpPointsMng.ImportFileJsonMelbelixRtk(csPointLayer, f, cPointsBorder, bTestiNomi, bQuote,
                                                                 sTextSize, m_nColorIndex, out nPointsNr, ref cAddedEntList, nFilterValue, ref allPoints, ref fullData, true);
                                 csResult = nPointsNr.ToString();
                             }

@@ -269,11 +269,11 @@ namespace ZenriTra
             AnpLayerMng mng = new AnpLayerMng();
 
             ObjectId idLayer;
-            mng.Create(csLayer, true, null, false, out idLayer);
+            AnpLayerMng.Create(csLayer, true, null, false, out idLayer);
 
             ObjectId idLayerText;
             // Labels go on a layer named after the points layer with "_TEXT" appended.
-            mng.Create(csLayer + "_TEXT", true, null, false, out idLayerText);
+            AnpLayerMng.Create(csLayer + "_TEXT", true, null, false, out idLayerText);
 
             int posIdxX = -1, posIdxY = -1, posIdxZ = -1, posIdxD = -1, posIdxN = -1;
 
@@ -404,7 +404,7 @@ namespace ZenriTra
                                 {
                                     var punto = new Point3d(X, Y, Z);
 
-                                    ObjectId idEnt;
+                                    DBPoint idEnt;
                                     AnpPromptMng.InsertPoint(punto, csLayer, acDoc.Database, acBlkTblRec, out idEnt);
 
                                     pi++;
@@ -460,13 +460,13 @@ namespace ZenriTra
 
                 // An existing model with the same name is left unchanged without a message. Only
                 // the points layer goes into the model, not the text layer.
-                if (!modlMng.ExistModel(NomeModello))
+                if (!AnpModelMng.ExistModel(NomeModello))
                 {
                     var acLayer = new AnpLayer(csLayer, idLayer);
                     var acLayerList = new List<AnpLayer>();
                     acLayerList.Add(acLayer);
 
-                    modlMng.CreateModel(NomeModello, acLayerList);
+                    AnpModelMng.CreateModel(NomeModello, acLayerList);
                 }
             }
 

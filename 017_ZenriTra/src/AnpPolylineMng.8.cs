@@ -7,6 +7,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using ZenriTra.Class.AcadUtility;
+using ZenriTra.Class.AnpBase;
 
 
 namespace ZenriTra

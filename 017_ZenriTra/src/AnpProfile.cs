@@ -7,7 +7,7 @@ namespace ZenriTra
 {
     //Profilo longitudinale: polilinea del tracciato, polilinea del profilo disegnato, gruppi e parametri di disegno
     //(i dati sono salvati come XData sul blocco del profilo, vedi AnpDatabase.LoadProfilefromDb)
-    public class AnpProfile
+    public partial class AnpProfile
     {
         //Costruttore
         public AnpProfile(string csName)

@@ -95,7 +95,7 @@ namespace ZenriTra
             double dDeltaQuote = (dMinProfile - dValQuotRif) / cProfile.ScaleYDraw;
 
             //disegno ettometriche profilo
-            double dMinDistEtt = Settings.Default.g_dDistMinFinche;
+            double dMinDistEtt = (double)Settings.Default.g_dDistMinFinche;
             // GetProfilePoints changes both lists in place through ref. It has to run before the
             // projection loop so that the inserted points also get projection lines and band
             // entries.
@@ -284,7 +284,7 @@ namespace ZenriTra
             AnpLayerMng.Create(csLayerProfQuot, true, null, false, out cLayerIdNew);
 
             //disegno ettometriche profilo
-            double dMinDistEtt = Settings.Default.g_dDistMinFinche;
+            double dMinDistEtt = (double)Settings.Default.g_dDistMinFinche;
             if (dMinDistEtt > 0)
             {
                 GetProfilePoints(dMinDistEtt, ref cPointsProfile, ref cDistParzList);
@@ -309,7 +309,7 @@ namespace ZenriTra
             if (cProfile.Finche.ViewFincaDistanzeInclProgr)
             {
                 DrawFincaDistInclProgr(cPointsProfile, cDistParzList, dHeightFinche, dFinchePerc, dFontSize, dFattScFinche, dFontFinche,
-                                       csLayerProfBase, csLayerProfQuot, cProfile.ProgrRif, cProfile.ScaleYDraw, ref cPointH1, ref cPointH2, ref cEntitiesList);
+                                       csLayerProfBase, csLayerProfQuot, cProfile.ProgrRif, cProfile.ScaleYDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, false);
             }
             if (cProfile.Finche.ViewFincaPendenze)
             {
@@ -405,7 +405,7 @@ namespace ZenriTra
             AnpLayerMng.CreateOneTr(cCurDb, ta, csLayerProfQuot, true, null, false, out cLayerIdNew);
 
             //disegno ettometriche profilo
-            double dMinDistEtt = Settings.Default.g_dDistMinFinche;
+            double dMinDistEtt = (double)Settings.Default.g_dDistMinFinche;
             if (dMinDistEtt > 0)
             {
                 GetProfilePoints(dMinDistEtt, ref cPointsProfile, ref cDistParzList);
@@ -428,7 +428,7 @@ namespace ZenriTra
             if (cProfile.Finche.ViewFincaDistanzeInclProgr)
             {
                 DrawFincaDistInclProgrOneTr(cCurDb, ta, cPointsProfile, cDistParzList, dHeightFinche, dFinchePerc, dFontSize, dFattScFinche, dFontFinche,
-                                       csLayerProfBase, csLayerProfQuot, cProfile.ProgrRif, cProfile.ScaleYDraw, ref cPointH1, ref cPointH2, ref cEntitiesList);
+                                       csLayerProfBase, csLayerProfQuot, cProfile.ProgrRif, cProfile.ScaleYDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, false);
             }
             if (cProfile.Finche.ViewFincaPendenze)
             {

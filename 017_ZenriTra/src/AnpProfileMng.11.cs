@@ -9,7 +9,6 @@ using ManagedGeom = Autodesk.AutoCAD.Geometry;
 using static ZenriTra.AnpConvertAngle;
 using static Autodesk.AutoCAD.EditorInput.DimensionOverride;
 using Autodesk.AutoCAD.Internal;
-using static ZenriTra.AnpStatistics;
 
 namespace ZenriTra
 {

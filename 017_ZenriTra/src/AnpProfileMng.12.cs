@@ -17,7 +17,7 @@ namespace ZenriTra
             List<double> cDistParzList, double dHeightFinche, double dFattScFinche, double dFontSize,
             double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot,
             string csLayerVertici, double dScaleXDraw, ref Point3d cPointH1, ref Point3d cPointH2,
-            ref List<AcadEntity> cEntitiesList, bool bDistGroup)
+            ref List<AcadEntity> cEntitiesList, bool bDistGroup = false)
         {
             // This band has a fixed height of 7 * dFattScFinche rather than dHeightFinche. Both
             // corners move down by that amount first, and the new values go back through ref so
@@ -120,7 +120,7 @@ namespace ZenriTra
             double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot,
             string csLayerVertici, double dProgrRif,
             ref Point3d cPointH1, ref Point3d cPointH2,
-            ref List<AcadEntity> cEntitiesList, bool bDistGroup)
+            ref List<AcadEntity> cEntitiesList, bool bDistGroup = false)
         {
             string textDistProgr = Properties.AnpCustomResource.lblDistProgr;
             if (!string.IsNullOrEmpty(Settings.Default.g_csDistProgr))
@@ -267,7 +267,7 @@ namespace ZenriTra
             double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot,
             string csLayerVertici, double dProgrRif,
             ref Point3d cPointH1, ref Point3d cPointH2,
-            ref List<AcadEntity> cEntitiesList, bool bDistGroup)
+            ref List<AcadEntity> cEntitiesList, bool bDistGroup = false)
         {
             string textDistProgr = Properties.AnpCustomResource.lblDistProgr;
             if (!string.IsNullOrEmpty(Settings.Default.g_csDistProgr))

@@ -89,7 +89,7 @@ namespace ZenriTra
             }
         }
 
-        private void DrawFincaDistEttometriche(List<AnpPoint> cPointsProfile, double dSclaeX, List<double> cDistParzList, double dHeightFinche, double dFattScFinche, double dFontSize, double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot, ref Point3d cPointH1, ref Point3d cPointH2, ref List<AcadEntity> cEntitiesList, bool bDistGroup)
+        private void DrawFincaDistEttometriche(List<AnpPoint> cPointsProfile, double dSclaeX, List<double> cDistParzList, double dHeightFinche, double dFattScFinche, double dFontSize, double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot, ref Point3d cPointH1, ref Point3d cPointH2, ref List<AcadEntity> cEntitiesList, bool bDistGroup = false)
         {
 
             string sText = Properties.AnpCustomResource.msgDistanceHect;
@@ -201,7 +201,7 @@ namespace ZenriTra
             }
         }
 
-        private void DrawFincaDistEttometricheOneTr(Database cDb, Transaction ta, List<AnpPoint> cPointsProfile, double dSclaeX, List<double> cDistParzList, double dHeightFinche, double dFattScFinche, double dFontSize, double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot, ref Point3d cPointH1, ref Point3d cPointH2, ref List<AcadEntity> cEntitiesList, bool bDistGroup)
+        private void DrawFincaDistEttometricheOneTr(Database cDb, Transaction ta, List<AnpPoint> cPointsProfile, double dSclaeX, List<double> cDistParzList, double dHeightFinche, double dFattScFinche, double dFontSize, double dFontFinche, double dHeightSeg, string csLayerBase, string csLayerQuot, ref Point3d cPointH1, ref Point3d cPointH2, ref List<AcadEntity> cEntitiesList, bool bDistGroup = false)
         {
 
             string sText = Properties.AnpCustomResource.msgDistanceHect;
@@ -300,7 +300,7 @@ namespace ZenriTra
             }
         }
 
-        private double GetQuotaMin(List<AnpPoint> cPointsProfile)
+        private static double GetQuotaMin(List<AnpPoint> cPointsProfile)
         {
             var pointsqueue = new List<Point3d>();
             foreach (AnpPoint cPoint in cPointsProfile)

@@ -176,7 +176,7 @@ public partial class AnpProfileMng : IDisposable
             long Hnd = hh.Value;
             string H = Hnd.ToString();
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PENDENZEGID", H);
-            AnpPromptMng.GetHandleByObjectId(cPolylinedTMP, out var luHandPolyPend);
+            AnpPromptMng.GetHandleByObjectId(cPolylinedTMP, out long luHandPolyPend);
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PLPENDENZEID", luHandPolyPend.ToString());
             Program.AnpDocument.Database.SetXData(cPolylinedTMP, AnpCommon.AppXDataName, "ANP_PROFILE_PLPROJSCALE",
               cProfile.ScaleYDraw.ToString());

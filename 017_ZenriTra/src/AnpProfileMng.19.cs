@@ -195,7 +195,7 @@ namespace ZenriTra
 
                         // This call deletes the picked entity and draws a new 3D polyline in its
                         // place, so the profile must point at the new id from here on.
-                        GetPolylineProfileTr(cEntity, nColorIndexTmpCASE, out cVertexList, out cPolylineId, CampionaPicchetti, NumPicchetti);
+                        GetPolylineProfileTr(cEntity, nColorIndexTmpCASE, out cVertexList, out cPolylineId, CampionaPicchetti, (int)NumPicchetti);
                         // The stored polyline id is replaced by the new 3D polyline. Later
                         // duplicate checks at selection compare against this id, not the one the
                         // user picked.

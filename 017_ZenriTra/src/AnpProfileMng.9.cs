@@ -228,7 +228,7 @@ public partial class AnpProfileMng : IDisposable
 		// The gap is recomputed from the final reference elevation, so the stake lines end exactly
 		// at the datum line nYMin.
 		hToCentre = (quotaMin - currQuotaRif) / cProfile.ScaleYDraw;
-		double dMinDistPicchetti = Settings.Default.g_dDistMinFinche;
+		double dMinDistPicchetti = (double)Settings.Default.g_dDistMinFinche;
 		// Thinning runs after quotaMin was taken from the full point list, so dropped points still
 		// count toward the minimum elevation.
 		if (dMinDistPicchetti > 0.0)
@@ -289,25 +289,25 @@ public partial class AnpProfileMng : IDisposable
 			// change is written into the profile's Finche object and is not restored.
 			cProfile.Finche.ViewFincaPicchetti = false;
 			DrawFincaPicchettiAndPunti(cPointsProfile, cDistParzList, dHeightFinche, heightRows, cProfile.ScaleYDraw, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, layerPicchComm, nYMin, cProfile.NumeraPicchetti, ref cPointH1, ref cPointH2, ref cEntitiesList, cProfile.Finche, true, cProfile.DrawVertexComm);
-			DrawFincaQuoteTerreno(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: true);
-			DrawFincaDistParziali(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ScaleXDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: true);
-			DrawFincaDistProgressive(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ProgrRif, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: true);
+			DrawFincaQuoteTerreno(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, ref cPointH1, ref cPointH2, ref cEntitiesList, true);
+			DrawFincaDistParziali(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ScaleXDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, true);
+			DrawFincaDistProgressive(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ProgrRif, ref cPointH1, ref cPointH2, ref cEntitiesList, true);
 			double hToText = 7.0 * heightRows;
 			endP = new Point3d(cPointH1.X, cPointH1.Y - hToText, 0.0);
 			acadLine2 = AnpPromptMng.DrawLine(cPointH1, endP, layerBase);
 			cEntitiesList.Add(acadLine2 as AcadEntity);
-			DrawFincaDistEttometriche(cPointsProfile, cProfile.ScaleXDraw, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: true);
+			DrawFincaDistEttometriche(cPointsProfile, cProfile.ScaleXDraw, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, ref cPointH1, ref cPointH2, ref cEntitiesList, true);
 		}
 		else
 		{
 			if (cProfile.Finche.ViewFincaPicchetti || cProfile.Finche.ViewFincaPunti)
 				DrawFincaPicchettiAndPunti(cPointsProfile, cDistParzList, dHeightFinche, heightRows, cProfile.ScaleYDraw, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, layerPicchComm, nYMin, cProfile.NumeraPicchetti, ref cPointH1, ref cPointH2, ref cEntitiesList, cProfile.Finche, false, cProfile.DrawVertexComm);
 			if (cProfile.Finche.ViewFincaDistParz)
-				DrawFincaDistParziali(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ScaleXDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: false);
+				DrawFincaDistParziali(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ScaleXDraw, ref cPointH1, ref cPointH2, ref cEntitiesList, false);
 			if (cProfile.Finche.ViewFincaDistProgr)
-				DrawFincaDistProgressive(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ProgrRif, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: false);
+				DrawFincaDistProgressive(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, cProfile.ProgrRif, ref cPointH1, ref cPointH2, ref cEntitiesList, false);
 			if (cProfile.Finche.ViewFincaQuoteTerreno)
-				DrawFincaQuoteTerreno(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, ref cPointH1, ref cPointH2, ref cEntitiesList, bEvvanix: false);
+				DrawFincaQuoteTerreno(cPointsProfile, cDistParzList, dHeightFinche, heightRows, dFontSize, fontSize, heightRowsP9, layerBase, layerQuot, layerCurvProfile, ref cPointH1, ref cPointH2, ref cEntitiesList, false);
 		}
 	}
 }

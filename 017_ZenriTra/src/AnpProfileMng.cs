@@ -644,7 +644,7 @@ namespace ZenriTra
                 }
             }
 
-            double dMinDistFinche = Settings.Default.g_dDistMinFinche;
+            double dMinDistFinche = (double)Settings.Default.g_dDistMinFinche;
             if (dMinDistFinche > 0)
             {
                 List<Point3d> cPointsProj = new List<Point3d>();

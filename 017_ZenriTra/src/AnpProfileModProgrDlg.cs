@@ -109,7 +109,7 @@ namespace ZenriTra
             // Funzione per disegnare il profilo
             AnpProfileMng cProfileMng = new AnpProfileMng();
 
-            AnpPoint iniPoint = m_cProfile.PlotPoint;
+            Point3d iniPoint = m_cProfile.PlotPoint;
             cProfileMng.DrawProfileFromPoly3d(m_cProfile,
 
                                               iniPoint,

@@ -214,7 +214,7 @@ namespace ZenriTra
 
 
                         double dTagSize = 0.03;
-                        if (Settings.Default.g_cInfraProTextHeight > decimal.Zero)
+                        if (Settings.Default.g_cInfraProTextHeight > 0)
                         {
                             // With a text height of 0.3 the circle size comes out at 0.05; when
                             // the setting is zero or negative the fixed 0.03 is kept.

@@ -22,7 +22,6 @@ using Face = Autodesk.AutoCAD.DatabaseServices.Face;
 using ZenriTra.Dialogs.GeoMap;
 using ZenriTra.Class;
 using ICSharpCode.SharpZipLib.Tar;
-using static RentaRo_GE.ControlFrm;
 using System.Xml.Serialization;
 using Task = System.Threading.Tasks.Task;
 using Newtonsoft.Json;

@@ -263,7 +263,7 @@ namespace ZenriTra
             {
                 // Errors are reported through LastError and the Error status rather than thrown to
                 // the caller.
-                if (AnpLayerMng.GetEntitiesArrayFromLayer(csLayer, "TEXT", out var colArray) == false)
+                if (AnpLayerMng.GetEntitiesArrayFromLayer(csLayer, "TEXT", out List<DBObject> colArray) == false)
                 {
                     throw new Exception("Error retrieving TEXT entities from " + csLayer);
                 }
@@ -295,7 +295,7 @@ namespace ZenriTra
 
             try
             {
-                if (AnpLayerMng.GetEntitiesArrayFromLayer(csLayer, "CIRCLE", out var colArray) == false)
+                if (AnpLayerMng.GetEntitiesArrayFromLayer(csLayer, "CIRCLE", out List<DBObject> colArray) == false)
                 {
                     throw new Exception("Error retrieving CIRCLE entities from " + csLayer);
                 }
@@ -441,10 +441,10 @@ namespace ZenriTra
                 if (gpsDirectory != null)
                 {
                     var location = gpsDirectory.GetGeoLocation();
-                    if (location != null && location.HasValue)
+                    if (location != null)
                     {
-                        dLongitude = location.Value.Longitude;
-                        dLatitude = location.Value.Latitude;
+                        dLongitude = location.Longitude;
+                        dLatitude = location.Latitude;
                         // GetDouble throws when there is no altitude tag. That exception is caught
                         // below and turns the result into Warning after latitude and longitude
                         // have already been set.

@@ -608,7 +608,7 @@ public partial class AnpPromptMng
                     oscList.Add(cEntityIdList[1]);
                     var objAr = new ObjectId[oscList.Count];
                     oscList.CopyTo(objAr, 0);
-                    var ss = SelectionSet.FromObjectIds(objAr);
+                    var ss = Autodesk.AutoCAD.EditorInput.SelectionSet.FromObjectIds(objAr);
                     doc.Database.Filletrad = 5.0;
                     ed.Command("_.FILLET", "", ss, "");
                 }

@@ -453,7 +453,7 @@ namespace ZenriTra
                         Autodesk.AutoCAD.Geometry.Vector3d pVector = new Autodesk.AutoCAD.Geometry.Vector3d(0.0, 0.0, 1.0);
                         pHatch.Normal = pVector;
                         pHatch.Elevation = 0.0;
-                        pHatch.PatternScale = Settings.Default.g_TrattAreeScale;
+                        pHatch.PatternScale = (double)Settings.Default.g_TrattAreeScale;
                         pHatch.SetHatchPattern(cAnpHatch.PatternType, cAnpHatch.PatternName);
                         // A ColorIndex of -1 means that no colour is set and the database default
                         // is kept.
@@ -520,7 +520,7 @@ namespace ZenriTra
                     Autodesk.AutoCAD.Geometry.Vector3d pVector = new Autodesk.AutoCAD.Geometry.Vector3d(0.0, 0.0, 1.0);
                     pHatch.Normal = pVector;
                     pHatch.Elevation = 0.0;
-                    pHatch.PatternScale = Settings.Default.g_TrattAreeScale;
+                    pHatch.PatternScale = (double)Settings.Default.g_TrattAreeScale;
                     pHatch.SetHatchPattern(cAnpHatch.PatternType, cAnpHatch.PatternName);
                     if (cAnpHatch.ColorIndex != -1)
                         pHatch.ColorIndex = cAnpHatch.ColorIndex;
@@ -674,7 +674,7 @@ namespace ZenriTra
             }
             else           
             {
-                pHatch.PatternScale = Settings.Default.g_TrattAreeScale;
+                pHatch.PatternScale = (double)Settings.Default.g_TrattAreeScale;
                 pHatch.SetHatchPattern(HatchPatternType.PreDefined, Settings.Default.g_TrattAree);
             }
             if (!string.IsNullOrEmpty(csLayer))

@@ -131,18 +131,18 @@ namespace ZenriTra
 
 			foreach (Point3d cPointSection in cPointsSection)
 			{
-				Point3d p1 = new Point3d(cPointSection.X, dProfileY, 0);
+				Point3d p1Sect = new Point3d(cPointSection.X, dProfileY, 0);
 
 				nPt++;
 
 				// Skips projection lines less than 0.05 from the previous drawn one, but always
 				// draws the last point. cPointSectionPrec starts at the origin, so the first point
 				// is also skipped if it lies within 0.05 of X = 0.
-				if ((Math.Abs(p1.X - cPointSectionPrec.X) > 0.05) || (nPt >= cPointsSection.Count))
+				if ((Math.Abs(p1Sect.X - cPointSectionPrec.X) > 0.05) || (nPt >= cPointsSection.Count))
 				{
-					AnpPromptMng.AddLine(cPointSection, p1, csLayerProjProiez, ref cEntOut);
+					AnpPromptMng.AddLine(cPointSection, p1Sect, csLayerProjProiez, ref cEntOut);
 
-					cPointSectionPrec = p1;
+					cPointSectionPrec = p1Sect;
 				}
 			}
 

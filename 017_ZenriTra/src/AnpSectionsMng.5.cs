@@ -481,7 +481,7 @@ namespace ZenriTra
                             cPointsModel, cPointsProj, cPointsModelList, cPointsProjList, cPointsProfPoints, cPointsFindIntProf, cFindedPointsList, i, false);
                         List<AnpPoint> cModPointsGroupList = new List<AnpPoint>();
                         cModPointsGroupList.Add(cPoint);
-                        double dAr = Settings.Default.g_apprAree;
+                        double dAr = (double)Settings.Default.g_apprAree;
                         foreach (Point3d cPointInt in cPointsFindIntProf)
                         {
                             if (nSterro == 0)

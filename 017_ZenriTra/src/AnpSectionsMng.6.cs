@@ -122,7 +122,7 @@ namespace ZenriTra
                         int nSterroRiporto = GetSterroRiportoValue(cStartSectPoint, cPointConfrInt, cPointsListDraw, cPointsModel, cPointsProject, cPointsModelList, cPointsProjList, cPointsListProjection, cPointsList, cPointsAnpList, i, true);
                         List<AnpPoint> cPointsSterroRiportoList = new List<AnpPoint>();
                         cPointsSterroRiportoList.Add(cStartSectPoint);
-                        double dApproximation = Settings.Default.g_apprAree;
+                        double dApproximation = (double)Settings.Default.g_apprAree;
                         foreach (Point3d p in cPointsList)
                         {
                             // While still undecided, a vertical line through each design point is
@@ -275,7 +275,7 @@ namespace ZenriTra
                 }
                 Color cColor = Color.FromColorIndex(ColorMethod.ByColor, nColor);
                 AnpLayerMng.Create(cLayerName, true, cColor, false, out ObjectId cLayerId);
-                double dOffset = Settings.Default.g_offsetAree;
+                double dOffset = (double)Settings.Default.g_offsetAree;
                 ObjectId cPolyId = new ObjectId(new IntPtr(cPoly.ObjectID));
                 List<Point3d> cPointsList = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
                 // Through each vertex, a vertical line that crosses the region exactly twice gives
@@ -371,7 +371,7 @@ namespace ZenriTra
                 }
                 Color cColor = Color.FromColorIndex(ColorMethod.ByColor, nColor);
                 AnpLayerMng.Create(cLayerName, true, cColor, false, out ObjectId cLayerId);
-                double dOffset = Settings.Default.g_offsetAree;
+                double dOffset = (double)Settings.Default.g_offsetAree;
                 List<Point3d> cPointsList = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
 
                 foreach (Point3d p in cPointsList)
@@ -454,7 +454,7 @@ namespace ZenriTra
             }
             Color cColor = Color.FromColorIndex(ColorMethod.ByColor, nColor);
             AnpLayerMng.CreateTransaction(cLayerName, true, cColor, false, out ObjectId cLayerId);
-            double dOffset = Settings.Default.g_offsetAree;
+            double dOffset = (double)Settings.Default.g_offsetAree;
             List<Point3d> cPointsList = AnpPolylineMng.GetPoints3DFromPolylineOneTr(AnpTransactionMng.m_ta, cPolyId);
             foreach (Point3d p in cPointsList)
             {
@@ -528,7 +528,7 @@ namespace ZenriTra
         /// </summary>
         private int GetSterroRiportoValue(AnpPoint cPointGroupStart, AnpPoint cPointGroupEnd, Point3d cPointConfr, int nValue)
         {
-            double dApproximation = Settings.Default.g_apprAree;
+            double dApproximation = (double)Settings.Default.g_apprAree;
             int nSterroRiporto = 0;
             Line3d cLine1 = new Line3d(cPointGroupStart.Point, cPointGroupEnd.Point);
             Line3d cLine2 = new Line3d(new Point3d(cPointConfr.X, cPointConfr.Y + 1000, 0), new Point3d(cPointConfr.X, cPointConfr.Y - 1000, 0));

@@ -31,7 +31,7 @@ namespace ZenriTra
             cPDrawQuotaProj = Point3d.Origin;
 
             int nColorIndex = cProfile.Sections.ColorIndex;
-            int nFontSize = cProfile.Sections.FontSizeDraw;
+            double nFontSize = cProfile.Sections.FontSizeDraw;
             double dScaleY = cProfile.Sections.ScaleYDraw;
             double dScaleX = cProfile.Sections.ScaleXDraw;
 
@@ -79,7 +79,7 @@ namespace ZenriTra
                     }
 
                     AnpDocumentData dData = Program.AnpDocument;
-                    Database cDb = dData.Database;
+                    AnpDatabase cDb = dData.Database;
                     // The axis elevation is stored as text in the block's XData, using the current
                     // culture's number format.
                     cDb.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_SECTION_PNTASSEQUOTA", Convert.ToString(dQuotaAsse));
@@ -123,7 +123,7 @@ namespace ZenriTra
             cPDrawQuotaProj = Point3d.Origin;
 
             int nColorIndex = cProfile.Sections.ColorIndex;
-            int nFontSize = cProfile.Sections.FontSizeDraw;
+            double nFontSize = cProfile.Sections.FontSizeDraw;
             double dScaleY = cProfile.Sections.ScaleYDraw;
             double dScaleX = cProfile.Sections.ScaleXDraw;
 
@@ -162,7 +162,7 @@ namespace ZenriTra
                     }
 
                     AnpDocumentData dData = Program.AnpDocument;
-                    Database cDb = dData.Database;
+                    AnpDatabase cDb = dData.Database;
                     cDb.SetXDataTransaction(cBlockId, AnpCommon.AppXDataName, "ANP_SECTION_PNTASSEQUOTA", Convert.ToString(dQuotaAsse));
 
                     Point3d cPointAsseDraw;

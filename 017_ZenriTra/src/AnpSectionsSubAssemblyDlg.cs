@@ -279,7 +279,7 @@ namespace ZenriTra
                 this.Cursor = Cursors.WaitCursor;
                 bool bRet = cProjSect.DrawSectionsSubAssembly(ref cSectionsSel, csName, cPolyline, cAssePointSectionProj,
                     m_cProfile.Sections.ScaleXDraw, m_cProfile.Sections.ScaleYDraw, (short)nColorIndex, bDrawFinche,
-                    false, dAngolo1, dAngolo2, bGetPendPosNeg, false, dAnglePendPos, dAnglePendNeg, false, null, null);
+                    false, dAngolo1, dAngolo2, bGetPendPosNeg, false, dAnglePendPos, dAnglePendNeg, false, (Entity)null, (Entity)null);
                 this.Cursor = Cursors.Arrow;
                 return bRet;
             }

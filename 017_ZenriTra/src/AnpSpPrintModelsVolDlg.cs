@@ -202,7 +202,7 @@ namespace ZenriTra
                     "POLYLINE,LWPOLYLINE",
                     AnpCustomResource.msgSelPolyCont, "");
 
-                if (Status != AnpCommon.StatusInput.OK)
+                if (Status != (int)AnpCommon.StatusInput.OK)
                     return;
 
                 var cBase = cEntId.ObjectId;

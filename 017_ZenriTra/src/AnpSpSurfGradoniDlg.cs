@@ -192,9 +192,9 @@ namespace ZenriTra
                 m_cmbModelli.DisplayMember = "Name";
                 // The list is cleared first so reloading does not add duplicate entries.
                 m_cmbModelli.Items.Clear();
-                foreach (AnpModel cModel in cModelsList)
+                foreach (AnpModel cModelItem in cModelsList)
                 {
-                    m_cmbModelli.Items.Add(cModel);
+                    m_cmbModelli.Items.Add(cModelItem);
                 }
 
                 // seleziona il primo modello

@@ -11,7 +11,7 @@ namespace ZenriTra
     public enum AnpSurfaceType { TRIANGOLI, CURVEDILIVELLO, COLORI  }
     public enum AnpSurfaceColorType { PENDENZE, QUOTE }
 
-    public enum AnpEntityType { POLYLINE, POLYLINE3D, FACE, POLYFACE, SURFACE, POINT, LINE }
+    public enum AnpEntityType { POLYLINE, POLYLINE3D, FACE, POLYFACE, SURFACE, POINT, LINE, POLYLINE2D }
     public enum AnpVolumeType { DEFAULT, PILE }
-    public enum AnpPointType { PROFILEPOINT, SECTIONPOINT, MODELPOINT } 
+    public enum AnpPointType { PROFILEPOINT, SECTIONPOINT, MODELPOINT, NONE } 
 }

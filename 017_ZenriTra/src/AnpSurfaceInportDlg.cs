@@ -52,7 +52,7 @@ namespace ZenriTra
             List<string> List;
             // Only layers holding objects of these entity types are returned from the user's
             // selection.
-            clsLayerMng.GetLayersByEntities("POINT,LINE,LWPOLYLINE,POLYLINE,3DFACE", AnpCustomResource.lblSelectObjects, out List);
+            AnpLayerMng.GetLayersByEntities("POINT,LINE,LWPOLYLINE,POLYLINE,3DFACE", AnpCustomResource.lblSelectObjects, out List);
 
             AnpLayer clsLayer;
             foreach (ListViewItem itmLayer in m_cLVLayers.Items)
@@ -126,10 +126,10 @@ namespace ZenriTra
             ObjectId LayerId;
             // The layer must exist before the faces are inserted, since each face is placed
             // directly on it.
-            clsLayerMng.Create(csLayerName, true, null, false, out LayerId);
+            AnpLayerMng.Create(csLayerName, true, null, false, out LayerId);
             // The colour is applied as an ACI index, so only the index derived from the picked RGB
             // colour reaches the drawing.
-            clsLayerMng.Modify(csLayerName, false, false, Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, nColorIndex), false);
+            AnpLayerMng.Modify(csLayerName, false, false, Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, nColorIndex), false);
 
 
             // Importa le facce nel disegno
@@ -149,7 +149,7 @@ namespace ZenriTra
                     foreach (AnpLayer itmLayer in lstLayers)
                     {
                         List<AnpEntity> lstFaces;
-                        clsLayerMng.GetFaces3DFromLayer(itmLayer.Name, out lstFaces);
+                        AnpLayerMng.GetFaces3DFromLayer(itmLayer.Name, out lstFaces);
 
                         foreach (AnpEntity clsFace in lstFaces)
                         {

@@ -557,7 +557,7 @@ namespace ZenriTra
             if (cPointsSection.Count == 0)
                 return;
             
-            double eps = Settings.Default.g_apprAree;
+            double eps = (double)Settings.Default.g_apprAree;
             //primo punto
             AnpPoint cStartPoint = cPointsSection[0];
             List<AnpPoint> cPointsGroup = new List<AnpPoint>();

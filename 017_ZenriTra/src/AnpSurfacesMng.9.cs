@@ -30,7 +30,7 @@ namespace ZenriTra
                 return;
 
             string strOut;
-            Database db = Program.AnpDocument.Database;
+            AnpDatabase db = Program.AnpDocument.Database;
 
             // One list of polyline ids per section, keyed by the section object. Duplicate
             // sections in the input share a single entry.
@@ -279,7 +279,7 @@ namespace ZenriTra
         {
             // Stays null when no surface with that exact, case-sensitive name is found.
             cSurfaceOut = null;
-            Database db = Program.AnpDocument.Database;
+            AnpDatabase db = Program.AnpDocument.Database;
             // vedo se c'ė una surf con lo stesso nome
             List<AnpSurface> surfaceList;
             db.LoadSurfacesFromDb(out surfaceList);

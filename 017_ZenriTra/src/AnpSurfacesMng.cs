@@ -490,10 +490,10 @@ internal partial class AnpSurfacesMng
 		string text = "ANP_STRADA_TERRENO";
 		// Clears the fixed-name layer as well as the layer being rebuilt, so old terrain output
 		// does not remain beside the new one.
-		AnpLayerMng.Clear(text, bLoop: true);
+		AnpLayerMng.Clear(text, true);
 		text = AnpCommon.LayerCorridorTerr;
-		AnpLayerMng.Create(text, bLoop: true, Color.FromColorIndex(ColorMethod.ByLayer, 94), bPrint: false, out var _);
-		AnpLayerMng.Clear(text, bLoop: true);
+		AnpLayerMng.Create(text, true, Color.FromColorIndex(ColorMethod.ByLayer, 94), false, out var _);
+		AnpLayerMng.Clear(text, true);
 		List<AcadEntity> EntitiesList = new List<AcadEntity>();
 		// Each corridor border goes in list as a separate boundary alongside the breaklines in
 		// lines.
@@ -546,10 +546,10 @@ internal partial class AnpSurfacesMng
 		List<AnpLine> lines = new List<AnpLine>();
 		Points.GetLinesFromPolyline(bPolyline3D: true, out var cLinesList);
 		lines.AddRange(cLinesList);
-		AnpLayerMng.Create(csLayerExt, bLoop: true, Color.FromColorIndex(ColorMethod.ByLayer, nColorExtIndex), bPrint: false, out cLyrExtId);
+		AnpLayerMng.Create(csLayerExt, true, Color.FromColorIndex(ColorMethod.ByLayer, nColorExtIndex), false, out cLyrExtId);
 		// Clearing after Create empties a layer that already existed, so the surface is never
 		// drawn twice.
-		AnpLayerMng.Clear(csLayerExt, bLoop: true);
+		AnpLayerMng.Clear(csLayerExt, true);
 		List<List<Point3d>> list = new List<List<Point3d>>();
 		list.Add(Points);
 		List<AcadEntity> EntitiesList = new List<AcadEntity>();
@@ -589,7 +589,7 @@ internal partial class AnpSurfacesMng
 		}
 		else
 		{
-			AnpLayerMng.Clear(text, bLoop: true);
+			AnpLayerMng.Clear(text, true);
 		}
 		DrawCorridorProject(cProfile, sectionsList, nColorIndex, bGetIntersectsPoints, cModelCurve, bCreateLoftSurf, text, cLyrExtId);
 		DrawCorridorFromElements(cProfile, sectionsList, nColorIndex);

@@ -117,7 +117,7 @@ internal partial class AnpTerrainMng
         // Centre line of the crest, at half the width. Its handle is saved below so that the
         // embankment can be rebuilt from it.
         GetOffsetPolyline(polyline, num2 + dArgineW / 2, dQuotaBase + num, out List<Point3d> cPointsOffset2);
-        Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(cPointsOffset2, csLayer, false, bColorByLayer: true);
+        Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(cPointsOffset2, csLayer, false, true);
         cPolylineArgineId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
         csEnts.Add((AcadEntity)acad3DPolyline);
 
@@ -125,16 +125,16 @@ internal partial class AnpTerrainMng
 
         // Outer slope from the crest edge down to the terrain faces. cBufferBordo gets the line
         // where it meets the ground and is used as the boundary in the steps below.
-        CreateSpianamentoPoly3D(csLayer, cLimitSection, cFaces, dAngleEst, dAngleEst, dCampionamento, bIsSpianamentoType: false, bAscending: false, ref csEnts, out List<Point3d> cBufferBordo, out List<Point3d> _, ZenriTra.Properties.AnpCustomResource.msgCreazioneVasca, _TTCancellato: false, out List<AnpLine> _, null, out ObjectId _);
+        CreateSpianamentoPoly3D(csLayer, cLimitSection, cFaces, dAngleEst, dAngleEst, dCampionamento, false, false, ref csEnts, out List<Point3d> cBufferBordo, out List<Point3d> _, ZenriTra.Properties.AnpCustomResource.msgCreazioneVasca, false, out List<AnpLine> _, null, out ObjectId _);
         List<Point3d> cPoints2 = new List<Point3d>();
         List<AnpLine> cLines = new List<AnpLine>();
-        AnpPolylineMng.GetLinesFromPolyline(cContourSection, bCloseGap: true, out List<AnpLine> cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(cContourSection, true, out List<AnpLine> cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(cPointsOffset, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(cPointsOffset, true, out cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(cLimitSection, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(cLimitSection, true, out cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(cBufferBordo, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(cBufferBordo, true, out cLines2);
         cLines.AddRange(cLines2);
         // Cross lines joining each base vertex to the matching crest vertex steer the
         // triangulation along the slope. This assumes the offset keeps the same vertex order; the
@@ -149,7 +149,7 @@ internal partial class AnpTerrainMng
             cLines.Add(item);
         }
         List<AnpBorder> cBordi = new List<AnpBorder>();
-        Triangulate(csLayer, 1, cPoints2, cLines, cBufferBordo, _WithVincles: false, cBordi, 500.0, bRiduciMaglia: true, ref csEnts, bFileSTL: true, bCreateMesh: false);
+        Triangulate(csLayer, 1, cPoints2, cLines, cBufferBordo, false, cBordi, 500.0, true, ref csEnts, true, false);
         CreateSurfaceWithHole(csLayer + "EXT", cFaces, cBufferBordo, ref csEnts);
         // No usable host entity is given, so a new named block is made to carry the XData. The
         // random suffix keeps basins with the same name from clashing.
@@ -219,30 +219,30 @@ internal partial class AnpTerrainMng
         List<Point3d> offsetPoly3D3 = AnpPromptMng.GetOffsetPoly3D(offsetPoly3D2, 0.0 - dOffsetXY, 0.0 - dArgineH);
         List<Point3d> cPoints = new List<Point3d>();
         List<AnpLine> cLines = new List<AnpLine>();
-        AnpPolylineMng.GetLinesFromPolyline(points3DFromPolyline, bCloseGap: true, out List<AnpLine> cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(points3DFromPolyline, true, out List<AnpLine> cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D, true, out cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D2, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D2, true, out cLines2);
         cLines.AddRange(cLines2);
-        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D3, bCloseGap: true, out cLines2);
+        AnpPolylineMng.GetLinesFromPolyline(offsetPoly3D3, true, out cLines2);
         cLines.AddRange(cLines2);
         AnpLayerMng.Create(csLayer + "ARGINE2", true, Color.FromColor(System.Drawing.Color.White), false, out ObjectId layerId);
         // A temporary 3D polyline is used only as a hidden border for the triangulation and is
         // deleted right after.
-        Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(offsetPoly3D3, "", false, bColorByLayer: true);
+        Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(offsetPoly3D3, "", false, true);
         ObjectId objectId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
         List<AnpBorder> cBordi = new List<AnpBorder>
             {
                 new AnpBorder("", objectId, AnpBorderType.HIDE, false, "")
             };
         List<AcadEntity> csEnts = new List<AcadEntity>();
-        Triangulate(csLayer + "ARGINE2", 2, cPoints, cLines, points3DFromPolyline, _WithVincles: false, cBordi, 500.0, bRiduciMaglia: true, ref csEnts, bFileSTL: true, bCreateMesh: false);
+        Triangulate(csLayer + "ARGINE2", 2, cPoints, cLines, points3DFromPolyline, false, cBordi, 500.0, true, ref csEnts, true, false);
         AnpPromptMng.DeleteEntity(objectId);
         // The new centre line of the crest replaces the handle in ANP_VASCA_POLYIDBASEARGINE, so
         // the next rebuild starts from it.
         List<Point3d> offsetPoly3D4 = AnpPromptMng.GetOffsetPoly3D(offsetPoly3D, 0.0 - dArgineW / 2.0, 0.0);
-        Acad3DPolyline acad3DPolyline2 = AnpPromptMng.DrawPolyline3D(offsetPoly3D4, "", false, bColorByLayer: true);
+        Acad3DPolyline acad3DPolyline2 = AnpPromptMng.DrawPolyline3D(offsetPoly3D4, "", false, true);
         ObjectId ogId = new ObjectId(new IntPtr(acad3DPolyline2.ObjectID));
         AcadGroup oGroup = AnpGroupMng.CreateGroup(csVascaName, csEnts);
         // The new ObjectId is made and then not kept.
@@ -267,11 +267,11 @@ internal partial class AnpTerrainMng
     /// </summary>
     internal void CreaSurfaceFromSpianamento(AnpSpianamento cSbanc)
     {
-        AnpLayerMng.Create(AnpCommon.LayerSpianamenti, _Freeze: true, null, _IsModel: false, out var layerId);
+        AnpLayerMng.Create(AnpCommon.LayerSpianamenti, true, null, false, out var layerId);
         List<AnpLayer> list = new List<AnpLayer>();
         list.Add(new AnpLayer(layerId));
         string csLayer = AnpCommon.LayerSuperfici + "_" + cSbanc.Name.ToUpper();
-        AnpLayerMng.Create(csLayer, _Freeze: true, null, _IsModel: false, out var layerId2);
+        AnpLayerMng.Create(csLayer, true, null, false, out var layerId2);
         AnpLayer item = new AnpLayer(layerId2);
         list.Add(item);
         AnpModel model;
@@ -286,13 +286,13 @@ internal partial class AnpTerrainMng
             SaveModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, list, model.ObjectId, true);
         }
 
-        Program.AnpProgressBar = new AnpProgressBar(ZenriTra.Properties.AnpCustomResource.msgCreaTriangles, ZenriTra.Properties.AnpCustomResource.msgCreaTrianglesProgr, _ProgrVisible: true, 2);
+        Program.AnpProgressBar = new AnpProgressBar(ZenriTra.Properties.AnpCustomResource.msgCreaTriangles, ZenriTra.Properties.AnpCustomResource.msgCreaTrianglesProgr, true, 2);
         Program.AnpProgressBar.Show(Program.MainPalette);
         List<AcadEntity> csEnts = new List<AcadEntity>();
         AnpBorder ocontext = new AnpBorder(ZenriTra.Properties.AnpCustomResource.msgContEsterno, cSbanc.PolyBorderId, AnpBorderType.OUT, false, "");
         // The triangulation is written to a text file named after the layer, and SaveSurface reads
         // that same name, so the two strings must stay the same.
-        CreateSurfaceWithBorders(csLayer, 1, model, ObjectId.Null, ocontext, new List<AnpBorder>(), 500.0, bRiduciMaglia: false, ref csEnts, csLayer + ".txt");
+        CreateSurfaceWithBorders(csLayer, 1, model, ObjectId.Null, ocontext, new List<AnpBorder>(), 500.0, false, ref csEnts, csLayer + ".txt");
 
         Program.AnpProgressBar.Close();
         ObjectId cModelId1 = ObjectId.Null;
@@ -321,7 +321,7 @@ internal partial class AnpTerrainMng
             }
             if (AnpPromptMng.GetEntityById(cGroupId, out DBObject entity))
             {
-                AnpGroupMng.ClearGroup(entity as Group, _SoloLayer: false);
+                AnpGroupMng.ClearGroup(entity as Group, false);
             }
             AnpPromptMng.GetEntityById(cPolyId, out DBObject entity2);
             List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
@@ -346,7 +346,7 @@ internal partial class AnpTerrainMng
 
             List<AcadEntity> csEnts = new List<AcadEntity>();
             csEnts.Add(acad3DPolyline as AcadEntity);
-            Triangulate(csLayer, 1, new List<Point3d>(), cLines, cBordi, _WithVincles: false, cPolyPoints, 5000.0, bRiduciMaglia: true, ref csEnts);
+            Triangulate(csLayer, 1, new List<Point3d>(), cLines, cBordi, false, cPolyPoints, 5000.0, true, ref csEnts);
             AcadGroup oGroup = AnpGroupMng.CreateGroup(csName, csEnts);
             ObjectId newGroupId = new ObjectId(new IntPtr(oGroup.ObjectID));
             Program.AnpDocument.Database.SetXData(cScarpataId, AnpCommon.AppXDataName, "ANP_SCARPATA_NAME", csName);
@@ -404,7 +404,7 @@ internal partial class AnpTerrainMng
             // strip and is then closed on its first point.
             list.AddRange(AnpUtil.InvertList(offsetPoly3D));
             list.Add(list[0]);
-            AnpPolylineMng.GetLinesFromPolyline(list, bCloseGap: true, out List<AnpLine> cLines);
+            AnpPolylineMng.GetLinesFromPolyline(list, true, out List<AnpLine> cLines);
             // Triangulate reads the mesh or polyface choice from the saved settings, so the
             // setting is changed for this call and then put back. If Triangulate throws, the
             // user's saved value stays changed.
@@ -412,7 +412,7 @@ internal partial class AnpTerrainMng
             Settings.Default.g_bCreatePolyFace = bCreateMesh;
             Settings.Default.Save();
             List<AcadEntity> csEnts = new List<AcadEntity>();
-            Triangulate(csName, colorIndex, new List<Point3d>(), cLines, list, _WithVincles: false, new List<List<Point3d>>(), 1000.0, bRiduciMaglia: false, ref csEnts);
+            Triangulate(csName, colorIndex, new List<Point3d>(), cLines, list, false, new List<List<Point3d>>(), 1000.0, false, ref csEnts);
             Settings.Default.g_bCreatePolyFace = g_bCreatePolyFace;
             Settings.Default.Save();
         }

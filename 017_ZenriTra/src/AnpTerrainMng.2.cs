@@ -25,7 +25,7 @@ namespace ZenriTra
         /// cSpianamento.ObjectId. Any exception only prints its message, so drawing changes made
         /// before the failure stay in place.
         /// </summary>
-        public void Spianamento(AnpSpianamento cSpianamento, List<Point3d> cPolyPoints, AnpModel cModelSel, List<Class.AnpBase.AnpProgrAngle> cProgrAnglesList)
+        public void Spianamento(AnpSpianamento cSpianamento, List<Point3d> cPolyPoints, AnpModel cModelSel, List<AnpProgrAngle> cProgrAnglesList)
         {
             try
             {
@@ -373,7 +373,7 @@ namespace ZenriTra
         /// cut the hole, create the _TER model, compute volumes or hide layers. The XData still
         /// records CalcVolume as requested.
         /// </summary>
-        public void SpianamentoTransaction(AnpSpianamento cSpianamento, List<Point3d> cPolyPoints, AnpModel cModelSel, List<Class.AnpBase.AnpProgrAngle> cProgrAnglesList)
+        public void SpianamentoTransaction(AnpSpianamento cSpianamento, List<Point3d> cPolyPoints, AnpModel cModelSel, List<AnpProgrAngle> cProgrAnglesList)
         {
             try
             {

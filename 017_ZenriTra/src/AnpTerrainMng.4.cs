@@ -217,13 +217,13 @@ namespace ZenriTra
                     //Make the Holes
                     int nCountPolys = 0;
                     Polyline3d cPolyLine3d2;
-                    foreach (List<Point3d> cPolyHide in cPolysHidesTemp)
+                    foreach (List<Point3d> cPolyHideTemp in cPolysHidesTemp)
                     {
                         // Holes with three points or fewer are skipped by the triangulator but
                         // still used by the centroid test below.
-                        if (cPolyHide.Count > 3)
+                        if (cPolyHideTemp.Count > 3)
                         {
-                            Point3dCollection cPts3dColl = new Point3dCollection(cPolyHide.ToArray());
+                            Point3dCollection cPts3dColl = new Point3dCollection(cPolyHideTemp.ToArray());
                             cPolyLine3d2 = new Polyline3d(Poly3dType.SimplePoly, cPts3dColl, true);
 
                             Point3d cPoint_1;

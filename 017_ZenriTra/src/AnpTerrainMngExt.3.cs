@@ -417,7 +417,7 @@ namespace ZenriTra
             cLayers.Add(new AnpLayer(csLayer + "_FOND_TEXT", cLayerIdText));
 
             if ( AnpModelMng.GetModelByName(modelName, out var cModel)  ) 
-                AnpModelMng.SaveModel(modelName, cLayers, cModel.ObjectId, bAppend: false);
+                AnpModelMng.SaveModel(modelName, cLayers, cModel.ObjectId, bClearLayers: true);
             else
                 AnpModelMng.CreateModel(modelName, cLayers);
 

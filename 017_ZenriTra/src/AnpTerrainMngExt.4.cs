@@ -471,7 +471,7 @@ namespace ZenriTra
             {
                 return false;
             }
-            List<AnpPoly2DArray> cPolyArray;
+            List<AnpPoint> cPolyArray;
             AnpPolylineMng.SplitPoly2DArray(dDistSplit, cPointsProj, true, out cPolyArray);
             AnpUtil.GetPoints(cPolyArray, out cPointsProj);
 

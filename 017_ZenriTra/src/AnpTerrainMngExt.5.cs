@@ -353,7 +353,7 @@ internal partial class AnpTerrainMngExt
         var SurfaceAcads = new List<AcadEntity>();
 
         Terrain.Triangulate(LayerName, 1,
-            new List<Point3d>(), TriangleLines, lstPoints, false, null!, 1000, true,
+            new List<Point3d>(), TriangleLines, lstPoints, false, (List<List<Point3d>>)null!, 1000, true,
             ref SurfaceAcads, true, false, false);
 
         CreateSurfaceWithHole(LayerName + "_EXT", cFacesList, lstPoints, ref SurfaceAcads);
@@ -705,7 +705,7 @@ internal partial class AnpTerrainMngExt
         var SurfaceAcads = new List<AcadEntity>();
 
         Terrain.Triangulate(LayerName, 1,
-            new List<Point3d>(), linesmem, Points3DRetPoints3D, false, null!, 1000, true,
+            new List<Point3d>(), linesmem, Points3DRetPoints3D, false, (List<List<Point3d>>)null!, 1000, true,
             ref SurfaceAcads, true, false, false);
 
         Program.AnpProgressBar.SetProgressBarPrincValue(4);

@@ -574,7 +574,7 @@ namespace ZenriTra
                 false, "");
 
             CreateSurfaceWithBorders(csLayerSuper, 1, cModel, ObjectId.Null, cBordOut, new List<AnpBorder>(), 500, false,
-                ref lstEntitiesForGroup, csLayerSuper + ".txt", 0);
+                ref lstEntitiesForGroup, csLayerSuper + ".txt", null, 0);
             Program.AnpProgressBar.Close();
             #endregion
 

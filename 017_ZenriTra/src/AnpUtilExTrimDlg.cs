@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
 
-using static ZenriTra.AnpUtilMng;
 using Properties = ZenriTra.Properties;
 
 namespace ZenriTra

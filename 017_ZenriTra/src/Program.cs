@@ -35,6 +35,7 @@ using System.Globalization;
 using AcadReg = Autodesk.AutoCAD.Runtime.Registry;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Exception = System.Exception;
+using RegistryKey = Microsoft.Win32.RegistryKey;
 
 using System.Threading.Tasks;
 using Autodesk.AutoCAD.DatabaseServices.Filters;

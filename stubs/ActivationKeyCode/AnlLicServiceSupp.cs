@@ -8,7 +8,7 @@ using System.Net.NetworkInformation;
 
 namespace ActivationKeyCode
 {
-    public class AnlLicServiceSupp
+    public partial class AnlLicServiceSupp
     {
         private readonly string m_csCodProd;
         private readonly bool m_bCheckSentinelKey;

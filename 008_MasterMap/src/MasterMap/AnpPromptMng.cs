@@ -40,14 +40,14 @@ namespace MasterMap
         /// time.
         /// </summary>
         [DllImport("acad.exe", EntryPoint = "?acedHatchPalletteDialog@@YA_NPB_W_NAAPA_W@Z", CharSet = CharSet.Auto)]
-        static extern bool acedHatchPalletteDialog(string currentPattern, bool showcustom, out IntPtr newpattern);
+        protected static extern bool acedHatchPalletteDialog(string currentPattern, bool showcustom, out IntPtr newpattern);
 
         /// <summary>
         /// Same export looked up in a different host executable. ShowHatchDialog tries this one
         /// first and falls back to the acad.exe binding when it throws.
         /// </summary>
         [DllImport("anls.exe", EntryPoint = "?acedHatchPalletteDialog@@YA_NPB_W_NAAPA_W@Z", CharSet = CharSet.Auto)]
-        static extern bool acedHatchPalletteAnlsDialog(string currentPattern, bool showcustom, out IntPtr newpattern);
+        protected static extern bool acedHatchPalletteAnlsDialog(string currentPattern, bool showcustom, out IntPtr newpattern);
 
 
         /// <summary>

@@ -13,6 +13,9 @@ namespace GlobalMapperDLLWrapper
         GM_PRJ_GEO,
         GM_PRJ_UTM,
         GM_PRJ_GAUSS_BOAGA,
+        // The names 017_ZenriTra's AnpWgsTrasf uses for the same systems.
+        mpsUTM = GM_PRJ_UTM,
+        mpsGaussBoaga = GM_PRJ_GAUSS_BOAGA,
     }
 
     /// <summary>
@@ -22,6 +25,9 @@ namespace GlobalMapperDLLWrapper
     {
         GM_DATUM_WGS_84,
         GM_DATUM_ROME_1940,
+        // The names 017_ZenriTra's AnpWgsTrasf uses for the same datums.
+        mdWGS84 = GM_DATUM_WGS_84,
+        mdRomeItaly1940_Soccorso_IGM = GM_DATUM_ROME_1940,
     }
 
     /// <summary>
@@ -30,6 +36,8 @@ namespace GlobalMapperDLLWrapper
     public enum PROJATTR : int
     {
         ZONE,
+        /// <summary>False easting (017_ZenriTra's AnpWgsTrasf).</summary>
+        mpFalseEasting,
     }
 
     /// <summary>

@@ -21,5 +21,8 @@ namespace GlobalMapperDLLWrapper
         /// Negative so it stays outside the 0 to 9 range of real units.
         /// </summary>
         GM_PRJ_UNIT_UNKNOWN = -1,
+        // The names 017_ZenriTra's AnpWgsTrasf uses: meters, and the geographic (latitude/longitude) system's unit.
+        mueMeter = GM_PRJ_UNIT_METERS,
+        muNone = GM_PRJ_UNIT_ARC_DEGREES,
     }
 }

@@ -609,14 +609,14 @@ namespace ReMap
 	}//Fine class
 
 	// Indica le operazioni che è possibile eseguire sul block
-	class AnpBlockMng
+	public class AnpBlockMng
 	{
 		/// <summary>
 		/// Restituisce il blocco corrispondente all'ObjectId indicato
 		/// </summary>
 		/// <param name="objectId"></param>
 		/// <param name="cBlock"></param>
-		internal static void GetBlockById(ObjectId objectId, out AcadBlock cBlock)
+		public static void GetBlockById(ObjectId objectId, out AcadBlock cBlock)
 		{
 			cBlock = null;
 			if (Program.Document.DocumentDestroyed) return;

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace ReMap
 {
-    class AnpFacesMng
+    public class AnpFacesMng
     {
         #region Methods
 

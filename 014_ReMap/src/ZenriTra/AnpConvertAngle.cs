@@ -89,6 +89,21 @@ namespace ZenriTra
         }
 
         /// <summary>
+        /// Short degree-minute-second text for labels (017_ZenriTra's profile slopes): whole
+        /// degrees followed by csDegSymbol, whole minutes and seconds rounded to whole numbers,
+        /// e.g. 12.5125 with "°" gives 12°30'45".
+        /// </summary>
+        public static string DegToDmsLight(double dAngle, string csDegSymbol)
+        {
+            double dTotSec = Math.Round(Math.Abs(dAngle) * 3600);
+            int nDegrees = (int)(dTotSec / 3600);
+            int nMinuti = (int)((dTotSec - nDegrees * 3600) / 60);
+            int nSecondi = (int)(dTotSec - nDegrees * 3600 - nMinuti * 60);
+            string csSign = dAngle < 0 && dTotSec > 0 ? "-" : "";
+            return csSign + nDegrees + csDegSymbol + nMinuti + "'" + nSecondi + "\"";
+        }
+
+        /// <summary>
         /// Every part must pass IsNumeric, including minutes and seconds that are absent from the
         /// text and so remain empty.
         /// </summary>

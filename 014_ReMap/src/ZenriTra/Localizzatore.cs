@@ -99,7 +99,7 @@ namespace ZenriTra
     /// <summary>
     /// WGS84 conversions with angles in radians and distances in metres.
     /// </summary>
-    class AnGpsUtil
+    public class AnGpsUtil
     {
         public static void ConvertCartesianeToWGS84(double dX, double dY, double dZ, ref double dLong, ref double dLat, ref double dAlt)
         {

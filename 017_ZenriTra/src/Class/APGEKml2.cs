@@ -18,6 +18,19 @@ namespace ZenriTra.Class
         public List<APGEKmlPoint> Points { get => m_cPoints; set => m_cPoints = value; }
         public List<APGEKmlPolyline> Polylines { get => m_cPolyline; set => m_cPolyline = value; }
         public List<APGEKmlPolygon> Polygons { get => m_cPolygon; set => m_cPolygon = value; }
+
+        /// <summary>
+        /// Legge il file KML con i layer e i colori dei suoi elementi (vedi APGEKmlAI.Process).
+        /// </summary>
+        public AnpCommon.Status Process(string csFile, int nUtmZone)
+        {
+            APGEKmlAI cReader = new APGEKmlAI();
+            AnpCommon.Status eRes = cReader.Process(csFile, nUtmZone);
+            m_cPoints = cReader.Points ?? new List<APGEKmlPoint>();
+            m_cPolyline = cReader.Polylines ?? new List<APGEKmlPolyline>();
+            m_cPolygon = cReader.Polygons ?? new List<APGEKmlPolygon>();
+            return eRes;
+        }
     }
 
     public class APGEKmlPoint

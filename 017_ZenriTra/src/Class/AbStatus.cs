@@ -5,6 +5,7 @@ namespace ZenriTra.Class
     /// </summary>
     public enum AbStatus {
         Create,
-        Append
+        Append,
+        GenI
     }
 }

@@ -8,6 +8,8 @@ namespace ZenriTra.Class
         public string Col1 { get; set; }
         public string Col2 { get; set; }
         public string Col3 { get; set; }
+        public string Col4 { get; set; }
+        public string Col5 { get; set; }
     }
 
     //Tabella dell'abaco dei modelli: intestazioni delle tre colonne e righe

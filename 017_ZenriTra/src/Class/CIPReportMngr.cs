@@ -17,7 +17,7 @@ namespace ZenriTra.Class
     /// <summary>
     /// Classe per la gestione del Report delle anomalie termiche comando ig_ANALSYS
     /// </summary>
-    public static class CIPReportMngr
+    public static partial class CIPReportMngr
     {
         #region Private  Members
 

@@ -1207,7 +1207,7 @@ namespace ZenriTra.Dialogs
         void LoadThermalClassification()
         {
             m_cGridViewClass.Rows.Clear();
-            foreach (Class.CIPClassificationObj cInfoSupport in AnpPromptMng.m_cListClassifications)
+            foreach (Class.InfraPro.CIPClassificationObj cInfoSupport in AnpPromptMng.m_cListClassifications)
             {
                 DataGridViewRow row = new DataGridViewRow();
                 DataGridViewTextBoxCell dataGridViewHotSpot = new DataGridViewTextBoxCell();
@@ -1236,7 +1236,7 @@ namespace ZenriTra.Dialogs
             {
                 if (dataGridViewRow.Cells[1].Value != null && dataGridViewRow.Cells[2].Value != null)
                 {
-                    Class.CIPClassificationObj classificationObj = new Class.CIPClassificationObj();
+                    Class.InfraPro.CIPClassificationObj classificationObj = new Class.InfraPro.CIPClassificationObj();
 
                     classificationObj.Name = dataGridViewRow.Cells[1].Value.ToString();
                     classificationObj.Temperature = AnpCommon.ConvertToDouble(dataGridViewRow.Cells[2].Value.ToString());

@@ -10,6 +10,7 @@ using System.IO;
 
 using Flir.Atlas.Image;
 using Flir.Atlas.Image.Palettes;
+using ZenriTra.Class.InfraPro;
 using System.Linq;
 
 

@@ -10,7 +10,7 @@ namespace AnTakeOffData
     /// Progetto di computo (take-off project): the WBS nodes with their entries, the price-list items used
     /// (EDP), the current node, and the drawing objects linked to measures (reactors, not saved).
     /// </summary>
-    public class WbsManager
+    public partial class WbsManager
     {
         public static string LastError { get; private set; }
 

@@ -6,6 +6,8 @@ namespace AnGdalNet
     public enum Status
     {
         Ok = 0,
+        /// <summary>No error: the name some callers give to Ok.</summary>
+        None = 0,
         Error = 1,
         Warning = 2,
     }

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace Assimp
 {
-    public class AssimpContext : IDisposable
+    public partial class AssimpContext : IDisposable
     {
         private const string Lib = "libassimp.so.5";
 

@@ -105,14 +105,14 @@ namespace Assimp
         }
     }
 
-    public struct TextureSlot
+    public partial struct TextureSlot
     {
         public string FilePath;
         public TextureType TextureType;
         public int TextureIndex;
     }
 
-    public class Material
+    public partial class Material
     {
         internal readonly Dictionary<TextureType, List<TextureSlot>> Slots = new Dictionary<TextureType, List<TextureSlot>>();
 
@@ -160,7 +160,7 @@ namespace Assimp
         public string Filename { get; set; }
     }
 
-    public class Scene
+    public partial class Scene
     {
         public List<Mesh> Meshes { get; } = new List<Mesh>();
         public List<Material> Materials { get; } = new List<Material>();

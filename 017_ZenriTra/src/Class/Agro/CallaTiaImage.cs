@@ -35,7 +35,7 @@ namespace ZenriTra.Class.Agro
                 cPts.Clear();
                 for (int j = 0; j < nSize; j++)
                 {
-                    DorsaNia.AnImage.GetContourPointAt(i, j, ref x, ref y);
+                    DorsaNia.AnImage.GetContourPointAt(i, j, out x, out y);
                     // Pixel rows count downward from the top, so y is flipped against the image
                     // height to place point y=0 at the top edge.
                     cPts.Add(new Point2d(geoExtent.MinPoint.X + x * xScale, geoExtent.MinPoint.Y + (cImage.ImageHeight - y) * yScale));
@@ -65,7 +65,7 @@ namespace ZenriTra.Class.Agro
                 // offset down by B's height.
                 dx -= cImageB.Width;
                 Point3d ptDest = new Point3d(position2.X + dx, position2.Y - cImageB.Height, 0);
-                if (DorsaNia.EmWrap.Align(cImageA.Path, cImageB.Path, ref csOutFileName, ref cBitmap) == 0)
+                if (DorsaNia.EmWrap.Align(cImageA.Path, cImageB.Path, out csOutFileName, out cBitmap) == 0)
                 {
                     cAtPos = ptDest;
                     return AnpCommon.Status.Ok;

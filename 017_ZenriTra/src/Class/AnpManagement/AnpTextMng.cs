@@ -48,7 +48,7 @@ namespace ZenriTra.Class.AnpManagement
         {
           // A result greater than zero is taken as "nothing selected", so cTextIds is used only
           // when the call returns zero or less.
-          if (ZenriTra.Class.AnpManagement.AnpPromptMng.SelectEntities("TEXT,MTEXT",
+          if (AnpPromptMng.SelectEntities("TEXT,MTEXT",
                                                                            AnpCustomResource.msgSelEnt, out cTextIds) > 0)
           {
             ed.WriteMessage("Nessun testo selezionato.\n");

@@ -113,7 +113,7 @@ namespace ZenriTra.Class.BlkModeler
                     switch (dStatus)
                     {
                         case 0:
-                            if (AnpPromptMng.SelectEntity(out entBlock, "", ZenriTra.Properties.AnpCustomResource.msgBlockSel, "") == AnpCommon.Ret_OK)
+                            if (AnpPromptMng.SelectEntity(out entBlock, "", ZenriTra.Properties.AnpCustomResource.msgBlockSel, "") == (int)AnpCommon.Ret_OK)
                             {
                                 ++dStatus;
                             }
@@ -123,7 +123,7 @@ namespace ZenriTra.Class.BlkModeler
                             }
                             break;
                         case 1:
-                            if (AnpPromptMng.SelectEntity(out entPivot, "", ZenriTra.Properties.AnpCustomResource.msgPivotSel, "") == AnpCommon.Ret_OK)
+                            if (AnpPromptMng.SelectEntity(out entPivot, "", ZenriTra.Properties.AnpCustomResource.msgPivotSel, "") == (int)AnpCommon.Ret_OK)
                             {
                                 ++dStatus;
                                 blnSelecting = false;

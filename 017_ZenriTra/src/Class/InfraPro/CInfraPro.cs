@@ -3,7 +3,7 @@ namespace ZenriTra.Class.InfraPro
     /// <summary>
     /// An internal class with no members.
     /// </summary>
-    class CInfraPro
+    partial class CInfraPro
     {
     }
 }

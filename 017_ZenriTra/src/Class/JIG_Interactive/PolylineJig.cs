@@ -10,19 +10,6 @@ using DB = Autodesk.AutoCAD.DatabaseServices;
 namespace ZenriTra.Class.JIG_Interactive
 {
 
-    public enum LineColorMode
-    {
-        AutoContrast,
-        Red
-    }
-
-    public enum LinePattern
-    {
-        Continuous,
-        Dashed,
-        Dotted
-    }
-
     public class PolylineJig
     {
         /// <summary>

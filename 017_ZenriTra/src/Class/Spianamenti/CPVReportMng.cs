@@ -8,12 +8,11 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Text;
 using System.Xml;
-using static AnpUtil;
+using static ZenriTra.AnpUtil;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Exception = System.Exception;
-using PersistentLayerMng = AnpLayerMng;
+using PersistentLayerMng = ZenriTra.AnpLayerMng;
 using Process = System.Diagnostics.Process;
-using ProgressBar = ZenriTra.UI.Main.Win.ProgressBar;
 
 namespace ZenriTra.Class.Spianamenti
 {

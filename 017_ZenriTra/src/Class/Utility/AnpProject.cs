@@ -173,7 +173,7 @@ namespace ZenriTra.Class.Utility
             List<AnpPoint> lstProgettoPoints = new List<AnpPoint>();
             List<AnpPoint> lstProgettoPointsFiltered = new List<AnpPoint>();
 
-            double dMaxDistFromPlane = Properties.Settings.Default.g_dMaxDistPrj;
+            double dMaxDistFromPlane = (double)Properties.Settings.Default.g_dMaxDistPrj;
             // A limit at or below 0.01, including an unset zero, falls back to 0.5 units on either
             // side of the plane.
             if (dMaxDistFromPlane <= 0.01)
@@ -300,7 +300,7 @@ namespace ZenriTra.Class.Utility
                         lstPointType.Add(cProg);
                     }
                 }
-                AnpPointsMng.DrawPoints(lstPointType, sNameLayer, draw: false, num: true, cod: true, com: false, layersaddon: false, DrawTextSize, ref lstDrawPoint);
+                AnpPointsMng.DrawPoints(lstPointType, sNameLayer, false, true, true, false, false, DrawTextSize, ref lstDrawPoint);
             }
 
             lstPointType = new List<AnpPoint>();
@@ -315,7 +315,7 @@ namespace ZenriTra.Class.Utility
                 }
             }
 
-            AnpPointsMng.DrawPoints(lstPointType, sCodeLayer, draw: false, num: true, cod: true, com: false, layersaddon: false, DrawTextSize, ref lstDrawPoint);
+            AnpPointsMng.DrawPoints(lstPointType, sCodeLayer, false, true, true, false, false, DrawTextSize, ref lstDrawPoint);
             AnpPointsMng.DrawPoint(sCodeLayer, cFrameAttack, 0);
 
             List<Point3d> lstA = new List<Point3d>();
@@ -453,7 +453,7 @@ namespace ZenriTra.Class.Utility
             List<AnpPoint> lstPoints = new List<AnpPoint>();
             lstPoints.Add(cPoint);
             List<AcadEntity> lstDrawPoint = new List<AcadEntity>();
-            AnpPointsMng.DrawPoints(lstPoints, csLayer, draw: false, num: true, cod: true, com: false, layersaddon: false, DrawTextSize, ref lstDrawPoint);
+            AnpPointsMng.DrawPoints(lstPoints, csLayer, false, true, true, false, false, DrawTextSize, ref lstDrawPoint);
         }
 
         /// <summary>
@@ -522,7 +522,7 @@ namespace ZenriTra.Class.Utility
             List<AnpPoint> lstProgettoPoints = new List<AnpPoint>();
             List<AnpPoint> lstProgettoPointsFiltered = new List<AnpPoint>();
 
-            double dMaxDistFromPlane = Settings.Default.g_dMaxDistPrj;
+            double dMaxDistFromPlane = (double)Settings.Default.g_dMaxDistPrj;
             if (dMaxDistFromPlane <= 0.01)
             {
                 dMaxDistFromPlane = 0.5;
@@ -773,7 +773,7 @@ namespace ZenriTra.Class.Utility
             {
                 return;
             }
-            AnpLayerMng.CreateEmpty(LayerCounturs, ColCountur, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(LayerCounturs, ColCountur, bClear: false);
 
             double dBottom = dInset;
             double dTop = dInset;
@@ -849,7 +849,7 @@ namespace ZenriTra.Class.Utility
 
             string sLayerAbac = "ABAC_FRAME_RENDER";
             short colLayAbac = 52;
-            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, bClear: false);
 
             Program.AnpDocument.ActiveAcadDocument.StartUndoMark();
 
@@ -897,7 +897,7 @@ namespace ZenriTra.Class.Utility
 
             string sLayerAbac = "ABAC_FRAME_RENDER";
             short colLayAbac = 52;
-            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, bClear: false);
 
             Program.AnpDocument.ActiveAcadDocument.StartUndoMark();
 
@@ -976,7 +976,7 @@ namespace ZenriTra.Class.Utility
 
             string sLayerLabel = "ABAC_FRAME_LBL";
             short colLayLabel = 115;
-            AnpLayerMng.CreateEmpty(sLayerLabel, colLayLabel, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(sLayerLabel, colLayLabel, bClear: false);
 
             AnpPromptMng.GetEntitiesIdByType("TEXT", out var idsText);
             foreach (ObjectId id2 in idsText)
@@ -1019,7 +1019,7 @@ namespace ZenriTra.Class.Utility
             {
                 return;
             }
-            AnpLayerMng.CreateEmpty(LayerCounturs, ColCountur, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(LayerCounturs, ColCountur, bClear: false);
             AnpPromptMng.SetLayerEntity(entRef.ObjectId, LayerCounturs);
             FPntRif = Point3d.Origin;
             if (dStep > 0.0 && AnpPromptMng.SelectPoint(out FPntRif, AnpCustomResource.msgSelPuntoBase) > 0)
@@ -1176,7 +1176,7 @@ namespace ZenriTra.Class.Utility
         {
             short colLayAbac = 111;
             string sLayerAbac = "ABAC_POLY";
-            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, bClear: false);
             AnpLayerMng.SetCurrentLayer(sLayerAbac);
             AnpPromptMng.SendCommand("._rectangle ");
         }
@@ -1191,7 +1191,7 @@ namespace ZenriTra.Class.Utility
             double rot = 0.0;
             short colLayAbac = 111;
             string sLayerAbac = "ABAC_BLK";
-            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, alwaysReset: false);
+            AnpLayerMng.CreateEmpty(sLayerAbac, colLayAbac, bClear: false);
             List<ObjectId> lstObj;
             string path = "c:\\melbelix group\\framer\\bs.dwg";
             string name = "FR-SNG";

@@ -11,6 +11,7 @@ using System.Text;
 
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
+using GeoTileTransform.MercatorProjection;
 
 using ZenriTra.Class.AcadUtility;
 

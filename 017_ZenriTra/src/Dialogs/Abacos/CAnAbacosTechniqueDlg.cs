@@ -207,7 +207,7 @@ namespace ZenriTra.Dialogs.Abacos
             String CurOutputPath = "c:\\melbelix group\\TakeOff\\Output\\dataout.qxml";
             FileInfo CurFInfo = new FileInfo(CurOutputPath);
             CurFInfo.Directory.Create();
-            if (!AnTakeOffData.Export.Save(WbsMngr, CurOutputPath, exportLin: false))
+            if (!AnTakeOffData.Export.Save(WbsMngr, CurOutputPath, false))
             {
                 MessageBox.Show(AnTakeOffData.Export.LastError);
                 return;

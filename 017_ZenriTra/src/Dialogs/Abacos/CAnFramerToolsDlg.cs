@@ -79,7 +79,7 @@ namespace ZenriTra.Dialogs.Abacos
         {
             base.Hide();
             AnpProject ObjProj = new AnpProject();
-            double panelWidth = Settings.Default.g_dFramerPanelWidth;
+            double panelWidth = (double)Settings.Default.g_dFramerPanelWidth;
             double subpanelWidth = 0.6;
             ObjProj.DoCreateFrame(panelWidth, subpanelWidth);
             base.Show();

@@ -90,7 +90,7 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
     {
         try
         {
-            if (AnpPromptMng.SelectPoint(out var ptRef, "\n Select a point inside an image:") != AnpCommon.Status.Ok)
+            if (AnpPromptMng.SelectPoint(out var ptRef, "\n Select a point inside an image:") != 0)
             {
                 MessageBox.Show(@"Select a point inside a reflectance map.");
                 return;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
+using ZenriTra.Dialogs.MelbelixPlus;
 
 namespace ZenriTra.Dialogs.AnalistPlus;
 

@@ -100,7 +100,7 @@ namespace ZenriTra.Dialogs.InfraPro
             {
                 Point3d selectPoint;
                 if (AnpPromptMng.SelectPoint(out selectPoint, "\n Select a point inside an image:") !=
-                       AnpCommon.Status.Ok)
+                       0)
                 {
                     MessageBox.Show("Select a point inside a reflectance map.");
                     return;

@@ -96,7 +96,9 @@ namespace ZenriTra.Dialogs.Matterport
 			using (FolderBrowserDialog dlg = new FolderBrowserDialog()) {
 
 				dlg.Description				= "Melbelix " + Properties.AnpCustomResource.msgSelectFolder;
+#if NETCOREAPP // UseDescriptionForTitle esiste da .NET Core 3.0; in net48 la descrizione resta nel corpo della dialog
 				dlg.UseDescriptionForTitle	= true;
+#endif
 				dlg.ShowNewFolderButton		= true;
 
 				if (dlg.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(dlg.SelectedPath)) {

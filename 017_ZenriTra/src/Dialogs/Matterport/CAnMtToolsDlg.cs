@@ -397,7 +397,7 @@ namespace ZenriTra.Dialogs.Matterport
             // The dialog is hidden so the user can pick a point in the drawing.
             Hide();
             string cs_ImageFile = dlg.FileName;
-            if (AnpPromptMng.SelectPoint(out Point3d cSelPoint, Properties.AnpCustomResource.msgSelPoint) != PromptStatus.OK)
+            if (AnpPromptMng.SelectPoint(out Point3d cSelPoint, Properties.AnpCustomResource.msgSelPoint) != 0)
                 return;
 
             AcadCircle cCircle;
@@ -531,7 +531,7 @@ namespace ZenriTra.Dialogs.Matterport
                 if (openFileDialog.ShowDialog() != DialogResult.OK)
                     return;
                 filePath = openFileDialog.FileName;
-                if (AnpPromptMng.SelectPoint(out cBasePoint, "Select a Point:") != PromptStatus.OK)
+                if (AnpPromptMng.SelectPoint(out cBasePoint, "Select a Point:") != 0)
                     return;
             }
             using (WaitCursor wc = new WaitCursor())

@@ -1,3 +1,4 @@
+using ZenriTra.Dialogs.AnalistPlus;
 using ZenriTra.Class.AnpCloud;
 using ZenriTra.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -960,7 +961,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
 
         private void m_btnHelp_Click(object sender, EventArgs e)
         {
-            ZenriTra.Class.Main.AnpCommon.GoToUrl(m_csHelpUrl);
+            AnpCommon.GoToUrl(m_csHelpUrl);
         }
 
         private void m_btnOpenFolder_Click(object sender, EventArgs e)

@@ -5,9 +5,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class Cell
     {
         public Cell() { }
-        public virtual object AttachmentPoint { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Point3d AttachmentPoint { get; set; }
         public virtual System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.CellContent> Contents { get; set; }
-        public virtual void GetExtents() { }
+        public virtual Autodesk.AutoCAD.Geometry.Point3dCollection GetExtents() { return new Autodesk.AutoCAD.Geometry.Point3dCollection(new[] { AttachmentPoint }); }
         public virtual string TextString { get; set; }
         public virtual Autodesk.AutoCAD.Colors.Color BackgroundColor { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.CellAlignment Alignment { get; set; }

@@ -83,7 +83,7 @@ namespace ValsaRix.Dialogs.License
                     return;
                 }
 
-                if (!License2020Mngr.CheckInternetConnection())
+                if (!License2019Mngr.CheckInternetConnection())
                 {
                     MessageBox.Show(AnpCustomResource.LBL_NO_INTERNET_CONNECTION, "Melbelix Group");
                     StartAttivazionManuale();
@@ -186,7 +186,7 @@ namespace ValsaRix.Dialogs.License
             try
             {
                 AnlLicServiceSupp licSup = new AnlLicServiceSupp(CodProd, false);
-                if (!License2020Mngr.ExistKeysRegistro(REG_SERIAL_PATH))
+                if (!License2019Mngr.ExistKeysRegistro(REG_SERIAL_PATH))
                 {
                     conf = Registry.CurrentUser.CreateSubKey(REG_SERIAL_PATH);
                 }
@@ -199,7 +199,7 @@ namespace ValsaRix.Dialogs.License
                 string csOut = string.Empty;
                 if (OnRequestCodeCalc(licSup.LicCalcCode(csSeriale), csSeriale, csCommand, ref csOut))
                 {
-                    if (!License2020Mngr.ExistKeysRegistro(RegProgram))
+                    if (!License2019Mngr.ExistKeysRegistro(RegProgram))
                         softwareAG = Registry.CurrentUser.CreateSubKey(RegProgram);
                     else
                         softwareAG = Registry.CurrentUser.OpenSubKey(RegProgram, true);
@@ -258,7 +258,7 @@ namespace ValsaRix.Dialogs.License
             ushort nCrc = 0;
             long lRet = 0L;
             LicRemoteService ws = new LicRemoteService();
-            if (ws.ExecuteCommand(command, csParam, out csValueOut) != LicService.eStatus.SUCCESS)
+            if (ws.ExecuteCommand(command, csParam, out csValueOut) != LicUtility.LicService.eStatus.SUCCESS)
             {
                 lRet = 0L;
                 csValueOut = "ERROR-" + csValueOut;
@@ -334,12 +334,12 @@ namespace ValsaRix.Dialogs.License
                 ApiClient client = new ApiClient(settings);
 
                 MPVisitorRestModel mp;
-                if (!License2020Mngr.LoginCustomer(client, csLogin, csPassword, out mp))
+                if (!LoginCustomer(client, csLogin, csPassword, out mp))
                 {
                     return false;
                 }
                 PersonRestModel cd;
-                if (!License2020Mngr.GetCustomerDetail(client, out cd))
+                if (!GetCustomerDetail(client, out cd))
                 {
                     return false;
                 }

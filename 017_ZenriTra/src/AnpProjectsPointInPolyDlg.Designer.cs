@@ -1,0 +1,113 @@
+namespace ZenriTra
+{
+    partial class AnpProjectsPointInPolyDlg
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.label1 = new System.Windows.Forms.Label();
+            this.m_cmbModel = new System.Windows.Forms.ComboBox();
+            this.m_btnSelPoly = new System.Windows.Forms.Button();
+            this.m_lblInfo = new System.Windows.Forms.Label();
+            this.m_btnOk = new System.Windows.Forms.Button();
+            this.m_btnCancel = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // label1
+            // 
+            this.label1.Location = new System.Drawing.Point(12, 15);
+            this.label1.Name = "label1";
+            this.label1.Size = new System.Drawing.Size(120, 20);
+            this.label1.Text = "Modello";
+            // 
+            // m_cmbModel
+            // 
+            this.m_cmbModel.Location = new System.Drawing.Point(120, 12);
+            this.m_cmbModel.Name = "m_cmbModel";
+            this.m_cmbModel.Size = new System.Drawing.Size(190, 21);
+            this.m_cmbModel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.m_cmbModel.FormattingEnabled = true;
+            // 
+            // m_btnSelPoly
+            // 
+            this.m_btnSelPoly.Location = new System.Drawing.Point(12, 42);
+            this.m_btnSelPoly.Name = "m_btnSelPoly";
+            this.m_btnSelPoly.Size = new System.Drawing.Size(298, 23);
+            this.m_btnSelPoly.Text = "Poligono (polilinea chiusa)...";
+            this.m_btnSelPoly.UseVisualStyleBackColor = true;
+            this.m_btnSelPoly.Click += new System.EventHandler(this.m_btnSelPoly_Click);
+            // 
+            // m_lblInfo
+            // 
+            this.m_lblInfo.Location = new System.Drawing.Point(12, 75);
+            this.m_lblInfo.Name = "m_lblInfo";
+            this.m_lblInfo.Size = new System.Drawing.Size(298, 20);
+            // 
+            // m_btnOk
+            // 
+            this.m_btnOk.Location = new System.Drawing.Point(154, 108);
+            this.m_btnOk.Name = "m_btnOk";
+            this.m_btnOk.Size = new System.Drawing.Size(75, 23);
+            this.m_btnOk.Text = "OK";
+            this.m_btnOk.UseVisualStyleBackColor = true;
+            this.m_btnOk.Click += new System.EventHandler(this.m_btnOk_Click);
+            // 
+            // m_btnCancel
+            // 
+            this.m_btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.m_btnCancel.Location = new System.Drawing.Point(235, 108);
+            this.m_btnCancel.Name = "m_btnCancel";
+            this.m_btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.m_btnCancel.Text = "Annulla";
+            this.m_btnCancel.UseVisualStyleBackColor = true;
+            // 
+            // AnpProjectsPointInPolyDlg
+            // 
+            this.AcceptButton = this.m_btnOk;
+            this.CancelButton = this.m_btnCancel;
+            this.ClientSize = new System.Drawing.Size(324, 143);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.m_cmbModel);
+            this.Controls.Add(this.m_btnSelPoly);
+            this.Controls.Add(this.m_lblInfo);
+            this.Controls.Add(this.m_btnOk);
+            this.Controls.Add(this.m_btnCancel);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "AnpProjectsPointInPolyDlg";
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.Text = "Proietta i punti nel poligono sul modello";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.ComboBox m_cmbModel;
+        private System.Windows.Forms.Button m_btnSelPoly;
+        private System.Windows.Forms.Label m_lblInfo;
+        private System.Windows.Forms.Button m_btnOk;
+        private System.Windows.Forms.Button m_btnCancel;
+    }
+}
