@@ -23,6 +23,7 @@ namespace Virtual.Tests
             CommandHost.Output = new StringWriter();
             if (File.Exists(SceneXmlPath)) File.Delete(SceneXmlPath);
             // The host's title tells plain AutoCAD from Civil 3D; here it is plain AutoCAD.
+            Autodesk.AECC.Interop.StandIn.Civil3D.Stop();
             Autodesk.AutoCAD.ApplicationServices.Application.MainWindow.Text = "AutoCAD";
             Program.LandDocument = new RensavikLandDocument();
             return CommandHost.ActiveDocument.Database;

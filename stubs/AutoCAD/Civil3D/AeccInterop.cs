@@ -14,24 +14,24 @@ namespace Autodesk.AECC.Interop.Land
 
     public partial interface AeccFeatureLine
     {
-        string CodeName { get; set; }
-        Autodesk.AECC.Interop.Land.AeccFeatureLinePoints FeatureLinePoints { get; set; }
+        string CodeName { get; }
+        Autodesk.AECC.Interop.Land.AeccFeatureLinePoints FeatureLinePoints { get; }
     }
 
     public partial interface AeccFeatureLinePoint
     {
-        object XYZ { get; set; }
+        object XYZ { get; }
     }
 
     public partial interface AeccFeatureLinePoints
     {
-        int Count { get; set; }
+        int Count { get; }
         Autodesk.AECC.Interop.Land.AeccFeatureLinePoint Item(int index);
     }
 
     public partial interface AeccFeatureLines
     {
-        int Count { get; set; }
+        int Count { get; }
         Autodesk.AECC.Interop.Land.AeccFeatureLine Item(int index);
     }
 
@@ -46,13 +46,13 @@ namespace Autodesk.AECC.Interop.Land
 
     public partial interface AeccSurface
     {
-        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; }
         object Copy();
         void Delete();
         double FindElevationAtXY(double value, double value1);
         string Layer { get; set; }
         string Name { get; set; }
-        int ObjectID { get; set; }
+        int ObjectID { get; }
     }
 
     public partial interface AeccTinCreationData
@@ -76,16 +76,16 @@ namespace Autodesk.AECC.Interop.Land
 
     public partial interface AeccTinSurface
     {
-        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; set; }
-        Autodesk.AECC.Interop.Land.AeccTinSurfaceDefinitionProperties DefinitionProperties { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaceBoundaries Boundaries { get; }
+        Autodesk.AECC.Interop.Land.AeccTinSurfaceDefinitionProperties DefinitionProperties { get; }
         void Delete();
         string Layer { get; set; }
         string Name { get; set; }
-        int ObjectID { get; set; }
-        object OutputTriangles { get; set; }
+        int ObjectID { get; }
+        object OutputTriangles { get; }
         void PasteSurface(Autodesk.AECC.Interop.Land.AeccTinSurface aeccTinSurface);
-        Autodesk.AECC.Interop.Land.AeccSurfacePointFiles PointFiles { get; set; }
-        object Points { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfacePointFiles PointFiles { get; }
+        object Points { get; }
     }
 }
 
@@ -106,18 +106,18 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccBaseline
     {
-        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; }
     }
 
     public partial interface AeccBaselineFeatureLines
     {
-        Autodesk.AECC.Interop.Land.AeccFeatureLinesCol FeatureLinesCol { get; set; }
+        Autodesk.AECC.Interop.Land.AeccFeatureLinesCol FeatureLinesCol { get; }
     }
 
     public partial interface AeccBaselineRegion
     {
-        Autodesk.AECC.Interop.Roadway.AeccAppliedAssemblies AppliedAssemblies { get; set; }
-        Autodesk.AECC.Interop.Roadway.AeccAssembly AssemblyDbEntity { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccAppliedAssemblies AppliedAssemblies { get; }
+        Autodesk.AECC.Interop.Roadway.AeccAssembly AssemblyDbEntity { get; }
         double[] GetSortedStations();
     }
 
@@ -127,8 +127,8 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccCalculatedLink
     {
-        Autodesk.AECC.Interop.Roadway.AeccCalculatedPoints CalculatedPoints { get; set; }
-        Autodesk.AECC.Interop.Roadway.AeccAppliedSubassembly SubassemblyBelongedTo { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccCalculatedPoints CalculatedPoints { get; }
+        Autodesk.AECC.Interop.Roadway.AeccAppliedSubassembly SubassemblyBelongedTo { get; }
     }
 
     public partial interface AeccCalculatedPoint
@@ -138,8 +138,8 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccCorridor
     {
-        System.Collections.IEnumerable Baselines { get; set; }
-        string Name { get; set; }
+        System.Collections.IEnumerable Baselines { get; }
+        string Name { get; }
     }
 
     public partial interface AeccRoadwayState
@@ -149,17 +149,17 @@ namespace Autodesk.AECC.Interop.Roadway
 
     public partial interface AeccSubassembly
     {
-        object Assembly { get; set; }
-        string DotNetClassName { get; set; }
-        string Name { get; set; }
+        object Assembly { get; }
+        string DotNetClassName { get; }
+        string Name { get; }
     }
 
     public partial interface IAeccBaseline
     {
-        Autodesk.AECC.Interop.Land.AeccAlignment Alignment { get; set; }
-        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; set; }
-        Autodesk.AECC.Interop.Roadway.AeccBaselineFeatureLines MainBaselineFeatureLines { get; set; }
-        Autodesk.AECC.Interop.Land.AeccProfile Profile { get; set; }
+        Autodesk.AECC.Interop.Land.AeccAlignment Alignment { get; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineRegions BaselineRegions { get; }
+        Autodesk.AECC.Interop.Roadway.AeccBaselineFeatureLines MainBaselineFeatureLines { get; }
+        Autodesk.AECC.Interop.Land.AeccProfile Profile { get; }
         Autodesk.AECC.Interop.Roadway.AeccAppliedAssembly get_AppliedAssembly(double value);
     }
 }
@@ -168,12 +168,12 @@ namespace Autodesk.AECC.Interop.UiLand
 {
     public partial interface IAeccApplication
     {
-        object ActiveDocument { get; set; }
+        object ActiveDocument { get; }
     }
 
     public partial interface IAeccDocument
     {
-        Autodesk.AECC.Interop.Land.AeccSurfaces Surfaces { get; set; }
+        Autodesk.AECC.Interop.Land.AeccSurfaces Surfaces { get; }
     }
 }
 
@@ -181,13 +181,13 @@ namespace Autodesk.AECC.Interop.UiRoadway
 {
     public partial interface IAeccRoadwayApplication
     {
-        object ActiveDocument { get; set; }
+        object ActiveDocument { get; }
     }
 
     public partial interface IAeccRoadwayDocument
     {
-        Autodesk.AECC.Interop.Roadway.AeccCorridors Corridors { get; set; }
-        Autodesk.AECC.Interop.Roadway.AeccRoadwayState RoadwayState { get; set; }
+        Autodesk.AECC.Interop.Roadway.AeccCorridors Corridors { get; }
+        Autodesk.AECC.Interop.Roadway.AeccRoadwayState RoadwayState { get; }
     }
 }
 
