@@ -5,7 +5,8 @@ namespace OneRayPlugTools
 {
     public class OneRayPlugToolsInterface : IOneRayPlugin
     {
-        private OneRayPlugToolsUC cControlUC=null;
+        // Held as object: a field of the WPF pane type stops the plug-in from loading where WPF is missing.
+        private object cControlUC=null;
         private OneRayContext m_cContext=null;
 
         public OneRayContext.PluginSide OneRayPluginType()
@@ -24,7 +25,7 @@ namespace OneRayPlugTools
 
             // Each call builds a new pane and replaces the one OnUpdate forwards to.
             cControlUC=new OneRayPlugToolsUC(cContext);
-            cList.Add(cControlUC);
+            cList.Add((OneRayUC)cControlUC);
 
             return cList;
         }
@@ -40,7 +41,7 @@ namespace OneRayPlugTools
         public void OnUpdate(object sender,int nInt,int nParam)
         {
             // Relies on GetUcPanes having run first; cControlUC stays null until then.
-            cControlUC.OnUpdate(sender,nInt,nParam);
+            ((OneRayUC)cControlUC).OnUpdate(sender,nInt,nParam);
         }
     }
 }

@@ -5,7 +5,8 @@ namespace OneRayPlugMapContourPanel
 {
     public class OneRayPlugMapContourInterface : IOneRayPlugin
     {
-        private UserControl1 cControlUC = null;
+        // Held as object: a field of the WPF pane type stops the plug-in from loading where WPF is missing.
+        private object cControlUC = null;
         private OneRayContext m_cContext;
 
         public OneRayContext.PluginSide OneRayPluginType()
@@ -23,7 +24,7 @@ namespace OneRayPlugMapContourPanel
             // Each call builds a new panel and replaces the stored one, so updates go to the
             // latest pane only.
             cControlUC = new UserControl1(cContext);
-            cResult.Add(cControlUC);
+            cResult.Add((OneRayUC)cControlUC);
             return cResult;
         }
         public List<OneRayCommander> GetOperationList(string csCmd)
@@ -34,7 +35,7 @@ namespace OneRayPlugMapContourPanel
         {
             // Only valid after GetUcPanes has run; before that cControlUC is null and this call
             // throws.
-            cControlUC.OnUpdate(sender, nInt, nParam);
+            ((OneRayUC)cControlUC).OnUpdate(sender, nInt, nParam);
         }
     }
 }

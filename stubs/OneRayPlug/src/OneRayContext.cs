@@ -1,7 +1,8 @@
 // Stand-in for OneRayPlug.OneRayContext (OneRay SDK): the host side of the plug-ins. It loads the
 // plug-in assemblies of a folder, keeps their panes by name, shows a pane in the frame of a side,
-// forwards view updates and closes the main window. The pane frames are kept as object so that the
-// plug-in bookkeeping also loads where WPF is missing.
+// forwards view updates and closes the main window. The pane frames and panes are kept as object so
+// that the plug-in bookkeeping also loads where WPF is missing (Mono): there the panes can't be made,
+// and LoadAllPlugin reports Error but keeps the plug-ins and their commands.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,7 +48,8 @@ namespace OneRayPlug
         /// <summary>Folder searched for the native libraries and for the plug-ins' own references.</summary>
         public static string DllDirectory { get; private set; }
 
-        private readonly Dictionary<string, OneRayUC> m_cPanes = new Dictionary<string, OneRayUC>();
+        // Panes are kept as object, like the frames, so the context itself loads where WPF is missing.
+        private readonly Dictionary<string, object> m_cPanes = new Dictionary<string, object>();
         private readonly List<string> m_cPluginDirs = new List<string>();
 
         public static void SetDllDirectory(string csPath)
@@ -110,8 +112,7 @@ namespace OneRayPlug
                         Plugins[t.FullName] = cPlugin;
                         cPlugin.Create(this);
                         ToolsCommands.AddRange(cPlugin.GetOperationList(string.Empty));
-                        foreach (OneRayUC cPane in cPlugin.GetUcPanes(this))
-                            m_cPanes[cPane.Name] = cPane;
+                        TakePanes(cPlugin);
                     }
                     catch (Exception)
                     {
@@ -122,10 +123,20 @@ namespace OneRayPlug
             return eStatus;
         }
 
+        /// <summary>
+        /// Keeps the panes of a plug-in by name. A method of its own, so that where WPF is missing
+        /// only this step fails (and is reported) while the plug-in and its commands stay loaded.
+        /// </summary>
+        private void TakePanes(IOneRayPlugin cPlugin)
+        {
+            foreach (OneRayUC cPane in cPlugin.GetUcPanes(this))
+                m_cPanes[cPane.Name] = cPane;
+        }
+
         /// <summary>Shows the pane named csCmd in the frame of eSide (the left frame for plug-in sides).</summary>
         public OneStatus ShowPane(string csCmd, PluginSide eSide)
         {
-            OneRayUC cPane;
+            object cPane;
             if (string.IsNullOrEmpty(csCmd) || !m_cPanes.TryGetValue(csCmd, out cPane))
                 return OneStatus.Error;
 
