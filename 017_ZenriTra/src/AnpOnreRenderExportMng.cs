@@ -497,7 +497,7 @@ namespace ZenriTra
 		#endregion
 		#region Export .obj
 
-		[CommandMethod("ANEXPOBJ ")]
+		[CommandMethod("ANEXPOBJ")]
 		public static string ExportObjFile()
 		{
 			List<AnpModel> modelsList;

@@ -17,6 +17,8 @@ namespace ZenriTra.Tests
         {
             CommandHost.Output = new StringWriter();
             CommandHost.Reset();
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
