@@ -135,6 +135,13 @@ public class MobileTests : IDisposable
         Assert.Contains("mancante nello ZIP", attachments[2]);
         Assert.Contains("remoto", attachments[3]);
 
+        // Collapse all keeps the root open; a status message (e.g. after an export) keeps the document.
+        model.CollapseAll();
+        Assert.True(root.IsExpanded);
+        Assert.False(root.Children[0].IsExpanded);
+        model.SetStatus("Pacchetto ProDoc: x.zip", false);
+        Assert.Single(model.Roots);
+
         model.SetError("File non trovato");
         Assert.True(model.IsError);
         Assert.Empty(model.Roots);
@@ -158,5 +165,33 @@ public class MobileTests : IDisposable
         // A .ply that is not in the archive is reported, not skipped.
         var missing = host.Load(_rilievo.Anlz("altro.anlz", Rilievo.Json.Replace("media/scan.ply", "media/manca.ply")));
         Assert.Throws<FileNotFoundException>(() => host.Inspect(Point(missing).Attachments[1]));
+    }
+
+    /// <summary>
+    /// The palette host's jobs behind the view's buttons: export with nothing open is refused, opening a second file
+    /// closes the first (its extracted resources removed), export writes the bundle, close leaves nothing open.
+    /// PRO_MOBILE can't make the WPF palette here: the host says so on the command line.
+    /// </summary>
+    [Fact]
+    public void Host_OpensExportsAndClosesTheFiles()
+    {
+        CommandHost.Load(typeof(MobilePlugin).Assembly);
+        var host = MobilePlugin.Instance.MobileHost!;
+        Assert.Equal("Nessun file aperto.", Assert.Throws<InvalidOperationException>(() => host.ExportProDoc()).Message);
+
+        var first = host.Load(_rilievo.Anlz());
+        Assert.True(first.TryGetResourcePath(Point(first).Attachments[0], out string extracted, out _));
+        var second = host.Load(_rilievo.Anlz("secondo.anlz"));
+        Assert.Same(second, host.Content);
+        Assert.False(File.Exists(extracted));
+
+        Assert.Equal(Path.Combine(_rilievo.Folder, "secondo.prodoc.zip"), host.ExportProDoc().OutputPath);
+        Assert.True(second.TryGetResourcePath(Point(second).Attachments[0], out extracted, out _));
+        host.Close();
+        Assert.Null(host.Content);
+        Assert.False(File.Exists(extracted));
+
+        Assert.True(CommandHost.Execute("PRO_MOBILE"));
+        Assert.Contains("Palette Mobile non disponibile: ", _output.ToString());
     }
 }

@@ -1,6 +1,8 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using Autodesk.AutoCAD.ApplicationServices;
+using System.Reflection;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.StandIn;
 
 // The host stand-in keeps one session (documents, typed input) for the whole process.
@@ -17,6 +19,19 @@ internal static class Disegno
         CommandHost.Input = new StringReader(input);
         CommandHost.Output = new StringWriter();
         return Application.DocumentManager.MdiActiveDocument;
+    }
+
+    /// <summary>
+    /// The drawing saved as <paramref name="path"/>: what AutoCAD's save does for the plug-in (the stand-in cannot write
+    /// DWG files): the database and the document take the file name, SaveComplete is raised, then AutoCAD goes idle.
+    /// </summary>
+    public static void Salva(Document doc, string path)
+    {
+        doc.Database.Filename = path;
+        typeof(Document).GetProperty(nameof(Document.Name))!.SetValue(doc, path);
+        var saved = (MulticastDelegate?)typeof(Database).GetField("SaveComplete", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(doc.Database);
+        saved?.DynamicInvoke(doc.Database, new DatabaseIOEventArgs(path));
+        typeof(Autodesk.AutoCAD.ApplicationServices.Core.Application).GetMethod("RaiseIdle", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
     }
 
     public static string Uscita => CommandHost.Output.ToString() ?? string.Empty;

@@ -101,4 +101,79 @@ public class GalleRelServiceTests : IDisposable
         Assert.Equal("Failed", state.ToString());
         GalleRelService.ToggleDocs();
     }
+
+    private static object Host()
+    {
+        var core = typeof(GalleRelService).GetField("_ownedCore", BindingFlags.Static | BindingFlags.NonPublic)!.GetValue(null)!;
+        return core.GetType().GetField("_host", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(core)!;
+    }
+
+    private static void RaiseIdle()
+        => typeof(Autodesk.AutoCAD.ApplicationServices.Core.Application).GetMethod("RaiseIdle", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
+
+    /// <summary>ToggleDocs makes and shows the palette, then hides and shows it; closed by the user, a new drawing does not bring it back.</summary>
+    [Fact]
+    public void ToggleDocs_ShowsAndHidesThePalette()
+    {
+        GalleRelService.ToggleDocs();
+        var palette = (Autodesk.AutoCAD.Windows.PaletteSet)Host().GetType().GetField("_paletteSet", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(Host())!;
+        Assert.True(palette.Visible);
+        Assert.Equal("GalleRel", palette.Name);
+        GalleRelService.ToggleDocs();
+        Assert.False(palette.Visible);
+        GalleRelService.ToggleDocs();
+        Assert.True(palette.Visible);
+
+        RaiseIdle();
+        palette.Close();
+        Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add(null);
+        Assert.False(palette.Visible);
+    }
+
+    /// <summary>A second copy of the DLL finds the service in the AppDomain and works through it; shutting that copy down leaves the service alone.</summary>
+    [Fact]
+    public void Initialize_BindsToTheServiceAnotherCopyStarted()
+    {
+        var calls = new List<string>();
+        var bridge = new Dictionary<string, Delegate>
+        {
+            ["show"] = (Action<string, bool>)((url, wait) => calls.Add("show " + url + " " + wait)),
+            ["toggle"] = (Action)(() => calls.Add("toggle")),
+            ["register"] = (Func<string, Func<string, Task<string>>, IDisposable>)((command, handler) => { calls.Add("register " + command); return new MemoryStream(); })
+        };
+        AppDomain.CurrentDomain.SetData("GalleRel.Bridge.v3", bridge);
+        try
+        {
+            GalleRelService.ShowDocs("https://www.docs-portal.example/a.html", true);
+            GalleRelService.ToggleDocs();
+            GalleRelService.RegisterRequestJson("ANLS_PING", _ => Task.FromResult<string>("{}")).Dispose();
+            Assert.Equal(new[] { "show https://www.docs-portal.example/a.html True", "toggle", "register ANLS_PING" }, calls);
+
+            typeof(GalleRelService).GetMethod("Shutdown", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
+            Assert.False(GalleRelService.IsInitialized);
+            Assert.Same(bridge, AppDomain.CurrentDomain.GetData("GalleRel.Bridge.v3"));
+        }
+        finally
+        {
+            AppDomain.CurrentDomain.SetData("GalleRel.Bridge.v3", null);
+        }
+    }
+
+    /// <summary>A JSON handler gets the page's data as sent; while it runs, the same command is not started again.</summary>
+    [Fact]
+    public async Task RegisterRequestJson_GetsTheRawDataAndRunsOneAtATime()
+    {
+        var release = new TaskCompletionSource<string>();
+        var received = new List<string>();
+        using var registration = GalleRelService.RegisterRequestJson("ANLS_SLOW", data => { received.Add(data); return release.Task; });
+
+        Task first = Dispatch("ANLS_SLOW", "r1", "{\"a\": [1, 2]}");
+        await Dispatch("ANLS_SLOW", "r2", "{}");
+        Assert.False(first.IsCompleted);
+        release.SetResult("{\"ok\":true}");
+        await first;
+        await Dispatch("ANLS_SLOW", "r3", "null");
+
+        Assert.Equal(new[] { "{\"a\": [1, 2]}", "null" }, received);
+    }
 }
