@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Windows;
 using EvroTec.Core.BIM.Data;
+using static EvroTec.Nav.UI.WbsHostView;
 
 namespace EvroTec.Nav.UI
 {
@@ -37,7 +38,6 @@ namespace EvroTec.Nav.UI
         private const string KeyVisible = "PaletteVisible";
 
         private PaletteSet? _paletteSet;
-        private WbsView? _view;
 
         // ------- Stato di visibilita' persistito --------
         // Intento dell'utente: vero = utente ha richiesto/mantenuto la palette visibile.
@@ -471,5 +471,12 @@ namespace EvroTec.Nav.UI
             _paletteSet = null;
             _view = null;
         }
+    }
+
+    /// <summary>The WPF view of the WBS palette, held apart from WbsHost: a class with a field of a WPF type can't be
+    /// loaded where WPF is missing (Mono), and the host must load before its palette is made.</summary>
+    internal static class WbsHostView
+    {
+        internal static WbsView? _view;
     }
 }
