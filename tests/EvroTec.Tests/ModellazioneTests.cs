@@ -5,7 +5,7 @@ using EvroTec.Core.BIM.Commands;
 
 namespace EvroTec.Tests;
 
-/// <summary>Modelling commands typed in the host: LAYER_EXTRUDE, VAULT_3D_AUTO, FALDA_TAG, BIM_IFC_EXPORT.</summary>
+/// <summary>Modelling commands typed in the host: LAYER_EXTRUDE, VAULT_3D_AUTO, FALDA_TAG, BIM_IFC_EXPORT, RECT_*, MIRROR_AXIS.</summary>
 public class ModellazioneTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
@@ -171,5 +171,60 @@ public class ModellazioneTests : IDisposable
 
         Assert.Contains("non è un rettangolo", Disegno.Uscita);
         Assert.Contains("Drawing Drawing1.dwg: 2 entities", Disegno.Uscita);
+    }
+
+    [Fact]
+    public void RectRows_DueFileDiRettangoliL1H1DentroIlRiferimento()
+    {
+        var doc = Disegno.Nuovo();
+        string rect = Rettangolo(doc.Database, 200, 100);
+        // L1 and H1 are typed divided by 10: 3 and 2 are 30 and 20 in the drawing.
+        CommandHost.Input = new StringReader("RECT_L1H1\n3\n2\nRECT_ROWS\n" + rect + "\n3\n");
+        CommandHost.Load(typeof(RectBlockSplCommand).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Create 6 polilinee (3 per lato)", Disegno.Uscita);
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var pls = ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).OfType<Polyline>().ToList();
+        Assert.DoesNotContain(pls, p => p.Handle.ToString() == rect);
+        Assert.Equal(6, pls.Count);
+        Assert.All(pls, p => Assert.Equal(30.0 * 20.0, p.Area, 6));
+        // Spread from edge to edge along the bottom (y 0..20) and the top (y 80..100).
+        var corners = pls.Select(p => p.GetPoint2dAt(0)).Select(q => (q.X, q.Y)).OrderBy(q => q.Y).ThenBy(q => q.X).ToList();
+        Assert.Equal(new[] { (0.0, 0.0), (85.0, 0.0), (170.0, 0.0), (0.0, 80.0), (85.0, 80.0), (170.0, 80.0) }, corners);
+    }
+
+    [Fact]
+    public void MirrorAxis_CopiaSpeculareDelSolidoRispettoAllAsse()
+    {
+        var doc = Disegno.Nuovo();
+        string solido, asse;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(1, 0), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3, 0), 0, 0, 0);
+            pl.AddVertexAt(2, new Point2d(3, 1), 0, 0, 0); pl.AddVertexAt(3, new Point2d(1, 1), 0, 0, 0);
+            pl.Closed = true;
+            var s3 = new Solid3d { Layer = "0" };
+            s3.CreateExtrudedSolid(pl, new Vector3d(0, 0, 2), new SweepOptions());
+            ms.AppendEntity(s3); tr.AddNewlyCreatedDBObject(s3, true);
+            var ax = new Polyline();
+            ax.AddVertexAt(0, new Point2d(0, -5), 0, 0, 0); ax.AddVertexAt(1, new Point2d(0, 5), 0, 0, 0);
+            ms.AppendEntity(ax); tr.AddNewlyCreatedDBObject(ax, true);
+            solido = s3.Handle.ToString(); asse = ax.Handle.ToString();
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("MIRROR_AXIS\n" + solido + "\n" + asse + "\nCopy\n");
+        CommandHost.Load(typeof(LayerExtrudeCommand).Assembly);
+        CommandHost.RunScript();
+
+        // The plane through the axis, vertical: normal along X; the copy keeps the 2 x 1 x 2 volume.
+        Assert.Contains("Mirror plane normal: (-1.0000, 0.0000, 0.0000)", Disegno.Uscita);
+        Assert.Contains("1 solid(s) mirrored. (copies created)", Disegno.Uscita);
+        var solidi = Solidi(doc.Database, "0");
+        Assert.Equal(2, solidi.Count);
+        Assert.All(solidi, x => Assert.Equal(4.0, x.MassProperties.Volume, 9));
     }
 }

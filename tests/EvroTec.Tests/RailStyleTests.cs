@@ -46,4 +46,39 @@ public class RailStyleTests : IDisposable
         Assert.Contains("Polyline v=4", uscita);
         Assert.Contains("Piatto 40x8", uscita);
     }
+
+    [Fact]
+    public void RailTag_CorrimanoSullaCurvaHostConLoStileDefinito()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(RailStyleCommands).Assembly);
+        AggiungiRettangolo(doc.Database, 40, 8);
+        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
+        CommandHost.RunScript();
+        string host;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(4000, 100), 0, 0, 0);
+            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+            host = pl.Handle.ToString();
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("RAIL_TAG\n" + host + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_LIST\n");
+        CommandHost.RunScript();
+
+        // The railing record on the host (listed by RAIL_LIST, waiting for RAIL_3D) and its 2D label at mid-length.
+        Assert.Contains("RAIL_TAG completato su layer '0'.", Disegno.Uscita);
+        string lista = Disegno.Uscita.Substring(Disegno.Uscita.IndexOf("Command: RAIL_LIST", StringComparison.Ordinal));
+        Assert.Contains("[BIM_RINGHIERA_" + host + "]", lista);
+        Assert.Contains("Stato    : NEEDS_REGEN", lista);
+        Assert.Contains("Corrimano: PIATTO_40  H=1", lista);
+        Assert.Contains("Passo    : 1.2  Offset=0.05", lista);
+        using var tr2 = doc.Database.TransactionManager.StartTransaction();
+        var ms2 = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var etichetta = Assert.Single(ms2.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<DBText>());
+        Assert.Equal("0_RNG2D", etichetta.Layer);
+        Assert.Equal(new Point3d(2000, 100, 0), etichetta.Position);
+    }
 }

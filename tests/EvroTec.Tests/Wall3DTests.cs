@@ -12,7 +12,7 @@ public class Wall3DTests : IDisposable
     public void Dispose() => CommandHost.Reset();
 
     /// <summary>A BIM wall: a Line on layer MURI (made current) with the wall data of style CLS_30 (0.30).</summary>
-    private static ObjectId AggiungiMuro(Database db, double giustificazione)
+    internal static ObjectId AggiungiMuro(Database db, double giustificazione)
     {
         StyleManager.ForceReload(db);
         StyleManager.EnsureLoadedAndSave(db);
@@ -38,7 +38,7 @@ public class Wall3DTests : IDisposable
     /// A drawing hands Int16 group codes back as short; the stand-in keeps the int that was
     /// written, so the wall records are given the values a saved drawing holds.
     /// </summary>
-    private static void ComeNelDwg(Transaction tr, ObjectId id)
+    internal static void ComeNelDwg(Transaction tr, ObjectId id)
     {
         var ent = (Entity)tr.GetObject(id, OpenMode.ForRead);
         var ext = (DBDictionary)tr.GetObject(ent.ExtensionDictionary, OpenMode.ForRead);

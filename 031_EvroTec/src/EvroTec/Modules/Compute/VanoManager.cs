@@ -105,14 +105,11 @@ namespace EvroTec.Modules.Compute
                 var walls = new List<string>();
                 foreach (var wall in _wallEndpoints)
                 {
+                    // The samples cut each side in short pieces: the wall's run along the outline is summed over them.
+                    double along = 0.0;
                     for (int i = 0; i < pts.Count; i++)
-                    {
-                        if (RunsAlong(wall.Start, wall.End, pts[i], pts[(i + 1) % pts.Count]))
-                        {
-                            walls.Add(wall.Handle);
-                            break;
-                        }
-                    }
+                        along += RunAlong(wall.Start, wall.End, pts[i], pts[(i + 1) % pts.Count]);
+                    if (along > WallTolerance) walls.Add(wall.Handle);
                 }
                 _perimetral[vano.Handle] = walls;
             }
@@ -199,19 +196,19 @@ namespace EvroTec.Modules.Compute
             catch { return null; }
         }
 
-        /// <summary>L'asse a-b è parallelo al lato p-q, entro la tolleranza, e lo ricopre per un tratto.</summary>
-        private static bool RunsAlong(Point2d a, Point2d b, Point2d p, Point2d q)
+        /// <summary>Il tratto del lato p-q che l'asse a-b ricopre, se gli è parallelo entro la tolleranza (0 altrimenti).</summary>
+        private static double RunAlong(Point2d a, Point2d b, Point2d p, Point2d q)
         {
             Vector2d edge = q - p;
             double len = edge.Length;
-            if (len < 1e-9 || (b - a).Length < 1e-9) return false;
+            if (len < 1e-9 || (b - a).Length < 1e-9) return 0.0;
             Vector2d u = edge / len;
             Vector2d n = new Vector2d(-u.Y, u.X);
-            if (Math.Abs((a - p).DotProduct(n)) > WallTolerance) return false;
-            if (Math.Abs((b - p).DotProduct(n)) > WallTolerance) return false;
+            if (Math.Abs((a - p).DotProduct(n)) > WallTolerance) return 0.0;
+            if (Math.Abs((b - p).DotProduct(n)) > WallTolerance) return 0.0;
             double ta = (a - p).DotProduct(u), tb = (b - p).DotProduct(u);
             double lo = Math.Max(Math.Min(ta, tb), 0.0), hi = Math.Min(Math.Max(ta, tb), len);
-            return hi - lo > WallTolerance;
+            return Math.Max(hi - lo, 0.0);
         }
 
         private static DBObject TryGetObject(Transaction tr, Database db, string handle)

@@ -108,8 +108,8 @@ namespace EvroTec.Modules.PointCloud
                 data.MarkerHandle = PointCloudSectionManager.CreateOrReplaceMarker(db, tr, layerName, data);
                 // All crops are rebuilt together, not only this layer's, because the point cloud
                 // carries the slices of every level.
-                PointCloudSectionManager.RebuildAllCrops(db, tr, cloudId);
                 PointCloudSectionManager.WriteXRecord(db, tr, layerName, data);
+                PointCloudSectionManager.RebuildAllCrops(db, tr, cloudId);
                 tr.Commit();
             }
 

@@ -61,7 +61,7 @@ namespace EvroTec.Core.BIM.Data
             {
                 var model = new StairLModel
                 {
-                    Side = (StairSide)(Convert.ToInt16(vals[0].Value) == 0 ? 0 : 1),
+                    Side = Convert.ToInt16(vals[0].Value) == 0 ? StairSide.Left : StairSide.Right,
                     Width = Convert.ToDouble(vals[1].Value),
                     BaseZAbsolute = Convert.ToDouble(vals[2].Value),
                     TopZAbsolute = Convert.ToDouble(vals[3].Value),

@@ -1,0 +1,17 @@
+// Stand-in for the AutoCAD API: members that part 031 calls, written from its callers.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public partial class Solid3d
+    {
+        /// <summary>
+        /// Moves, rotates, mirrors or scales the solid (MIRROR_AXIS, the GLB export's centring). The stand-in's solid
+        /// holds only its volume, which the transform multiplies by the absolute determinant (1 for a move, a rotation
+        /// or a mirror).
+        /// </summary>
+        internal override void ApplyTransform(Autodesk.AutoCAD.Geometry.Matrix3d transform)
+        {
+            if (volume.HasValue) volume = volume.Value * System.Math.Abs(transform.Determinant());
+            NotifyModified();
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.StandIn;
+using EvroTec.Modules.PointCloud;
+
+namespace EvroTec.Tests;
+
+/// <summary>Point-cloud tools on a cloud attached in the host stand-in: PCLOUDSEC_*, PCLOUDCROP*, TranciaNuvolaZ.</summary>
+public class NuvolaTests : IDisposable
+{
+    private readonly string file = Path.Combine(Path.GetTempPath(), "evrotec_pc_" + Guid.NewGuid().ToString("N") + ".xyz");
+
+    public NuvolaTests() =>
+        File.WriteAllText(file, "0 0 0\n10 0 0\n10 8 0\n0 8 3\n5 4 1.2\n5 4 2.7\n");
+
+    public void Dispose()
+    {
+        CommandHost.Reset();
+        File.Delete(file);
+    }
+
+    private static PointCloudEx Nuvola(Database db)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+        return ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<PointCloudEx>().Single();
+    }
+
+    private static string Rettangolo(Database db)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+        var pl = new Polyline();
+        pl.AddVertexAt(0, new Point2d(2, 1), 0, 0, 0); pl.AddVertexAt(1, new Point2d(6, 1), 0, 0, 0);
+        pl.AddVertexAt(2, new Point2d(6, 5), 0, 0, 0); pl.AddVertexAt(3, new Point2d(2, 5), 0, 0, 0);
+        pl.Closed = true;
+        ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+        tr.Commit();
+        return pl.Handle.ToString();
+    }
+
+    private static List<Entity> Entita(Database db)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+        return ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
+    }
+
+    [Fact]
+    public void PcloudSec_SezioneDelLivelloTagliaLaNuvolaEToggleLaSpegne()
+    {
+        var doc = Disegno.Nuovo("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDSEC_SET\n1\n0.5\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Sezione impostata su [0] — Z [1.000 ÷ 1.500] — ATTIVA", Disegno.Uscita);
+        var pc = Nuvola(doc.Database);
+        // Two rectangular crops (one per vertical plane) hold the slab Z 1.0..1.5; the marker lies at its bottom.
+        Assert.Equal(2, pc.getCroppingCount());
+        Assert.True(pc.ShowCropped);
+        var marker = Assert.Single(Entita(doc.Database).OfType<Polyline3d>());
+        Assert.True(marker.Visible);
+        Assert.Equal(1.0, marker.StartPoint.Z, 9);
+
+        CommandHost.Input = new StringReader("PCLOUDSEC_TOGGLE\n");
+        CommandHost.RunScript();
+        Assert.Contains("Sezione [0] DISATTIVATA", Disegno.Uscita);
+        Assert.Equal(0, Nuvola(doc.Database).getCroppingCount());
+        Assert.False(Nuvola(doc.Database).ShowCropped);
+        Assert.False(Entita(doc.Database).OfType<Polyline3d>().Single().Visible);
+    }
+
+    [Fact]
+    public void PcloudCrop_RiquadroInPiantaConMarcatore_ToggleLoSpegneClearLoToglie()
+    {
+        var doc = Disegno.Nuovo();
+        string rett = Rettangolo(doc.Database);
+        CommandHost.Input = new StringReader("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDCROP\n" + rett + "\nCancella\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        // The rectangle's extents become the layer's plan crop, kept with a marker in its place; the
+        // rectangle is erased. (Without PointCloudNative the crop itself goes to AutoCAD's POINTCLOUDCROP.)
+        Assert.Contains("Crop piano [0] X[2.00,6.00] Y[1.00,5.00]", Disegno.Uscita);
+        Assert.DoesNotContain(Entita(doc.Database), e => e.Handle.ToString() == rett);
+        var marker = Assert.Single(Entita(doc.Database).OfType<Polyline3d>());
+        Assert.Equal(new Point3d(2, 1, 0), marker.StartPoint);
+
+        CommandHost.Input = new StringReader("PCLOUDCROP_TOGGLE\n");
+        CommandHost.RunScript();
+        Assert.Contains("Crop piano [0] DISATTIVATO", Disegno.Uscita);
+        Assert.False(Assert.Single(Entita(doc.Database).OfType<Polyline3d>()).Visible);
+
+        CommandHost.Input = new StringReader("PCLOUDCROP_CLEAR\n");
+        CommandHost.RunScript();
+        Assert.Contains("Crop piano [0] rimosso.", Disegno.Uscita);
+        Assert.Empty(Entita(doc.Database).OfType<Polyline3d>());
+    }
+
+    [Fact]
+    public void TranciaNuvolaZ_PianoDiSezioneAVolumeSulPerimetro()
+    {
+        var doc = Disegno.Nuovo();
+        string rett = Rettangolo(doc.Database);
+        CommandHost.Input = new StringReader("TranciaNuvolaZ\n" + rett + "\n1.2\n0.4\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("creato con successo alla quota Z = 1.2 con spessore 0.4", Disegno.Uscita);
+        var sez = Assert.Single(Entita(doc.Database).OfType<Section>());
+        Assert.StartsWith("TranciaNuvola_", sez.Name);
+        Assert.Equal(SectionState.Volume, sez.State);
+    }
+
+    [Fact]
+    public void PcloudDiag_CropTestSulleEstensioniEReflectDelleApi()
+    {
+        var doc = Disegno.Nuovo("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUD_CROPTEST\nPCLOUD_REFLECT\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        // A test crop on the middle half of the cloud's extents, then the transaction is dropped.
+        Assert.Contains("[DIAG] Cloud extents: X[0.00,10.00] Y[0.00,8.00] Z[0.00,3.00]", Disegno.Uscita);
+        Assert.Contains("[DIAG] Test crop corners: (2.5,2,0) → (7.5,6,0)", Disegno.Uscita);
+        Assert.Contains("[DIAG] Crop added successfully.", Disegno.Uscita);
+        Assert.Contains("=== PointCloudCropType enum values ===", Disegno.Uscita);
+    }
+}
