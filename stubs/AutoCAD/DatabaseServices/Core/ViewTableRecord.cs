@@ -10,7 +10,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual double LensLength { get; set; }
         public virtual bool PerspectiveEnabled { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.Point3d Target { get; set; }
-        public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
         public virtual double ViewTwist { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId VisualStyleId { get; set; }
         public virtual double Width { get; set; }

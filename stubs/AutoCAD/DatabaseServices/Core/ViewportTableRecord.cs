@@ -15,7 +15,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual Autodesk.AutoCAD.Geometry.Point3d Target { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.CoordinateSystem3d Ucs { get; set; } = new Autodesk.AutoCAD.Geometry.CoordinateSystem3d(Autodesk.AutoCAD.Geometry.Point3d.Origin, Autodesk.AutoCAD.Geometry.Vector3d.XAxis, Autodesk.AutoCAD.Geometry.Vector3d.YAxis);
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId UcsName { get; set; }
-        public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
         public virtual double ViewTwist { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId VisualStyleId { get; set; }
         public virtual double Width { get; set; }
