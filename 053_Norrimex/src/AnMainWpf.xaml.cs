@@ -295,7 +295,7 @@ namespace Norrimex
 	}//fine classe AnMainWpf
 
 
-    internal static class Program
+    internal static partial class Program
     {
         public static List<string> ContorniColoriList
         {
@@ -801,6 +801,22 @@ namespace Norrimex
         {
             Commands.CmdLibretto();
         }//fine ViewLibretto
+
+        // La pagina della guida che la scheda del ribbon Proposta, quando si attiva, sceglie per il bottone Guida.
+        public static string m_csLinkDocs;
+
+        public static AnPaletteProposta m_cPropostaPalette
+        {
+            get
+            {
+                return AnPalettes.m_cPropostaPalette;
+            }
+        }//fine m_cPropostaPalette
+
+        public static void AttivaDocsDaRibbon(string csLink)
+        {
+            m_csLinkDocs = csLink;
+        }//fine AttivaDocsDaRibbon
 
         public static void ViewProposta()
         {

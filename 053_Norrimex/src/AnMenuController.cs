@@ -660,6 +660,16 @@ namespace Norrimex
 
             return true;
         }
+        /// <summary>
+        /// "Elaborazione dei dati" del ribbon Proposta: il libretto va in Pregeo come con ExportFilePregeo; le righe 0 e 9
+        /// si chiedono solo se mancano (bNew). Senza Proposta si chiede conferma di mandare il solo Libretto.
+        /// </summary>
+        internal static bool ExportFilePregeoWizard(bool bNew, bool bThereIsProposta)
+        {
+            if (!bThereIsProposta && !Program.MessageBox("Attenzione nessuna Proposta di aggiornamento trovata. Esportare in Pregeo il solo Libretto?", true))
+                return false;
+            return ExportFilePregeo(bNew);
+        }
 #endregion
 #region Edm
         /// <summary>

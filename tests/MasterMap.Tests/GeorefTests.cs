@@ -143,5 +143,41 @@ namespace MasterMap.Tests
             Drawing.Type("MASTERMAPINFO");
             Assert.Contains("MASTERMAPCONFIG", output.ToString());
         }
+
+        /// <summary>
+        /// Deleting a pair (context menu): answered No nothing changes; answered Yes the row leaves the list and the
+        /// pair's circles go from the drawing.
+        /// </summary>
+        [Fact]
+        public void DeletePair_AsksThenRemovesTheRowAndItsCircles()
+        {
+            Drawing.Start();
+            ObjectId s1 = Drawing.Add(new DBPoint(new Point3d(5, 5, 0)), "RILIEVO");
+            Drawing.Type("MASTERMAP");
+            CommandHost.Input = new System.IO.StringReader("1,1\n" + s1.Handle + "\n\n");
+            Drawing.Control<Button>(Dialog(), "m_btnGetPoints").PerformClick();
+            var list = Drawing.Control<ListView>(Dialog(), "m_cLVPoints");
+            list.Items[0].Selected = true;
+            var delete = Drawing.Field<ToolStripMenuItem>(Dialog(), "m_mnuDelPoint");
+
+            var asked = Drawing.WithDialogs(() => delete.PerformClick(), f => f.DialogResult = DialogResult.No);
+            Assert.Single(asked);
+            Assert.Single(list.Items);
+            Assert.Equal(2, Circles());
+
+            Drawing.WithDialogs(() => delete.PerformClick(), f => f.DialogResult = DialogResult.Yes);
+            Assert.Empty(list.Items);
+            Assert.Equal(0, Circles());
+        }
+
+        private static int Circles()
+        {
+            int n = 0;
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
+                    if (tr.GetObject(id, OpenMode.ForRead) is Circle c && !c.IsErased) n++;
+            return n;
+        }
     }
 }

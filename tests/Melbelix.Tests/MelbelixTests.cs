@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.StandIn;
 using Melbelix;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Melbelix.Tests
 {
@@ -39,17 +38,7 @@ namespace Melbelix.Tests
         [Fact]
         public void Libretto_GpsStation_ConvertsToKml()
         {
-            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.0), AnConvertAngle.GetRadianti(45.0), 0, out double x, out double y, out double z);
-            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.001), AnConvertAngle.GetRadianti(45.001), 0, out double px, out double py, out double pz);
-            string I(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
-            string xml = "<?xml version=\"1.0\"?><Libretto><StazioneGps><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
-                "<GpsX>" + I(x) + "</GpsX><GpsY>" + I(y) + "</GpsY><GpsZ>" + I(z) + "</GpsZ><PuntiGps><Punto><Name>P7</Name><Commento>spigolo</Commento>" +
-                "<GpsX>" + I(px - x) + "</GpsX><GpsY>" + I(py - y) + "</GpsY><GpsZ>" + I(pz - z) + "</GpsZ></Punto></PuntiGps></StazioneGps></Libretto>";
-            // The part joins its paths with '\\': the file test is made on that name, the XML reader reads the '/' form.
-            File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
-            string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
-            Directory.CreateDirectory(Path.GetDirectoryName(slashed));
-            File.WriteAllText(slashed, xml);
+            WriteGpsBooklet();
 
             var libretto = new Libretto();
             libretto.ReadLibretto();
@@ -62,6 +51,25 @@ namespace Melbelix.Tests
             Assert.Contains("<name>P7</name>", kml);
             Assert.Contains("11.0010000,45.0010000", kml);
             Assert.EndsWith("</kml>\n", kml);
+        }
+
+        /// <summary>
+        /// A booklet with one GPS station S1 at 45N 11E and its point P7 at 45.001N 11.001E (geocentric, the point
+        /// relative to the station), written where the part reads it.
+        /// </summary>
+        internal static void WriteGpsBooklet()
+        {
+            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.0), AnConvertAngle.GetRadianti(45.0), 0, out double x, out double y, out double z);
+            AnConvertAngle.ConvertWGS84ToCartesiane(AnConvertAngle.GetRadianti(11.001), AnConvertAngle.GetRadianti(45.001), 0, out double px, out double py, out double pz);
+            string I(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+            string xml = "<?xml version=\"1.0\"?><Libretto><StazioneGps><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
+                "<GpsX>" + I(x) + "</GpsX><GpsY>" + I(y) + "</GpsY><GpsZ>" + I(z) + "</GpsZ><PuntiGps><Punto><Name>P7</Name><Commento>spigolo</Commento>" +
+                "<GpsX>" + I(px - x) + "</GpsX><GpsY>" + I(py - y) + "</GpsY><GpsZ>" + I(pz - z) + "</GpsZ></Punto></PuntiGps></StazioneGps></Libretto>";
+            // The part joins its paths with '\\': the file test is made on that name, the XML reader reads the '/' form.
+            File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
+            string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
+            Directory.CreateDirectory(Path.GetDirectoryName(slashed));
+            File.WriteAllText(slashed, xml);
         }
 
         [Fact]

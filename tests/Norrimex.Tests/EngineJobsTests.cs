@@ -317,7 +317,7 @@ namespace Norrimex.Tests
         }
 
         /// <summary>An estratto parcel 345 (a 100 m square) and an open contorno across it, D1-D2 at x = 50.</summary>
-        private static AnEngineMng ParcelAndDividente()
+        internal static AnEngineMng ParcelAndDividente()
         {
             AnEngineMng cEngine = NewEngine();
             foreach (var (csName, dX, dY) in new[] { ("E1", 0.0, 0.0), ("E2", 100.0, 0.0), ("E3", 100.0, 100.0), ("E4", 0.0, 100.0), ("D1", 50.0, 0.0), ("D2", 50.0, 100.0) })

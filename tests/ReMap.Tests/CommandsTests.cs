@@ -15,7 +15,7 @@ namespace ReMap.Tests
         public void Dispose() => CommandHost.Reset();
 
         /// <summary>Calibration points 1 and 2 (positions typed in the drawing, latitude/longitude in the dialog).</summary>
-        private static void Calibrate()
+        internal static void Calibrate()
         {
             Session.TypeWithDialogs(new[] { "REMAP_SELPOINTS" }, f =>
             {
@@ -47,15 +47,6 @@ namespace ReMap.Tests
             Assert.Equal(1000.0, x2, 6);
             Assert.Equal(1000.0, y2, 6);
         }
-
-        /// <summary>A file dialog of the palette answered with the path (the stand-in host runs Mono's dialog).</summary>
-        private static Action<Form> AnswerFile(string field, string path) => f =>
-        {
-            var fd = (FileDialog)typeof(AnpPaletteMainUc).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Program.m_cMainPalette);
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = path;
-            ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
-        };
 
         [Fact]
         public void Remap_AndRemapInfo_ShowThePalette()
@@ -140,6 +131,13 @@ namespace ReMap.Tests
             Assert.Equal(45.01, points[0].Latitude, 6);
         }
 
+        /// <summary>
+        /// gpsbabel.exe can't be started: Mono either refuses the start (Win32Exception) or hands the name to the
+        /// desktop's opener, which ends at once, and the command fails reading the process that has exited.
+        /// </summary>
+        private static string GpsBabelMissing(string command) =>
+            "Error in " + command + ": (Win32Exception|InvalidOperationException: Cannot process request because the process \\(\\d+\\) has exited)";
+
         /// <summary>TRACKER_START needs gpsbabel.exe (not available): the command ends on the process start.</summary>
         [Fact]
         public void TrackerStart_WithoutGpsBabel_Fails()
@@ -147,7 +145,7 @@ namespace ReMap.Tests
             var output = Session.Start();
             Calibrate();
             Session.TypeWithDialogs(new[] { "TRACKER_START" });
-            Assert.Contains("Error in TRACKER_START: Win32Exception", output.ToString());
+            Assert.Matches(GpsBabelMissing("TRACKER_START"), output.ToString());
         }
 
         [Fact]
@@ -155,7 +153,7 @@ namespace ReMap.Tests
         {
             var output = Session.Start();
             Session.TypeWithDialogs(new[] { "TRACKER_IMPORT" });
-            Assert.Contains("Error in TRACKER_IMPORT: Win32Exception", output.ToString());
+            Assert.Matches(GpsBabelMissing("TRACKER_IMPORT"), output.ToString());
         }
 
         [Fact]

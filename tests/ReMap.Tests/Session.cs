@@ -26,6 +26,10 @@ namespace ReMap.Tests
         /// handler answers it and closes it). Returns the titles/texts of the windows met.
         /// </summary>
         public static List<string> TypeWithDialogs(string[] lines, params Action<Form>[] handlers)
+            => WithDialogs(() => Type(lines), handlers);
+
+        /// <summary>Runs the action while each modal window that opens goes to the next handler (or is closed).</summary>
+        public static List<string> WithDialogs(Action run, params Action<Form>[] handlers)
         {
             var seen = new List<string>();
             var queue = new Queue<Action<Form>>(handlers);
@@ -37,6 +41,8 @@ namespace ReMap.Tests
                 {
                     if (!f.Modal || handled.Contains(f)) continue;
                     handled.Add(f);
+                    // A dialog shown again (the same window reused) is answered again.
+                    f.VisibleChanged += (o, a) => { if (!f.Visible) handled.Remove(f); };
                     // A message box draws its text itself: it is read from the window's own string fields.
                     string own = string.Join(" ", f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
                         .Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)));
@@ -47,7 +53,7 @@ namespace ReMap.Tests
                 }
             };
             timer.Start();
-            try { Type(lines); }
+            try { run(); }
             finally { timer.Stop(); timer.Dispose(); }
             return seen;
         }
@@ -72,6 +78,15 @@ namespace ReMap.Tests
                 return id;
             }
         }
+
+        /// <summary>A handler that answers a file dialog (Mono's own window) with the path.</summary>
+        public static Action<Form> AnswerFile(string path) => f =>
+        {
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            var fd = (FileDialog)f.GetType().GetField("owner", flags).GetValue(f);
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = path;
+            ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
+        };
 
         public static Button Button(Form f, string text) => f.Controls.OfType<Button>().First(b => b.Text == text);
     }

@@ -4,7 +4,7 @@ using System.Xml;
 using System.Windows.Forms;
 using EARTHLib;
 using System.ComponentModel;
-using USER32c = Analist.USER32;
+using USER32c = Melbelix.USER32;
 using GDI32c = Analist.GDI32;
 using System.Threading;
 using System.Drawing;

@@ -4,14 +4,11 @@ using System.Windows.Forms;
 using System.IO;
 using System.Security.Cryptography;
 using System.Web;
-using Melbelix.Class.Government;
 using Autodesk.AutoCAD.DatabaseServices;
-using InterTAF.Class;
 using System.Globalization;
 using System.Xml;
-using static Melbelix.Class.Utilities.AnCommon;
+using static Melbelix.AnCommon;
 using System.Runtime.InteropServices;
-using Melbelix.Utilities;
 using Melbelix.Class.Utilities;
 using CefSharp.WinForms;
 

@@ -28,7 +28,7 @@ namespace Melbelix
         /// is skipped and the getters return 0 or false.
         /// </summary>
         private bool geIsReady = false;
-        Analist.Class.AnWebServer cWebSErver = null;
+        Melbelix.Class.AnWebServer cWebSErver = null;
         public string GoogleKey
         {
             get { return m_csGoogleKey; }

@@ -587,14 +587,14 @@ namespace Melbelix
                 return;
             }
 
-            List<InterTAF.Class.PF> l_pfList = new List<InterTAF.Class.PF>();
+            List<PF> l_pfList = new List<PF>();
 
             string entityName = PF.GetPFName(m_cTxtPf.Text, m_cTxtFoglio.Text, m_cTxtAlleg.Text, m_cTxtCod.Text);
 
             if (l_cFiducialiMng.GetLatLongListByName(entityName, out l_pfList) == true)
             {
                 m_cLblPfFound.Text = l_pfList.Count + " punti trovati";
-                foreach (InterTAF.Class.PF l_pf in l_pfList)
+                foreach (PF l_pf in l_pfList)
                 {
                     ListViewItem l_objListViewItem = new ListViewItem();
 
@@ -627,7 +627,7 @@ namespace Melbelix
             if (m_cListViewPF.SelectedItems.Count == 0)
                 return;
 
-            InterTAF.Class.PF l_pf = (InterTAF.Class.PF)m_cListViewPF.SelectedItems[0].Tag;
+            PF l_pf = (PF)m_cListViewPF.SelectedItems[0].Tag;
             if (l_pf == null)
                 return;
 

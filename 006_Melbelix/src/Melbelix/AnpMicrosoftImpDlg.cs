@@ -1,7 +1,5 @@
 using Melbelix;
 using Melbelix.Class;
-using Melbelix.config;
-using Cmn;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -18,7 +16,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
-using WinCoords;
 
 namespace Melbelix
 {

@@ -44,7 +44,7 @@ namespace Norrimex.RibbonCommands
     {
       if (_radius == null)
       {
-        new AnPromptMng().WriteMessage("Invalid control _radius");
+        new AnPromptMng().EditorWriteMessage("Invalid control _radius");
         return;
       }
       try

@@ -200,7 +200,7 @@ namespace Autodesk.Windows
     public partial class RibbonToggleButton : Autodesk.Windows.RibbonButton
     {
         public RibbonToggleButton() { }
-        public virtual bool CheckState { get; set; }
+        public virtual bool? CheckState { get; set; }
         public event System.EventHandler CheckStateChanged;
     }
 }

@@ -5,7 +5,7 @@ using EARTHLib;
 using System.Windows.Forms;
 using System.Text.Json;
 
-namespace Analist.Class
+namespace Melbelix.Class
 {
     /// <summary>
     /// Responders for AnWebServer. Each returns the text of one local page file, or the exception

@@ -7,7 +7,7 @@ using EARTHLib;
 using System.Windows.Forms;
 using System.Text.Json;
 
-namespace Analist.Class
+namespace Melbelix.Class
 {
     /// <summary>
     /// Small HttpListener server that answers every request with the string produced by one

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Text.Json;
 
-namespace Analist.Class.Utilities
+namespace Melbelix.Class.Utilities
 {
     /// <summary>
     /// Holds the remap dialog for script callbacks. geEvent builds an array from its arguments and
