@@ -96,7 +96,10 @@ namespace ZenriTra
                     cTr.AddNewlyCreatedDBObject(cPoint, true);
                     cTr.Commit();
                 }
+                // il gruppo si crea nella transazione condivisa di AnpTransactionMng
+                AnpTransactionMng.StartTransaction();
                 AnpGroupMng.CreateGroupTransaction(cAssembly.Name, cEntities, out ObjectId cGroupId);
+                AnpTransactionMng.StopTransaction();
                 cAssembly.GroupId = cGroupId;
                 AnpBlockMng.CreateBlock("ANP_ASSEMBLY", out ObjectId cBlockId);
                 cAssembly.ObjectId = cBlockId;

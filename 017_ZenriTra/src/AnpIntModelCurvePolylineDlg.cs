@@ -66,8 +66,10 @@ namespace ZenriTra
                 for (double d = 0; d < dLen; d += dPasso)
                     cDist.Add(d);
                 cDist.Add(dLen);
-                for (int i = (int)Math.Ceiling(cCurve.StartParam); i < cCurve.EndParam; i++)
-                    cDist.Add(cCurve.GetDistanceAtParameter(i));
+                // i parametri interi sono i vertici solo sulle polilinee (su linee e archi il parametro è continuo)
+                if (cCurve is Polyline || cCurve is Polyline2d || cCurve is Polyline3d)
+                    for (int i = (int)Math.Ceiling(cCurve.StartParam); i < cCurve.EndParam; i++)
+                        cDist.Add(cCurve.GetDistanceAtParameter(i));
                 foreach (double d in cDist)
                 {
                     Point3d cP = cCurve.GetPointAtDist(d);

@@ -171,7 +171,10 @@ namespace ZenriTra
         {
             DoCreateSection();
         }
+        // Il comando lavora sulla palette del programma (un'istanza nuova del controllo non ha il tree dei modelli)
         [CommandMethod("ASECTION")]
+        public static void CmdCreateSection() => Program.MainPalette.DoCreateSection();
+
         public void DoCreateSection()
         {
             //modelli

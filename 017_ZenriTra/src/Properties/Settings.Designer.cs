@@ -670,7 +670,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("12.5")]
         public decimal g_dAltezzaFinche
         {
             get { return (decimal)this["g_dAltezzaFinche"]; }
@@ -678,7 +678,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("1.4")]
         public decimal g_dAltezzaTesto
         {
             get { return (decimal)this["g_dAltezzaTesto"]; }
@@ -702,7 +702,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("0.25")]
         public decimal g_dFramerMinPanelWidth
         {
             get { return (decimal)this["g_dFramerMinPanelWidth"]; }
@@ -710,7 +710,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("1.2")]
         public decimal g_dFramerPanelWidth
         {
             get { return (decimal)this["g_dFramerPanelWidth"]; }
@@ -718,7 +718,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("0.6")]
         public decimal g_dFramerSubPanelWidth
         {
             get { return (decimal)this["g_dFramerSubPanelWidth"]; }
@@ -726,7 +726,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("20")]
         public decimal g_dIntCampionatura
         {
             get { return (decimal)this["g_dIntCampionatura"]; }
@@ -734,7 +734,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("0.5")]
         public decimal g_dMaxDistPrj
         {
             get { return (decimal)this["g_dMaxDistPrj"]; }
@@ -750,7 +750,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("12.5")]
         public decimal g_dProfiloHFinche
         {
             get { return (decimal)this["g_dProfiloHFinche"]; }
@@ -758,7 +758,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("0.7")]
         public decimal g_dProfiloHPicchetti
         {
             get { return (decimal)this["g_dProfiloHPicchetti"]; }
@@ -766,7 +766,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("1.4")]
         public decimal g_dProfiloHTesto
         {
             get { return (decimal)this["g_dProfiloHTesto"]; }
@@ -774,7 +774,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("25")]
         public decimal g_dProfiloLenghtTitleFinche
         {
             get { return (decimal)this["g_dProfiloLenghtTitleFinche"]; }
@@ -782,7 +782,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("1000")]
         public decimal g_dProfiloScalaX
         {
             get { return (decimal)this["g_dProfiloScalaX"]; }
@@ -790,7 +790,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("1000")]
         public decimal g_dProfiloScalaY
         {
             get { return (decimal)this["g_dProfiloScalaY"]; }
@@ -814,7 +814,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("500")]
         public decimal g_dScalaX
         {
             get { return (decimal)this["g_dScalaX"]; }
@@ -822,7 +822,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("500")]
         public decimal g_dScalaY
         {
             get { return (decimal)this["g_dScalaY"]; }
@@ -854,7 +854,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("50")]
         public int g_distPendenze
         {
             get { return (int)this["g_distPendenze"]; }
@@ -862,7 +862,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("10")]
         public int g_nCloudPointSample
         {
             get { return (int)this["g_nCloudPointSample"]; }
