@@ -164,13 +164,13 @@ namespace ZenriTra
 
             // Init new layer
             ObjectId objLayerId;
-            // Label layers are created only when their labels are drawn: "_ALT" for elevations and
-            // "_PNT" for names.
+            // Label layers are created only when their labels are drawn: "_QUOTE" for elevations and
+            // "_NOMI" for names, the layers DrawPoint puts the labels on.
             AnpLayerMng.Create(csLayer, true, color, false, out objLayerId);
             if (bDrawQuote)
-                AnpLayerMng.Create(csLayer + "_ALT", true, null, false, out objLayerId);
+                AnpLayerMng.Create(csLayer + "_QUOTE", true, null, false, out objLayerId);
             if (bDrawNomi)
-                AnpLayerMng.Create(csLayer + "_PNT", true, color, false, out objLayerId);
+                AnpLayerMng.Create(csLayer + "_NOMI", true, color, false, out objLayerId);
 
             // Get border
             bool bIsBorder = false;

@@ -22,10 +22,6 @@ namespace ZenriTra.Tests
             CommandHost.Output = new StringWriter();
             CommandHost.Input = new StringReader("");
             CommandHost.Reset();
-            // la vista COM del disegno: le marche di annullamento che i lavori aprono e chiudono, i blocchi per nome
-            var cCom = new Autodesk.AutoCAD.Interop.Common.AcadComDatabase(CommandHost.ActiveDocument.Database);
-            CommandHost.ActiveDocument.Database.AcadDatabase = cCom;
-            CommandHost.ActiveDocument.AcadDocument = new Autodesk.AutoCAD.Interop.AcadUndoDocument { Database = cCom, Blocks = cCom.Blocks };
             if (draw != null) draw(CommandHost.ActiveDocument.Database);
             CommandHost.Load(typeof(ZenriTra.Program).Assembly);
             // il primo ANPPALETTE prima dell'Idle resta solo in attesa: il secondo apre la palette
@@ -199,7 +195,7 @@ namespace ZenriTra.Tests
             Assert.Equal("Curve", cDlg.ModelSel.Name);
             Assert.Equal(2, cDlg.OffsetXY);
             // il lavoro arriva alla fine del gruppo di annullamento; le bande le triangola fade25D.dll, che qui manca
-            var cCom = (Autodesk.AutoCAD.Interop.AcadUndoDocument)CommandHost.ActiveDocument.AcadDocument;
+            var cCom = (AcadDocumentCom)ComBridge.Unwrap(CommandHost.ActiveDocument.AcadDocument);
             Assert.Equal(1, cCom.UndoGroups);
             Assert.Contains("fade25D.dll", CommandHost.Output.ToString());
         }

@@ -16,11 +16,6 @@ namespace ZenriTra.Tests
     [Collection("AcadHost")]
     public class DrawingCommandTests
     {
-        // Jobs the AutoCAD stand-in cannot carry yet (stubs/AutoCAD keeps these objects as plain data holders).
-        private const string NoComDocument = "stand-in gap: the drawing has no COM document (Document.AcadDocument is null), which APOLYINSBL's undo marks call";
-        private const string NoComGroups = "stand-in gap: no COM database/groups (Database.AcadDatabase is null) and Group.Append keeps no entities";
-        private const string NoHatchLoops = "stand-in gap: Hatch.AppendLoop keeps no loop and GetLoopAt returns null";
-
         // The palette open, as the user has it when he works: AutoCAD goes idle once the plug-in is loaded (the host
         // only after a command, so the first SETVAR lets the plug-in's first-idle set-up run), then ANPPALETTE.
         private const string Palette = "SETVAR\nOSMODE\n0\nANPPALETTE\n";
@@ -175,7 +170,7 @@ namespace ZenriTra.Tests
             }
         }
 
-        [Fact(Skip = NoComDocument)]
+        [Fact]
         public void APOLYINSBL_inserts_the_block_at_each_step()
         {
             RunWithDialogs(db =>
@@ -225,7 +220,7 @@ namespace ZenriTra.Tests
         [Fact]
         public void FPP_and_FILLETPOLYLINE_round_every_corner()
         {
-            // FILLETRAD, which AutoCAD always has, is missing from the host's system variables: it is set first
+            // FILLETRAD (0 in a new session) is set first
             Run(db => "SETVAR\nFILLETRAD\n0.5\nFPP\n" + Add(db, Pline(0, 0, 10, 0, 10, 10)) + "\n2\nFILLETPOLYLINE\n" + Add(db, Pline(20, 0, 30, 0, 30, 10)) + "\n1\n");
             var cPl = ModelSpace<Polyline>();
             Assert.Equal(2, cPl.Count);
@@ -258,7 +253,7 @@ namespace ZenriTra.Tests
             Assert.All(ModelSpace<MText>(), t => Assert.Equal(2.5, t.TextHeight));
         }
 
-        [Fact(Skip = NoComGroups)]
+        [Fact]
         public void RAGGRUPPA_and_SEPARA_group_and_release()
         {
             Run(db =>
@@ -278,7 +273,7 @@ namespace ZenriTra.Tests
             }
         }
 
-        [Fact(Skip = NoHatchLoops)]
+        [Fact]
         public void HATCH2PLINE_turns_hatches_into_outlines()
         {
             string log = Run(db =>

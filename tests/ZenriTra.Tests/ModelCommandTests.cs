@@ -237,5 +237,191 @@ namespace ZenriTra.Tests
             Assert.Equal(new[] { "TERRENO" }, Assert.Single(Models()).Layers.Select(l => l.Name));
             Assert.True(cModal.Shown.Any(f => f is AnpSectionSingleDraw), cLog.ToString());
         }
+
+        [Fact]
+        public void Anppoints_imports_the_points_file_listed_in_its_dialog_into_a_group()
+        {
+            string csFile = Path.Combine(Path.GetTempPath(), "zenritra_punti.txt");
+            File.WriteAllText(csFile, "10 20 1.5\n11 21 2.5\n12 22 3.5\n");
+            try
+            {
+                StringWriter cLog = Start();
+                var cModal = new Modal().On<AnpPointsImportDlg>(dlg =>
+                {
+                    // la riga che "Aggiungi file" elenca: nome, formato, separatore, punti
+                    ListViewItem cItem = Ctl<ListView>(dlg, "m_lvFiles").Items.Add(Path.GetFileName(csFile));
+                    cItem.Tag = csFile;
+                    cItem.Checked = true;
+                    cItem.SubItems.Add("ENZ");
+                    cItem.SubItems.Add(" ");
+                    cItem.SubItems.Add("3");
+                    // senza testi: le quote vanno su "_QUOTE", ma l'importazione crea "_ALT" (vedi il resoconto)
+                    Ctl<CheckBox>(dlg, "m_ckTestiQuote").Checked = false;
+                    Ctl<CheckBox>(dlg, "m_ckTestiNomi").Checked = false;
+                    Click(dlg, "m_btnOk");
+                });
+                cModal.Run(() => Assert.True(CommandHost.Execute("ANPPOINTS")));
+
+                Assert.Empty(cModal.Errors);
+                var cPoints = new List<DBPoint>();
+                Database db = CommandHost.ActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
+                        if (tr.GetObject(id, OpenMode.ForRead) is DBPoint p) cPoints.Add(p);
+                // i punti nel gruppo del disegno dato al gruppo di punti
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var cGroups = (DBDictionary)tr.GetObject(db.GroupDictionaryId, OpenMode.ForRead);
+                    Group cGroup = Assert.Single(cGroups.Cast<DBDictionaryEntry>().Select(e => tr.GetObject(e.Value, OpenMode.ForRead)).OfType<Group>());
+                    Assert.Equal(cPoints.Select(p => p.ObjectId).OrderBy(id => id.Handle.Value), cGroup.GetAllEntityIds().OrderBy(id => id.Handle.Value));
+                }
+                Assert.Equal(new[] { new Point3d(10, 20, 1.5), new Point3d(11, 21, 2.5), new Point3d(12, 22, 3.5) }, cPoints.Select(p => p.Position));
+            }
+            finally
+            {
+                File.Delete(csFile);
+            }
+        }
+
+        [Fact]
+        public void Anpsurface_triangulates_the_chosen_model_and_stops_without_fade25d()
+        {
+            // punti quotati del rilievo, vertici di un piano inclinato
+            StringWriter cLog = Start(db => Add(db, "PUNTI", new DBPoint(new Point3d(0, 0, 0)), new DBPoint(new Point3d(10, 0, 5)),
+                                                 new DBPoint(new Point3d(10, 10, 5)), new DBPoint(new Point3d(0, 10, 0)), new DBPoint(new Point3d(5, 5, 2.5))));
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "PUNTI"));
+            var cModal = new Modal().On<AnpSurfaceDlg>(dlg =>
+            {
+                Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
+                Click(dlg, "m_btnOk");
+            });
+            cModal.Run(() => Assert.True(CommandHost.Execute("ANPSURFACE")));
+
+            Assert.Empty(cModal.Errors);
+            // la triangolazione la fa fade25D.dll, che qui manca: la superficie è salvata senza triangoli
+            Assert.Contains("fade25D.dll", cLog.ToString());
+            Program.AnpDocument.Database.LoadSurfacesFromDb(out List<AnpSurface> cSurfaces);
+            Assert.Single(cSurfaces);
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                Assert.DoesNotContain(((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>(), id => tr.GetObject(id, OpenMode.ForRead) is Face);
+        }
+
+        [Fact]
+        public void Anptracciato_makes_the_alignment_on_the_polyline_picked_from_its_dialog()
+        {
+            var cAxis = new Polyline();
+            cAxis.AddVertexAt(0, new Point2d(0, 5), 0, 0, 0);
+            cAxis.AddVertexAt(1, new Point2d(10, 5), 0, 0, 0);
+            StringWriter cLog = Start(db => { DrawTerrain(db, "TERRENO"); Add(db, "ASSE", cAxis); });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n");
+            var cModal = new Modal().On<AnpTracciatoDlg>(dlg =>
+            {
+                Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
+                Click(dlg, "m_cBtnSelPolyLine");
+            });
+            cModal.Run(() => Assert.True(CommandHost.Execute("ANPTRACCIATO")));
+
+            Assert.Empty(cModal.Errors);
+            Assert.True(Program.AnpDocument.Database.LoadTracciatiFromDb(), cLog.ToString());
+            AnpTracciato cTrack = Assert.Single(Program.AnpDocument.Database.Tracciati);
+            Assert.Equal(cAxis.ObjectId, cTrack.PolyId);
+            Assert.Equal(Assert.Single(Models()).Handle, cTrack.ModelHandle);
+        }
+
+        [Fact]
+        public void Prorail_draws_the_profile_of_the_rails_between_the_two_axes()
+        {
+            var cAx1 = new Polyline();
+            var cAx2 = new Polyline();
+            for (int i = 0; i < 3; i++)
+            {
+                cAx1.AddVertexAt(i, new Point2d(5 * i, 0), 0, 0, 0);
+                cAx2.AddVertexAt(i, new Point2d(5 * i, 2), 0, 0, 0);
+            }
+            // traversine alte 1.5 attraverso i due assi, a x = 0 e x = 5
+            StringWriter cLog = Start(db => Add(db, "BINARI", cAx1, cAx2,
+                new Line(new Point3d(0, -3, 1.5), new Point3d(0, 5, 1.5)), new Line(new Point3d(5, -3, 1.5), new Point3d(5, 5, 1.5))));
+            CommandHost.Input = new StringReader(cAx1.Handle + "\n" + cAx2.Handle + "\n100,100\n");
+            var cModal = new Modal();
+            cModal.Run(() => Assert.True(CommandHost.Execute("PRORAIL")));
+            Assert.Empty(cModal.Errors);
+            Assert.DoesNotContain("not available in the stand-in", cLog.ToString());
+            // sulle due sezioni: la linea dei punti più alti (le traversine) e quella dei centri fra gli assi
+            var cPolys = new List<Point3d[]>();
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
+                    if (tr.GetObject(id, OpenMode.ForRead) is Polyline3d p3)
+                        cPolys.Add(p3.Cast<ObjectId>().Select(v => ((PolylineVertex3d)tr.GetObject(v, OpenMode.ForRead)).Position).ToArray());
+            Assert.Contains(cPolys, p => p.SequenceEqual(new[] { new Point3d(0, 1, 1.5), new Point3d(5, 1, 1.5) }));
+            Assert.Contains(cPolys, p => p.SequenceEqual(new[] { new Point3d(0, 1, 0), new Point3d(5, 1, 0) }));
+            // il profilo disegnato al punto dato: 5 di sviluppo
+            Assert.Contains(cPolys, p => p.SequenceEqual(new[] { new Point3d(100, 91, 0), new Point3d(105, 91, 0) }));
+        }
+
+        [Fact]
+        public void Anppaved_levels_the_model_inside_the_polyline_picked_from_its_dialog()
+        {
+            var cBorder = new Polyline { Closed = true };
+            cBorder.AddVertexAt(0, new Point2d(2, 2), 0, 0, 0);
+            cBorder.AddVertexAt(1, new Point2d(8, 2), 0, 0, 0);
+            cBorder.AddVertexAt(2, new Point2d(8, 8), 0, 0, 0);
+            cBorder.AddVertexAt(3, new Point2d(2, 8), 0, 0, 0);
+            StringWriter cLog = Start(db => { DrawTerrain(db, "TERRENO"); Add(db, "BORDO", cBorder); });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+            CommandHost.Input = new StringReader(cBorder.Handle + "\n");
+            var cModal = new Modal().On<AnpSpianamentoDlg>(dlg =>
+            {
+                Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
+                Ctl<CheckBox>(dlg, "m_ckSpianOrizz").Checked = false;
+                Click(dlg, "m_cBtnSelPolyLine");
+            });
+            cModal.Run(() => Assert.True(CommandHost.Execute("ANPPAVED")));
+            Assert.Empty(cModal.Errors);
+            // le scarpate: dal bordo (quota 0) fino al terreno (z = x / 2); la superficie la triangola fade25D.dll, che qui manca
+            var cSlopes = new List<Line>();
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
+                    if (tr.GetObject(id, OpenMode.ForRead) is Line l && l.Layer == "ANP_SPIANAMENTI") cSlopes.Add(l);
+            Assert.NotEmpty(cSlopes);
+            Assert.All(cSlopes, l =>
+            {
+                Assert.Equal(0, cBorder.GetClosestPointTo(l.StartPoint, false).DistanceTo(l.StartPoint), 6);
+                Assert.Equal(l.EndPoint.X / 2, l.EndPoint.Z, 6);
+            });
+            Assert.Contains("fade25D.dll", cLog.ToString());
+        }
+
+        [Fact]
+        public void Anpgradoni_makes_the_stepped_surface_on_the_polyline_picked_from_its_dialog()
+        {
+            var cBorder = new Polyline { Closed = true };
+            cBorder.AddVertexAt(0, new Point2d(2, 2), 0, 0, 0);
+            cBorder.AddVertexAt(1, new Point2d(8, 2), 0, 0, 0);
+            cBorder.AddVertexAt(2, new Point2d(8, 8), 0, 0, 0);
+            cBorder.AddVertexAt(3, new Point2d(2, 8), 0, 0, 0);
+            StringWriter cLog = Start(db => { DrawTerrain(db, "TERRENO"); Add(db, "BORDO", cBorder); });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+            CommandHost.Input = new StringReader(cBorder.Handle + "\n");
+            var cModal = new Modal().On<AnpSpSurfGradoniDlg>(dlg =>
+            {
+                Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
+                Ctl<NumericUpDown>(dlg, "m_numQuotaStart").Value = 1;
+                Click(dlg, "m_cBtnSelPolyLine");
+            });
+            cModal.Run(() => Assert.True(CommandHost.Execute("ANPGRADONI")));
+            Assert.Empty(cModal.Errors);
+            // la superficie a gradoni salvata con il contorno, il modello e la quota d'inizio scelti; i triangoli
+            // li farebbe fade25D.dll, che qui manca
+            Program.AnpDocument.Database.LoadSuperficiGradoniFromDb(out List<AnpSurfaceGradoni> cSurfaces);
+            AnpSurfaceGradoni cSurface = Assert.Single(cSurfaces);
+            Assert.Equal(cBorder.ObjectId, cSurface.PolyId);
+            Assert.Equal(Models().Single(m => m.Name == "Rilievo").Handle, cSurface.ModelHandle);
+            Assert.Equal(1, cSurface.QuotaStart);
+            Assert.Contains("fade25D.dll", cLog.ToString());
+        }
     }
 }

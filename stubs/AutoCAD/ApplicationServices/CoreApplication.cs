@@ -15,6 +15,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             ["AUNITS"] = 0, ["AUPREC"] = 0, ["DIMSCALE"] = 1.0, ["LTSCALE"] = 1.0, ["TEXTSIZE"] = 2.5, ["PDMODE"] = 0, ["PDSIZE"] = 0.0,
             ["DWGPREFIX"] = Environment.CurrentDirectory + System.IO.Path.DirectorySeparatorChar, ["LOCALE"] = "ITA", ["PROXYNOTICE"] = 1,
             ["ACADVER"] = "24.3s (LMS Tech)", ["TILEMODE"] = 1, ["CTAB"] = "Model", ["VIEWCTR"] = new Geometry.Point3d(), ["VIEWSIZE"] = 100.0,
+            ["FILLETRAD"] = 0.0,
         };
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();

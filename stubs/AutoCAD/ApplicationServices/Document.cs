@@ -109,6 +109,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Document Add(string templateFileName)
         {
             var doc = new Document(new Database(true, false), "Drawing" + (++counter) + ".dwg");
+            AcadDocumentCom.Attach(doc);
             documents.Add(doc);
             DocumentCreated?.Invoke(this, new DocumentCollectionEventArgs(doc));
             return doc;

@@ -1,7 +1,10 @@
-// Stand-in for the AutoCAD COM objects (Autodesk.AutoCAD.Interop): the application, a drawing's database, its
-// model space and its entities, over the stand-in's in-memory drawing. Only what the Civil 3D callers (part 054)
-// use; written from the callers, not the product.
+// Stand-in for the AutoCAD COM objects (Autodesk.AutoCAD.Interop): the application, a drawing's document and
+// database, its blocks (model space), groups, layers and entities, over the stand-in's in-memory drawing. The host
+// gives every drawing its document and database COM objects (DocumentCollection.Add), and every database object its
+// COM object on first use (DBObject.AcadObject). Only what the callers use; written from the callers, not the product.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -28,13 +31,57 @@ namespace Autodesk.AutoCAD.StandIn
         public int HWND => Autodesk.AutoCAD.ApplicationServices.Application.MainWindow.Handle.ToInt32();
     }
 
+    /// <summary>Document.AcadDocument: the COM face of an open drawing; its undo marks are counted.</summary>
+    public sealed class AcadDocumentCom
+    {
+        private readonly Autodesk.AutoCAD.ApplicationServices.Document doc;
+        private readonly AcadDatabaseCom db;
+        public AcadDocumentCom(Autodesk.AutoCAD.ApplicationServices.Document doc, AcadDatabaseCom db) { this.doc = doc; this.db = db; }
+
+        /// <summary>Gives the drawing its document and database COM objects.</summary>
+        internal static void Attach(Autodesk.AutoCAD.ApplicationServices.Document doc)
+        {
+            var dbCom = new AcadDatabaseCom(doc.Database);
+            doc.Database.AcadDatabase = ComBridge.Wrap(dbCom, typeof(AcadDatabase));
+            doc.AcadDocument = ComBridge.Wrap(new AcadDocumentCom(doc, dbCom), typeof(Autodesk.AutoCAD.Interop.AcadDocument), typeof(Autodesk.AutoCAD.Interop.IAcadDocument));
+        }
+
+        /// <summary>Undo marks opened and not yet closed.</summary>
+        public int OpenUndoMarks { get; private set; }
+        /// <summary>Undo groups closed so far.</summary>
+        public int UndoGroups { get; private set; }
+
+        public void StartUndoMark() => OpenUndoMarks++;
+        public void EndUndoMark()
+        {
+            if (OpenUndoMarks == 0) return;
+            OpenUndoMarks--;
+            UndoGroups++;
+        }
+
+        public AcadDatabase Database => (AcadDatabase)doc.Database.AcadDatabase;
+        public AcadModelSpace ModelSpace => db.ModelSpace;
+        public AcadBlocks Blocks => db.Blocks;
+        public AcadGroups Groups => db.Groups;
+        public AcadLayers Layers => db.Layers;
+        public AcadObject ObjectIdToObject(long id) => db.ObjectIdToObject(id);
+        public string Name => doc.Name;
+        public void Activate() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument = doc;
+        /// <summary>The command and its answers are typed after the running command, as SendStringToExecute does.</summary>
+        public void SendCommand(string command) => doc.SendStringToExecute(command, true, false, true);
+        public void PostCommand(string command) => doc.SendStringToExecute(command, true, false, true);
+    }
+
     /// <summary>Database.AcadDatabase: the COM face of one drawing.</summary>
     public sealed class AcadDatabaseCom
     {
         private readonly Database db;
         public AcadDatabaseCom(Database db) { this.db = db; }
 
-        public AcadModelSpace ModelSpace => (AcadModelSpace)ComBridge.Wrap(new AcadBlockCom(db, SymbolUtilityServices.GetBlockModelSpaceId(db)), typeof(AcadModelSpace));
+        public AcadModelSpace ModelSpace => (AcadModelSpace)ComOf(SymbolUtilityServices.GetBlockModelSpaceId(db).Target);
+        public AcadBlocks Blocks => (AcadBlocks)ComBridge.Wrap(new AcadBlocksCom(db), typeof(AcadBlocks));
+        public AcadGroups Groups => (AcadGroups)ComBridge.Wrap(new AcadGroupsCom(db), typeof(AcadGroups));
+        public AcadLayers Layers => (AcadLayers)ComBridge.Wrap(new AcadLayersCom(db), typeof(AcadLayers));
 
         /// <summary>The COM object of the object whose id (OldId, the unmanaged pointer) is given.</summary>
         public AcadObject ObjectIdToObject(long id)
@@ -45,33 +92,191 @@ namespace Autodesk.AutoCAD.StandIn
             return (AcadObject)ComOf(obj);
         }
 
-        /// <summary>The object's COM object, made on first use.</summary>
-        public static object ComOf(DBObject obj)
+        /// <summary>The COM interfaces of each kind of object (the first type that matches).</summary>
+        private static readonly (Type type, Type[] faces)[] Faces =
         {
-            if (obj.AcadObject == null)
+            (typeof(Polyline3d), new[] { typeof(Acad3DPolyline), typeof(IAcad3DPolyline) }),
+            (typeof(Face), new[] { typeof(Acad3DFace) }),
+            (typeof(Line), new[] { typeof(AcadLine), typeof(IAcadLine) }),
+            (typeof(Polyline), new[] { typeof(AcadLWPolyline), typeof(AcadPolyline), typeof(IAcadPolyline) }),
+            (typeof(Polyline2d), new[] { typeof(AcadPolyline), typeof(IAcadPolyline) }),
+            (typeof(Circle), new[] { typeof(AcadCircle), typeof(IAcadCircle) }),
+            (typeof(Arc), new[] { typeof(AcadArc) }),
+            (typeof(DBText), new[] { typeof(AcadText), typeof(IAcadText) }),
+            (typeof(MText), new[] { typeof(AcadMText) }),
+            (typeof(DBPoint), new[] { typeof(AcadPoint) }),
+            (typeof(Hatch), new[] { typeof(AcadHatch) }),
+            (typeof(PolyFaceMesh), new[] { typeof(AcadPolyfaceMesh) }),
+            (typeof(RasterImage), new[] { typeof(AcadRasterImage), typeof(IAcadRasterImage) }),
+            (typeof(BlockReference), new[] { typeof(AcadBlockReference) }),
+            (typeof(Solid3d), new[] { typeof(Acad3DSolid) }),
+            (typeof(Region), new[] { typeof(AcadRegion) }),
+            (typeof(Spline), new[] { typeof(AcadSpline) }),
+        };
+
+        /// <summary>The object's COM object, made on first use (DBObject.AcadObject).</summary>
+        public static object ComOf(DBObject obj) => obj?.AcadObject;
+
+        /// <summary>A new COM object for the object, answering the interfaces of its kind.</summary>
+        internal static object MakeCom(DBObject obj)
+        {
+            switch (obj)
             {
-                Type face = obj is Polyline3d ? typeof(Acad3DPolyline) : obj is Face ? typeof(Acad3DFace) : obj is Line ? typeof(AcadLine)
-                          : obj is Entity ? typeof(AcadEntity) : typeof(AcadObject);
-                obj.AcadObject = ComBridge.Wrap(new AcadEntityCom(obj), face);
+                case BlockTableRecord r:
+                    return ComBridge.Wrap(new AcadBlockCom(r), r.Name == BlockTableRecord.ModelSpace
+                        ? new[] { typeof(AcadModelSpace), typeof(IAcadModelSpace) } : r.Name.StartsWith("*Paper", StringComparison.OrdinalIgnoreCase) ? new[] { typeof(AcadPaperSpace) } : new[] { typeof(AcadBlock) });
+                case Group g: return ComBridge.Wrap(new AcadGroupCom(g), typeof(AcadGroup), typeof(IAcadGroup));
+                case LayerTableRecord l: return ComBridge.Wrap(new AcadLayerCom(l), typeof(AcadLayer));
             }
-            return obj.AcadObject;
+            Type[] faces = Faces.FirstOrDefault(f => f.type.IsInstanceOfType(obj)).faces ?? Type.EmptyTypes;
+            return ComBridge.Wrap(new AcadEntityCom(obj), faces.Concat(new[] { obj is Entity ? typeof(AcadEntity) : typeof(AcadObject) }).ToArray());
+        }
+
+        /// <summary>The database object behind a COM object (or an ObjectId) as the callers pass them to AppendItems and the like.</summary>
+        internal static DBObject ObjectOf(object item)
+        {
+            switch (ComBridge.Unwrap(item))
+            {
+                case AcadEntityCom e: return e.Object;
+                case ObjectId id: return id.Target;
+                case DBObject o: return o;
+                default: throw new ArgumentException("Not an object of the drawing.");
+            }
         }
     }
 
-    /// <summary>A block (model space) of the drawing: the Add methods append new entities to it.</summary>
-    public sealed class AcadBlockCom
+    /// <summary>The block table as COM sees it: listed by name and ObjectID, added by name at a base point.</summary>
+    public sealed class AcadBlocksCom : IEnumerable<AcadBlock>
     {
         private readonly Database db;
-        private readonly ObjectId blockId;
-        public AcadBlockCom(Database db, ObjectId blockId) { this.db = db; this.blockId = blockId; }
+        public AcadBlocksCom(Database db) { this.db = db; }
 
-        private BlockTableRecord Block => (BlockTableRecord)blockId.Target;
+        private BlockTable Table => (BlockTable)db.BlockTableId.Target;
+
+        /// <summary>The block of that name (the existing one when the name is taken), based at the point.</summary>
+        public AcadBlock Add(double[] origin, string name)
+        {
+            BlockTable cTable = Table;
+            if (cTable.Has(name)) return (AcadBlock)AcadDatabaseCom.ComOf(cTable[name].Target);
+            var r = new BlockTableRecord { Name = name, Origin = new Point3d(origin[0], origin[1], origin.Length > 2 ? origin[2] : 0) };
+            cTable.Add(r);
+            return (AcadBlock)AcadDatabaseCom.ComOf(r);
+        }
+
+        /// <summary>The block by name or by index.</summary>
+        public AcadBlock Item(object index) => index is string name
+            ? (Table.Has(name) ? (AcadBlock)AcadDatabaseCom.ComOf(Table[name].Target) : throw new COMException("Key not found.", unchecked((int)0x8002000B)))
+            : Enumerable.ElementAt(this, Convert.ToInt32(index));
+        public int Count => Enumerable.Count(this);
+
+        public IEnumerator<AcadBlock> GetEnumerator() =>
+            Table.Cast<ObjectId>().Select(id => id.Target).OfType<BlockTableRecord>().Where(r => !r.IsErased)
+                 .Select(r => (AcadBlock)AcadDatabaseCom.ComOf(r)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>The drawing's groups (the ACAD_GROUP dictionary) as COM sees them.</summary>
+    public sealed class AcadGroupsCom : IEnumerable<AcadGroup>
+    {
+        private readonly Database db;
+        public AcadGroupsCom(Database db) { this.db = db; }
+
+        private DBDictionary Dictionary => (DBDictionary)db.GroupDictionaryId.Target;
+
+        /// <summary>A new empty, selectable group of that name.</summary>
+        public AcadGroup Add(string name)
+        {
+            if (Dictionary.Contains(name)) throw new COMException("Duplicate key.", unchecked((int)0x800A0457));
+            var g = new Group(name, true) { Name = name };
+            Dictionary.SetAt(name, g);
+            return (AcadGroup)AcadDatabaseCom.ComOf(g);
+        }
+
+        /// <summary>The group by name or by index.</summary>
+        public AcadGroup Item(object index) => index is string name
+            ? (Dictionary.Contains(name) ? (AcadGroup)AcadDatabaseCom.ComOf(Dictionary.GetAt(name).Target) : throw new COMException("Key not found.", unchecked((int)0x8002000B)))
+            : Enumerable.ElementAt(this, Convert.ToInt32(index));
+        public int Count => Enumerable.Count(this);
+
+        public IEnumerator<AcadGroup> GetEnumerator() =>
+            Dictionary.Select(e => e.Value.Target).OfType<Group>().Select(g => (AcadGroup)AcadDatabaseCom.ComOf(g)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>A group: its name, its entities appended and removed as COM objects.</summary>
+    public sealed class AcadGroupCom : IEnumerable<AcadEntity>
+    {
+        private readonly Group group;
+        public AcadGroupCom(Group group) { this.group = group; }
+
+        public string Name { get => group.Name; set => group.Name = value; }
+        public long ObjectID => group.UnmanagedObject.ToInt64();
+        public string Handle => group.Handle.ToString();
+        public int Count => group.NumEntities;
+
+        public void AppendItems(object objects) { foreach (object o in (IEnumerable)objects) group.Append(AcadDatabaseCom.ObjectOf(o).ObjectId); }
+        public void RemoveItems(object objects) { foreach (object o in (IEnumerable)objects) group.Remove(AcadDatabaseCom.ObjectOf(o).ObjectId); }
+        public AcadEntity Item(object index) => (AcadEntity)AcadDatabaseCom.ComOf(group.GetAllEntityIds()[Convert.ToInt32(index)].Target);
+        public void Delete() => group.Erase();
+        public IEnumerator<AcadEntity> GetEnumerator() => group.GetAllEntityIds().Select(id => (AcadEntity)AcadDatabaseCom.ComOf(id.Target)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>The layer table as COM sees it.</summary>
+    public sealed class AcadLayersCom : IEnumerable<AcadLayer>
+    {
+        private readonly Database db;
+        public AcadLayersCom(Database db) { this.db = db; }
+
+        private LayerTable Table => (LayerTable)db.LayerTableId.Target;
+
+        /// <summary>The layer of that name (the existing one when the name is taken).</summary>
+        public AcadLayer Add(string name)
+        {
+            if (Table.Has(name)) return (AcadLayer)AcadDatabaseCom.ComOf(Table[name].Target);
+            var l = new LayerTableRecord { Name = name };
+            Table.Add(l);
+            return (AcadLayer)AcadDatabaseCom.ComOf(l);
+        }
+
+        public AcadLayer Item(object index) => index is string name
+            ? (Table.Has(name) ? (AcadLayer)AcadDatabaseCom.ComOf(Table[name].Target) : throw new COMException("Key not found.", unchecked((int)0x8002000B)))
+            : Enumerable.ElementAt(this, Convert.ToInt32(index));
+        public int Count => Enumerable.Count(this);
+
+        public IEnumerator<AcadLayer> GetEnumerator() =>
+            Table.Cast<ObjectId>().Select(id => id.Target).OfType<LayerTableRecord>().Where(l => !l.IsErased)
+                 .Select(l => (AcadLayer)AcadDatabaseCom.ComOf(l)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>A layer as COM sees it.</summary>
+    public sealed class AcadLayerCom
+    {
+        private readonly LayerTableRecord layer;
+        public AcadLayerCom(LayerTableRecord layer) { this.layer = layer; }
+
+        public string Name { get => layer.Name; set => layer.Name = value; }
+        public long ObjectID => layer.UnmanagedObject.ToInt64();
+        public string Handle => layer.Handle.ToString();
+        public bool LayerOn { get => !layer.IsOff; set => layer.IsOff = !value; }
+        public bool Freeze { get => layer.IsFrozen; set => layer.IsFrozen = value; }
+        public bool Lock { get => layer.IsLocked; set => layer.IsLocked = value; }
+    }
+
+    /// <summary>A block (model space) of the drawing: the Add methods append new entities to it.</summary>
+    public sealed class AcadBlockCom : IEnumerable<AcadEntity>
+    {
+        private readonly BlockTableRecord block;
+        public AcadBlockCom(BlockTableRecord block) { this.block = block; }
+
+        private BlockTableRecord Block => block;
         private static Point3d P(double[] c, int i = 0) => new Point3d(c[i], c[i + 1], c.Length > i + 2 ? c[i + 2] : 0);
 
         private object Append(Entity e)
         {
             Block.AppendEntity(e);
-            return AcadDatabaseCom.ComOf(e);
+            return e.AcadObject;
         }
 
         /// <summary>A 3D polyline through the points given as x,y,z triples.</summary>
@@ -93,9 +298,26 @@ namespace Autodesk.AutoCAD.StandIn
 
         public AcadLine AddLine(double[] p1, double[] p2) => (AcadLine)Append(new Line(P(p1), P(p2)));
 
-        public string Name => Block.Name;
+        public AcadPoint AddPoint(double[] p) => (AcadPoint)Append(new DBPoint(P(p)));
+        public AcadCircle AddCircle(double[] center, double radius) => (AcadCircle)Append(new Circle(P(center), Vector3d.ZAxis, radius));
+        public AcadText AddText(string text, double[] at, double height) => (AcadText)Append(new DBText { TextString = text, Position = P(at), Height = height });
+        /// <summary>A 2D polyline through the points given as x,y,z triples.</summary>
+        public AcadPolyline AddPolyline(double[] points)
+        {
+            var pl = new Polyline();
+            for (int i = 0; i + 2 < points.Length; i += 3) pl.AddVertexAt(pl.NumberOfVertices, new Point2d(points[i], points[i + 1]), 0, 0, 0);
+            return (AcadPolyline)Append(pl);
+        }
+
+        public string Name { get => Block.Name; set => Block.Name = value; }
+        public bool Explodable { get => Block.Explodable; set => Block.Explodable = value; }
         public long ObjectID => Block.UnmanagedObject.ToInt64();
         public string Handle => Block.Handle.ToString();
+        public int Count => Block.Cast<ObjectId>().Count(id => !id.IsErased);
+        public AcadEntity Item(object index) => Enumerable.ElementAt(this, Convert.ToInt32(index));
+        public IEnumerator<AcadEntity> GetEnumerator() =>
+            Block.Cast<ObjectId>().Where(id => !id.IsErased).Select(id => (AcadEntity)AcadDatabaseCom.ComOf(id.Target)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>An object of the drawing as COM sees it.</summary>
@@ -112,8 +334,24 @@ namespace Autodesk.AutoCAD.StandIn
         public string Layer { get => Entity.Layer; set => Entity.Layer = value; }
         public double Length => ((Curve)obj).Length;
         public bool Closed { get => ((Curve)obj).Closed; set => ((Polyline3d)obj).Closed = value; }
+        public string Linetype { get => Entity.Linetype; set => Entity.Linetype = value; }
+        public double Area => ((Curve)obj).Area;
+        public object StartPoint { get => Xyz(((Curve)obj).StartPoint); set => ((Line)obj).StartPoint = P(value); }
+        public object EndPoint { get => Xyz(((Curve)obj).EndPoint); set => ((Line)obj).EndPoint = P(value); }
+        public object Coordinates { get => Xyz(((DBPoint)obj).Position); set => ((DBPoint)obj).Position = P(value); }
+        public string TextString
+        {
+            get => obj is MText m ? m.Contents : ((DBText)obj).TextString;
+            set { if (obj is MText m) m.Contents = value; else ((DBText)obj).TextString = value; }
+        }
+        public double Height { get => ((DBText)obj).Height; set => ((DBText)obj).Height = value; }
+        public object InsertionPoint { get => Xyz(((DBText)obj).Position); set => ((DBText)obj).Position = P(value); }
+        public void Move(double[] from, double[] to) => Entity.TransformBy(Matrix3d.Displacement(P(to) - P(from)));
         public void Erase() => obj.Erase();
         public void Delete() => obj.Erase();
+
+        private static double[] Xyz(Point3d p) => new[] { p.X, p.Y, p.Z };
+        private static Point3d P(object xyz) { var c = (double[])xyz; return new Point3d(c[0], c[1], c.Length > 2 ? c[2] : 0); }
 
         /// <summary>Vertex index of a 3D face, as x,y,z.</summary>
         public object get_Coordinate(int index)

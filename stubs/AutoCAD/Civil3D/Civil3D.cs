@@ -1,6 +1,6 @@
 // Stand-in for Civil 3D as a host (AutoCAD with the Civil 3D COM applications), not the product: Start makes the
-// host Civil 3D (its main window's title, Application.AcadApplication and each drawing's AcadDatabase COM objects,
-// the two Civil applications behind GetInterfaceObject); the Add methods put Civil 3D objects into a drawing, as a
+// host Civil 3D (its main window's title, the Application.AcadApplication COM object, the two Civil applications
+// behind GetInterfaceObject; each drawing has its AcadDatabase COM object as under AutoCAD); the Add methods put Civil 3D objects into a drawing, as a
 // test or script gives them to the run. The host program starts as Civil 3D when the environment variable
 // ACAD_STANDIN_PRODUCT is "Civil3D".
 using System;
@@ -35,8 +35,6 @@ namespace Autodesk.AECC.Interop.StandIn
             Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Text = Title;
             acadApplication = ComBridge.Wrap(new AcadApplicationCom(), typeof(Autodesk.AutoCAD.Interop.AcadApplication));
             Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = acadApplication;
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentCreated += OnDocumentCreated;
-            Attach(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument);
         }
 
         /// <summary>Back to plain AutoCAD.</summary>
@@ -47,20 +45,11 @@ namespace Autodesk.AECC.Interop.StandIn
             Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Text = "AutoCAD";
             if (Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication == acadApplication)
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = null;
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentCreated -= OnDocumentCreated;
         }
 
         internal static void StartFromEnvironment()
         {
             if (string.Equals(Environment.GetEnvironmentVariable("ACAD_STANDIN_PRODUCT"), "Civil3D", StringComparison.OrdinalIgnoreCase)) Start();
-        }
-
-        private static void OnDocumentCreated(object sender, DocumentCollectionEventArgs e) => Attach(e.Document);
-
-        private static void Attach(Document doc)
-        {
-            if (doc != null && doc.Database.AcadDatabase == null)
-                doc.Database.AcadDatabase = ComBridge.Wrap(new AcadDatabaseCom(doc.Database), typeof(Autodesk.AutoCAD.Interop.Common.AcadDatabase));
         }
 
         /// <summary>A TIN surface of the points, on the layer (which must exist).</summary>

@@ -54,8 +54,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set { pointer = value; }
         }
 
-        /// <summary>The COM object of this database object.</summary>
-        public virtual object AcadObject { get; set; }
+        /// <summary>The COM object of this database object, made on first use.</summary>
+        public virtual object AcadObject { get => acadObject ?? (acadObject = Autodesk.AutoCAD.StandIn.AcadDatabaseCom.MakeCom(this)); set => acadObject = value; }
+        private object acadObject;
 
         public event EventHandler Modified;
         public event ObjectErasedEventHandler Erased;

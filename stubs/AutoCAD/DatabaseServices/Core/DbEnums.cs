@@ -100,14 +100,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
     }
 
+    /// <summary>Bit flags of a hatch loop (the callers test them with &amp;).</summary>
+    [System.Flags]
     public enum HatchLoopTypes
     {
-        Default,
-        External,
-        NotClosed,
-        Outermost,
-        TextIsland,
-        Textbox,
+        Default = 0,
+        External = 1,
+        Textbox = 8,
+        Outermost = 16,
+        NotClosed = 32,
+        TextIsland = 128,
     }
 
     public enum HatchObjectType

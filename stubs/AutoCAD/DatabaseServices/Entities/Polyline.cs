@@ -77,6 +77,26 @@ namespace Autodesk.AutoCAD.DatabaseServices
             a0 = Math.Atan2(p.Y - center.Y, p.X - center.X);
         }
 
+        /// <summary>A line or an arc per segment, with this polyline's properties.</summary>
+        public override void Explode(DBObjectCollection entitySet)
+        {
+            for (int i = 0; i < Segments; i++)
+            {
+                Entity e;
+                SegmentType t = GetSegmentType(i);
+                if (t == SegmentType.Line) e = new Line(GetPoint3dAt(i), GetPoint3dAt((i + 1) % vertices.Count));
+                else if (t == SegmentType.Arc)
+                {
+                    ArcOf(i, out Point2d c, out double r, out double a0, out double sweep);
+                    double start = sweep > 0 ? a0 : a0 + sweep, end = sweep > 0 ? a0 + sweep : a0;
+                    e = new Arc(new Point3d(c.X, c.Y, Elevation).TransformBy(Ocs), Normal, r, start, end);
+                }
+                else continue;
+                e.SetPropertiesFrom(this);
+                entitySet.Add(e);
+            }
+        }
+
         public CircularArc2d GetArcSegment2dAt(int index)
         {
             ArcOf(index, out Point2d c, out double r, out double a0, out double sweep);

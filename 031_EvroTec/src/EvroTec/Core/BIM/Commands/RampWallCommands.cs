@@ -510,9 +510,16 @@ namespace EvroTec.Core.BIM.Commands
         private static void WriteTag(
             Transaction tr, ObjectId id, string key, string val)
         {
-            // Group code 1 stores the value as a single text item.
+            // Group code 1 stores the value as a single text item, at the root of the extension
+            // dictionary where the purge above reads it.
             using var rb = new ResultBuffer(new TypedValue(1, val));
-            BimLayerUtils.WriteXRecord(tr, id, key, rb);
+            var ent = (Entity)tr.GetObject(id, OpenMode.ForWrite);
+            if (ent.ExtensionDictionary.IsNull) ent.CreateExtensionDictionary();
+            var root = (DBDictionary)tr.GetObject(ent.ExtensionDictionary, OpenMode.ForWrite);
+            if (root.Contains(key)) { ((Xrecord)tr.GetObject(root.GetAt(key), OpenMode.ForWrite)).Data = rb; return; }
+            var xr = new Xrecord { Data = rb };
+            root.SetAt(key, xr);
+            tr.AddNewlyCreatedDBObject(xr, true);
         }
 
         // -----------------------------------------------------------------

@@ -369,7 +369,7 @@ public class StairCommands
             ed.WriteMessage("\n    " + string.Format(Properties.Resource.stairSumLayerTarget, curLayer, curLayer + SUFFIX_STL));
             ed.WriteMessage("\n    " + string.Format(Properties.Resource.stairAddSumSide, StairSideLabel(side), width));
             ed.WriteMessage("\n    " + string.Format(Properties.Resource.stairAddSumSteps, stepsCount, actualTread * 100.0, stepRise * 100.0));
-            ed.WriteMessage($"\n    " + string.Format(Properties.Resource.stairAddSumThickness, treadThick * 100.0, actualRiser * 100.0) + $"\n    Z: {baseZ:F2} → {topZ:F2} m   " + $"Nosing: {overhang * 100.0:F0}mm");
+            ed.WriteMessage($"\n    " + string.Format(Properties.Resource.stairAddSumThickness, treadThick * 100.0, actualRiser * 100.0) + $"\n    Z: {baseZ:F2} → {topZ:F2} m   " + $"Nosing: {overhang * 1000.0:F0}mm");
             if (slabStart > TOLL || slabEnd > TOLL)
                 ed.WriteMessage("\n    " + string.Format(Properties.Resource.stairAddSumSlab, slabStart * 100.0, slabEnd * 100.0));
             ed.WriteMessage("\n    " + string.Format(Properties.Resource.stairAddSum2D, generated2D));
@@ -413,7 +413,7 @@ public class StairCommands
 
             foreach (var (id, model, layer) in stairs)
             {
-                ed.WriteMessage($"\n  [{id.Handle,6}] {model.StairName,-10} {layer,-20} " + $"{StairSideLabel(model.Side),8} {model.Width,5:F2}m {model.StepsCount,4} " + $"{model.RiserHeight * 100.0,4:F0}cm {model.TreadThickness * 100.0,4:F0}mm " + $"{model.SlabThicknessStart * 100.0,3:F0}/{model.SlabThicknessEnd * 100.0,3:F0}mm " + $"{model.BaseZAbsolute,6:F2}m {model.TopZAbsolute,6:F2}m");
+                ed.WriteMessage($"\n  [{id.Handle,6}] {model.StairName,-10} {layer,-20} " + $"{StairSideLabel(model.Side),8} {model.Width,5:F2}m {model.StepsCount,4} " + $"{model.RiserHeight * 100.0,4:F0}cm {model.TreadThickness * 1000.0,4:F0}mm " + $"{model.SlabThicknessStart * 1000.0,3:F0}/{model.SlabThicknessEnd * 1000.0,3:F0}mm " + $"{model.BaseZAbsolute,6:F2}m {model.TopZAbsolute,6:F2}m");
 
                 if (!string.IsNullOrEmpty(model.ConnectedLandingHandle))
                     ed.WriteMessage($"  ↔ [{model.ConnectedLandingHandle}]");

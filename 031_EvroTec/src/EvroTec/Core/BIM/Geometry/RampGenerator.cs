@@ -774,9 +774,15 @@ public static class RampGenerator
     private static void TagEntity(Transaction tr, ObjectId id, string srcHandle)
     {
         // Each generated entity stores the source handle under RAMP_SRC, which links it back to
-        // the line it was drawn from.
+        // the line it was drawn from; it sits at the root of the extension dictionary, where the
+        // purge (RampRepository), BIM_EXPLODE and RAMP_WALL read it.
         using var rb = new ResultBuffer(new TypedValue((int)DxfCode.Text, srcHandle));
-        BimLayerUtils.WriteXRecord(tr, id, "RAMP_SRC", rb);
+        var ent = (Entity)tr.GetObject(id, OpenMode.ForWrite);
+        if (ent.ExtensionDictionary.IsNull) ent.CreateExtensionDictionary();
+        var root = (DBDictionary)tr.GetObject(ent.ExtensionDictionary, OpenMode.ForWrite);
+        var xr = new Xrecord { Data = rb };
+        root.SetAt("RAMP_SRC", xr);
+        tr.AddNewlyCreatedDBObject(xr, true);
     }
 
     private static void EraseDb(Transaction tr, DBObject obj)

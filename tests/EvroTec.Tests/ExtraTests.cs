@@ -1,0 +1,111 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.StandIn;
+using EvroTec.Core.BIM;
+using EvroTec.Core.BIM.Commands;
+
+namespace EvroTec.Tests;
+
+/// <summary>Other modelling commands typed in the host: BIM_EXPLODE, BIM_SOLID_TAG (+_LIST), EVROTEC_VRT/ORZ, FACEUNWRAP/APPLYDRILLING.</summary>
+public class ExtraTests : IDisposable
+{
+    public void Dispose() => CommandHost.Reset();
+
+    private static List<Entity> Entita(Database db, out Transaction tr)
+    {
+        tr = db.TransactionManager.StartTransaction();
+        var t = tr;
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+        return ms.Cast<ObjectId>().Select(id => (Entity)t.GetObject(id, OpenMode.ForRead)).ToList();
+    }
+
+    private static string Scatola(Database db)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+        var pl = new Polyline();
+        pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0); pl.AddVertexAt(1, new Point2d(2, 0), 0, 0, 0);
+        pl.AddVertexAt(2, new Point2d(2, 1), 0, 0, 0); pl.AddVertexAt(3, new Point2d(0, 1), 0, 0, 0);
+        pl.Closed = true;
+        var s3 = new Solid3d();
+        s3.CreateExtrudedSolid(pl, new Vector3d(0, 0, 3), new SweepOptions());
+        ms.AppendEntity(s3); tr.AddNewlyCreatedDBObject(s3, true);
+        tr.Commit();
+        return s3.Handle.ToString();
+    }
+
+    [Fact]
+    public void BimExplode_IlMuroDiventaIlSuoContornoSulLayerExp()
+    {
+        var doc = Disegno.Nuovo("BIM_EXPLODE\n\n");
+        Wall3DTests.AggiungiMuro(doc.Database, 0.5);
+        CommandHost.Load(typeof(BimExplodeCommand).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Bim Explode Msg Created: 4", Disegno.Uscita);
+        var ents = Entita(doc.Database, out var tr);
+        using (tr)
+        {
+            var linee = ents.OfType<Line>().Where(l => l.Layer == "MURI_EXP").ToList();
+            Assert.Equal(4, linee.Count);
+            // The 4 m wall, 0.30 thick, centred on its line.
+            Assert.Equal(2 * 4 + 2 * 0.30, linee.Sum(l => l.Length), 9);
+            Assert.Contains(linee, l => l.StartPoint.IsEqualTo(new Point3d(0, 0.15, 0)) && l.EndPoint.IsEqualTo(new Point3d(4, 0.15, 0)));
+        }
+    }
+
+    [Fact]
+    public void BimSolidTag_TipoPianoEDescrizioneSulSolidoPoiLista()
+    {
+        var doc = Disegno.Nuovo();
+        string s = Scatola(doc.Database);
+        CommandHost.Input = new StringReader("BIM_SOLID_TAG\n" + s + "\nColumn\nPiano1\nPilastro C1\nBIM_SOLID_TAG_LIST\n");
+        CommandHost.Load(typeof(BimSolidTagCommand).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Solidi taggati : 1", Disegno.Uscita);
+        Assert.Contains("Tipo IFC   : IfcColumn", Disegno.Uscita.Substring(Disegno.Uscita.IndexOf("BIM Solid Tag List")));
+        var ents = Entita(doc.Database, out var tr);
+        using (tr)
+            Assert.Equal(new SolidTagParams("IfcColumn", "Pilastro C1", "Piano1"), SolidTagRepository.Load(tr, Assert.Single(ents.OfType<Solid3d>())));
+    }
+
+    [Fact]
+    public void EvrotecVrtOrz_UnaSolaLineaPerComando()
+    {
+        var doc = Disegno.Nuovo();
+        string c = SolaiTests.Contorno(doc.Database, 10, 6);
+        CommandHost.Input = new StringReader("EVROTEC_PRSP\n" + c + "\nEVROTEC_VRT\n4,2\n\nEVROTEC_ORZ\n3,5\n\n");
+        CommandHost.Load(typeof(RoofCommands).Assembly);
+        CommandHost.RunScript();
+
+        var ents = Entita(doc.Database, out var tr);
+        using (tr)
+        {
+            var linee = ents.OfType<Polyline>().Where(p => p.Layer == "LIV1_PRSP")
+                .Select(p => (p.GetPoint2dAt(0).X, p.GetPoint2dAt(0).Y, p.GetPoint2dAt(1).X, p.GetPoint2dAt(1).Y)).OrderBy(t => t.Item2).ToList();
+            // VRT: the vertical through (4,2); ORZ: the horizontal through (3,5); each cut at the boundary.
+            Assert.Equal(new[] { (4.0, 0.0, 4.0, 6.0), (0.0, 5.0, 10.0, 5.0) }, linee);
+        }
+    }
+
+    /// <summary>
+    /// FACEUNWRAP finds its solid by its extents, which the stand-in's solids (volume only) do not give,
+    /// so its test stops there; APPLYDRILLING is followed to its own check of the unwrap XData.
+    /// </summary>
+    [Fact]
+    public void FaceUnwrapApplyDrilling_SenzaSolidoMisurabileESenzaXDataSiFermano()
+    {
+        var doc = Disegno.Nuovo();
+        Scatola(doc.Database);
+        string pl = SolaiTests.Contorno(doc.Database, 1, 1);
+        CommandHost.Input = new StringReader("FACEUNWRAP\n1,-0.5\nAPPLYDRILLING\n" + pl + "\n");
+        CommandHost.Load(typeof(FaceUnwrapCommand).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Nessun Solid3d trovato.", Disegno.Uscita);
+        Assert.Contains("XData UNWRAP_PLINE non trovato.", Disegno.Uscita);
+        var ents = Entita(doc.Database, out var tr);
+        using (tr) Assert.Equal(2, ents.Count);
+    }
+}
