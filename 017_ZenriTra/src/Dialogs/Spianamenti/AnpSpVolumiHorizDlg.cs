@@ -10,7 +10,7 @@ namespace ZenriTra
     /// <summary>
     /// Volume di scavo e riporto di un modello terreno rispetto a un piano orizzontale a quota
     /// data, dentro una polilinea di contorno: lo stesso calcolo dei volumi tra modelli
-    /// (AnpSurfacesMng.VolumeCutAndFill) con IsHorizontal. I risultati si mostrano a fine calcolo.
+    /// (AnpSurfacesMng.VolumePrisma) con IsHorizontal. I risultati si mostrano a fine calcolo.
     /// </summary>
     public partial class AnpSpVolumiHorizDlg : AnpBaseDlg
     {
@@ -83,8 +83,14 @@ namespace ZenriTra
             m_cContex.Type = AnpVolumeType.DEFAULT;
             m_cContex.DetailFileName = System.IO.Path.Combine(AnpPromptMng.GetDwgPath(), csVolumiName + ".dat");
 
+            // Volume rispetto al piano orizzontale: il calcolo a prismi di AnpSurfacesMng con IsHorizontal, senza modello
+            // di progetto (come fa il dialogo dello spianamento)
             AnpSurfacesMng cSurf = new AnpSurfacesMng();
-            if (cSurf.VolumeCutAndFill(m_cContex) != AnpCommon.Status.Ok)
+            cSurf.VolumePrisma(m_cContex.ObjectId, csVolumiName, m_cContex.Layer, m_cContex.BorderId, cModel, new AnpModel(""),
+                               m_cContex.DrawHatch, false, m_cContex.NumTriangle, 5, 5, false, true, m_cContex.QuotaHoriz, true,
+                               out double dVolRiporto, out double dVolScavo, out double dArea2D, out bool bResult);
+            m_cContex.VolRiporto = dVolRiporto; m_cContex.VolScavo = dVolScavo; m_cContex.Area2D = dArea2D;
+            if (!bResult)
             {
                 AnpPromptMng.WriteMessage("\n" + AnpSurfacesMng.Error);
                 DialogResult = DialogResult.Cancel;
