@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -112,12 +113,13 @@ namespace Virtual.Tests
         public static XDocument ExportScene(out bool bResult)
         {
             bool bRes = false;
+            // No dialog asks anything; the export's progress bar may be caught on screen or not.
             Assert.Empty(Modal.Run(() =>
             {
                 Program.LandDocument.Database.LoadSurfacesFromDb();
                 Program.LandDocument.Database.LoadSelectedSurfacesFromDb();
                 bRes = Program.LandDocument.CreateXMLFileForAcad();
-            }));
+            }).Where(f => !(f is RensavikProgressBar)));
             bResult = bRes;
             if (!File.Exists(SceneXmlPath)) return null;
             using (FileStream cStream = File.OpenRead(SceneXmlPath)) return XDocument.Load(cStream);
