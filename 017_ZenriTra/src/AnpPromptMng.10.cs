@@ -584,11 +584,14 @@ namespace ZenriTra
                 {
                     if (bShowMessage)
                     {
+                        ShowLayerNotFound();
+                    }
+                    return false;
+                    // The WPF message box is called in a function of its own, so that ZoneLoad runs where WPF can't be loaded.
+                    void ShowLayerNotFound() =>
                         MessageBox.Show(Class.Agro.CallaTiaCommons.AGS_ZONE_LAYER_NAME +
                                         " layer not found. Please contact " +
                                         "support");
-                    }
-                    return false;
                 }
 
                 string csFuso;
