@@ -889,11 +889,11 @@ namespace ZenriTra
                     dTextSize, dHFinche, bAxeProj, bSizeBox, nTypeBox, dHFoglioU, dWFoglioU, dQuotaRif, bNumPicchetti, bDrawPicchPlan, bDrawVerticiPlan,
                     bIntCamp, dIntCamp, dProgr, dAltPicch, m_cFinche, bPicchProj, false, bFincheEnel, dLenghtTitleFinche, ref aProfileNames);
                 }
-                // Only a return value of 2 counts as success. Only that case saves the settings
-                // below and closes the dialog with OK.
+                // SelectPolylineAndCreateProfile returns 1 on success (0 when cancelled). Only that case
+                // saves the settings below and closes the dialog with OK.
                 switch (r)
                 {
-                    case 2:
+                    case 1:
                         AnpPromptMng.EditorWriteMessage(AnpCustomResource.msgProfileOk);
                         Program.MainPalette.InitializeProfilesNode(0);
                         break;

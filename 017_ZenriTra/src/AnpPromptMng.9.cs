@@ -306,7 +306,7 @@ namespace ZenriTra
                 vArrRightTop[1] = cPointRightTop.Y;
                 vArrRightTop[2] = cPointRightTop.Z;
 
-                Program.AnpDocument.AcadApplication.ZoomWindow(vArrLeftBottom, vArrRightTop);
+                Program.AnpDocument.AcadApplication?.ZoomWindow(vArrLeftBottom, vArrRightTop);
             }
         }
 

@@ -423,5 +423,36 @@ namespace ZenriTra.Tests
             Assert.Equal(1, cSurface.QuotaStart);
             Assert.Contains("fade25D.dll", cLog.ToString());
         }
+
+        [Fact]
+        public void Anpprofile_draws_the_terrain_profile_of_the_polyline_picked_from_its_dialog()
+        {
+            var cAxis = new Polyline();
+            cAxis.AddVertexAt(0, new Point2d(1, 5), 0, 0, 0);
+            cAxis.AddVertexAt(1, new Point2d(9, 5), 0, 0, 0);
+            Start(db => { DrawTerrain(db, "TERRENO"); Add(db, "ASSE", cAxis); });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            var cModal = new Modal().On<AnpProfileDlg>(dlg =>
+            {
+                Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
+                Click(dlg, "m_cBtnSelPolyLine");
+            });
+            cModal.Run(() => Assert.True(CommandHost.Execute("ANPPROFILE")));
+            Assert.Empty(cModal.Errors);
+            Assert.Empty(cModal.Messages);
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            AnpProfile cProfile = Assert.Single(cProfiles);
+            Assert.Equal(new Point3d(100, 100, 0), cProfile.PlotPoint);
+            // il profilo del terreno (z = x / 2) disegnato dal punto dato: vertici sui lati delle facce attraversate,
+            // in x la progressiva, in y la quota sopra quella d'inizio (0.5)
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var cTerr = (Polyline)tr.GetObject(cProfile.PolylineProfileId, OpenMode.ForRead);
+                Assert.Equal(new[] { 0, 1.5, 4, 6.5, 8 }, Enumerable.Range(0, cTerr.NumberOfVertices).Select(k => Math.Round(cTerr.GetPoint2dAt(k).X - 100, 6)));
+                Assert.All(Enumerable.Range(0, cTerr.NumberOfVertices).Select(k => cTerr.GetPoint2dAt(k)), p => Assert.Equal((p.X - 99) / 2 - 0.5, p.Y - 100, 6));
+            }
+        }
     }
 }

@@ -300,6 +300,7 @@ namespace Autodesk.AutoCAD.StandIn
 
         public AcadPoint AddPoint(double[] p) => (AcadPoint)Append(new DBPoint(P(p)));
         public AcadCircle AddCircle(double[] center, double radius) => (AcadCircle)Append(new Circle(P(center), Vector3d.ZAxis, radius));
+        public AcadArc AddArc(double[] center, double radius, double startAngle, double endAngle) => (AcadArc)Append(new Arc(P(center), radius, startAngle, endAngle));
         public AcadText AddText(string text, double[] at, double height) => (AcadText)Append(new DBText { TextString = text, Position = P(at), Height = height });
         /// <summary>A 2D polyline through the points given as x,y,z triples.</summary>
         public AcadPolyline AddPolyline(double[] points)

@@ -346,12 +346,12 @@ namespace Autodesk.AutoCAD.EditorInput
             return Result(Db.ModelSpaceEntities.Where(e => e.ExtentsPoints().Any() && e.ExtentsPoints().All(p => InPolygon(p, pts))), filter);
         }
 
-        /// <summary>Curves crossed by the fence line (in XY).</summary>
+        /// <summary>Curves and 3D faces (their borders) crossed by the fence line (in XY).</summary>
         public PromptSelectionResult SelectFence(Point3dCollection fence) => SelectFence(fence, null);
         public PromptSelectionResult SelectFence(Point3dCollection fence, SelectionFilter filter)
         {
             var f = new Polyline3d(Poly3dType.SimplePoly, fence, false);
-            return Result(Db.ModelSpaceEntities.OfType<Curve>().Where(c => Curve.Intersections(Flat(c), Flat(f), false, false).Any()), filter);
+            return Result(Db.ModelSpaceEntities.Where(e => (e as Curve ?? (e as Face)?.Outline()) is Curve c && Curve.Intersections(Flat(c), Flat(f), false, false).Any()), filter);
         }
 
         private static Curve Flat(Curve c)
