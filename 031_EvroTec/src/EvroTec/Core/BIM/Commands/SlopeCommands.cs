@@ -69,6 +69,53 @@ namespace EvroTec.Core.BIM.Commands
             ed.WriteMessage($"\n{Resource.faldaTagMsgTagged} {tagged}");
         }
 
+        /// <summary>The falda solids' layer suffix ("&lt;layer&gt;_F3D"; BimLayerUtils names none for pitches).</summary>
+        internal const string SuffixFalda3D = "_F3D";
+
+        /// <summary>FALDA_3D step of BIM_3D: every FALDA_TAG perimeter of <paramref name="layer"/>, projected
+        /// vertically onto its pitch plane and extruded its thickness down the plane's normal, on "&lt;layer&gt;_F3D"
+        /// (the layer's earlier falda solids are replaced).</summary>
+        public static void ExecuteFalda3D(Document doc, string layer)
+        {
+            Database db = doc.Database;
+            int n = 0;
+            using (doc.LockDocument())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+                string target = BimLayerUtils.EnsureTargetLayer(db, tr, layer, SuffixFalda3D);
+                BimLayerUtils.PurgeSolidsOnLayer(ms, tr, target);
+                var tagged = new List<(Curve, (double SlopeDeg, double Thickness, Plane Plane))>();
+                foreach (ObjectId id in ms)
+                    if (tr.GetObject(id, OpenMode.ForRead) is Curve c && c.Closed && c.Layer.Equals(layer, StringComparison.OrdinalIgnoreCase)
+                        && ReadFaldaData(tr, c) is { } fd) tagged.Add((c, fd));
+                foreach (var (crv, fd) in tagged)
+                {
+                    var solid = new Solid3d();
+                    using (Curve onPlane = crv.GetProjectedCurve(fd.Plane, Vector3d.ZAxis))
+                    {
+                        try { solid.CreateExtrudedSolid(onPlane, fd.Plane.Normal.GetNormal() * -fd.Thickness, new SweepOptions()); }
+                        catch { solid.Dispose(); continue; }
+                    }
+                    solid.Layer = target;
+                    ms.AppendEntity(solid);
+                    tr.AddNewlyCreatedDBObject(solid, true);
+                    n++;
+                }
+                tr.Commit();
+            }
+            doc.Editor.WriteMessage($"\n  FALDA_3D: {n}");
+        }
+
+        /// <summary>The name of the current layer.</summary>
+        public static string GetCurrentLayer(Database db)
+        {
+            using var tr = db.TransactionManager.StartTransaction();
+            string layer = ((LayerTableRecord)tr.GetObject(db.Clayer, OpenMode.ForRead)).Name;
+            tr.Commit();
+            return layer;
+        }
+
         internal static void WriteFaldaData(Transaction tr, Entity ent, double slopeDeg, double thickness, Point3d planePoint, Vector3d normal)
         {
             ent.CreateExtensionDictionary();
