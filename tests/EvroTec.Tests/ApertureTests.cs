@@ -10,9 +10,7 @@ namespace EvroTec.Tests;
 
 /// <summary>
 /// Windows and openings typed in the host: WINDOW_STYLE + WINDOW_ADD, OPENING_STYLE + OPENING_ADD, WINDOW_EDIT, WINDOW_FLIP, WINDOW_BLOCK_LIST, BLOCK_SYNC.
-/// The placement jig (a DrawJig) is drawn by the stand-in with a WorldDraw that has no Geometry, so a
-/// placed point stops in the jig's WorldDraw: the tests follow the commands up to the jig's first
-/// preview and leave it with Enter.
+/// The placement jig (a DrawJig) takes the typed point; Enter leaves the jig and then the wall prompt.
 /// </summary>
 public class ApertureTests : IDisposable
 {
@@ -35,14 +33,14 @@ public class ApertureTests : IDisposable
     }
 
     [Fact]
-    public void WindowAdd_RifiutaUnaLineaSenzaDatiPoiAnteprimaSulMuro()
+    public void WindowAdd_RifiutaUnaLineaSenzaDatiPoiPosaSulMuro()
     {
         var doc = Disegno.Nuovo();
         CommandHost.Load(typeof(WindowCommands).Assembly);
         ObjectId muro = Wall3DTests.AggiungiMuro(doc.Database, 0.5);
         ObjectId linea = Linea(doc.Database);
         WindowStyleManager.RegisterAndPersist(new WindowStyle("F120", 1.2), doc.Database);
-        CommandHost.Input = new StringReader("WINDOW_STYLE\nF120\nWINDOW_ADD\n" + linea.Handle + "\n" + muro.Handle + "\n\n\n");
+        CommandHost.Input = new StringReader("WINDOW_STYLE\nF120\nWINDOW_ADD\n" + linea.Handle + "\n" + muro.Handle + "\n1,0.5\n\n\n");
         CommandHost.RunScript();
 
         string o = Disegno.Uscita;
@@ -50,25 +48,60 @@ public class ApertureTests : IDisposable
         Assert.Contains("Win Err Not Bim Wall", o);
         // The 1.20 window starts centred on the 4 m wall: 1.40 from the nearer end.
         Assert.Contains("Win Jig Prm Position: 1.40", o);
-        Assert.Contains("Win Msg Windows Inserted: 0", o);
-        Assert.Equal(2, Entita(doc.Database));
+        Assert.Contains("Win Msg Windows Inserted: 1", o);
+        Assert.Equal(3, Entita(doc.Database));
+        // Typed at (1,0.5): the window centres on the projection 1.0, its rectangle 0.4..1.6 across the 0.30 wall.
+        var (win, rett) = Registrato(doc.Database);
+        Assert.Equal(("F120", muro.Handle.ToString()), (win.StyleName, win.HostWallHandle));
+        Assert.Equal(1.0, win.CenterParam, 6);
+        Assert.Equal(0.4, rett.MinPoint.X, 6); Assert.Equal(1.6, rett.MaxPoint.X, 6);
     }
 
     [Fact]
-    public void OpeningAdd_StileOpMaiuscoloPoiAnteprimaSulMuro()
+    public void OpeningAdd_StileOpMaiuscoloPoiPosaSulMuro()
     {
         var doc = Disegno.Nuovo();
         CommandHost.Load(typeof(WindowCommands).Assembly);
         ObjectId muro = Wall3DTests.AggiungiMuro(doc.Database, 0.5);
         WindowStyleManager.RegisterAndPersist(new WindowStyle("OP_90", 0.9, 2.1, 0.0), doc.Database);
-        CommandHost.Input = new StringReader("OPENING_STYLE\nop_90\nOPENING_ADD\n" + muro.Handle + "\n\n\n");
+        CommandHost.Input = new StringReader("OPENING_STYLE\nop_90\nOPENING_ADD\n" + muro.Handle + "\n3,0\n\n\n");
         CommandHost.RunScript();
 
         string o = Disegno.Uscita;
         Assert.Contains("Win Msg Opening Style Set: OP_90 0.9 2.1 0", o);
         Assert.Contains("Win Msg Opening Style Summary: OP_90 0.9 2.1 0", o);
         Assert.Contains("Win Jig Prm Position: 1.55", o);
-        Assert.Contains("Win Msg Openings Inserted: 0", o);
+        Assert.Contains("Win Msg Openings Inserted: 1", o);
+        var (op, rett) = Registrato(doc.Database);
+        Assert.Equal("OP_90", op.StyleName);
+        Assert.Equal(3.0, op.CenterParam, 6);
+        Assert.Equal(2.55, rett.MinPoint.X, 6); Assert.Equal(3.45, rett.MaxPoint.X, 6);
+    }
+
+    /// <summary>The last polyline in model space with the window data stored on it, and its extents.</summary>
+    private static (WindowModel, Extents3d) Registrato(Database db)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+        ObjectId id = ms.Cast<ObjectId>().Last(i => tr.GetObject(i, OpenMode.ForRead) is Polyline);
+        return (WindowRepository.Load(tr, id), ((Polyline)tr.GetObject(id, OpenMode.ForRead)).GeometricExtents);
+    }
+
+    [Fact]
+    public void WindowMove_NuovoPuntoSpostaIlVanoEAggiornaIDati()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(WindowCommands).Assembly);
+        ObjectId muro = Wall3DTests.AggiungiMuro(doc.Database, 0.5);
+        WindowStyleManager.RegisterAndPersist(new WindowStyle("F120", 1.2), doc.Database);
+        ObjectId vano = Vano(doc.Database, muro, null);
+        CommandHost.Input = new StringReader("WINDOW_MOVE\n" + vano.Handle + "\n3,0\n");
+        CommandHost.RunScript();
+
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        Assert.Equal(3.0, WindowRepository.Load(tr, vano).CenterParam, 6);
+        var rett = ((Polyline)tr.GetObject(vano, OpenMode.ForRead)).GeometricExtents;
+        Assert.Equal(2.4, rett.MinPoint.X, 6); Assert.Equal(3.6, rett.MaxPoint.X, 6);
     }
 
     /// <summary>Block "Finestra 1200" in the drawing with one reference at (2,0).</summary>

@@ -6,7 +6,7 @@ using EvroTec.Core.BIM.Commands;
 
 namespace EvroTec.Tests;
 
-/// <summary>Other modelling commands typed in the host: BIM_EXPLODE, BIM_SOLID_TAG (+_LIST), EVROTEC_VRT/ORZ, FACEUNWRAP/APPLYDRILLING.</summary>
+/// <summary>Other modelling commands typed in the host: BIM_EXPLODE, BIM_SOLID_TAG (+_LIST), EVROTEC_VRT/ORZ, FACEUNWRAP/APPLYDRILLING, CURCOUNTER, TEXT_COUNTER.</summary>
 public class ExtraTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
@@ -107,5 +107,40 @@ public class ExtraTests : IDisposable
         Assert.Contains("XData UNWRAP_PLINE non trovato.", Disegno.Uscita);
         var ents = Entita(doc.Database, out var tr);
         using (tr) Assert.Equal(2, ents.Count);
+    }
+    [Fact]
+    public void CurCounter_ValoreDigitatoPoiInvioLoTiene()
+    {
+        Disegno.Nuovo("CURCOUNTER\n41\nCURCOUNTER\n\n");
+        CommandHost.Load(typeof(CounterCommand).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Equal(41, CounterCommand.CurCounter);
+        Assert.Contains("CURCOUNTER = 41 (il prossimo testo riceverà 42)", Disegno.Uscita);
+    }
+
+    [Fact]
+    public void TextCounter_TestoEMTestoRicevonoINumeriSeguenti()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(CounterCommand).Assembly);
+        ObjectId t, m;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var dt = new DBText { TextString = "x", Position = new Point3d(0, 0, 0), Height = 1 };
+            t = ms.AppendEntity(dt); tr.AddNewlyCreatedDBObject(dt, true);
+            var mt = new MText { Contents = "y", Location = new Point3d(5, 0, 0) };
+            m = ms.AppendEntity(mt); tr.AddNewlyCreatedDBObject(mt, true);
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("CURCOUNTER\n7\nTEXT_COUNTER\n" + t.Handle + "\nTEXT_COUNTER\n" + m.Handle + "\n");
+        CommandHost.RunScript();
+
+        Assert.Equal(9, CounterCommand.CurCounter);
+        Assert.Contains("Contenuto = 9  (CURCOUNTER = 9)", Disegno.Uscita);
+        using var t2 = doc.Database.TransactionManager.StartTransaction();
+        Assert.Equal("8", ((DBText)t2.GetObject(t, OpenMode.ForRead)).TextString);
+        Assert.Equal("9", ((MText)t2.GetObject(m, OpenMode.ForRead)).Contents);
     }
 }

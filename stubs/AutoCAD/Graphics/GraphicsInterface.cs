@@ -62,7 +62,7 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     public partial class WorldDraw
     {
         public WorldDraw() { }
-        public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; }
+        public virtual Autodesk.AutoCAD.GraphicsInterface.WorldGeometry Geometry { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.WorldGeometry();
         public virtual Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits SubEntityTraits { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.SubEntityTraits();
     }
 
