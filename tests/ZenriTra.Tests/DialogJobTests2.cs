@@ -16,7 +16,7 @@ namespace ZenriTra.Tests
     [Collection("AcadHost")]
     public class DialogJobTests2
     {
-        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
         // Sessione nuova con la palette caricata.
         private static AnpPaletteMainUc Session(string input)
@@ -31,7 +31,7 @@ namespace ZenriTra.Tests
             return Program.MainPalette;
         }
 
-        private static T Field<T>(object o, string csName) where T : class
+        internal static T Field<T>(object o, string csName) where T : class
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
@@ -43,13 +43,13 @@ namespace ZenriTra.Tests
 
         private static void Click(AnpPaletteMainUc cPalette, string csMenu) => Field<ToolStripMenuItem>(cPalette, csMenu).PerformClick();
 
-        private static object Call(object o, string csMethod, params object[] aArgs) =>
+        internal static object Call(object o, string csMethod, params object[] aArgs) =>
             o.GetType().GetMethod(csMethod, Any).Invoke(o, aArgs);
 
         // fnJob apre la dialog TForm: fill la riempie e si preme csOk (null: fill la chiude da sé); le altre finestre
         // nuove (messaggi) si chiudono e il loro testo va in Messages. Restituisce la dialog guidata (bMustShow
         // false: una finestra che il lavoro apre e chiude da sé, che il timer può non vedere).
-        private static TForm Drive<TForm>(Action fnJob, Action<TForm> fill, string csOk = "m_btnOk", bool bMustShow = true) where TForm : Form
+        internal static TForm Drive<TForm>(Action fnJob, Action<TForm> fill, string csOk = "m_btnOk", bool bMustShow = true) where TForm : Form
         {
             TForm cDriven = null;
             var cErrors = new List<Exception>();
@@ -95,12 +95,12 @@ namespace ZenriTra.Tests
             return cDriven;
         }
 
-        private static readonly List<string> Messages = new List<string>();
+        internal static readonly List<string> Messages = new List<string>();
 
         // Dialog aperte da un'altra dialog guidata e guidate da un Drive annidato: il Drive esterno le lascia stare.
-        private static readonly List<Type> Nested = new List<Type>();
+        internal static readonly List<Type> Nested = new List<Type>();
 
-        private static ObjectId Add(Entity cEnt)
+        internal static ObjectId Add(Entity cEnt)
         {
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -127,7 +127,7 @@ namespace ZenriTra.Tests
         }
 
         // Impostazione del plug-in (Properties.Settings.Default) letta o scritta (e salvata) per nome.
-        private static object Setting(string csName, object oValue = null)
+        internal static object Setting(string csName, object oValue = null)
         {
             Type t = typeof(Program).Assembly.GetType("ZenriTra.Properties.Settings");
             object oDefault = t.GetProperty("Default", Any).GetValue(null);

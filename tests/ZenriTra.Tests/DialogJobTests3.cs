@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
+using static ZenriTra.Tests.DialogJobTests2;
 
 namespace ZenriTra.Tests
 {
@@ -16,8 +17,6 @@ namespace ZenriTra.Tests
     [Collection("AcadHost")]
     public class DialogJobTests3
     {
-        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-
         // Sessione nuova con la palette caricata; la voce della palette apre la tabella dei punti (non modale).
         private static AnpPointsCoordinateDlg OpenTable(string input = "")
         {
@@ -33,74 +32,6 @@ namespace ZenriTra.Tests
             return Assert.Single(Application.OpenForms.Cast<Form>().Except(cBefore).OfType<AnpPointsCoordinateDlg>());
         }
 
-        private static T Field<T>(object o, string csName) where T : class
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(csName, Any | BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, csName);
-        }
-
-        private static object Call(object o, string csMethod, params object[] aArgs) =>
-            o.GetType().GetMethod(csMethod, Any).Invoke(o, aArgs);
-
-        // fnJob apre la dialog TForm: fill la riempie e si preme csOk; le altre finestre nuove (messaggi) si chiudono.
-        private static TForm Drive<TForm>(Action fnJob, Action<TForm> fill, string csOk = "m_btnOk") where TForm : Form
-        {
-            TForm cDriven = null;
-            var cErrors = new List<Exception>();
-            System.Threading.ThreadExceptionEventHandler fnError = (s, e) => cErrors.Add(e.Exception);
-            Form[] cBefore = Application.OpenForms.Cast<Form>().ToArray();
-            Application.ThreadException += fnError;
-            try
-            {
-                using (var cTimer = new Timer { Interval = 100 })
-                {
-                    cTimer.Tick += (s, e) =>
-                    {
-                        foreach (Form cForm in Application.OpenForms.Cast<Form>().Except(cBefore).ToArray())
-                        {
-                            if (!cForm.Visible || cForm == cDriven) continue;
-                            if (cForm is TForm cDlg && cDriven == null)
-                            {
-                                cDriven = cDlg;
-                                try
-                                {
-                                    fill(cDlg);
-                                    Field<Button>(cDlg, csOk).PerformClick();
-                                }
-                                catch (Exception ex) { cErrors.Add(ex); cDlg.Close(); }
-                            }
-                            else cForm.Close();
-                        }
-                    };
-                    cTimer.Start();
-                    fnJob();
-                    cTimer.Stop();
-                }
-            }
-            finally { Application.ThreadException -= fnError; }
-            Exception cOther = cErrors.FirstOrDefault(e => !(e is EntryPointNotFoundException || e is DllNotFoundException));
-            if (cOther != null) throw new InvalidOperationException("Error while driving the dialog: " + cOther, cOther);
-            Assert.True(cDriven != null, typeof(TForm).Name + " not shown");
-            return cDriven;
-        }
-
-        // Impostazione del plug-in (Properties.Settings.Default) letta o scritta (e salvata) per nome.
-        private static object Setting(string csName, object oValue = null)
-        {
-            Type t = typeof(Program).Assembly.GetType("ZenriTra.Properties.Settings");
-            object oDefault = t.GetProperty("Default", Any).GetValue(null);
-            if (oValue != null)
-            {
-                t.GetProperty(csName, Any).SetValue(oDefault, oValue);
-                t.GetMethod("Save").Invoke(oDefault, null);
-            }
-            return t.GetProperty(csName, Any).GetValue(oDefault);
-        }
-
         private static List<AnpPoint> Points(AnpPointsCoordinateDlg d) => Field<List<AnpPoint>>(d, "m_cPointsList");
 
         // "Aggiungi punto": la dialog del punto riceve il nome proposto e le coordinate date.
@@ -111,19 +42,6 @@ namespace ZenriTra.Tests
                 Field<TextBox>(p, "m_txtY").Text = y;
                 Field<TextBox>(p, "m_txtZ").Text = z;
             });
-
-        private static ObjectId Add(Entity cEnt)
-        {
-            Database db = CommandHost.ActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                ObjectId id = ms.AppendEntity(cEnt);
-                tr.AddNewlyCreatedDBObject(cEnt, true);
-                tr.Commit();
-                return id;
-            }
-        }
 
         [Fact]
         public void PointsCoordinate_opens_from_the_palette_with_the_next_free_group_name_and_an_empty_table()

@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
+using static ZenriTra.Tests.DialogJobTests2;
 
 namespace ZenriTra.Tests
 {
@@ -16,18 +17,6 @@ namespace ZenriTra.Tests
     [Collection("AcadHost")]
     public class DialogJobTests4
     {
-        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-
-        private static T Field<T>(object o, string csName) where T : class
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(csName, Any | BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, csName);
-        }
-
         // fnJob apre la dialog TForm: fill la riempie e si preme csOk (null: fill la chiude da sé); le altre finestre nuove (messaggi) si chiudono.
         private static TForm Drive<TForm>(Action fnJob, Action<TForm> fill, string csOk = "m_btnOk") where TForm : Form
         {
