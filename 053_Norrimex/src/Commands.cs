@@ -136,6 +136,9 @@ namespace Norrimex
 
                 //set default params
                 AnMenuController.SetDefaultParams();
+
+                // The Proposta tab of the ribbon is built once, with the palette set it works beside.
+                Program.m_cRibbonProposta.CreateRibbonProposta();
             }
 
             // Set on every call, so each command that opens a palette also restores keep-focus.

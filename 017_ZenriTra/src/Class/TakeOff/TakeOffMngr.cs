@@ -113,11 +113,10 @@ namespace ZenriTra.Class.TakeOff
                 if (cNode.Value.Instances != 0 || cNode.Value.Length != 0 || cNode.Value.Area != 0)
                     nLayerCount++;
             }
-            // nRows is one less than the data layers, and the table gets nRows + 2 rows: title,
-            // header, and one per layer. With 3 layers, 5 rows.
-            int nRows = nLayerCount - 1;
-            // Three columns are created, but the header and data also write column 3 (area).
-            int ncols = 3;
+            // The table gets nRows + 2 rows: title, header, and one per layer. With 3 layers, 5 rows.
+            int nRows = nLayerCount;
+            // Four columns: layer, count, length, area.
+            int ncols = 4;
             double dRowH = 5;
             double dColW = 10;
             using (var lck = Program.AnpDocument.ActiveDocument.LockDocument())

@@ -45,7 +45,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
         public bool IsFromExternalReference => !string.IsNullOrEmpty(PathName);
         public bool IsFromOverlayReference => false;
-        public bool IsDynamicBlock => false;
+        /// <summary>A block is dynamic when its definition carries dynamic parameters.</summary>
+        public bool IsDynamicBlock => DynamicParameters.Count > 0;
+
+        /// <summary>
+        /// The parameters of a dynamic block (name, default value, allowed values), as the drawing keeps them with
+        /// the definition; the references of the block get copies (BlockReference.DynamicBlockReferencePropertyCollection).
+        /// </summary>
+        public List<DynamicBlockReferenceProperty> DynamicParameters { get; } = new List<DynamicBlockReferenceProperty>();
+
+        /// <summary>For an anonymous representation of a dynamic block: the dynamic block it shows.</summary>
+        internal ObjectId DynamicBlockId { get; set; }
         public bool IsUnloaded => false;
         public bool HasAttributeDefinitions => entities.Any(id => Database?.Lookup(id) is AttributeDefinition);
         public XrefStatus XrefStatus => default;
@@ -54,7 +64,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity) =>
             new ObjectIdCollection(Database.AllObjects.OfType<BlockReference>().Where(r => !r.IsErased && r.BlockTableRecord == ObjectId).Select(r => r.ObjectId).ToArray());
 
-        public ObjectIdCollection GetAnonymousBlockIds() => new ObjectIdCollection();
+        /// <summary>The anonymous representations of this dynamic block.</summary>
+        public ObjectIdCollection GetAnonymousBlockIds() =>
+            new ObjectIdCollection(Database.AllObjects.OfType<BlockTableRecord>().Where(b => !b.IsErased && b.DynamicBlockId == ObjectId).Select(b => b.ObjectId).ToArray());
         public void UpdateAnonymousBlocks() { }
 
         public AnnotativeStates Annotative { get; set; }

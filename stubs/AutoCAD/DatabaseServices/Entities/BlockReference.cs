@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     /// <summary>An insertion of a block: position, rotation about the normal and scale factors.</summary>
-    public partial class BlockReference : Entity
+    public partial class BlockReference : Entity, IObjectContainer
     {
         public BlockReference() { }
         public BlockReference(Point3d position, ObjectId blockTableRecord) { Position = position; BlockTableRecord = blockTableRecord; }
@@ -18,13 +18,57 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public UnitsValue BlockUnit { get; set; }
         public double UnitFactor => 1;
-        public AttributeCollection AttributeCollection { get; } = new AttributeCollection();
-        public DynamicBlockReferencePropertyCollection DynamicBlockReferencePropertyCollection { get; } = new DynamicBlockReferencePropertyCollection();
-        public bool IsDynamicBlock => false;
-        public ObjectId DynamicBlockTableRecord => BlockTableRecord;
-        public ObjectId AnonymousBlockTableRecord => ObjectId.Null;
-        public string Name => (BlockTableRecord.Database?.Lookup(BlockTableRecord) as BlockTableRecord)?.Name ?? "";
-        public void ResetBlock() { }
+        public AttributeCollection AttributeCollection => attributes ?? (attributes = new AttributeCollection(this));
+        private AttributeCollection attributes;
+        void IObjectContainer.RemoveMember(ObjectId id) => AttributeCollection.Remove(id);
+
+        /// <summary>The reference's copies of its dynamic block's parameters (none for a plain block).</summary>
+        public DynamicBlockReferencePropertyCollection DynamicBlockReferencePropertyCollection =>
+            dynamicProperties ?? (IsDynamicBlock ? dynamicProperties = new DynamicBlockReferencePropertyCollection(this, Definition(DynamicBlockTableRecord).DynamicParameters) : new DynamicBlockReferencePropertyCollection());
+        private DynamicBlockReferencePropertyCollection dynamicProperties;
+        public bool IsDynamicBlock => Definition(DynamicBlockTableRecord)?.IsDynamicBlock == true;
+        /// <summary>The dynamic block this reference shows: the source of its anonymous representation, else its own block.</summary>
+        public ObjectId DynamicBlockTableRecord => Definition(BlockTableRecord) is BlockTableRecord btr && !btr.DynamicBlockId.IsNull ? btr.DynamicBlockId : BlockTableRecord;
+        public ObjectId AnonymousBlockTableRecord => Definition(BlockTableRecord) is BlockTableRecord btr && !btr.DynamicBlockId.IsNull ? BlockTableRecord : ObjectId.Null;
+        public string Name => Definition(BlockTableRecord)?.Name ?? "";
+
+        /// <summary>Back to the dynamic block's default values and its own definition.</summary>
+        public void ResetBlock()
+        {
+            if (!IsDynamicBlock) return;
+            BlockTableRecord = DynamicBlockTableRecord;
+            dynamicProperties = null;
+            NotifyModified();
+        }
+
+        private static BlockTableRecord Definition(ObjectId id) => id.Database?.Lookup(id) as BlockTableRecord;
+
+        /// <summary>
+        /// A dynamic property took a new value: a reference still showing the dynamic block itself gets its own
+        /// anonymous representation ("*U" block holding copies of the block's entities), as the drawing keeps it.
+        /// </summary>
+        internal void OnDynamicPropertyChanged()
+        {
+            if (Database != null && AnonymousBlockTableRecord.IsNull && Definition(BlockTableRecord) is BlockTableRecord dyn)
+            {
+                var blocks = (BlockTable)Database.Lookup(Database.BlockTableId);
+                int n = 1;
+                while (blocks.Has("*U" + n)) n++;
+                var anonymous = new BlockTableRecord { Name = "*U" + n, Origin = dyn.Origin, Units = dyn.Units, DynamicBlockId = dyn.ObjectId };
+                blocks.Add(anonymous);
+                foreach (ObjectId id in dyn)
+                    if (Database.Lookup(id) is Entity e) anonymous.AppendEntity((Entity)e.Clone());
+                BlockTableRecord = anonymous.ObjectId;
+            }
+            NotifyModified();
+        }
+
+        protected override void CloneMembers(DBObject source)
+        {
+            base.CloneMembers(source);
+            attributes = null;
+            if (dynamicProperties != null) dynamicProperties = new DynamicBlockReferencePropertyCollection(this, dynamicProperties);
+        }
 
         /// <summary>Block coordinates to world: scale, rotate about the normal, move to the position.</summary>
         public Matrix3d BlockTransform
