@@ -14,7 +14,7 @@ namespace Norrimex
     /// any missing folders on every read, so callers can write straight away. Getters built on the
     /// assembly folder only compose the path and never check that the file is there.
     /// </summary>
-    class AnCommon
+    partial class AnCommon
     {
         public static string AppXDataName
         {

@@ -6,9 +6,6 @@ using Norrimex.Properties;
 using System.Collections.ObjectModel;
 
 using AnJobs;
-using AnJobs.Prompt;
-using AnJobs.Entities;
-using AnJobs.DbMng;
 
 namespace Norrimex
 {

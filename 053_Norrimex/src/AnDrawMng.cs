@@ -31,7 +31,7 @@ using AcGi = Autodesk.AutoCAD.GraphicsInterface;
 #pragma warning disable 1591
 namespace Norrimex
 {
-    public static class AnDrawMng
+    public static partial class AnDrawMng
     {
         //--------------------------------------------------------
         public static void LayersCreate()

@@ -20,6 +20,7 @@ namespace Norrimex
             cStation.GetData(out csName, out csCom, out dX, out dY, out dZ, out dHAnt);
             ObservableCollection<AnGlobalStationGPS> cPoints = new ObservableCollection<AnGlobalStationGPS>();
             cStatGps = new AnGlobalStationGPS(csName, csCom ?? "", dHAnt, dX, dY, dZ, cPoints);
+            SetWgs84(cStatGps, dX, dY, dZ);
             string csF0, csF1, csF2, csF3, csF4;
             cStation.GetDataR2(out csF0, out csF1, out csF2, out csF3, out csF4);
             cStatGps.SetRiga6(csF0, csF1, csF2, csF3, csF4);
@@ -32,6 +33,7 @@ namespace Norrimex
                 cPnt.GetData(out csPName, out dPX, out dPY, out dPZ, out dPHAnt, out dRMS, out csComm, out csDOP);
                 AnGlobalStationGPS cGlobal = new AnGlobalStationGPS(csPName);
                 cGlobal.SetPointGps(csPName, csComm ?? "", dPX, dPY, dPZ, dPHAnt, dRMS, csDOP ?? "");
+                SetWgs84(cGlobal, dX + dPX, dY + dPY, dZ + dPZ);
                 cPoints.Add(cGlobal);
             }
         }

@@ -15,7 +15,7 @@ namespace Norrimex
   /// One GNSS station record. SetRiga6 and GetRiga6 read and write its five field-line values, and
   /// ToString writes it as one '|'-separated line.
   /// </summary>
-  public class AnGlobalStationGPS
+  public partial class AnGlobalStationGPS
   {
     string m_csName;
     string m_csCommento;

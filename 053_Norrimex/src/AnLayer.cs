@@ -4,7 +4,7 @@ namespace Norrimex
     /// Un layer del disegno come lo mostra la palette dei layer: nome, identificativo e se è il
     /// layer corrente (il layer del motore è AnJobs.AnLayer).
     /// </summary>
-    public class AnLayer
+    public partial class AnLayer
     {
         public string Name { get; set; }
         public long Id { get; set; }

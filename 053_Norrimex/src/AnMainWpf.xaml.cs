@@ -678,6 +678,10 @@ namespace Norrimex
             LoadContorniStyleList();
 
             InitProperty();
+
+            // GallaTra's CSV and AnalistMobile exports hand their files on to this plug-in.
+            Integrazione.EsportatoreCsvBridge.Registra();
+            Integrazione.EsportatoreAnalistMobileBridge.Registra();
         }//fine Initialize
 
         public static void InitProperty()

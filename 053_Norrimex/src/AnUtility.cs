@@ -11,7 +11,7 @@ using System.IO;
 
 namespace Norrimex
 {
-   class AnUtility
+   partial class AnUtility
    {
       //conert string to double
       public static double ConvertToDouble( string csExpression )

@@ -15,6 +15,8 @@ using AnJobs;
 using System.Net;
 using System.Net.Sockets;
 using FC.GEPluginCtrls.HttpServer;
+using ZenriTra;
+using AnGeoAffine = ReMap.AnGeoAffine;
 
 namespace Norrimex
 {
@@ -1118,7 +1120,7 @@ namespace Norrimex
                
                double latLib, longLib, altLib;
                AnConvertAngle.ConvertCartesianeToWGS84(dBaseX + x, dBaseY + y, dBaseZ + z, out longLib, out latLib, out altLib);
-               GcPunto cPtLibGPS = new GcPunto(cStationCel.Name, latLib, longLib, altLib, cStationCel.Comm);
+               GcPunto cPtLibGPS = new GcPunto(cStationCel.Name, AnConvertAngle.GetGradi(latLib), AnConvertAngle.GetGradi(longLib), altLib, cStationCel.Comm);
                punti.Add(cPtLibGPS);
 
                List<AnPointCel> colPointsCel = new List<AnPointCel>();
@@ -1131,7 +1133,7 @@ namespace Norrimex
                   cEuBaseTrasf.TrasformPointInv(ref x, ref y, ref z);
                
                   AnConvertAngle.ConvertCartesianeToWGS84(dBaseX + x, dBaseY + y, dBaseZ + z, out longLib, out latLib, out altLib);
-                  GcPunto cPtLibCel = new GcPunto(cPointCel.Name, latLib, longLib, altLib, cPointCel.Commento);
+                  GcPunto cPtLibCel = new GcPunto(cPointCel.Name, AnConvertAngle.GetGradi(latLib), AnConvertAngle.GetGradi(longLib), altLib, cPointCel.Commento);
                   punti.Add(cPtLibCel);
                }
             }
@@ -1231,8 +1233,8 @@ namespace Norrimex
                               
                // Total-station points get no sub-points, because null is passed as their list.
                AnGlobalStationGPS cPointLibCel = new AnGlobalStationGPS(cStationCel.Name, cStationCel.Comm, null);              
-               cPointLibCel.Latitudine = latLib;
-               cPointLibCel.Longitudine = longLib;
+               cPointLibCel.Latitudine = AnConvertAngle.GetGradi(latLib);
+               cPointLibCel.Longitudine = AnConvertAngle.GetGradi(longLib);
                cPointLibCel.Altitudine = altLib;
                                              
                cPointsGpsList.Add(cPointLibCel);
@@ -1248,8 +1250,8 @@ namespace Norrimex
                
                   AnConvertAngle.ConvertCartesianeToWGS84(dBaseX + x, dBaseY + y, dBaseZ + z, out longLib, out latLib, out altLib);
                   AnGlobalStationGPS cPointLib = new AnGlobalStationGPS(cPointCel.Name, cPointCel.Commento, null);
-                  cPointLib.Latitudine = latLib;
-                  cPointLib.Longitudine = longLib;
+                  cPointLib.Latitudine = AnConvertAngle.GetGradi(latLib);
+                  cPointLib.Longitudine = AnConvertAngle.GetGradi(longLib);
                   cPointLib.Altitudine = altLib;
                   cPointsGpsList.Add(cPointLib);
                }

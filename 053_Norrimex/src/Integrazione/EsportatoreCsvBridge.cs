@@ -40,9 +40,9 @@ public static class EsportatoreCsvBridge
 
             var sb = new StringBuilder();
 
-            // Only Native uses the points passed in. The other systems reload points from
+            // Only Locale uses the points passed in. The other systems reload points from
             // AnWgs84CoordMng and ignore them.
-            if (sistema == SistemaCoordinateEsportazione.Native)
+            if (sistema == SistemaCoordinateEsportazione.Locale)
             {
                 sb.AppendLine("nome;x;y;z");
                 foreach (var p in punti)
@@ -55,7 +55,7 @@ public static class EsportatoreCsvBridge
                         $"{p.Id};{p.X.ToString("0.000", CultureInfo.InvariantCulture)};{p.Y.ToString("0.000", CultureInfo.InvariantCulture)};{z}");
                 }
             }
-            else if (sistema == SistemaCoordinateEsportazione.Wgs84)
+            else if (sistema == SistemaCoordinateEsportazione.Wgs84Geografiche)
             {
                 sb.AppendLine("nome;lat;lon;alt");
                 // If the points cannot be loaded, the method returns with no file written.
