@@ -64,6 +64,7 @@ namespace ZenriTra
             this.m_btnCancel.Size = new System.Drawing.Size(75, 23);
             this.m_btnCancel.Text = "Annulla";
             this.m_btnCancel.UseVisualStyleBackColor = true;
+            this.m_btnCancel.Click += new System.EventHandler(this.m_btnCancel_Click);
             // 
             // AnPointsDoppiMngDlg
             // 

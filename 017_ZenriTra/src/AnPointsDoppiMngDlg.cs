@@ -35,6 +35,12 @@ namespace ZenriTra
             return m_lvPoints.SelectedItems.Count > 0 ? m_lvPoints.SelectedItems[0].Tag as AnpPoint : null;
         }
 
+        // dialogo non modale: Chiudi lo chiude
+        private void m_btnCancel_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         private void m_btnZoom_Click(object sender, EventArgs e)
         {
             AnpPoint cPoint = SelectedPoint();

@@ -139,7 +139,9 @@ namespace ZenriTra
                 }
             }
 
-            // Recupero i punti PointTo
+            // Recupero i punti PointTo (la dialog di georeferenziazione li mette sul layer dei punti rilevati)
+            AnpLayerMng.GetEntitiesArrayFromLayer(AnpCommon.LayerEstrattiPoints + "_RIL", "POINT", out List<DBObject> cPointsRil);
+            cPointsArray.AddRange(cPointsRil);
             foreach (DBPoint cPoint in cPointsArray)
             {
                 String csValue;

@@ -80,7 +80,8 @@ namespace ZenriTra
             foreach (DBObject cObj in cObjects)
             {
                 if (!(cObj is Face face) || face.IsErased) continue;
-                if (!GetPointsFromFace(face, out List<Point3d> cPoints, true)) continue;
+                // i quattro vertici della faccia, come li leggono i chiamanti (Points[3])
+                if (!GetPointsFromFace(face, out List<Point3d> cPoints, false)) continue;
                 AnpEntity cEnt = new AnpEntity(face.ObjectId, false);
                 cEnt.EntityType = AnpEntityType.FACE;
                 cEnt.Layer = face.Layer;

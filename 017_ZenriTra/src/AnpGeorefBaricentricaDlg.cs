@@ -30,7 +30,7 @@ namespace ZenriTra
         private static MasterMap.AnpPoint ToMasterMap(AnpPoint cPoint)
         {
             if (cPoint == null) return null;
-            return new MasterMap.AnpPoint(cPoint.Name, cPoint.Point, MasterMap.AnpPointType.MODELPOINT);
+            return new MasterMap.AnpPoint(cPoint.Name, cPoint.Point, MasterMap.AnpPointType.MODELPOINT) { PointLocal = cPoint.PointLocal, ObjectId = cPoint.ObjectId };
         }
     }
 }

@@ -137,8 +137,8 @@ public class ApertureTests : IDisposable
     }
 
     /// <summary>
-    /// BLOCK_SYNC compares the dynamic parameters of linked blocks with their style; the stand-in's
-    /// blocks are never dynamic, so a linked window block is passed over and the count says so.
+    /// BLOCK_SYNC compares the dynamic parameters of linked blocks with their style; a linked window block
+    /// without parameters is not dynamic, so it is passed over and the count says so.
     /// </summary>
     [Fact]
     public void BlockSync_BloccoCollegatoNonDinamicoNonVieneEsaminato()
@@ -193,8 +193,8 @@ public class ApertureTests : IDisposable
     }
 
     /// <summary>
-    /// WINDOW_FLIP flips the dynamic block of the opening; without a block it says so, and the stand-in's
-    /// blocks are never dynamic, so the test follows it to those two checks.
+    /// WINDOW_FLIP flips the dynamic block of the opening; without a block it says so, and a block without
+    /// parameters is not dynamic: the two refusals.
     /// </summary>
     [Fact]
     public void WindowFlip_SenzaBloccoPoiBloccoNonDinamico()

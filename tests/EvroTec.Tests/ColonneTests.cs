@@ -64,16 +64,17 @@ public class ColonneTests : IDisposable
     }
 
     [Fact]
-    public void Column3D_LayerCol3dDelLivello()
+    public void Column3D_SolidoDelPilastroSulLayerCol3dDelLivello()
     {
         var doc = Disegno.Nuovo();
         string c = SolaiTests.Contorno(doc.Database, 0.3, 0.3);
         Esegui("LEVEL_SET\n0\n3\nCOLUMN_TAG\n0.5\n0\n" + c + "\n\nCOLUMN_3D\n");
-        // The stand-in makes no region from curves (Region.CreateFromCurves), so no solid comes out; the level's
-        // 3D layer is made first.
-        Assert.Contains("COLUMN_3D: 0 solidi pilastro su layer LIV1_COL3D", Disegno.Uscita);
-        using var tr = doc.Database.TransactionManager.StartTransaction();
-        Assert.True(((LayerTable)tr.GetObject(doc.Database.LayerTableId, OpenMode.ForRead)).Has("LIV1_COL3D"));
+        // The 0.3 x 0.3 outline extruded from its base (0.50) up to the level's top (3.00).
+        Assert.Contains("COLUMN_3D: 1 solidi pilastro su layer LIV1_COL3D", Disegno.Uscita);
+        var solido = Assert.Single(Solidi(doc.Database, "LIV1_COL3D"));
+        Assert.Equal(0.3 * 0.3 * 2.5, solido.MassProperties.Volume, 9);
+        Assert.Equal(new Point3d(0, 0, 0.5), solido.GeometricExtents.MinPoint);
+        Assert.Equal(new Point3d(0.3, 0.3, 3), solido.GeometricExtents.MaxPoint);
     }
 
     [Fact]
@@ -96,8 +97,11 @@ public class ColonneTests : IDisposable
         Esegui("VROOF_TAG\n" + per + "\n" + gen + "\n\n\nCOLUMN_TAG\n\n\n" + c + "\n\nCOLUMN_EXTEND_ROOF\n" + per + "\n");
         // Thickness 0.25 under the 1.5 ridge; the gable's two segments give two strips.
         Assert.Contains("VROOF: zIntradossoPicco=1.25m  Sp=0.25m  2 strip cutter", Disegno.Uscita);
-        // The continuous cutter is made; the column's own extrusion stops at the stand-in's regions.
+        // The continuous cutter is made and the column, extruded up to the underside's peak and cut by it, is
+        // left on the level's 3D layer.
         Assert.Contains("→ Cutter continuo loft OK", Disegno.Uscita);
+        Assert.Contains("✓ COLUMN_EXTEND_ROOF: 1 colonne estese, layer \"LIV1_COL3D\"", Disegno.Uscita);
+        Assert.Single(Solidi(doc.Database, "LIV1_COL3D"));
     }
 
     [Fact]

@@ -90,11 +90,12 @@ public class ExtraTests : IDisposable
     }
 
     /// <summary>
-    /// FACEUNWRAP finds its solid by its extents, which the stand-in's solids (volume only) do not give,
-    /// so its test stops there; APPLYDRILLING is followed to its own check of the unwrap XData.
+    /// FACEUNWRAP finds the solid nearest the picked point by its extents, then reads its faces, which the
+    /// stand-in's solids (no BRep) do not give, so its test stops there; APPLYDRILLING is followed to its own
+    /// check of the unwrap XData.
     /// </summary>
     [Fact]
-    public void FaceUnwrapApplyDrilling_SenzaSolidoMisurabileESenzaXDataSiFermano()
+    public void FaceUnwrapApplyDrilling_SolidoTrovatoSenzaFacceESenzaXDataSiFermano()
     {
         var doc = Disegno.Nuovo();
         Scatola(doc.Database);
@@ -103,7 +104,8 @@ public class ExtraTests : IDisposable
         CommandHost.Load(typeof(FaceUnwrapCommand).Assembly);
         CommandHost.RunScript();
 
-        Assert.Contains("Nessun Solid3d trovato.", Disegno.Uscita);
+        Assert.Contains("Solido trovato – dist. XY: 0.500", Disegno.Uscita);
+        Assert.Contains("Faccia laterale non trovata.", Disegno.Uscita);
         Assert.Contains("XData UNWRAP_PLINE non trovato.", Disegno.Uscita);
         var ents = Entita(doc.Database, out var tr);
         using (tr) Assert.Equal(2, ents.Count);

@@ -66,4 +66,27 @@ public class MuriTests : IDisposable
         // At the height the command announced for the current layer.
         Assert.Contains("Style Summary: CLS_30 " + muro.Params.WallHeight + " LIV1]", Disegno.Uscita);
     }
+
+    [Fact]
+    public void WallExplode_IlContornoDelMuroSulLayerExploded()
+    {
+        var doc = Disegno.Nuovo();
+        var muro = Wall3DTests.AggiungiMuro(doc.Database, 0);
+        // A drawing without windows or openings: the caches hold none for this wall.
+        EvroTec.Core.BIM.Data.WindowRepository.ClearCache();
+        EvroTec.Core.BIM.Data.OpeningBlockRepository.ClearCache();
+        CommandHost.Input = new StringReader("WALL_EXPLODE\n" + muro.Handle + "\n\n");
+        CommandHost.Load(typeof(EvroTec.Core.Commands.WallExplodeCommands).Assembly);
+        CommandHost.RunScript();
+
+        // The footprint becomes a region, exploded into its 4 sides and chained back into one closed outline.
+        Assert.Contains("Wall Explode Msg Leaf Segments: 4", Disegno.Uscita);
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var contorno = Assert.Single(ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Polyline>());
+        Assert.Equal("MURI_EXPLODED", contorno.Layer);
+        Assert.True(contorno.Closed);
+        Assert.Equal(4 * 0.30, contorno.Area, 9);
+    }
 }
+

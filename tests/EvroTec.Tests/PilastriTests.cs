@@ -89,7 +89,11 @@ public class PilastriTests : IDisposable
         Assert.Contains("Pilastro loftato PL_LIV1_1 generato", Disegno.Uscita);
         Assert.Contains("Gruppo: PL_LIV1_1  Tipo: Smooth  Sezioni: 2  Forma: Pieno", Disegno.Uscita);
         Assert.Contains("[1] Handle 0x102  OffsetZ=3.00m  (Z=3.00m)", Disegno.Uscita);
-        Assert.Single(Solidi(doc.Database, "LIV1_PI3D"));
+        // Lofted from the 1 x 1 base to the 0.5 x 0.5 section 3 m up: a frustum of 3/3 (1 + 0.25 + 0.5).
+        var pilastro = Assert.Single(Solidi(doc.Database, "LIV1_PI3D"));
+        Assert.Equal(1.75, pilastro.MassProperties.Volume, 9);
+        Assert.Equal(new Point3d(0, 0, 0), pilastro.GeometricExtents.MinPoint);
+        Assert.Equal(new Point3d(1, 1, 3), pilastro.GeometricExtents.MaxPoint);
     }
 
     [Fact]

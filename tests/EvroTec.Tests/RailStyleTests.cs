@@ -81,4 +81,38 @@ public class RailStyleTests : IDisposable
         Assert.Equal("0_RNG2D", etichetta.Layer);
         Assert.Equal(new Point3d(2000, 100, 0), etichetta.Position);
     }
+
+    [Fact]
+    public void Rail3D_MontantiECorrimanoSulLayerRng3d()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(RailStyleCommands).Assembly);
+        AggiungiRettangolo(doc.Database, 0.04, 0.008);
+        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
+        CommandHost.RunScript();
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3.6, 100), 0, 0, 0);
+            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+            tr.Commit();
+            CommandHost.Input = new StringReader("RAIL_TAG\n" + pl.Handle + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_3D\n");
+        }
+        CommandHost.RunScript();
+
+        Assert.Contains("5 montanti, 6 solidi → '0_RNG3D'.", Disegno.Uscita);
+        Assert.Contains("RAIL_3D completato: 1 OK.", Disegno.Uscita);
+        using var tr2 = doc.Database.TransactionManager.StartTransaction();
+        var ms2 = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var solidi = ms2.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>().ToList();
+        Assert.Equal(6, solidi.Count);
+        Assert.All(solidi, s => Assert.Equal("0_RNG3D", s.Layer));
+        // The handrail: the 40 x 8 profile carried 3.6 along the host, 5 cm off it, at the handrail's height.
+        var corrimano = solidi.Single(s => s.GeometricExtents.MaxPoint.X - s.GeometricExtents.MinPoint.X > 1);
+        Assert.Equal(0.04 * 0.008 * 3.6, corrimano.MassProperties.Volume, 12);
+        Assert.True(corrimano.GeometricExtents.MinPoint.IsEqualTo(new Point3d(0, 100.05, 1)));
+        Assert.True(corrimano.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(3.6, 100.09, 1.008)));
+    }
 }
+

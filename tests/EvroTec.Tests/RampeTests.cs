@@ -45,9 +45,8 @@ public class RampeTests : IDisposable
         Assert.Equal("P2  Z=2.00m  sp=0.20m", testo.TextString);
     }
 
-    /// <summary>The landing solid is extruded from a Region, which the stand-in's Region.CreateFromCurves does not make: the command reports it.</summary>
     [Fact]
-    public void Landing3D_SenzaRegioneRiportaLErroreDelPianerottolo()
+    public void Landing3D_SolidoDelPianerottoloSulLayerStl()
     {
         var doc = Disegno.Nuovo();
         string c = SolaiTests.Contorno(doc.Database, 1.2, 1.2);
@@ -56,8 +55,13 @@ public class RampeTests : IDisposable
         CommandHost.RunScript();
 
         Assert.Contains("LANDING_3D — \"LIV1\" → \"LIV1_STL\"", Disegno.Uscita);
-        Assert.Contains("Landing3d Err Generation: " + c, Disegno.Uscita);
-        Assert.Contains("Landing3d Msg Done: 0", Disegno.Uscita);
+        // The outline extruded from the landing's bottom (1.50) to its top (1.70).
+        Assert.Contains("Landing3d Msg Done: 1", Disegno.Uscita);
+        var solido = Assert.Single(Entita(doc.Database).OfType<Solid3d>());
+        Assert.Equal("LIV1_STL", solido.Layer);
+        Assert.Equal(1.2 * 1.2 * 0.2, solido.MassProperties.Volume, 9);
+        Assert.Equal(new Point3d(0, 0, 1.5), solido.GeometricExtents.MinPoint);
+        Assert.Equal(new Point3d(1.2, 1.2, 1.7), solido.GeometricExtents.MaxPoint);
     }
 
     [Fact]
@@ -89,9 +93,15 @@ public class RampeTests : IDisposable
         CommandHost.Input = new StringReader("RAMP_3D\n");
         CommandHost.RunScript();
 
-        // The plan drawn by RAMP_ADD (9 entities tagged RAMP_SRC) is purged and drawn again.
+        // The plan drawn by RAMP_ADD (9 entities tagged RAMP_SRC) is purged and drawn again, and the slab is lofted
+        // along the ramp: 10 long, 1.2 wide, rising to 0.50 (no slab thickness: the 0.1 mm floor of the code).
         Assert.Contains("Purged               : 9", Disegno.Uscita);
-        Assert.Equal(prima, Entita(doc.Database).Count);
+        var ents = Entita(doc.Database);
+        Assert.Equal(prima + 1, ents.Count);
+        var soletta = Assert.Single(ents.OfType<Solid3d>());
+        Assert.Equal("LIV1_RMP3D", soletta.Layer);
+        Assert.Equal(new Point3d(0, 4.4, -1e-4), soletta.GeometricExtents.MinPoint);
+        Assert.Equal(new Point3d(10, 5.6, 0.5), soletta.GeometricExtents.MaxPoint);
     }
 
     [Fact]
@@ -125,15 +135,17 @@ public class RampeTests : IDisposable
         // The ramp just added is due for regeneration: its plan is purged and drawn once again.
         Assert.Contains("Ramp Regen Msg To Regen: 1 0", Disegno.Uscita);
         Assert.Contains("Purged               : 9", Disegno.Uscita);
-        Assert.Equal(11, Entita(doc.Database).Count);
+        var ents = Entita(doc.Database);
+        Assert.Equal(12, ents.Count);
+        Assert.Equal("LIV1_RMP3D", Assert.Single(ents.OfType<Solid3d>()).Layer);
     }
 
     /// <summary>
-    /// RAMP_WALL_ADD sweeps the section along the ramp's edge from a Region, which the stand-in's
-    /// Region.CreateFromCurves does not make: the test follows it to the pivot and its own report.
+    /// RAMP_WALL_ADD sweeps the section's region along a spline rail through the ramp's edge; the stand-in's
+    /// Spline has no geometry, so the sweep stops there and the command reports it and leaves nothing behind.
     /// </summary>
     [Fact]
-    public void RampWallAdd_PivotDellaSezionePoiRegioneMancante()
+    public void RampWallAdd_PivotDellaSezionePoiSweepSulBinario()
     {
         var doc = Disegno.Nuovo();
         string add = Rampa(doc.Database);
@@ -154,6 +166,8 @@ public class RampeTests : IDisposable
 
         Assert.Contains("Lato: Sinistra", Disegno.Uscita);
         Assert.Contains("Pivot: vertice [1]  dist:0.100", Disegno.Uscita);
-        Assert.Contains("Region.CreateFromCurves fallita.", Disegno.Uscita);
+        Assert.DoesNotContain("Region.CreateFromCurves fallita.", Disegno.Uscita);
+        Assert.Contains("CreateSweptSolid fallito: Spline.GetPointAtParameter", Disegno.Uscita);
+        Assert.Empty(Entita(doc.Database).Where(e => e is Solid3d || e is Region || e is Spline));
     }
 }

@@ -47,9 +47,9 @@ public class ScaleModificaTests : IDisposable
         Assert.Matches(@"\[\s*" + linea + @"\] S2\s+0\s+Left\s+1\.20m\s+12\s+17cm\s+40mm\s+0/\s+0mm\s+0\.00m\s+2\.04m", lista);
     }
 
-    /// <summary>The step solids are extruded from Regions, which the stand-in's Region.CreateFromCurves does not make: the flight keeps its plan, drawn again.</summary>
+    /// <summary>STAIR_L_3D draws the plan again and extrudes each step: a riser block and its tread on "0_STL".</summary>
     [Fact]
-    public void StairL3D_RidisegnaLaPiantaDellaScalaSenzaDoppioni()
+    public void StairL3D_GradiniSolidiEPiantaSenzaDoppioni()
     {
         var doc = Disegno.Nuovo();
         CommandHost.Input = new StringReader(Scala(doc.Database, out _));
@@ -62,6 +62,38 @@ public class ScaleModificaTests : IDisposable
 
         Assert.Contains("STAIR_L_3D — \"0\" → \"0_STL\"", Disegno.Uscita);
         Assert.Contains("Stair Lbl Stairs        : 1", Disegno.Uscita);
-        Assert.Equal(prima, Entita(doc.Database));
+        Assert.Contains("Stair Lbl Step Solids   : 20", Disegno.Uscita);
+        Assert.Equal(prima + 20, Entita(doc.Database));
+        // 10 steps of 0.30 x 1.20: the block under each tread (rise 0.17 less the 4 cm tread) and the tread.
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var gradini = ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead))
+            .Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>().ToList();
+        Assert.All(gradini, s => Assert.Equal("0_STL", s.Layer));
+        Assert.Equal(10 * 0.30 * 1.20 * 0.17, gradini.Sum(s => s.MassProperties.Volume), 9);
+        Assert.Equal(1.70, gradini.Max(s => s.GeometricExtents.MaxPoint.Z), 9);
+    }
+
+    /// <summary>With a 15 cm slab at both ends, STAIR_L_3D also lofts one slab strip under each step.</summary>
+    [Fact]
+    public void StairL3D_ConSolettaLeStrisceSottoIGradini()
+    {
+        var doc = Disegno.Nuovo();
+        string add = Scala(doc.Database, out _);
+        // The answers of Scala up to the rise, then tread thickness and overhang kept, slab 0.15 at start and end.
+        CommandHost.Input = new StringReader(add.Substring(0, add.Length - 2) + "0.15\n0.15\nSTAIR_L_3D\n");
+        CommandHost.Load(typeof(StairCommands).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Stair Lbl Slab Strips   : 10", Disegno.Uscita);
+        using var tr = doc.Database.TransactionManager.StartTransaction();
+        var solidi = ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead))
+            .Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>().ToList();
+        Assert.Equal(30, solidi.Count);
+        Assert.All(solidi, s => Assert.Equal("0_STL", s.Layer));
+        // The strips follow the flight: each 0.30 long, the last one under the top step at 1.70.
+        var strisce = solidi.Where(s => s.GeometricExtents.MaxPoint.Z - s.GeometricExtents.MinPoint.Z > 0.17 - 1e-9).ToList();
+        Assert.Equal(Enumerable.Range(0, 10).Select(i => Math.Round(i * 0.3, 9)), strisce.Select(s => Math.Round(s.GeometricExtents.MinPoint.X, 9)).OrderBy(x => x));
+        Assert.Equal(1.70, strisce.Max(s => s.GeometricExtents.MaxPoint.Z), 9);
     }
 }
+

@@ -24,7 +24,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static Windows.Window MainWindow { get; } = new Windows.Window { Text = "AutoCAD" };
         public static Windows.StatusBar StatusBar { get; } = new Windows.StatusBar();
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
-        public static object AcadApplication { get; set; }
+        /// <summary>The application's COM object (its HWND is the main window's handle); Civil 3D puts its own in its place.</summary>
+        public static object AcadApplication { get; set; } = ComBridge.Wrap(new AcadApplicationCom(), typeof(Interop.AcadApplication));
         public static object Preferences { get; set; }
         public static object UIBindings { get; set; }
         public static bool IsQuiescent => true;
@@ -80,7 +81,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static DialogResult ShowModalDialog(IWin32Window owner, Form form, bool persist) => form.ShowDialog(owner);
         public static DialogResult ShowModalDialog(IntPtr owner, Form form, bool persist) => form.ShowDialog();
         public static void ShowModelessDialog(Form form) => form.Show();
-        public static void ShowModelessDialog(IWin32Window owner, Form form) => form.Show(owner);
+        /// <summary>The host's main window is no real window: a dialog it owns is shown on its own.</summary>
+        public static void ShowModelessDialog(IWin32Window owner, Form form) { if (owner == null || owner.Handle == IntPtr.Zero) form.Show(); else form.Show(owner); }
         public static void ShowModelessDialog(IWin32Window owner, Form form, bool persist) => form.Show(owner);
         public static void ShowModelessDialog(object owner, Form form) => form.Show();
         /// <summary>WPF windows cannot be shown under Mono.</summary>

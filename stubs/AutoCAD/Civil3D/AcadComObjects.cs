@@ -29,6 +29,30 @@ namespace Autodesk.AutoCAD.StandIn
         }
 
         public int HWND => Autodesk.AutoCAD.ApplicationServices.Application.MainWindow.Handle.ToInt32();
+
+        public object ActiveDocument => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument?.AcadDocument;
+
+        // Zooms set the active drawing's current view (there is no display); ZoomPrevious goes back one view.
+        private Autodesk.AutoCAD.DatabaseServices.ViewTableRecord previous;
+        private static Autodesk.AutoCAD.EditorInput.Editor Editor => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+        private void SetView(double x0, double y0, double x1, double y1)
+        {
+            previous = Editor.GetCurrentView();
+            Editor.SetCurrentView(new Autodesk.AutoCAD.DatabaseServices.ViewTableRecord
+            {
+                CenterPoint = new Autodesk.AutoCAD.Geometry.Point2d((x0 + x1) / 2, (y0 + y1) / 2),
+                Width = System.Math.Abs(x1 - x0), Height = System.Math.Abs(y1 - y0),
+            });
+        }
+        public void ZoomWindow(double[] lowerLeft, double[] upperRight) => SetView(lowerLeft[0], lowerLeft[1], upperRight[0], upperRight[1]);
+        public void ZoomCenter(double[] center, double magnify) => SetView(center[0] - magnify / 2, center[1] - magnify / 2, center[0] + magnify / 2, center[1] + magnify / 2);
+        public void ZoomExtents()
+        {
+            var db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+            db.UpdateExt(true);
+            if (db.Extmin.X <= db.Extmax.X) SetView(db.Extmin.X, db.Extmin.Y, db.Extmax.X, db.Extmax.Y);
+        }
+        public void ZoomPrevious() { if (previous != null) { Editor.SetCurrentView(previous); previous = null; } }
     }
 
     /// <summary>Document.AcadDocument: the COM face of an open drawing; its undo marks are counted.</summary>

@@ -44,7 +44,7 @@ namespace Autodesk.AECC.Interop.StandIn
             IsRunning = false;
             Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Text = "AutoCAD";
             if (Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication == acadApplication)
-                Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = null;
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = ComBridge.Wrap(new AcadApplicationCom(), typeof(Autodesk.AutoCAD.Interop.AcadApplication));
         }
 
         internal static void StartFromEnvironment()

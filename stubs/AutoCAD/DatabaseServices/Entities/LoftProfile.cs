@@ -5,6 +5,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class LoftProfile
     {
         public LoftProfile() { }
-        public LoftProfile(Autodesk.AutoCAD.DatabaseServices.Entity entity) { }
+        public LoftProfile(Autodesk.AutoCAD.DatabaseServices.Entity entity) { Entity = entity; }
+        /// <summary>The cross section the profile was made from.</summary>
+        public virtual Autodesk.AutoCAD.DatabaseServices.Entity Entity { get; }
     }
 }

@@ -1,4 +1,7 @@
 // Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -6,7 +9,45 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Solid3d() { }
         public virtual double Area { get; set; }
-        public virtual void BooleanOperation(Autodesk.AutoCAD.DatabaseServices.BooleanOperationType booleanOperationType, Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d) { volume = null; }
+        /// <summary>
+        /// What the stand-in computes (no modeller), from each solid's volume and extents: Unite adds the volumes (the
+        /// parts are taken not to overlap) and joins the extents; Subtract leaves the solid as it is when the boxes do
+        /// not meet, takes the other's volume off when the other's box lies inside this one's, and otherwise keeps the
+        /// extents and no longer knows the volume; Intersect keeps the solid whose box lies inside the other's, leaves
+        /// an empty solid when the boxes do not meet, and otherwise keeps the common box without a volume.
+        /// As in AutoCAD, the argument is left empty.
+        /// </summary>
+        public virtual void BooleanOperation(Autodesk.AutoCAD.DatabaseServices.BooleanOperationType booleanOperationType, Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d)
+        {
+            if (solid3d == null || ReferenceEquals(solid3d, this)) return;
+            Extents3d? a = hull == null ? null : Region.BoxOf(hull), b = solid3d.hull == null ? null : Region.BoxOf(solid3d.hull);
+            switch (booleanOperationType)
+            {
+                case BooleanOperationType.BoolUnite:
+                    volume = volume.HasValue && solid3d.volume.HasValue ? volume + solid3d.volume : null;
+                    hull = hull == null ? solid3d.hull : solid3d.hull == null ? hull : hull.Concat(solid3d.hull).ToList();
+                    break;
+                case BooleanOperationType.BoolSubtract:
+                    if (!a.HasValue || !b.HasValue || !Region.Meet(a.Value, b.Value, -1e-9)) break;
+                    if (Region.Inside(b.Value, a.Value)) volume = volume.HasValue && solid3d.volume.HasValue ? System.Math.Max(0, volume.Value - solid3d.volume.Value) : (double?)null;
+                    else volume = null;
+                    break;
+                case BooleanOperationType.BoolIntersect:
+                    if (!a.HasValue || !b.HasValue || !Region.Meet(a.Value, b.Value, -1e-9)) { volume = 0; hull = null; }
+                    else if (Region.Inside(b.Value, a.Value)) { volume = solid3d.volume; hull = solid3d.hull; }
+                    else if (!Region.Inside(a.Value, b.Value))
+                    {
+                        var min = new Point3d(System.Math.Max(a.Value.MinPoint.X, b.Value.MinPoint.X), System.Math.Max(a.Value.MinPoint.Y, b.Value.MinPoint.Y), System.Math.Max(a.Value.MinPoint.Z, b.Value.MinPoint.Z));
+                        var max = new Point3d(System.Math.Min(a.Value.MaxPoint.X, b.Value.MaxPoint.X), System.Math.Min(a.Value.MaxPoint.Y, b.Value.MaxPoint.Y), System.Math.Min(a.Value.MaxPoint.Z, b.Value.MaxPoint.Z));
+                        hull = new List<Point3d> { min, max };
+                        volume = null;
+                    }
+                    break;
+            }
+            IsNull = hull == null;
+            solid3d.hull = null; solid3d.volume = null; solid3d.IsNull = true;
+            NotifyModified();
+        }
         public virtual bool CheckInterference() { return default; }
         public virtual void ConvertToBrepAtSubentPaths() { }
         public virtual void CreateBox() { }
@@ -19,24 +60,99 @@ namespace Autodesk.AutoCAD.DatabaseServices
             else { volume = null; return; }
             double height = normal.Length > 0 ? System.Math.Abs(vector3d.DotProduct(normal.GetNormal())) : vector3d.Length;
             volume = System.Math.Abs(area) * height;
+            List<Point3d> profile = ProfilePoints(entity);
+            hull = profile.Concat(profile.Select(p => p + vector3d)).ToList();
+            Made();
         }
+
+        /// <summary>The points of a profile: a region's boundary or a curve's points (arcs sampled).</summary>
+        internal static List<Point3d> ProfilePoints(Entity entity) =>
+            entity is Region r ? r.BoundaryPoints.ToList() : entity is Curve c ? c.Tessellate().ToList() : new List<Point3d>();
+
+        /// <summary>Points whose box is the solid's extents (profile corners and their copies where the solid reaches).</summary>
+        private List<Point3d> hull;
+        internal override IEnumerable<Point3d> ExtentsPoints() => hull ?? Enumerable.Empty<Point3d>();
+        protected override void CloneMembers(DBObject source) { if (hull != null) hull = new List<Point3d>(hull); }
+        private void Made() { IsNull = hull == null || hull.Count == 0; NotifyModified(); }
         public virtual void CreateFrustum() { }
-        public virtual void CreateLoftedSolid(object[] objects, object[] objects1, object value, Autodesk.AutoCAD.DatabaseServices.LoftOptions loftOptions) { }
+        /// <summary>
+        /// Lofts through the cross sections (entities or LoftProfiles; guides and path are not followed): the extents
+        /// are those of the sections, the volume sums a frustum h/3 (A0 + A1 + sqrt(A0 A1)) between each pair of
+        /// sections, h being their distance along the first section's normal (exact for prisms and similar sections).
+        /// </summary>
+        public virtual void CreateLoftedSolid(object[] objects, object[] objects1, object value, Autodesk.AutoCAD.DatabaseServices.LoftOptions loftOptions)
+        {
+            var sections = (objects ?? new object[0]).Select(o => o is LoftProfile lp ? lp.Entity : o as Entity).Where(e => e != null).ToList();
+            if (sections.Count < 2) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "CreateLoftedSolid: at least two cross sections are needed.");
+            var profiles = sections.Select(ProfilePoints).ToList();
+            if (profiles.Any(p => p.Count == 0)) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "CreateLoftedSolid: a cross section is not a curve or region.");
+            Vector3d n = Vector3d.ZAxis;
+            try { n = sections[0] is Region r0 ? r0.Normal : Region.CreateFromCurves(new DBObjectCollection { (Curve)sections[0].Clone() }).Cast<Region>().First().Normal; } catch (Runtime.Exception) { }
+            double v = 0;
+            for (int i = 0; i + 1 < sections.Count; i++)
+            {
+                double a0 = SectionArea(sections[i]), a1 = SectionArea(sections[i + 1]);
+                double h = System.Math.Abs((Centroid(profiles[i + 1]) - Centroid(profiles[i])).DotProduct(n));
+                v += h / 3 * (a0 + a1 + System.Math.Sqrt(a0 * a1));
+            }
+            volume = v;
+            hull = profiles.SelectMany(p => p).ToList();
+            Made();
+        }
+
+        private static double SectionArea(Entity e) => e is Region r ? r.Area : e is Curve c ? c.Area : 0;
+        private static Point3d Centroid(List<Point3d> pts) =>
+            new Point3d(pts.Average(p => p.X), pts.Average(p => p.Y), pts.Average(p => p.Z));
         public virtual void CreatePyramid() { }
         public virtual void CreateRevolvedSolid() { }
         public virtual void CreateSphere() { }
-        public virtual void CreateSweptSolid(Autodesk.AutoCAD.DatabaseServices.Region region, Autodesk.AutoCAD.DatabaseServices.Curve curve, Autodesk.AutoCAD.DatabaseServices.SweepOptions sweepOptions) { }
+        /// <summary>
+        /// Sweeps the region along the path as the callers place it (at the path's start, across it): volume = area
+        /// times path length; the extents are the profile carried along the path, turned with its tangent.
+        /// </summary>
+        public virtual void CreateSweptSolid(Autodesk.AutoCAD.DatabaseServices.Region region, Autodesk.AutoCAD.DatabaseServices.Curve curve, Autodesk.AutoCAD.DatabaseServices.SweepOptions sweepOptions)
+        {
+            if (region == null || curve == null) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "CreateSweptSolid: a region and a path are needed.");
+            List<Point3d> profile = ProfilePoints(region);
+            if (profile.Count == 0) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "CreateSweptSolid: the region is empty.");
+            volume = region.Area * curve.Length;
+            Point3d p0 = curve.StartPoint;
+            Vector3d t0 = curve.GetFirstDerivative(curve.StartParam);
+            hull = new List<Point3d>();
+            const int n = 64;
+            for (int k = 0; k <= n; k++)
+            {
+                double t = curve.StartParam + (curve.EndParam - curve.StartParam) * k / n;
+                Point3d p = curve.GetPointAtParameter(t);
+                Vector3d tk = curve.GetFirstDerivative(t);
+                Matrix3d m = Matrix3d.Displacement(p - p0);
+                if (t0.Length > 0 && tk.Length > 0 && !t0.IsParallelTo(tk))
+                    m = m * Matrix3d.Rotation(t0.GetAngleTo(tk), t0.CrossProduct(tk), p0);
+                else if (t0.Length > 0 && tk.Length > 0 && t0.DotProduct(tk) < 0)
+                    m = m * Matrix3d.Rotation(System.Math.PI, t0.GetPerpendicularVector(), p0);
+                hull.AddRange(profile.Select(q => q.TransformBy(m)));
+            }
+            Made();
+        }
         public virtual void CreateTorus() { }
         public virtual void CreateWedge() { }
         /// <summary>Extrudes the region by the height; without taper the volume is area times height.</summary>
-        public virtual void Extrude(Autodesk.AutoCAD.DatabaseServices.Region region, double value, double value2) { volume = value2 == 0 ? System.Math.Abs(region.Area * value) : (double?)null; }
+        public virtual void Extrude(Autodesk.AutoCAD.DatabaseServices.Region region, double value, double value2)
+        {
+            volume = value2 == 0 ? System.Math.Abs(region.Area * value) : (double?)null;
+            List<Point3d> profile = ProfilePoints(region);
+            Vector3d up = region.Normal * value;
+            hull = profile.Concat(profile.Select(p => p + up)).ToList();
+            Made();
+        }
         public virtual void ExtrudeAlongPath() { }
         public virtual void ExtrudeFaces() { }
         public virtual Autodesk.AutoCAD.DatabaseServices.Region GetSection() { return default; }
         public virtual Autodesk.AutoCAD.Colors.Color GetSubentityColor() { return default; }
         public virtual void Intersect() { }
         public virtual bool IsNull { get; set; }
-        /// <summary>Volume of the solid as made by Extrude/CreateExtrudedSolid; other solids of the stand-in cannot be measured.</summary>
+        /// <summary>Volume of the solid as made by Extrude/CreateExtrudedSolid/CreateSweptSolid/CreateLoftedSolid and the
+        /// booleans above; other solids of the stand-in cannot be measured.</summary>
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3dMassProperties MassProperties =>
             volume.HasValue ? new Autodesk.AutoCAD.DatabaseServices.Solid3dMassProperties(volume.Value)
                 : throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.NotApplicable, "The AutoCAD stand-in cannot measure this solid.");
@@ -49,7 +165,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d[] SeparateBody() { return default; }
         public virtual void SetSubentityColor() { }
         public virtual bool ShowHistory { get; set; }
-        public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d Slice(Autodesk.AutoCAD.Geometry.Plane plane, bool flag) { return default; }
+        /// <summary>
+        /// Keeps the part on the side the plane's normal points to; the part behind is returned when asked for.
+        /// The stand-in cuts the extents (points behind are brought onto the plane along its normal) and knows the
+        /// volume afterwards only when the solid lies wholly on one side.
+        /// </summary>
+        public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d Slice(Autodesk.AutoCAD.Geometry.Plane plane, bool flag)
+        {
+            if (hull == null) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Slice: the solid is empty.");
+            Vector3d n = plane.Normal.GetNormal();
+            Point3d o = plane.PointOnPlane;
+            double Side(Point3d p) => (p - o).DotProduct(n);
+            bool allFront = hull.All(p => Side(p) >= -1e-9), allBack = hull.All(p => Side(p) <= 1e-9);
+            var front = hull.Select(p => Side(p) < 0 ? p - n * Side(p) : p).ToList();
+            var back = hull.Select(p => Side(p) > 0 ? p - n * Side(p) : p).ToList();
+            Solid3d rest = null;
+            if (flag && !allFront)
+            {
+                rest = new Solid3d { hull = back, volume = allBack ? volume : null };
+                rest.Made();
+            }
+            if (allBack) { hull = null; volume = 0; }
+            else if (!allFront) { hull = front; volume = null; }
+            Made();
+            return rest;
+        }
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d SliceByPlane() { return default; }
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d SliceBySurface() { return default; }
         public virtual void Subtract() { }
