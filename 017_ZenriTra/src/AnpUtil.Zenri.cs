@@ -107,9 +107,13 @@ namespace ZenriTra
             return new LineSegment2d(new Point2d(cStart.X, cStart.Y), new Point2d(cEnd.X, cEnd.Y));
         }
 
-        //Area del triangolo (formula di Erone sui tre lati)
+        //Area in pianta del triangolo (formula di Erone sui tre lati in XY): la base del prisma nel calcolo dei volumi,
+        //i cui vertici portano la quota del terreno o zero
         public static double GetArea(Point3d cP1, Point3d cP2, Point3d cP3)
         {
+            cP1 = new Point3d(cP1.X, cP1.Y, 0);
+            cP2 = new Point3d(cP2.X, cP2.Y, 0);
+            cP3 = new Point3d(cP3.X, cP3.Y, 0);
             double a = cP1.DistanceTo(cP2), b = cP2.DistanceTo(cP3), c = cP3.DistanceTo(cP1);
             double s = (a + b + c) / 2.0;
             return Math.Sqrt(Math.Abs(s * (s - a) * (s - b) * (s - c)));

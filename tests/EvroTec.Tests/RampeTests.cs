@@ -141,8 +141,8 @@ public class RampeTests : IDisposable
     }
 
     /// <summary>
-    /// RAMP_WALL_ADD sweeps the section's region along a spline rail through the ramp's edge; the stand-in's
-    /// Spline has no geometry, so the sweep stops there and the command reports it and leaves nothing behind.
+    /// RAMP_WALL_ADD sweeps the section's region along a spline rail through the ramp's edge: the wall solid
+    /// runs the ramp's length on the level's _RMPW3D layer.
     /// </summary>
     [Fact]
     public void RampWallAdd_PivotDellaSezionePoiSweepSulBinario()
@@ -167,7 +167,10 @@ public class RampeTests : IDisposable
         Assert.Contains("Lato: Sinistra", Disegno.Uscita);
         Assert.Contains("Pivot: vertice [1]  dist:0.100", Disegno.Uscita);
         Assert.DoesNotContain("Region.CreateFromCurves fallita.", Disegno.Uscita);
-        Assert.Contains("CreateSweptSolid fallito: Spline.GetPointAtParameter", Disegno.Uscita);
-        Assert.Empty(Entita(doc.Database).Where(e => e is Solid3d || e is Region || e is Spline));
+        Assert.DoesNotContain("CreateSweptSolid fallito", Disegno.Uscita);
+        var muro = Assert.Single(Entita(doc.Database).OfType<Solid3d>());
+        Assert.Equal("LIV1_RMPW3D", muro.Layer);
+        Assert.Equal(0, muro.GeometricExtents.MinPoint.X, 6);
+        Assert.Equal(10, muro.GeometricExtents.MaxPoint.X, 6);
     }
 }

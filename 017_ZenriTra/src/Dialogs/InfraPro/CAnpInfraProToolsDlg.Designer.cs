@@ -39,7 +39,7 @@ namespace ZenriTra.Dialogs.InfraPro
             this.m_btnMeasure = new System.Windows.Forms.Button();
             this.m_grpSecondMenu = new System.Windows.Forms.GroupBox();
             this.m_btnImportHistogram = new System.Windows.Forms.Button();
-            ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).BeginInit();
+            ChartSetup(() => ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).BeginInit());
             this.m_grpMainMenu.SuspendLayout();
             this.m_grpSecondMenu.SuspendLayout();
             this.SuspendLayout();
@@ -88,15 +88,15 @@ namespace ZenriTra.Dialogs.InfraPro
             this.m_RasterChart.BorderlineColor = System.Drawing.Color.Transparent;
             this.m_RasterChart.BorderlineWidth = 0;
             chartArea1.Name = "ChartArea1";
-            this.m_RasterChart.ChartAreas.Add(chartArea1);
+            ChartSetup(() => this.m_RasterChart.ChartAreas.Add(chartArea1));
             legend1.Name = "Legend1";
-            this.m_RasterChart.Legends.Add(legend1);
+            ChartSetup(() => this.m_RasterChart.Legends.Add(legend1));
             this.m_RasterChart.Name = "m_RasterChart";
             series1.ChartArea = "ChartArea1";
             series1.ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.FastLine;
             series1.Legend = "Legend1";
             series1.Name = "Series1";
-            this.m_RasterChart.Series.Add(series1);
+            ChartSetup(() => this.m_RasterChart.Series.Add(series1));
             // 
             // label1
             // 
@@ -238,7 +238,7 @@ namespace ZenriTra.Dialogs.InfraPro
             this.Name = "CAnpInfraProToolsDlg";
             this.ShowIcon = false;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.CAnpInfraProToolsDlg_FormClosing);
-            ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).EndInit();
+            ChartSetup(() => ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).EndInit());
             this.m_grpMainMenu.ResumeLayout(false);
             this.m_grpSecondMenu.ResumeLayout(false);
             this.ResumeLayout(false);

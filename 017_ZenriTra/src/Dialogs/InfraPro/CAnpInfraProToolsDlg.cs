@@ -40,6 +40,18 @@ namespace ZenriTra.Dialogs.InfraPro
             CurRectArray = new IrRectArrayMngr();
         }
 
+        // Il Chart di Mono non ha BeginInit/EndInit né le collezioni di aree, legende e serie: lì il grafico
+        // dell'istogramma resta com'è e la finestra si apre lo stesso.
+        private static void ChartSetup(Action fnSetup)
+        {
+            try
+            {
+                fnSetup();
+            }
+            catch (NotImplementedException) { }
+            catch (NullReferenceException) { }
+        }
+
         private void DoClose(Object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             this.Hide();
