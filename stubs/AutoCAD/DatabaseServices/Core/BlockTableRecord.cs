@@ -72,7 +72,25 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public AnnotativeStates Annotative { get; set; }
         public int BlockScaling { get; set; }
         public string Comments { get; set; } = "";
-        public ObjectId DrawOrderTableId { get; set; }
+        /// <summary>The block's draw order table, made on first use: it reorders the block's own entity list.</summary>
+        public ObjectId DrawOrderTableId
+        {
+            get
+            {
+                if (drawOrderTableId.IsNull && Database != null) drawOrderTableId = Database.AddObject(new DrawOrderTable(this), ObjectId);
+                return drawOrderTableId;
+            }
+        }
+        private ObjectId drawOrderTableId;
+
+        /// <summary>Puts the entities first (drawn below the others) or last (drawn above), keeping their order.</summary>
+        internal void MoveInDrawOrder(IEnumerable<ObjectId> ids, bool toTop)
+        {
+            var moved = entities.Where(ids.Contains).ToList();
+            entities.RemoveAll(moved.Contains);
+            entities.InsertRange(toTop ? entities.Count : 0, moved);
+            NotifyModified();
+        }
         public bool Explodable { get; set; } = true;
         public ObjectId LayoutId { get; set; }
         public Point3d Origin { get; set; }
