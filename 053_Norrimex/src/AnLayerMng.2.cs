@@ -8,7 +8,7 @@ namespace Norrimex
     internal partial class AnLayerMng
     {
         /// <summary>
-        /// I layer del disegno, con il layer corrente segnato.
+        /// I layer del disegno con il loro stato, con il layer corrente segnato.
         /// </summary>
         public bool GetLayers(out List<AnLayer> cLayers)
         {
@@ -29,6 +29,10 @@ namespace Norrimex
                             cLayer.Name = layer.Name;
                             cLayer.Id = m_cPromptMng.GetObjectIdValue(id);
                             cLayer.IsCorrente = id == db.Clayer;
+                            cLayer.IsVisible = !layer.IsOff;
+                            cLayer.IsFrozen = layer.IsFrozen;
+                            cLayer.IsLocked = layer.IsLocked;
+                            cLayer.ColorIndex = layer.Color.ColorIndex.ToString();
                             cLayers.Add(cLayer);
                         }
                         ta.Commit();
