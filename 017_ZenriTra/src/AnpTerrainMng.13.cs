@@ -331,6 +331,7 @@ internal partial class AnpTerrainMng
             acad3DPolyline.Closed = (entity2 as Curve).Closed;
             ObjectId objectId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
             string csLayer = AnpCommon.LayerScarpate + "_" + csName.ToUpper();
+            AnpLayerMng.Create(csLayer, 1, out ObjectId _);
             ObjectId item = AnpPromptMng.CreateLoftedSurface(cPolyId, objectId, csLayer);
             AnpPromptMng.ExplodeLoftedSurface(new List<ObjectId> { item }, csLayer, out List<AnpLine> cLines);
             List<List<Point3d>> cPolyPoints = new List<List<Point3d>>();

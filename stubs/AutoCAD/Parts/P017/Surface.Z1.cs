@@ -5,12 +5,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class Surface
     {
         /// <summary>
-        /// Makes a LoftedSurface through the cross sections and, when addToDb, appends it to the model space of the
-        /// working database (in its own transaction) and returns its id; otherwise ObjectId.Null.
+        /// Makes a LoftedSurface ruled through the cross sections (guides and path are not followed) and, when addToDb,
+        /// appends it to the model space of the working database (in its own transaction) and returns its id; otherwise
+        /// ObjectId.Null.
         /// </summary>
         public static ObjectId CreateLoftedSurface(LoftProfile[] crossSections, LoftProfile[] guideCurves, LoftProfile pathCurve, LoftOptions options, bool addToDb)
         {
+            if (crossSections == null) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Loft: no cross sections.");
             var surface = new LoftedSurface();
+            surface.SetSections(crossSections);
             if (!addToDb) return ObjectId.Null;
             Database db = HostApplicationServices.WorkingDatabase;
             using (Transaction tr = db.TransactionManager.StartTransaction())
