@@ -47,4 +47,40 @@ public class DiagnosticaTests : IDisposable
         Assert.Contains("Layer selezionati: 1", Di(u, "BIM_IFC_DIAG"));
         Assert.Contains("Altezza testo = 60", Di(u, "RECT_BLOCK_SPL_DIAG"));
     }
+
+    /// <summary>BIM_BREP_DIAG walks the faces of a slab with a hole (a 4 x 4 region less a 1 x 1 one, extruded 0.2):
+    /// bottom and top with their outer and inner loops, four outer and four inner side faces.</summary>
+    [Fact]
+    public void BimBrepDiag_SolettaForataFacceELoop()
+    {
+        var doc = Disegno.Nuovo();
+        string h;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            Region Quadrato(double x, double y, double l)
+            {
+                var pl = new Polyline();
+                pl.AddVertexAt(0, new Autodesk.AutoCAD.Geometry.Point2d(x, y), 0, 0, 0); pl.AddVertexAt(1, new Autodesk.AutoCAD.Geometry.Point2d(x + l, y), 0, 0, 0);
+                pl.AddVertexAt(2, new Autodesk.AutoCAD.Geometry.Point2d(x + l, y + l), 0, 0, 0); pl.AddVertexAt(3, new Autodesk.AutoCAD.Geometry.Point2d(x, y + l), 0, 0, 0);
+                pl.Closed = true;
+                return (Region)Region.CreateFromCurves(new DBObjectCollection { pl })[0];
+            }
+            Region soletta = Quadrato(0, 0, 4);
+            soletta.BooleanOperation(BooleanOperationType.BoolSubtract, Quadrato(1, 1, 1));
+            var s3 = new Solid3d();
+            s3.Extrude(soletta, 0.2, 0);
+            ms.AppendEntity(s3); tr.AddNewlyCreatedDBObject(s3, true);
+            h = s3.Handle.ToString();
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("BIM_BREP_DIAG\n" + h + "\n");
+        CommandHost.Load(typeof(MelteRex.Core.BIM.Export.BrepDiagCommand).Assembly);
+        CommandHost.RunScript();
+
+        string u = Di(Disegno.Uscita, "BIM_BREP_DIAG");
+        Assert.Contains("TOTALE: 10 facce, 10 outer, 2 inner (fori)", u);
+        Assert.Contains("Face[0] surf=Plane\n    Loop[0] OUTER edges=4", u);
+        Assert.Contains("    Loop[1] INNER ← foro edges=4\n      → LineSegment3d closed=False", u);
+    }
 }

@@ -90,26 +90,49 @@ public class ExtraTests : IDisposable
     }
 
     /// <summary>
-    /// FACEUNWRAP finds the solid nearest the picked point by its extents, then reads its faces, which the
-    /// stand-in's solids (no BRep) do not give, so its test stops there; APPLYDRILLING is followed to its own
-    /// check of the unwrap XData.
+    /// FACEUNWRAP finds the solid nearest the picked point, takes its side face nearest the pick (the 2 x 3 face on
+    /// y = 0, facing -Y) and lays it flat at the insertion point; APPLYDRILLING then cuts the circle drawn on the
+    /// flat copy into the solid.
     /// </summary>
     [Fact]
-    public void FaceUnwrapApplyDrilling_SolidoTrovatoSenzaFacceESenzaXDataSiFermano()
+    public void FaceUnwrapApplyDrilling_FacciaLateraleStesaEForoApplicato()
     {
         var doc = Disegno.Nuovo();
         Scatola(doc.Database);
-        string pl = SolaiTests.Contorno(doc.Database, 1, 1);
-        CommandHost.Input = new StringReader("FACEUNWRAP\n1,-0.5\nAPPLYDRILLING\n" + pl + "\n");
+        CommandHost.Input = new StringReader("FACEUNWRAP\n1,-0.5\n10,0\n");
         CommandHost.Load(typeof(FaceUnwrapCommand).Assembly);
         CommandHost.RunScript();
 
         Assert.Contains("Solido trovato – dist. XY: 0.500", Disegno.Uscita);
-        Assert.Contains("Faccia laterale non trovata.", Disegno.Uscita);
-        Assert.Contains("XData UNWRAP_PLINE non trovato.", Disegno.Uscita);
+        Assert.Contains("Facce totali: 6", Disegno.Uscita);
+        Assert.Contains("Tipo: Planar  Normale: (0,-1,0)", Disegno.Uscita);
+        Assert.Contains("Unwrap sessione [1] completato.", Disegno.Uscita);
+        string flat, hole;
         var ents = Entita(doc.Database, out var tr);
-        using (tr) Assert.Equal(2, ents.Count);
+        using (tr)
+        {
+            var pl = Assert.Single(ents.OfType<Polyline>());
+            Assert.Equal("UNWRAP", pl.Layer);
+            Assert.Equal(new[] { new Point2d(10, 0), new Point2d(12, 0), new Point2d(12, 3), new Point2d(10, 3) },
+                Enumerable.Range(0, pl.NumberOfVertices).Select(pl.GetPoint2dAt));
+            flat = pl.Handle.ToString();
+            // The solid keeps the session: its number, the face's origin and normal, the flat copy's handle.
+            var xd = ents.OfType<Solid3d>().Single().GetXDataForApplication("UNWRAP_SOLID").AsArray();
+            Assert.Equal(new object[] { 1, 1, 0.0, 0.0, 0.0, 0.0, -1.0, 0.0 }, xd.Skip(1).Take(8).Select(v => v.Value));
+            Assert.Equal(flat, xd.Last().Value);
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var c = new Circle(new Point3d(11, 1, 0), Vector3d.ZAxis, 0.25) { Layer = "UNWRAP_DRILLING" };
+            ms.AppendEntity(c); tr.AddNewlyCreatedDBObject(c, true);
+            hole = c.Handle.ToString();
+            tr.Commit();
+        }
+
+        CommandHost.Input = new StringReader("APPLYDRILLING\n" + flat + "\n" + hole + "\n0.5\n");
+        CommandHost.RunScript();
+        Assert.Contains("Foratura 1 applicata.", Disegno.Uscita);
+        Assert.Contains("1 forature applicate.", Disegno.Uscita);
     }
+
     [Fact]
     public void CurCounter_ValoreDigitatoPoiInvioLoTiene()
     {

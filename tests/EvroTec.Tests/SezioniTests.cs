@@ -28,13 +28,28 @@ public class SezioniTests : IDisposable
             Assert.Equal(new[] { -2.0, 2.0 }, util.OfType<Circle>().Select(c => c.Center.Y).OrderBy(y => y));
             segni = util.Select(e => e.Handle.ToString()).ToList();
         }
-        // The record is kept in the drawing and listed; the stand-in's Section makes no cut geometry, so no block.
+        // The plane x = 2 cuts the wall's solid (4 x 0.30 x 3): its outline and fill, laid flat and centred, make the block.
+        Assert.Contains("Entità generate: 2", Disegno.Uscita);
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+            var bref = ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Single(b => b.Layer == "S-01_SEC");
+            Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(10, 0, 0), bref.Position);
+            var blk = ((BlockTableRecord)tr.GetObject(bref.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
+            var contorno = Assert.Single(blk.OfType<Polyline>());
+            Assert.True(contorno.Closed);
+            Assert.Equal(2 * (0.30 + 3), contorno.Length, 9);
+            Assert.True(contorno.GeometricExtents.MinPoint.IsEqualTo(new Autodesk.AutoCAD.Geometry.Point3d(-0.15, -1.5, 0)));
+            Assert.Equal(0.30 * 3, Assert.Single(blk.OfType<Region>()).Area, 9);
+        }
+        // The record is kept in the drawing and listed with its block.
         var sezione = Assert.Single(SectionRepository.LoadAll(doc.Database));
         Assert.Equal("S-01", sezione.Name);
         Assert.True(sezione.GenerateHatch);
         Assert.NotEmpty(sezione.GetMarkerHandles());
         Assert.All(sezione.GetMarkerHandles(), h => Assert.Contains(h, segni));
         Assert.Contains("│ S-01         │", Disegno.Uscita);
+        Assert.Contains("Block: " + sezione.BlockRefHandle, Disegno.Uscita);
     }
 
     [Fact]

@@ -61,8 +61,10 @@ public class TettiTests : IDisposable
     }
 
     /// <summary>
-    /// SKELETONROOF builds no face on a closed outline (see the report), so its test stops at its own
-    /// check: an open polyline is refused before the skeleton is built.
+    /// SKELETONROOF builds no face on a closed outline: the skeleton's events consume every contour vertex, and the
+    /// face walk (ExtractFace) only climbs one event's pair of skeleton lines, never down the next contour vertex's
+    /// chain, so no face reaches three points. Its test stops at its own check: an open polyline is refused before
+    /// the skeleton is built.
     /// </summary>
     [Fact]
     public void SkeletonRoof_PolilineaApertaRifiutata()

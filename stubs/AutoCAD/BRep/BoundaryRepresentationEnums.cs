@@ -5,5 +5,6 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     public enum LoopType
     {
         LoopExterior,
+        LoopInterior,
     }
 }

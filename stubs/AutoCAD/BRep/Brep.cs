@@ -1,4 +1,5 @@
 // Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+using System.Linq;
 
 namespace Autodesk.AutoCAD.BoundaryRepresentation
 {
@@ -12,23 +13,84 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     public partial class Brep : System.IDisposable
     {
         public Brep() { }
-        public Brep(Autodesk.AutoCAD.DatabaseServices.Entity entity) { }
+        /// <summary>
+        /// The B-rep of a solid made by extrusion (Solid3d.Extrude/CreateExtrudedSolid): one complex and shell holding
+        /// a planar bottom face, a top face and one side face per profile edge, with their loops, straight edges
+        /// (shared between the faces they bound) and vertices. Other entities give an empty B-rep (IsNull).
+        /// </summary>
+        public Brep(Autodesk.AutoCAD.DatabaseServices.Entity entity)
+        {
+            Solid = entity as Autodesk.AutoCAD.DatabaseServices.Solid3d;
+            var prism = Solid?.Extrusion;
+            IsNull = prism == null;
+            if (prism == null) return;
+            var shell = new Shell { Faces = new BrepFaceCollection() };
+            var complex = new Complex { Shells = new BrepShellCollection() };
+            complex.Shells.Add(shell); Complexes.Add(complex); Shells.Add(shell);
+            var vertices = new System.Collections.Generic.Dictionary<Autodesk.AutoCAD.Geometry.Point3d, Vertex>();
+            var edges = new System.Collections.Generic.Dictionary<(Autodesk.AutoCAD.Geometry.Point3d, Autodesk.AutoCAD.Geometry.Point3d), Edge>();
+            Vertex VertexAt(Autodesk.AutoCAD.Geometry.Point3d p)
+            {
+                if (!vertices.TryGetValue(p, out Vertex v)) { vertices[p] = v = new Vertex { Point = p }; Vertices.Add(v); }
+                return v;
+            }
+            var all = new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>();
+            var faces = prism.Faces();
+            // The side faces' edges are made first, so that each side face's loop starts along its own edge's direction.
+            foreach (var (loops, _) in faces.Skip(2))
+                for (int i = 0; i < loops[0].Count; i++)
+                {
+                    Autodesk.AutoCAD.Geometry.Point3d a = loops[0][i], b = loops[0][(i + 1) % loops[0].Count];
+                    if (edges.ContainsKey((a, b)) || edges.ContainsKey((b, a))) continue;
+                    edges[(a, b)] = new Edge { Curve = new Autodesk.AutoCAD.Geometry.LineSegment3d(a, b), Vertex1 = VertexAt(a), Vertex2 = VertexAt(b) };
+                }
+            var listed = new System.Collections.Generic.HashSet<Edge>();
+            foreach (var (loops, normal) in faces)
+            {
+                var face = new Face { Brep = this, Loops = new FaceLoopCollection(), Surface = new Autodesk.AutoCAD.Geometry.Plane(loops[0][0], normal) };
+                double area = 0;
+                for (int k = 0; k < loops.Count; k++)
+                {
+                    var pts = loops[k];
+                    var loop = new BoundaryLoop { Edges = new BrepEdgeCollection(), LoopType = k == 0 ? LoopType.LoopExterior : LoopType.LoopInterior };
+                    for (int i = 0; i < pts.Count; i++)
+                    {
+                        Autodesk.AutoCAD.Geometry.Point3d a = pts[i], b = pts[(i + 1) % pts.Count];
+                        if (!edges.TryGetValue((a, b), out Edge e) && !edges.TryGetValue((b, a), out e))
+                            edges[(a, b)] = e = new Edge { Curve = new Autodesk.AutoCAD.Geometry.LineSegment3d(a, b), Vertex1 = VertexAt(a), Vertex2 = VertexAt(b) };
+                        if (listed.Add(e)) Edges.Add(e);
+                        loop.Edges.Add(e);
+                        area += 0.5 * (a - pts[0]).CrossProduct(b - pts[0]).DotProduct(normal);
+                    }
+                    face.Loops.Add(loop);
+                }
+                var box = new Autodesk.AutoCAD.DatabaseServices.Extents3d();
+                foreach (var p in loops[0]) { box.AddPoint(p); all.Add(p); }
+                face.BoundBlock = new Autodesk.AutoCAD.Geometry.BoundBlock3d(box.MinPoint, box.MaxPoint);
+                face.Area = System.Math.Abs(area);
+                shell.Faces.Add(face); Faces.Add(face);
+            }
+            var ext = new Autodesk.AutoCAD.DatabaseServices.Extents3d();
+            foreach (var p in all) ext.AddPoint(p);
+            BoundBlock = new Autodesk.AutoCAD.Geometry.BoundBlock3d(ext.MinPoint, ext.MaxPoint);
+        }
         public virtual void Dispose() { }
         public virtual Autodesk.AutoCAD.Geometry.BoundBlock3d BoundBlock { get; set; }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexCollection Complexes { get; set; }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeCollection Edges { get; set; }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceCollection Faces { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexCollection Complexes { get; set; } = new Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexCollection();
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeCollection Edges { get; set; } = new Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeCollection();
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceCollection Faces { get; set; } = new Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceCollection();
         public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepEntity GetPointContainment(Autodesk.AutoCAD.Geometry.Point3d point3d, out Autodesk.AutoCAD.Geometry.PointContainment pointContainment) { pointContainment = default; return default; }
         public virtual bool IsNull { get; set; }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepShellCollection Shells { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepShellCollection Shells { get; set; } = new Autodesk.AutoCAD.BoundaryRepresentation.BrepShellCollection();
         public virtual Autodesk.AutoCAD.DatabaseServices.Solid3d Solid { get; set; }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexCollection Vertices { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexCollection Vertices { get; set; } = new Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexCollection();
     }
 
     public partial class BrepComplexCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Complex>
     {
         public BrepComplexCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Complex> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Complex>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Complex item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepComplexEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Complex> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Complex>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -50,6 +112,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public BrepEdgeCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Edge> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Edge>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Edge item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepEdgeEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Edge> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Edge>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -77,6 +140,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public BrepFaceCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Face> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Face>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Face item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepFaceEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Face> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Face>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -98,6 +162,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public BrepShellCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Shell> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Shell>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Shell item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.BrepShellEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepShellEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Shell> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Shell>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -119,6 +184,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public BrepVertexCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Vertex item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.BrepVertexEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Vertex> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Vertex>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -148,8 +214,8 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public virtual Autodesk.AutoCAD.Geometry.Curve3d Curve { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.NurbCurve3d GetCurveAsNurb() { return default; }
         public virtual Autodesk.AutoCAD.DatabaseServices.FullSubentityPath SubentityPath { get; set; }
-        public virtual Autodesk.AutoCAD.DatabaseServices.Vertex Vertex1 { get; set; }
-        public virtual Autodesk.AutoCAD.DatabaseServices.Vertex Vertex2 { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Vertex Vertex1 { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Vertex Vertex2 { get; set; }
     }
 
     public partial class Element2d : System.IDisposable
@@ -188,7 +254,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public virtual double Area { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.BoundBlock3d BoundBlock { get; set; }
         public virtual Autodesk.AutoCAD.BoundaryRepresentation.Brep Brep { get; set; }
-        public virtual double GetArea() { return default; }
+        public virtual double GetArea() => Area;
         public virtual Autodesk.AutoCAD.DatabaseServices.Surface GetSurface() { return default; }
         public virtual Autodesk.AutoCAD.Geometry.Point3d GetVertexAt() { return default; }
         public virtual bool IsEdgeVisibleAt { get; set; }
@@ -205,6 +271,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public FaceLoopCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.FaceLoopEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.FaceLoopEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -15,6 +15,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// not meet, takes the other's volume off when the other's box lies inside this one's, and otherwise keeps the
         /// extents and no longer knows the volume; Intersect keeps the solid whose box lies inside the other's, leaves
         /// an empty solid when the boxes do not meet, and otherwise keeps the common box without a volume.
+        /// The extrusion (and so the faces) is kept only where the solid keeps its own shape or takes the other's.
         /// As in AutoCAD, the argument is left empty.
         /// </summary>
         public virtual void BooleanOperation(Autodesk.AutoCAD.DatabaseServices.BooleanOperationType booleanOperationType, Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d)
@@ -25,18 +26,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 case BooleanOperationType.BoolUnite:
                     volume = volume.HasValue && solid3d.volume.HasValue ? volume + solid3d.volume : null;
+                    prism = hull == null ? solid3d.prism : solid3d.hull == null ? prism : null;
                     hull = hull == null ? solid3d.hull : solid3d.hull == null ? hull : hull.Concat(solid3d.hull).ToList();
                     break;
                 case BooleanOperationType.BoolSubtract:
                     if (!a.HasValue || !b.HasValue || !Region.Meet(a.Value, b.Value, -1e-9)) break;
+                    prism = null;
                     if (Region.Inside(b.Value, a.Value)) volume = volume.HasValue && solid3d.volume.HasValue ? System.Math.Max(0, volume.Value - solid3d.volume.Value) : (double?)null;
                     else volume = null;
                     break;
                 case BooleanOperationType.BoolIntersect:
-                    if (!a.HasValue || !b.HasValue || !Region.Meet(a.Value, b.Value, -1e-9)) { volume = 0; hull = null; }
-                    else if (Region.Inside(b.Value, a.Value)) { volume = solid3d.volume; hull = solid3d.hull; }
+                    if (!a.HasValue || !b.HasValue || !Region.Meet(a.Value, b.Value, -1e-9)) { volume = 0; hull = null; prism = null; }
+                    else if (Region.Inside(b.Value, a.Value)) { volume = solid3d.volume; hull = solid3d.hull; prism = solid3d.prism; }
                     else if (!Region.Inside(a.Value, b.Value))
                     {
+                        prism = null;
                         var min = new Point3d(System.Math.Max(a.Value.MinPoint.X, b.Value.MinPoint.X), System.Math.Max(a.Value.MinPoint.Y, b.Value.MinPoint.Y), System.Math.Max(a.Value.MinPoint.Z, b.Value.MinPoint.Z));
                         var max = new Point3d(System.Math.Min(a.Value.MaxPoint.X, b.Value.MaxPoint.X), System.Math.Min(a.Value.MaxPoint.Y, b.Value.MaxPoint.Y), System.Math.Min(a.Value.MaxPoint.Z, b.Value.MaxPoint.Z));
                         hull = new List<Point3d> { min, max };
@@ -45,7 +49,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     break;
             }
             IsNull = hull == null;
-            solid3d.hull = null; solid3d.volume = null; solid3d.IsNull = true;
+            solid3d.hull = null; solid3d.volume = null; solid3d.IsNull = true; solid3d.prism = null;
             NotifyModified();
         }
         public virtual bool CheckInterference() { return default; }
@@ -62,6 +66,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             volume = System.Math.Abs(area) * height;
             List<Point3d> profile = ProfilePoints(entity);
             hull = profile.Concat(profile.Select(p => p + vector3d)).ToList();
+            prism = Prism.Of(entity, vector3d);
             Made();
         }
 
@@ -72,8 +77,79 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Points whose box is the solid's extents (profile corners and their copies where the solid reaches).</summary>
         private List<Point3d> hull;
         internal override IEnumerable<Point3d> ExtentsPoints() => hull ?? Enumerable.Empty<Point3d>();
-        protected override void CloneMembers(DBObject source) { if (hull != null) hull = new List<Point3d>(hull); }
+        protected override void CloneMembers(DBObject source) { if (hull != null) hull = new List<Point3d>(hull); prism = prism?.Copy(); }
         private void Made() { IsNull = hull == null || hull.Count == 0; NotifyModified(); }
+
+        /// <summary>The extrusion the solid was made by (Extrude/CreateExtrudedSolid), kept for its faces (Brep) and its
+        /// cuts (Section); null for other solids and after a boolean or slice that changes the shape.</summary>
+        private Prism prism;
+        internal Prism Extrusion => prism;
+
+        /// <summary>
+        /// A profile swept straight along a vector: its loops (outer loops turned counter-clockwise about the vector,
+        /// holes clockwise, so that every face's loop runs counter-clockwise about the face's outward normal) and the vector.
+        /// </summary>
+        internal sealed class Prism
+        {
+            public List<Region.Loop> Loops;
+            public Vector3d Up;
+            public Prism Copy() => new Prism { Loops = Loops.Select(l => l.Copy()).ToList(), Up = Up };
+
+            public static Prism Of(Entity entity, Vector3d up)
+            {
+                if (up.Length < 1e-12) return null;
+                var loops = new List<Region.Loop>();
+                if (entity is Region r) loops.AddRange(r.Loops.Select(l => l.Copy()));
+                else if (entity is Curve c)
+                {
+                    var pts = new List<Point3d>();
+                    foreach (Point3d p in c.Tessellate()) if (pts.Count == 0 || !pts[pts.Count - 1].IsEqualTo(p)) pts.Add(p);
+                    if (pts.Count > 1 && pts[0].IsEqualTo(pts[pts.Count - 1])) pts.RemoveAt(pts.Count - 1);
+                    loops.Add(new Region.Loop(pts, false));
+                }
+                loops.RemoveAll(l => l.Points.Count < 3);
+                foreach (Region.Loop l in loops)
+                    if (Newell(l.Points).DotProduct(up) < 0 != l.Hole) l.Points.Reverse();
+                return loops.Count == 0 ? null : new Prism { Loops = loops, Up = up };
+            }
+
+            public void Transform(Matrix3d m)
+            {
+                foreach (Region.Loop l in Loops) for (int i = 0; i < l.Points.Count; i++) l.Points[i] = l.Points[i].TransformBy(m);
+                Up = Up.TransformBy(m);
+                if (m.Determinant() < 0) foreach (Region.Loop l in Loops) l.Points.Reverse();
+            }
+
+            /// <summary>The faces, each its loops (outer first) and outward normal: bottom, top, then one planar side
+            /// face per profile edge (a, b, b + Up, a + Up).</summary>
+            public List<(List<List<Point3d>> Loops, Vector3d Normal)> Faces()
+            {
+                var faces = new List<(List<List<Point3d>>, Vector3d)>();
+                var outer = Loops.Where(l => !l.Hole).Concat(Loops.Where(l => l.Hole)).ToList();
+                faces.Add((outer.Select(l => Enumerable.Reverse(l.Points).ToList()).ToList(), -Up.GetNormal()));
+                faces.Add((outer.Select(l => l.Points.Select(p => p + Up).ToList()).ToList(), Up.GetNormal()));
+                foreach (Region.Loop l in Loops)
+                    for (int i = 0; i < l.Points.Count; i++)
+                    {
+                        Point3d a = l.Points[i], b = l.Points[(i + 1) % l.Points.Count];
+                        Vector3d n = (b - a).CrossProduct(Up);
+                        if (n.Length < 1e-12) continue;
+                        faces.Add((new List<List<Point3d>> { new List<Point3d> { a, b, b + Up, a + Up } }, n.GetNormal()));
+                    }
+                return faces;
+            }
+
+            private static Vector3d Newell(IList<Point3d> pts)
+            {
+                double x = 0, y = 0, z = 0;
+                for (int i = 0; i < pts.Count; i++)
+                {
+                    Point3d p = pts[i], q = pts[(i + 1) % pts.Count];
+                    x += (p.Y - q.Y) * (p.Z + q.Z); y += (p.Z - q.Z) * (p.X + q.X); z += (p.X - q.X) * (p.Y + q.Y);
+                }
+                return new Vector3d(x, y, z);
+            }
+        }
         public virtual void CreateFrustum() { }
         /// <summary>
         /// Lofts through the cross sections (entities or LoftProfiles; guides and path are not followed): the extents
@@ -97,6 +173,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             volume = v;
             hull = profiles.SelectMany(p => p).ToList();
+            prism = null;
             Made();
         }
 
@@ -116,6 +193,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             List<Point3d> profile = ProfilePoints(region);
             if (profile.Count == 0) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "CreateSweptSolid: the region is empty.");
             volume = region.Area * curve.Length;
+            prism = null;
             Point3d p0 = curve.StartPoint;
             Vector3d t0 = curve.GetFirstDerivative(curve.StartParam);
             hull = new List<Point3d>();
@@ -143,6 +221,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             List<Point3d> profile = ProfilePoints(region);
             Vector3d up = region.Normal * value;
             hull = profile.Concat(profile.Select(p => p + up)).ToList();
+            prism = Prism.Of(region, up);
             Made();
         }
         public virtual void ExtrudeAlongPath() { }
@@ -185,8 +264,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 rest = new Solid3d { hull = back, volume = allBack ? volume : null };
                 rest.Made();
             }
-            if (allBack) { hull = null; volume = 0; }
-            else if (!allFront) { hull = front; volume = null; }
+            if (allBack) { hull = null; volume = 0; prism = null; }
+            else if (!allFront) { hull = front; volume = null; prism = null; }
             Made();
             return rest;
         }
