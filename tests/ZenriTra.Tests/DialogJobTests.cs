@@ -194,10 +194,12 @@ namespace ZenriTra.Tests
 
             Assert.Equal("Curve", cDlg.ModelSel.Name);
             Assert.Equal(2, cDlg.OffsetXY);
-            // il lavoro arriva alla fine del gruppo di annullamento; le bande le triangola fade25D.dll, che qui manca
+            // il lavoro arriva alla fine del gruppo di annullamento; le bande fra le due curve (quote 10 e 12) triangolate
             var cCom = (AcadDocumentCom)ComBridge.Unwrap(CommandHost.ActiveDocument.AcadDocument);
             Assert.Equal(1, cCom.UndoGroups);
-            Assert.Contains("fade25D.dll", CommandHost.Output.ToString());
+            List<Face> cFaces = ModelSpace<Face>(CommandHost.ActiveDocument.Database);
+            Assert.NotEmpty(cFaces);
+            Assert.All(cFaces, f => Assert.All(Enumerable.Range(0, 3).Select(i => f.GetVertexAt((short)i)), p => Assert.Contains(p.Z, new[] { 10.0, 12.0 })));
         }
 
         [Fact]
@@ -229,7 +231,7 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
-        public void ModelTriangulate_makes_the_surface_layer_and_model_then_meets_the_missing_fade25D()
+        public void ModelTriangulate_makes_the_surface_model_with_the_triangles_of_the_closed_outline()
         {
             AnpPaletteMainUc cPalette = Session("");
             var cClosed = Lw(10, 0, 0, 20, 0, 20, 20);
@@ -245,8 +247,10 @@ namespace ZenriTra.Tests
             Assert.True(AnpLayerMng.GetLayerFromName("Rilievo_Surface", out AnpLayer _));
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
             Assert.Contains(cModels, m => m.Name == "Rilievo_Surface");
-            // la triangolazione è di fade25D.dll, che qui manca: niente facce nel layer della superficie
-            Assert.DoesNotContain(ModelSpace<Entity>(CommandHost.ActiveDocument.Database), e => e.Layer == "Rilievo_Surface");
+            // il contorno chiuso (un triangolo a quota 10) triangolato nel layer della superficie
+            Face cFace = Assert.Single(ModelSpace<Face>(CommandHost.ActiveDocument.Database), e => e.Layer == "Rilievo_Surface");
+            Assert.Equal(new[] { new Point3d(0, 0, 10), new Point3d(20, 0, 10), new Point3d(20, 20, 10) },
+                Enumerable.Range(0, 3).Select(i => cFace.GetVertexAt((short)i)).Select(p => new Point3d(Math.Round(p.X, 3), Math.Round(p.Y, 3), Math.Round(p.Z, 3))).OrderBy(p => p.X).ThenBy(p => p.Y));
         }
 
         // Terreno inclinato z = 100 + x / 10 fatto di due facce 3D, come modello "Terreno".
@@ -326,7 +330,7 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
-        public void SurfaceHoles_by_model_projects_the_hole_model_on_the_surface_model_then_meets_the_missing_fade25D()
+        public void SurfaceHoles_by_model_cuts_the_projected_hole_out_of_the_surface()
         {
             AnpPaletteMainUc cPalette = Session("");
             SlopedModel();
@@ -345,7 +349,12 @@ namespace ZenriTra.Tests
             Assert.Equal("Buca", cDlg.SelectedModel.Name);
             Program.AnpDocument.Database.LoadModelsFromDb(out cModels);
             Assert.Contains(cModels, m => m.Name == "Buca_PRJ");
-            Assert.Contains("fade25D.dll", CommandHost.Output.ToString());
+            // il buco (20 x 20) tagliato dalla superficie (100 x 100): i suoi triangoli nel layer "_INT_1", il resto
+            // ricaricato nel layer della superficie
+            List<Face> cFaces = ModelSpace<Face>(CommandHost.ActiveDocument.Database);
+            Func<Face, double> fnArea = f => Math.Abs((f.GetVertexAt(1) - f.GetVertexAt(0)).CrossProduct(f.GetVertexAt(2) - f.GetVertexAt(0)).Z) / 2;
+            Assert.Equal(400, cFaces.Where(f => f.Layer == "TERRENO_INT_1").Sum(fnArea), 2);
+            Assert.Equal(9600, cFaces.Where(f => f.Layer == "TERRENO").Sum(fnArea), 2);
         }
 
         [Fact]

@@ -188,7 +188,7 @@ namespace ZenriTra.Tests
             Assert.Equal("Hot spot", csClass);
         }
         [Fact]
-        public void LasToObj_reads_the_cloud_chosen_in_the_dialog_and_meets_the_missing_fade25D_triangulation()
+        public void LasToObj_writes_the_mesh_of_the_cloud_chosen_in_the_dialog()
         {
             AnpPaletteMainUc cPalette = Session("");
             string csCloud = Path.Combine(Path.GetTempPath(), "zenritra_nuvola_" + Guid.NewGuid().ToString("N") + ".xyz");
@@ -203,12 +203,12 @@ namespace ZenriTra.Tests
                 });
 
                 Assert.Equal(2, ZenriTra.Dialogs.Punti.AnpMeshPresetsDlg.Preset);
-                // i punti sono letti e diradati; la triangolazione è di fade25D.dll, che qui manca: il lavoro dice
-                // il suo errore e non scrive l'OBJ
-                Assert.Contains("Triangulation failed " + csCloud, Messages);
-                Assert.False(File.Exists(Path.ChangeExtension(csCloud, ".obj")));
+                // i punti diradati e triangolati: il quadrato con il centro fa 4 triangoli, nell'OBJ accanto alla nuvola
+                string[] aObj = File.ReadAllLines(Path.ChangeExtension(csCloud, ".obj"));
+                Assert.Equal(5, aObj.Count(l => l.StartsWith("v ")));
+                Assert.Equal(4, aObj.Count(l => l.StartsWith("f ")));
             }
-            finally { File.Delete(csCloud); }
+            finally { File.Delete(csCloud); File.Delete(Path.ChangeExtension(csCloud, ".obj")); }
         }
         [Fact]
         public void LidarComuni_lists_the_towns_of_the_folder_and_says_the_chosen_dwg_cannot_be_read()

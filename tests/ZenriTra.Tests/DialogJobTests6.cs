@@ -332,8 +332,7 @@ namespace ZenriTra.Tests
             // nome libero proposto; i layer offerti sono quelli fuori dal modello
             Assert.Equal(AnpCustomResourceText("msgSupUn") + "1", csName);
             Assert.Equal(new[] { "0", "STRADA" }, aLayers.OrderBy(c => c));
-            // la superficie: blocco con i suoi dati e gruppo con le facce del layer scelto copiate sul suo layer
-            // (i triangoli del modello li fa fade25D.dll: dove manca, la triangolazione dice il suo errore e il lavoro va avanti)
+            // la superficie: blocco con i suoi dati e gruppo con i triangoli del modello e le facce del layer scelto, sul suo layer
             string csLayer = AnpCommon.LayerSuperfici + "_" + csName.ToUpper();
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -353,7 +352,10 @@ namespace ZenriTra.Tests
                 Group cGroup = cGroups.Cast<DBDictionaryEntry>().Select(e => (Group)tr.GetObject(e.Value, OpenMode.ForRead))
                     .Single(g => g.Handle.Value.ToString() == csGroup);
                 List<Face> cFaces = cGroup.GetAllEntityIds().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Face>().ToList();
-                Assert.Contains(cFaces, f => f.Layer == csLayer && f.GetVertexAt(0) == new Point3d(20, 0, 0) && f.GetVertexAt(2) == new Point3d(30, 10, 0));
+                Assert.Equal(3, cFaces.Count);
+                Assert.All(cFaces, f => Assert.Equal(csLayer, f.Layer));
+                Assert.Contains(cFaces, f => f.GetVertexAt(0) == new Point3d(20, 0, 0) && f.GetVertexAt(2) == new Point3d(30, 10, 0));
+                Assert.Contains(cFaces, f => f.GetVertexAt(1) == new Point3d(0, 10, 1));
                 tr.Commit();
             }
         }

@@ -99,15 +99,18 @@ namespace ZenriTra.Tests
                 "(0,0,0)-(0,3,3)", "(0,0,0)-(10,0,0)", "(0,3,3)-(7,3,3)", "(10,0,0)-(10,10,0)", "(10,0,0)-(7,3,3)",
                 "(10,10,0)-(7,10,3)", "(7,10,3)-(7,3,3)",
             }, Edges(ModelSpace<Line>().Where(l => l.Layer == csLayer)));
-            // i triangoli li fa fade25D.dll, che qui manca: la triangolazione dice il suo errore e il lavoro va avanti
-            Assert.Contains("fade25D.dll", CommandHost.Output.ToString());
+            // la triangolazione sui vincoli: le due facce della scarpata in quattro triangoli, sul suo layer
+            Face[] acFaces = ModelSpace<Face>().ToArray();
+            Assert.Equal(4, acFaces.Length);
+            Assert.All(acFaces, f => Assert.Equal(csLayer, f.Layer));
 
-            // il blocco della scarpata tiene i dati, e il gruppo il piede
+            // il blocco della scarpata tiene i dati, e il gruppo il piede e i triangoli
             AnpSpianamento cStored = Stored();
             Assert.Equal(("Argine", 3.0, 45.0, true, false, cBaseId),
                          (cStored.Name, cStored.Distance, cStored.AngleS, cStored.IsSideSin, cStored.IsSup, cStored.PolyId));
             using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
-                Assert.Equal(new[] { cToe.ObjectId }, ((Group)tr.GetObject(cStored.GroupId, OpenMode.ForRead)).GetAllEntityIds());
+                Assert.Equal(new[] { cToe.ObjectId }.Concat(acFaces.Select(f => f.ObjectId)).OrderBy(id => id.Handle.Value),
+                             ((Group)tr.GetObject(cStored.GroupId, OpenMode.ForRead)).GetAllEntityIds().OrderBy(id => id.Handle.Value));
         }
 
         [Fact]

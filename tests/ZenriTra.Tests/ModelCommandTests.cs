@@ -145,6 +145,18 @@ namespace ZenriTra.Tests
                 new Face(P(5, 0), P(10, 10), P(5, 10), true, true, true, true));
         }
 
+        // Area in pianta delle facce 3D per layer (solo le facce i cui vertici soddisfano fnVertex, se dato).
+        private static Dictionary<string, double> FaceAreas(Func<Point3d, bool> fnVertex = null)
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Face>()
+                    .Where(f => fnVertex == null || Enumerable.Range(0, 3).All(i => fnVertex(f.GetVertexAt((short)i))))
+                    .GroupBy(f => f.Layer)
+                    .ToDictionary(g => g.Key, g => g.Sum(f => Math.Abs((f.GetVertexAt(1) - f.GetVertexAt(0)).CrossProduct(f.GetVertexAt(2) - f.GetVertexAt(0)).Z) / 2));
+        }
+
         private static List<AnpModel> Models()
         {
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
@@ -284,7 +296,7 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
-        public void Anpsurface_triangulates_the_chosen_model_and_stops_without_fade25d()
+        public void Anpsurface_triangulates_the_chosen_model()
         {
             // punti quotati del rilievo, vertici di un piano inclinato
             StringWriter cLog = Start(db => Add(db, "PUNTI", new DBPoint(new Point3d(0, 0, 0)), new DBPoint(new Point3d(10, 0, 5)),
@@ -298,13 +310,18 @@ namespace ZenriTra.Tests
             cModal.Run(() => Assert.True(CommandHost.Execute("ANPSURFACE")));
 
             Assert.Empty(cModal.Errors);
-            // la triangolazione la fa fade25D.dll, che qui manca: la superficie è salvata senza triangoli
-            Assert.Contains("fade25D.dll", cLog.ToString());
             Program.AnpDocument.Database.LoadSurfacesFromDb(out List<AnpSurface> cSurfaces);
             Assert.Single(cSurfaces);
+            // i cinque punti triangolati: quattro triangoli attorno al centro, sul piano z = x / 2
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
-                Assert.DoesNotContain(((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>(), id => tr.GetObject(id, OpenMode.ForRead) is Face);
+            {
+                List<Face> cFaces = ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Face>().ToList();
+                Assert.Equal(4, cFaces.Count);
+                Assert.All(cFaces, f => Assert.Contains(new Point3d(5, 5, 2.5), Enumerable.Range(0, 3).Select(i => f.GetVertexAt((short)i))));
+                Assert.All(cFaces, f => Assert.All(Enumerable.Range(0, 4).Select(i => f.GetVertexAt((short)i)), p => Assert.Equal(p.X / 2, p.Z, 6)));
+            }
         }
 
         [Fact]
@@ -380,7 +397,7 @@ namespace ZenriTra.Tests
             });
             cModal.Run(() => Assert.True(CommandHost.Execute("ANPPAVED")));
             Assert.Empty(cModal.Errors);
-            // le scarpate: dal bordo (quota 0) fino al terreno (z = x / 2); la superficie la triangola fade25D.dll, che qui manca
+            // le scarpate: dal bordo (quota 0) fino al terreno (z = x / 2)
             var cSlopes = new List<Line>();
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -392,7 +409,14 @@ namespace ZenriTra.Tests
                 Assert.Equal(0, cBorder.GetClosestPointTo(l.StartPoint, false).DistanceTo(l.StartPoint), 6);
                 Assert.Equal(l.EndPoint.X / 2, l.EndPoint.Z, 6);
             });
-            Assert.Contains("fade25D.dll", cLog.ToString());
+                        // il terreno (100 m²) diviso lungo l'impronta dello spianamento: fuori ("_HOST") e dentro ("_TER"); la
+            // superficie di progetto ("_PRJ") copre l'impronta; la sua parte piana (quota 0) sta nel quadrato dello spianamento
+            Dictionary<string, double> cAreas = FaceAreas();
+            Assert.Equal(100, cAreas["Rilievo_HOST"] + cAreas["Spianamento 1_TER"], 1e-4);
+            Assert.Equal(cAreas["Spianamento 1_TER"], cAreas["Spianamento 1_PRJ"], 1e-4);
+            double dFlat = FaceAreas(p => Math.Abs(p.Z) < 1e-4)["Spianamento 1_PRJ"];
+            Assert.Equal(dFlat, FaceAreas(p => p.X > 2 - 1e-4 && p.X < 8 + 1e-4 && p.Y > 2 - 1e-4 && p.Y < 8 + 1e-4 && Math.Abs(p.Z) < 1e-4)["Spianamento 1_PRJ"], 1e-4);
+            Assert.InRange(dFlat, 35, 36);
         }
 
         [Fact]
@@ -414,14 +438,16 @@ namespace ZenriTra.Tests
             });
             cModal.Run(() => Assert.True(CommandHost.Execute("ANPGRADONI")));
             Assert.Empty(cModal.Errors);
-            // la superficie a gradoni salvata con il contorno, il modello e la quota d'inizio scelti; i triangoli
-            // li farebbe fade25D.dll, che qui manca
+            // la superficie a gradoni salvata con il contorno, il modello e la quota d'inizio scelti
             Program.AnpDocument.Database.LoadSuperficiGradoniFromDb(out List<AnpSurfaceGradoni> cSurfaces);
             AnpSurfaceGradoni cSurface = Assert.Single(cSurfaces);
             Assert.Equal(cBorder.ObjectId, cSurface.PolyId);
             Assert.Equal(Models().Single(m => m.Name == "Rilievo").Handle, cSurface.ModelHandle);
             Assert.Equal(1, cSurface.QuotaStart);
-            Assert.Contains("fade25D.dll", cLog.ToString());
+                        // i gradoni triangolati dentro il contorno (6 x 6), il resto del terreno nel layer "_EXT"
+            Dictionary<string, double> cAreas = FaceAreas();
+            Assert.Equal(36, cAreas["ANP_GRADONIGRADONI 1"], 6);
+            Assert.Equal(64, cAreas["ANP_GRADONIGRADONI 1_EXT"], 6);
         }
 
         [Fact]
