@@ -292,7 +292,7 @@ namespace ZenriTra.Class.InfraPro
             try
             {
                 //Select Zone
-                if (!AnpPromptMng.GetEntitiesIdByType("POLYLINE", LayerZone, out ObjectId[] ids))
+                if (!AnpPromptMng.GetEntitiesIdByType("LWPOLYLINE,POLYLINE", LayerZone, out ObjectId[] ids))
                 {
                     throw new Exception("Error on Get Entities Zone");
                 }
@@ -378,7 +378,7 @@ namespace ZenriTra.Class.InfraPro
             try
             {
                 #region ZoneLayer_Entity
-                if (!AnpPromptMng.GetEntitiesIdByType("POLYLINE", LayerZone, out ObjectId[] ids))
+                if (!AnpPromptMng.GetEntitiesIdByType("LWPOLYLINE,POLYLINE", LayerZone, out ObjectId[] ids))
                 {
                     throw new Exception("Error on Get Entities Zone");
                 }
@@ -647,7 +647,7 @@ namespace ZenriTra.Class.InfraPro
             try
             {
                 //Select Zone
-                if (!AnpPromptMng.GetEntitiesIdByType("POLYLINE", LayerZone, out ObjectId[] ids))
+                if (!AnpPromptMng.GetEntitiesIdByType("LWPOLYLINE,POLYLINE", LayerZone, out ObjectId[] ids))
                 {
                     throw new Exception("Error on Get Entities Zone");
                 }
@@ -734,7 +734,7 @@ namespace ZenriTra.Class.InfraPro
             {
                 #region ZoneLayer_Entity
                 //Seleziona una zona presupponendo ce ne sia una sola
-                if (!AnpPromptMng.GetEntitiesIdByType("POLYLINE", LayerZone, out ObjectId[] ids))
+                if (!AnpPromptMng.GetEntitiesIdByType("LWPOLYLINE,POLYLINE", LayerZone, out ObjectId[] ids))
                 {
                     throw new Exception("Error on Get Entities Zone");
                 }
