@@ -742,7 +742,8 @@ namespace ZenriTra
                 }
                 else if (surfaceToolDlg.Action == 6)
                 {
-                    System.Windows.MessageBox.Show("Faces:" + ZenriTra.SurfaceMngr.AnpSurfaceMngr.FaceCounts(curSurface).ToString());
+                    ShowFaceCount();
+                    void ShowFaceCount() => System.Windows.MessageBox.Show("Faces:" + ZenriTra.SurfaceMngr.AnpSurfaceMngr.FaceCounts(curSurface).ToString());
                 }
                 else if (surfaceToolDlg.Action == 7)
                 {
@@ -928,8 +929,9 @@ namespace ZenriTra
             Autodesk.AutoCAD.DatabaseServices.Polyline3d pLineNew = AnpPolylineMng.SimplifyCollinear(cEnt as Polyline3d);
             if (pLineNew == null)
             {
-                System.Windows.MessageBox.Show(ZenriTra.Properties.AnpCustomResource.msgPoly3dRequested);
+                ShowPoly3dRequested();
                 return;
+                void ShowPoly3dRequested() => System.Windows.MessageBox.Show(ZenriTra.Properties.AnpCustomResource.msgPoly3dRequested);
             }
 
             ObjectId objAddedId;

@@ -49,8 +49,9 @@ namespace ZenriTra
             }
             else
             {
-                System.Windows.MessageBox.Show("Invalid Kml FIle");
+                ShowInvalidKml();
                 return AnpCommon.Status.Error;
+                void ShowInvalidKml() => System.Windows.MessageBox.Show("Invalid Kml FIle");
             }
             AnpPromptMng.ZoneSave(nUtmZone);
             AnpCommon.Status result = cReader.Process(csFile, nUtmZone);

@@ -105,6 +105,10 @@ namespace ZenriTra
             if (cPointRefId.IsValid) PointRefId = cPointRefId;
             PolylineProfileId = cPolyProfileId;
             if (cPoly2DId.IsValid) Polyline2DId = cPoly2DId;
+            // il disegno nuovo nei dati del profilo, da cui lo rileggono gli altri lavori
+            foreach (var (csKey, cId) in new[] { ("ANP_PROFILE_PLPROFILEID", PolylineProfileId), ("ANP_PROFILE_AGID", GroupId), ("ANP_PROFILE_PNT", PointRefId), ("ANP_PROFILE_PL2DID", Polyline2DId) })
+                if (bTr) Program.AnpDocument.Database.SetXDataTransaction(ObjectId, AnpCommon.AppXDataName, csKey, cId.Handle.Value.ToString());
+                else Program.AnpDocument.Database.SetXData(ObjectId, AnpCommon.AppXDataName, csKey, cId.Handle.Value.ToString());
             return true;
         }
 

@@ -36,8 +36,9 @@ namespace ZenriTra
                 string csPathFile = AnpCommon.GEImportFilePath;
                 if (!File.Exists(csPathFile))
                 {
-                    System.Windows.MessageBox.Show("File " + csPathFile + Properties.AnpCustomResource.msgNotFind);
+                    ShowFileNotFound();
                     return;
+                    void ShowFileNotFound() => System.Windows.MessageBox.Show("File " + csPathFile + Properties.AnpCustomResource.msgNotFind);
                 }
 
                 var xDoc = new XmlDocument();

@@ -185,7 +185,7 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
-        public void SurfaceFromProfile_proposes_the_profile_and_says_it_has_no_design_line_yet()
+        public void SurfaceFromProfile_takes_the_design_line_given_to_the_profile_and_projects_it()
         {
             AnpPaletteMainUc cPalette = Session("");
             Terrain("TERRENO", "Rilievo");
@@ -204,8 +204,34 @@ namespace ZenriTra.Tests
             }, null);
             Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
             AnpProfile cProfile = Assert.Single(cProfiles);
+
+            // la linea di progetto disegnata nel profilo (X 100..108 lungo l'asse, Y 100 alla quota 0.5): piana a quota 2.5,
+            // data al profilo dalla voce "profilo di progetto" del suo nodo, scelta nella dialog
+            var cDesign = new Polyline();
+            cDesign.AddVertexAt(0, new Point2d(100, 102), 0, 0, 0);
+            cDesign.AddVertexAt(1, new Point2d(108, 102), 0, 0, 0);
+            ObjectId cDesignId = Add(cDesign);
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            Func<TreeNodeCollection, IEnumerable<TreeNode>> fnAll = null;
+            fnAll = c => c.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(fnAll(n.Nodes)));
+            cTree.SelectedNode = fnAll(cTree.Nodes).First(n => n.Tag is AnpProfile);
+            CommandHost.Input = new StringReader(cDesignId.Handle + "\n");
+            Drive<AnpProfileProjProprDlg>(() => Click(cPalette, "m_MnuInsProfileProj"), d =>
+            {
+                Click(d, "m_cBtnSelPolyLine");
+                if (!d.IsDisposed && d.Visible) d.Close();
+            }, null);
+
+            // il profilo riletto dal disegno ha la sua linea di progetto e il suo disegno rifatto
+            Program.AnpDocument.Database.LoadProfilesFromDb(out cProfiles);
+            AnpProfile cRead = Assert.Single(cProfiles);
+            Assert.Equal(cDesignId, cRead.PolylineProjId);
+            Assert.False(cRead.PolylineProfileId.IsNull || cRead.PolylineProfileId.IsErased);
+
             CommandHost.Input = new StringReader(cBorder.Handle + "\n");
             string csModel = null;
+            Exception cError = null;
             Messages.Clear();
 
             Drive<AnpSpDrawProfileSurfProjDlg>(() => Click(cPalette, "m_mnuCreaSpFromProfile"), d =>
@@ -213,14 +239,35 @@ namespace ZenriTra.Tests
                 Assert.Equal(cProfile.Name, Field<ComboBox>(d, "m_cmbProfile").Text);
                 csModel = Field<TextBox>(d, "m_txtModel").Text;
                 Click(d, "m_btnSelPoly");
-                // OK fuori dal tick: il profilo non ha ancora la linea di progetto, la dialog lo dice e resta aperta
-                d.BeginInvoke((Action)(() => { Click(d, "m_btnOk"); d.Close(); }));
+                // OK fuori dal tick, così le finestre che il calcolo apre (messaggi) si chiudono
+                d.BeginInvoke((Action)(() => { try { Click(d, "m_btnOk"); } catch (Exception ex) { cError = ex.InnerException; } finally { if (!d.IsDisposed && d.Visible) d.Close(); } }));
             }, null);
 
+            // la linea di progetto passa il controllo del lavoro (nessun "Errore nessun polilinea progetto") e si proietta
+            // sul tracciato: la sua spezzata di campionamento (AnpPolylineMng.SplitPoly2DArray) imposta l'Elevation
+            // dell'AcadPolyline COM, che l'oggetto COM dell'host sostitutivo non ha ancora: lì il lavoro si ferma, senza modello
             Assert.Equal("PROGETTO_" + cProfile.Name.ToUpper(), csModel);
-            Assert.Equal(new[] { "Errore nessun polilinea progetto" }, Messages);
+            Assert.Empty(Messages);
+            Assert.IsType<NotSupportedException>(cError);
+            Assert.Contains("AcadPolyline.set_Elevation", cError.Message);
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
             Assert.Equal(new[] { "Rilievo" }, cModels.Select(m => m.Name));
+        }
+
+        [Fact]
+        public void SimplifyPolyline_adds_the_3d_polyline_without_its_collinear_vertices()
+        {
+            AnpPaletteMainUc cPalette = Session("");
+            var aPoints = new[] { new Point3d(0, 0, 0), new Point3d(1, 1, 1), new Point3d(2, 2, 2), new Point3d(4, 2, 2) };
+            ObjectId cId = Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(aPoints), false));
+            CommandHost.Input = new StringReader(cId.Handle + "\n");
+            Click(cPalette, "mnuSimplyPolyline");
+
+            // (1,1,1) sta sulla retta dei suoi vicini: la polilinea nuova ha gli altri tre vertici, l'originale resta
+            Polyline3d cNew = ModelSpace<Polyline3d>().Single(p => p.ObjectId != cId);
+            using (Transaction tr = cNew.Database.TransactionManager.StartTransaction())
+                Assert.Equal(new[] { aPoints[0], aPoints[2], aPoints[3] }, cNew.Cast<ObjectId>().Select(id => ((PolylineVertex3d)tr.GetObject(id, OpenMode.ForRead)).Position));
+            Assert.Contains("polyline simplified correctly!", CommandHost.Output.ToString());
         }
 
         [Fact]

@@ -143,10 +143,12 @@ namespace ZenriTra.Tests
             Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, 100 + x / 10);
             AnpSurface cSurface = Surface(cPalette, P(0, 0), P(100, 0), P(100, 100), P(0, 100), P(50, 50));
 
-            // gli strumenti della superficie (m_mnuReshapeSurface_Click) chiamano anche un MessageBox WPF, che Mono non
-            // carica: si parte dal lavoro che la voce "curve di livello" chiama, con i valori della dialog (passo 1, direttrici ogni 5)
-            var ctx = new ZenriTra.SurfaceMngr.AnpSurfaceCtx { LayerContour = cSurface.CurveLivLayerName, Interval = 1, Internal = 5 };
-            Assert.True(ZenriTra.SurfaceMngr.AnpSurfaceMngr.SurfaceContour(cSurface, ctx));
+            // gli strumenti della superficie scelta, voce "curve di livello": passo 1, direttrici ogni 5
+            DialogJobTests2.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(), d =>
+            {
+                DialogJobTests2.Field<NumericUpDown>(d, "numericUpDown1").Value = 1;
+                DialogJobTests2.Field<NumericUpDown>(d, "numericUpDown2").Value = 5;
+            }, "btnContour");
 
             // una curva ogni metro da 100 a 109 (rette x = 10 (z - 100), disegnate addolcite): le direttrici (100, 105)
             // nel layer "_FOND" con la quota scritta, le altre otto nel layer "_INT"
@@ -165,8 +167,9 @@ namespace ZenriTra.Tests
             AnpSurface cSurface = Surface(cPalette, new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 10, 0), new Point3d(0, 10, 0), new Point3d(5, 5, 4));
             Assert.Contains(ModelSpace<Face>(), f => Vertices(f).Any(p => p.Z == 4));
 
-            // come sopra: il lavoro che la voce "smussa" degli strumenti della superficie chiama, con un passo
-            Assert.True(ZenriTra.SurfaceMngr.AnpSurfaceMngr.SurfaceSmooth(cSurface, 1, 0));
+            // gli strumenti della superficie scelta, voce "smussa", con un passo
+            DialogJobTests2.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(),
+                d => DialogJobTests2.Field<NumericUpDown>(d, "m_numDistSimp").Value = 1, "btnSmooth");
 
             // un passo: il centro prende la media dei quattro vertici del bordo; la superficie ricaricata nel suo layer
             List<Face> cFaces = ModelSpace<Face>().Where(f => f.Layer == cSurface.LayerName).ToList();
@@ -190,10 +193,9 @@ namespace ZenriTra.Tests
                 cBorder.AddVertexAt(cBorder.NumberOfVertices, p, 0, 0, 0);
             ObjectId cBorderId = DialogJobTests2.Add(cBorder);
 
-            // la voce della palette la mostra non modale sulla finestra di AutoCAD (l'HWND dell'oggetto COM dell'applicazione,
-            // che l'host sostitutivo non ha): qui la dialog si mostra come fa la voce, senza quella finestra
-            var cDlg = new ZenriTra.Dialogs.Spianamenti.AnpSpVolumeCumoloDlg();
-            Autodesk.AutoCAD.ApplicationServices.Application.ShowModelessDialog(cDlg);
+            // la voce della palette la mostra non modale sulla finestra di AutoCAD (l'HWND dell'oggetto COM dell'applicazione)
+            DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuVolumeCumulo").PerformClick();
+            var cDlg = System.Windows.Forms.Application.OpenForms.OfType<ZenriTra.Dialogs.Spianamenti.AnpSpVolumeCumoloDlg>().Single(f => f.Visible);
             try
             {
                 // il contorno scelto (una riga vuota chiude la selezione), poi la nuvola; la base del cumulo alla quota

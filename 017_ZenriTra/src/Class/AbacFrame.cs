@@ -629,7 +629,8 @@ namespace ZenriTra.Class
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                ShowError();
+                void ShowError() => System.Windows.MessageBox.Show(ex.Message);
 
             }            
         }

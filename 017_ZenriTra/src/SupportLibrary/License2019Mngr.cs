@@ -576,8 +576,9 @@ namespace SupportLibrary
             catch (Exception)
             {
                 // Any failure shows a WPF message box and returns false.
-                System.Windows.MessageBox.Show("Connection Error License Web Service");
+                ShowConnectionError();
                 return false;
+                void ShowConnectionError() => System.Windows.MessageBox.Show("Connection Error License Web Service");
             }
         }
 

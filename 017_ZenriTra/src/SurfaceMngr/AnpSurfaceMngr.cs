@@ -1539,7 +1539,8 @@ namespace ZenriTra.SurfaceMngr
             }
             catch (Exception e)
             {
-                System.Windows.MessageBox.Show(e.Message);
+                ShowError();
+                void ShowError() => System.Windows.MessageBox.Show(e.Message);
             }
             finally
             {

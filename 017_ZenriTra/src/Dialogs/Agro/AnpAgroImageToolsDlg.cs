@@ -244,7 +244,8 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
         }
         catch (System.Exception er)
         {
-            System.Windows.MessageBox.Show(er.Message, @"Analist Gis", MessageBoxButton.OK, MessageBoxImage.Error);
+            ShowError();
+            void ShowError() => System.Windows.MessageBox.Show(er.Message, @"Analist Gis", MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
     
