@@ -92,6 +92,24 @@ namespace ZenriTra
             return NewPolyline(cPoints.Select(p => new Point2d(p.X, p.Y)), bClosed, dElevation);
         }
 
+        /// <summary>
+        /// Polilinea 2D pesante ("POLYLINE"): l'oggetto COM che le DrawPolyline restituiscono come AcadPolyline.
+        /// </summary>
+        private static Polyline2d NewPolyline2d(IEnumerable<Point2d> cPoints, bool bClosed, double dElevation)
+        {
+            Point3dCollection cColl = new Point3dCollection();
+            foreach (Point2d p in cPoints)
+                cColl.Add(new Point3d(p.X, p.Y, dElevation));
+            Polyline2d cPoly = new Polyline2d(Poly2dType.SimplePoly, cColl, dElevation, bClosed, 0, 0, null);
+            cPoly.SetDatabaseDefaults();
+            return cPoly;
+        }
+
+        private static Polyline2d NewPolyline2d(IEnumerable<Point3d> cPoints, bool bClosed, double dElevation)
+        {
+            return NewPolyline2d(cPoints.Select(p => new Point2d(p.X, p.Y)), bClosed, dElevation);
+        }
+
         private static Polyline3d NewPolyline3d(IEnumerable<Point3d> cPoints, bool bClosed)
         {
             Point3dCollection cColl = new Point3dCollection();
@@ -402,14 +420,14 @@ namespace ZenriTra
 
         public static AcadPolyline DrawPolyline(List<Point3d> cPoints, string csLayer, bool bClosed, double dElevation)
         {
-            Polyline cPoly = NewPolyline(cPoints, bClosed, dElevation);
+            Polyline2d cPoly = NewPolyline2d(cPoints, bClosed, dElevation);
             AppendEntity(cPoly, csLayer);
             return cPoly.AcadObject as AcadPolyline;
         }
 
         public static AcadPolyline DrawPolyline(List<Point3d> cPoints, string csLayer, int nColorIndex, bool bClosed)
         {
-            Polyline cPoly = NewPolyline(cPoints, bClosed, 0.0);
+            Polyline2d cPoly = NewPolyline2d(cPoints, bClosed, 0.0);
             cPoly.ColorIndex = nColorIndex;
             AppendEntity(cPoly, csLayer);
             return cPoly.AcadObject as AcadPolyline;
@@ -417,21 +435,21 @@ namespace ZenriTra
 
         public static AcadPolyline DrawPolyline(List<Point2d> cPoints, string csLayer, bool bClosed)
         {
-            Polyline cPoly = NewPolyline(cPoints, bClosed, 0.0);
+            Polyline2d cPoly = NewPolyline2d(cPoints, bClosed, 0.0);
             AppendEntity(cPoly, csLayer);
             return cPoly.AcadObject as AcadPolyline;
         }
 
         public static AcadPolyline DrawPolylineOneTr(List<Point3d> cPoints, string csLayer, bool bClosed, double dElevation)
         {
-            Polyline cPoly = NewPolyline(cPoints, bClosed, dElevation);
+            Polyline2d cPoly = NewPolyline2d(cPoints, bClosed, dElevation);
             AppendEntityTr(cPoly, csLayer);
             return cPoly.AcadObject as AcadPolyline;
         }
 
         public static AcadPolyline DrawPolylineOneTr(List<Point2d> cPoints, string csLayer, bool bClosed)
         {
-            Polyline cPoly = NewPolyline(cPoints, bClosed, 0.0);
+            Polyline2d cPoly = NewPolyline2d(cPoints, bClosed, 0.0);
             AppendEntityTr(cPoly, csLayer);
             return cPoly.AcadObject as AcadPolyline;
         }

@@ -244,14 +244,27 @@ namespace ZenriTra.Tests
             }, null);
 
             // la linea di progetto passa il controllo del lavoro (nessun "Errore nessun polilinea progetto") e si proietta
-            // sul tracciato: la sua spezzata di campionamento (AnpPolylineMng.SplitPoly2DArray) imposta l'Elevation
-            // dell'AcadPolyline COM, che l'oggetto COM dell'host sostitutivo non ha ancora: lì il lavoro si ferma, senza modello
+            // sul tracciato: la sua spezzata di campionamento (AnpPolylineMng.SplitPoly2DArray) mette a 0 l'Elevation
+            // dell'AcadPolyline COM e la rilegge come Polyline2d
             Assert.Equal("PROGETTO_" + cProfile.Name.ToUpper(), csModel);
             Assert.Empty(Messages);
-            Assert.IsType<NotSupportedException>(cError);
-            Assert.Contains("AcadPolyline.set_Elevation", cError.Message);
+            Assert.Null(cError);
+            // la superficie di progetto: modello PROGETTO_<PROFILO> sui due layer del lavoro; le facce (sul layer interno, nessun
+            // terreno fuori dal bordo per l'_EXT) coprono il bordo 10 x 10 e i vertici interni stanno alla quota di progetto 2.5
+            string csLayer = "ANP_" + csModel;
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
-            Assert.Equal(new[] { "Rilievo" }, cModels.Select(m => m.Name));
+            AnpModel cModel = Assert.Single(cModels, m => m.Name == csModel);
+            Assert.Equal(new[] { csLayer, csLayer + "_EXT" }, cModel.Layers.Select(l => l.Name));
+            List<Face> cFaces = ModelSpace<Face>().Where(f => f.Layer.StartsWith(csLayer)).ToList();
+            Assert.Equal(12, cFaces.Count);
+            Assert.All(cFaces, f => Assert.Equal(csLayer, f.Layer));
+            Assert.Equal(100, cFaces.Sum(f =>
+            {
+                Point3d a = f.GetVertexAt(0), b = f.GetVertexAt(1), c = f.GetVertexAt(2);
+                return Math.Abs((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2;
+            }), 6);
+            Assert.All(cFaces.SelectMany(f => Enumerable.Range(0, 3).Select(k => f.GetVertexAt((short)k))).Where(p => p.X > 0.01 && p.X < 9.99 && p.Y > 0.01 && p.Y < 9.99),
+                p => Assert.Equal(2.5, p.Z, 6));
         }
 
         [Fact]

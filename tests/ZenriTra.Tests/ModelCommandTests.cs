@@ -475,9 +475,10 @@ namespace ZenriTra.Tests
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                var cTerr = (Polyline)tr.GetObject(cProfile.PolylineProfileId, OpenMode.ForRead);
-                Assert.Equal(new[] { 0, 1.5, 4, 6.5, 8 }, Enumerable.Range(0, cTerr.NumberOfVertices).Select(k => Math.Round(cTerr.GetPoint2dAt(k).X - 100, 6)));
-                Assert.All(Enumerable.Range(0, cTerr.NumberOfVertices).Select(k => cTerr.GetPoint2dAt(k)), p => Assert.Equal((p.X - 99) / 2 - 0.5, p.Y - 100, 6));
+                var cTerr = (Polyline2d)tr.GetObject(cProfile.PolylineProfileId, OpenMode.ForRead);
+                var cVertices = cTerr.Cast<ObjectId>().Select(id => ((Vertex2d)tr.GetObject(id, OpenMode.ForRead)).Position).ToList();
+                Assert.Equal(new[] { 0, 1.5, 4, 6.5, 8 }, cVertices.Select(p => Math.Round(p.X - 100, 6)));
+                Assert.All(cVertices, p => Assert.Equal((p.X - 99) / 2 - 0.5, p.Y - 100, 6));
             }
         }
     }

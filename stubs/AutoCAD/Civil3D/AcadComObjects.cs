@@ -326,12 +326,12 @@ namespace Autodesk.AutoCAD.StandIn
         public AcadCircle AddCircle(double[] center, double radius) => (AcadCircle)Append(new Circle(P(center), Vector3d.ZAxis, radius));
         public AcadArc AddArc(double[] center, double radius, double startAngle, double endAngle) => (AcadArc)Append(new Arc(P(center), radius, startAngle, endAngle));
         public AcadText AddText(string text, double[] at, double height) => (AcadText)Append(new DBText { TextString = text, Position = P(at), Height = height });
-        /// <summary>A 2D polyline through the points given as x,y,z triples.</summary>
+        /// <summary>A heavy 2D polyline through the points given as x,y,z triples (at the first point's elevation).</summary>
         public AcadPolyline AddPolyline(double[] points)
         {
-            var pl = new Polyline();
-            for (int i = 0; i + 2 < points.Length; i += 3) pl.AddVertexAt(pl.NumberOfVertices, new Point2d(points[i], points[i + 1]), 0, 0, 0);
-            return (AcadPolyline)Append(pl);
+            var pts = new Point3dCollection();
+            for (int i = 0; i + 2 < points.Length; i += 3) pts.Add(new Point3d(points[i], points[i + 1], 0));
+            return (AcadPolyline)Append(new Polyline2d(Poly2dType.SimplePoly, pts, points.Length > 2 ? points[2] : 0, false, 0, 0, null));
         }
 
         public string Name { get => Block.Name; set => Block.Name = value; }
@@ -355,10 +355,24 @@ namespace Autodesk.AutoCAD.StandIn
         private Entity Entity => (Entity)obj;
         public long ObjectID => obj.UnmanagedObject.ToInt64();
         public string Handle => obj.Handle.ToString();
-        public string ObjectName => obj.GetRXClass().Name;
+        /// <summary>The class name; the 2d/3d classes put the dimension first (Polyline2d is AcDb2dPolyline, Solid3d AcDb3dSolid).</summary>
+        public string ObjectName
+        {
+            get
+            {
+                string n = obj.GetRXClass().Name;
+                return n.StartsWith("AcDb") && (n.EndsWith("2d") || n.EndsWith("3d")) ? "AcDb" + n.Substring(n.Length - 2) + n.Substring(4, n.Length - 6) : n;
+            }
+        }
         public string Layer { get => Entity.Layer; set => Entity.Layer = value; }
         public double Length => ((Curve)obj).Length;
-        public bool Closed { get => ((Curve)obj).Closed; set => ((Polyline3d)obj).Closed = value; }
+        public bool Closed { get => ((Curve)obj).Closed; set => ((Curve)obj).Closed = value; }
+        /// <summary>The plane's height of a 2D polyline (lightweight or heavy).</summary>
+        public double Elevation
+        {
+            get => obj is Polyline2d h ? h.Elevation : ((Polyline)obj).Elevation;
+            set { if (obj is Polyline2d h) h.Elevation = value; else ((Polyline)obj).Elevation = value; }
+        }
         public string Linetype { get => Entity.Linetype; set => Entity.Linetype = value; }
         public double Area => ((Curve)obj).Area;
         public object StartPoint { get => Xyz(((Curve)obj).StartPoint); set => ((Line)obj).StartPoint = P(value); }
