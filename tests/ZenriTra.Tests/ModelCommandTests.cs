@@ -448,6 +448,13 @@ namespace ZenriTra.Tests
             Dictionary<string, double> cAreas = FaceAreas();
             Assert.Equal(36, cAreas["ANP_GRADONIGRADONI 1"], 6);
             Assert.Equal(64, cAreas["ANP_GRADONIGRADONI 1_EXT"], 6);
+            // il primo gradino, fra il contorno e la sua parallela interna, è in piano alla quota d'inizio
+            using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                List<Face> cInner = ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(CommandHost.ActiveDocument.Database), OpenMode.ForRead))
+                    .Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Face>().Where(f => f.Layer == "ANP_GRADONIGRADONI 1").ToList();
+                Assert.True(cInner.Count(f => Enumerable.Range(0, 3).All(k => Math.Abs(f.GetVertexAt((short)k).Z - 1) < 1e-9)) > cInner.Count / 2);
+            }
         }
 
         [Fact]

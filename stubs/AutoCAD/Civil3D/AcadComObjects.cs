@@ -388,6 +388,21 @@ namespace Autodesk.AutoCAD.StandIn
         public void Move(double[] from, double[] to) => Entity.TransformBy(Matrix3d.Displacement(P(to) - P(from)));
         public void Erase() => obj.Erase();
         public void Delete() => obj.Erase();
+        /// <summary>The offset curves, added to the block that holds this one (as COM Offset does).</summary>
+        public object Offset(double distance)
+        {
+            var block = (BlockTableRecord)obj.OwnerId.Target;
+            var result = new List<object>();
+            foreach (Entity e in ((Curve)obj).GetOffsetCurves(distance))
+            {
+                e.Layer = Entity.Layer;
+                block.AppendEntity(e);
+                result.Add(e.AcadObject);
+            }
+            if (result.Count == 0) throw new COMException("The offset of this curve gives nothing.", unchecked((int)0x80004005));
+            return result.ToArray();
+        }
+        public int color { get => Entity.ColorIndex; set => Entity.ColorIndex = value; }
 
         private static double[] Xyz(Point3d p) => new[] { p.X, p.Y, p.Z };
         private static Point3d P(object xyz) { var c = (double[])xyz; return new Point3d(c[0], c[1], c.Length > 2 ? c[2] : 0); }
