@@ -20,15 +20,9 @@ namespace Norrimex
         const double ROMA40_DZ = -9.9;
         const double K0 = 0.9996;
 
-        public static double GetRadianti(double dGradi)
-        {
-            return dGradi * Math.PI / 180.0;
-        }
+        public static double GetRadianti(double dGradi) => AnConvertAngle.GetRadianti(dGradi);
 
-        public static double GetGradi(double dRad)
-        {
-            return dRad * 180.0 / Math.PI;
-        }
+        public static double GetGradi(double dRad) => AnConvertAngle.GetGradi(dRad);
 
         /// <summary>
         /// Coordinate UTM (est, nord) nel fuso nFuso (1..60, meridiano centrale (nFuso - 1) * 6 - 177); a sud
@@ -63,10 +57,8 @@ namespace Norrimex
         /// <summary>
         /// Coordinate cartesiane geocentriche WGS84 da longitudine e latitudine in radianti e quota ellissoidica.
         /// </summary>
-        public static void ConvertWGS84ToCartesiane(double dLong, double dLat, double dAlt, out double dX, out double dY, out double dZ)
-        {
-            GeoToCartesiane(dLong, dLat, dAlt, WGS84_A, WGS84_F, out dX, out dY, out dZ);
-        }
+        public static void ConvertWGS84ToCartesiane(double dLong, double dLat, double dAlt, out double dX, out double dY, out double dZ) =>
+            AnConvertAngle.ConvertWGS84ToCartesiane(dLong, dLat, dAlt, out dX, out dY, out dZ);
 
         static void GeoToCartesiane(double dLong, double dLat, double dAlt, double a, double f, out double dX, out double dY, out double dZ)
         {

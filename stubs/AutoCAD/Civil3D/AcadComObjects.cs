@@ -355,15 +355,7 @@ namespace Autodesk.AutoCAD.StandIn
         private Entity Entity => (Entity)obj;
         public long ObjectID => obj.UnmanagedObject.ToInt64();
         public string Handle => obj.Handle.ToString();
-        /// <summary>The class name; the 2d/3d classes put the dimension first (Polyline2d is AcDb2dPolyline, Solid3d AcDb3dSolid).</summary>
-        public string ObjectName
-        {
-            get
-            {
-                string n = obj.GetRXClass().Name;
-                return n.StartsWith("AcDb") && (n.EndsWith("2d") || n.EndsWith("3d")) ? "AcDb" + n.Substring(n.Length - 2) + n.Substring(4, n.Length - 6) : n;
-            }
-        }
+        public string ObjectName => obj.GetRXClass().Name;
         public string Layer { get => Entity.Layer; set => Entity.Layer = value; }
         public double Length => ((Curve)obj).Length;
         public bool Closed { get => ((Curve)obj).Closed; set => ((Curve)obj).Closed = value; }

@@ -1,6 +1,6 @@
 // Stand-in for Civil 3D as a host (AutoCAD with the Civil 3D COM applications), not the product: Start makes the
-// host Civil 3D (its main window's title, the Application.AcadApplication COM object, the two Civil applications
-// behind GetInterfaceObject; each drawing has its AcadDatabase COM object as under AutoCAD); the Add methods put Civil 3D objects into a drawing, as a
+// host Civil 3D (its main window's title, the two Civil applications behind the application COM object's
+// GetInterfaceObject; each drawing has its AcadDatabase COM object as under AutoCAD); the Add methods put Civil 3D objects into a drawing, as a
 // test or script gives them to the run. The host program starts as Civil 3D when the environment variable
 // ACAD_STANDIN_PRODUCT is "Civil3D".
 using System;
@@ -22,7 +22,6 @@ namespace Autodesk.AECC.Interop.StandIn
     {
         /// <summary>The main window's title under Civil 3D.</summary>
         public const string Title = "AutoCAD Civil 3D 2024";
-        private static object acadApplication;
 
         public static bool IsRunning { get; private set; }
         internal static CivilApplication Application { get; } = new CivilApplication();
@@ -33,8 +32,6 @@ namespace Autodesk.AECC.Interop.StandIn
             if (IsRunning) return;
             IsRunning = true;
             Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Text = Title;
-            acadApplication = ComBridge.Wrap(new AcadApplicationCom(), typeof(Autodesk.AutoCAD.Interop.AcadApplication));
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = acadApplication;
         }
 
         /// <summary>Back to plain AutoCAD.</summary>
@@ -43,8 +40,6 @@ namespace Autodesk.AECC.Interop.StandIn
             if (!IsRunning) return;
             IsRunning = false;
             Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Text = "AutoCAD";
-            if (Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication == acadApplication)
-                Autodesk.AutoCAD.ApplicationServices.Core.Application.AcadApplication = ComBridge.Wrap(new AcadApplicationCom(), typeof(Autodesk.AutoCAD.Interop.AcadApplication));
         }
 
         internal static void StartFromEnvironment()

@@ -33,8 +33,9 @@ namespace Autodesk.AutoCAD.Runtime
             }
         }
 
-        /// <summary>The class name, e.g. AcDbLine.</summary>
-        public virtual string Name => type == null ? "" : (type.Namespace != null && type.Namespace.StartsWith("Autodesk") ? "AcDb" + type.Name : type.Name);
+        /// <summary>The class name, e.g. AcDbLine; the 2d/3d classes put the dimension first (Polyline2d is AcDb2dPolyline, Solid3d AcDb3dSolid).</summary>
+        public virtual string Name => type == null ? "" : (type.Namespace != null && type.Namespace.StartsWith("Autodesk") ? "AcDb" + DimensionFirst(type.Name) : type.Name);
+        private static string DimensionFirst(string n) => n.EndsWith("2d") || n.EndsWith("3d") ? n.Substring(n.Length - 2) + n.Substring(0, n.Length - 2) : n;
         public virtual string DxfName => type != null && DxfNames.TryGetValue(type.Name, out string n) ? n : (type?.Name.ToUpperInvariant() ?? "");
         public virtual RXClass MyParent => type?.BaseType == null ? null : GetClass(type.BaseType);
         public virtual bool IsDerivedFrom(RXClass other) => type != null && other?.type != null && other.type.IsAssignableFrom(type);

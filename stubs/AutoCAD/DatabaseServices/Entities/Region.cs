@@ -134,7 +134,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             result.Add(r);
         }
 
-        private static List<Point3d> Clean(IEnumerable<Point3d> points)
+        /// <summary>The points without consecutive repeats.</summary>
+        internal static List<Point3d> Clean(IEnumerable<Point3d> points)
         {
             var list = new List<Point3d>();
             foreach (Point3d p in points)
@@ -142,7 +143,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return list;
         }
 
-        private static Vector3d Newell(IList<Point3d> pts)
+        /// <summary>The loop's normal times twice its area (Newell's method).</summary>
+        internal static Vector3d Newell(IList<Point3d> pts)
         {
             double x = 0, y = 0, z = 0;
             for (int i = 0; i < pts.Count; i++)

@@ -64,9 +64,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             else { volume = null; return; }
             double height = normal.Length > 0 ? System.Math.Abs(vector3d.DotProduct(normal.GetNormal())) : vector3d.Length;
             volume = System.Math.Abs(area) * height;
-            List<Point3d> profile = ProfilePoints(entity);
-            hull = profile.Concat(profile.Select(p => p + vector3d)).ToList();
-            prism = Prism.Of(entity, vector3d);
+            ExtrudedBy(entity, vector3d);
+        }
+
+        /// <summary>The extents and extrusion of the profile swept along the vector.</summary>
+        private void ExtrudedBy(Entity profileEntity, Vector3d up)
+        {
+            List<Point3d> profile = ProfilePoints(profileEntity);
+            hull = profile.Concat(profile.Select(p => p + up)).ToList();
+            prism = Prism.Of(profileEntity, up);
             Made();
         }
 
@@ -109,7 +115,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 }
                 loops.RemoveAll(l => l.Points.Count < 3);
                 foreach (Region.Loop l in loops)
-                    if (Newell(l.Points).DotProduct(up) < 0 != l.Hole) l.Points.Reverse();
+                    if (Region.Newell(l.Points).DotProduct(up) < 0 != l.Hole) l.Points.Reverse();
                 return loops.Count == 0 ? null : new Prism { Loops = loops, Up = up };
             }
 
@@ -137,17 +143,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                         faces.Add((new List<List<Point3d>> { new List<Point3d> { a, b, b + Up, a + Up } }, n.GetNormal()));
                     }
                 return faces;
-            }
-
-            private static Vector3d Newell(IList<Point3d> pts)
-            {
-                double x = 0, y = 0, z = 0;
-                for (int i = 0; i < pts.Count; i++)
-                {
-                    Point3d p = pts[i], q = pts[(i + 1) % pts.Count];
-                    x += (p.Y - q.Y) * (p.Z + q.Z); y += (p.Z - q.Z) * (p.X + q.X); z += (p.X - q.X) * (p.Y + q.Y);
-                }
-                return new Vector3d(x, y, z);
             }
         }
         public virtual void CreateFrustum() { }
@@ -218,11 +213,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void Extrude(Autodesk.AutoCAD.DatabaseServices.Region region, double value, double value2)
         {
             volume = value2 == 0 ? System.Math.Abs(region.Area * value) : (double?)null;
-            List<Point3d> profile = ProfilePoints(region);
-            Vector3d up = region.Normal * value;
-            hull = profile.Concat(profile.Select(p => p + up)).ToList();
-            prism = Prism.Of(region, up);
-            Made();
+            ExtrudedBy(region, region.Normal * value);
         }
         public virtual void ExtrudeAlongPath() { }
         public virtual void ExtrudeFaces() { }

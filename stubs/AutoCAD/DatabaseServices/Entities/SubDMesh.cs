@@ -22,12 +22,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             int index = subentityId.IndexPtr.ToInt32();
             if (index < 0 || index >= faces.Count) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput, "No such face.");
             int[] face = faces[index];
-            var n = new Autodesk.AutoCAD.Geometry.Vector3d();
-            for (int i = 0; i < face.Length; i++)
-            {
-                Autodesk.AutoCAD.Geometry.Point3d p = vertices[face[i]], q = vertices[face[(i + 1) % face.Length]];
-                n += new Autodesk.AutoCAD.Geometry.Vector3d((p.Y - q.Y) * (p.Z + q.Z), (p.Z - q.Z) * (p.X + q.X), (p.X - q.X) * (p.Y + q.Y));
-            }
+            var n = Region.Newell(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(face, i => vertices[i])));
             return new Autodesk.AutoCAD.Geometry.Plane(vertices[face[0]], n.GetNormal());
         }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> vertices = new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>();

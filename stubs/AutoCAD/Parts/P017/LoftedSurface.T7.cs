@@ -24,9 +24,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 if (!(profile?.Entity is Curve curve))
                     throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Loft: a cross section is not a curve.");
-                var pts = new List<Point3d>();
-                foreach (Point3d p in curve.Tessellate())
-                    if (pts.Count == 0 || !pts[pts.Count - 1].IsEqualTo(p, Tol)) pts.Add(p);
+                List<Point3d> pts = Region.Clean(curve.Tessellate());
                 if (pts.Count < 2)
                     throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Loft: a cross section has no length.");
                 sections.Add(pts);
