@@ -33,6 +33,7 @@ namespace CalneDor.Core.Jobs
             int finished = 0;
             JobStatusInfo failure = null;
             object failureLock = new object();
+            object progressLock = new object();
             UpdateStatus(0, total, CustomProgressMessage);
 
             JobCheckStopEventHandler stop = (sender, info) => CheckStop() || Volatile.Read(ref failure) != null;
@@ -53,7 +54,9 @@ namespace CalneDor.Core.Jobs
 
                 if (result.Status == JobStatus.Completed || result.Status == JobStatus.Warning)
                 {
-                    UpdateStatus(Interlocked.Increment(ref finished), total, CustomProgressMessage);
+                    // One report at a time, so the progress never goes back (the last report is the last item).
+                    lock (progressLock)
+                        UpdateStatus(++finished, total, CustomProgressMessage);
                 }
                 else
                 {
