@@ -39,7 +39,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         internal static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
         internal static void RaiseQuit() => QuitWillStart?.Invoke(null, EventArgs.Empty);
 
-        /// <summary>A system variable; CLAYER, INSUNITS, DWGNAME come from the active drawing. Unknown names are refused (InvalidInput).</summary>
+        /// <summary>A system variable; CLAYER, INSUNITS, DWGNAME, CMDACTIVE (1 while a command runs) come from the active drawing. Unknown names are refused (InvalidInput).</summary>
         public static object GetSystemVariable(string name)
         {
             Document doc = DocumentManager.MdiActiveDocument;
@@ -49,6 +49,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 case "INSUNITS": return (short)doc.Database.Insunits;
                 case "DWGNAME": return doc.Name;
                 case "DBMOD": return (short)0;
+                case "CMDACTIVE": return (short)(doc.CommandInProgress.Length > 0 ? 1 : 0);
             }
             if (SystemVariables.TryGetValue(name, out object v)) return v;
             throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name + ".");

@@ -47,7 +47,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
             var listed = new System.Collections.Generic.HashSet<Edge>();
             foreach (var (loops, normal) in faces)
             {
-                var face = new Face { Brep = this, Loops = new FaceLoopCollection(), Surface = new Autodesk.AutoCAD.Geometry.Plane(loops[0][0], normal) };
+                var face = new Face { Brep = this, Loops = new FaceLoopCollection(), Surface = new Autodesk.AutoCAD.Geometry.Plane(loops[0][0], normal), Polygon = loops, Normal = normal };
                 double area = 0;
                 for (int k = 0; k < loops.Count; k++)
                 {
@@ -221,8 +221,9 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     public partial class Element2d : System.IDisposable
     {
         public Element2d() { }
+        internal Autodesk.AutoCAD.Geometry.Vector3d Normal;
         public virtual void Dispose() { }
-        public virtual Autodesk.AutoCAD.Geometry.Vector3d GetNormal() { return default; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d GetNormal() => Normal;
         public virtual Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeCollection Nodes { get; set; }
     }
 
@@ -230,6 +231,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public Element2dNodeCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Node2d item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.Element2dNodeEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Node2d> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Node2d>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -265,6 +267,9 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public virtual void SetVertexAt() { }
         public virtual Autodesk.AutoCAD.DatabaseServices.FullSubentityPath SubentityPath { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.Surface Surface { get; set; }
+        /// <summary>The planar face's loops (outer first, counter-clockwise about Normal, holes clockwise) and outward normal.</summary>
+        internal System.Collections.Generic.List<System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>> Polygon;
+        internal Autodesk.AutoCAD.Geometry.Vector3d Normal;
     }
 
     public partial class FaceLoopCollection : System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.BoundaryLoop>
@@ -289,12 +294,108 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// The mesh of the faces put in the filter: each planar face (all the stand-in's B-rep has) is laid in its plane,
+    /// each hole is bridged to its outer loop at the nearest vertex pair whose bridge crosses no edge, and the polygon is
+    /// cut into triangles by clipping ears; each element is a triangle, counter-clockwise about the face's outward normal.
+    /// The control's spacing and subdivisions are not followed (a planar face needs none).
+    /// </summary>
     public partial class Mesh2d : System.IDisposable
     {
         public Mesh2d() { }
-        public Mesh2d(Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dFilter mesh2dFilter) { }
+        public Mesh2d(Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dFilter mesh2dFilter)
+        {
+            foreach (Face face in mesh2dFilter.Faces)
+                if (face.Polygon != null)
+                    foreach (var tri in Triangulate(face.Polygon, face.Normal))
+                    {
+                        var nodes = new Element2dNodeCollection();
+                        foreach (var p in tri) nodes.Add(new Node2d { Point = p });
+                        Element2ds.Add(new Element2d { Nodes = nodes, Normal = face.Normal });
+                    }
+        }
         public virtual void Dispose() { }
-        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dCollection Element2ds { get; set; }
+        public virtual Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dCollection Element2ds { get; set; } = new Mesh2dElement2dCollection();
+
+        private static System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d[]> Triangulate(
+            System.Collections.Generic.List<System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>> loops, Autodesk.AutoCAD.Geometry.Vector3d normal)
+        {
+            var tris = new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d[]>();
+            Autodesk.AutoCAD.Geometry.Vector3d n = normal.GetNormal(), u = n.GetPerpendicularVector().GetNormal(), w = n.CrossProduct(u);
+            Autodesk.AutoCAD.Geometry.Point3d o = loops[0][0];
+            Autodesk.AutoCAD.Geometry.Point2d P(Autodesk.AutoCAD.Geometry.Point3d p) => new Autodesk.AutoCAD.Geometry.Point2d((p - o).DotProduct(u), (p - o).DotProduct(w));
+            double Cross(Autodesk.AutoCAD.Geometry.Point2d a, Autodesk.AutoCAD.Geometry.Point2d b, Autodesk.AutoCAD.Geometry.Point2d c) => (b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X);
+            double Area(System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> l) => Enumerable.Range(0, l.Count).Sum(i => Cross(P(o), P(l[i]), P(l[(i + 1) % l.Count]))) / 2;
+            bool Inside(System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> l, Autodesk.AutoCAD.Geometry.Point2d q)
+            {
+                bool odd = false;
+                for (int i = 0, j = l.Count - 1; i < l.Count; j = i++)
+                {
+                    Autodesk.AutoCAD.Geometry.Point2d a = P(l[i]), b = P(l[j]);
+                    if ((a.Y > q.Y) != (b.Y > q.Y) && q.X < a.X + (q.Y - a.Y) * (b.X - a.X) / (b.Y - a.Y)) odd = !odd;
+                }
+                return odd;
+            }
+            bool Crosses(Autodesk.AutoCAD.Geometry.Point2d a, Autodesk.AutoCAD.Geometry.Point2d b, Autodesk.AutoCAD.Geometry.Point2d c, Autodesk.AutoCAD.Geometry.Point2d d) =>
+                !(a.IsEqualTo(c) || a.IsEqualTo(d) || b.IsEqualTo(c) || b.IsEqualTo(d)) && Cross(a, b, c) * Cross(a, b, d) < 0 && Cross(c, d, a) * Cross(c, d, b) < 0;
+
+            var outers = loops.Where(l => Area(l) > 0).Select(l => new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>(l)).ToList();
+            var holes = loops.Where(l => Area(l) < 0).OrderByDescending(l => l.Max(p => P(p).X)).ToList();
+            for (int h = 0; h < holes.Count; h++)
+            {
+                var hole = holes[h];
+                var outer = outers.FirstOrDefault(l => Inside(l, P(hole[0])));
+                if (outer == null) continue;
+                var edges = outers.Concat(holes.Skip(h)).ToList();
+                int bi = -1, bj = -1; double best = double.MaxValue;
+                for (int i = 0; i < hole.Count; i++)
+                    for (int j = 0; j < outer.Count; j++)
+                    {
+                        double d = hole[i].DistanceTo(outer[j]);
+                        if (d >= best) continue;
+                        Autodesk.AutoCAD.Geometry.Point2d a = P(hole[i]), b = P(outer[j]);
+                        if (edges.Any(l => Enumerable.Range(0, l.Count).Any(k => Crosses(a, b, P(l[k]), P(l[(k + 1) % l.Count]))))) continue;
+                        best = d; bi = i; bj = j;
+                    }
+                if (bi < 0) continue;
+                // outer[bj], then the hole from hole[bi] round to hole[bi] again, then back to outer[bj].
+                var bridge = hole.Skip(bi).Concat(hole.Take(bi + 1)).ToList();
+                bridge.Add(outer[bj]);
+                outer.InsertRange(bj + 1, bridge);
+            }
+
+            foreach (var poly in outers)
+            {
+                var idx = Enumerable.Range(0, poly.Count).ToList();
+                while (idx.Count > 3)
+                {
+                    int ear = -1, flat = -1;
+                    for (int k = 0; k < idx.Count && ear < 0; k++)
+                    {
+                        Autodesk.AutoCAD.Geometry.Point3d a = poly[idx[(k + idx.Count - 1) % idx.Count]], b = poly[idx[k]], c = poly[idx[(k + 1) % idx.Count]];
+                        Autodesk.AutoCAD.Geometry.Point2d pa = P(a), pb = P(b), pc = P(c);
+                        double turn = Cross(pa, pb, pc), len = pa.GetDistanceTo(pb) + pb.GetDistanceTo(pc);
+                        // A vertex on a straight run (or the tip of a bridge's spike) is dropped when no ear is left.
+                        if (System.Math.Abs(turn) <= 1e-12 * len * len) { flat = k; continue; }
+                        if (turn < 0) continue;
+                        bool empty = idx.All(m =>
+                        {
+                            Autodesk.AutoCAD.Geometry.Point3d q3 = poly[m];
+                            if (q3.IsEqualTo(a) || q3.IsEqualTo(b) || q3.IsEqualTo(c)) return true;
+                            Autodesk.AutoCAD.Geometry.Point2d q = P(q3);
+                            return Cross(pa, pb, q) < 0 || Cross(pb, pc, q) < 0 || Cross(pc, pa, q) < 0;
+                        });
+                        if (empty) ear = k;
+                    }
+                    if (ear < 0 && flat < 0) break;
+                    int at = ear >= 0 ? ear : flat;
+                    if (ear >= 0) tris.Add(new[] { poly[idx[(at + idx.Count - 1) % idx.Count]], poly[idx[at]], poly[idx[(at + 1) % idx.Count]] });
+                    idx.RemoveAt(at);
+                }
+                if (idx.Count == 3 && Cross(P(poly[idx[0]]), P(poly[idx[1]]), P(poly[idx[2]])) > 0) tris.Add(new[] { poly[idx[0]], poly[idx[1]], poly[idx[2]] });
+            }
+            return tris;
+        }
     }
 
     public partial class Mesh2dControl : System.IDisposable
@@ -314,6 +415,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
     {
         public Mesh2dElement2dCollection() { }
         private readonly System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> items = new System.Collections.Generic.List<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>();
+        internal void Add(Autodesk.AutoCAD.BoundaryRepresentation.Element2d item) => items.Add(item);
         public Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dEnumerator GetEnumerator() => new Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dElement2dEnumerator(items);
         System.Collections.Generic.IEnumerator<Autodesk.AutoCAD.BoundaryRepresentation.Element2d> System.Collections.Generic.IEnumerable<Autodesk.AutoCAD.BoundaryRepresentation.Element2d>.GetEnumerator() => GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -331,13 +433,15 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
         public void Dispose() { }
     }
 
+    /// <summary>The faces to mesh: a B-rep's faces or single faces.</summary>
     public partial class Mesh2dFilter : System.IDisposable
     {
         public Mesh2dFilter() { }
+        internal readonly System.Collections.Generic.List<Face> Faces = new System.Collections.Generic.List<Face>();
         public virtual void Dispose() { }
         public virtual void Add() { }
-        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Brep brep, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) { }
-        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Face face, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) { }
+        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Brep brep, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) => Faces.AddRange(brep.Faces);
+        public virtual void Insert(Autodesk.AutoCAD.BoundaryRepresentation.Face face, Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl mesh2dControl) => Faces.Add(face);
     }
 
     public partial class Node2d : System.IDisposable

@@ -19,7 +19,8 @@ namespace Autodesk.AutoCAD.StandIn
     /// every [CommandMethod] by global name (static methods, and instance methods on one instance per class).
     /// RunScript() then reads lines from Input: a line is a command name, and the command's prompts read the
     /// following lines as answers. Built in: POINTCLOUDATTACH (file, insertion point, scale, rotation in degrees),
-    /// SETVAR (name, value). At the end of input the entities of the drawing are listed on Output.
+    /// POINTCLOUDCROP (cloud, two corners, Inside/Outside), SETVAR (name, value). At the end of input the entities of
+    /// the drawing are listed on Output.
     /// </summary>
     public static class CommandHost
     {
@@ -186,6 +187,7 @@ namespace Autodesk.AutoCAD.StandIn
         private static readonly Dictionary<string, Action> BuiltIns = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase)
         {
             ["POINTCLOUDATTACH"] = AttachCloud,
+            ["POINTCLOUDCROP"] = CropCloud,
             ["SETVAR"] = SetVar,
         };
 
@@ -202,6 +204,40 @@ namespace Autodesk.AutoCAD.StandIn
             if (rot.Status == PromptStatus.Cancel) return;
             ObjectId id = PointCloudEx.AttachPointCloud(file.StringResult.Trim('"'), at.Status == PromptStatus.OK ? at.Value : Point3d.Origin, scale.Value, rot.Value, ActiveDocument.Database);
             ed.WriteMessage("\nPoint cloud " + id.Handle + " attached.\n");
+        }
+
+        /// <summary>
+        /// A rectangular crop boundary in the plan view, kept on the cloud: the cloud (Enter = the drawing's only point
+        /// cloud), the two corners, then the points kept [Inside/Outside].
+        /// </summary>
+        private static void CropCloud()
+        {
+            Editor ed = ActiveDocument.Editor;
+            var clouds = ActiveDocument.Database.ModelSpaceEntities.OfType<PointCloudEx>().ToList();
+            var pick = new PromptEntityOptions("\nSelect point cloud" + (clouds.Count == 1 ? " <" + clouds[0].Handle + ">" : "") + ": ") { AllowNone = clouds.Count == 1 };
+            pick.AddAllowedClass(typeof(PointCloudEx), true);
+            PromptEntityResult cloud = ed.GetEntity(pick);
+            if (cloud.Status != PromptStatus.OK && cloud.Status != PromptStatus.None) return;
+            PromptPointResult first = ed.GetPoint("\nSpecify first corner: ");
+            if (first.Status != PromptStatus.OK) return;
+            PromptPointResult second = ed.GetCorner("\nSpecify opposite corner: ", first.Value);
+            if (second.Status != PromptStatus.OK) return;
+            var keep = new PromptKeywordOptions("\nKeep points [Inside/Outside] <Inside>: ") { AllowNone = true };
+            keep.Keywords.Add("Inside"); keep.Keywords.Add("Outside"); keep.Keywords.Default = "Inside";
+            PromptResult side = ed.GetKeywords(keep);
+            if (side.Status == PromptStatus.Cancel) return;
+            using (Transaction tr = ActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                var pc = (PointCloudEx)tr.GetObject(cloud.Status == PromptStatus.OK ? cloud.ObjectId : clouds[0].ObjectId, OpenMode.ForWrite);
+                pc.addCroppingBoundary(new PointCloudCrop
+                {
+                    Vertices = new Point3dCollection { first.Value, second.Value }, CropPlane = new Plane(first.Value, Vector3d.ZAxis),
+                    CropType = PointCloudCropType.Rectangular, Inside = side.StringResult != "Outside",
+                });
+                pc.ShowCropped = true;
+                tr.Commit();
+                ed.WriteMessage("\nPoint cloud " + pc.Handle + ": " + pc.getCroppingCount() + " crop boundaries.\n");
+            }
         }
 
         private static void SetVar()

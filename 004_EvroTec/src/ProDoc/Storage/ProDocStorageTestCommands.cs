@@ -541,8 +541,8 @@ namespace EvroTec.ProDoc.Storage
 
                 ed.WriteMessage("\nRadice:");
                 Expect("cartella asset", SessionPaths.GetAssetRoot(
-                    "C:\\Progetti\\Villa\\Piano terra.dwg"),
-                    "C:\\Progetti\\Villa\\asset - Piano terra");
+                    Path.Combine(root, "Piano terra.dwg")),
+                    Path.Combine(root, "Piano terra - asset"));
                 Expect("destinazione scrivibile", destination.CanWrite(), true);
 
                 ed.WriteMessage("\nCopia (Salva con nome):");

@@ -32,11 +32,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId this[string name] =>
             Find(name)?.ObjectId ?? throw new Runtime.Exception(Runtime.ErrorStatus.KeyNotFound, "\"" + name + "\" is not in the " + GetType().Name + ".");
 
-        /// <summary>Adds the record to the table (and the drawing); DuplicateKey when its name is taken.</summary>
+        /// <summary>Adds the record to the table (and the drawing); DuplicateKey when its name is taken. An anonymous
+        /// block named by its prefix alone ("*U") is numbered by the table ("*U1", "*U2"...).</summary>
         public ObjectId Add(SymbolTableRecord record)
         {
             if (Database == null) throw new Runtime.Exception(Runtime.ErrorStatus.NullObjectId, "The table is not in a drawing.");
             SymbolUtilityServices.ValidateSymbolName(record.Name, false);
+            if (this is BlockTable && record.Name.Length == 2 && record.Name[0] == '*') { int n = 1; while (Has(record.Name + n)) n++; record.Name += n; }
             if (Has(record.Name)) throw new Runtime.Exception(Runtime.ErrorStatus.DuplicateKey, "\"" + record.Name + "\" is already in the " + GetType().Name + ".");
             ObjectId id = Database.AddObject(record, ObjectId);
             records.Add(id);

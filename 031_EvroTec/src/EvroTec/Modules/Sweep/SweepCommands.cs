@@ -400,7 +400,7 @@ public sealed class SweepCommands
     var selRes = ed.GetKeywords(selOpts);
     if (selRes.Status == PromptStatus.Cancel) return;
 
-    if (selRes.Status == PromptStatus.Keyword &&
+    if (selRes.Status == PromptStatus.OK &&
         selRes.StringResult.Equals("Id", StringComparison.OrdinalIgnoreCase))
     {
       // ── 1a. type WorkItem id ──────────────────────────
