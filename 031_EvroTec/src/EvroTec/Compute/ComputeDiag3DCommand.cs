@@ -144,7 +144,7 @@ namespace EvroTec.Compute
                     ed.WriteMessage($"\n    contiene handle={handle}: {nodSub.Contains(handle)}");
 
                     // Prendi 5 chiavi a campione
-                    var sample5 = nodSub.Cast<System.Collections.DictionaryEntry>()
+                    var sample5 = nodSub.Cast<Autodesk.AutoCAD.DatabaseServices.DBDictionaryEntry>()
                                         .Take(5).Select(e => (string)e.Key).ToList();
                     ed.WriteMessage($"\n    sample handles: {string.Join(", ", sample5)}");
                 }

@@ -22,6 +22,7 @@ namespace EvroTec.Compute;
 /// 3. Calcola quantità 3D:
 ///      • Verticali (Wall, Pillar, Stair, Vault) → MassProperties.Volume
 ///      • Orizzontali (Floor, Ceiling, Roof)     → area della faccia superiore
+///      • Verticali misurati a m² (binding Area)  → area della faccia laterale
 /// 4. Confronta 2D vs 3D: discrepanza% = |3D − 2D| / 2D × 100.
 ///    Vince il 3D: QuantityUsed = 3D (se disponibile e non nullo).
 /// 5. Restituisce QuantityItem arricchiti + ReconciliationResult per la tabella UI.
@@ -158,7 +159,11 @@ public static class ReconciliationEngine
             return dim switch
             {
                 BaseDimension.Volume => GetSolidVolume(solid),
-                BaseDimension.Area   => GetTopFaceArea(solid),
+                // Un elemento verticale (muro...) a m² si misura sulla faccia laterale, non su
+                // quella superiore (lunghezza × spessore).
+                BaseDimension.Area   => elementType is BimElementType.Floor or BimElementType.Ceiling or
+                                        BimElementType.Roof or BimElementType.VaultedRoof
+                                            ? GetTopFaceArea(solid) : GetSideFaceArea(solid),
                 BaseDimension.Length => GetSolidLength(solid),
                 _                    => GetSolidVolume(solid)
             };
@@ -222,6 +227,22 @@ public static class ReconciliationEngine
 
             // A zero area becomes null so the caller keeps the 2D value.
             return topFaceArea > 0 ? topFaceArea : null;
+        }
+        catch (Exception) { return null; }
+    }
+
+    /// <summary>
+    /// Area della faccia laterale di un elemento verticale: la faccia più grande del solido
+    /// (per un muro estruso, un paramento lunghezza × altezza).
+    /// </summary>
+    private static double? GetSideFaceArea(Solid3d solid)
+    {
+        try
+        {
+            using var brep = new Autodesk.AutoCAD.BoundaryRepresentation.Brep(solid);
+            double maxArea = brep.Faces.Select(f => f.GetArea()).DefaultIfEmpty(0.0).Max();
+            // A zero area becomes null so the caller keeps the 2D value.
+            return maxArea > 0 ? maxArea : null;
         }
         catch (Exception) { return null; }
     }

@@ -29,7 +29,7 @@ public sealed class BimSafetyExtractor
     /// </summary>
     private static readonly HashSet<string> _skipLayerSuffixes = new(StringComparer.OrdinalIgnoreCase)
     {
-        "_3D", "_VR3D", "_VLT3D", "_S3D", "_RNG", "_BLK"
+        "_3D", "_W3D", "_VR3D", "_VLT3D", "_S3D", "_RNG", "_BLK"
     };
 
     /// <summary>
@@ -82,7 +82,7 @@ public sealed class BimSafetyExtractor
 
                 // Filtra per livello se richiesto
                 if (levelFilter != null &&
-                    !string.Equals(bimData.LevelName, levelFilter, StringComparison.OrdinalIgnoreCase))
+                    !string.Equals(entity.Layer, levelFilter, StringComparison.OrdinalIgnoreCase))
                     continue;
 
                 var geom = BuildGeometry(tr, entity, oid, bimData, warnings);
@@ -115,8 +115,10 @@ public sealed class BimSafetyExtractor
         Transaction tr, Entity entity, ObjectId oid,
         EvroTecElementData bimData, List<string> warnings)
     {
-        // Z dal livello
-        double baseZ = LevelManager.Get(bimData.LevelName ?? string.Empty).BaseElevation + bimData.BaseZ;
+        // Z dal livello: il livello è il layer su cui i comandi di modellazione disegnano
+        // l'elemento (LevelManager è indicizzato per layer).
+        string levelName = entity.Layer;
+        double baseZ = LevelManager.Get(levelName).BaseElevation + bimData.BaseZ;
 
         // Mappa tipo BIM in stringa sicurezza
         string? safetyType = MapElementType(bimData.ElementType);
@@ -150,7 +152,7 @@ public sealed class BimSafetyExtractor
         return new BimEntityGeometry(
             entity.Handle.ToString(),
             safetyType,
-            bimData.LevelName ?? "Senza livello",
+            levelName,
             baseZ,
             bimData.Height,
             totalAreaM2,

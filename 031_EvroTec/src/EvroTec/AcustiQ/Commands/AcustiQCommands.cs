@@ -446,12 +446,7 @@ namespace EvroTec.AcustiQ.Commands
             return new CatalogQueryService(drivers);
         }
 
-        /// <summary>
-        /// Both command names are bound to this method, so ACUSTIQ_HIGHLIGHT runs the assignment
-        /// flow. CmdAcustiQHighlight below carries no CommandMethod attribute.
-        /// </summary>
         [CommandMethod("ACUSTIQ_ASSIGN", CommandFlags.Modal)]
-        [CommandMethod("ACUSTIQ_HIGHLIGHT", CommandFlags.Modal)]
         public static void CmdAcustiQAssign()
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
@@ -583,6 +578,7 @@ namespace EvroTec.AcustiQ.Commands
 
         // Diagnostica di GeometricExtents: seleziona gli handle indicati e
         // zooma sul loro inviluppo complessivo.
+        [CommandMethod("ACUSTIQ_HIGHLIGHT", CommandFlags.Modal)]
         public static void CmdAcustiQHighlight()
         {
             var doc = Application.DocumentManager.MdiActiveDocument;

@@ -1,6 +1,7 @@
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
+using EvroTec.Core.BIM.Data;
 
 namespace EvroTec.Modules.Compute;
 
@@ -63,8 +64,9 @@ public static class EvroTecElementReader
             }
 
             // Type detection sees the raw stored height, before the 2.7 default below is applied.
-            // A closed polyline without a height therefore counts as a floor.
-            var elementType = DetectElementType(entity, height ?? 0);
+            // A closed polyline without a height therefore counts as a floor, unless it carries the
+            // column record that COLUMN_ADD/COLUMN_TAG write (ColumnRepository).
+            var elementType = bimDict.Contains(ColumnKey) ? BimElementType.Column : DetectElementType(entity, height ?? 0);
             var length = GetLength(entity);
             var area = GetArea(entity);
             // The thickness encoded in the style name wins over the stored parameter.
@@ -126,21 +128,9 @@ public static class EvroTecElementReader
     {
         try
         {
-            var dbObj = tr.GetObject(oid, OpenMode.ForRead);
-            if (dbObj == null || dbObj.ExtensionDictionary.IsNull)
-                return null;
-
-            var extDict = (DBDictionary)tr.GetObject(dbObj.ExtensionDictionary, OpenMode.ForRead);
-            if (!extDict.Contains(BimDataKey))
-                return null;
-
-            var bimDict = tr.GetObject(extDict[BimDataKey], OpenMode.ForRead) as DBDictionary;
-            if (bimDict == null) return null;
-
-            if (!bimDict.Contains(StyleKey)) return null;
-
-            var style = ((Xrecord)tr.GetObject(bimDict[StyleKey], OpenMode.ForRead)).Data?.AsArray();
-            return Array.Find(style!, v => v.TypeCode == (short)DxfCode.Text).Value as string;
+            // Lo stile del muro viene dal suo tipo BIM, come lo dà WallRepository: il record
+            // "Style" viene rimosso al salvataggio del muro.
+            return WallRepository.Load(tr, oid)?.Style.StyleName;
         }
         catch
         {
@@ -255,6 +245,7 @@ public static class EvroTecElementReader
     private const string BimDataKey = "MelteRex_BIM_Data";
     private const string ParamsKey = "Parameters";
     private const string StyleKey = "Style";
+    private const string ColumnKey = "BIM_PILASTRO";
     private const string WALL_SRC_KEY = "WALL_SRC";
     private const string FLOOR_SRC_KEY = "FLOOR_SRC";
     private const string CEILING_SRC_KEY = "CEILING_SRC";

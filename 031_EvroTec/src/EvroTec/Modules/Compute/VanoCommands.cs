@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
 using EvroTec.Core.BIM;
 using EvroTec.Core.BIM.Data;
 using EvroTec.Core.BIM.Model;
@@ -67,7 +68,12 @@ namespace EvroTec.Modules.Compute
         internal const string VanoSuffix = "_VNO";
         internal const string VanoKey = "BIM_VANO";
 
+        /// <summary>VANO_ADD: the room around a picked point (VanoCommandsV2).</summary>
+        [CommandMethod("VANO_ADD")]
+        public static void CmdVanoAdd() => VanoCommandsV2.ExecuteVanoAddV2(Application.DocumentManager.MdiActiveDocument);
+
         /// <summary>VANO_EDIT: name and height of a room.</summary>
+        [CommandMethod("VANO_EDIT")]
         public static void CmdVanoEdit()
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -110,6 +116,7 @@ namespace EvroTec.Modules.Compute
         }
 
         /// <summary>VANO_REMOVE: the room is unregistered; its polyline stays, back on the level layer.</summary>
+        [CommandMethod("VANO_REMOVE")]
         public static void CmdVanoRemove()
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;

@@ -53,7 +53,7 @@ namespace EvroTec.Core.BIM.Commands
 
             string[] tipi = {
             "EvroTec.Compute.ComputeCommands",
-            "EvroTec.Compute.VanoCommands",
+            "EvroTec.Modules.Compute.VanoCommands",
             "EvroTec.Compute.VanoManager",
             "EvroTec.Compute.ComputeOrchestrator",
             "EvroTec.Compute.ComputePaletteSet",

@@ -1028,19 +1028,14 @@ public class ColumnCommands
 
     private static RoofXData? LoadRoofXRecord(Transaction tr, ObjectId entId)
     {
-        // Reads the BIM_TETTO Xrecord from the extension dictionary. Returns null if the
-        // dictionary or record is missing, if the record has no data, or if it has fewer than 4
-        // values. Values are read by position: lower offset, upper offset, thickness, slope.
-        var dbObj = tr.GetObject(entId, OpenMode.ForRead);
-        if (dbObj.ExtensionDictionary.IsNull) return null;
+        // Reads the BIM_TETTO Xrecord that ROOF_TAG writes (RoofRepository) in the entity's
+        // MelteRex_BIM_Data dictionary. Returns null if the dictionary or record is missing, if
+        // the record has no data, or if it has fewer than 4 values. Values are read by position:
+        // lower offset, upper offset, thickness, slope.
+        var data = BimLayerUtils.ReadXRecord(tr, entId, "BIM_TETTO");
+        if (data == null) return null;
 
-        var extDict = (DBDictionary)tr.GetObject(dbObj.ExtensionDictionary, OpenMode.ForRead);
-        if (!extDict.Contains("BIM_TETTO")) return null;
-
-        var xrec = (Xrecord)tr.GetObject(extDict.GetAt("BIM_TETTO"), OpenMode.ForRead);
-        if (xrec.Data == null) return null;
-
-        var vals = xrec.Data.AsArray();
+        var vals = data.AsArray();
         if (vals.Length < 4) return null;
 
         return new RoofXData

@@ -54,7 +54,7 @@ namespace EvroTec.Core.BIM.Commands
 
                 foreach (ObjectId id in wallIds)
                 {
-                    Curve c = (Curve)tr.GetObject(id, OpenMode.ForRead);
+                    Curve c = tr.GetObject(id, OpenMode.ForRead) as Curve;
                     WallModel m = WallRepository.Load(tr, id);
                     WallStyle s = StyleManager.Get(m?.Style?.StyleName);
                     // Walls whose curve, model or style cannot be loaded are left out of every
