@@ -51,7 +51,8 @@ namespace Norrimex
 
         /// <summary>
         /// Le aree dei poligoni dati; i fabbricati annessi vanno in AreeAnnesse della particella
-        /// madre (se c'è tra le aree), gli altri poligoni sono aree a sé.
+        /// madre (se c'è tra le aree; senza, con bOnlyParticelle restano fuori), gli altri
+        /// poligoni sono aree a sé.
         /// </summary>
         private static List<AnGlobalArea> GetAree(List<AnObject> cPolys, bool bIsProposta, bool bOnlyParticelle, bool bOnlyVisible)
         {
@@ -67,8 +68,6 @@ namespace Norrimex
                     cAnnessi.Add(cPoly);
                     continue;
                 }
-                if (bOnlyParticelle && IsFabbricato(cPoly))
-                    continue;
                 cAree.Add(AreaFromPolygon(cPoly, bIsProposta));
             }
             foreach (AnPolygon cAnn in cAnnessi)
@@ -117,7 +116,7 @@ namespace Norrimex
             }
         }
 
-        /// <summary>Le aree della proposta; senza bConFabbricati solo le particelle.</summary>
+        /// <summary>Le aree della proposta; senza bConFabbricati, fuori i fabbricati annessi senza la loro particella.</summary>
         public void GetPropostaAree(out List<AnGlobalArea> cAree, bool bConFabbricati = true)
         {
             List<AnObject> cPolys = new List<AnObject>();

@@ -305,18 +305,41 @@ namespace Norrimex
             return true;
         }
 
-        /// <summary>Tutti i punti con coordinate calcolate.</summary>
+        /// <summary>Tutti i punti con coordinate calcolate, con il commento della stazione o della misura.</summary>
         public void GetCoordinate(out List<AnGlobalPoint> cPoints)
         {
             cPoints = new List<AnGlobalPoint>();
+            Dictionary<string, string> cComments = new Dictionary<string, string>();
+            List<AnObject> cLibretto;
+            GetLibretto(out cLibretto);
+            foreach (AnObject cObj in cLibretto)
+            {
+                if (cObj is AnStationCel cCel)
+                {
+                    List<AnPointCel> cMisure = new List<AnPointCel>();
+                    cCel.GetItems(cMisure);
+                    cComments[cCel.Name] = cCel.Comm;
+                    foreach (AnPointCel cMisura in cMisure)
+                        cComments[cMisura.Name] = cMisura.Commento;
+                }
+                else if (cObj is AnStationGPS cGps)
+                {
+                    List<AnPointGPS> cMisure = new List<AnPointGPS>();
+                    cGps.GetItems(cMisure);
+                    cComments[cGps.Name] = cGps.Commento;
+                    foreach (AnPointGPS cMisura in cMisure)
+                        cComments[cMisura.Name] = cMisura.Commento;
+                }
+            }
             List<AnCoord> cCoords = new List<AnCoord>();
             Analist.GetCoords(m_hEngine, cCoords);
             foreach (AnCoord cCoord in cCoords)
             {
-                string csName;
+                string csName, csComm;
                 double dX, dY, dZ;
                 cCoord.GetData(out csName, out dX, out dY, out dZ);
-                cPoints.Add(new AnGlobalPoint(csName, new AnPoint3d(dX, dY, dZ)));
+                cComments.TryGetValue(csName, out csComm);
+                cPoints.Add(new AnGlobalPoint(csName, csComm) { Position = new AnPoint3d(dX, dY, dZ) });
             }
         }
 

@@ -679,9 +679,11 @@ namespace Norrimex
 
             InitProperty();
 
-            // GallaTra's CSV and AnalistMobile exports hand their files on to this plug-in.
+            // GallaTra's CSV and AnalistMobile exports hand their files on to this plug-in, which
+            // gives the wizard its libretto as today's survey.
             Integrazione.EsportatoreCsvBridge.Registra();
             Integrazione.EsportatoreAnalistMobileBridge.Registra();
+            Integrazione.ImportatoreLibrettoBridge.Registra();
         }//fine Initialize
 
         public static void InitProperty()

@@ -1000,8 +1000,8 @@ namespace Norrimex
             List<AnGlobalArea> cAreasProposta;
             if (bIsOnlyParticelle)
             {
-                // When bIsOnlyParticelle is true, only parcels are searched; otherwise all
-                // proposal areas are.
+                // When bIsOnlyParticelle is true, only parcels and buildings are searched (not the
+                // annexed buildings); otherwise all proposal areas are.
                 Program.EngineMng.GetPropostaParticelle(true, out cAreasProposta);
             }
             else

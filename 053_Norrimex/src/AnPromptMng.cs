@@ -928,8 +928,7 @@ namespace Norrimex
 
         public Autodesk.AutoCAD.Colors.Color GetColorFromIndex(short nColorIndex)
         {
-            // Although the method is ByLayer, FromColorIndex sets an explicit index colour.
-            Autodesk.AutoCAD.Colors.Color color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, nColorIndex);
+            Autodesk.AutoCAD.Colors.Color color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, nColorIndex);
             return color;
         }
 

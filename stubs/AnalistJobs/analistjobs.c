@@ -7,9 +7,10 @@
    gives it back; the coordinate dictionary keeps the points set or computed; options, affine pairs, the CAD host's
    entities and view are kept likewise. What it computes is plain geometry: polar measures of celerimetric points
    from a station with known coordinates (gon, clockwise from north, zenith angles), GPS vectors added to their base,
-   areas, barycentres, bounding circles, nearest points, a two-point roto-translation, ear-clipping triangulation
-   and the split of a polygon by a dividing line. It does not compensate, orient or check a libretto as Pregeo does:
-   the error lists stay empty and polygon union/intersection answer "not done" (0).
+   areas, barycentres, bounding circles, nearest points, a two-point roto-translation, ear-clipping triangulation,
+   the split of a polygon by a dividing line and the union of two polygons that share a border. It does not
+   compensate, orient or check a libretto as Pregeo does: the error lists stay empty and polygon intersection
+   answers "not done" (0).
 
    Libretto lines (files and the data stream) are '|'-separated. Rows 0 and 9 take the fields in the order of
    anSurveySetRiga0/9, a celerimetric station is "1|name|hStrum|comm|" and its points "2|name|angOriz|angVert|dist|
@@ -114,6 +115,8 @@ static char *toutf8(const wc *s)
     }
     *p = 0; return r;
 }
+/* a file name as the Windows library takes it: a backslash separates folders as '/' does */
+static char *topath(const wc *s) { char *r = toutf8(s); for (char *p = r; *p; p++) if (*p == '\\') *p = '/'; return r; }
 static wc *fromutf8(const char *a)
 {
     size_t n = strlen(a); wc *r = malloc((n + 1) * 2); size_t k = 0;
@@ -641,7 +644,7 @@ static void readinto(Obj *sv, char **lines, int n)
 API int anEngineImportPregeo(uintptr_t h, const wc *file, int fmt)
 {
     (void)fmt; Obj *e = O(h); if (!e) return 12;
-    char *path = toutf8(file); FILE *fp = fopen(path, "rb"); free(path);
+    char *path = topath(file); FILE *fp = fopen(path, "rb"); free(path);
     if (!fp) return 13;
     char **L = NULL; int n = 0; char buf[8192];
     while (fgets(buf, sizeof buf, fp)) { L = realloc(L, (n + 1) * sizeof(char *)); L[n++] = strdup(buf); }
@@ -653,7 +656,7 @@ API int anEngineImportPregeo(uintptr_t h, const wc *file, int fmt)
 API int anEngineExport(uintptr_t h, const wc *file, int fmt)
 {
     (void)fmt; Obj *e = O(h); if (!e) return 12;
-    char *path = toutf8(file); FILE *fp = fopen(path, "wb"); free(path);
+    char *path = topath(file); FILE *fp = fopen(path, "wb"); free(path);
     if (!fp) return 13;
     int n; char **L = writelines(surveyof(e), &n);
     for (int i = 0; i < n; i++) { fputs(L[i], fp); fputs("\r\n", fp); free(L[i]); }
@@ -663,7 +666,7 @@ API int anEngineExport(uintptr_t h, const wc *file, int fmt)
 API int anEngineUpdateCoordFromFile(uintptr_t h, const wc *file)
 {
     Obj *e = O(h); if (!e) return 12;
-    char *path = toutf8(file); FILE *fp = fopen(path, "rb"); free(path);
+    char *path = topath(file); FILE *fp = fopen(path, "rb"); free(path);
     if (!fp) return 13;
     char buf[1024];
     while (fgets(buf, sizeof buf, fp)) {
@@ -1233,12 +1236,60 @@ static int inpoly(const double *p, int n, double x, double y)
         if (((p[2 * i + 1] > y) != (p[2 * j + 1] > y)) && (x < (p[2 * j] - p[2 * i]) * (y - p[2 * i + 1]) / (p[2 * j + 1] - p[2 * i + 1]) + p[2 * i])) c = !c;
     return c;
 }
-/* nMode 1 (Sub) by a dividing line: the polygon split in two along the line, between its first and last crossing
-   of the border; by a closed polygon lying inside: that polygon becomes a hole. Union (0), intersection (2),
-   xor (3) and other cases are not done here: 0. */
+static int sameat(const double *a, const double *b) { return fabs(a[0] - b[0]) < 1e-6 && fabs(a[1] - b[1]) < 1e-6; }
+/* the union of two polygons that share a border: both taken counter-clockwise, each edge split at the other's
+   vertices lying on it; the edges the two run in opposite directions (the common border) drop out and the others
+   are chained into loops: one for two adjacent parcels, two for parcels apart (a clockwise loop is a hole) */
+static uintptr_t frunion(Obj *A, Obj *B)
+{
+    Obj *R[2] = { A, B }; int cap = 2 * A->npt * B->npt + A->npt + B->npt + 1, ne = 0, n0 = 0;
+    double *E = malloc(cap * 4 * sizeof(double)), *t = malloc((A->npt + B->npt + 2) * sizeof(double));
+    int *live = malloc(cap * sizeof(int));
+    for (int r = 0; r < 2; r++) {
+        const double *P = R[r]->pt, *Q = R[1 - r]->pt; int n = R[r]->npt, m = R[1 - r]->npt, ccw = area2(P, n, NULL, NULL) > 0;
+        for (int k = 0; k < n; k++) {
+            int i = ccw ? k : n - k, j = ccw ? (k + 1) % n : n - k - 1; i %= n;
+            const double *a = P + 2 * i, *b = P + 2 * j; double dx = b[0] - a[0], dy = b[1] - a[1], L2 = dx * dx + dy * dy; int nt = 0;
+            t[nt++] = 0;
+            for (int q = 0; q < m && L2 > 0; q++) {
+                double u = ((Q[2 * q] - a[0]) * dx + (Q[2 * q + 1] - a[1]) * dy) / L2, cr = (Q[2 * q] - a[0]) * dy - (Q[2 * q + 1] - a[1]) * dx;
+                if (u > 1e-9 && u < 1 - 1e-9 && fabs(cr) / sqrt(L2) < 1e-6) { int z = nt++; while (z > 1 && t[z - 1] > u) { t[z] = t[z - 1]; z--; } t[z] = u; }
+            }
+            t[nt++] = 1;
+            for (int z = 0; z + 1 < nt; z++) {
+                double *e = E + 4 * ne;
+                e[0] = a[0] + t[z] * dx; e[1] = a[1] + t[z] * dy; e[2] = a[0] + t[z + 1] * dx; e[3] = a[1] + t[z + 1] * dy;
+                if (!sameat(e, e + 2)) live[ne++] = 1;
+            }
+        }
+        if (r == 0) n0 = ne;
+    }
+    for (int i = 0; i < n0; i++)
+        for (int j = n0; j < ne && live[i]; j++)
+            if (live[j] && sameat(E + 4 * i, E + 4 * j + 2) && sameat(E + 4 * i + 2, E + 4 * j)) live[i] = live[j] = 0;
+    Obj *f = newobj(K_FRPOLY); double *L = malloc((ne + 1) * 2 * sizeof(double));
+    for (int s = 0; s < ne; s++) {
+        int k = 0;
+        for (int e = live[s] ? s : -1; e >= 0;) {
+            live[e] = 0; L[2 * k] = E[4 * e]; L[2 * k + 1] = E[4 * e + 1]; k++;
+            int nx = -1;
+            for (int c = 0; c < ne && nx < 0; c++) if (live[c] && sameat(E + 4 * c, E + 4 * e + 2)) nx = c;
+            e = nx;
+        }
+        if (k > 2) add(f, loopof(L, k, area2(L, k, NULL, NULL) < 0));
+    }
+    free(E); free(t); free(live); free(L);
+    if (!f->nit) { freeobj(f); return 0; }
+    return H(f);
+}
+/* nMode 0: the union of two polygons that share a border (above). nMode 1 (Sub) by a dividing line: the polygon
+   split in two along the line, between its first and last crossing of the border; by a closed polygon lying
+   inside: that polygon becomes a hole. Intersection (2), xor (3) and other cases are not done here: 0. */
 API uintptr_t anFrPolygonSubtract(uintptr_t h, uintptr_t hs, int mode)
 {
-    Obj *A = loop0(O(h)), *B = loop0(O(hs)); if (!A || !B || mode != 1) return 0;
+    Obj *A = loop0(O(h)), *B = loop0(O(hs));
+    if (A && B && mode == 0) return frunion(A, B);
+    if (!A || !B || mode != 1) return 0;
     int n = A->npt; const double *P = A->pt, *C = B->pt; int m = B->npt;
     if (!O(hs)->n[1]) {
         for (int i = 0; i < m; i++) if (!inpoly(P, n, C[2 * i], C[2 * i + 1])) return 0;

@@ -27,7 +27,7 @@ namespace Norrimex.Tests
             "2|102|100|100|50|1.50||\n" +
             "9|260|10|100|1231757|10.00|FR|Nota|\n";
 
-        private static AnEngineMng NewEngine()
+        internal static AnEngineMng NewEngine()
         {
             CommandHost.Input = new StringReader("");
             CommandHost.Output = new StringWriter();
@@ -45,7 +45,7 @@ namespace Norrimex.Tests
             return csPath;
         }
 
-        private static AnEngineMng OpenLibretto()
+        internal static AnEngineMng OpenLibretto()
         {
             AnEngineMng cEngine = NewEngine();
             Assert.True(cEngine.OpenFilePregeo(TempFile(Libretto)));
@@ -257,31 +257,6 @@ namespace Norrimex.Tests
             cEngine.GetFiduciali(out cStation, out cPoints);
             AnGlobalPF cPF = Assert.Single(cPoints);
             Assert.Equal(("PF02/0012/A509", 4520301.5), (cPF.Nome, cPF.Nord));
-        }
-
-        [Fact]
-        public void PrintCoordinateHandsTheCoordinatesOverThenLooksForItsTemplate()
-        {
-            // AN2_PRINTCOORD: the table of the computed points for BeldaLio (JobsTests starts BeldaLio on a template);
-            // here the template is missing and the job tells so in a WPF message box, which Mono can't show.
-            string csHome = Path.Combine(Path.GetTempPath(), "norrimex_coord_" + Guid.NewGuid().ToString("N"));
-            string csOldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", csHome);
-            try
-            {
-                OpenLibretto();
-                Exception cEx = Record.Exception(() => AnMenuController.PrintCoordinate());
-                Assert.Contains("PresentationFramework", cEx?.Message ?? "");
-                var cSet = new DataSet();
-                cSet.ReadXml(AnCommon.BeldaLioTablesPath);
-                Assert.Equal(new[] { "100|0.000|0.000", "101|0.000|50.000", "102|50.000|0.000" },
-                    cSet.Tables["@Table1$"].Rows.Cast<DataRow>().Select(r => r["Nome"] + "|" + r["Est"] + "|" + r["Nord"]).OrderBy(s => s));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", csOldConfig);
-                try { Directory.Delete(csHome, true); } catch { }
-            }
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace Norrimex.Tests
             return new[] { x, y, z };
         }
 
-        private static AnEngineMng Libretto()
+        internal static AnEngineMng Libretto()
         {
             CommandHost.Input = new StringReader("");
             CommandHost.Output = new StringWriter();

@@ -41,7 +41,7 @@ namespace AnGdalNet
         public static int ContourCreate(string csSrcRaster, string csDstFile, string csFormat, double dInterval, double dBase, int n3D, Delegate progress)
         {
             GDALAllRegister();
-            IntPtr ds = GDALOpen(csSrcRaster, 0);
+            IntPtr ds = GDALOpen(NativePath(csSrcRaster), 0);
             if (ds == IntPtr.Zero)
                 return -1;
             IntPtr ods = IntPtr.Zero, srs = IntPtr.Zero;
@@ -51,7 +51,7 @@ namespace AnGdalNet
                 IntPtr driver = OGRGetDriverByName(csFormat);
                 if (band == IntPtr.Zero || driver == IntPtr.Zero)
                     return -1;
-                ods = OGR_Dr_CreateDataSource(driver, csDstFile, IntPtr.Zero);
+                ods = OGR_Dr_CreateDataSource(driver, NativePath(csDstFile), IntPtr.Zero);
                 if (ods == IntPtr.Zero)
                     return -1;
 
@@ -79,6 +79,9 @@ namespace AnGdalNet
                 GDALClose(ds);
             }
         }
+
+        /// <summary>A file name as the Windows library takes it: a backslash separates folders as '/' does.</summary>
+        private static string NativePath(string csPath) => csPath?.Replace('\\', '/');
 
         private static bool CreateField(IntPtr layer, string name, int type)
         {

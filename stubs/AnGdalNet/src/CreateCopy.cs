@@ -20,7 +20,7 @@ namespace AnGdalNet
         public static int CreateCopy(string csSrc, string csDst, int nStrict, Delegate progress)
         {
             GDALAllRegister();
-            IntPtr ds = GDALOpen(csSrc, 0);
+            IntPtr ds = GDALOpen(NativePath(csSrc), 0);
             if (ds == IntPtr.Zero)
             {
                 Fail(LastGdalError());
@@ -29,7 +29,7 @@ namespace AnGdalNet
             try
             {
                 IntPtr pfn = progress == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(progress);
-                IntPtr dst = GDALCreateCopy(GDALGetDatasetDriver(ds), csDst, ds, nStrict, IntPtr.Zero, pfn, IntPtr.Zero);
+                IntPtr dst = GDALCreateCopy(GDALGetDatasetDriver(ds), NativePath(csDst), ds, nStrict, IntPtr.Zero, pfn, IntPtr.Zero);
                 GC.KeepAlive(progress);
                 if (dst == IntPtr.Zero)
                 {

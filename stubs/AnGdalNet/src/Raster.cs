@@ -34,7 +34,7 @@ namespace AnGdalNet
         {
             DataSetClose();
             GDALAllRegister();
-            s_ds = GDALOpen(csFile, 0);
+            s_ds = GDALOpen(NativePath(csFile), 0);
             if (s_ds == IntPtr.Zero)
                 return Fail("Cannot open " + csFile);
             s_band = GDALGetRasterBand(s_ds, (int)nBand);
@@ -316,7 +316,7 @@ namespace AnGdalNet
         private static bool WithDataSet(string csFile, Func<IntPtr, bool> job)
         {
             GDALAllRegister();
-            IntPtr ds = GDALOpen(csFile, 0);
+            IntPtr ds = GDALOpen(NativePath(csFile), 0);
             if (ds == IntPtr.Zero)
                 return Fail("Cannot open " + csFile) == Status.Ok;
             try

@@ -125,7 +125,7 @@ namespace AnGdalNet
         {
             cXmlList = new List<string>();
             GDALAllRegister();
-            IntPtr src = GDALOpenEx(csShpFile, GDAL_OF_VECTOR, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            IntPtr src = GDALOpenEx(NativePath(csShpFile), GDAL_OF_VECTOR, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
             if (src == IntPtr.Zero)
                 return Fail("Cannot open " + csShpFile);
             string tmp = Path.Combine(Path.GetTempPath(), "angdal_" + Guid.NewGuid().ToString("N") + ".gml");
@@ -154,7 +154,7 @@ namespace AnGdalNet
             bool ok = WithDataSet(csSrc, ds =>
             {
                 IntPtr opt = GDALTranslateOptionsNew(Argv(args), IntPtr.Zero);
-                dst = GDALTranslate(csDst, ds, opt, out _);
+                dst = GDALTranslate(NativePath(csDst), ds, opt, out _);
                 GDALTranslateOptionsFree(opt);
                 return dst != IntPtr.Zero;
             });
@@ -168,7 +168,7 @@ namespace AnGdalNet
             bool ok = WithDataSet(csSrc, ds =>
             {
                 IntPtr opt = GDALDEMProcessingOptionsNew(Argv(args), IntPtr.Zero);
-                dst = GDALDEMProcessing(csDst, ds, csProcessing, csColorFile, opt, out _);
+                dst = GDALDEMProcessing(NativePath(csDst), ds, csProcessing, NativePath(csColorFile), opt, out _);
                 GDALDEMProcessingOptionsFree(opt);
                 return dst != IntPtr.Zero;
             });
