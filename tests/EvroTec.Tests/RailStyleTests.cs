@@ -108,11 +108,11 @@ public class RailStyleTests : IDisposable
         var solidi = ms2.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>().ToList();
         Assert.Equal(6, solidi.Count);
         Assert.All(solidi, s => Assert.Equal("0_RNG3D", s.Layer));
-        // The handrail: the 40 x 8 profile carried 3.6 along the host, 5 cm off it, at the handrail's height.
+        // The handrail: the 40 x 8 profile carried 3.6 along the host, centred 5 cm off it at the handrail's height.
         var corrimano = solidi.Single(s => s.GeometricExtents.MaxPoint.X - s.GeometricExtents.MinPoint.X > 1);
         Assert.Equal(0.04 * 0.008 * 3.6, corrimano.MassProperties.Volume, 12);
-        Assert.True(corrimano.GeometricExtents.MinPoint.IsEqualTo(new Point3d(0, 100.05, 1)));
-        Assert.True(corrimano.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(3.6, 100.09, 1.008)));
+        Assert.True(corrimano.GeometricExtents.MinPoint.IsEqualTo(new Point3d(0, 100.03, 0.996)));
+        Assert.True(corrimano.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(3.6, 100.07, 1.004)));
     }
 }
 

@@ -60,12 +60,7 @@ public class TettiTests : IDisposable
         Assert.Equal(Math.PI * 2 * 2 / 2 * 6, vault.MassProperties.Volume, 3);
     }
 
-    /// <summary>
-    /// SKELETONROOF builds no face on a closed outline: the skeleton's events consume every contour vertex, and the
-    /// face walk (ExtractFace) only climbs one event's pair of skeleton lines, never down the next contour vertex's
-    /// chain, so no face reaches three points. Its test stops at its own check: an open polyline is refused before
-    /// the skeleton is built.
-    /// </summary>
+    /// <summary>SKELETONROOF refuses an open polyline before the skeleton is built (its roofs: TettiScheletroTests).</summary>
     [Fact]
     public void SkeletonRoof_PolilineaApertaRifiutata()
     {

@@ -110,17 +110,21 @@ namespace RoofSkeleton
             public double Height { get; set; }
             public bool IsConvex { get; set; }
 
-            public int CompareTo(Intersection other) =>
-                Height.CompareTo(other.Height);
+            // Altezze confrontate a meno di 1e-9; a pari altezza gli eventi restano distinti: prima
+            // gli split, poi per vertici.
+            public int CompareTo(Intersection other)
+            {
+                int c = Math.Round(Height, 9).CompareTo(Math.Round(other.Height, 9));
+                if (c == 0) c = IsConvex.CompareTo(other.IsConvex);
+                if (c == 0) c = Left.ID.CompareTo(other.Left.ID);
+                if (c == 0) c = Right.ID.CompareTo(other.Right.ID);
+                return c;
+            }
         }
 
         // ─── Stato del builder ───
         private List<Vertex> allVertices = new List<Vertex>();
         private List<SkeletonLine> skeleton = new List<SkeletonLine>();
-        /// <summary>
-        /// Ordered by height only, so two events with equal height compare as equal and the set
-        /// keeps just the first one added.
-        /// </summary>
         private SortedSet<Intersection> queue = new SortedSet<Intersection>();
         private double slope;   // angolo tetto in radianti
 
@@ -133,14 +137,15 @@ namespace RoofSkeleton
         }
 
         /// <summary>
-        /// Takes the signed shortest difference between the two angles, so the bisector falls on
-        /// the smaller arc; for 170° and -170° the diff is 20° and the result is 180°, not 0°.
+        /// Bisettrice interna (contorno antiorario): ruota in senso orario dal lato sinistro al
+        /// destro, quindi su un vertice concavo cade sull'arco maggiore; per 170° e -170° dà 0°.
         /// </summary>
         private static double BisectorAngle(double a1, double a2)
         {
             double diff = a2 - a1;
             while (diff > Math.PI) diff -= 2 * Math.PI;
             while (diff < -Math.PI) diff += 2 * Math.PI;
+            if (diff > 1e-9) diff -= 2 * Math.PI;
             return NormalizeAngle(a1 + diff / 2);
         }
 
@@ -228,7 +233,56 @@ namespace RoofSkeleton
                 }
             }
 
+            // Vertice concavo: split di un lato non adiacente del suo LAV, nel punto della
+            // bisettrice equidistante dai lati del vertice e dalla retta del lato.
+            if (IsReflex(v))
+            {
+                double ax = Math.Cos(v.Axis.Angle), ay = Math.Sin(v.Axis.Angle);
+                double h0 = DistancePointToRay(v.Point, v.LeftLine);
+                double k = Math.Abs(Math.Sin(v.Axis.Angle - v.LeftLine.Angle));
+                for (Vertex a = v.Next; a.Next != v; a = a.Next)
+                {
+                    double ex = Math.Cos(a.RightLine.Angle), ey = Math.Sin(a.RightLine.Angle);
+                    double d0 = ex * (v.Point.Y - a.RightLine.Origin.Y) - ey * (v.Point.X - a.RightLine.Origin.X);
+                    double dm = ex * ay - ey * ax;
+                    if (k - dm < 1e-12) continue;
+                    double t = (d0 - h0) / (k - dm);
+                    Point3d pt = new Point3d(v.Point.X + t * ax, v.Point.Y + t * ay, 0);
+                    double h = h0 + k * t;
+                    if (t >= -1e-12 && h < minDist && InSegmentRegion(a, pt))
+                    {
+                        minDist = h;
+                        best = new Intersection { Point = pt, Left = v, Right = a, Height = h, IsConvex = false };
+                    }
+                }
+            }
+
             return best;
+        }
+
+        private static bool IsReflex(Vertex v) => NormalizeAngle(v.RightLine.Angle - v.LeftLine.Angle) > 1e-9;
+
+        // Un nuovo vertice cambia la zona spazzata dai suoi lati: si ricalcolano gli eventi dei
+        // vertici concavi del suo LAV.
+        private void RequeueReflex(Vertex start)
+        {
+            Vertex r = start;
+            do
+            {
+                Intersection ie = IsReflex(r) ? ComputeIntersection(r) : null;
+                if (ie != null) queue.Add(ie);
+                r = r.Next;
+            } while (r != start);
+        }
+
+        // Il punto sta nella zona spazzata dal tratto (a, a.Next): a destra della bisettrice di a,
+        // a sinistra di quella di a.Next.
+        private static bool InSegmentRegion(Vertex a, Point3d p)
+        {
+            Vertex b = a.Next;
+            double ca = Math.Cos(a.Axis.Angle) * (p.Y - a.Point.Y) - Math.Sin(a.Axis.Angle) * (p.X - a.Point.X);
+            double cb = Math.Cos(b.Axis.Angle) * (p.Y - b.Point.Y) - Math.Sin(b.Axis.Angle) * (p.X - b.Point.X);
+            return ca <= 1e-9 && cb >= -1e-9;
         }
 
         // ─── Applica evento edge ───
@@ -277,11 +331,53 @@ namespace RoofSkeleton
             left.AdvSkel = newSkelA;
             right.AdvSkel = newSkelB;
 
-            // Only the new vertex gets a fresh event; stale events of its neighbours are caught
-            // when popped, since they refer to a Done vertex.
+            // Only the new vertex gets a fresh event, besides the reflex vertices of its ring; stale
+            // events of its neighbours are caught when popped, since they refer to a Done vertex.
             Intersection newInt = ComputeIntersection(higher);
             if (newInt != null)
                 queue.Add(newInt);
+            RequeueReflex(higher);
+        }
+
+        // ─── Applica evento split (vertice concavo) ───
+        private void ApplySplitEvent(Intersection ie)
+        {
+            Vertex v = ie.Left;
+            // Il lato colpito può essere già stato accorciato o spezzato: si cerca nel LAV di v il
+            // tratto della stessa retta che contiene il punto.
+            Vertex a = v.Next;
+            while (a.Next != v && !(a.RightLine == ie.Right.RightLine && InSegmentRegion(a, ie.Point)))
+                a = a.Next;
+            if (a.Next == v)
+            {
+                Intersection reIe = ComputeIntersection(v);
+                if (reIe != null) queue.Add(reIe);
+                return;
+            }
+            Vertex b = a.Next;
+
+            // v1 chiude il LAV da v.Prev a b (lato sinistro di v e tratto a→P), v2 quello da a a
+            // v.Next (tratto P→b e lato destro di v).
+            Vertex v1 = new Vertex(ie.Point, v, a, ie.Height, slope);
+            Vertex v2 = new Vertex(ie.Point, b, v, ie.Height, slope);
+            v1.Prev = v.Prev; v1.Next = b; v.Prev.Next = v1; b.Prev = v1;
+            v2.Prev = a; v2.Next = v.Next; a.Next = v2; v.Next.Prev = v2;
+
+            v.Done = true;
+            v.Higher = v1;
+            // Per la faccia del lato spezzato: da v1 si risale da v2, che porta lo stesso lato.
+            v1.RightOrig = v2;
+
+            foreach (Vertex nv in new[] { v1, v2 })
+            {
+                nv.ID = allVertices.Count;
+                allVertices.Add(nv);
+                // Un LAV di due vertici è già chiuso: il colmo va dall'uno all'altro.
+                if (nv.Next == nv.Prev) { nv.Done = true; nv.Next.Done = true; continue; }
+                Intersection newInt = ComputeIntersection(nv);
+                if (newInt != null) queue.Add(newInt);
+                RequeueReflex(nv);
+            }
         }
 
         // ─── Applica evento multi-edge (3 rimanenti) ───
@@ -319,43 +415,37 @@ namespace RoofSkeleton
             left.AdvSkel = t1;
             right.AdvSkel = t2;
             prev.AdvSkel = t3;
+            left.Higher = right.Higher = prev.Higher = pHigher;
         }
 
-        // ─── Estrazione faccia da skeleton lines ───
-        private List<Point3d> ExtractFace(Vertex start)
+        // ─── Estrazione faccia di un lato del contorno ───
+        private List<Point3d> ExtractFace(Vertex start, Vertex end)
         {
-            var face = new List<Point3d>();
-            SkeletonLine skel = start.AdvSkel;
-            if (skel == null) return face;
+            var face = new List<Point3d> { start.Point };
+            Ray eR = start.RightLine, eL = end.LeftLine;
+            Vertex w = end;
 
-            face.Add(skel.Lower.Point);
-
-            // Walks from the contour vertex up the skeleton until the next point repeats the last
-            // one; each break stops on a dangling or unlinked line, leaving a partial face that
-            // the caller may drop.
-            while (face.Last() != skel.Higher.Point)
+            // Sale dal vertice finale lungo i vertici che portano il lato (LeftLine = eL) fino al
+            // colmo, poi scende lungo quelli del vertice iniziale (RightLine = eR); dove uno split
+            // ha spezzato il lato si risale dal vertice gemello, finché si torna al vertice iniziale.
+            for (int guard = 0; guard < allVertices.Count; guard++)
             {
-                face.Add(skel.Higher.Point);
-                SkeletonLine next = null;
+                AddPoint(face, w.Point);
+                while (w.Higher != null && w.Higher.LeftLine == eL) { w = w.Higher; AddPoint(face, w.Point); }
+                if (w.Higher != null) AddPoint(face, w.Higher.Point);
 
-                if (skel.Higher.LeftSkel == skel)
-                    next = skel.Higher.RightSkel;
-                else if (skel.Higher.RightSkel == skel)
-                    next = skel.Higher.LeftSkel;
-                else
-                    break;
-
-                if (next == null) break;
-
-                if (next.Lower == skel.Higher)
-                    skel = next;
-                else if (next.Higher == skel.Higher)
-                    skel = next;
-                else
-                    break;
+                Vertex u = w.Prev;
+                while (u != start && u.RightOrig.RightLine == eR) { AddPoint(face, u.Point); u = u.RightOrig; }
+                if (u == start) break;
+                AddPoint(face, u.Point);
+                w = u.RightOrig;
             }
-
             return face;
+        }
+
+        private static void AddPoint(List<Point3d> face, Point3d p)
+        {
+            if (!face[face.Count - 1].IsEqualTo(p)) face.Add(p);
         }
 
         // ─── Entry point: costruisce le facce del tetto ───
@@ -372,6 +462,10 @@ namespace RoofSkeleton
             // Fewer than three points cannot bound a face, so an empty list is returned without
             // touching the queue.
             if (n < 3) return new List<List<Point3d>>();
+            // Il contorno si percorre in senso antiorario (i vertici concavi si riconoscono dalla svolta).
+            double area2 = 0;
+            for (int i = 0; i < n; i++) area2 += contour[i].X * contour[(i + 1) % n].Y - contour[(i + 1) % n].X * contour[i].Y;
+            if (area2 < 0) contour = Enumerable.Reverse(contour).ToList();
 
             // Crea vertici
             for (int i = 0; i < n; i++)
@@ -415,6 +509,12 @@ namespace RoofSkeleton
                 Intersection ie = queue.Min;
                 queue.Remove(ie);
 
+                if (!ie.IsConvex)
+                {
+                    if (!ie.Left.Done) ApplySplitEvent(ie);
+                    continue;
+                }
+
                 // Events whose vertices were both consumed are stale and dropped.
                 if (ie.Left.Done && ie.Right.Done)
                     continue;
@@ -429,23 +529,33 @@ namespace RoofSkeleton
                     continue;
                 }
 
-                // When the active ring is down to three vertices they all collapse into one apex,
-                // which ends the loop.
+                // Uno split li ha separati: si ricalcolano entrambi.
+                if (ie.Left.Next != ie.Right)
+                {
+                    foreach (Vertex todo in new[] { ie.Left, ie.Right })
+                    {
+                        Intersection reIe = ComputeIntersection(todo);
+                        if (reIe != null) queue.Add(reIe);
+                    }
+                    continue;
+                }
+
+                // When the active ring is down to three vertices they all collapse into one apex;
+                // the other rings left by splits go on.
                 if (ie.Left.Prev.Prev == ie.Right || ie.Right.Next.Next == ie.Left)
                 {
                     ApplyLast3(ie);
-                    break;
+                    continue;
                 }
 
                 ApplyEdgeEvent(ie);
             }
 
-            // Estrai facce
+            // Estrai facce: una per lato del contorno
             var faces = new List<List<Point3d>>();
-            // Only original contour vertices start a face; Done ones are skipped.
-            foreach (Vertex v in allVertices.Where(v => v.AtContour && !v.Done))
+            for (int i = 0; i < n; i++)
             {
-                var face = ExtractFace(v);
+                var face = ExtractFace(allVertices[i], allVertices[(i + 1) % n]);
                 if (face.Count >= 3) faces.Add(face);
             }
 

@@ -54,7 +54,7 @@ public static class RailGeometryBuilder
         return new RailGeometryResult(postSolids, handrail, warnings);
     }
 
-    /// <summary>The profile as a closed curve in its own XY plane, moved by the matrix.</summary>
+    /// <summary>The profile as a closed curve in its own XY plane, centred on its origin, moved by the matrix.</summary>
     private static Curve MakeProfile(SectionProfile profile, Matrix3d to)
     {
         Curve c;
@@ -62,9 +62,11 @@ public static class RailGeometryBuilder
             c = new Circle(Point3d.Origin, Vector3d.ZAxis, Math.Max(profile.Radius, 0.01));
         else
         {
+            // I vertici sono quelli memorizzati (assoluti): il profilo si centra sul centro del suo ingombro.
+            double cx = (profile.Bounds.MinX + profile.Bounds.MaxX) / 2, cy = (profile.Bounds.MinY + profile.Bounds.MaxY) / 2;
             var pl = new Polyline();
             for (int i = 0; i < profile.Vertices.Count; i++)
-                pl.AddVertexAt(i, new Point2d(profile.Vertices[i].X, profile.Vertices[i].Y), profile.Vertices[i].Bulge, 0, 0);
+                pl.AddVertexAt(i, new Point2d(profile.Vertices[i].X - cx, profile.Vertices[i].Y - cy), profile.Vertices[i].Bulge, 0, 0);
             pl.Closed = true;
             c = pl;
         }

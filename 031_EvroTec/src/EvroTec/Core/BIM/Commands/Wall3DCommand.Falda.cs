@@ -32,6 +32,7 @@ namespace EvroTec.Core.BIM.Commands
             var ed = doc.Editor;
             ed.WriteMessage($"\n{Resource.wallExtFaldaMsgWallLayer} {p.SourceLayer}");
             int extended = 0;
+            LevelManager.EnsureLoaded(db);
 
             using (doc.LockDocument())
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -69,7 +70,8 @@ namespace EvroTec.Core.BIM.Commands
                         if (Math.Abs(n.Z) < 1e-9) continue;
                         Point3d o = plane.PointOnPlane;
                         double zRoof = o.Z - (n.X * (mid.X - o.X) + n.Y * (mid.Y - o.Y)) / n.Z;
-                        double height = zRoof - wall.Params.BaseHeight;
+                        // Il muro parte dalla base del livello più BaseHeight (WALL_3D)
+                        double height = zRoof - LevelManager.Get(p.SourceLayer).BaseElevation - wall.Params.BaseHeight;
                         if (height <= TOLL) continue;
                         wall.Params.WallHeight = height;
                         WallRepository.Save(tr, id, wall);

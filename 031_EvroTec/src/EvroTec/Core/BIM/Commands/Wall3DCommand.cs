@@ -35,13 +35,14 @@ namespace EvroTec.Core.BIM.Commands
         /// <summary>
         /// Rigenera tutti i solidi dei muri con dati BIM sul layer <see cref="WallParams.SourceLayer"/>:
         /// i solidi precedenti sul layer 3D vengono cancellati e ricostruiti (spessore dallo stile,
-        /// giustificazione e FlipNormal dal modello, quota da BaseHeight, altezza da WallHeight).
+        /// giustificazione e FlipNormal dal modello, quota dalla base del livello più BaseHeight, altezza da WallHeight).
         /// </summary>
         public static int ExecuteWall3D(Document doc, WallParams p)
         {
             Database db = doc.Database;
             string sourceLayer = p.SourceLayer;
             int created = 0;
+            LevelManager.EnsureLoaded(db);
 
             using (doc.LockDocument())
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -75,7 +76,8 @@ namespace EvroTec.Core.BIM.Commands
                     if (wall.Params.FlipNormal)
                         BimGeomUtils.FlipOffsets(ref distL, ref distR);
 
-                    Polyline outline = BuildOutline(spine, distL, distR, wall.Params.BaseHeight);
+                    // BaseHeight è l'offset dalla quota base del livello del layer
+                    Polyline outline = BuildOutline(spine, distL, distR, LevelManager.Get(sourceLayer).BaseElevation + wall.Params.BaseHeight);
                     if (outline == null) continue;
 
                     Solid3d solid = new Solid3d();
