@@ -184,9 +184,8 @@ public class DatiBimTests : IDisposable
         string tetto = Rettangolo(doc.Database, 0, 0, 10, 6);
         Digita("LEVEL_SET\n0\n3\nROOF_TAG\n3\n4.5\n0.25\n0.5\n" + tetto + "\nCOLUMN_ADD\n\n\n\n\n5,3\n*Cancel*\nCOLUMN_EXTEND_ROOF\n" + tetto + "\n");
 
-        // The roof's record is read; the command goes on to the roof's faces, the straight skeleton of the outline
-        // (RoofSkeleton), which gives none yet (see the README).
-        Assert.DoesNotContain("nessun tag tetto", Di("COLUMN_EXTEND_ROOF"));
+        // The roof's record is read and the column is extended to the roof's faces (the outline's straight skeleton).
+        Assert.Contains("COLUMN_EXTEND_ROOF: 1 colonne estese, layer \"P1_COL3D\"", Di("COLUMN_EXTEND_ROOF"));
     }
 
     [Fact]
