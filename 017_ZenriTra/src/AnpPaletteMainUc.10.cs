@@ -618,7 +618,7 @@ namespace ZenriTra
                 AnpPoint oPoint2 = arrPointsDiv[i];
                 Point3d pPerp1, pPerp2;
 
-                // The perpendicular is 100 units long at the segment start. An arc farther away
+                // The perpendicular reaches 100 units either side of the segment start. An arc farther away
                 // than that gives no intersection, and the point is dropped.
                 AnpUtil.GetPerpendicolare(oPoint1.Point, oPoint2.Point, oPoint1.Point, 100, out pPerp1, out pPerp2);
 

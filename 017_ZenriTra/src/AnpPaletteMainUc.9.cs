@@ -423,7 +423,7 @@ namespace ZenriTra
 				
 					double dTxtHeight = 1.7;
 					Autodesk.AutoCAD.Colors.Color cRedColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, 1);
-					Table tab = AnpPromptMng.InsertTable(new Point3d(PickPt.X, PickPt.Y, 0), csLayerName, 4, 2, 2, 28, acBlkTblRec, acCurDb);
+					Table tab = AnpPromptMng.InsertTable(new Point3d(PickPt.X, PickPt.Y, 0), csLayerName, 5, 2, 2, 28, acBlkTblRec, acCurDb);
 					tab.SetAlignment(0,0,CellAlignment.MiddleCenter);	
 					tab.SetTextHeight(0,0, dTxtHeight);
 					tab.SetValue(0, 0 , ZenriTra.Properties.AnpCustomResource.msgTabIngombro);

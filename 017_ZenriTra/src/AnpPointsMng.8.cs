@@ -773,10 +773,10 @@ namespace ZenriTra
 
                     double dHeightText = 1.7;
 
-                    int nCols = 4;
-                    int nRows = 2;
-                    // This inserts a 4-column, 2-row table, yet rows 0 to 4 are filled in below.
-                    Table cT = AnpPromptMng.InsertTable(cPointPlot, "", nCols, nRows,
+                    int nCols = 2;
+                    int nRows = 5;
+                    // Title row and four rows of title and value.
+                    Table cT = AnpPromptMng.InsertTable(cPointPlot, "", nRows, nCols,
                                                                 2, 25, btr, db);
 
                     RowType cRT = cT.RowType(1);

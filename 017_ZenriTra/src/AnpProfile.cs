@@ -24,7 +24,7 @@ namespace ZenriTra
 
         #region Identificazione
         public string Name { get; set; }
-        public string Description { get; set; } = "";
+        public string Description { get => Name; set => Name = value; }
         public ObjectId ObjectId { get; set; }
         public long Handle { get; set; }
         public ObjectId GroupId { get; set; }
@@ -81,9 +81,9 @@ namespace ZenriTra
         public short ColorProjIndex { get; set; }
         public double FontSize { get; set; }
         public double FontSizeDraw { get; set; }
-        public double HeightFinche { get; set; }
+        public double HeightFinche { get; set; } = 12.5;
         public double HeightFincheDraw { get; set; }
-        public double LenghtTitleFinche { get; set; }
+        public double LenghtTitleFinche { get; set; } = 25;
         public double ScaleX { get; set; } = 1;
         public double ScaleY { get; set; } = 1;
         public double ScaleXDraw { get; set; } = 1;

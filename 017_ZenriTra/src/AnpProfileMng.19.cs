@@ -555,7 +555,7 @@ namespace ZenriTra
             Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_STREB", "0");  // Metto parametro extra: Riferimento iniziale del profilo
             Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_COLOR", nColorIndex.ToString());
             Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_FONTSZ", nFontSize.ToString());
-            Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_HEIGHTF", dHeightFinche.ToString());
+            Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_HFINCHE", dHeightFinche.ToString());
             // This back-reference is written on the route polyline, not on the block.
             Program.AnpDocument.Database.SetXData(cPolylineId, AnpCommon.AppXDataName, "ANP_PROFILE_BKID", nHandle.ToString());
             long iPointHandle;

@@ -101,7 +101,7 @@ namespace ZenriTra
             // The font size and the sheet values below are written with default double formatting.
             // The reader must parse them the same way to get the numbers back.
             Program.AnpDocument.Database.SetXDataTransaction(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_FONTSZ", nFontSize.ToString());
-            Program.AnpDocument.Database.SetXDataTransaction(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_HEIGHTF", dHeightFinche.ToString());
+            Program.AnpDocument.Database.SetXDataTransaction(cBlockId, AnpCommon.AppXDataName, "ANP_PROFILE_HFINCHE", dHeightFinche.ToString());
             // Salvo l'handle del blocco nella polilinea
             Program.AnpDocument.Database.SetXDataTransaction(cPolylineId, AnpCommon.AppXDataName, "ANP_PROFILE_BKID", nCreteBoxHandle.ToString());
 

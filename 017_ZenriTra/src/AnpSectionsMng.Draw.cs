@@ -84,7 +84,9 @@ namespace ZenriTra
         public AcadText DrawSecionLineName(ObjectId cBlockId, string csName, Line cLine, double dScale, double dFontHeight, bool bInvert, ref List<string> cTxtExport)
         {
             GetSectionNamePosition(cLine, dScale, dFontHeight, bInvert, out Point3d cPos, out double dHeight, out double dAngle);
+            AnpLayerMng.Create(AnpCommon.LayerSezioniTracceName, out ObjectId _);
             AcadText cText = AnpPromptMng.DrawText(csName, cPos, dHeight, dAngle, AnpCommon.LayerSezioniTracceName);
+            Program.AnpDocument.Database.SetXData(cBlockId, AnpCommon.AppXDataName, "ANP_SECTION_NAME", csName);
             SaveSectionNameId(cBlockId, cText, false);
             cTxtExport?.Add(csName);
             return cText;
@@ -93,7 +95,9 @@ namespace ZenriTra
         public AcadText DrawSecionLineNameTr(ObjectId cBlockId, string csName, Line cLine, double dScale, double dFontHeight, bool bInvert, ref List<string> cTxtExport)
         {
             GetSectionNamePosition(cLine, dScale, dFontHeight, bInvert, out Point3d cPos, out double dHeight, out double dAngle);
+            AnpLayerMng.CreateTransaction(AnpCommon.LayerSezioniTracceName, out ObjectId _);
             AcadText cText = AnpPromptMng.DrawTextTr(csName, cPos, dHeight, AnpCommon.LayerSezioniTracceName, dAngle);
+            Program.AnpDocument.Database.SetXDataTransaction(cBlockId, AnpCommon.AppXDataName, "ANP_SECTION_NAME", csName);
             SaveSectionNameId(cBlockId, cText, true);
             cTxtExport?.Add(csName);
             return cText;

@@ -56,7 +56,8 @@ namespace ZenriTra
         private bool DrawSectionsFrom(AnpProfile cProfile, List<AnpSection> cSections, bool bClearLayer, Point3d cPointIns, ref List<string> cWarnings, bool bTr)
         {
             if (cSections == null || cSections.Count == 0) return false;
-            if (!Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out AnpModel cModel))
+            AnpModel cModel;
+            if (!(bTr ? Program.AnpDocument.Database.GetModelTr(cProfile.ModelHandle, out cModel) : Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out cModel)))
             {
                 cWarnings.Add(LastError = "Modello del profilo non trovato");
                 return false;

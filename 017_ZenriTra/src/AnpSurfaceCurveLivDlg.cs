@@ -310,7 +310,7 @@ namespace ZenriTra
                 // creo la curva di livello per tutti i layer indicati
                 AnpModelMng.GetLayersFromModel(m_cmbModelli.SelectedItem as AnpModel, out m_csLayers);
 
-                string csLayerPoiExtracted = m_csLayers + "_CURVE_POINTS";
+                string csLayerPoiExtracted = (m_cmbModelli.SelectedItem as AnpModel).Name + "_CURVE_POINTS";
 
                 ObjectId cPointsExtractedId;
                 AnpLayerMng.Create(csLayerPoiExtracted, out cPointsExtractedId);
@@ -487,8 +487,10 @@ namespace ZenriTra
                         return;
                     }
                     AnpModelMng.GetLayersFromModelTransaction(m_cmbModelli.SelectedItem as AnpModel, out m_csLayers);
+                    // le curve (SurfaceContourEx) si fanno sul modello scelto
+                    m_cSurface.ModelHandle = (m_cmbModelli.SelectedItem as AnpModel).Handle;
 
-                    string csLayerPoiExtracted = m_csLayers + "_CURVE_POINTS";
+                    string csLayerPoiExtracted = (m_cmbModelli.SelectedItem as AnpModel).Name + "_CURVE_POINTS";
 
                     // create the layer for point extracted
                     ObjectId cPointsExtractedId;

@@ -112,19 +112,13 @@ namespace ZenriTra
       DataGridViewLinkColumn UpdateColumn = new DataGridViewLinkColumn();      
       UpdateColumn.Width = 80;      
       UpdateColumn.HeaderText = AnpCustomResource.msgUpdate;
-      UpdateColumn.UseColumnTextForLinkValue = true;
-      UpdateColumn.Text = AnpCustomResource.msgUpdate;
       UpdateColumn.DefaultCellStyle.ForeColor = System.Drawing.Color.FromArgb(75,75,75);
-      UpdateColumn.LinkColor = System.Drawing.Color.FromArgb(102, 129, 231);
 
       // Colonna Cancella
       DataGridViewLinkColumn DeleteColumn = new DataGridViewLinkColumn();
       DeleteColumn.Width = 80;
       DeleteColumn.HeaderText = AnpCustomResource.msgDelete;
-      DeleteColumn.UseColumnTextForLinkValue = true;
-      DeleteColumn.Text = AnpCustomResource.msgDelete;
       DeleteColumn.DefaultCellStyle.ForeColor = System.Drawing.Color.FromArgb(75,75,75);
-      DeleteColumn.LinkColor = System.Drawing.Color.FromArgb(102, 129, 231);
 
       //valorizzo le colonne
       m_dgCurve.Columns.Clear();
@@ -134,6 +128,13 @@ namespace ZenriTra
       m_dgCurve.Columns.Add(RadiusColumn);      
       m_dgCurve.Columns.Add(UpdateColumn);
       m_dgCurve.Columns.Add(DeleteColumn);
+      // Set once the columns are in the grid: Mono's link column needs its grid for these.
+      UpdateColumn.UseColumnTextForLinkValue = true;
+      UpdateColumn.Text = AnpCustomResource.msgUpdate;
+      UpdateColumn.LinkColor = System.Drawing.Color.FromArgb(102, 129, 231);
+      DeleteColumn.UseColumnTextForLinkValue = true;
+      DeleteColumn.Text = AnpCustomResource.msgDelete;
+      DeleteColumn.LinkColor = System.Drawing.Color.FromArgb(102, 129, 231);
 
       // An empty list unbinds the grid, leaving only the headers.
       if (m_cCurve.Count == 0)

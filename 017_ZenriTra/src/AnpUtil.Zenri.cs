@@ -152,14 +152,14 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Segmento lungo dLength perpendicolare (in pianta) alla direzione cPPrec-cPSucc e centrato in cPoint.
+        /// Segmento perpendicolare (in pianta) alla direzione cPPrec-cPSucc, centrato in cPoint, con gli estremi a dLength da cPoint.
         /// </summary>
         public static bool GetPerpendicolare(Point3d cPPrec, Point3d cPSucc, Point3d cPoint, double dLength, out Point3d cP1, out Point3d cP2)
         {
             cP1 = cP2 = cPoint;
             Vector3d v = new Vector3d(cPSucc.X - cPPrec.X, cPSucc.Y - cPPrec.Y, 0);
             if (v.Length < 1e-12) return false;
-            Vector3d n = new Vector3d(-v.Y, v.X, 0).GetNormal() * (dLength / 2.0);
+            Vector3d n = new Vector3d(-v.Y, v.X, 0).GetNormal() * dLength;
             cP1 = cPoint + n;
             cP2 = cPoint - n;
             return true;

@@ -393,6 +393,8 @@ namespace ZenriTra.Tests
             {
                 Ctl<ComboBox>(dlg, "m_cmbModelli").SelectedIndex = 0;
                 Ctl<CheckBox>(dlg, "m_ckSpianOrizz").Checked = false;
+                // scarpate a 64°: sul terreno 10 x 10 arrivano tutte al terreno (a 45° quelle dei lati in basso e in alto ne escono)
+                Ctl<NumericUpDown>(dlg, "m_numAngleStart").Value = Ctl<NumericUpDown>(dlg, "m_numAngleEnd").Value = 64;
                 Click(dlg, "m_cBtnSelPolyLine");
             });
             cModal.Run(() => Assert.True(CommandHost.Execute("ANPPAVED")));

@@ -798,7 +798,7 @@ namespace ZenriTra.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("0")]
+        [DefaultSettingValue("100")]
         public decimal g_dRadius
         {
             get { return (decimal)this["g_dRadius"]; }

@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.StandIn;
+using Xunit;
+using static ZenriTra.Tests.DialogJobTests2;
+
+namespace ZenriTra.Tests
+{
+    // Tracciati, profili, sezioni, spianamenti e voci della palette provati come un utente nuovo: il comando digitato
+    // nell'host o la voce della palette, le dialog guidate da un timer; il test guarda il risultato del lavoro.
+    [Collection("AcadHost")]
+    public class SectionsProfilesJobTests
+    {
+        // Sessione nuova con la palette caricata.
+        private static AnpPaletteMainUc Session()
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Messages.Clear();
+            return Program.MainPalette;
+        }
+
+        // Il pulsante OK di una dialog che lo tiene in un campo locale del designer.
+        private static void Ok(Form d) => ((Button)d.Controls.Find("m_btnOk", true).Single()).PerformClick();
+
+        private static void Click(object o, string csName)
+        {
+            object c = Field<object>(o, csName);
+            if (c is ToolStripMenuItem cItem) cItem.PerformClick();
+            else ((Button)c).PerformClick();
+        }
+
+        // Terreno di due facce 3D sul quadrato d x d (quota z = fnZ(x, y) ai vertici) e il modello che lo raccoglie.
+        private static void Terrain(double d, Func<double, double, double> fnZ)
+        {
+            AnpLayerMng.Create("TERRENO", out ObjectId _);
+            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, fnZ(x, y));
+            Add(new Face(P(0, 0), P(d, 0), P(d, d), true, true, true, true) { Layer = "TERRENO" });
+            Add(new Face(P(0, 0), P(d, d), P(0, d), true, true, true, true) { Layer = "TERRENO" });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+        }
+
+        private static ObjectId Pline(bool bClosed, params double[] aXY)
+        {
+            var cPoly = new Polyline { Closed = bClosed };
+            for (int i = 0; i < aXY.Length; i += 2) cPoly.AddVertexAt(i / 2, new Point2d(aXY[i], aXY[i + 1]), 0, 0, 0);
+            return Add(cPoly);
+        }
+
+        private static List<T> ModelSpace<T>() where T : Entity
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection cNodes) => cNodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        // Sceglie nel tree della palette (rifatto) il nodo del primo oggetto del tipo dato.
+        private static TreeNode SelectNode<T>(AnpPaletteMainUc cPalette)
+        {
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            cTree.SelectedNode = All(cTree.Nodes).First(n => n.Tag is T);
+            return cTree.SelectedNode;
+        }
+
+        // Il profilo del terreno lungo l'asse, fatto da ANPPROFILE con il nome dato e disegnato in 100,100.
+        private static AnpProfile Profile(ObjectId cAxis, string csName)
+        {
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Field<TextBox>(d, "m_txtName").Text = csName;
+                Click(d, "m_cBtnSelPolyLine");
+                if (!d.IsDisposed && d.Visible) d.Close();
+            }, null);
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            return Assert.Single(cProfiles);
+        }
+
+        // Finestre di un altro tipo aperte durante un Drive: un timer a parte le guida, una volta ciascuna; il Drive le
+        // lascia stare. Dispose ferma il timer.
+        private sealed class Also<TForm> : IDisposable where TForm : Form
+        {
+            private readonly Timer m_cTimer = new Timer { Interval = 100 };
+            private readonly HashSet<Form> m_cDone = new HashSet<Form>();
+
+            public Also(Action<TForm> fnAct)
+            {
+                Nested.Add(typeof(TForm));
+                m_cTimer.Tick += (s, e) =>
+                {
+                    foreach (TForm f in Application.OpenForms.OfType<TForm>().Where(f => f.Visible && m_cDone.Add(f)).ToArray()) fnAct(f);
+                };
+                m_cTimer.Start();
+            }
+
+            public void Dispose()
+            {
+                m_cTimer.Dispose();
+                Nested.Remove(typeof(TForm));
+            }
+        }
+
+        // Nessuna dialog da guidare: le finestre che il lavoro apre (messaggi) si chiudono e vanno in Messages.
+        private sealed class NoDialog : Form { }
+
+        private static void Only(Action fnJob) => Drive<NoDialog>(fnJob, d => { }, null, false);
+
+        // Impostazione riportata al valore di chi usa il plug-in per la prima volta.
+        private static void DefaultSetting(string csName)
+        {
+            Type t = typeof(Program).Assembly.GetType("ZenriTra.Properties.Settings");
+            var a = (System.Configuration.DefaultSettingValueAttribute)Attribute.GetCustomAttribute(t.GetProperty(csName),
+                typeof(System.Configuration.DefaultSettingValueAttribute));
+            Setting(csName, Convert.ChangeType(a.Value, t.GetProperty(csName).PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void Anptracciato_opens_the_curves_dialog_and_puts_the_curve_of_its_radius_on_the_picked_vertex()
+        {
+            Session();
+            Terrain(400, (x, y) => 0);
+            ObjectId cAxis = Pline(false, 0, 0, 300, 0, 300, 300);
+            DefaultSetting("g_dRadius");
+            decimal dShown = 0;
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n300,0\n");
+            // la polilinea scelta nella dialog del tracciato; poi, nella dialog delle curve, il vertice 300,0 con il raggio proposto
+            using (new Also<AnpTracciatoDlg>(d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Click(d, "m_cBtnSelPolyLine");
+            }))
+                Drive<AnpTracciatoCurveDlg>(() => Assert.True(CommandHost.Execute("ANPTRACCIATO")), c =>
+                {
+                    dShown = Field<NumericUpDown>(c, "m_NumRaggio").Value;
+                    Click(c, "m_cBtnSelPolyLine");
+                }, "m_btnCancel");
+
+            Assert.Equal(100, dShown);
+            Arc cArc = Assert.Single(ModelSpace<Arc>());
+            Assert.Equal(100, cArc.Radius, 3);
+            Assert.True(cArc.Center.DistanceTo(new Point3d(200, 100, 0)) < 1e-3, cArc.Center.ToString());
+        }
+
+        [Fact]
+        public void Anpprofile_shows_the_name_given_in_its_dialog_in_the_tree_and_in_the_title()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(10, (x, y) => x / 2);
+            Profile(Pline(false, 1, 5, 9, 5), "Strada Nord");
+
+            Assert.Equal("Strada Nord", SelectNode<AnpProfile>(cPalette).Text);
+            Assert.Contains(ModelSpace<DBText>(), t => t.TextString == "STRADA NORD");
+        }
+
+        // Profilo lungo l'asse 5,20 - 35,20 sul terreno z = x / 2 e le sue sezioni ogni 10, larghe 5 per lato, fatte da
+        // "Crea sezioni" del suo nodo; restituisce le sezioni rilette dal disegno.
+        private static List<AnpSection> Sections(AnpPaletteMainUc cPalette, out AnpProfile cProfile)
+        {
+            Terrain(40, (x, y) => x / 2);
+            cProfile = Profile(Pline(false, 5, 20, 35, 20), "Asse");
+            SelectNode<AnpProfile>(cPalette);
+            Drive<AnpSectionsGroupDlg>(() => Click(cPalette, "m_MnuCreaSections"), d =>
+            {
+                Field<NumericUpDown>(d, "m_NumDist").Value = 10;
+                Field<NumericUpDown>(d, "m_NumProfSin").Value = 5;
+                Field<NumericUpDown>(d, "m_NumProfDex").Value = 5;
+                // OK fuori dal tick, così le finestre che il lavoro apre (messaggi) si chiudono
+                d.BeginInvoke((Action)(() => Ok(d)));
+            }, null);
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            return cSections;
+        }
+
+        [Fact]
+        public void CreateSections_stores_each_section_with_its_name_and_writes_it_on_the_names_layer()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            List<AnpSection> cSections = Sections(cPalette, out AnpProfile _);
+
+            // quattro sezioni (progressive 0, 10, 20, 30) con nomi diversi, scritti in pianta sul layer dei nomi
+            Assert.Equal(4, cSections.Count);
+            Assert.All(cSections, s => Assert.False(string.IsNullOrEmpty(s.Name)));
+            Assert.Equal(4, cSections.Select(s => s.Name).Distinct().Count());
+            string csLayer = AnpCommon.LayerSezioniTracceName;
+            Assert.Equal(cSections.Select(s => s.Name).OrderBy(n => n),
+                ModelSpace<DBText>().Where(t => t.Layer == csLayer).Select(t => t.TextString).OrderBy(n => n));
+            Assert.DoesNotContain("does not exist", CommandHost.Output.ToString());
+        }
+
+        [Fact]
+        public void DrawSections_draws_the_sections_of_the_profile_from_the_picked_point()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Sections(cPalette, out AnpProfile cProfile);
+            SelectNode<AnpProfile>(cPalette);
+            CommandHost.Input = new StringReader("200,0\n");
+            Drive<AnpSectionsDrawDlg>(() => Click(cPalette, "m_MnuDrawSections"), d => Ok(d), null);
+
+            // le sezioni disegnate: ciascuna col suo punto di riferimento e il terreno tagliato (quota x / 2 lungo la sezione)
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            Assert.Equal(4, cSections.Count);
+            Assert.All(cSections, s => Assert.NotEqual(Point3d.Origin, s.PointRef));
+            Assert.Contains(ModelSpace<Entity>(), e => e.Layer == AnpCommon.LayerSezioniTerr);
+        }
+
+        [Fact]
+        public void Anppaved_builds_its_slopes_at_the_angle_given_and_the_fill_they_give()
+        {
+            Session();
+            Terrain(40, (x, y) => 0);
+            ObjectId cBorder = Pline(true, 10, 10, 30, 10, 30, 30, 10, 30);
+            CommandHost.Input = new StringReader(cBorder.Handle + "\n");
+            // piano orizzontale a quota 2 sul terreno piano a quota 0, scarpate a 45°
+            Drive<AnpSpianamentoDlg>(() => Assert.True(CommandHost.Execute("ANPPAVED")), d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Field<CheckBox>(d, "m_ckSpianOrizz").Checked = true;
+                Field<NumericUpDown>(d, "m_numQuotaBase").Value = 2;
+                Field<NumericUpDown>(d, "m_numAngleStart").Value = 45;
+                Field<NumericUpDown>(d, "m_numAngleEnd").Value = 45;
+                Click(d, "m_cBtnSelPolyLine");
+            }, null);
+
+            // ogni scarpata scende di 2 dal bordo al terreno in 2 di pianta
+            List<Line> cSlopes = ModelSpace<Line>().Where(l => l.Layer == AnpCommon.LayerSpianamenti).ToList();
+            Assert.NotEmpty(cSlopes);
+            Assert.All(cSlopes, l =>
+            {
+                Assert.Equal(2, l.StartPoint.Z - l.EndPoint.Z, 6);
+                Assert.Equal(2, new Point2d(l.StartPoint.X, l.StartPoint.Y).GetDistanceTo(new Point2d(l.EndPoint.X, l.EndPoint.Y)), 6);
+            });
+            // il riporto sotto la superficie di progetto: il piano 20 x 20 alto 2 (800) e le scarpate lungo i lati
+            // (4 x 20 x 2 = 160), più gli spigoli
+            double dFill = ModelSpace<Face>().Where(f => f.Layer == "Spianamento 1_PRJ").Sum(f =>
+            {
+                Point3d a = f.GetVertexAt(0), b = f.GetVertexAt(1), c = f.GetVertexAt(2);
+                return Math.Abs((b - a).CrossProduct(c - a).Z) / 2 * (a.Z + b.Z + c.Z) / 3;
+            });
+            Assert.InRange(dFill, 960, 972);
+        }
+
+        private static string[][] Cells(Table t) =>
+            Enumerable.Range(0, t.NumRows).Select(r => Enumerable.Range(0, t.NumColumns).Select(c => t.GetTextString(r, c, null)).ToArray()).ToArray();
+
+        [Fact]
+        public void DecimaPunti_draws_its_report_table_with_the_points_hidden()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            string csFile = Path.Combine(Path.GetTempPath(), "zenritra_decima_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(csFile, "10 10 1\n10.1 10.1 1.05\n30 30 2\n");
+            try
+            {
+                // i punti importati da ANPPOINTS, come li elenca "Aggiungi file"
+                Drive<AnpPointsImportDlg>(() => Assert.True(CommandHost.Execute("ANPPOINTS")), d =>
+                {
+                    ListViewItem cItem = Field<ListView>(d, "m_lvFiles").Items.Add(Path.GetFileName(csFile));
+                    cItem.Tag = csFile;
+                    cItem.Checked = true;
+                    foreach (string cs in new[] { "ENZ", " ", "3" }) cItem.SubItems.Add(cs);
+                    Field<CheckBox>(d, "m_ckTestiQuote").Checked = false;
+                    Field<CheckBox>(d, "m_ckTestiNomi").Checked = false;
+                    // OK fuori dal tick; la dialog resta aperta con l'esito di ogni file: poi la si chiude
+                    d.BeginInvoke((Action)(() => { Ok(d); if (!d.IsDisposed && d.Visible) d.Close(); }));
+                }, null);
+            }
+            finally { File.Delete(csFile); }
+
+            // l'area da 0,0 a 50,50, distanza minima e differenza di quota 0.25: dei due punti vicini uno si nasconde
+            SelectNode<AnpGroupPoints>(cPalette);
+            CommandHost.Input = new StringReader("0,0\n50,50\n0.25\n0.25\n");
+            Only(() => Click(cPalette, "m_mnuDecimaPoints"));
+
+            string[][] aRows = Cells(Assert.Single(ModelSpace<Table>()));
+            Assert.Equal(5, aRows.Length);
+            Assert.Equal(new[] { "1", "33 %" }, new[] { aRows[3][1], aRows[4][1] });
+        }
+
+        [Fact]
+        public void TableIngombri_draws_the_widths_table_of_the_profile_at_the_picked_point()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(10, (x, y) => x / 2);
+            Profile(Pline(false, 1, 5, 9, 5), "Asse");
+            SelectNode<AnpProfile>(cPalette);
+            CommandHost.Input = new StringReader("50,50\n");
+            Only(() => Click(cPalette, "m_mnuTableIngonbri"));
+
+            // titolo, larghezze minima, massima e media, area totale (nessuna sezione: area 0)
+            Table cTable = Assert.Single(ModelSpace<Table>());
+            Assert.Equal(new Point3d(50, 50, 0), cTable.Position);
+            string[][] aRows = Cells(cTable);
+            Assert.Equal(5, aRows.Length);
+            Assert.Equal("0mq ", aRows[4][1]);
+        }
+
+        [Fact]
+        public void CurveLivTot_draws_the_contours_of_the_model_chosen_in_its_dialog()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(10, (x, y) => x / 2);
+            string csLayer = null;
+            Drive<AnpSurfaceCurveLivDlg>(() => Click(cPalette, "m_mnuCurvrLivTot"), d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                csLayer = Field<TextBox>(d, "m_txtLayerCurve").Text;
+                // OK fuori dal tick, così le finestre che il lavoro apre (messaggi) si chiudono
+                d.BeginInvoke((Action)(() => Ok(d)));
+            }, null);
+
+            // il terreno va da quota 0 a 5: curve alle quote intere, rette lungo y
+            List<Curve> cCurves = ModelSpace<Curve>().Where(c => c.Layer.StartsWith(csLayer)).ToList();
+            Assert.NotEmpty(cCurves);
+            Assert.All(cCurves, c => Assert.Equal(c.StartPoint.X, c.EndPoint.X, 6));
+            // il layer dei punti che si estraggono dalle curve, col nome del modello
+            Assert.True(AnpLayerMng.Exist("Rilievo_CURVE_POINTS"));
+        }
+
+        [Fact]
+        public void Profile_dialogs_open_with_the_header_height_of_the_profile()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(10, (x, y) => x / 2);
+            // l'altezza delle finche data nella dialog di ANPPROFILE (che la propone dalle impostazioni)
+            decimal dHFinche = 15, dSaved = (decimal)Setting("g_dProfiloHFinche");
+            Setting("g_dProfiloHFinche", dHFinche);
+            AnpProfile cProfile;
+            try { cProfile = Profile(Pline(false, 1, 5, 9, 5), "Asse"); }
+            finally { Setting("g_dProfiloHFinche", dSaved); }
+            Assert.Equal((double)dHFinche, cProfile.HeightFinche);
+
+            // le dialog del profilo fatto da ANPPROFILE: disegno del profilo del tracciato e proprietà
+            SelectNode<AnpProfile>(cPalette);
+            Assert.Equal(dHFinche, Field<NumericUpDown>(Drive<AnpTracciatoProfileDlg>(() => Click(cPalette, "m_mnuDrawProfileTracciato"), d => d.Close(), null),
+                "m_numHeightFinche").Value);
+            SelectNode<AnpProfile>(cPalette);
+            Assert.Equal(dHFinche, Field<NumericUpDown>(Drive<AnpProfileFromFileDlg>(() => Click(cPalette, "m_mnuProfiloFileProprieta"), d => d.Close(), null),
+                "m_numHeightFinche").Value);
+            // i profili nuovi da file e da polilinea 3D
+            foreach (string csMenu in new[] { "m_mnuProfileFromFile", "m_mnuProfilePoly3d" })
+                Assert.Equal(12.5m, Field<NumericUpDown>(Drive<AnpProfileFromFileDlg>(() => Click(cPalette, csMenu), d => d.Close(), null),
+                    "m_numHeightFinche").Value);
+        }
+    }
+}
