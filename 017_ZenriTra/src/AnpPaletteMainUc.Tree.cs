@@ -193,6 +193,61 @@ namespace ZenriTra
                 case "Node_CloudDeploy":
                     OrthoDeploy();
                     break;
+                case "Node_LoadOrtoPhoto":
+                    // ortofoto georeferenziata dal suo world file
+                    openFileDialog1.Filter = "Orthophoto (*.tif;*.tiff)|*.tif;*.tiff";
+                    if (openFileDialog1.ShowDialog() == DialogResult.Cancel)
+                        break;
+                    if (!AnpPromptMng.ImportTifTfwFile(openFileDialog1.FileName, out _, true))
+                        AnpPromptMng.WriteMessage(AnpPromptMng.LastError);
+                    break;
+                case "Node_LoadGeoPhoto":
+                    openFileDialog1.Filter = "jpg files|*.jpg;*.jpeg";
+                    if (openFileDialog1.ShowDialog() == DialogResult.Cancel)
+                        break;
+                    AnpPromptMng.ImportExifFile(openFileDialog1.FileName, false);
+                    break;
+                case "Node_InfraPro_LoadDsm":
+                    AnpPromptMng.InserisciDSMtifEx();
+                    break;
+                case "Node_From_Dsm_To_PointCloud":
+                    openFileDialog1.Filter = "DSM/DTM files(*.tif;*.tiff)|*.tif;*.tiff";
+                    if (openFileDialog1.ShowDialog() == DialogResult.Cancel)
+                        break;
+                    if (!AnpPromptMng.FromDsmToPointCLoud(openFileDialog1.FileNames))
+                        AnpPromptMng.WriteMessage(AnpPromptMng.LastError);
+                    break;
+                case "Node_LoadNDVIReflectance":
+                    if (AnpPromptMng.InserisciIRtif(Settings.Default.g_cInfraProColorPalette) != AnpCommon.Status.Ok)
+                        AnpPromptMng.WriteMessage(AnpPromptMng.LastError);
+                    break;
+                case "Node_InfraPro_LoadIrReflectance":
+                    if (AnpPromptMng.InserisciIRtifEX(Settings.Default.g_cInfraProColorPalette) != AnpCommon.Status.Ok)
+                        AnpPromptMng.WriteMessage(AnpPromptMng.LastError);
+                    break;
+                case "Node_CutOrthophoto":
+                    Autodesk.AutoCAD.ApplicationServices.Application.ShowModelessDialog(new Dialogs.CDE.AnpPlusTagliaOrtofotoDlg());
+                    break;
+                case "Node_AgroSmart":
+                    AnpCommon.GoToUrl(AnpCommon.AgroSmartPluginFilePath);
+                    break;
+                case "Node_InfraPro_PreprocessH20T":
+                    Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new Dialogs.InfraPro.CAnpInfraProPreprocessH20TDlg());
+                    break;
+                case "Node_DT_MATTERSALES":
+                    m_mnuExportMatterSales_Click(sender, e);
+                    break;
+                case "Node_DT_SCHELF":
+                    Program.DoShowMtpThrowSolid();
+                    break;
+                case "Node_MappingCatasto":
+                    // l'importazione CXF del gestore delle mappe catastali
+                    m_mnuWmsCatastoMappe_Click(sender, e);
+                    Program.g_cMappingMngrDlg.btnImportCXF_Click(sender, e);
+                    break;
+                case "Node_MapGoogle":
+                    Program.ShowGeoCloudTools();
+                    break;
                 default:
                     // I nodi che hanno un menu lo aprono anche con il doppio clic.
                     ContextMenuStrip cMenu = GetNodeMenu(oNode);

@@ -626,7 +626,7 @@ namespace ZenriTra
         /// <summary>
         /// Parse a Jpg file or a Jpgfiles in a folder and insert informmation 
         /// </summary>
-        private static bool ImportExifFile(string csJpgFilePath, bool bFolder)
+        internal static bool ImportExifFile(string csJpgFilePath, bool bFolder)
         {
             try
             {

@@ -152,12 +152,12 @@ namespace ZenriTra
                     LastError = ZenriTra.Properties.AnpCustomResource.msgSaveDocumentBefore;
                     return AnpCommon.Status.Error;
                 }
-                OpenFileDialog ofd = new OpenFileDialog();
+                System.Windows.Forms.OpenFileDialog ofd = new System.Windows.Forms.OpenFileDialog();
                 ofd.Filter = "Reflectance files(*.tif;*.tiff)|*.tif;*.tiff|" + "*.*|";
                 ofd.Multiselect = true;
                 ofd.Title = "Select Tiles";
                 // Cancelling the dialog returns Ok, not an error.
-                if ((bool)ofd.ShowDialog() == false)
+                if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return AnpCommon.Status.Ok;
                 }
@@ -356,11 +356,11 @@ namespace ZenriTra
                     LastError = ZenriTra.Properties.AnpCustomResource.msgSaveDocumentBefore;
                     return AnpCommon.Status.Error;
                 }
-                OpenFileDialog ofd = new OpenFileDialog();
+                System.Windows.Forms.OpenFileDialog ofd = new System.Windows.Forms.OpenFileDialog();
                 ofd.Filter = "Reflectance files(*.tif;*.tiff)|*.tif;*.tiff|" + "*.*|";
                 ofd.Multiselect = true;
                 ofd.Title = "Select Tiles";
-                if ((bool)ofd.ShowDialog() == false)
+                if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return AnpCommon.Status.Ok;
                 }

@@ -267,11 +267,11 @@ namespace ZenriTra
         {
             try
             {
-                Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+                System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog();
                 dlg.Multiselect = true;
                 dlg.Filter = "DSM/DTM files(*.tif;*.tiff)|*.tif;*.tiff|DSM/DTM files with ZONE(*.tif;*.tiff)|*.tif;*.tiff|*.*|";
 
-                if (!dlg.ShowDialog() == true)
+                if (dlg.ShowDialog() != DialogResult.OK)
                 {
                     AnpPromptMng.LastError = "Load tiff error";
 

@@ -52,7 +52,7 @@ namespace ZenriTra.Tests
 
         // La finestra dei file di Mono (Apri / Salva) che il lavoro apre: un timer a parte scrive il nome del file e
         // conferma; il Drive la lascia stare. Dispose ferma il timer.
-        private sealed class FileChooser : IDisposable
+        internal sealed class FileChooser : IDisposable
         {
             private static readonly Type s_tForm = typeof(CommonDialog).GetNestedType("DialogForm", Any);
             private readonly Timer m_cTimer = new Timer { Interval = 100 };

@@ -595,12 +595,11 @@ namespace ZenriTra.Class.Mapping
             }
         }
 
-        private void btnImportCXF_Click(object sender, EventArgs e)
+        internal void btnImportCXF_Click(object sender, EventArgs e)
         {
-            var aFileGet = new Microsoft.Win32.OpenFileDialog();
+            var aFileGet = new System.Windows.Forms.OpenFileDialog();
             aFileGet.Filter = @"Cxf files|*.cxf|All files|*.*";
-            var bRes = aFileGet.ShowDialog();
-            if (!bRes.Value)
+            if (aFileGet.ShowDialog() != DialogResult.OK)
                 return;
             var aCxfFile = aFileGet.FileName;
             // Fiducials are reset before import, then refined, rebound and saved next to the

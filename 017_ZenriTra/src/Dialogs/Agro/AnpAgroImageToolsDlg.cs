@@ -468,7 +468,7 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
         this.label1 = new System.Windows.Forms.Label();
         this.m_grpMainMenu.SuspendLayout();
         this.m_grpSecondMenu.SuspendLayout();
-        ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).BeginInit();
+        InfraPro.CAnpInfraProToolsDlg.ChartSetup(() => ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).BeginInit());
         this.SuspendLayout();
         // 
         // m_grpMainMenu
@@ -641,9 +641,9 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
         this.m_RasterChart.BorderlineColor = System.Drawing.Color.Transparent;
         this.m_RasterChart.BorderlineWidth = 0;
         chartArea1.Name = "ChartArea1";
-        this.m_RasterChart.ChartAreas.Add(chartArea1);
+        InfraPro.CAnpInfraProToolsDlg.ChartSetup(() => this.m_RasterChart.ChartAreas.Add(chartArea1));
         legend1.Name = "Legend1";
-        this.m_RasterChart.Legends.Add(legend1);
+        InfraPro.CAnpInfraProToolsDlg.ChartSetup(() => this.m_RasterChart.Legends.Add(legend1));
         this.m_RasterChart.Location = new System.Drawing.Point(201, 31);
         this.m_RasterChart.Name = "m_RasterChart";
         this.m_RasterChart.Palette = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.EarthTones;
@@ -651,7 +651,7 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
         series1.ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.FastLine;
         series1.Legend = "Legend1";
         series1.Name = "Series1";
-        this.m_RasterChart.Series.Add(series1);
+        InfraPro.CAnpInfraProToolsDlg.ChartSetup(() => this.m_RasterChart.Series.Add(series1));
         this.m_RasterChart.Size = new System.Drawing.Size(987, 532);
         this.m_RasterChart.TabIndex = 13;
         this.m_RasterChart.Text = "Raster Histogram";
@@ -712,7 +712,7 @@ public class AnpAgroImageToolsDlg :System.Windows.Forms.Form
         this.Text = "Agro-Tools";
         this.m_grpMainMenu.ResumeLayout(false);
         this.m_grpSecondMenu.ResumeLayout(false);
-        ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).EndInit();
+        InfraPro.CAnpInfraProToolsDlg.ChartSetup(() => ((System.ComponentModel.ISupportInitialize)(this.m_RasterChart)).EndInit());
         this.ResumeLayout(false);
         this.PerformLayout();
 

@@ -42,7 +42,7 @@ namespace ZenriTra.Dialogs.InfraPro
 
         // Il Chart di Mono non ha BeginInit/EndInit né le collezioni di aree, legende e serie: lì il grafico
         // dell'istogramma resta com'è e la finestra si apre lo stesso.
-        private static void ChartSetup(Action fnSetup)
+        internal static void ChartSetup(Action fnSetup)
         {
             try
             {

@@ -52,7 +52,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual bool IsGradient { get; set; }
         public virtual bool IsSolidFill { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes LoopTypeAt { get; set; }
-        public virtual Autodesk.AutoCAD.Geometry.Vector3d Normal { get; set; }
+        public virtual Autodesk.AutoCAD.Geometry.Vector3d Normal { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
         public virtual int NumberOfLoops { get => loops.Count; set { } }
         public virtual double PatternAngle { get; set; }
         public virtual bool PatternDouble { get; set; }

@@ -16,7 +16,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual Autodesk.AutoCAD.Geometry.Point2dCollection GetClipBoundary() { return default; }
         public static Autodesk.AutoCAD.DatabaseServices.ObjectId GetImageDictionary() { return default; }
         public virtual Autodesk.AutoCAD.Geometry.Matrix3d GetPixelToModelTransform() { return default; }
-        public virtual Autodesk.AutoCAD.Geometry.Point3dCollection GetVertices() { return default; }
+        /// <summary>The corners of the image's frame, in the drawing, closed (the first again at the end).</summary>
+        public virtual Autodesk.AutoCAD.Geometry.Point3dCollection GetVertices()
+        {
+            Autodesk.AutoCAD.Geometry.CoordinateSystem3d o = Orientation;
+            return new Autodesk.AutoCAD.Geometry.Point3dCollection(new[] { o.Origin, o.Origin + o.Xaxis, o.Origin + o.Xaxis + o.Yaxis, o.Origin + o.Yaxis, o.Origin });
+        }
         public virtual double Height { get; set; }
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ImageDefId { get; set; }
         public virtual double ImageHeight { get; set; }
