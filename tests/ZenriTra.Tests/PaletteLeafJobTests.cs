@@ -329,6 +329,7 @@ namespace ZenriTra.Tests
                 Assert.Contains("Error creating color file", Messages);
 
                 // Carica immagine georeferenziata: la foto scelta è letta per la sua posizione GPS (Mono ne perde l'EXIF)
+                Assert.False(AnpLayerMng.Exist("AN_EXF_PNT"));
                 RunNode(cPalette, "Node_LoadGeoPhoto", Image("foto.jpg", 4, 3));
                 Assert.True(AnpLayerMng.Exist("AN_EXF_PNT"));
                 Assert.True(AnpLayerMng.Exist("AN_EXF_IMG"));
