@@ -140,23 +140,7 @@ namespace TalroVio
                         {
                             PrjManager.InitCurWbs();
                             SetWbsManager(PrjManager);
-                            // Links each measure's stored handles to live entities so edits to the
-                            // drawing update the measure. Each handle is paired with its
-                            // MisProperty index.
-                            foreach (WbsItem row in PrjManager.WbsItems)
-                            {
-                                foreach (MovItem rowMov in row.MovItems)
-                                {
-                                    foreach (MisItem rowEd in rowMov.Measures)
-                                    {
-                                        DoProcessEntForReactor(rowEd, rowEd.PUH, (int)MisProperty.BlockLeft);
-                                        DoProcessEntForReactor(rowEd, rowEd.LUH, (int)MisProperty.BlockLength);
-                                        DoProcessEntForReactor(rowEd, rowEd.LAH, (int)MisProperty.BlockWidtht);
-                                        DoProcessEntForReactor(rowEd, rowEd.ALH, (int)MisProperty.BlockHeight);
-                                        DoProcessEntForReactor(rowEd, rowEd.PDH, (int)MisProperty.BlockDirection);
-                                    }
-                                }
-                            }
+                            DoLinkReactors();
                         }
                         // Set only after a successful load. If an exception is thrown, the name is
                         // not stored, so the next activation tries again.
@@ -171,6 +155,28 @@ namespace TalroVio
             else
             {
                 InitWbsManager();
+            }
+        }
+
+        /// <summary>
+        /// Links each measure's stored handles to live entities so edits to the drawing update the
+        /// measure. Each handle is paired with its MisProperty index.
+        /// </summary>
+        private void DoLinkReactors()
+        {
+            foreach (WbsItem row in PrjManager.WbsItems)
+            {
+                foreach (MovItem rowMov in row.MovItems)
+                {
+                    foreach (MisItem rowEd in rowMov.Measures)
+                    {
+                        DoProcessEntForReactor(rowEd, rowEd.PUH, (int)MisProperty.BlockLeft);
+                        DoProcessEntForReactor(rowEd, rowEd.LUH, (int)MisProperty.BlockLength);
+                        DoProcessEntForReactor(rowEd, rowEd.LAH, (int)MisProperty.BlockWidtht);
+                        DoProcessEntForReactor(rowEd, rowEd.ALH, (int)MisProperty.BlockHeight);
+                        DoProcessEntForReactor(rowEd, rowEd.PDH, (int)MisProperty.BlockDirection);
+                    }
+                }
             }
         }
 
@@ -319,6 +325,7 @@ namespace TalroVio
             PrjManager = e.WbsManager;
             EdpPalette.PrjManager = e.WbsManager;
             EdpPalette.UpdateView(e.WbsManager);
+            DoLinkReactors();
         }
 
       

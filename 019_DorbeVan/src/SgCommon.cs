@@ -49,7 +49,7 @@ namespace DorbeVan
         {
             get
             {
-                return DbPath + "database";
+                return Path.Combine(SgCommon.ExecutingAssemblyFolderPath, "Databases", "database");
             }
         }
 

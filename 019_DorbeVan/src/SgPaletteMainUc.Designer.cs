@@ -408,6 +408,7 @@ namespace DorbeVan
                 return;
             }
 
+            SgDBVars.Set(SgDefaultVariables.OBJ_ID.ToString(), new Autodesk.AutoCAD.DatabaseServices.ObjectId(new IntPtr(nObj)));
             SgDBVars.Set(SgDefaultVariables.VALUE.ToString(), SgDefaultValues.OBJECT.ToString());
 
             if (!m_cFormMng.Process(csTbName, lstValori))

@@ -50,7 +50,6 @@ namespace DorbeVan
         {
             try
             {
-                if (t == typeof(bool) && v is string) return Convert.ToInt64(v, System.Globalization.CultureInfo.InvariantCulture) != 0;
                 return Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException) { return DBNull.Value; }
@@ -60,7 +59,8 @@ namespace DorbeVan
 
         /// <summary>
         /// The .NET type of a column from its declared SQL type, as the code reads them: INT is Int32,
-        /// INTEGER Int64, DOUBLE/REAL/FLOAT Double, BLOB/IMAGE byte[], BIT/BOOL Boolean, the rest text;
+        /// INTEGER and BIT/BOOL Int64 (SQLite keeps a flag as the integer 0 or 1, which the code compares
+        /// and writes back as such), DOUBLE/REAL/FLOAT Double, BLOB/IMAGE byte[], the rest text;
         /// a column without a declared type (an expression) takes the type of its value.
         /// </summary>
         private static Type ColumnType(SqliteDataReader reader, int i)
@@ -70,11 +70,10 @@ namespace DorbeVan
             if (p >= 0) t = t.Substring(0, p).Trim();
             switch (t)
             {
-                case "INTEGER": return typeof(long);
+                case "INTEGER": case "BIT": case "BOOL": case "BOOLEAN": return typeof(long);
                 case "INT": case "SMALLINT": case "MEDIUMINT": case "TINYINT": return typeof(int);
                 case "DOUBLE": case "REAL": case "FLOAT": case "NUMERIC": case "DECIMAL": return typeof(double);
                 case "BLOB": case "IMAGE": return typeof(byte[]);
-                case "BIT": case "BOOL": case "BOOLEAN": return typeof(bool);
                 case "":
                     try { return reader.GetFieldType(i); }
                     catch (InvalidOperationException) { return typeof(object); }

@@ -226,7 +226,7 @@ namespace ANTarTreeCtrl
             this.BtnBlock.TabIndex = 10;
             this.BtnBlock.Text = "Block";
             this.BtnBlock.UseVisualStyleBackColor = true;
-            this.BtnBlock.Click += new System.EventHandler(this.BtnBlock_Click_1);
+            this.BtnBlock.Click += new System.EventHandler(this.BtnBlock_Click);
             // 
             // CtxMovMenu
             // 

@@ -562,7 +562,12 @@ namespace ANTarTreeCtrl
         #region UIEventHandler
 
         private void BtnLen_Click (object sender, EventArgs e) {
-            CtxMnuRule.Show(Cursor.Position);
+            int iCol = MisGridView.FocusedColumn.AbsoluteIndex;
+            if(iCol <= 1 || iCol > 5) {
+                return;
+            }
+            if(CalcLinear != null)
+                CalcLinear(this, e);
         }
 
         private void BtnArea_Click (object sender, EventArgs e) {

@@ -45,6 +45,9 @@ namespace TalroVio.PaletteSet
                 AnpUtil.AcSetFocus();
                 BlockDragInsert blockDragInsert = new BlockDragInsert();
                 blockDragInsert.LoadBlock(Path.GetFileNameWithoutExtension(e.Item), e.Item);
+                // The measure handed with the symbol counts the references of its block (slot PU), so it
+                // is linked to the block before the reference is inserted.
+                e.MisItem?.SetObject((int)MisProperty.BlockLeft, blockDragInsert.BlockId.OldIdPtr, EntModeCalc.BLOCK, null);
                 Dictionary<string, object> blockProperties = new Dictionary<string, object>();
                 Dictionary<string, string> attributes = new Dictionary<string, string>();
                 // Inserted with scale 1.0, rotation 0.0, on layer "0", with no extra properties or

@@ -305,7 +305,7 @@ namespace ZenriTra
         /// and latitude in degrees. Outputs stay 0 if the library fails; the error code is
         /// returned.
         /// </summary>
-        public GlobalMapperDLL.GM_Error_t32 ConvertGaussBoagaToWGS84(double aXIn, double aYIn, int nFuso, out double aXOut, out double aYOut)
+        public static GlobalMapperDLL.GM_Error_t32 ConvertGaussBoagaToWGS84(double aXIn, double aYIn, int nFuso, out double aXOut, out double aYOut)
         {
             aXOut = 0;
             aYOut = 0;
@@ -322,6 +322,15 @@ namespace ZenriTra
             grdIn.NumAttrs = 1;
             return GlobalMapperDLL.GM_ProjectPoint(aXIn, aYIn, out aXOut, out aYOut, ref grdIn, ref grdOut);
 
+        }
+
+        /// <summary>
+        /// WGS84 longitude and latitude in degrees to UTM on the WGS84 datum in the given zone
+        /// (AnpConvertAngle's projection).
+        /// </summary>
+        public static GlobalMapperDLL.GM_Error_t32 ConvertWGS84ToUTM(double aXIn, double aYIn, int nFuso, out double aXOut, out double aYOut)
+        {
+            return AnpConvertAngle.ConvertWGS84ToUTM(aXIn, aYIn, nFuso, out aXOut, out aYOut);
         }
 
         /// <summary>

@@ -24,6 +24,9 @@ namespace ZenriTra
 		// coordinata asse z dello stazionamento nel sistema WGS_84 in metri
 		private double m_dStazZ;
 
+		// coordinate locali del primo punto, origine del sistema locale
+		private double m_DiffX, m_DiffY;
+
 		// trasformatore eulero base
 		private AnEuleroTrasf m_cEuBaseTrasf=new AnEuleroTrasf();
 
@@ -74,6 +77,11 @@ namespace ZenriTra
 		/// <returns>0 = OK, 1 = Impossibile calcolare la scala tra i sistemi, 2 = Impossibile calcolare l'angolo di rotazione tra i sistemi</returns>
 		public int Create(double dLat1, double dLong1, double dLat2, double dLong2, double pt1x, double pt1y, double pt2x, double pt2y, double dH1, double dH2)
 		{		
+			// Il primo punto diventa l'origine del sistema locale (il piano tangente sta nel primo punto)
+			m_DiffX=pt1x; m_DiffY=pt1y;
+			pt1x-=m_DiffX; pt1y-=m_DiffY;
+			pt2x-=m_DiffX; pt2y-=m_DiffY;
+
 			// Creazione punti del sistema di riferimento WGS84
 			double p1x, p2x, p1y, p2y, p1z, p2z;
 			AnpConvertAngle.ConvertWGS84ToCartesiane(dLong1, dLat1, dH1, out p1x, out p1y, out p1z);
@@ -242,8 +250,8 @@ namespace ZenriTra
             this.m_dAngleRot = -this.m_dAngleRot;
 
 			// Applicazione scala
-			dX=elemX*this.m_dScale;
-			dY=elemY*this.m_dScale;
+			dX=elemX*this.m_dScale+m_DiffX;
+			dY=elemY*this.m_dScale+m_DiffY;
 			dZ=elemZ*this.m_dScale;
 
 			return 0;
@@ -263,8 +271,8 @@ namespace ZenriTra
 		public int Loc2Wgs(double dX, double dY, double dZ, ref double dLat, ref double dLong, ref double dH)
 		{
 			// Applicazione scala			
-			dX=dX/m_dScale;
-			dY=dY/m_dScale;
+			dX=(dX-m_DiffX)/m_dScale;
+			dY=(dY-m_DiffY)/m_dScale;
 			dZ=dZ/m_dScale;
 
 			// Applico la rotazione 

@@ -16,6 +16,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             ["DWGPREFIX"] = Environment.CurrentDirectory + System.IO.Path.DirectorySeparatorChar, ["LOCALE"] = "ITA", ["PROXYNOTICE"] = 1,
             ["ACADVER"] = "24.3s (LMS Tech)", ["TILEMODE"] = 1, ["CTAB"] = "Model", ["VIEWCTR"] = new Geometry.Point3d(), ["VIEWSIZE"] = 100.0,
             ["FILLETRAD"] = 0.0,
+            ["CVPORT"] = (short)2,
         };
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();

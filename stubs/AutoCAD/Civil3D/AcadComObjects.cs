@@ -14,7 +14,7 @@ using Autodesk.AutoCAD.Interop.Common;
 namespace Autodesk.AutoCAD.StandIn
 {
     /// <summary>Application.AcadApplication: Civil 3D's COM applications are reached through GetInterfaceObject.</summary>
-    public sealed class AcadApplicationCom
+    public sealed partial class AcadApplicationCom
     {
         /// <summary>The object registered under the ProgID (any version); an unknown ProgID fails as COM does.</summary>
         public object GetInterfaceObject(string progId)

@@ -6,7 +6,7 @@ namespace Autodesk.AutoCAD.GraphicsSystem
     {
         public Device() { }
         public virtual void Dispose() { }
-        public virtual void Add(Autodesk.AutoCAD.GraphicsSystem.View view) { }
+        public virtual void Add(Autodesk.AutoCAD.GraphicsSystem.View view) { view.device = this; }
         public virtual System.Drawing.Color BackgroundColor { get; set; }
         public virtual object DeviceRenderType { get; set; }
         public virtual void Erase(Autodesk.AutoCAD.GraphicsSystem.View view) { }
@@ -32,7 +32,8 @@ namespace Autodesk.AutoCAD.GraphicsSystem
         public static Autodesk.AutoCAD.GraphicsSystem.GraphicsKernel AcquireGraphicsKernel(Autodesk.AutoCAD.GraphicsSystem.KernelDescriptor kernelDescriptor) { return default; }
         public virtual Autodesk.AutoCAD.GraphicsSystem.Device CreateAutoCADDevice() { return default; }
         public virtual Autodesk.AutoCAD.GraphicsSystem.Model CreateAutoCADModel(Autodesk.AutoCAD.GraphicsSystem.GraphicsKernel graphicsKernel) { return default; }
-        public virtual Autodesk.AutoCAD.GraphicsSystem.Device CreateAutoCADOffScreenDevice(Autodesk.AutoCAD.GraphicsSystem.GraphicsKernel graphicsKernel) { return default; }
+        /// <summary>An off-screen device; it renders nothing (there is no renderer here), see View.GetSnapshot.</summary>
+        public virtual Autodesk.AutoCAD.GraphicsSystem.Device CreateAutoCADOffScreenDevice(Autodesk.AutoCAD.GraphicsSystem.GraphicsKernel graphicsKernel) { return new Device(); }
         public virtual Autodesk.AutoCAD.GraphicsSystem.View CreateAutoCADOffScreenView() { return default; }
         public virtual Autodesk.AutoCAD.GraphicsSystem.View CreateAutoCADView() { return default; }
         public virtual System.Windows.Size DeviceIndependentDisplaySize { get; set; }
@@ -53,13 +54,20 @@ namespace Autodesk.AutoCAD.GraphicsSystem
     public partial class View : System.IDisposable
     {
         public View() { }
+        internal Device device;
         public virtual void Dispose() { }
         public virtual bool Add(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsSystem.Model model) { return default; }
         public virtual bool Erase() { return default; }
         public virtual void EraseAll() { }
         public virtual double FieldHeight { get; set; }
         public virtual double FieldWidth { get; set; }
-        public virtual System.Drawing.Bitmap GetSnapshot(System.Drawing.Rectangle rectangle) { return default; }
+        /// <summary>A blank image of the asked size in the background colour of the view's device (nothing is drawn).</summary>
+        public virtual System.Drawing.Bitmap GetSnapshot(System.Drawing.Rectangle rectangle)
+        {
+            var bitmap = new System.Drawing.Bitmap(rectangle.Width, rectangle.Height);
+            using (var g = System.Drawing.Graphics.FromImage(bitmap)) g.Clear(device?.BackgroundColor ?? System.Drawing.Color.White);
+            return bitmap;
+        }
         public virtual void Invalidate() { }
         public virtual int Mode { get; set; }
         public virtual void Orbit() { }

@@ -12,6 +12,8 @@ namespace TalroVio.Class.AcadUtility
     {
         private ObjectId m_idBlock = ObjectId.Null;
         public string LastError { get; private set; }
+        /// <summary>The block definition loaded by LoadBlock.</summary>
+        public ObjectId BlockId { get { return m_idBlock; } }
 
         private static Document Doc
         {

@@ -24,8 +24,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (Database == null) throw new Runtime.Exception(Runtime.ErrorStatus.NullObjectId, "The block is not in a drawing.");
             if (!entity.ObjectId.IsNull) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "The entity is already in a drawing.");
-            ObjectId id = Database.AddObject(entity, ObjectId);
-            entities.Add(id);
+            ObjectId id = Database.AddObject(entity, ObjectId, entities.Add);
             entity.OnAppended();
             return id;
         }

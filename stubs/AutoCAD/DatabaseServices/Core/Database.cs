@@ -58,8 +58,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         private ObjectId AddRoot(DBObject obj) => AddObject(obj, ObjectId.Null);
 
-        /// <summary>Gives the object a handle in this drawing (once) and records its owner.</summary>
-        internal ObjectId AddObject(DBObject obj, ObjectId owner)
+        /// <summary>
+        /// Gives the object a handle in this drawing (once) and records its owner; the owner that keeps a list of its
+        /// members (a block) adds it first (join), so that ObjectAppended finds it there.
+        /// </summary>
+        internal ObjectId AddObject(DBObject obj, ObjectId owner, Action<ObjectId> join = null)
         {
             if (obj.ObjectId.IsNull)
             {
@@ -69,6 +72,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 obj.OwnerId = owner;
                 obj.OnAddedToDatabase();
                 transactionManager.TopTransaction?.RecordNew(obj);
+                join?.Invoke(obj.ObjectId);
                 ObjectAppended?.Invoke(this, new ObjectEventArgs(obj));
             }
             else if (obj.Database != this) throw new Runtime.Exception(Runtime.ErrorStatus.WrongObjectType, "The object belongs to another drawing.");
