@@ -562,8 +562,10 @@ namespace ANTarTreeCtrl
         #region UIEventHandler
 
         private void BtnLen_Click (object sender, EventArgs e) {
+            // On the description and the columns around it the technique menu opens; a value column takes a length.
             int iCol = MisGridView.FocusedColumn.AbsoluteIndex;
             if(iCol <= 1 || iCol > 5) {
+                CtxMnuRule.Show(Cursor.Position);
                 return;
             }
             if(CalcLinear != null)
