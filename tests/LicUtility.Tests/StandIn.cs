@@ -21,7 +21,7 @@ namespace LicUtility.Tests
 
         /// <summary>
         /// A licence call is refused when it ends with a status other than SUCCESS or with an
-        /// exception (under Mono the task-based WCF call cannot hand the answer back and throws).
+        /// exception.
         /// </summary>
         public static bool Refused(Func<LicService.eStatus> fnCall)
         {

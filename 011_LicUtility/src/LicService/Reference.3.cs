@@ -45,7 +45,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.SaveLicenseToDbResponse> SaveLicenseToDbAsync(LicUtility.LicService.SaveLicenseToDbRequest request);
+        LicUtility.LicService.SaveLicenseToDbResponse SaveLicenseToDbAsync(LicUtility.LicService.SaveLicenseToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateLicenseToDb", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -53,7 +53,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.UpdateLicenseToDbResponse> UpdateLicenseToDbAsync(LicUtility.LicService.UpdateLicenseToDbRequest request);
+        LicUtility.LicService.UpdateLicenseToDbResponse UpdateLicenseToDbAsync(LicUtility.LicService.UpdateLicenseToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/CalcLicenza", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -61,7 +61,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.CalcLicenzaResponse> CalcLicenzaAsync(LicUtility.LicService.CalcLicenzaRequest request);
+        LicUtility.LicService.CalcLicenzaResponse CalcLicenzaAsync(LicUtility.LicService.CalcLicenzaRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetNumLicenzeAttive", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -69,7 +69,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetNumLicenzeAttiveResponse> GetNumLicenzeAttiveAsync(LicUtility.LicService.GetNumLicenzeAttiveRequest request);
+        LicUtility.LicService.GetNumLicenzeAttiveResponse GetNumLicenzeAttiveAsync(LicUtility.LicService.GetNumLicenzeAttiveRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ExistLicenseByCodCliente_CodLicenza", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -77,7 +77,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ExistLicenseByCodCliente_CodLicenzaResponse> ExistLicenseByCodCliente_CodLicenzaAsync(LicUtility.LicService.ExistLicenseByCodCliente_CodLicenzaRequest request);
+        LicUtility.LicService.ExistLicenseByCodCliente_CodLicenzaResponse ExistLicenseByCodCliente_CodLicenzaAsync(LicUtility.LicService.ExistLicenseByCodCliente_CodLicenzaRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ExistLicenseByCodCliente_CodAttivProdotto", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -85,7 +85,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ExistLicenseByCodCliente_CodAttivProdottoResponse> ExistLicenseByCodCliente_CodAttivProdottoAsync(LicUtility.LicService.ExistLicenseByCodCliente_CodAttivProdottoRequest request);
+        LicUtility.LicService.ExistLicenseByCodCliente_CodAttivProdottoResponse ExistLicenseByCodCliente_CodAttivProdottoAsync(LicUtility.LicService.ExistLicenseByCodCliente_CodAttivProdottoRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicenByCodCliente_CodAttivProd", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -93,7 +93,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicenByCodCliente_CodAttivProdResponse> GetLicenByCodCliente_CodAttivProdAsync(LicUtility.LicService.GetLicenByCodCliente_CodAttivProdRequest request);
+        LicUtility.LicService.GetLicenByCodCliente_CodAttivProdResponse GetLicenByCodCliente_CodAttivProdAsync(LicUtility.LicService.GetLicenByCodCliente_CodAttivProdRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicensesByCodExtCliente", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -101,7 +101,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicensesByCodExtClienteResponse> GetLicensesByCodExtClienteAsync(LicUtility.LicService.GetLicensesByCodExtClienteRequest request);
+        LicUtility.LicService.GetLicensesByCodExtClienteResponse GetLicensesByCodExtClienteAsync(LicUtility.LicService.GetLicensesByCodExtClienteRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ExecuteCommand", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -109,7 +109,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ExecuteCommandResponse> ExecuteCommandAsync(LicUtility.LicService.ExecuteCommandRequest request);
+        LicUtility.LicService.ExecuteCommandResponse ExecuteCommandAsync(LicUtility.LicService.ExecuteCommandRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ExistActivationBySeriale_CodProdAttiv", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -117,7 +117,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ExistActivationBySeriale_CodProdAttivResponse> ExistActivationBySeriale_CodProdAttivAsync(LicUtility.LicService.ExistActivationBySeriale_CodProdAttivRequest request);
+        LicUtility.LicService.ExistActivationBySeriale_CodProdAttivResponse ExistActivationBySeriale_CodProdAttivAsync(LicUtility.LicService.ExistActivationBySeriale_CodProdAttivRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetActivationBySeriale_CodProdAttiv", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -125,7 +125,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetActivationBySeriale_CodProdAttivResponse> GetActivationBySeriale_CodProdAttivAsync(LicUtility.LicService.GetActivationBySeriale_CodProdAttivRequest request);
+        LicUtility.LicService.GetActivationBySeriale_CodProdAttivResponse GetActivationBySeriale_CodProdAttivAsync(LicUtility.LicService.GetActivationBySeriale_CodProdAttivRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ActivateSerialeProdotto", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -133,7 +133,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ActivateSerialeProdottoResponse> ActivateSerialeProdottoAsync(LicUtility.LicService.ActivateSerialeProdottoRequest request);
+        LicUtility.LicService.ActivateSerialeProdottoResponse ActivateSerialeProdottoAsync(LicUtility.LicService.ActivateSerialeProdottoRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ActivateListSerialeProdotto", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -141,7 +141,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.ActivateListSerialeProdottoResponse> ActivateListSerialeProdottoAsync(LicUtility.LicService.ActivateListSerialeProdottoRequest request);
+        LicUtility.LicService.ActivateListSerialeProdottoResponse ActivateListSerialeProdottoAsync(LicUtility.LicService.ActivateListSerialeProdottoRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicUtenteProdByCodProdAttiv", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -149,7 +149,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicUtenteProdByCodProdAttivResponse> GetLicUtenteProdByCodProdAttivAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttivRequest request);
+        LicUtility.LicService.GetLicUtenteProdByCodProdAttivResponse GetLicUtenteProdByCodProdAttivAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttivRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicUtenteProdByCodProdAttivNoInfoProduct", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -157,7 +157,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicUtenteProdByCodProdAttivNoInfoProductResponse> GetLicUtenteProdByCodProdAttivNoInfoProductAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttivNoInfoProductRequest request);
+        LicUtility.LicService.GetLicUtenteProdByCodProdAttivNoInfoProductResponse GetLicUtenteProdByCodProdAttivNoInfoProductAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttivNoInfoProductRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicUtenteProdByCodProdAttiv_DataScadenzaFrom", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -165,7 +165,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromResponse> GetLicUtenteProdByCodProdAttiv_DataScadenzaFromAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromRequest request);
+        LicUtility.LicService.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromResponse GetLicUtenteProdByCodProdAttiv_DataScadenzaFromAsync(LicUtility.LicService.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetActivationsBySeriale", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -173,7 +173,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetActivationsBySerialeResponse> GetActivationsBySerialeAsync(LicUtility.LicService.GetActivationsBySerialeRequest request);
+        LicUtility.LicService.GetActivationsBySerialeResponse GetActivationsBySerialeAsync(LicUtility.LicService.GetActivationsBySerialeRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetActivationsBySeriale2", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -181,7 +181,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetActivationsBySeriale2Response> GetActivationsBySeriale2Async(LicUtility.LicService.GetActivationsBySeriale2Request request);
+        LicUtility.LicService.GetActivationsBySeriale2Response GetActivationsBySeriale2Async(LicUtility.LicService.GetActivationsBySeriale2Request request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDemoBySeriale", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -189,7 +189,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetDemoBySerialeResponse> GetDemoBySerialeAsync(LicUtility.LicService.GetDemoBySerialeRequest request);
+        LicUtility.LicService.GetDemoBySerialeResponse GetDemoBySerialeAsync(LicUtility.LicService.GetDemoBySerialeRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetValidActiovationsByCodExtCliente_CodAttivProds", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -197,7 +197,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetValidActiovationsByCodExtCliente_CodAttivProdsResponse> GetValidActiovationsByCodExtCliente_CodAttivProdsAsync(LicUtility.LicService.GetValidActiovationsByCodExtCliente_CodAttivProdsRequest request);
+        LicUtility.LicService.GetValidActiovationsByCodExtCliente_CodAttivProdsResponse GetValidActiovationsByCodExtCliente_CodAttivProdsAsync(LicUtility.LicService.GetValidActiovationsByCodExtCliente_CodAttivProdsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetCntProdotti", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -205,7 +205,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetCntProdottiResponse> GetCntProdottiAsync(LicUtility.LicService.GetCntProdottiRequest request);
+        LicUtility.LicService.GetCntProdottiResponse GetCntProdottiAsync(LicUtility.LicService.GetCntProdottiRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetSumActivations", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -213,7 +213,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetSumActivationsResponse> GetSumActivationsAsync(LicUtility.LicService.GetSumActivationsRequest request);
+        LicUtility.LicService.GetSumActivationsResponse GetSumActivationsAsync(LicUtility.LicService.GetSumActivationsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetSumActivationEmesse", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -221,7 +221,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetSumActivationEmesseResponse> GetSumActivationEmesseAsync(LicUtility.LicService.GetSumActivationEmesseRequest request);
+        LicUtility.LicService.GetSumActivationEmesseResponse GetSumActivationEmesseAsync(LicUtility.LicService.GetSumActivationEmesseRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetCountLicensesGroupByProd", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -229,7 +229,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetCountLicensesGroupByProdResponse> GetCountLicensesGroupByProdAsync(LicUtility.LicService.GetCountLicensesGroupByProdRequest request);
+        LicUtility.LicService.GetCountLicensesGroupByProdResponse GetCountLicensesGroupByProdAsync(LicUtility.LicService.GetCountLicensesGroupByProdRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SaveLicHardKeyAttivToDb", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -237,7 +237,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.SaveLicHardKeyAttivToDbResponse> SaveLicHardKeyAttivToDbAsync(LicUtility.LicService.SaveLicHardKeyAttivToDbRequest request);
+        LicUtility.LicService.SaveLicHardKeyAttivToDbResponse SaveLicHardKeyAttivToDbAsync(LicUtility.LicService.SaveLicHardKeyAttivToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateLicHardKeyAttivToDb", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -245,7 +245,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.UpdateLicHardKeyAttivToDbResponse> UpdateLicHardKeyAttivToDbAsync(LicUtility.LicService.UpdateLicHardKeyAttivToDbRequest request);
+        LicUtility.LicService.UpdateLicHardKeyAttivToDbResponse UpdateLicHardKeyAttivToDbAsync(LicUtility.LicService.UpdateLicHardKeyAttivToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKey", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -253,7 +253,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyResponse> GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyAsync(LicUtility.LicService.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyRequest request);
+        LicUtility.LicService.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyResponse GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyAsync(LicUtility.LicService.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SaveLicHardKeyToDb", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -261,7 +261,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.SaveLicHardKeyToDbResponse> SaveLicHardKeyToDbAsync(LicUtility.LicService.SaveLicHardKeyToDbRequest request);
+        LicUtility.LicService.SaveLicHardKeyToDbResponse SaveLicHardKeyToDbAsync(LicUtility.LicService.SaveLicHardKeyToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateLicHardKeyToDb", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -269,7 +269,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.UpdateLicHardKeyToDbResponse> UpdateLicHardKeyToDbAsync(LicUtility.LicService.UpdateLicHardKeyToDbRequest request);
+        LicUtility.LicService.UpdateLicHardKeyToDbResponse UpdateLicHardKeyToDbAsync(LicUtility.LicService.UpdateLicHardKeyToDbRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetLicHardKeyAttivByCodCliente", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -277,7 +277,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetLicHardKeyAttivByCodClienteResponse> GetLicHardKeyAttivByCodClienteAsync(LicUtility.LicService.GetLicHardKeyAttivByCodClienteRequest request);
+        LicUtility.LicService.GetLicHardKeyAttivByCodClienteResponse GetLicHardKeyAttivByCodClienteAsync(LicUtility.LicService.GetLicHardKeyAttivByCodClienteRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IsHardwareKeyActive", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -285,7 +285,7 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.IsHardwareKeyActiveResponse> IsHardwareKeyActiveAsync(LicUtility.LicService.IsHardwareKeyActiveRequest request);
+        LicUtility.LicService.IsHardwareKeyActiveResponse IsHardwareKeyActiveAsync(LicUtility.LicService.IsHardwareKeyActiveRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetHardwareKeyCountActivations", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
@@ -293,6 +293,6 @@ namespace LicUtility.LicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicCloneObj))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LicGroupByProdItemObj[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ExtensionField[]))]
-        System.Threading.Tasks.Task<LicUtility.LicService.GetHardwareKeyCountActivationsResponse> GetHardwareKeyCountActivationsAsync(LicUtility.LicService.GetHardwareKeyCountActivationsRequest request);
+        LicUtility.LicService.GetHardwareKeyCountActivationsResponse GetHardwareKeyCountActivationsAsync(LicUtility.LicService.GetHardwareKeyCountActivationsRequest request);
     }
 }

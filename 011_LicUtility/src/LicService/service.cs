@@ -105,7 +105,7 @@ namespace LicUtility.LicService {
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.2.0-preview1.23462.5")]
-    public class ServiceSoapClient : System.ServiceModel.ClientBase<ServiceSoap>, ServiceSoap {
+    public class ServiceSoapClient : System.ServiceModel.ClientBase<ServiceSoap> {
         
         /// <summary>
         /// Initialize a new instance of the <see cref="ServiceSoapClient"/> class.
@@ -139,107 +139,107 @@ namespace LicUtility.LicService {
         }
         
         public System.Threading.Tasks.Task<SaveLicenseToDbResponse> SaveLicenseToDbAsync(SaveLicenseToDbRequest request) {
-            return base.Channel.SaveLicenseToDbAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.SaveLicenseToDbAsync(request));
         }
         
         public System.Threading.Tasks.Task<UpdateLicenseToDbResponse> UpdateLicenseToDbAsync(UpdateLicenseToDbRequest request) {
-            return base.Channel.UpdateLicenseToDbAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.UpdateLicenseToDbAsync(request));
         }
         
         public System.Threading.Tasks.Task<CalcLicenzaResponse> CalcLicenzaAsync(CalcLicenzaRequest request) {
-            return base.Channel.CalcLicenzaAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.CalcLicenzaAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetNumLicenzeAttiveResponse> GetNumLicenzeAttiveAsync(GetNumLicenzeAttiveRequest request) {
-            return base.Channel.GetNumLicenzeAttiveAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetNumLicenzeAttiveAsync(request));
         }
         
         public System.Threading.Tasks.Task<ExistLicenseByCodCliente_CodLicenzaResponse> ExistLicenseByCodCliente_CodLicenzaAsync(ExistLicenseByCodCliente_CodLicenzaRequest request) {
-            return base.Channel.ExistLicenseByCodCliente_CodLicenzaAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ExistLicenseByCodCliente_CodLicenzaAsync(request));
         }
         
         public System.Threading.Tasks.Task<ExistLicenseByCodCliente_CodAttivProdottoResponse> ExistLicenseByCodCliente_CodAttivProdottoAsync(ExistLicenseByCodCliente_CodAttivProdottoRequest request) {
-            return base.Channel.ExistLicenseByCodCliente_CodAttivProdottoAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ExistLicenseByCodCliente_CodAttivProdottoAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetLicenByCodCliente_CodAttivProdResponse> GetLicenByCodCliente_CodAttivProdAsync(GetLicenByCodCliente_CodAttivProdRequest request) {
-            return base.Channel.GetLicenByCodCliente_CodAttivProdAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicenByCodCliente_CodAttivProdAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetLicensesByCodExtClienteResponse> GetLicensesByCodExtClienteAsync(GetLicensesByCodExtClienteRequest request) {
-            return base.Channel.GetLicensesByCodExtClienteAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicensesByCodExtClienteAsync(request));
         }
         
         public System.Threading.Tasks.Task<ExecuteCommandResponse> ExecuteCommandAsync(ExecuteCommandRequest request) {
-            return base.Channel.ExecuteCommandAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ExecuteCommandAsync(request));
         }
         
         public System.Threading.Tasks.Task<ExistActivationBySeriale_CodProdAttivResponse> ExistActivationBySeriale_CodProdAttivAsync(ExistActivationBySeriale_CodProdAttivRequest request) {
-            return base.Channel.ExistActivationBySeriale_CodProdAttivAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ExistActivationBySeriale_CodProdAttivAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetActivationBySeriale_CodProdAttivResponse> GetActivationBySeriale_CodProdAttivAsync(GetActivationBySeriale_CodProdAttivRequest request) {
-            return base.Channel.GetActivationBySeriale_CodProdAttivAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetActivationBySeriale_CodProdAttivAsync(request));
         }
         
         public System.Threading.Tasks.Task<ActivateSerialeProdottoResponse> ActivateSerialeProdottoAsync(ActivateSerialeProdottoRequest request) {
-            return base.Channel.ActivateSerialeProdottoAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ActivateSerialeProdottoAsync(request));
         }
         
         public System.Threading.Tasks.Task<ActivateListSerialeProdottoResponse> ActivateListSerialeProdottoAsync(ActivateListSerialeProdottoRequest request) {
-            return base.Channel.ActivateListSerialeProdottoAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.ActivateListSerialeProdottoAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetLicUtenteProdByCodProdAttivResponse> GetLicUtenteProdByCodProdAttivAsync(GetLicUtenteProdByCodProdAttivRequest request) {
-            return base.Channel.GetLicUtenteProdByCodProdAttivAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicUtenteProdByCodProdAttivAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetLicUtenteProdByCodProdAttivNoInfoProductResponse> GetLicUtenteProdByCodProdAttivNoInfoProductAsync(GetLicUtenteProdByCodProdAttivNoInfoProductRequest request) {
-            return base.Channel.GetLicUtenteProdByCodProdAttivNoInfoProductAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicUtenteProdByCodProdAttivNoInfoProductAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetLicUtenteProdByCodProdAttiv_DataScadenzaFromResponse> GetLicUtenteProdByCodProdAttiv_DataScadenzaFromAsync(GetLicUtenteProdByCodProdAttiv_DataScadenzaFromRequest request) {
-            return base.Channel.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicUtenteProdByCodProdAttiv_DataScadenzaFromAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetActivationsBySerialeResponse> GetActivationsBySerialeAsync(GetActivationsBySerialeRequest request) {
-            return base.Channel.GetActivationsBySerialeAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetActivationsBySerialeAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetActivationsBySeriale2Response> GetActivationsBySeriale2Async(GetActivationsBySeriale2Request request) {
-            return base.Channel.GetActivationsBySeriale2Async(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetActivationsBySeriale2Async(request));
         }
         
         public System.Threading.Tasks.Task<GetDemoBySerialeResponse> GetDemoBySerialeAsync(GetDemoBySerialeRequest request) {
-            return base.Channel.GetDemoBySerialeAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetDemoBySerialeAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetValidActiovationsByCodExtCliente_CodAttivProdsResponse> GetValidActiovationsByCodExtCliente_CodAttivProdsAsync(GetValidActiovationsByCodExtCliente_CodAttivProdsRequest request) {
-            return base.Channel.GetValidActiovationsByCodExtCliente_CodAttivProdsAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetValidActiovationsByCodExtCliente_CodAttivProdsAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetCntProdottiResponse> GetCntProdottiAsync(GetCntProdottiRequest request) {
-            return base.Channel.GetCntProdottiAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetCntProdottiAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetSumActivationsResponse> GetSumActivationsAsync(GetSumActivationsRequest request) {
-            return base.Channel.GetSumActivationsAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetSumActivationsAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetSumActivationEmesseResponse> GetSumActivationEmesseAsync(GetSumActivationEmesseRequest request) {
-            return base.Channel.GetSumActivationEmesseAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetSumActivationEmesseAsync(request));
         }
         
         public System.Threading.Tasks.Task<GetCountLicensesGroupByProdResponse> GetCountLicensesGroupByProdAsync(GetCountLicensesGroupByProdRequest request) {
-            return base.Channel.GetCountLicensesGroupByProdAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetCountLicensesGroupByProdAsync(request));
         }
         
         public System.Threading.Tasks.Task<SaveLicHardKeyAttivToDbResponse> SaveLicHardKeyAttivToDbAsync(SaveLicHardKeyAttivToDbRequest request) {
-            return base.Channel.SaveLicHardKeyAttivToDbAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.SaveLicHardKeyAttivToDbAsync(request));
         }
 
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        System.Threading.Tasks.Task<UpdateLicHardKeyAttivToDbResponse> ServiceSoap.UpdateLicHardKeyAttivToDbAsync(UpdateLicHardKeyAttivToDbRequest request) {
+        private UpdateLicHardKeyAttivToDbResponse UpdateLicHardKeyAttivToDbAsync(UpdateLicHardKeyAttivToDbRequest request) {
             return base.Channel.UpdateLicHardKeyAttivToDbAsync(request);
         }
         
@@ -247,19 +247,19 @@ namespace LicUtility.LicService {
             UpdateLicHardKeyAttivToDbRequest inValue = new UpdateLicHardKeyAttivToDbRequest();
             inValue.MyHeader = MyHeader;
             inValue.cLicAttiv = cLicAttiv;
-            return ((ServiceSoap)(this)).UpdateLicHardKeyAttivToDbAsync(inValue);
+            return System.Threading.Tasks.Task.FromResult(this.UpdateLicHardKeyAttivToDbAsync(inValue));
         }
         
         public System.Threading.Tasks.Task<GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyResponse> GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyAsync(GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyRequest request) {
-            return base.Channel.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicHardKeyAttivByCodCliente_CodProd_IdHrdKeyAsync(request));
         }
         
         public System.Threading.Tasks.Task<SaveLicHardKeyToDbResponse> SaveLicHardKeyToDbAsync(SaveLicHardKeyToDbRequest request) {
-            return base.Channel.SaveLicHardKeyToDbAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.SaveLicHardKeyToDbAsync(request));
         }
 
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        System.Threading.Tasks.Task<UpdateLicHardKeyToDbResponse> ServiceSoap.UpdateLicHardKeyToDbAsync(UpdateLicHardKeyToDbRequest request) {
+        private UpdateLicHardKeyToDbResponse UpdateLicHardKeyToDbAsync(UpdateLicHardKeyToDbRequest request) {
             return base.Channel.UpdateLicHardKeyToDbAsync(request);
         }
         
@@ -267,15 +267,15 @@ namespace LicUtility.LicService {
             UpdateLicHardKeyToDbRequest inValue = new UpdateLicHardKeyToDbRequest();
             inValue.MyHeader = MyHeader;
             inValue.cLic = cLic;
-            return ((ServiceSoap)(this)).UpdateLicHardKeyToDbAsync(inValue);
+            return System.Threading.Tasks.Task.FromResult(this.UpdateLicHardKeyToDbAsync(inValue));
         }
         
         public System.Threading.Tasks.Task<GetLicHardKeyAttivByCodClienteResponse> GetLicHardKeyAttivByCodClienteAsync(GetLicHardKeyAttivByCodClienteRequest request) {
-            return base.Channel.GetLicHardKeyAttivByCodClienteAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetLicHardKeyAttivByCodClienteAsync(request));
         }
 
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        System.Threading.Tasks.Task<IsHardwareKeyActiveResponse> ServiceSoap.IsHardwareKeyActiveAsync(IsHardwareKeyActiveRequest request) {
+        private IsHardwareKeyActiveResponse IsHardwareKeyActiveAsync(IsHardwareKeyActiveRequest request) {
             return base.Channel.IsHardwareKeyActiveAsync(request);
         }
         
@@ -285,11 +285,11 @@ namespace LicUtility.LicService {
             inValue.csSerialeCliente = csSerialeCliente;
             inValue.csCodProdotto = csCodProdotto;
             inValue.csIdHrdKey = csIdHrdKey;
-            return ((ServiceSoap)(this)).IsHardwareKeyActiveAsync(inValue);
+            return System.Threading.Tasks.Task.FromResult(this.IsHardwareKeyActiveAsync(inValue));
         }
         
         public System.Threading.Tasks.Task<GetHardwareKeyCountActivationsResponse> GetHardwareKeyCountActivationsAsync(GetHardwareKeyCountActivationsRequest request) {
-            return base.Channel.GetHardwareKeyCountActivationsAsync(request);
+            return System.Threading.Tasks.Task.FromResult(base.Channel.GetHardwareKeyCountActivationsAsync(request));
         }
         
         public virtual System.Threading.Tasks.Task OpenAsync() {
