@@ -97,7 +97,7 @@ namespace MapSoapServer
 
             Uri cUri = new Uri("http://127.0.0.1:" + nPort + "/MapService.svc");
             ServiceHost cHost = new ServiceHost(cService, cUri);
-            cHost.AddServiceEndpoint(typeof(IMapService), new BasicHttpBinding(), "");
+            cHost.AddServiceEndpoint(typeof(IMapService), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, "");
             cHost.Open();
             return cHost;
         }

@@ -162,7 +162,7 @@ namespace RealBimServer
             }
 
             ServiceHost cHost = new ServiceHost(cService, new Uri("http://127.0.0.1:" + nPort + "/realbim/services"));
-            cHost.AddServiceEndpoint(typeof(bim_wsdlPortType), new BasicHttpBinding(), "");
+            cHost.AddServiceEndpoint(typeof(bim_wsdlPortType), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, "");
             cHost.Open();
             return cHost;
         }
