@@ -113,10 +113,7 @@ namespace ReMap.Tests
             Assert.Equal("Waypoint (1 trovati)", node);
         }
 
-        /// <summary>
-        /// IMPORTA_FILEGPX copies the file under a '\\'-joined path, which the XML reader resolves as a folder on Linux;
-        /// the reading it rests on: the waypoints of a GPX file.
-        /// </summary>
+        /// <summary>The reading IMPORTA_FILEGPX rests on: the waypoints of a GPX file.</summary>
         [Fact]
         public void GpxReader_ReadsTheWaypoints()
         {

@@ -199,7 +199,7 @@ namespace ReMap
 						{
 							double dLongitude = wpt.Longitude;
 							double dLatitude = wpt.Latitude;
-							double dElevation = wpt.Latitude;
+							double dElevation = wpt.Elevation;
 
 							string lon = dLongitude.ToString(CultureInfo.InvariantCulture);
 							string lat = dLatitude.ToString(CultureInfo.InvariantCulture);

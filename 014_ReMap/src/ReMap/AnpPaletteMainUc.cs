@@ -206,10 +206,10 @@ namespace ReMap {
 			string csDir = Path.GetDirectoryName( csPdfPath );
 			// Picks the first free name. For plan.pdf it is plan_1.png, then plan_2.png,
 			// plan_3.png and so on while the earlier names exist.
-			string csImgPath = csDir + "\\" + csImg + "_1.png";
+			string csImgPath = Path.Combine( csDir , csImg + "_1.png" );
 			int n = 1;
 			while( File.Exists( csImgPath ) ) {
-				csImgPath = csDir + "\\" + csImg + "_" + ( n += 1 ) + ".png";
+				csImgPath = Path.Combine( csDir , csImg + "_" + ( n += 1 ) + ".png" );
 			}
 
 			bool bRet = ExtractImageFromPdf( csPdfPath , csImgPath );

@@ -289,7 +289,7 @@ namespace Autodesk.AutoCAD.StandIn
     }
 
     /// <summary>A block (model space) of the drawing: the Add methods append new entities to it.</summary>
-    public sealed class AcadBlockCom : IEnumerable<AcadEntity>
+    public sealed partial class AcadBlockCom : IEnumerable<AcadEntity>
     {
         private readonly BlockTableRecord block;
         public AcadBlockCom(BlockTableRecord block) { this.block = block; }
@@ -346,7 +346,7 @@ namespace Autodesk.AutoCAD.StandIn
     }
 
     /// <summary>An object of the drawing as COM sees it.</summary>
-    public sealed class AcadEntityCom
+    public sealed partial class AcadEntityCom
     {
         private readonly DBObject obj;
         public AcadEntityCom(DBObject obj) { this.obj = obj; }

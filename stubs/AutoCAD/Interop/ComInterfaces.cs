@@ -71,8 +71,8 @@ namespace Autodesk.AutoCAD.Interop.Common
 
     public enum ACAD_LWEIGHT
     {
-        acLnWt060,
-        acLnWt100,
+        acLnWt060 = 60,
+        acLnWt100 = 100,
     }
 
     public enum AcExtendOption
