@@ -88,7 +88,7 @@ namespace Autodesk.AutoCAD.EditorInput
             if (pattern == null) return true;
             foreach (string alt in pattern.Split(','))
             {
-                string p = alt.Trim();
+                string p = alt;
                 bool negate = p.StartsWith("~");
                 if (negate) p = p.Substring(1);
                 string rx = "^" + Regex.Escape(p).Replace("\\*", ".*").Replace("\\?", ".").Replace("\\#", "[0-9]").Replace("@", "[A-Za-z]") + "$";
