@@ -18,7 +18,7 @@ namespace DalvoVel.WinForms.Tests
         public void Dispose() { try { Directory.Delete(m_dir, true); } catch { } }
 
         // A random grey texture; the visible frame sees it moved by (dx, dy), the NIR frame unmoved.
-        Image<Bgr, byte> MakeFrame(string name, int dx, int dy)
+        internal Image<Bgr, byte> MakeFrame(string name, int dx, int dy)
         {
             var rnd = new Random(3);
             var cells = new int[40, 30];
@@ -55,7 +55,7 @@ namespace DalvoVel.WinForms.Tests
         }
 
         [Fact]
-        public void ManualStep_ClampsAndRedraws_AutoCalibrationNeedsNativeEstimator()
+        public void ManualStep_ClampsAndRedraws()
         {
             using (var dlg = new AwAlignment())
             {
@@ -66,12 +66,6 @@ namespace DalvoVel.WinForms.Tests
                 left.Invoke(dlg, new object[] { null, EventArgs.Empty });
                 // Half the width is the limit.
                 Assert.Equal(-80, dlg.x);
-
-                // AwME.dll (native motion estimator) cannot be had: the automatic calibration stops there.
-                dlg.BSilent = true;
-                dlg.x = 0; dlg.y = 0;
-                Assert.Throws<DllNotFoundException>(() => dlg.buttonAutoCalib_Click(null, EventArgs.Empty));
-                Assert.Equal(0, dlg.x);
             }
         }
     }
