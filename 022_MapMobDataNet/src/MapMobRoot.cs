@@ -194,7 +194,7 @@ namespace MapMobData.Net
             csDataOut += "\"type\": \"Point\",\n";
             // GeoJSON order is [longitude, latitude], so Y is written first; this relies on Y
             // holding the longitude.
-            csDataOut += string.Format("\"coordinates\": [{0:N6}, {1:N6}]\n", cEnt.Y, cEnt.X);
+            csDataOut += string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"coordinates\": [{0:F6}, {1:F6}]\n", cEnt.Y, cEnt.X);
             csDataOut += "},\n";
             csDataOut += "\"properties\": {\n";        
             csDataOut += string.Format("\"name\": \"{0}\"\n", cEnt.Name);
@@ -224,7 +224,7 @@ namespace MapMobData.Net
             foreach (Point p in cEnt.Points)
             {
                 if (i > 0) csDataOut += ",";
-                csDataOut += string.Format("[{0:N6}, {1:N6}]\n", p.Y, p.X);
+                csDataOut += string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0:F6}, {1:F6}]\n", p.Y, p.X);
                 i++;
             }
 
@@ -233,7 +233,7 @@ namespace MapMobData.Net
             csDataOut += "]\n},\n";
 
             csDataOut += "\"properties\": {\n";
-            // The id is 1-based and follows the entity's position in the list.
+            // The id is 1-based and follows the feature's position in the collection.
             csDataOut += string.Format("\"id\":{0},\n", (n + 1));
 
             if (!string.IsNullOrEmpty(cEnt.StrokeColor))
@@ -244,7 +244,7 @@ namespace MapMobData.Net
 
             csDataOut += string.Format("\"P\": \"{0}\",\n", cEnt.Name);
 
-            csDataOut += string.Format("\"line-width\":{0:N0}\n", cEnt.StrokeWidth);
+            csDataOut += string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"line-width\":{0:F0}\n", cEnt.StrokeWidth);
 
             csDataOut += "}\n}";
 
@@ -282,16 +282,15 @@ namespace MapMobData.Net
                     if (cEnt is Point)
                     {
                         ExportGeoJsonPoint(ref csData, cEnt as Point, n);
+                        n++;
                     }
 
                     if (cEnt is Polyline)
                     {
                         ExportGeoJsonPolyline(ref csData, cEnt as Polyline, n);
+                        n++;
                     }
 
-                    // n advances for every entity, including ones that are neither point nor
-                    // polyline, so they still affect the comma rule and ids.
-                    n++;
                     cWriter.Write(csData);
                     csData = "";
                 }
