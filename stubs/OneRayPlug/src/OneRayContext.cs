@@ -104,7 +104,7 @@ namespace OneRayPlug
                     continue;
                 }
 
-                foreach (Type t in cTypes.Where(t => typeof(IOneRayPlugin).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
+                foreach (Type t in cTypes.Where(IsPlugin))
                 {
                     try
                     {
@@ -121,6 +121,14 @@ namespace OneRayPlug
                 }
             }
             return eStatus;
+        }
+
+        /// <summary>A plug-in class. A type that can't be loaded here (a base or an interface missing) is skipped, as the AutoCAD host does.</summary>
+        private static bool IsPlugin(Type t)
+        {
+            try { return typeof(IOneRayPlugin).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface; }
+            catch (TypeLoadException) { return false; }
+            catch (FileNotFoundException) { return false; }
         }
 
         /// <summary>
