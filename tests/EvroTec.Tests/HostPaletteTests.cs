@@ -198,6 +198,7 @@ public class HostPaletteTests : IDisposable
 
         // The dialog (Mono's own window) is answered with the file, as a user picks it.
         string? titolo = null;
+        Scientific.Tests.MonoFileDialog.StartInEmptyFolder();
         var timer = new WinForms.Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
@@ -205,10 +206,7 @@ public class HostPaletteTests : IDisposable
             if (f == null) return;
             timer.Stop();
             titolo = f.Text;
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            var fd = (WinForms.FileDialog)f.GetType().GetField("owner", flags)!.GetValue(f)!;
-            ((WinForms.ComboBox)typeof(WinForms.FileDialog).GetField("fileNameComboBox", flags)!.GetValue(fd)!).Text = file;
-            ((WinForms.Button)typeof(WinForms.FileDialog).GetField("openSaveButton", flags)!.GetValue(fd)!).PerformClick();
+            Scientific.Tests.MonoFileDialog.Answer(f, file);
         };
         timer.Start();
         try { CommandHost.RunScript(); }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.StandIn;
+using Scientific.Tests;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -34,6 +35,7 @@ namespace ReMap.Tests
             var seen = new List<string>();
             var queue = new Queue<Action<Form>>(handlers);
             var handled = new HashSet<Form>();
+            MonoFileDialog.StartInEmptyFolder();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -80,13 +82,7 @@ namespace ReMap.Tests
         }
 
         /// <summary>A handler that answers a file dialog (Mono's own window) with the path.</summary>
-        public static Action<Form> AnswerFile(string path) => f =>
-        {
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            var fd = (FileDialog)f.GetType().GetField("owner", flags).GetValue(f);
-            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = path;
-            ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
-        };
+        public static Action<Form> AnswerFile(string path) => f => MonoFileDialog.Answer(f, path);
 
         public static Button Button(Form f, string text) => f.Controls.OfType<Button>().First(b => b.Text == text);
     }

@@ -61,14 +61,13 @@ namespace ZenriTra.Tests
             public FileChooser(string csFile)
             {
                 Nested.Add(s_tForm);
+                Scientific.Tests.MonoFileDialog.StartInEmptyFolder();
                 m_cTimer.Tick += (s, e) =>
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && s_tForm.IsInstanceOfType(f)).ToArray())
                     {
                         Shown++;
-                        var cDlg = (FileDialog)s_tForm.GetField("owner", Any).GetValue(f);
-                        Field<ComboBox>(cDlg, "fileNameComboBox").Text = csFile;
-                        Field<Button>(cDlg, "openSaveButton").PerformClick();
+                        Scientific.Tests.MonoFileDialog.Answer(f, csFile);
                     }
                 };
                 m_cTimer.Start();

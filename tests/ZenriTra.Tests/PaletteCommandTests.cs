@@ -76,6 +76,7 @@ namespace ZenriTra.Tests
             var cErrors = new List<Exception>();
             System.Threading.ThreadExceptionEventHandler fnError = (s, e) => cErrors.Add(e.Exception);
             Form[] cBefore = Application.OpenForms.Cast<Form>().ToArray();
+            Scientific.Tests.MonoFileDialog.StartInEmptyFolder();
             Application.ThreadException += fnError;
             try
             {
@@ -199,12 +200,7 @@ namespace ZenriTra.Tests
             StringWriter output = Start();
             string csPlugin = typeof(PluginProbe).Assembly.Location;
             int nBefore = PluginProbe.Initialized;
-            List<Form> cShown = WithDialogs(() => CommandHost.Execute("ANPLUGIN"), f =>
-            {
-                var cDlg = (FileDialog)typeof(CommonDialog).GetNestedType("DialogForm", Private).GetField("owner", Private).GetValue(f);
-                Field<ComboBox>(cDlg, "fileNameComboBox").Text = csPlugin;
-                Field<Button>(cDlg, "openSaveButton").PerformClick();
-            });
+            List<Form> cShown = WithDialogs(() => CommandHost.Execute("ANPLUGIN"), f => Scientific.Tests.MonoFileDialog.Answer(f, csPlugin));
 
             Assert.Single(cShown);
             Assert.Equal(nBefore + 1, PluginProbe.Initialized);
