@@ -326,16 +326,6 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
             Autodesk.AutoCAD.Geometry.Point2d P(Autodesk.AutoCAD.Geometry.Point3d p) => new Autodesk.AutoCAD.Geometry.Point2d((p - o).DotProduct(u), (p - o).DotProduct(w));
             double Cross(Autodesk.AutoCAD.Geometry.Point2d a, Autodesk.AutoCAD.Geometry.Point2d b, Autodesk.AutoCAD.Geometry.Point2d c) => (b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X);
             double Area(System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> l) => Enumerable.Range(0, l.Count).Sum(i => Cross(P(o), P(l[i]), P(l[(i + 1) % l.Count]))) / 2;
-            bool Inside(System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> l, Autodesk.AutoCAD.Geometry.Point2d q)
-            {
-                bool odd = false;
-                for (int i = 0, j = l.Count - 1; i < l.Count; j = i++)
-                {
-                    Autodesk.AutoCAD.Geometry.Point2d a = P(l[i]), b = P(l[j]);
-                    if ((a.Y > q.Y) != (b.Y > q.Y) && q.X < a.X + (q.Y - a.Y) * (b.X - a.X) / (b.Y - a.Y)) odd = !odd;
-                }
-                return odd;
-            }
             bool Crosses(Autodesk.AutoCAD.Geometry.Point2d a, Autodesk.AutoCAD.Geometry.Point2d b, Autodesk.AutoCAD.Geometry.Point2d c, Autodesk.AutoCAD.Geometry.Point2d d) =>
                 !(a.IsEqualTo(c) || a.IsEqualTo(d) || b.IsEqualTo(c) || b.IsEqualTo(d)) && Cross(a, b, c) * Cross(a, b, d) < 0 && Cross(c, d, a) * Cross(c, d, b) < 0;
 
@@ -344,7 +334,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
             for (int h = 0; h < holes.Count; h++)
             {
                 var hole = holes[h];
-                var outer = outers.FirstOrDefault(l => Inside(l, P(hole[0])));
+                var outer = outers.FirstOrDefault(l => Autodesk.AutoCAD.DatabaseServices.Section.Inside(P(hole[0]), l.Select(P).ToList()));
                 if (outer == null) continue;
                 var edges = outers.Concat(holes.Skip(h)).ToList();
                 int bi = -1, bj = -1; double best = double.MaxValue;

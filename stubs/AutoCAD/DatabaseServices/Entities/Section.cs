@@ -110,7 +110,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return loops;
         }
 
-        private static bool Inside(Point2d p, List<Point2d> poly)
+        /// <summary>Even-odd test of the point against the polygon (also the B-rep mesher's hole test).</summary>
+        internal static bool Inside(Point2d p, List<Point2d> poly)
         {
             bool inside = false;
             for (int i = 0, j = poly.Count - 1; i < poly.Count; j = i++)
