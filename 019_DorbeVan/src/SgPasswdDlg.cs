@@ -59,7 +59,8 @@ namespace DorbeVan
 
         private void m_cBtnOK_Click(object sender, EventArgs e)
         {
-            if (SgSessionMng.GetUserFrom(m_cTxtUser.Text, m_cTxtPasswd.Text) == 0)
+            // GetUserFrom returns the session's user when no row matches: only a match takes the typed pair into the session.
+            if (SgSessionMng.GetUserFrom(m_cTxtUser.Text, m_cTxtPasswd.Text) == 0 || SgSessionMng.CsUsername != m_cTxtUser.Text || SgSessionMng.CsPassword != m_cTxtPasswd.Text)
             {
                 m_bLogged = false;
                 MessageBox.Show("Utente o password non validi.");

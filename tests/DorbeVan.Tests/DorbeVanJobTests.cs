@@ -207,6 +207,37 @@ namespace DorbeVan.Tests
         }
 
         [Fact]
+        public void AWrongPairForAnotherUserKeepsTheLoginOpenWhileSomeoneIsLoggedIn()
+        {
+            using (new TestDatabase())
+            {
+                Assert.Equal(SgSQLSupport.eSqlSuppResult.TRUE, SgSQLSupport.SetUser(new SgUserStructure(0, "admin", "amministra", (uint)SgSessionMng.eGrade.CAN_ADMIN)));
+                Assert.Equal(SgSQLSupport.eSqlSuppResult.TRUE, SgSQLSupport.SetUser(new SgUserStructure(0, "mario", "segreta1", (uint)SgSessionMng.eGrade.CAN_EDIT)));
+                Session.WithDialogs(SgSessionMng.Disconnect, box => box.DialogResult = DialogResult.Yes);
+                SgPaletteMainUc palette = Palette();
+
+                // The login's pair typed and OK pressed; a login left open after OK is closed ("Annulla").
+                var leftOpen = new List<string>();
+                Action<Form> login(string user, string pass) => f => f.BeginInvoke((Action)(() =>
+                {
+                    Find<TextBox>(f, "m_cTxtUser").Text = user;
+                    Find<TextBox>(f, "m_cTxtPasswd").Text = pass;
+                    Find<Button>(f, "m_cBtnOK").PerformClick();
+                    if (f.DialogResult == DialogResult.None) { leftOpen.Add(user); Find<Button>(f, "m_cBtnCancel").PerformClick(); }
+                }));
+                // "Gestione" -> "Gestione categorie": mario logs in (his grade is refused), then asks again and types admin's name with a wrong password.
+                List<string> seen = Session.WithDialogs(() => Find<Button>(palette, "m_cBtnGest").PerformClick(),
+                    admin => admin.BeginInvoke((Action)(() => { Find<Button>(admin, "m_cBtnCategories").PerformClick(); Find<Button>(admin, "m_cBtnCategories").PerformClick(); admin.Close(); })),
+                    login("mario", "segreta1"), box => box.Close(), login("admin", "sbagliata"));
+
+                Assert.Equal(new[] { "admin" }, leftOpen.ToArray());
+                Assert.Contains("Utente o password non validi", seen[4]);
+                Assert.Equal("mario", SgSessionMng.CsUsername);
+                Session.WithDialogs(SgSessionMng.Disconnect, box => box.DialogResult = DialogResult.Yes);
+            }
+        }
+
+        [Fact]
         public void ASearchRowPickedZoomsOnItsObject()
         {
             using (new TestDatabase())
