@@ -189,8 +189,39 @@ namespace Norrimex
                 Program.ShowDialog(nav);
             }
 
+        /// <summary>
+        /// Tells the description and area of the room picked (the smallest outline holding the
+        /// point) and writes the type chosen among those GetTypeDescr maps to its layer, as the
+        /// number GetTypeFromPolyline reads.
+        /// </summary>
         public static void InfoVani()
-            {}
+            {
+                AnJobs.AnPoint3d cPoint;
+                if (Program.PromptMng.SelectPoint("Selezionare un punto interno al vano", false, null, out cPoint) > 0) return;
+                AnInDocfaPolyline cPoly;
+                if (!FindPolyline(cPoint, out cPoly)) return;
+                Program.PromptMng.EditorWriteMessage("\n" + cPoly.Descrizione + " - Superficie: " + cPoly.Area.ToString());
+                // Tipologie del layer del vano
+                List<AnInDocfaTypeUnit> vTipi = new List<AnInDocfaTypeUnit>();
+                foreach (AnInDocfaTypeUnit eType in Enum.GetValues(typeof(AnInDocfaTypeUnit)))
+                {
+                    string csDescr;
+                    string csCategoria;
+                    string csLayer;
+                    short nColorIndex;
+                    GetTypeDescr(eType, out csDescr, out csCategoria, out csLayer, out nColorIndex);
+                    List<long> cPoliesId;
+                    Program.LayerMng.GetEntitiesArrayFromLayer(csLayer, "POLYLINE,LWPOLYLINE", out cPoliesId);
+                    if (!cPoliesId.Contains(cPoly.PolyId)) continue;
+                    vTipi.Add(eType);
+                    Program.PromptMng.EditorWriteMessage("\n" + ((int)eType).ToString() + " = " + csCategoria + " " + csDescr);
+                }
+                if (vTipi.Count == 0) return;
+                double dType;
+                if (Program.PromptMng.GetValue((int)vTipi[0], out dType, "\nTipologia del vano") > 0) return;
+                if (!vTipi.Contains((AnInDocfaTypeUnit)(int)dType)) return;
+                Program.Database.SetXData(cPoly.PolyId, AnCommon.AppXDataName, TAG_POLYTYPE, ((int)dType).ToString());
+            }
 
         /// <summary>
         /// Returns false only when there are no sheets. Otherwise the outlines of all sheets are
@@ -408,6 +439,26 @@ namespace Norrimex
                     cSuperfici.ABSupIndNON += dArea;
                     cSuperfici.ABNumIndNON++;
                 }
+                else if (eTypeUnit == AnInDocfaTypeUnit.ABEsclusive)
+                {
+                    cSuperfici.ExistCategAB = true;
+                    cSuperfici.ABEsclCom += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.ABEsclusiveNON)
+                {
+                    cSuperfici.ExistCategAB = true;
+                    cSuperfici.ABEsclNON += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.ABScoperte)
+                {
+                    cSuperfici.ExistCategAB = true;
+                    cSuperfici.ABScoperte1 += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.ABScoperte2)
+                {
+                    cSuperfici.ExistCategAB = true;
+                    cSuperfici.ABScoperte2 += dArea;
+                }
                 else if (eTypeUnit == AnInDocfaTypeUnit.CPrincipali)
                 {
                     cSuperfici.ExistCategC = true;
@@ -428,6 +479,21 @@ namespace Norrimex
                 {
                     cSuperfici.ExistCategC = true;
                     cSuperfici.CSupIndNON += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.CEsclusive)
+                {
+                    cSuperfici.ExistCategC = true;
+                    cSuperfici.CEsclCom += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.CEsclusiveNON)
+                {
+                    cSuperfici.ExistCategC = true;
+                    cSuperfici.CEsclNON += dArea;
+                }
+                else if (eTypeUnit == AnInDocfaTypeUnit.CScoperte)
+                {
+                    cSuperfici.ExistCategC = true;
+                    cSuperfici.CScoperte += dArea;
                 }
                 
                 // Area below 2.30 height is tracked separately. A polyline is flagged only by the

@@ -57,7 +57,7 @@ namespace Norrimex.Tests
         }
 
         /// <summary>The pid of the program started with that executable (its command line read in /proc), or 0.</summary>
-        private static int StartedProcess(string csExe, out string[] cArgs)
+        internal static int StartedProcess(string csExe, out string[] cArgs)
         {
             cArgs = null;
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
