@@ -153,6 +153,52 @@ namespace TalroVio.Tests
         }
 
         [Fact]
+        public void ALengthTakenWithTheButtonFollowsItsPolylineOnceTheProjectIsReadBackFromTheDrawing()
+        {
+            PaletteSet.AnpPaletteEdpUc edp = Start(new Point2d(0, 0), new Point2d(10, 0));
+            AddEntry(edp, "LU");
+            CommandHost.Input = new StringReader(pl.Handle.ToString() + "\n");
+            Click(Measures(edp), "BtnLen");
+
+            // The project is stored in the drawing; going to another drawing and back reads it again from there. The
+            // other drawing is named apart: the stand-in numbers new drawings from 1 again after a session's reset, while
+            // the plug-in's DocumentDestroyed handler opens the first one during that reset.
+            Assert.True(AnpDatabase.WbsStoreNOD(edp.PrjManager));
+            var docs = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager;
+            var drawing = docs.MdiActiveDocument;
+            var other = docs.Add(null);
+            typeof(Autodesk.AutoCAD.ApplicationServices.Document).GetProperty("Name").SetValue(other, "Altro.dwg");
+            docs.MdiActiveDocument = other;
+            docs.MdiActiveDocument = drawing;
+
+            MisItem loaded = edp.PrjManager.WbsItems.SelectMany(w => w.MovItems).Single().Measures.Single();
+            Stretch(pl, 1, new Point2d(15, 0));
+            Assert.Equal(15, loaded.Qta, 6);
+        }
+
+        [Fact]
+        public void ACellLinkedToAnEntityShowsTheEntityHighlightedWithItsReport()
+        {
+            PaletteSet.AnpPaletteEdpUc edp = Start(new Point2d(0, 0), new Point2d(3, 0), new Point2d(3, 4));
+            AddEntry(edp, "LU");
+            CommandHost.Input = new StringReader(pl.Handle.ToString() + "\n");
+            Click(Measures(edp), "BtnLen");
+            var measures = Field<DevExpress.XtraGrid.Views.Grid.GridView>(Measures(edp), "MisGridView");
+            var tm = Autodesk.AutoCAD.GraphicsInterface.TransientManager.CurrentTransientManager;
+            Func<Polyline[]> shown = () => ((System.Collections.IEnumerable)tm.GetType().GetField("transients", Any).GetValue(tm)).OfType<Polyline>().Where(p => p.Length == 7).ToArray();
+            Polyline[] whileOpen = null;
+
+            // The click on the measured cell opens the entity's report instead of an editor.
+            bool editing = true;
+            var seen = Session.WithDialogs(() => editing = measures.ShowEditor(), f => { whileOpen = shown(); f.Close(); });
+
+            Assert.False(editing);
+            Assert.Equal("AtkReportEntDlg", seen.Single().Split(':')[0]);
+            Assert.Equal(1, whileOpen.Single().ColorIndex);
+            Assert.Empty(shown());
+        }
+
+        [Fact]
         public void TheReportButtonOpensTheReportOfTheEntryWithTheAreaPicked()
         {
             PaletteSet.AnpPaletteEdpUc edp = Start();

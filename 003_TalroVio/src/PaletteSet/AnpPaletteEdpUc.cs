@@ -211,9 +211,9 @@ namespace TalroVio.PaletteSet
             DBObject cEntityOrig2 = cEntityOrig;
             AcadEventArgs e2 = new AcadEventArgs();
             e2.EntDBObject = cEntityOrig2;
+            e2.HandleDbObject = cEntityOrig2.Handle.ToString();
             e2.ModeCalc = EntModeCalc.Length;
-            // The length reactor is added even when SetMeasure returns null, and HandleDbObject is
-            // not set here.
+            // The length reactor is added even when SetMeasure returns null.
             object obj = this.anCompMovModule.SetMeasure(num, e2);
             TakeOffReactorElem cTakeOffReactor = new TakeOffReactorElem
             {

@@ -36,13 +36,52 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public virtual int TextSize { get; set; }
     }
 
+    /// <summary>
+    /// Keeps the drawables shown over the drawing, each with its mode and sub-drawing mode, until they are erased
+    /// (nothing is drawn). CurrentTransientManager is one manager for the session.
+    /// </summary>
     public partial class TransientManager
     {
+        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.GraphicsInterface.Drawable> transients = new System.Collections.Generic.List<Autodesk.AutoCAD.GraphicsInterface.Drawable>();
+        private readonly System.Collections.Generic.List<System.Tuple<Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int>> modes = new System.Collections.Generic.List<System.Tuple<Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int>>();
+
         public TransientManager() { }
-        public static Autodesk.AutoCAD.GraphicsInterface.TransientManager CurrentTransientManager { get; set; }
-        public virtual bool AddTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
-        public virtual bool EraseTransients(Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
-        public virtual bool EraseTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { return default; }
+        public static Autodesk.AutoCAD.GraphicsInterface.TransientManager CurrentTransientManager { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.TransientManager();
+
+        /// <summary>Keeps the drawable; false when there is none.</summary>
+        public virtual bool AddTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
+        {
+            if (drawable == null) return false;
+            transients.Add(drawable);
+            modes.Add(System.Tuple.Create(mode, subDrawingMode));
+            return true;
+        }
+
+        /// <summary>Drops every drawable shown with the mode and sub-drawing mode; false when there was none.</summary>
+        public virtual bool EraseTransients(Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
+        {
+            bool erased = false;
+            for (int i = transients.Count - 1; i >= 0; i--)
+            {
+                if (!modes[i].Equals(System.Tuple.Create(mode, subDrawingMode))) continue;
+                transients.RemoveAt(i);
+                modes.RemoveAt(i);
+                erased = true;
+            }
+            return erased;
+        }
+
+        /// <summary>Drops the drawable; false when it was not shown.</summary>
+        public virtual bool EraseTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
+        {
+            int i = transients.IndexOf(drawable);
+            if (i < 0) return false;
+            transients.RemoveAt(i);
+            modes.RemoveAt(i);
+            return true;
+        }
+
+        /// <summary>The drawable is kept as it is now (nothing is drawn again).</summary>
         public virtual void UpdateTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { }
     }
 
