@@ -2,8 +2,10 @@
  * Stand-in for PointCloudArx.arx, the native AutoCAD module that 052_Melbelix calls to export the points of a
  * PointCloudEx. It exports AnSdkAddId, AnSdkExportCloudXYZ and AnSdkSetLOD as the callers declare them.
  * The cloud handle given to AnSdkAddId is the unmanaged object of the AutoCAD stand-in's PointCloudEx
- * (ObjectId.OldIdPtr): the text "PCX1\n<point file>\n<12 numbers: the 3x4 pose matrix by rows>\n".
- * The export reads the point file (x y z per line) and writes the points in drawing coordinates, "x y z" per line.
+ * (ObjectId.OldIdPtr): the text "PCX1\n<point file>\n<12 numbers: the 3x4 pose matrix by rows>\n<crop count>\n"
+ * and 13 numbers per crop boundary shown (see kept()).
+ * The export reads the point file (x y z per line) and writes the points in drawing coordinates that every crop
+ * keeps, "x y z" per line.
  * Return codes follow the callers' table: 1 no cloud or no file name, 2 output file not created,
  * 4 not a point cloud, 8 the point file cannot be read.
  */
@@ -16,6 +18,8 @@
 
 static const char *cloud = NULL;
 static int level_of_detail = 0;
+static double crops[64][13];
+static long crop_count = 0;
 
 int AnSdkAddId(intptr_t hCloud, int nMode)
 {
@@ -29,6 +33,20 @@ int AnSdkSetLOD(int lod)
     int previous = level_of_detail;
     level_of_detail = lod;
     return previous;
+}
+
+/* A crop keeps a drawing point when its u, v in the crop plane (rows c[1..4], c[5..8]) fall inside the corners'
+   ranges (c[9..12]) and c[0] is 1, or outside them and c[0] is 0. */
+static int kept(double x, double y, double z)
+{
+    for (long i = 0; i < crop_count; i++)
+    {
+        const double *c = crops[i];
+        double u = c[1] * x + c[2] * y + c[3] * z + c[4], v = c[5] * x + c[6] * y + c[7] * z + c[8];
+        int inside = u >= c[9] && u <= c[10] && v >= c[11] && v <= c[12];
+        if (inside != (c[0] != 0)) return 0;
+    }
+    return 1;
 }
 
 static int export_points(const char *fileName)
@@ -47,6 +65,16 @@ static int export_points(const char *fileName)
     {
         char *end;
         m[i] = strtod(q, &end);
+        if (end == q) return 4;
+        q = end;
+    }
+    char *end;
+    crop_count = strtol(q, &end, 10);
+    if (end == q || crop_count < 0 || crop_count > 64) return 4;
+    q = end;
+    for (long i = 0; i < crop_count * 13; i++)
+    {
+        crops[i / 13][i % 13] = strtod(q, &end);
         if (end == q) return 4;
         q = end;
     }
@@ -72,10 +100,10 @@ static int export_points(const char *fileName)
             s = end;
         }
         if (k < 3) continue;
-        fprintf(out, "%.6f %.6f %.6f\n",
-                m[0] * v[0] + m[1] * v[1] + m[2] * v[2] + m[3],
-                m[4] * v[0] + m[5] * v[1] + m[6] * v[2] + m[7],
-                m[8] * v[0] + m[9] * v[1] + m[10] * v[2] + m[11]);
+        double x = m[0] * v[0] + m[1] * v[1] + m[2] * v[2] + m[3],
+               y = m[4] * v[0] + m[5] * v[1] + m[6] * v[2] + m[7],
+               z = m[8] * v[0] + m[9] * v[1] + m[10] * v[2] + m[11];
+        if (kept(x, y, z)) fprintf(out, "%.6f %.6f %.6f\n", x, y, z);
     }
     fclose(in);
     return fclose(out) == 0 ? 0 : 2;

@@ -177,6 +177,41 @@ public class DatiBimTests : IDisposable
     }
 
     [Fact]
+    public void ComputoAssign_DueLivelli_VoceSoloAiMuriDelLivelloDelMuroScelto()
+    {
+        var doc = Nuovo();
+        Livello(doc.Database, "PIANO1");
+        Digita("LEVEL_SET\n0\n3.2\nWALL_DRAW\n0,0\n8,0\n*Cancel*\n");
+        Livello(doc.Database, "PIANO2");
+        Digita("LEVEL_SET\n6.5\n3.2\nWALL_MAKE\n0,0\n8,0\n*Cancel*\n");
+        var muri = Muri(doc.Database);
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+            Assert.Equal(new[] { "PIANO1", "PIANO2" }, muri.Select(m => EvroTec.Core.BIM.Data.WallRepository.Load(tr, m).Params.LevelName));
+        Prezziario();
+        DigitaConVoce("COMPUTO_ASSIGN\n" + muri[0].Handle + "\n");
+
+        // Same style CLS_30, other level: the code picked on PIANO1's wall stays on PIANO1.
+        Assert.Equal("A.01", Assert.Single(EvroTec.ProjectManager.QuantityBindingManager.GetBindings(doc.Database, muri[0].Handle.ToString())).PrezziarioCode);
+        Assert.Empty(EvroTec.ProjectManager.QuantityBindingManager.GetBindings(doc.Database, muri[1].Handle.ToString()));
+    }
+
+    [Fact]
+    public void BimSafetyDiag_SolaioEPilastroDelSecondoLivelloAlleLoroQuote()
+    {
+        var doc = Nuovo();
+        Livello(doc.Database, "PIANO1");
+        Digita("LEVEL_SET\n0\n3.2\n");
+        Livello(doc.Database, "PIANO2");
+        string solaio = Rettangolo(doc.Database, 0, 0, 8, 6);
+        Digita("LEVEL_SET\n6.5\n3.2\nFLOOR_ADD\nSOLAIO_25\nLaterocemento\n0.25\n0\n\n" + solaio + "\n\nCOLUMN_ADD\n\n\n\n\n4,3\n*Cancel*\nBIM_SAFETY_DIAG\n");
+
+        // The slab's top at the level's base (offset 0), the column from 6.50 up a level's height of 3.20.
+        string u = Di("BIM_SAFETY_DIAG");
+        Assert.Matches(@"\] Floor\s+PIANO2\s+Livello: PIANO2 · Quota sommità: 6\.50 m", u);
+        Assert.Matches(@"\] Column\s+PIANO2\s+Livello: PIANO2 · Quota sommità: 9\.70 m", u);
+    }
+
+    [Fact]
     public void ColumnExtendRoof_TettoDiRoofTag()
     {
         var doc = Nuovo();

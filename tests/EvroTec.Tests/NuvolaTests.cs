@@ -17,6 +17,16 @@ public class NuvolaTests : IDisposable
     {
         CommandHost.Reset();
         File.Delete(file);
+        // The road maker palette makes its road element the session's wall family: back to the plug-in's start value.
+        EvroTec.Core.Commands.WallCurrentStyle.StyleName = "CLS_30";
+    }
+
+    /// <summary>The handle of the drawing's i-th point cloud.</summary>
+    private static string Nuvola(Database db, int i)
+    {
+        using var tr = db.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+        return ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<PointCloudEx>().ElementAt(i).Handle.ToString();
     }
 
     private static PointCloudEx Nuvola(Database db)
@@ -95,6 +105,36 @@ public class NuvolaTests : IDisposable
         CommandHost.RunScript();
         Assert.Contains("Crop piano [0] rimosso.", Disegno.Uscita);
         Assert.Empty(Entita(doc.Database).OfType<Polyline3d>());
+    }
+
+    private static T Campo<T>(object o, string nome) =>
+        (T)o.GetType().GetField(nome, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(o)!;
+
+    private static void Scegli(System.Windows.Forms.ComboBox combo, int tag) =>
+        combo.SelectedItem = combo.Items.Cast<EvroTec.UI.UserControlsUI.EvroTecCommands>().Single(c => (int)c.Tag == tag);
+
+    [Fact]
+    public void AllineaNuvoleDallaPalette_LaNuvolaRitagliataConPcloudCropEsportaSoloIlRiquadro()
+    {
+        var doc = Disegno.Nuovo();
+        string rett = Rettangolo(doc.Database);
+        CommandHost.Input = new StringReader("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDCROP\n" + rett + "\n\nPOINTCLOUDATTACH\n" + file + "\n\n\n\nPROBIMWALL\n");
+        CommandHost.Load(typeof(EvroTec.Core.System.BimBootstrapper).Assembly);
+        CommandHost.RunScript();
+        string prima = Nuvola(doc.Database, 0), seconda = Nuvola(doc.Database, 1);
+
+        // The wall panel's actions open the road maker; its "align clouds" starts ANALIGNCLOUDS on the two clouds.
+        Melbelix.PointCloudAlign.AlignmentReport.AutoOpen = false;
+        var pannelli = Campo<System.Collections.IDictionary>(EvroTec.Core.System.BimBootstrapper.PaletteManager!, "_typeToPanel");
+        object muri = pannelli.Values.Cast<object>().Single(p => p.GetType().Name == "PBWallPanel");
+        Scegli(Campo<System.Windows.Forms.ComboBox>(Campo<object>(muri, "pbUserControlActions1"), "PBCmbCommands"), 111);
+        object strade = pannelli.Values.Cast<object>().Single(p => p.GetType().Name == "PBRoadMaker");
+        CommandHost.Input = new StringReader(prima + "\n" + seconda + "\n\nNo\n");
+        Scegli(Campo<System.Windows.Forms.ComboBox>(strade, "PBCmbCommands"), 102);
+
+        // Of the first cloud's 6 points only the 2 inside the crop (2..6, 1..5) are exported; the second is whole.
+        Assert.Contains("[first] read 2 points", Disegno.Uscita);
+        Assert.Contains("[second] read 6 points", Disegno.Uscita);
     }
 
     [Fact]

@@ -13,8 +13,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>
     /// A point cloud attached from a file. The stand-in reads text point files (x y z per line, space,
     /// comma or semicolon separated); the cloud's pose is Location, Rotation about Z and a uniform Scale.
-    /// Its unmanaged object (OldIdPtr) is a text block "PCX1", the file path and the 3x4 pose matrix by rows,
-    /// which the PointCloudArx stand-in reads to export the points.
+    /// Its unmanaged object (OldIdPtr) is a text block "PCX1", the file path, the 3x4 pose matrix by rows and the
+    /// crop boundaries shown (see CropText), which the PointCloudArx stand-in reads to export the points.
     /// </summary>
     public partial class PointCloudEx : Entity
     {
@@ -104,13 +104,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 if (native == IntPtr.Zero) { native = Marshal.AllocHGlobal(8192); base.UnmanagedObject = native; }
                 double[] m = Pose.ToArray();
-                string text = "PCX1\n" + ActiveFileName + "\n" + string.Join(" ", m.Take(12).Select(v => v.ToString("R", CultureInfo.InvariantCulture))) + "\n";
+                var shown = ShowCropped ? crops : new List<PointCloudCrop>();
+                string text = "PCX1\n" + ActiveFileName + "\n" + string.Join(" ", m.Take(12).Select(v => v.ToString("R", CultureInfo.InvariantCulture))) + "\n" +
+                              shown.Count + "\n" + string.Concat(shown.Select(CropText));
                 byte[] bytes = Encoding.UTF8.GetBytes(text);
                 Marshal.Copy(bytes, 0, native, Math.Min(bytes.Length, 8190));
                 Marshal.WriteByte(native, Math.Min(bytes.Length, 8190), 0);
                 return base.UnmanagedObject;
             }
             set => base.UnmanagedObject = value;
+        }
+
+        /// <summary>
+        /// A rectangular crop boundary for the PointCloudArx stand-in, 13 numbers: 1 when the points inside are kept
+        /// (Inside, unless Inverted), else 0; the two rows giving a drawing point's u and v in the crop plane; the u
+        /// and v ranges of the corners.
+        /// </summary>
+        private static string CropText(PointCloudCrop crop)
+        {
+            CoordinateSystem3d cs = crop.CropPlane.GetCoordinateSystem();
+            Vector3d o = cs.Origin.GetAsVector();
+            double[] u = crop.Vertices.Cast<Point3d>().Select(p => (p - cs.Origin).DotProduct(cs.Xaxis)).ToArray();
+            double[] v = crop.Vertices.Cast<Point3d>().Select(p => (p - cs.Origin).DotProduct(cs.Yaxis)).ToArray();
+            double[] n = { crop.Inside != crop.Inverted ? 1 : 0, cs.Xaxis.X, cs.Xaxis.Y, cs.Xaxis.Z, -o.DotProduct(cs.Xaxis),
+                           cs.Yaxis.X, cs.Yaxis.Y, cs.Yaxis.Z, -o.DotProduct(cs.Yaxis), u.Min(), u.Max(), v.Min(), v.Max() };
+            return string.Join(" ", n.Select(x => x.ToString("R", CultureInfo.InvariantCulture))) + "\n";
         }
     }
 

@@ -176,6 +176,7 @@ namespace EvroTec.Core.Commands
                                 .WithStyle(wallModel.Style.StyleName)
                                 .WithHeight(wallModel.Params.WallHeight, 0d)
                                 .WithJustification(wallModel.Params.JustificationOffset)
+                                .WithLevel(levelName)
                                 .Create(jigLine, tr);
                             tr.Commit();
                         }

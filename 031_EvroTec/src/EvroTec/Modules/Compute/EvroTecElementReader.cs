@@ -2,6 +2,7 @@ using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using EvroTec.Core.BIM.Data;
+using EvroTec.Core.BIM.Model;
 
 namespace EvroTec.Modules.Compute;
 
@@ -67,6 +68,19 @@ public static class EvroTecElementReader
             // A closed polyline without a height therefore counts as a floor, unless it carries the
             // column record that COLUMN_ADD/COLUMN_TAG write (ColumnRepository).
             var elementType = bimDict.Contains(ColumnKey) ? BimElementType.Column : DetectElementType(entity, height ?? 0);
+            // Slabs and columns keep their base and height in the records their commands write, not
+            // in "Parameters": a slab spans LowerOffset to UpperOffset above its level's base, a
+            // column BaseOffset up to the next level (the level's height) plus TopOffset.
+            if (bimDict.Contains(FloorKey) && FloorRepository.Load(tr, entity.ObjectId) is { } floor)
+            {
+                baseZ = floor.LowerOffset;
+                height = floor.Thickness;
+            }
+            else if (bimDict.Contains(ColumnKey) && ColumnRepository.Load(tr, entity.ObjectId) is { } column)
+            {
+                baseZ = column.BaseOffset;
+                height = LevelManager.Get(entity.Layer).LevelHeight + column.TopOffset - column.BaseOffset;
+            }
             var length = GetLength(entity);
             var area = GetArea(entity);
             // The thickness encoded in the style name wins over the stored parameter.
@@ -246,6 +260,7 @@ public static class EvroTecElementReader
     private const string ParamsKey = "Parameters";
     private const string StyleKey = "Style";
     private const string ColumnKey = "BIM_PILASTRO";
+    private const string FloorKey = "BIM_SOLAIO";
     private const string WALL_SRC_KEY = "WALL_SRC";
     private const string FLOOR_SRC_KEY = "FLOOR_SRC";
     private const string CEILING_SRC_KEY = "CEILING_SRC";

@@ -45,6 +45,12 @@ namespace EvroTec.Core.BIM.Factory
             return this;
         }
 
+        public WallFactory WithLevel(string levelName)
+        {
+            _template.Params.LevelName = levelName;
+            return this;
+        }
+
         /// <summary>Associa i dati di parete a un'entità già presente nel disegno.</summary>
         public ObjectId Register(ObjectId existingId, Transaction tr)
         {
