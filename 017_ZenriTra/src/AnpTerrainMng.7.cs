@@ -661,6 +661,8 @@ namespace ZenriTra
                     sSurfaceContextEx.End = dQuotaMAX;
                     sSurfaceContextEx.IsExtremeText = bIsExtremeText;
                     sSurfaceContextEx.IntDistanceText = dIntTesti;
+                    if (cContext.ExtractCurvePoint)
+                        sSurfaceContextEx.LyrPointExtracted = cContext.LayerPointExtracted;
 
                     if (!SurfaceMngr.AnpSurfaceMngr.SurfaceContourEx(cContext.Surface, sSurfaceContextEx, out cEntitiesList)) return false;
 

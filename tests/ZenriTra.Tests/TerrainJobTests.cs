@@ -159,6 +159,29 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void SurfaceContours_with_extract_points_draw_the_contour_points_and_their_points_group()
+        {
+            AnpPaletteMainUc cPalette = Session("");
+            // piano z = 100 + x / 10 su un quadrato 100 x 100
+            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, 100 + x / 10);
+            AnpSurface cSurface = Surface(cPalette, P(0, 0), P(100, 0), P(100, 100), P(0, 100), P(50, 50));
+
+            // Curve di livello della superficie scelta, con "Estrai punti"; OK fuori dal tick (i messaggi si chiudono)
+            DialogJobTests2.Drive<AnpSurfaceCurveLivDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_MnuCurveLivello").PerformClick(), d =>
+            {
+                DialogJobTests2.Field<CheckBox>(d, "m_chkExtractPoint").Checked = true;
+                d.BeginInvoke((Action)(() => ((Button)d.Controls.Find("m_btnOk", true).First()).PerformClick()));
+            }, null);
+
+            // i vertici delle curve (rette x = 10 (z - 100)) sul layer dei punti estratti e, ridisegnati, nel gruppo di punti
+            List<DBPoint> cPoints = ModelSpace<DBPoint>();
+            List<DBPoint> cExtracted = cPoints.Where(p => p.Layer == cSurface.LayerName + "_CURVE_POINTS").ToList();
+            Assert.NotEmpty(cExtracted);
+            Assert.All(cExtracted, p => Assert.Equal(10 * (p.Position.Z - 100), p.Position.X, 6));
+            Assert.Contains(cPoints, p => p.Layer == AnpCommon.LayerPunti + "_" + cSurface.Name);
+        }
+
+        [Fact]
         public void SurfaceSmooth_brings_the_inner_vertex_to_the_mean_of_its_neighbours()
         {
             AnpPaletteMainUc cPalette = Session("");

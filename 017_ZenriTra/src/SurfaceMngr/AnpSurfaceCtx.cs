@@ -24,6 +24,7 @@ namespace ZenriTra.SurfaceMngr
         public string LyrFondName { get; set; } // fond layer name
         public string LyrIntName { get; set; } // internal value layer name
         public string LyrFondTextName { get; set; } // text layer nome
+        public string LyrPointExtracted { get; set; } // layer of the points extracted from the contours (null: no points)
 
         /// <summary>
         /// If any, get the extremes of a grid 

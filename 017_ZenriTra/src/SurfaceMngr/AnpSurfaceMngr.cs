@@ -462,6 +462,8 @@ namespace ZenriTra.SurfaceMngr
                             }
                             List<Point3d> pts = points3dC;
                             AnpPromptMng.DrawPolyline3DExTr(pts, bClose, sLayer, out ObjectId objectId);
+                            if (cSrfCtx.LyrPointExtracted != null)
+                                AnpPromptMng.DrawPointsTransaction(pts, cSrfCtx.LyrPointExtracted);
                             if (bIsFond && cSrfCtx.TextPrint)
                             {
                                 if (pts.Count >= 3)
