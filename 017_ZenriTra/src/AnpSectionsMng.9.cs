@@ -347,7 +347,7 @@ namespace ZenriTra
 				Line cLineSezInt = new Line(new Point3d(cPointInt.Point.X, cPointInt.Point.Y - 1000.0, cPointInt.Point.Z),
 					new Point3d(cPointInt.Point.X, cPointInt.Point.Y + 1000.0, cPointInt.Point.Z));
 				Plane cPlane = new Plane(cLineSezInt.StartPoint, cLineSezInt.EndPoint, new Point3d(cLineSezInt.EndPoint.X, cLineSezInt.EndPoint.Y, cLineSezInt.EndPoint.Z + 100000.0));
-				GetPolyAndSectionPoints(cPointsPolyList, cPlane, cLineSezInt.StartPoint, cLineSezInt.EndPoint, "",
+				GetPolyAndSectionPoints(cPointsPolyList, cPlane, cLineSezInt.StartPoint, cLineSezInt.EndPoint, cPointInt.Name,
 					bPointDuplicate, cPointInt.ColorIndex, out cPointsPolyOut);
 				cPointsPolyList = cPointsPolyOut;
 			}

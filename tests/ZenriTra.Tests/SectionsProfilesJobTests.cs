@@ -202,6 +202,17 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void CreateSections_labels_each_section_on_the_profile_with_its_name_and_progressive()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            List<AnpSection> cSections = Sections(cPalette, out AnpProfile _);
+
+            // le etichette "nome / progressiva" sul profilo, una per sezione, col nome della sezione
+            IEnumerable<string> cNames = ModelSpace<DBText>().Where(t => t.TextString.Contains(" / ")).Select(t => t.TextString.Substring(0, t.TextString.IndexOf(" / ")));
+            Assert.Equal(cSections.Select(s => s.Name).OrderBy(n => n), cNames.OrderBy(n => n));
+        }
+
+        [Fact]
         public void DrawSections_draws_the_sections_of_the_profile_from_the_picked_point()
         {
             AnpPaletteMainUc cPalette = Session();
