@@ -168,7 +168,7 @@ namespace ZenriTra
                     Program.ShowCadastralSearchTools();
                     break;
                 case "Node_InfraPro_Tools":
-                    if (Program.g_cIPToolsDlg == null)
+                    if (Program.g_cIPToolsDlg == null || Program.g_cIPToolsDlg.IsDisposed)
                     {
                         Program.g_cIPToolsDlg = new Dialogs.InfraPro.CAnpInfraProToolsDlg();
                     }
@@ -181,7 +181,7 @@ namespace ZenriTra
                     Program.ShowInfraAssetTools();
                     break;
                 case "Node_AgroSenseTools":
-                    if (Program.g_cAIToolsDlg == null)
+                    if (Program.g_cAIToolsDlg == null || Program.g_cAIToolsDlg.IsDisposed)
                     {
                         Program.g_cAIToolsDlg = new Dialogs.Agro.AnpAgroImageToolsDlg();
                     }

@@ -96,6 +96,21 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void AgroTools_and_InfraTools_open_again_after_their_window_is_closed()
+        {
+            AnpPaletteMainUc cPalette = Session("");
+            // ciascuna aperta dal suo nodo, chiusa (Alt+F4 o dopo Contours) e riaperta dal nodo
+            foreach (var (csNode, fnDlg) in new (string, Func<Form>)[] { ("Node_AgroSenseTools", () => Program.g_cAIToolsDlg), ("Node_InfraPro_Tools", () => Program.g_cIPToolsDlg) })
+            {
+                DoubleClickNode(cPalette, csNode);
+                fnDlg().Close();
+                DoubleClickNode(cPalette, csNode);
+                try { Assert.True(fnDlg().Visible); }
+                finally { fnDlg().Hide(); }
+            }
+        }
+
+        [Fact]
         public void Model_tools_points_on_triangles_and_the_two_Z_moves_open_and_do_their_job()
         {
             AnpPaletteMainUc cPalette = Session("");
