@@ -287,7 +287,8 @@ namespace ZenriTra.Tests
         public void Load_orthophoto_places_the_tif_chosen_by_its_world_file()
         {
             AnpPaletteMainUc cPalette = Session("");
-            string csTif = Image("ortofoto.tif", 40, 20, "0.5", "0", "0", "-0.5", "500000.25", "4600000.25");
+            // 50 x 40 pixel di 0.5 m, il centro del primo pixel in 500000.25, 4600019.75
+            string csTif = Image("ortofoto.tif", 50, 40, "0.5", "0", "0", "-0.5", "500000.25", "4600019.75");
             try
             {
                 using (var cChooser = new DialogJobTests7.FileChooser(csTif))
@@ -295,10 +296,15 @@ namespace ZenriTra.Tests
                     DoubleClickNode(cPalette, "Node_LoadOrtoPhoto");
                     Assert.Equal(1, cChooser.Shown);
                 }
-                // l'immagine del file scelto, portata dal world file al suo angolo in 500000 est
+                // l'immagine del file scelto (50 x 40 pixel), portata dal world file sulle sue coordinate: da 500000, 4600000
+                // a 500025, 4600020
                 RasterImage cImage = Assert.Single(ModelSpace<RasterImage>());
                 Assert.Equal(csTif, ((RasterImageDef)cImage.ImageDefId.GetObject(OpenMode.ForRead)).SourceFileName);
-                Assert.Equal(500000, cImage.Orientation.Origin.X, 6);
+                Assert.Equal(csTif, cImage.Path);
+                Assert.Equal(new[] { 50.0, 40.0 }, new[] { cImage.ImageWidth, cImage.ImageHeight });
+                CoordinateSystem3d o = cImage.Orientation;
+                Assert.True(o.Origin.IsEqualTo(new Point3d(500000, 4600000, 0)), o.Origin.ToString());
+                Assert.True((o.Origin + o.Xaxis + o.Yaxis).IsEqualTo(new Point3d(500025, 4600020, 0)), (o.Origin + o.Xaxis + o.Yaxis).ToString());
             }
             finally { Directory.Delete(Path.GetDirectoryName(csTif), true); }
         }

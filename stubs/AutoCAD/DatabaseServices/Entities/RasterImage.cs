@@ -23,7 +23,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return new Autodesk.AutoCAD.Geometry.Point3dCollection(new[] { o.Origin, o.Origin + o.Xaxis, o.Origin + o.Xaxis + o.Yaxis, o.Origin + o.Yaxis, o.Origin });
         }
         public virtual double Height { get; set; }
-        public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ImageDefId { get; set; }
+        private Autodesk.AutoCAD.DatabaseServices.ObjectId imageDefId;
+        /// <summary>The image's definition: setting it takes from the definition the pixel size, the file and a frame of that
+        /// size at the origin (one drawing unit per pixel).</summary>
+        public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId ImageDefId
+        {
+            get => imageDefId;
+            set
+            {
+                imageDefId = value;
+                if (!(value.Target is RasterImageDef def)) return;
+                ImageWidth = def.Size.X;
+                ImageHeight = def.Size.Y;
+                Path = def.SourceFileName;
+                Orientation = new Autodesk.AutoCAD.Geometry.CoordinateSystem3d(Autodesk.AutoCAD.Geometry.Point3d.Origin,
+                    new Autodesk.AutoCAD.Geometry.Vector3d(def.Size.X, 0, 0), new Autodesk.AutoCAD.Geometry.Vector3d(0, def.Size.Y, 0));
+            }
+        }
         public virtual double ImageHeight { get; set; }
         public virtual Autodesk.AutoCAD.Geometry.Vector2d ImageSize { get; set; }
         public virtual bool ImageTransparency { get; set; }
