@@ -185,7 +185,7 @@ namespace TalroVio.Tests
             Click(Measures(edp), "BtnLen");
             var measures = Field<DevExpress.XtraGrid.Views.Grid.GridView>(Measures(edp), "MisGridView");
             var tm = Autodesk.AutoCAD.GraphicsInterface.TransientManager.CurrentTransientManager;
-            Func<Polyline[]> shown = () => ((System.Collections.IEnumerable)tm.GetType().GetField("transients", Any).GetValue(tm)).OfType<Polyline>().Where(p => p.Length == 7).ToArray();
+            Func<Polyline[]> shown = () => ((System.Collections.Generic.List<(Autodesk.AutoCAD.GraphicsInterface.Drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int)>)tm.GetType().GetField("transients", Any).GetValue(tm)).Select(t => t.Item1).OfType<Polyline>().Where(p => p.Length == 7).ToArray();
             Polyline[] whileOpen = null;
 
             // The click on the measured cell opens the entity's report instead of an editor.

@@ -42,8 +42,8 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     /// </summary>
     public partial class TransientManager
     {
-        private readonly System.Collections.Generic.List<Autodesk.AutoCAD.GraphicsInterface.Drawable> transients = new System.Collections.Generic.List<Autodesk.AutoCAD.GraphicsInterface.Drawable>();
-        private readonly System.Collections.Generic.List<System.Tuple<Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int>> modes = new System.Collections.Generic.List<System.Tuple<Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int>>();
+        private readonly System.Collections.Generic.List<(Autodesk.AutoCAD.GraphicsInterface.Drawable Drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode Mode, int SubMode)> transients =
+            new System.Collections.Generic.List<(Autodesk.AutoCAD.GraphicsInterface.Drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode, int)>();
 
         public TransientManager() { }
         public static Autodesk.AutoCAD.GraphicsInterface.TransientManager CurrentTransientManager { get; set; } = new Autodesk.AutoCAD.GraphicsInterface.TransientManager();
@@ -52,32 +52,22 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public virtual bool AddTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
         {
             if (drawable == null) return false;
-            transients.Add(drawable);
-            modes.Add(System.Tuple.Create(mode, subDrawingMode));
+            transients.Add((drawable, mode, subDrawingMode));
             return true;
         }
 
         /// <summary>Drops every drawable shown with the mode and sub-drawing mode; false when there was none.</summary>
         public virtual bool EraseTransients(Autodesk.AutoCAD.GraphicsInterface.TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
         {
-            bool erased = false;
-            for (int i = transients.Count - 1; i >= 0; i--)
-            {
-                if (!modes[i].Equals(System.Tuple.Create(mode, subDrawingMode))) continue;
-                transients.RemoveAt(i);
-                modes.RemoveAt(i);
-                erased = true;
-            }
-            return erased;
+            return transients.RemoveAll(t => t.Mode == mode && t.SubMode == subDrawingMode) > 0;
         }
 
         /// <summary>Drops the drawable; false when it was not shown.</summary>
         public virtual bool EraseTransient(Autodesk.AutoCAD.GraphicsInterface.Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
         {
-            int i = transients.IndexOf(drawable);
+            int i = transients.FindIndex(t => Equals(t.Drawable, drawable));
             if (i < 0) return false;
             transients.RemoveAt(i);
-            modes.RemoveAt(i);
             return true;
         }
 
