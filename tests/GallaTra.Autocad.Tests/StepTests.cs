@@ -114,6 +114,26 @@ public class StepTests : IDisposable
     }
 
     [Fact]
+    public void OrientamentoImmagine_UnaSecondaImmagineConLoStessoNomeMostraIlSuoFile()
+    {
+        Disegno.Nuovo();
+        // Two original-map images with the same file name from two folders, of different sizes.
+        string[] percorsi = new[] { ("vecchia", 40), ("nuova", 60) }.Select(i =>
+        {
+            string percorso = Path.Combine(Directory.CreateDirectory(Path.Combine(_dir, i.Item1)).FullName, "impianto.png");
+            using (var bmp = new System.Drawing.Bitmap(i.Item2, 30)) bmp.Save(percorso, System.Drawing.Imaging.ImageFormat.Png);
+            return percorso;
+        }).ToArray();
+
+        CadImageInserter.InserisciAutoGeoreferenziata(percorsi[0], out _);
+        ObjectId seconda = CadImageInserter.InserisciAutoGeoreferenziata(percorsi[1], out _)!.Value;
+
+        var raster = Disegno.Apri<RasterImage>(seconda);
+        Assert.Equal(percorsi[1], Disegno.Apri<RasterImageDef>(raster.ImageDefId).SourceFileName);
+        Assert.Equal(new Vector3d(60, 0, 0), raster.Orientation.Xaxis);
+    }
+
+    [Fact]
     public void PuntiAppoggio_IlPuntoIndicatoDiventaUnMarcatoreCheSeguitaLoSpostamento()
     {
         Disegno.Nuovo("12.5,7\n\n");

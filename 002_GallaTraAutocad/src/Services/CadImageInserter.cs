@@ -52,9 +52,9 @@ public static class CadImageInserter
                 imageDictionary = transaction.GetObject(imageDictionaryId, OpenMode.ForWrite) as DBDictionary;
             }
 
-            // The key is only the file name, so two images with the same name in different folders
-            // share one definition, and the second one reuses the first one's source path.
-            string dictionaryKey = Path.GetFileName(imagePath);
+            // The key is the file name; an image with the same name from a different folder gets
+            // its own key, so each definition keeps its own source path.
+            string dictionaryKey = ChiaveDizionario(transaction, imageDictionary, imagePath);
             ObjectId imageDefId;
             RasterImageDef imageDef;
             // Reusing the existing definition avoids a duplicate key in the dictionary; SetAt with
@@ -62,7 +62,7 @@ public static class CadImageInserter
             if (imageDictionary.Contains(dictionaryKey))
             {
                 imageDefId = imageDictionary.GetAt(dictionaryKey);
-                imageDef = transaction.GetObject(imageDefId, OpenMode.ForRead) as RasterImageDef;
+                imageDef = transaction.GetObject(imageDefId, OpenMode.ForWrite) as RasterImageDef;
             }
             else
             {
@@ -157,13 +157,13 @@ public static class CadImageInserter
                 ? (DBDictionary)transaction.GetObject(RasterImageDef.CreateImageDictionary(database), OpenMode.ForWrite)
                 : (DBDictionary)transaction.GetObject(imageDictionaryId, OpenMode.ForWrite);
 
-            string dictionaryKey = Path.GetFileName(imagePath);
+            string dictionaryKey = ChiaveDizionario(transaction, imageDictionary, imagePath);
             ObjectId imageDefId;
             RasterImageDef imageDef;
             if (imageDictionary.Contains(dictionaryKey))
             {
                 imageDefId = imageDictionary.GetAt(dictionaryKey);
-                imageDef = (RasterImageDef)transaction.GetObject(imageDefId, OpenMode.ForRead);
+                imageDef = (RasterImageDef)transaction.GetObject(imageDefId, OpenMode.ForWrite);
             }
             else
             {
@@ -208,6 +208,21 @@ public static class CadImageInserter
         ZoomSu(document.Editor, estensione);
         georeferenziata = true;
         return entityId;
+    }
+
+    // Chiave del dizionario immagini: il nome del file, con un suffisso se la stessa chiave
+    // appartiene già a un'immagine con un percorso diverso.
+    private static string ChiaveDizionario(Transaction transaction, DBDictionary imageDictionary, string imagePath)
+    {
+        string dictionaryKey = Path.GetFileName(imagePath);
+        int suffisso = 1;
+        while (imageDictionary.Contains(dictionaryKey)
+            && !string.Equals(((RasterImageDef)transaction.GetObject(imageDictionary.GetAt(dictionaryKey), OpenMode.ForRead)).SourceFileName, imagePath, StringComparison.OrdinalIgnoreCase))
+        {
+            dictionaryKey = Path.GetFileNameWithoutExtension(imagePath) + "_" + suffisso++ + Path.GetExtension(imagePath);
+        }
+
+        return dictionaryKey;
     }
 
     // Restituisce l'estensione geometrica (bounding box 3D) di un'entità nel file aperto,
