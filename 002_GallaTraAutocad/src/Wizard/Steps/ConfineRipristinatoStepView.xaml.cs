@@ -60,8 +60,12 @@ public partial class ConfineRipristinatoStepView : UserControl, IWizardStepView
         // CSV.
         foreach (var (x, y) in _engine.Caso.ConfineRipristinato)
             righe.Add(($"V{i++}", x, y));
-        PicchettamentoCsvExporter.Esporta(dialog.FileName, righe);
-        TxtEsito.Text = "Esportato in " + dialog.FileName;
+        try {
+            PicchettamentoCsvExporter.Esporta(dialog.FileName, righe);
+            TxtEsito.Text = "Esportato in " + dialog.FileName;
+        } catch (Exception ex) {
+            TxtEsito.Text = "Errore durante l'esportazione: " + ex.Message;
+        }
     }
 
     public bool Conferma(out IReadOnlyList<string> errori)
