@@ -21,6 +21,9 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
     /// </summary>
     private readonly RiconfinamentoWizardEngine _engine;
     private ObservableCollection<RigaScarto> _righe = new();
+    // False while the included points cannot determine a transformation, so the stored restored
+    // boundary belongs to an earlier point set.
+    private bool _confineAggiornato = true;
 
     public ControlloScartiStepView(RiconfinamentoWizardEngine engine)
     {
@@ -122,11 +125,13 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
     {
         if (PannelloConfineRipristinato.Visibility != Visibility.Visible) return;
         if (risultato.Indeterminato) {
+            _confineAggiornato = false;
             TxtEsitoConfineRipristinato.Text =
                 "Non ancora calcolabile: servono almeno 2 punti comuni inclusi nel calcolo sopra.";
             return;
         }
         _engine.CalcolaConfineRipristinato();
+        _confineAggiornato = true;
         // Fewer than 2 vertices cannot form a line, so that case is reported as unusable even
         // though a single vertex would still export.
         TxtEsitoConfineRipristinato.Text = _engine.Caso.ConfineRipristinato.Count >= 2
@@ -136,7 +141,7 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
 
     private void BtnDisegnaConfineRipristinato_Click(object sender, RoutedEventArgs e)
     {
-        if (_engine.Caso.ConfineRipristinato.Count < 2) {
+        if (!_confineAggiornato || _engine.Caso.ConfineRipristinato.Count < 2) {
             TxtEsitoConfineRipristinato.Text = "Non c'è un confine ripristinato da disegnare.";
             return;
         }
@@ -151,7 +156,7 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
 
     private void BtnEsportaConfineRipristinatoCsv_Click(object sender, RoutedEventArgs e)
     {
-        if (_engine.Caso.ConfineRipristinato.Count == 0) {
+        if (!_confineAggiornato || _engine.Caso.ConfineRipristinato.Count == 0) {
             TxtEsitoConfineRipristinato.Text = "Non c'è un confine ripristinato da esportare.";
             return;
         }
@@ -161,8 +166,12 @@ public partial class ControlloScartiStepView : UserControl, IWizardStepView
         var i = 1;
         foreach (var (x, y) in _engine.Caso.ConfineRipristinato)
             righe.Add(($"V{i++}", x, y));
-        PicchettamentoCsvExporter.Esporta(dialog.FileName, righe);
-        TxtEsitoConfineRipristinato.Text = "Esportato in " + dialog.FileName;
+        try {
+            PicchettamentoCsvExporter.Esporta(dialog.FileName, righe);
+            TxtEsitoConfineRipristinato.Text = "Esportato in " + dialog.FileName;
+        } catch (System.Exception ex) {
+            TxtEsitoConfineRipristinato.Text = "Errore durante l'esportazione: " + ex.Message;
+        }
     }
 
     private void RicalcolaTolleranzeDecreto()
