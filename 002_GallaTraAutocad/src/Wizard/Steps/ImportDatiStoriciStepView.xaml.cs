@@ -199,9 +199,10 @@ public partial class ImportDatiStoriciStepView : UserControl, IWizardStepView
             return true;
         }
 
-        // Only "PA" points survive from earlier confirmations; the new import is then appended, so
-        // confirming twice does not duplicate imported points.
+        // Only "PA" points whose ids are not in this import survive from earlier confirmations; the
+        // new import is then appended, so confirming twice does not duplicate imported points.
         RimuoviPuntiNonDiAppoggio();
+        _engine.Caso.PuntiStorici.RemoveAll(p => _risultatoImport!.Punti.Any(n => n.Id == p.Id));
 
         _engine.Caso.PuntiStorici.AddRange(_risultatoImport!.Punti);
 
