@@ -87,7 +87,7 @@ namespace TalroVio
                 string               csType  = (string      )tv.TypeCode.ToString();
                 string               csData  = (string      )tv.Value.ToString();
                 string               csHeader  = (string    )csData.Split('|')[0];
-                if (csType == "1000")
+                if ((csType == "1000") && (csData.IndexOf('|') >= 0))
                 {
                     csValue = csData.Split('|')[1];
                     return true;
@@ -131,8 +131,8 @@ namespace TalroVio
             sa.AddRange(rb.AsArray());
 
 			// The count is taken before the loop and reused in the rebuild; RemoveAt followed by
-			// Add leaves the list the same length, so every entry is copied back with the replaced
-			// key|value moved to the end.
+			// Insert leaves the list the same length, so every entry is copied back with the replaced
+			// key|value in its original place.
 			int count = sa.Count;
 			for (int i = 0; i < count; i++)
 			{
@@ -142,11 +142,10 @@ namespace TalroVio
                 string               csHeader  = (string    )csData.Split('|')[0];
 			    if ((csType == "1000") && (csHeader == csKey))
 			    {
-			        // Removing and appending changes the order of the key entries; code that reads
-			        // entries by position, such as the RB_ExistData overload without a key, can
-			        // return a different value after a replace.
+			        // Removing and inserting at the same index keeps the order of the entries, so
+			        // the replaced entry stays in its application's group.
 			        sa.RemoveAt(i);
-			        sa.Add(new TypedValue(1000, (string)(csKey + "|" + csValue)));
+			        sa.Insert(i, new TypedValue(1000, (string)(csKey + "|" + csValue)));
 			
 			        // The caller's buffer is disposed here and a fresh one is written to XData, so
 			        // the caller must not use its rb reference after this call.
@@ -226,6 +225,8 @@ namespace TalroVio
                         }
                         else
                         {
+                            if (!RB_ExistApp(rb, csApp))
+                                rb.Add(new TypedValue(1001, (string)(csApp)));
                             RB_AddData(rb, csKey, csData);
                             cEntity.XData = rb;
                         }
@@ -315,6 +316,8 @@ namespace TalroVio
 									}
 									else
 									{
+										if (!RB_ExistApp(rb, csApp))
+										    rb.Add(new TypedValue(1001, (string)(csApp)));
 										RB_AddData(rb, csKey, csData);
 										cEntity.XData = rb;
 									}
@@ -547,7 +550,7 @@ namespace TalroVio
                             csData  = (string      )tv.Value.ToString();
                             if ((csType == "1001") && (csData == csApp))
                             {
-                                if (RB_ExistData(rb, out csData))
+                                if (RB_ExistData(cEntity.GetXDataForApplication(csApp), out csData))
                                     return true;
                                 else
                                     return false;
@@ -598,7 +601,7 @@ namespace TalroVio
                             csData  = (string      )tv.Value.ToString();
                             if ((csType == "1001") && (csData == csApp))
                             {
-                                if (RB_ExistDataEx(rb, out csData))
+                                if (RB_ExistDataEx(cEntity.GetXDataForApplication(csApp), out csData))
                                     return true;
                                 else
                                     return false;

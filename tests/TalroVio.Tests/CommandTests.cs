@@ -111,6 +111,56 @@ namespace TalroVio.Tests
             Assert.Contains("Dimensional constraints: 1", log);
         }
 
+        /// <summary>A line of a new drawing carrying the extended data groups given (each application registered).</summary>
+        private static ObjectId LineWithXData(params TypedValue[] xdata)
+        {
+            ObjectId id = ObjectId.Null;
+            Run("", db =>
+            {
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var apps = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
+                    foreach (TypedValue app in xdata.Where(v => v.TypeCode == 1001))
+                    {
+                        var rec = new RegAppTableRecord { Name = (string)app.Value };
+                        apps.Add(rec);
+                        tr.AddNewlyCreatedDBObject(rec, true);
+                    }
+                    var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                    var line = new Line(Point3d.Origin, new Point3d(10, 0, 0)) { XData = new ResultBuffer(xdata) };
+                    id = ms.AppendEntity(line);
+                    tr.AddNewlyCreatedDBObject(line, true);
+                    tr.Commit();
+                }
+            });
+            return id;
+        }
+
+        [Fact]
+        public void AValueSetBesideAnotherApplicationsDataIsReadBack()
+        {
+            ObjectId id = LineWithXData(new TypedValue(1001, "ALTRA"), new TypedValue(1000, "strato"));
+            var data = new AnpDatabase();
+
+            Assert.True(data.SetXData(id, "ANP", "TIPO", "muro"));
+
+            Assert.True(data.GetXData(id, "ANP", "TIPO", out string value));
+            Assert.Equal("muro", value);
+        }
+
+        [Fact]
+        public void AValueReplacedBeforeAnotherApplicationsDataStaysThisApplications()
+        {
+            ObjectId id = LineWithXData(new TypedValue(1001, "ANP"), new TypedValue(1000, "TIPO|muro"),
+                new TypedValue(1001, "ALTRA"), new TypedValue(1000, "strato"));
+            var data = new AnpDatabase();
+
+            Assert.True(data.SetXData(id, "ANP", "TIPO", "pilastro"));
+
+            Assert.True(data.GetXData(id, "ANP", "TIPO", out string value));
+            Assert.Equal("pilastro", value);
+        }
+
         [Fact]
         public void ProjectSavedInTheDrawingLoadsBackWhole()
         {
