@@ -90,6 +90,8 @@ namespace TalroVio.Class.AcadUtility
                         // copy.
                         m_previewDB.DeepCloneObjects(idscol, m_previewDB.CurrentSpaceId, iMap, false);
 
+                        m_view.Add(btr, m_model);
+
                         // Save the new object to the database
                         tr.Commit();
                     }
@@ -136,6 +138,15 @@ namespace TalroVio.Class.AcadUtility
         /// </summary>
         private void DisposeView()
         {
+            if (m_view is not null)
+            {
+                // Detaches everything from the view before it is disposed.
+                m_view.EraseAll();
+                m_device?.Erase(m_view);
+                m_view.Dispose();
+                m_view = null;
+            }
+
             if (m_device is not null)
             {
                 m_device.Dispose();
@@ -146,14 +157,6 @@ namespace TalroVio.Class.AcadUtility
             {
                 m_model.Dispose();
                 m_model = null;
-            }
-
-            if (m_view is not null)
-            {
-                // Detaches everything from the view before it is disposed.
-                m_view.EraseAll();
-                m_view.Dispose();
-                m_view = null;
             }
 
             if (m_previewDB is not null)
