@@ -358,7 +358,12 @@ namespace TalroVio
                 if (!string.IsNullOrEmpty(csBlockName))
                 {
                     IntPtr csBlockId = AnpBlockMng.GetBlockNameAsIntPtr(e.DBObject as Autodesk.AutoCAD.DatabaseServices.BlockReference);
-                    PrjManager.EraseBlocks(csBlockId);
+                    // An undone erase (Erased false) brings the reference back, so its block is counted
+                    // again as for an appended one.
+                    if (e.Erased)
+                        PrjManager.EraseBlocks(csBlockId);
+                    else
+                        PrjManager.UpdateBlocks(AnpBlockMng.ListBlocks(csBlockName), csBlockId);
                     DoUpdateAllViews();
                 }
 

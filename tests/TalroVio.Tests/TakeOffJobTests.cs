@@ -140,6 +140,46 @@ namespace TalroVio.Tests
         }
 
         [Fact]
+        public void AnUndoneEraseOfABlockReferenceGivesBackItsCount()
+        {
+            PaletteSet.AnpPaletteEdpUc edp = Start();
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var def = new BlockTableRecord { Name = "Pozzetto" };
+                bt.Add(def);
+                tr.AddNewlyCreatedDBObject(def, true);
+                def.AppendEntity(new Circle(Point3d.Origin, Vector3d.ZAxis, 0.5));
+                tr.Commit();
+            }
+            MovItem mov = AddEntry(edp, "PU");
+            Click(Measures(edp), "BtnBlock");
+            var dwgs = (PaletteSet.AnpPaletteDwgsUc)typeof(TalroVio.Program).GetField("DwgsPalette", Any).GetValue(null);
+            var symbols = Field<ANSymbolModule>(dwgs, "anSymbolModule");
+            symbols.ShowPreview(new Bitmap(16, 16), Path.Combine(Path.GetTempPath(), "Pozzetto.dwg"));
+            foreach (string at in new[] { "5,5", "8,8" })
+            {
+                CommandHost.Input = new StringReader(at + "\n");
+                Click(symbols, "BtnAdd");
+            }
+
+            // ERASE of one reference, then UNDO, which un-erases it.
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForRead);
+                ObjectId reference = ms.Cast<ObjectId>().First(id => tr.GetObject(id, OpenMode.ForRead) is BlockReference);
+                tr.GetObject(reference, OpenMode.ForWrite).Erase();
+                Assert.Equal(1, mov.Qta, 6);
+                tr.GetObject(reference, OpenMode.ForWrite, true).Erase(false);
+                tr.Commit();
+            }
+
+            Assert.Equal("2", mov.Measures[0].PU);
+            Assert.Equal(2, mov.Qta, 6);
+        }
+
+        [Fact]
         public void TheLengthButtonMeasuresThePickedEntity()
         {
             PaletteSet.AnpPaletteEdpUc edp = Start(new Point2d(0, 0), new Point2d(3, 0), new Point2d(3, 4));
