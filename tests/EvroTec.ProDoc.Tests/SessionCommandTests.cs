@@ -39,6 +39,19 @@ public class SessionCommandTests : IDisposable
         Run("PDS_DISCARD");
     }
 
+    /// <summary>A new draft is named after the drawing (whatever its name holds) and the time it was made.</summary>
+    [Fact]
+    public void NewDraft_NamedAfterTheDrawingAndTheDate()
+    {
+        var doc = Disegno.Nuovo("facciata\n");
+        typeof(Autodesk.AutoCAD.ApplicationServices.Document).GetProperty("Name")!.SetValue(doc, "Pianta {A}.dwg");
+        CommandHost.Load(typeof(ProDocCloudTestCommands).Assembly);
+
+        Run("PDS_ADD", "PDS_LIST");
+        Assert.Matches("Bozza \"Pianta \\{A} \\d.*\"", Disegno.Uscita);
+        Run("PDS_DISCARD");
+    }
+
     /// <summary>A draft sent (simulated) and duplicated, then reopened for editing, an item marked for resend, and a failed edit send.</summary>
     [Fact]
     public void FinalizeEditResendAndDuplicate()

@@ -83,7 +83,7 @@ internal static class SessionTexts
         var docName = Application.DocumentManager.MdiActiveDocument is { } doc
             ? System.IO.Path.GetFileNameWithoutExtension(doc.Name)
             : "Doc";
-        return Format(docName, docName, createdAt.ToString("g", CultureInfo.CurrentCulture));
+        return Format("Session_DefaultNameFormat", "{0} {1}", docName, createdAt.ToString("g", CultureInfo.CurrentCulture));
     }
 
     public static string CopyName(string sourceName) => Format("Session_CopyNameFormat", "{0} (copy)", sourceName);
@@ -118,5 +118,12 @@ internal static class SessionTexts
         var template = Get(key, fallback);
         try { return string.Format(CultureInfo.CurrentCulture, template, arg); }
         catch (FormatException) { return string.Format(CultureInfo.CurrentCulture, fallback, arg); }
+    }
+
+    private static string Format(string key, string fallback, object arg0, object arg1)
+    {
+        var template = Get(key, fallback);
+        try { return string.Format(CultureInfo.CurrentCulture, template, arg0, arg1); }
+        catch (FormatException) { return string.Format(CultureInfo.CurrentCulture, fallback, arg0, arg1); }
     }
 }
