@@ -697,11 +697,9 @@ namespace Autodesk.AutoCAD.Customization
                 {
                     foreach (Autodesk.Windows.RibbonItem ribbonItem in ribbonItems)
                     {
-                        // Dictionary.Add throws ArgumentException if two ribbon items share an Id,
-                        // so a duplicate Id aborts the whole population pass and leaves the cache
-                        // partly filled but no longer null, so later calls skip straight to the
-                        // loop below with a short list.
-                        _ribbonControlDict.Add(ribbonItem.Id, ribbonItem.Name);
+                        // Ribbon items that share an Id are listed once, under the name of the
+                        // last such item reported.
+                        _ribbonControlDict[ribbonItem.Id] = ribbonItem.Name;
                         // This check runs after the item has already been added and ends the loop
                         // body either way, so it never excludes anything from the cache.
                         if (CustomizationSection.IsAcadBldEnv() && ribbonItem.Id != ACADTB_LAYERCONTROL)
