@@ -95,7 +95,7 @@ namespace Autodesk.AutoCAD.Customization
 
     private void OKButton_Click(object sender, EventArgs e)
     {
-      if (this._cs != null)
+      if (this._cs != null && this._cs.MenuGroup != null)
       {
         MenuGroup mg = this._cs.MenuGroup;
         // Only raises flags that are not already set; an unchecked box never clears one.
