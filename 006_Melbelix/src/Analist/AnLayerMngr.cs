@@ -42,7 +42,7 @@ namespace Analist
                             string csValue;
                             if (Program.AnDocument.Database.GetXData(objId, "ANALIST_P", csBlockdata, out csValue)) 
                             {
-                                BlockReference blkRef = lcTransaction.GetObject(objId, OpenMode.ForWrite) as BlockReference;
+                                BlockReference blkRef = lcTransaction.GetObject(objId, OpenMode.ForRead) as BlockReference;
                                 // The list holds boxed ObjectIds, so callers must cast each
                                 // element back to ObjectId.
                                 if (blkRef.Layer == csLayer) cObjIdList.Add(blkRef.ObjectId);
