@@ -178,7 +178,7 @@ namespace Analist
 
             nHandle = cEntity.Handle.Value;
 
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -611,7 +611,7 @@ namespace Analist
         }
 
         /// <summary>
-        /// Code 1 repeats the prompt after printing the message. Only code 2 exits with false.
+        /// Code 2 repeats the prompt after printing the message. Only code 1 exits with false.
         /// </summary>
         public static bool SelectPolyline(out Entity cPolyline)
         {
@@ -620,12 +620,12 @@ namespace Analist
             {
                 // The filter accepts both lightweight polylines and older 2D/3D polylines.
                 Hr = AnPromptMng.SelectEntity(out cPolyline, "LWPOLYLINE,POLYLINE", AnCustomResource.msgSelPolyline);
-                if (Hr == 1)
+                if (Hr == 2)
                     Program.AnDocument.ActiveEditor.WriteMessage(AnCustomResource.msgFindZero);
             }
-            while (Hr == 1);
+            while (Hr == 2);
 
-            if (Hr == 2)
+            if (Hr == 1)
                 return false;
 
             return true;
@@ -638,12 +638,12 @@ namespace Analist
             {
                 // Only lightweight polylines are accepted here.
                 Hr = AnPromptMng.SelectEntity(out cPolyline, "LWPOLYLINE", AnCustomResource.msgSelPolyline);
-                if (Hr == 1)
+                if (Hr == 2)
                     Program.AnDocument.ActiveEditor.WriteMessage(AnCustomResource.msgFindZero);
             }
-            while (Hr == 1);
+            while (Hr == 2);
 
-            if (Hr == 2)
+            if (Hr == 1)
                 return false;
 
             return true;
@@ -1717,8 +1717,11 @@ namespace Analist
 
 
             Acad.AcadLine cLine = DrawLine(new Point3d(cPoint.X, cPoint.Y + 1.0, 0), new Point3d(cPoint.X, cPoint.Y + 5.0, 0), csLayerProgr, (short)1);
-            id = new ObjectId(new IntPtr(cLine.ObjectID));
-            Program.AnDocument.Database.SetXData(id, AnCommon.AppXDataName, "ANP_PROGRESSIVE", "");
+            if (cLine != null)
+            {
+                id = new ObjectId(new IntPtr(cLine.ObjectID));
+                Program.AnDocument.Database.SetXData(id, AnCommon.AppXDataName, "ANP_PROGRESSIVE", "");
+            }
 
             Acad.AcadText text = DrawVertText(Math.Round(dDist, 2).ToString(), new Point3d(cPoint.X + 1.5, cPoint.Y + 1.0, 0), 1.0, csLayerProgr, (short)1);
             id = new ObjectId(new IntPtr(text.ObjectID));
