@@ -161,6 +161,7 @@ namespace Analist
             // m_mnuItenScale
             // 
             this.m_mnuItenScale.Checked = true;
+            this.m_mnuItenScale.CheckOnClick = true;
             this.m_mnuItenScale.CheckState = System.Windows.Forms.CheckState.Checked;
             this.m_mnuItenScale.Name = "m_mnuItenScale";
             resources.ApplyResources(this.m_mnuItenScale, "m_mnuItenScale");
