@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using System.Runtime.InteropServices;
 using Analist.Class;
@@ -525,9 +526,9 @@ namespace Analist
         /// </summary>
         public void geEvent(string screenLat, string screenLong, string screenAlt)
         {
-            double dLong = Convert.ToDouble(screenLong.Replace(",", "."));
-            string strLat = Math.Round(Convert.ToDouble(screenLat.Replace(",", ".")), 10).ToString();
-            string strLong = Math.Round(dLong, 10).ToString();
+            double dLong = Convert.ToDouble(screenLong.Replace(",", "."), CultureInfo.InvariantCulture);
+            string strLat = Math.Round(Convert.ToDouble(screenLat.Replace(",", "."), CultureInfo.InvariantCulture), 10).ToString(CultureInfo.InvariantCulture);
+            string strLong = Math.Round(dLong, 10).ToString(CultureInfo.InvariantCulture);
 
             m_txtLocation.Text = strLat + "," + strLong;
             GoToLocation();
