@@ -13,12 +13,12 @@ namespace Analist.Class
         /// </summary>
         public static HtmlDocument HtmlDocumentFromFile(this String PathToHtml)
         {
-            using (WebBrowser wb = new WebBrowser())
+            WebBrowser wb = new WebBrowser();
             {
                 string html = File.ReadAllText(PathToHtml);
                 wb.ScriptErrorsSuppressed = true;
                 wb.DocumentText = html;
-                // The document is returned from a browser that is disposed when this block exits.
+                // The document is returned from a browser that stays alive so the document remains usable.
                 HtmlDocument doc = wb.Document;
                 doc.Write(html);
                 return doc;
