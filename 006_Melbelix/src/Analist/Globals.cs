@@ -195,6 +195,7 @@ namespace Analist
                 return AnCommon.Status.InvalidInput;
             Cursor.Current = Cursors.WaitCursor;
             List<AnPoint> clPointPolyline = new List<AnPoint>();
+            AnCommon.Status leFinalStatus = AnCommon.Status.Ok;
             string lcsURI = "https://maps.googleapis.com/maps/api/elevation/xml?locations=";
             string lcsLocations = string.Empty;
             List<AnPoint> lcbRefPoints = new List<AnPoint>();
@@ -260,9 +261,8 @@ namespace Analist
                 if (lRealStatus == AnCommon.Status.Ok)
                 {
 
-                    // The status of the last batch is ignored, so a quota error here still ends
-                    // with Ok.
-                    ProcessResult(lcsResponse, lcbRefPoints, ref clPointPolyline);
+                    // The status of the last batch is returned once its points are stored.
+                    leFinalStatus = ProcessResult(lcsResponse, lcbRefPoints, ref clPointPolyline);
                 }
                 else
                 {
@@ -276,14 +276,14 @@ namespace Analist
             Polyline.Add(clPointPolyline);
             Cursor.Current = Cursors.Default;
 
-            return AnCommon.Status.Ok;
+            return leFinalStatus;
 
         }
 
         /// <summary>
         /// Sends one request per point. The result keeps X and Y and replaces Z with the parsed
-        /// elevation, or 0 when parsing fails; request and parse statuses are not checked, and the
-        /// method always returns Ok.
+        /// elevation, or 0 when the request or parsing fails; the parse status is not checked, and
+        /// the method always returns Ok.
         /// </summary>
         public AnCommon.Status ProcessMicrosoftPoints(List<AnPoint> cPointsList, out List<AnPoint> cResultPointsList)
         {
@@ -298,8 +298,9 @@ namespace Analist
             {
                 lcsPoint = $"{Point.Latitude.ToString(CultureInfo.InvariantCulture)},{Point.Longitude.ToString(CultureInfo.InvariantCulture)}";
                 lcUri= lcURIFormat.Replace("<POINTS>", lcsPoint);
-                ProcessWebRequest(lcUri, ref lcsResponse);
-                ProcessResultMicrosoft(lcsResponse, out ldZ);
+                ldZ = 0;
+                if (ProcessWebRequest(lcUri, ref lcsResponse) == AnCommon.Status.Ok)
+                    ProcessResultMicrosoft(lcsResponse, out ldZ);
                 AnPoint lcNewPoint = new AnPoint(Point.X, Point.Y, ldZ);
                 lcNewPoint.Latitude = Point.Latitude;
                 lcNewPoint.Longitude = Point.Longitude;
@@ -327,9 +328,9 @@ namespace Analist
                 System.Threading.Thread.Sleep(400);//Server Limited 3 Calls per Second
                 leStatus = ProcessWebRequest(url, ref lcResponse);
                 double ldZ;
-                // The body is parsed with the current culture, so a decimal point may be read
-                // differently on machines that use a comma separator.
-                if (leStatus == AnCommon.Status.Ok && double.TryParse(lcResponse, out ldZ))
+                // The body is parsed with the invariant culture, so a decimal point is read the
+                // same on every machine.
+                if (leStatus == AnCommon.Status.Ok && double.TryParse(lcResponse, NumberStyles.Float, CultureInfo.InvariantCulture, out ldZ))
                 {
                     AnPoint lcNewPoint = new AnPoint(i.X, i.Y, ldZ);
                     lcNewPoint.Latitude = i.Latitude;
