@@ -130,5 +130,30 @@ namespace Melbelix.Tests
             Assert.Equal(d / 2, x, 1);
             Assert.Equal(1, plane.Create(R(45.0), R(11.0), R(45.0), R(11.0), 0, 0, d, 0, 0, 0));
         }
+
+        /// <summary>
+        /// West of 90°W (negative geocentric X) the plane is the same: with the two points on a parallel, a point north
+        /// of the first one lands on the Y axis at its distance, at height 0.
+        /// </summary>
+        [Fact]
+        public void WgsPlane_WestOf90W_PutsNorthOnTheYAxis()
+        {
+            double R(double deg) => AnConvertAngle.GetRadianti(deg);
+            double Dist(double lon, double lat)
+            {
+                AnConvertAngle.ConvertWGS84ToCartesiane(R(-100.0), R(40.0), 0, out double x1, out double y1, out double z1);
+                AnConvertAngle.ConvertWGS84ToCartesiane(R(lon), R(lat), 0, out double x2, out double y2, out double z2);
+                return Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1) + (z2 - z1) * (z2 - z1));
+            }
+            double north = Dist(-100.0, 40.01);
+            var plane = new AnpWgsTrasf();
+            Assert.Equal(0, plane.Create(R(40.0), R(-100.0), R(40.0), R(-99.99), 0, 0, Dist(-99.99, 40.0), 0, 0, 0));
+
+            double x = 0, y = 0, z = 0;
+            plane.Wgs2Loc(R(40.01), R(-100.0), 0, ref x, ref y, ref z);
+            Assert.Equal(0, x, 0);
+            Assert.Equal(north, Math.Abs(y), 0);
+            Assert.Equal(0, z, 0);
+        }
     }
 }

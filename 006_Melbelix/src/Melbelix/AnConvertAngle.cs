@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Melbelix
 {
@@ -53,9 +54,8 @@ namespace Melbelix
                 double dTheta = Math.Atan((dZ * dAxisA) / (dChiX * dAxisB));
                 double dChiLat = Math.Atan((dZ + dChiXeq * dAxisB * Math.Pow(Math.Sin(dTheta), 3.0)) / (dChiX - dEllipticity * dAxisA * Math.Pow(Math.Cos(dTheta), 3.0)));
                 dLat = dChiLat;
-	        // Atan of Y/X only gives −90°..90°, so points with negative X come back with longitude
-	        // shifted by 180°.
-	        double dChiLong = Math.Atan(dY/dX);		
+	        // Atan2 of Y and X covers the full −180°..180° range of longitude.
+	        double dChiLong = Math.Atan2(dY, dX);		
 		        dLong = dChiLong;
         }
 
@@ -80,9 +80,9 @@ namespace Melbelix
             if (csSecondData.Length > 0) csC = csSecondData[0];
             else return false;
         
-            double dGradi = Convert.ToDouble(csA);
-            double dPrimi = Convert.ToDouble(csB);
-            dAng = Convert.ToDouble(csC);
+            double dGradi, dPrimi, dSecondi;
+            if (!double.TryParse(csA.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dGradi) || !double.TryParse(csB.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dPrimi) || !double.TryParse(csC.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dSecondi)) return false;
+            dAng = dSecondi;
             dAng = (dGradi + (dPrimi / 60) + (dAng / 3600));
             dAng = (dAng / 180) * Math.PI;
             return true;
@@ -186,8 +186,7 @@ namespace Melbelix
 
 
         /// <summary>
-        /// Inverse of ConvertWGS84ToCartesiane, using the same closed-form latitude; it has the
-        /// same half-plane longitude limit and divides by zero when X is 0.
+        /// Inverse of ConvertWGS84ToCartesiane, using the same closed-form latitude.
         /// </summary>
         public static void ConvertCartesianeToWGS84(double dX, double dY, double dZ, out double dLong, out double dLat, out double dAlt)
         {
@@ -203,7 +202,7 @@ namespace Melbelix
                 double dTheta = Math.Atan((dZ * dAxisA) / (dChiX * dAxisB));
                 double dChiLat = Math.Atan((dZ + dChiXeq * dAxisB * Math.Pow(Math.Sin(dTheta), 3.0)) / (dChiX - dEllipticity * dAxisA * Math.Pow(Math.Cos(dTheta), 3.0)));
                 dLat = dChiLat;
-	        double dChiLong = Math.Atan(dY/dX);		
+	        double dChiLong = Math.Atan2(dY, dX);		
 		        dLong = dChiLong;
 		        double dChiN = dAxisA / Math.Sqrt ( 1 - dEllipticity * Math.Pow (Math.Sin(dLat), 2.0));
 		        // Height above the ellipsoid from horizontal distance; this becomes unstable near
