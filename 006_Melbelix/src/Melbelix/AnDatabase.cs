@@ -15,7 +15,7 @@ namespace Melbelix
     {
         /// <summary>
         /// Asks for a point and adds a circle of radius 5 tagged with fixed XData. If the prompt is
-        /// cancelled, pRes.Value is still used.
+        /// cancelled, nothing is created.
         /// </summary>
         public void SETXDATAIT()
         {
@@ -25,6 +25,7 @@ namespace Melbelix
                 Editor ed = Program.AnDocument.ActiveEditor;
                 PromptPointOptions pOpt = new PromptPointOptions("\nEnter circle Center Point:");
                 PromptPointResult pRes = ed.GetPoint(pOpt);
+                if (pRes.Status != PromptStatus.OK) return;
 
 
                 Database db = Program.AnDocument.ActiveDatabase;
@@ -42,13 +43,16 @@ namespace Melbelix
                         bt.AppendEntity(c);
                         tr.AddNewlyCreatedDBObject(c, true);
 
-                        // Adding an already registered name throws; the catch below then leaves
-                        // the transaction uncommitted, so the circle is discarded as well.
+                        // Adding an already registered name throws, so the name is added only when
+                        // missing; any error caught below leaves the transaction uncommitted.
                         RegAppTable rat = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite, false);
-                        RegAppTableRecord ratr = new RegAppTableRecord();
-                        ratr.Name = "MyApp";
-                        rat.Add(ratr);
-                        tr.AddNewlyCreatedDBObject(ratr, true);
+                        if (!rat.Has("MyApp"))
+                        {
+                            RegAppTableRecord ratr = new RegAppTableRecord();
+                            ratr.Name = "MyApp";
+                            rat.Add(ratr);
+                            tr.AddNewlyCreatedDBObject(ratr, true);
+                        }
 
                         c.XData = new ResultBuffer(new TypedValue(1001, "MYAPP"), new TypedValue(1000, "MYSTRING1"));
                         tr.Commit();
@@ -165,8 +169,7 @@ namespace Melbelix
                 {
                     if (csCurrKey == csKey)
                     {
-                        rbout.RemoveAt(i);
-                        rbout.Add(new TypedValue(1000, csKey + "|" + csValue));
+                        rbout[i] = new TypedValue(1000, csKey + "|" + csValue);
                         rb.Dispose();
                         rb = new ResultBuffer();
                         i = 0;
@@ -226,12 +229,13 @@ namespace Melbelix
                             }
                             else
                             {
-                                // New entries are appended after all existing groups, including
-                                // ones that belong to other applications.
+                                // New entries are appended after all existing groups; a header for
+                                // this application is added first when it has none.
                                 ResultBuffer rb = dbObj.XData;
                                 string csV;
                                 if (!RB_ExistData(rb, csKey, out csV))
                                 {
+                                    if (!RB_ExistApp(rb, csApp)) rb.Add(new TypedValue(1001, csApp));
                                     RB_AddData(rb, csKey, csData);
                                     dbObj.XData = rb;
                                 }
@@ -341,11 +345,16 @@ namespace Melbelix
                                 {
                                     if (csData == csApp)
                                     {
-                                        if (RB_ExistData(rb, out csData))
+                                        using (ResultBuffer rbApp = new ResultBuffer())
                                         {
-                                            return true;
+                                            while (ie.MoveNext() && ((TypedValue)ie.Current).TypeCode != 1001)
+                                                rbApp.Add((TypedValue)ie.Current);
+                                            if (RB_ExistData(rbApp, out csData))
+                                            {
+                                                return true;
+                                            }
+                                            return false;
                                         }
-                                        return false;
                                     }
                                 }
                             }
