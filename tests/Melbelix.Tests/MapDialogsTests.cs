@@ -56,6 +56,32 @@ namespace Melbelix.Tests
         }
 
         /// <summary>
+        /// The Google Earth import dialog serves its page from a local server: closed without an export, it frees the
+        /// address, so a dialog opened next can serve its page there.
+        /// </summary>
+        [Fact]
+        public void GoogleEarthImport_ClosedWithoutExport_FreesItsServer()
+        {
+            File.WriteAllText(AnCommon.FileGEPathNew, "<html><body><GOOGLE_API_KEY></body></html>");
+            ServesThePageUntilClosed(new AnpGoogleEarthImpDlg(true, "KEY-1"), "KEY-1");
+        }
+
+        private static void ServesThePageUntilClosed(Form dlg, string page)
+        {
+            Session.WithDialogs(() =>
+            {
+                dlg.Show();
+                Application.DoEvents();
+                using (var web = new System.Net.WebClient())
+                {
+                    Assert.Contains(page, web.DownloadString("http://localhost:9999/BrasaLor/"));
+                    dlg.Close();
+                    Assert.Throws<System.Net.WebException>(() => web.DownloadString("http://localhost:9999/BrasaLor/"));
+                }
+            });
+        }
+
+        /// <summary>
         /// The remap dialogs (Google Earth and Bing, in Chromium): the reference point's latitude/longitude typed in
         /// the number boxes is shown in DMS and, on Assign, written to the export file the host reads.
         /// </summary>

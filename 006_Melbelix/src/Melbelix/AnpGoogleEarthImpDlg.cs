@@ -302,7 +302,7 @@ namespace Melbelix
                 return 0;
 
             object[] args = { };
-            return (double)m_cWebBrowserGe.Document.InvokeScript("GetLookAtRange", args);
+            return Convert.ToDouble(m_cWebBrowserGe.Document.InvokeScript("GetLookAtRange", args));
 
         }
 
@@ -421,7 +421,10 @@ namespace Melbelix
             BValid = true;
 
             if (cWebSErver != null)
+            {
                 cWebSErver.Stop();
+                cWebSErver = null;
+            }
 
             DialogResult = DialogResult.OK;
             Close();
@@ -450,6 +453,12 @@ namespace Melbelix
         /// </summary>
         private void AnpGoogleEarthImpDlg_FormClosed(object sender, FormClosedEventArgs e)
         {
+            if (cWebSErver != null)
+            {
+                cWebSErver.Stop();
+                cWebSErver = null;
+            }
+
             if (!BValid)
             {
                 XmlDocument xmlDoc = new XmlDocument();
