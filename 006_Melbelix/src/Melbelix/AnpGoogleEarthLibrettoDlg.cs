@@ -119,7 +119,7 @@ namespace Melbelix
 			if (messages[0] == "isready")
 			{
 				string status = messages[1];
-				IsReady(status);
+				BeginInvoke((Action)(() => IsReady(status)));
 			}
 		}
 
