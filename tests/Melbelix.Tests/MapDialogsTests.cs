@@ -109,6 +109,20 @@ namespace Melbelix.Tests
         }
 
         /// <summary>
+        /// The Google Earth remap dialog opened with no reference point: the search button pressed before a place is
+        /// typed has nothing to look for, and the dialog goes on.
+        /// </summary>
+        [Fact]
+        public void GoogleEarthRemap_SearchWithoutAPoint_DoesNothing()
+        {
+            File.WriteAllText(AnCommon.FileGERemapNewPath, "<html><GOOGLE_API_KEY></html>");
+            var dlg = new AnpGoogleEarthRemapDlg("", "", "KEY-1");
+            dlg.Show();
+            Find<Button>(dlg, "m_cBtnVai").PerformClick();
+            Assert.True(dlg.Visible);
+        }
+
+        /// <summary>
         /// The booklet on the map (Chromium): a GPS booklet fills the station tree without looking up reference
         /// points, and "Salva KML" writes the booklet's KML to the file chosen.
         /// </summary>

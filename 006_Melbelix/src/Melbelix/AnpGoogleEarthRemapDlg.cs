@@ -378,6 +378,9 @@ namespace Melbelix
                 return;
             }
 
+            if (string.IsNullOrEmpty(m_csLat) || string.IsNullOrEmpty(m_csLong))
+                return;
+
             double dLat = Convert.ToDouble(m_csLat);
             double dLong = Convert.ToDouble(m_csLong);
 
