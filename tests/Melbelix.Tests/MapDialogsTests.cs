@@ -56,6 +56,26 @@ namespace Melbelix.Tests
         }
 
         /// <summary>
+        /// The Google Maps import dialog shown as the host shows it (modal): the capture button pressed before the page
+        /// is ready doesn't end the dialog with OK, as no import was made.
+        /// </summary>
+        [Fact]
+        public void GoogleMapsImport_CaptureBeforeThePage_GivesNoOk()
+        {
+            File.WriteAllText(AnCommon.FileGEPathNew, "<html><body><GOOGLE_API_KEY></body></html>");
+            var dlg = new AnpGoogleMapsImpDlg(true, "KEY-1");
+            DialogResult result = DialogResult.None;
+            Session.WithDialogs(() => result = dlg.ShowDialog(), f =>
+            {
+                Find<Button>(f, "m_cBtnAssignCoords").PerformClick();
+                Application.DoEvents();
+                f.Close();
+            });
+            Assert.Equal(DialogResult.Cancel, result);
+            Assert.Equal("NO", Root(AnCommon.FileXmlImportTmpPath).GetAttribute("import"));
+        }
+
+        /// <summary>
         /// The Google Earth import dialog serves its page from a local server: closed without an export, it frees the
         /// address, so a dialog opened next can serve its page there.
         /// </summary>
