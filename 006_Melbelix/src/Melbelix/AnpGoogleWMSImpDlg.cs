@@ -640,6 +640,7 @@ namespace Melbelix
                 cAnPoint.Longitude = dLong;
                 cPointsArea.Add(cAnPoint);
             }
+            if (cPointsArea.Count <= 0) return;
             GetCentralGeoCoordinate(cPointsArea, out dLat, out dLong);
             this.FindCoordinate(dLat, dLong, 18);    
             // Kept as the centre of the current sheet.
