@@ -86,6 +86,14 @@ namespace Melbelix.Tests
             ServesThePageUntilClosed(new AnpGoogleEarthImpDlg(true, "KEY-1"), "KEY-1");
         }
 
+        /// <summary>The Microsoft maps import dialog likewise (WebView2 can't start here; its server does).</summary>
+        [Fact]
+        public void MicrosoftImport_ClosedWithoutExport_FreesItsServer()
+        {
+            File.WriteAllText(AnCommon.FileBMPathNew, "<html><body>BING-MAP</body></html>");
+            ServesThePageUntilClosed(new AnpMicrosoftImpDlg(true), "BING-MAP");
+        }
+
         private static void ServesThePageUntilClosed(Form dlg, string page)
         {
             Session.WithDialogs(() =>

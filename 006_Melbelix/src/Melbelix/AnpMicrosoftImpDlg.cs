@@ -139,8 +139,6 @@ namespace Melbelix
             var projectAppData = Path.Combine(commonAppData, @"MatterSync");
             var webView2Environment = await CoreWebView2Environment.CreateAsync(null, projectAppData, null);
 
-            m_cWebBrowserGe.CoreWebView2InitializationCompleted += WebView_Initialized;
-            await m_cWebBrowserGe.EnsureCoreWebView2Async(webView2Environment);
             // These ServicePointManager settings apply to the whole process, not only to this
             // dialog.
             System.Net.ServicePointManager.Expect100Continue = true;
@@ -150,6 +148,8 @@ namespace Melbelix
             // cannot load.
             cWebSErver = new AnWebServer(AnWebBrowser.SendResponseMicrosoft, new string[] { @"http://localhost:9999/BrasaLor/" });
             cWebSErver.RunMicrosoft();
+            m_cWebBrowserGe.CoreWebView2InitializationCompleted += WebView_Initialized;
+            await m_cWebBrowserGe.EnsureCoreWebView2Async(webView2Environment);
             // Remove focus from the WebView to stop ondrag cursors
             Focus();
             m_txtLocation.Focus();
@@ -165,7 +165,6 @@ namespace Melbelix
             // Removing first stops a repeated initialization from attaching the handler twice.
             m_cWebBrowserGe.CoreWebView2.NavigationCompleted -= CoreWebView2_NavigationCompleted;
             m_cWebBrowserGe.CoreWebView2.NavigationCompleted += CoreWebView2_NavigationCompleted;
-            Environment.SetEnvironmentVariable("WEBVIEW2_ADDITIONAL_BROWSER_ARGUMENTS", "--no-sandbox");
 
             m_cWebBrowserGe.Source = new Uri(@"http://localhost:9999/BrasaLor/");
             m_cWebBrowserGe.CoreWebView2.Navigate(@"http://localhost:9999/BrasaLor/");
@@ -488,7 +487,7 @@ namespace Melbelix
 
                 if (this.cWebSErver != null)
                 {
-                    // The local server is stopped only on a completed export.
+                    // The local server is stopped here on a completed export.
                     this.cWebSErver.Stop();
                 }
 
@@ -520,6 +519,7 @@ namespace Melbelix
             // import="NO". This replaces any earlier result.
             if (!m_bValid)
             {
+                if (this.cWebSErver != null) this.cWebSErver.Stop();
                 XmlDocument xmlDoc = new XmlDocument();
                 XmlDeclaration xmldecl;
                 xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
