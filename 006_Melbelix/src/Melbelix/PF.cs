@@ -47,7 +47,7 @@ namespace Melbelix
 
         public bool HasLatELong()
         {
-            if(String.IsNullOrEmpty(m_csLatitude) == true && String.IsNullOrEmpty(m_csLoncitude) == true) return true;
+            if(String.IsNullOrEmpty(m_csLatitude) == false && String.IsNullOrEmpty(m_csLoncitude) == false) return true;
             return false;
         }
     }
