@@ -28,6 +28,7 @@ namespace Fade25DNet
         /// callbacks can fire. Otherwise the garbage collector may collect it and the native side
         /// calls freed memory.
         /// </summary>
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void FadeCbk(double dVal);
 
         // Calc Volume
