@@ -179,5 +179,45 @@ namespace MasterMap.Tests
                     if (tr.GetObject(id, OpenMode.ForRead) is Circle c && !c.IsErased) n++;
             return n;
         }
+
+        /// <summary>Clearing a layer erases what lies on it, even when another entity of the space is on a locked layer.</summary>
+        [Fact]
+        public void ClearLayer_WithAnotherLayerLocked_ErasesTheLayer()
+        {
+            Drawing.Start();
+            ObjectId line = Drawing.Add(new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), "ANP_ESTRATTI_LINES");
+            ObjectId s1 = Drawing.Add(new DBPoint(new Point3d(5, 5, 0)), "RILIEVO");
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
+                ((LayerTableRecord)tr.GetObject(lt["RILIEVO"], OpenMode.ForWrite)).IsLocked = true;
+                tr.Commit();
+            }
+
+            bool bOk = false;
+            Assert.Empty(Drawing.WithDialogs(() => bOk = AnpLayerMng.Clear("ANP_ESTRATTI_LINES", ObjectId.Null)));
+            Assert.True(bOk);
+            Assert.True(line.IsErased);
+            Assert.False(s1.IsErased);
+        }
+
+        /// <summary>A layer still in use is not deleted; an empty one is.</summary>
+        [Fact]
+        public void DeleteLayer_KeepsALayerStillInUse()
+        {
+            Drawing.Start();
+            ObjectId line = Drawing.Add(new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), "ANP_ESTRATTI_LINES");
+            ObjectId usedId, emptyId;
+            AnpLayerMng.Create("ANP_ESTRATTI_LINES", out usedId);
+            AnpLayerMng.Create("VUOTO", out emptyId);
+
+            Assert.False(AnpLayerMng.DeleteLayer("ANP_ESTRATTI_LINES"));
+            Assert.False(usedId.IsErased);
+            Assert.Equal("ANP_ESTRATTI_LINES", Drawing.Get<Line>(line).Layer);
+
+            Assert.True(AnpLayerMng.DeleteLayer("VUOTO"));
+            Assert.True(emptyId.IsErased);
+        }
     }
 }

@@ -31,10 +31,10 @@ namespace MasterMap
                             // transaction, for every object in the current space.
                             if (Program.AnpDocument.Database.GetXData(obj, "ANALIST_P", csBlockdata, out csData))
                             {
-                                // Matching objects are opened for write, although they are only
-                                // read. The transaction is never committed, so it is aborted when
+                                // Matching objects are opened for read, as they are only read.
+                                // The transaction is never committed, so it is aborted when
                                 // disposed.
-                                BlockReference block = trans.GetObject(obj, OpenMode.ForWrite) as BlockReference;
+                                BlockReference block = trans.GetObject(obj, OpenMode.ForRead) as BlockReference;
                                 if (block == null)
                                 {
                                     continue;
@@ -564,7 +564,7 @@ namespace MasterMap
                             // The one object with this id is skipped before it is opened, so it
                             // survives even if it lies on the layer.
                             if (obj == cIdEsclude) continue;
-                            ent = trans.GetObject(obj, OpenMode.ForWrite) as Entity;
+                            ent = trans.GetObject(obj, OpenMode.ForRead) as Entity;
                             csLayerAux = ent.Layer.ToUpper();
                             if (csLayerAux == csLayer)
                             {
@@ -620,7 +620,7 @@ namespace MasterMap
                             // values by equality. Each lookup is linear in the list length, for
                             // every entity in the space.
                             if (cIdEscludeList.Contains(obj)) continue;
-                            ent = trans.GetObject(obj, OpenMode.ForWrite) as Entity;
+                            ent = trans.GetObject(obj, OpenMode.ForRead) as Entity;
                             csLayerAux = ent.Layer.ToUpper();
                             if (csLayerAux == csLayer)
                             {
@@ -732,7 +732,7 @@ namespace MasterMap
                         foreach (ObjectId oId in objIdArray)
                         {
                             if (oId == objIdEsclude) continue;
-                            Entity ent = trans.GetObject(oId, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(oId, OpenMode.ForRead) as Entity;
                             string csLayerAux = ent.Layer;
                             // The comparison is ordinal and case-sensitive, unlike the overloads
                             // that walk the space. An entity whose layer differs only in case from
@@ -781,7 +781,7 @@ namespace MasterMap
                         foreach (ObjectId oId in objIdArray)
                         {
                             if (objIdEscludeList.Contains(oId)) continue;
-                            Entity ent = trans.GetObject(oId, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(oId, OpenMode.ForRead) as Entity;
                             string csLayerAux = ent.Layer;
                             if (csLayerAux == csLayer)
                             {
@@ -849,14 +849,19 @@ namespace MasterMap
                     {
                         LayerTable layer_table = trans.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
                         // Returning inside the using block disposes the write-opened table without
-                        // committing. Any error from Erase, for example on the current layer or a
-                        // layer that is still in use, is caught below and reported as false.
+                        // committing. A layer that is still in use is not erased and gives false.
+                        // Any error from Erase, for example on the current layer, is caught below
+                        // and reported as false.
                         if (!layer_table.Has(csLayer)) return false;
                         foreach (ObjectId objId in layer_table)
                         {
                             LayerTableRecord layer = (LayerTableRecord)trans.GetObject(objId, OpenMode.ForWrite);
                             if (csLayer == layer.Name)
                             {
+                                ObjectIdCollection idsToPurge = new ObjectIdCollection();
+                                idsToPurge.Add(objId);
+                                db.Purge(idsToPurge);
+                                if (idsToPurge.Count == 0) return false;
                                 layer.Erase();
                                 trans.Commit();
                                 return true;
