@@ -59,15 +59,14 @@ public static class CadGenerator
                 holeIds.Add(holePoly.ObjectId);
             }
 
+            // The hatch is added to the block inside CreateHatch, before its loops are appended.
             var hatch = CreateHatch(section.HatchPattern, section.HatchScale, section.Layer,
                 outerPoly.ObjectId, holeIds);
-            btr.AppendEntity(hatch);
-            tr.AddNewlyCreatedDBObject(hatch, true);
             handles.Add(hatch.Handle.Value);
         }
 
-        // Title text is added even when there are no loops; it then sits at y = double.MaxValue -
-        // 2.
+        // Title text is added even when there are no loops; it then sits at y = -2 in block
+        // coordinates.
         var titleText = CreateSectionTitle(blockName, sliceResult, section.Layer);
         btr.AppendEntity(titleText);
         tr.AddNewlyCreatedDBObject(titleText, true);
@@ -169,6 +168,14 @@ public static class CadGenerator
         hatch.SetDatabaseDefaults();
         hatch.Layer = layer;
 
+        // The hatch joins the block that owns its outer boundary before associativity and loops
+        // are set, since both need it in the database.
+        var tr = outerBoundary.Database.TransactionManager.TopTransaction;
+        var ownerId = tr.GetObject(outerBoundary, OpenMode.ForRead)!.OwnerId;
+        var owner = (BlockTableRecord?)tr.GetObject(ownerId, OpenMode.ForWrite)!;
+        owner.AppendEntity(hatch);
+        tr.AddNewlyCreatedDBObject(hatch, true);
+
         hatch.PatternScale = scale;
         hatch.SetHatchPattern(HatchPatternType.PreDefined, pattern);
         hatch.Associative = true;
@@ -204,6 +211,7 @@ public static class CadGenerator
             }
         }
         if (pointCount > 0) centerX /= pointCount;
+        else minY = 0;
 
         return new DBText
         {
