@@ -145,7 +145,7 @@ public static class MeshLoadDiagnostics
                 CheckTextureSlot(sb, mat, TextureType.Height, "Height");
                 CheckTextureSlot(sb, mat, TextureType.Specular, "Specular");
                 CheckTextureSlot(sb, mat, TextureType.Reflection, "Reflection");
-                CheckTextureSlot(sb, mat, TextureType.BaseColor, "Unknown");
+                CheckTextureSlot(sb, mat, TextureType.Unknown, "Unknown");
                 CheckTextureSlot(sb, mat, TextureType.BaseColor, "BaseColor (PBR)");
                 CheckTextureSlot(sb, mat, TextureType.Metalness, "MetalnessRoughness (PBR)");
 
