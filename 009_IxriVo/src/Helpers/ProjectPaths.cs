@@ -33,10 +33,10 @@ namespace IxriVo.Helpers
             try
             {
                 Document? doc = Application.DocumentManager.MdiActiveDocument;
-                if (doc != null)
+                if (doc != null && doc.IsNamedDrawing)
                 {
-                    // An unsaved drawing has a bare name with no usable directory, so
-                    // TryGetProjectDirForDwg returns null and the temp folder is used instead.
+                    // An unsaved drawing is not a named drawing (its database filename may point
+                    // at the template), so it skips this block and the temp folder is used instead.
                     var dir = TryGetProjectDirForDwg(doc.Database.Filename);
                     if (dir != null)
                         return dir;
