@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Numerics;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
@@ -86,6 +87,22 @@ public class CommandTests : IDisposable
         Assert.Contains("Triangoli:   4", log);
         Assert.Contains("BBox Size:   1.0000 x 1.0000 x 2.0000", log);
         Assert.Contains("Error in ATSECTDIAG: TypeLoadException", log);
+    }
+
+    [Fact]
+    public void Sections_KeepANameWithABarThroughTheDrawing()
+    {
+        Run("");
+        var doc = CommandHost.ActiveDocument;
+        var mgr = Plugin.Instance.SectionManager;
+        var sec = mgr.CreatePlaneSection(doc, "Section_01", new Vector3(0, 0, 1), Vector3.UnitZ);
+        // Renamed in the palette, saved with the drawing, read back when the drawing is activated again.
+        sec.Name = "Pianta|Nord";
+        mgr.SaveToDocument(doc);
+        mgr.LoadFromDocument(doc);
+        var back = Assert.Single(mgr.GetSections(doc));
+        Assert.Equal("Pianta|Nord", back.Name);
+        Assert.Equal(new Vector3(0, 0, 1), back.Origin);
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Numerics;
+using System.Text;
 using IxriVo.Section;
 using Autodesk.AutoCAD.DatabaseServices;
 
@@ -89,12 +90,12 @@ public static class NodStorage
 
     private static string SerializeSection(SectionDefinition s)
     {
-        // Fields are joined with '|' and vectors with ','; a Name, Layer or other text containing
-        // '|' would shift the fields. Order must match DeserializeSection.
+        // Fields are joined with '|' and vectors with ','; '|' and '\' inside text fields are
+        // escaped with '\'. Order must match DeserializeSection.
         var parts = new List<string>
         {
             s.Id.ToString(),
-            s.Name,
+            Escape(s.Name),
             ((int)s.Mode).ToString(CultureInfo.InvariantCulture),
             FormatV3(s.Origin),
             FormatV3(s.Normal),
@@ -108,11 +109,11 @@ public static class NodStorage
             s.IsActive ? "1" : "0",
             s.IsVisible ? "1" : "0",
             s.IsLocked ? "1" : "0",
-            s.Layer,
-            s.HatchPattern,
+            Escape(s.Layer),
+            Escape(s.HatchPattern),
             s.HatchScale.ToString(CultureInfo.InvariantCulture),
-            s.BlockPrefix,
-            s.BlockName ?? "",
+            Escape(s.BlockPrefix),
+            Escape(s.BlockName),
             string.Join(",", s.GeneratedHandles.Select(h => h.ToString("X", CultureInfo.InvariantCulture))),
             s.SchemaVersion.ToString(CultureInfo.InvariantCulture),
         };
@@ -123,7 +124,7 @@ public static class NodStorage
     {
         try
         {
-            var parts = data.Split('|');
+            var parts = SplitFields(data);
             // Twenty fields are required; the handle list at index 20 is optional.
             if (parts.Length < 20) return null;
 
@@ -165,6 +166,33 @@ public static class NodStorage
         {
             return null;
         }
+    }
+
+    private static string Escape(string? s) => (s ?? "").Replace("\\", "\\\\").Replace("|", "\\|");
+
+    private static string[] SplitFields(string data)
+    {
+        var fields = new List<string>();
+        var sb = new StringBuilder();
+        for (int i = 0; i < data.Length; i++)
+        {
+            char c = data[i];
+            if (c == '\\' && i + 1 < data.Length && (data[i + 1] == '|' || data[i + 1] == '\\'))
+            {
+                sb.Append(data[++i]);
+            }
+            else if (c == '|')
+            {
+                fields.Add(sb.ToString());
+                sb.Clear();
+            }
+            else
+            {
+                sb.Append(c);
+            }
+        }
+        fields.Add(sb.ToString());
+        return fields.ToArray();
     }
 
     private static void WriteXrecord(Transaction tr, DBDictionary dict, string key, string value)
