@@ -53,7 +53,8 @@ internal static class WglInterop
         // wglGetProcAddress returns null for OpenGL 1.1 functions and needs a current context,
         // hence the fallback.
         var ptr = wglGetProcAddress(name);
-        if (ptr != IntPtr.Zero) return ptr;
+        long v = ptr.ToInt64();
+        if (v != 0 && v != 1 && v != 2 && v != 3 && v != -1) return ptr;
 
         // The opengl32 module handle is loaded once and cached for later lookups.
         if (_gl32 == IntPtr.Zero)
