@@ -106,6 +106,29 @@ public class CommandTests : IDisposable
     }
 
     [Fact]
+    public async Task RebuildSection_EndsItsUndoGroupWhenGenerationFails()
+    {
+        Run("");
+        var doc = CommandHost.ActiveDocument;
+        var mgr = Plugin.Instance.SectionManager;
+        // A closed unit box, 2 high: the cut at z = 1 is one square loop.
+        string box = Path.Combine(_dir, "box.obj");
+        File.WriteAllText(box, "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 2\nv 1 0 2\nv 1 1 2\nv 0 1 2\n" +
+                               "f 1 3 2\nf 1 4 3\nf 5 6 7\nf 5 7 8\nf 1 2 6\nf 1 6 5\nf 2 3 7\nf 2 7 6\n" +
+                               "f 3 4 8\nf 3 8 7\nf 4 1 5\nf 4 5 8\n");
+        await mgr.LoadMeshAsync(doc, box);
+        // ':' is refused in the block name made from the section's name, so generation throws.
+        var sec = mgr.CreatePlaneSection(doc, "Pianta 1:50", new Vector3(0, 0, 1), Vector3.UnitZ);
+        await Assert.ThrowsAsync<Autodesk.AutoCAD.Runtime.Exception>(() => mgr.RebuildSectionAsync(doc, sec.Id));
+        // The UNDO options the rebuild sent run as the next input.
+        CommandHost.Input = new StringReader("");
+        CommandHost.RunScript();
+        string log = Log;
+        Assert.Contains("Command: _BE", log);
+        Assert.Contains("Command: _E", log);
+    }
+
+    [Fact]
     public void Calibrate2_GivesRealOverMeshDistanceAndRefusesABadDistance()
     {
         string log = Run("ATSECTCALIBRATE2\n0\nATSECTCALIBRATE2\n2.5\n10\n");

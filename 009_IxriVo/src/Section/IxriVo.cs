@@ -129,6 +129,9 @@ public sealed class SectionManager : IDisposable
     /// </summary>
     private readonly Dictionary<string, DocumentSections> _docSections = new();
     private readonly object _lock = new();
+    // Meshes in use by a running intersection, and those replaced or unloaded while in use.
+    private readonly Dictionary<TriangleMesh, int> _meshUsers = new();
+    private readonly HashSet<TriangleMesh> _meshRetired = new();
 
     public event Action<List<SectionDefinition>>? SectionsChanged;
 
@@ -201,7 +204,7 @@ public sealed class SectionManager : IDisposable
         lock (_lock)
         {
             var ds = GetOrCreateDocSections(doc);
-            ds.Mesh?.Dispose();
+            RetireMesh(ds.Mesh);
             ds.Mesh       = triMesh;
             ds.LoaderUsed = loaderUsed;
         }
@@ -355,9 +358,20 @@ public sealed class SectionManager : IDisposable
         var plane    = section.GetCuttingPlane();
         var boxPlanes = section.GetBoxPlanes();
 
-        var segments = await Task.Run(
-            () => mesh.IntersectPlane(plane, boxPlanes, ct),
-            ct);
+        lock (_lock)
+        {
+            // The mesh must still be the document's current one, otherwise it may already be disposed.
+            if (!_docSections.TryGetValue(doc.Name, out var cur) || cur.Mesh != mesh)
+                throw new InvalidOperationException("No mesh loaded.");
+            _meshUsers[mesh] = _meshUsers.TryGetValue(mesh, out var users) ? users + 1 : 1;
+        }
+
+        // Started without ct so the delegate always runs and releases the mesh; ct still reaches IntersectPlane.
+        var segments = await Task.Run(() =>
+        {
+            try { return mesh.IntersectPlane(plane, boxPlanes, ct); }
+            finally { ReleaseMesh(mesh); }
+        });
 
         if (segments.Count == 0) { status?.Report("No intersection found."); return; }
 
@@ -385,16 +399,22 @@ public sealed class SectionManager : IDisposable
             seq = ds.SequenceCounter++;
         }
 
-        // UNDO Begin/End wrap generation so all created entities undo as one step; if
-        // GenerateSection throws, the End call is never sent.
+        // UNDO Begin/End wrap generation so all created entities undo as one step; the End call is
+        // sent even if GenerateSection throws.
         await doc.Editor.CommandAsync("_.UNDO", "_BE");
-        using (doc.LockDocument())
+        try
         {
-            var handles = CadGenerator.GenerateSection(doc.Database, section, sliceResult, seq);
-            // Handles from the previous rebuild are replaced, not appended.
-            section.GeneratedHandles = handles;
+            using (doc.LockDocument())
+            {
+                var handles = CadGenerator.GenerateSection(doc.Database, section, sliceResult, seq);
+                // Handles from the previous rebuild are replaced, not appended.
+                section.GeneratedHandles = handles;
+            }
         }
-        await doc.Editor.CommandAsync("_.UNDO", "_E");
+        finally
+        {
+            await doc.Editor.CommandAsync("_.UNDO", "_E");
+        }
 
         // Saving after generation persists the new GeneratedHandles with the drawing.
         SaveToDocument(doc);
@@ -449,7 +469,7 @@ public sealed class SectionManager : IDisposable
             if (_docSections.TryGetValue(doc.Name, out var ds))
             {
                 // Only the mesh needs disposing; sections are plain data.
-                ds.Mesh?.Dispose();
+                RetireMesh(ds.Mesh);
                 _docSections.Remove(doc.Name);
             }
         }
@@ -476,6 +496,24 @@ public sealed class SectionManager : IDisposable
             _docSections[doc.Name] = ds;
         }
         return ds;
+    }
+
+    // Called under _lock; a mesh still in use is disposed when its last user releases it.
+    private void RetireMesh(TriangleMesh? mesh)
+    {
+        if (mesh == null) return;
+        if (_meshUsers.ContainsKey(mesh)) _meshRetired.Add(mesh);
+        else mesh.Dispose();
+    }
+
+    private void ReleaseMesh(TriangleMesh mesh)
+    {
+        lock (_lock)
+        {
+            if (--_meshUsers[mesh] > 0) return;
+            _meshUsers.Remove(mesh);
+            if (_meshRetired.Remove(mesh)) mesh.Dispose();
+        }
     }
 
     private void NotifySectionsChanged(Document doc)
