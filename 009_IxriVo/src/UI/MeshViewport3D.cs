@@ -71,6 +71,8 @@ namespace IxriVo.UI
         private bool _sliceIsVertical = true;
         private float _sliceNear;
         private float _sliceFar;
+        // Section and slice flags as they were when the toggle hid them.
+        private bool _sectionWasEnabled, _sliceWasEnabled;
 
         // Active overlay in SectionBar context
         private OverlayView _activeOverlay = OverlayView.Vertical;
@@ -172,6 +174,7 @@ namespace IxriVo.UI
                 WglInterop.wglMakeCurrent(_hdc, _hglrc);
                 _renderer.Initialize();
                 _glReady = true;
+                if (_mesh != null) SetMesh(_mesh);
             }
             catch (Exception ex)
             {
@@ -590,6 +593,7 @@ namespace IxriVo.UI
                     {
                         // The first slice pick creates both the section line and a band centred on
                         // it at depth 0. The half-space clip is disabled so only the band cuts.
+                        if (dist < 0.001f) { SetStatus("Punti troppo vicini — riprova"); return; }
                         CreateSectionLine(p1, p2);
                         _sectionEnabled = false;
                         _activeOverlay = OverlayView.Vertical;
@@ -1133,10 +1137,12 @@ namespace IxriVo.UI
 
         private void OnSectionToggle(object s, RoutedEventArgs e)
         {
-            // Each flag toggles on its own. If only one of section and slice was disabled before,
-            // they end up out of step.
-            if (_hasSectionLine) _sectionEnabled = !_sectionEnabled;
-            if (_hasSlice) _sliceEnabled = !_sliceEnabled;
+            // Both flags switch together: if anything was visible, everything is hidden and the
+            // flags are kept; otherwise the kept flags come back (a first slice shows only its band).
+            var wasVisible = (_hasSectionLine && _sectionEnabled) || (_hasSlice && _sliceEnabled);
+            if (wasVisible) { _sectionWasEnabled = _sectionEnabled; _sliceWasEnabled = _sliceEnabled; }
+            if (_hasSectionLine) _sectionEnabled = !wasVisible && _sectionWasEnabled;
+            if (_hasSlice) _sliceEnabled = !wasVisible && _sliceWasEnabled;
             var anyVisible = (_hasSectionLine && _sectionEnabled) || (_hasSlice && _sliceEnabled);
             SectToggleBtn.Content = anyVisible ? "👁 ON" : "👁 OFF";
             ApplySectionClip();
