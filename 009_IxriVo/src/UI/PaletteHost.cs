@@ -196,12 +196,14 @@ public sealed class PaletteHost : IDisposable
         if (Application.DocumentManager.MdiActiveDocument != null)
             SetVisibility(true);
 
+        SaveStateToProfile();
     }
 
     public void Hide()
     {
         _userWantsItVisible = false;
         SetVisibility(false);
+        SaveStateToProfile();
     }
 
     public void Toggle()
@@ -233,10 +235,10 @@ public sealed class PaletteHost : IDisposable
     /// </summary>
     public void OnDocumentActivated()
     {
-        if (_paletteSet is not null &&
-            _userWantsItVisible &&
-            !_paletteSet.Visible)
+        if (_userWantsItVisible &&
+            (_paletteSet is null || !_paletteSet.Visible))
         {
+            EnsurePaletteCreated();
             SetVisibility(true);
         }
     }
