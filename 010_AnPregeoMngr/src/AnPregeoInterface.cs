@@ -619,6 +619,10 @@ namespace AnPregeoMngr
             }
             catch (Exception ex)
             {
+                if (this.m_cSqlite.State == ConnectionState.Open)
+                {
+                    this.m_cSqlite.Close();
+                }
                 MessageBox.Show(ex.Message);
                 return AnPregeoInterface.AnPregeoStatus.Fail;
             }
@@ -645,6 +649,10 @@ namespace AnPregeoMngr
             }
             catch (SQLiteException ex)
             {
+                if (this.m_cSqlite.State == ConnectionState.Open)
+                {
+                    this.m_cSqlite.Close();
+                }
                 this.m_csError = ex.Message;
                 return AnPregeoInterface.AnPregeoStatus.Fail;
             }
