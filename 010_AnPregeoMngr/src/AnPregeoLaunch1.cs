@@ -27,7 +27,7 @@ namespace AnPregeoMngr
             return Moduli(csIDLibretto1, csPregeoPath);
         }
         /// <summary>
-        /// Unlike Elab, csPregeoPath is not checked here, and the executable path is fixed.
+        /// Unlike Elab, csPregeoPath is not checked here; if empty, the default install path is used.
         /// </summary>
         private static AnPregeoStatus Moduli(string csIDLibretto1, string csPregeoPath)
         {
@@ -36,7 +36,9 @@ namespace AnPregeoMngr
             Process proc = new Process();
             try
             {
-                proc.StartInfo.FileName = "c:\\PREGEO\\EXE\\moduli.exe";
+                proc.StartInfo.FileName = string.IsNullOrEmpty(csPregeoPath)
+                    ? "c:\\PREGEO\\EXE\\moduli.exe"
+                    : System.IO.Path.Combine(csPregeoPath, "EXE", "moduli.exe");
                 proc.StartInfo.Arguments = csIDLibretto1;
                 proc.StartInfo.Verb = "runas";
                 proc.Start();
