@@ -100,7 +100,7 @@ public static class SafetyProfiles
                 new[] { SafetyRiskCode.R07_Dust, SafetyRiskCode.R08_Manual },
                 new[] { DpiType.CascoProtettivo, DpiType.ScarpeAntinfortunistiche, DpiType.OcchialiProtezione, DpiType.MascheraFiltroP2 },
                 new[] { CollectiveMeasureType.PianoDiCalpestioProvvisorio },
-                new[] { _nArt90, _nArt96, _nArt75, _nArt122 },
+                new[] { _nArt90, _nArt96, _nArt75, _nArt122, _nArt221 },
                 new PscSectionRef("§2.1.2 lett. b", "Lavori su soffitti")),
 
             // ── Stairs ─────────────────────────────────────────────────────────

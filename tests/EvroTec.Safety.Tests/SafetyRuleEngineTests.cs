@@ -75,6 +75,14 @@ public class SafetyRuleEngineTests
     }
 
     [Fact]
+    public void Evaluate_Ceiling_CitesTheChemicalAgentsNormForItsDust()
+    {
+        var r = new SafetyRuleEngine().Evaluate(Geo("Ceiling", 0, 1.5));
+        Assert.Contains(SafetyRiskCode.R07_Dust, r.ActiveRisks);
+        Assert.Contains(r.TriggeredNorms, n => n.Article == "Art. 221-232");
+    }
+
+    [Fact]
     public void Classifiers_RespectThresholdBoundaries()
     {
         Assert.Equal(FallHeightClass.None, SafetyRuleEngine.ClassifyFallHeight(2.0));
