@@ -26,11 +26,13 @@ namespace ReMap
 			try
 			{
 				byte[] buff = null;
-				FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-				BinaryReader br = new BinaryReader(fs);
-				var numBytes = new FileInfo(fileName).Length;
-				buff = br.ReadBytes((int)numBytes);
-				return buff;
+				using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+				using (BinaryReader br = new BinaryReader(fs))
+				{
+					var numBytes = new FileInfo(fileName).Length;
+					buff = br.ReadBytes((int)numBytes);
+					return buff;
+				}
 			}
 			catch
 			{
