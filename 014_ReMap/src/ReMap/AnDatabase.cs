@@ -39,6 +39,8 @@ namespace ReMap
 
 				PromptPointOptions PPO = new PromptPointOptions("\nEnter circle Center Point:");
 				PromptPointResult PPR = ed.GetPoint(PPO);
+				if (PPR.Status != PromptStatus.OK)
+					return;
 
 				Database db = Program.Document.ActiveDatabase;
 
@@ -64,10 +66,13 @@ namespace ReMap
 
 						// Open the RegAppTable for write and add a new record
 						RegAppTable regTab = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite, false);
-						RegAppTableRecord regEntry = new RegAppTableRecord();
-						regEntry.Name = "MyApp";
-						regTab.Add(regEntry);
-						tr.AddNewlyCreatedDBObject(regEntry, true);
+						if (!regTab.Has("MyApp"))
+						{
+							RegAppTableRecord regEntry = new RegAppTableRecord();
+							regEntry.Name = "MyApp";
+							regTab.Add(regEntry);
+							tr.AddNewlyCreatedDBObject(regEntry, true);
+						}
 
 						// Create xdata for the entity
 						// 1001 - RegApp name
@@ -151,7 +156,7 @@ namespace ReMap
 				string sValue = oCode.Value.ToString();
 				string sKey = sValue.Split('|')[0];
 
-				if (sTypeCode == "1000")
+				if (sTypeCode == "1000" && sValue.IndexOf('|') >= 0)
 				{
 					csValue = sValue.Split('|')[1];
 					return true;
@@ -172,9 +177,9 @@ namespace ReMap
 		}
 
 		/// <summary>
-		/// Moves the matching tag to the end of the list with its new value, then rebuilds the
+		/// Gives the matching tag its new value in place, then rebuilds the
 		/// buffer and writes it to the entity. Example: A|1, B|2, C|3 with B set to 9 becomes A|1,
-		/// C|3, B|9.
+		/// B|9, C|3.
 		/// </summary>
 		private bool RB_ReplaceData(DBObject cEntity, ResultBuffer rb, string csKey, string csValue)
 		{
@@ -194,9 +199,8 @@ namespace ReMap
 
 				if (sTypeCode == "1000" && sInnerKey == csKey)
 				{
-					// The count stays nLen because one entry is removed and one added.
-					oCodeList.RemoveAt(i);
-					oCodeList.Add(new TypedValue(1000, csKey + "|" + csValue));
+					// The count stays nLen because the entry is replaced in place.
+					oCodeList[i] = new TypedValue(1000, csKey + "|" + csValue);
 
 					// Create new result list
 					rb.Dispose();
@@ -299,6 +303,8 @@ namespace ReMap
 							// A new key is appended after whatever the buffer already holds, so it
 							// can land after another application's entries.
 							ResultBuffer rb = entity.XData;
+							if (!RB_ExistApp(rb, csApp))
+								rb = new ResultBuffer(new TypedValue(1001, csApp));
 
 							string sValue;
 							if (!RB_ExistData(rb, csKey, out sValue))
