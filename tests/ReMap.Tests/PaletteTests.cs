@@ -89,6 +89,35 @@ namespace ReMap.Tests
             Assert.True((o.Xaxis - new Vector3d(0, 200, 0)).Length < 1e-6, o.Xaxis.ToString());
         }
 
+        /// <summary>"Georeferenzia immagine" with the real points half a turn from the points picked on the image: the image turns with them.</summary>
+        [Fact]
+        public void GeorefImage_HalfATurn_MovesTheImageOntoTheRealPoints()
+        {
+            Session.Start();
+            ObjectId image = Session.Add(new RasterImage { Orientation = new CoordinateSystem3d(Point3d.Origin, new Vector3d(100, 0, 0), new Vector3d(0, 100, 0)) }, "IMMAGINI");
+            var from = new System.Collections.Generic.List<MasterMap.AnpPoint>
+            {
+                new MasterMap.AnpPoint("1", new Point3d(0, 0, 0), MasterMap.AnpPointType.MODELPOINT),
+                new MasterMap.AnpPoint("2", new Point3d(100, 0, 0), MasterMap.AnpPointType.MODELPOINT),
+            };
+            var to = new System.Collections.Generic.List<MasterMap.AnpPoint>
+            {
+                new MasterMap.AnpPoint("1", new Point3d(1000, 2000, 0), MasterMap.AnpPointType.MODELPOINT),
+                new MasterMap.AnpPoint("2", new Point3d(900, 2000, 0), MasterMap.AnpPointType.MODELPOINT),
+            };
+            var affine = new AnGeoAffine();
+            affine.CreateFrom(from);
+            affine.CreateToNew2(to);
+
+            AnpPromptMng.GeorefImage(image, affine);
+
+            CoordinateSystem3d o;
+            using (Transaction tr = image.Database.TransactionManager.StartTransaction())
+                o = ((RasterImage)tr.GetObject(image, OpenMode.ForRead)).Orientation;
+            Assert.True(o.Origin.DistanceTo(new Point3d(1000, 2000, 0)) < 1e-6, o.Origin.ToString());
+            Assert.True((o.Xaxis - new Vector3d(-100, 0, 0)).Length < 1e-6, o.Xaxis.ToString());
+        }
+
         /// <summary>
         /// "Inserisci PDF": a PDF with no embedded image goes to Ghostscript for the page picture; Ghostscript can't
         /// be had here, so the palette says the PDF could not be turned into an image.

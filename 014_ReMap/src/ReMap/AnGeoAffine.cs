@@ -143,9 +143,9 @@ namespace ReMap
          // denominator is 0 and the results are NaN.
          double dConstant = (dSumuut + dSumvvt) / (dSumuu + dSumvv);
          double dLineare = (dSumvut - dSumuvt) / (dSumuu + dSumvv);
-         // Atan gives only −90° to +90°, so a rotation beyond that range is folded and the scale
-         // sign is lost; Atan2 would keep the quadrant.
-         double dAngle = System.Math.Atan(dLineare / dConstant);
+         // Atan2 keeps the quadrant, so a rotation beyond −90° to +90° is not folded and the
+         // scale stays positive.
+         double dAngle = System.Math.Atan2(dLineare, dConstant);
          if (!double.IsNaN(dAngle))
             m_dAngle = dAngle;
          double dScale = System.Math.Sqrt(System.Math.Pow(dConstant, 2) + System.Math.Pow(dLineare, 2));
