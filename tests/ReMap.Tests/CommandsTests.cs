@@ -128,6 +128,22 @@ namespace ReMap.Tests
             Assert.Equal(45.01, points[0].Latitude, 6);
         }
 
+        /// <summary>The reading of the tracks IMPORTA_FILEGPX rests on: a comment beside the points of a segment is no point.</summary>
+        [Fact]
+        public void GpxReader_ReadsTheTrackPointsBesideAComment()
+        {
+            string gpx = Path.Combine(Path.GetTempPath(), "remap_test_trk.gpx");
+            File.WriteAllText(gpx, "<?xml version=\"1.0\"?>\n<gpx version=\"1.1\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/1\">\n" +
+                "<trk><name>Giro</name><trkseg>\n<!-- partenza -->\n<trkpt lat=\"45.001\" lon=\"11.001\"><ele>10</ele></trkpt>\n" +
+                "<trkpt lat=\"45.002\" lon=\"11.003\"><ele>12</ele></trkpt>\n</trkseg></trk>\n</gpx>\n");
+
+            new AnGpxMng().LoadGPXTracks(gpx, out var tracks);
+
+            TrTrack track = Assert.Single(tracks);
+            Assert.Equal(2, track.GetWayPoints().Count);
+            Assert.Equal(45.002, track.GetWayPoints()[1].Latitude, 6);
+        }
+
         /// <summary>
         /// gpsbabel.exe can't be started: Mono either refuses the start (Win32Exception) or hands the name to the
         /// desktop's opener, which ends at once, and the command fails reading the process that has exited.

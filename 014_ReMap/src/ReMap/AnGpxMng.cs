@@ -103,8 +103,9 @@ namespace ReMap
 
 						foreach (XmlNode node in child.ChildNodes)
 						{
-							// Every child of trkseg is taken as a point; a non-element child such
-							// as a comment has no attributes and throws.
+							// Only trkpt children of trkseg are taken as points.
+							if (node.Name != "trkpt")
+								continue;
 							string lat = node.Attributes["lat"].Value;
 							string lon = node.Attributes["lon"].Value;
 
