@@ -162,9 +162,9 @@ namespace ReMap
 
             dLat = dLat2;
 
-            // Atan(y/x) returns only −π/2..π/2, so points with negative X map into the wrong half
-            // of the globe.
-            double dLong2 = Math.Atan(dY / dX);
+            // Atan2(y, x) uses the signs of both coordinates, so longitude covers the full −π..π
+            // range.
+            double dLong2 = Math.Atan2(dY, dX);
             dLong = dLong2;
 
             // N is the prime vertical radius of curvature at this latitude, equal to a at the
