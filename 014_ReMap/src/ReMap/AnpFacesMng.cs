@@ -212,21 +212,23 @@ namespace ReMap
                     AnpEntity face = new AnpEntity();
                     cFaces.Add(face);
                     FaceRecord f = (FaceRecord)obj;
+                    List<int> cCorners = new List<int>();
                     for (short i = 0; i < 4; i++)
                     {
                         short vi = f.GetVertexAt(i);
-                        if (vi > 0)
+                        if (vi != 0)
                         {
-                            // Face record vertex numbers are 1-based, and values of 0 or less are
-                            // skipped. For example, vi = 3 maps to list position 2. Vertex records
+                            // Face record vertex numbers are 1-based, values of 0 are skipped and
+                            // a negative value (hidden edge) is read by its absolute value.
+                            // For example, vi = 3 maps to list position 2. Vertex records
                             // must come before the face records that use them, since cPoints is
                             // indexed while the loop is still running.
-                            cIndexs.Add((int)Math.Abs((short)(vi - 1)));
-                            face.Points.Add(cPoints[Math.Abs(vi - 1)]);
+                            cCorners.Add(Math.Abs(vi) - 1);
+                            face.Points.Add(cPoints[Math.Abs(vi) - 1]);
 
                             Vector3d normal;
                             Vector2d uv;
-                            Point3d p = cPoints[Math.Abs(vi - 1)];
+                            Point3d p = cPoints[Math.Abs(vi) - 1];
                             // Every corner is given the normal and UV from the single plane the
                             // caller passed in, not from the face's own plane.
                             GetNormalAndUV(cPlaneFace, p, out normal, out uv);
@@ -234,6 +236,13 @@ namespace ReMap
                             cNormals.Add(normal);
                             cUVs.Add(uv);
                         }
+                    }
+                    cIndexs.AddRange(cCorners.Take(3));
+                    if (cCorners.Count == 4)
+                    {
+                        cIndexs.Add(cCorners[0]);
+                        cIndexs.Add(cCorners[2]);
+                        cIndexs.Add(cCorners[3]);
                     }
                 }
             }
@@ -290,14 +299,22 @@ namespace ReMap
                             AnpEntity face = new AnpEntity();
                             cFaces.Add(face);
                             FaceRecord f = (FaceRecord)obj;
+                            List<int> cCorners = new List<int>();
                             for (short i = 0; i < 4; i++)
                             {
                                 short vi = f.GetVertexAt(i);
-                                if (vi > 0)
+                                if (vi != 0)
                                 {
-                                    cIndexs.Add((int)Math.Abs((short)(vi - 1)));
-                                    face.Points.Add(cPoints[Math.Abs(vi - 1)]);
+                                    cCorners.Add(Math.Abs(vi) - 1);
+                                    face.Points.Add(cPoints[Math.Abs(vi) - 1]);
                                 }
+                            }
+                            cIndexs.AddRange(cCorners.Take(3));
+                            if (cCorners.Count == 4)
+                            {
+                                cIndexs.Add(cCorners[0]);
+                                cIndexs.Add(cCorners[2]);
+                                cIndexs.Add(cCorners[3]);
                             }
 
                             // The plane is built from points 0, 2 and 1, which is the reverse
