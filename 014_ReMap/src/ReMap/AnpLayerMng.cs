@@ -40,10 +40,10 @@ namespace ReMap
                                 // BlockReference throws on the cast and is reported, not added.
                                 if (Program.Document.Database.GetXData(id, "ANALIST_P", csBlockdata, out csData))
                                 {
-                                    // The reference is opened for write though only its layer is
+                                    // The reference is opened for read since only its layer is
                                     // read; the transaction is never committed, so nothing is
                                     // saved.
-                                    BlockReference pBlock = (BlockReference)ObjTrans.GetObject(id, OpenMode.ForWrite); // open entity for write
+                                    BlockReference pBlock = (BlockReference)ObjTrans.GetObject(id, OpenMode.ForRead); // open entity for read
                                     // The layer comparison is exact and case-sensitive.
                                     if (pBlock.Layer == csLayer) cObjIdList.Add(pBlock.ObjectId);
                                     pBlock.Dispose();
@@ -467,7 +467,7 @@ namespace ReMap
                             if (!entId.IsValid || entId.IsErased) continue;
                             try
                             {
-                                ent = (Entity)tr.GetObject(entId, OpenMode.ForWrite);
+                                ent = (Entity)tr.GetObject(entId, OpenMode.ForRead);
                                 csTemp = ent.Layer.ToUpper();
                                 if (csTemp == csLayer)
                                 {
@@ -531,7 +531,7 @@ namespace ReMap
                             // per-entity error handling here: one failing entity aborts the whole
                             // loop and nothing is committed.
                             if (entId == cIdEsclude) continue;
-                            ent = (Entity)tr.GetObject(entId, OpenMode.ForWrite);
+                            ent = (Entity)tr.GetObject(entId, OpenMode.ForRead);
                             csTemp = ent.Layer.ToUpper();
                             if (csTemp == csLayer)
                             {
@@ -588,7 +588,7 @@ namespace ReMap
                             // The exclusion list is searched linearly for every entity in the
                             // current space, so cost grows with list size times entity count.
                             if (cIdEscludeList.Contains(entId)) continue;
-                            ent = (Entity)tr.GetObject(entId, OpenMode.ForWrite);
+                            ent = (Entity)tr.GetObject(entId, OpenMode.ForRead);
                             csTemp = ent.Layer.ToUpper();
                             if (csTemp == csLayer)
                             {
@@ -698,7 +698,7 @@ namespace ReMap
                             // Only one id is excluded; ObjectId.Null never matches a selected
                             // entity, so passing it clears every match.
                             if (id == objIdEsclude) continue;
-                            Entity pEnt = (Entity)objTrans.GetObject(id, OpenMode.ForWrite); // open entity for write
+                            Entity pEnt = (Entity)objTrans.GetObject(id, OpenMode.ForRead); // open entity for read
                             string csLayerName = pEnt.Layer;
                             // The selection filter already limited results to csLayer, but this
                             // exact, case-sensitive comparison also drops entities whose layer
@@ -755,7 +755,7 @@ namespace ReMap
                             // Contains on the ArrayList compares by Equals, so the list must hold
                             // boxed ObjectId values for exclusions to match.
                             if (objIdEscludeList.Contains(id)) continue;
-                            Entity pEnt = (Entity)objTrans.GetObject(id, OpenMode.ForWrite); // open entity for write
+                            Entity pEnt = (Entity)objTrans.GetObject(id, OpenMode.ForRead); // open entity for read
                             string csLayerName = pEnt.Layer;
                             // Same exact, case-sensitive layer check as in the single-exclusion
                             // overload; entities in objIdEscludeList are skipped before being
