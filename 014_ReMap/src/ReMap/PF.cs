@@ -66,8 +66,8 @@ namespace ReMap
 
     public bool HasLatELong()
     {
-      // Returns true only when both strings are empty.
-      if (String.IsNullOrEmpty(m_csLatitude) && String.IsNullOrEmpty(m_csLongitude))
+      // Returns true only when both strings are non-empty.
+      if (!String.IsNullOrEmpty(m_csLatitude) && !String.IsNullOrEmpty(m_csLongitude))
         return true;
 
       return false;
