@@ -102,6 +102,7 @@ namespace ReMap
                 // The reader is closed whether the loop completes or throws. The exception itself
                 // is passed on to the caller.
                 reader.Close();
+                raf.Close();
             }
         }
 
