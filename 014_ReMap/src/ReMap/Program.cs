@@ -516,6 +516,8 @@ namespace ReMap
                 bool bResult = GetCoordinata(objId, out csPunto, out csLat, out csLong, out dLat, out dLong);
                 if (bResult == false)
                     continue;
+                if (string.IsNullOrEmpty(csLat) || string.IsNullOrEmpty(csLong))
+                    continue;
 
                 if (csPunto == "1")
                 {
