@@ -333,7 +333,7 @@ namespace ReMap
             // The latitude and longitude outputs go into variables named the other way round. The
             // format below swaps them back, so the call and the format must be changed together.
             Program.GetTrasformer.Loc2Wgs(oIns.X, oIns.Y, oIns.Z, ref dLong, ref dLat, ref dZ);
-            string csContent = String.Format(@"<Placemark>
+            string csContent = String.Format(System.Globalization.CultureInfo.InvariantCulture, @"<Placemark>
 <name>{0}</name>
 <description><![CDATA[]]></description>
 <Style id='default'></Style>
