@@ -108,18 +108,27 @@ namespace ReMap
    /// <param name="end"></param>
    public  void Sorting(int beg, int end)
    {
-       // Recursion depth can reach n on already sorted input, because the first element is always
-       // the pivot.
-       if (end <= beg)
-           return;
-       else
+       // Recursion goes only into the smaller part, so depth stays logarithmic; the middle
+       // element is used as the pivot.
+       while (end > beg)
        {
+           int mid = beg + (end - beg) / 2;
+           AcadGeo.Point3d temp = input[mid];
+           input[mid] = input[beg];
+           input[beg] = temp;
+
            int pivot = getPivotPoint(beg, end);
 
-           if (pivot > beg)
+           if (pivot - beg < end - pivot)
+           {
                Sorting(beg, pivot - 1);
-           if (pivot < end)
+               beg = pivot + 1;
+           }
+           else
+           {
                Sorting(pivot + 1, end);
+               end = pivot - 1;
+           }
        }
    }
   }
