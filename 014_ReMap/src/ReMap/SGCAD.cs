@@ -67,7 +67,7 @@ namespace ReMap
             // KML coordinates are written longitude first, then latitude, then altitude. The
             // placemark name uses the object's pointer value so that each placemark is unique
             // within one drawing session.
-            return String.Format(
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture,
             @"<Placemark>
 <name>line_{0}</name>
 {1}
@@ -132,8 +132,8 @@ namespace ReMap
             {
                 Program.GetTrasformer.Loc2Wgs(pt.X, pt.Y, pt.Z, ref dLat, ref dLong, ref dZ);
                 // Each vertex goes on its own line as "long,lat,Z", where Z is the local
-                // elevation. The numbers are formatted with the current culture.
-                cCoord += dLong.ToString() + "," + dLat.ToString() + "," + pt.Z.ToString() + " \n";
+                // elevation. The numbers are formatted with the invariant culture.
+                cCoord += dLong.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + dLat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + pt.Z.ToString(System.Globalization.CultureInfo.InvariantCulture) + " \n";
                 // A single raised vertex is enough to let the altitude setting apply. This differs
                 // from SgLine, where both ends must be raised.
                 if (pt.Z != 0) bAllPointsAreAtGround = false;
@@ -252,8 +252,8 @@ namespace ReMap
             Program.GetTrasformer.Loc2Wgs(m_cPoint.X, m_cPoint.Y, m_cPoint.Z, ref dLat, ref dLong, ref dhhh);
 
             string csStyle = SgKMLHelper.CreateInLineStyle(m_nColorIndex);
-            // The ampersand is removed because the text is inserted raw into the XML, where a bare
-            // "&" is not allowed. This also changes csValue for any later call.
+            // The ampersand is removed from the text, and the rest is escaped when written into
+            // the XML. This also changes csValue for any later call.
             csValue = csValue.Replace("&", "");
             string csAlt = "clampToGround";
             if (m_cPoint.Z != 0)
@@ -269,7 +269,7 @@ namespace ReMap
                 }
             }
 
-            return String.Format(@"<Placemark>
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, @"<Placemark>
 <name>{0}</name>
 {1}
 <description>{0}</description>
@@ -279,7 +279,7 @@ namespace ReMap
 {2}, {3}, {4}</coordinates>
 </Point>
 </Placemark>" + "\n\n"
-            , csValue
+            , System.Security.SecurityElement.Escape(csValue)
             , csStyle
             , dLong
             , dLat, m_cPoint.Z
@@ -305,7 +305,7 @@ namespace ReMap
                 }
             }
             string csStyle = SgKMLHelper.CreateInLineStyle(m_nColorIndex);
-            return String.Format(@"<Placemark>
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, @"<Placemark>
 <name>{0}</name>
 {1}
 <description>{0}</description>
@@ -315,7 +315,7 @@ namespace ReMap
 {2}, {3}, {4}</coordinates>
 </Point>
 </Placemark>" + "\n\n"
-            , csValue
+            , System.Security.SecurityElement.Escape(csValue)
             , csStyle
             , dLong
             , dLat, dZ
@@ -367,7 +367,7 @@ namespace ReMap
             foreach (Point3d p in m_cPointCollection)
             {
                 Program.GetTrasformer.Loc2Wgs(p.X, p.Y, p.Z, ref dLat, ref dLong, ref dZ);
-                cRows.Add(string.Format("{0},{1},{2} \n", dLong, dLat, p.Z));
+                cRows.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2} \n", dLong, dLat, p.Z));
             }
 
             // Corners are written in the order 0, 3, 2, 1, which reverses the stretch-point
@@ -442,7 +442,7 @@ namespace ReMap
             foreach (Point3d p in m_cPointCollection)
             {
                 Program.GetTrasformer.Loc2Wgs(p.X, p.Y, p.Z, ref dLat, ref dLong, ref dZ);
-                cRows.Add(string.Format("{0},{1},{2} \n", dLong, dLat, p.Z));
+                cRows.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2} \n", dLong, dLat, p.Z));
             }
 
             return string.Format(
@@ -459,9 +459,9 @@ namespace ReMap
                 , this.ObjectId.OldIdPtr
                 , cImgName
                 , cRows[0]
-                , cRows[3]
-                , cRows[2]
                 , cRows[1]
+                , cRows[2]
+                , cRows[3]
                 );
         }
     }
@@ -512,7 +512,7 @@ namespace ReMap
             foreach (Point3d pt in oPoints)
             {
                 Program.GetTrasformer.Loc2Wgs(pt.X, pt.Y, pt.Z, ref dLat, ref dLong, ref dZ);
-                cCoord += dLong.ToString() + "," + dLat.ToString() + "," + pt.Z.ToString() + " \n";
+                cCoord += dLong.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + dLat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + pt.Z.ToString(System.Globalization.CultureInfo.InvariantCulture) + " \n";
                 if (pt.Z != 0) bAllPointsAreAtGround = false;
             }
 
