@@ -47,7 +47,7 @@ namespace ReMap
             List<SgCadObject> cAltrEnts = new List<SgCadObject>();
             foreach (SgCadObject cObj in cList)
             {
-                if (cObj.IsSolid) cSolids.Add(cObj);
+                if (cObj != null && cObj.IsSolid) cSolids.Add(cObj);
                 else cAltrEnts.Add(cObj);
             }
             cList = cAltrEnts;
@@ -152,7 +152,7 @@ namespace ReMap
 
             // la linea riporta tutte le informazioni del colore e dello spessore
             string sLine = string.Format("\n<LineStyle><color>{0}</color><width>{1}</width></LineStyle>\n" +
-                                         "<PolyStyle><color>{0}</color></PolyStyle>\n", color, lineWidth.ToString());
+                                         "<PolyStyle><color>{0}</color></PolyStyle>\n", color, lineWidth.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 
             string sIconStyle = string.Empty, sLebelStyle = string.Empty;
@@ -160,7 +160,7 @@ namespace ReMap
                 // With no icon given, IconStyle gets an empty Icon element.
                 if (!string.IsNullOrEmpty(heightText)) heightText = "<href>" + heightText + "</href>";
                 sIconStyle = string.Format("\n<IconStyle>\n<Icon>{0}</Icon></IconStyle>\n", heightText);
-                sLebelStyle = string.Format("\n<LabelStyle>\n<scale>{0}</scale></LabelStyle>\n", lineWidth.ToString());
+                sLebelStyle = string.Format("\n<LabelStyle>\n<scale>{0}</scale></LabelStyle>\n", lineWidth.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
 
             return ("<Style>" + sLine + sIconStyle + sLebelStyle + "</Style>");// ritorno la stringa
@@ -179,7 +179,7 @@ namespace ReMap
         public static string CreateLayer(string csLayerName)
         {
             // e' corretta con 0
-            return string.Format("<Folder>\n<name>{0}</name>\n<open>0</open>\n\n", csLayerName);
+            return string.Format("<Folder>\n<name>{0}</name>\n<open>0</open>\n\n", System.Security.SecurityElement.Escape(csLayerName));
         }
 
         /*
