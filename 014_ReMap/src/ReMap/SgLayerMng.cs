@@ -46,7 +46,7 @@ namespace ReMap
                         {
                             // The as-cast gives null for entities that are not block references,
                             // and those are skipped.
-                            BlockReference foundRef = trans.GetObject(id, OpenMode.ForWrite) as BlockReference;
+                            BlockReference foundRef = trans.GetObject(id, OpenMode.ForRead) as BlockReference;
                             if (foundRef == null)
                             {
                                 continue;
@@ -424,7 +424,7 @@ namespace ReMap
                             // the loop goes on, and the other erasures are still committed.
                             try
                             {
-                                ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                                ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 
                                 sTmp = ent.Layer.ToUpper();
                                 if (sTmp == csLayer)
@@ -506,7 +506,7 @@ namespace ReMap
                             // There is no per-entity catch here. Any exception aborts the whole
                             // method, the transaction is disposed uncommitted, and no entity is
                             // erased.
-                            ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                            ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 
                             sTmp = ent.Layer.ToUpper();
                             if (sTmp == csLayer)
@@ -581,7 +581,7 @@ namespace ReMap
 
                             // As in the other overload, one failing entity makes the whole call
                             // return false with nothing erased.
-                            ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                            ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 
                             sTmp = ent.Layer.ToUpper();
                             if (sTmp == csLayer)
@@ -740,7 +740,7 @@ namespace ReMap
                             // The excluded id stays in place even if it matches the filter.
                             if (id == objIdEsclude) continue;
 
-                            Entity ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 
                             csLay = ent.Layer;
                             // This second, case-sensitive comparison applies on top of the filter.
@@ -814,7 +814,7 @@ namespace ReMap
                             // searches the list linearly.
                             if (objIdEscludeList.Contains(id)) continue;
 
-                            Entity ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 
                             csLay = ent.Layer;
                             if (csLay == csLayer)
