@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 
@@ -63,12 +64,12 @@ namespace ReMap
 
             // KML coordinates are longitude,latitude,altitude, hence longitude comes first in each
             // pair.
-            String csLine1 = String.Format("<Placemark>\n<name>line_{0}</name>\n{1}\n<LineString>\n<tessellate>1</tessellate>\n<altitudeMode>" + altitudeMode + "</altitudeMode>\n<coordinates>\n{2},{3},{4} {5},{6},{7}\n</coordinates>\n</LineString>\n</Placemark>\n\n",
+            String csLine1 = String.Format(CultureInfo.InvariantCulture, "<Placemark>\n<name>line_{0}</name>\n{1}\n<LineString>\n<tessellate>1</tessellate>\n<altitudeMode>" + altitudeMode + "</altitudeMode>\n<coordinates>\n{2},{3},{4} {5},{6},{7}\n</coordinates>\n</LineString>\n</Placemark>\n\n",
                                        ObjectId.OldIdPtr, csLineStyle, dLongi, dLati1,  m_cPoint.Z, dLongi_, dLati1_, m_cPoint.Z);
 
            // Both placemarks use the same name built from the object id, so they differ only by
            // their coordinates.
-           String csLine2 = String.Format("<Placemark>\n<name>line_{0}</name>\n{1}\n<LineString>\n<tessellate>1</tessellate>\n<altitudeMode>" + altitudeMode + "</altitudeMode>\n<coordinates>\n{2},{3},{4} {5},{6},{7}\n</coordinates>\n</LineString>\n</Placemark>\n\n",
+           String csLine2 = String.Format(CultureInfo.InvariantCulture, "<Placemark>\n<name>line_{0}</name>\n{1}\n<LineString>\n<tessellate>1</tessellate>\n<altitudeMode>" + altitudeMode + "</altitudeMode>\n<coordinates>\n{2},{3},{4} {5},{6},{7}\n</coordinates>\n</LineString>\n</Placemark>\n\n",
                                        ObjectId.OldIdPtr, csLineStyle, dLici3z, dLici2z, m_cPoint.Z, dLici1z, dLici4z, m_cPoint.Z);
             return csLine1 + csLine2;
         }
