@@ -395,7 +395,7 @@ namespace ReMap
                         {
                            
                             ObjectId cVertex = (ObjectId)enumerator.Current;
-                            PolylineVertex3d pVertex = ta.GetObject(cVertex, OpenMode.ForWrite) as PolylineVertex3d;
+                            PolylineVertex3d pVertex = ta.GetObject(cVertex, OpenMode.ForRead) as PolylineVertex3d;
                             if (pVertex == null)
                             {
                                 continue;
@@ -443,7 +443,7 @@ namespace ReMap
                     while (enumerator.MoveNext())
                     {
                             ObjectId cVertex = (ObjectId)enumerator.Current;
-                        PolylineVertex3d pVertex = ta.GetObject(cVertex, OpenMode.ForWrite) as PolylineVertex3d;
+                        PolylineVertex3d pVertex = ta.GetObject(cVertex, OpenMode.ForRead) as PolylineVertex3d;
                         if (pVertex == null)
                             {
                                 continue;
@@ -604,7 +604,7 @@ namespace ReMap
                         while (enumerator.MoveNext())
                 {
                             ObjectId cVertex = (ObjectId)enumerator.Current;
-                            Vertex2d pVertex = ta.GetObject(cVertex, OpenMode.ForWrite) as Vertex2d;
+                            Vertex2d pVertex = ta.GetObject(cVertex, OpenMode.ForRead) as Vertex2d;
                     if (pVertex == null)
                     {
                                 continue;
@@ -653,14 +653,7 @@ namespace ReMap
                 Autodesk.AutoCAD.Geometry.LineSegment3d line = new Autodesk.AutoCAD.Geometry.LineSegment3d(cPtOld, cPtNext);
                 double dLenStep = dLen;//длина сегмента
 
-                if (dLenAll < dLenStep)
-                {
-                    dLenAll += cPtOld.DistanceTo(cPtNext);
-                }
-                else
-                {
-                    dLenAll = cPtOld.DistanceTo(cPtNext);
-                }
+                dLenAll = cPtOld.DistanceTo(cPtNext);
 
                 Point3d cPtNew = cPtNext;
                 if (dLenStep - dLen0 < dLenAll)
@@ -687,7 +680,8 @@ namespace ReMap
                 }
                 else
                 {
-                    dLen0 = 0;
+                    if (!bVertex)
+                        dLen0 += dLenAll;
                 }
                 
             }
