@@ -134,7 +134,8 @@ namespace ReMap
          }
          m_cProcessGpsBabel = Process.Start(startInfo);
          //
-         System.Threading.Thread.Sleep(500);
+         if (m_cProcessGpsBabel != null)
+            m_cProcessGpsBabel.WaitForExit();
          if (!File.Exists(SgCommon.WayPointsFilePath))
             return false;
          //
