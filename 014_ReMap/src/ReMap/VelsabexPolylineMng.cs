@@ -377,16 +377,7 @@ namespace ReMap
                 LineSegment3d cLineS = new LineSegment3d(cPoint, cPoint1);
                 double dRemainder = dLen;
                 
-                // dSeg builds up over segments shorter than the step and restarts from the current
-                // segment once it has reached dLen.
-                if (dSeg < dRemainder)
-                {
-                    dSeg = dSeg + cPoint.DistanceTo(cPoint1);
-                }
-                else
-                {
-                    dSeg = cPoint.DistanceTo(cPoint1);
-                }
+                dSeg = cPoint.DistanceTo(cPoint1);
 
                 Point3d cPointI = cPoint1;
                 // Example with bVertex true, dLen 10 and one segment 25 long: dSeg is 25, so the
@@ -413,7 +404,8 @@ namespace ReMap
                 }
                 else
                 {
-                    dLastSeg = 0;
+                    if (!bVertex)
+                        dLastSeg += dSeg;
                 }
             }
             // The real last vertex always closes the list, even if a step point fell very close to
@@ -802,6 +794,7 @@ namespace ReMap
             cPointOut = Point3d.Origin;
             // Substitutes a tiny angle so 1000 / Math.Tan does not divide by zero.
             if (dAngleS == 0) dAngleS = 0.000001;
+            if (dAngleE == 0) dAngleE = 0.000001;
             if (cPointsPolyModel.Count < 2) return false;
 
 
