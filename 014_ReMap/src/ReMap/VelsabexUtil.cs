@@ -167,9 +167,8 @@ namespace ReMap
       // Starts from the last vertex so the closing edge back to the first vertex is included.
       AcadGeo.Point3d q = poly[poly.Count - 1];
       AcadGeo.Point3d qq = q;  
-      // This first flag is computed from the truncated dy, so values between -1 and 0 count as
-      // "above", unlike the later untruncated tests.
-      prev = (int)(dy = q.Y - p.Y) >= 0;
+      // This first flag is computed from the untruncated dy, like the later tests.
+      prev = (dy = q.Y - p.Y) >= 0;
       rcross = 0;
       ccross = 0;
       for (i = 0; i < poly.Count; i++)
