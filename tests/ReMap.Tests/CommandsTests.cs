@@ -15,7 +15,10 @@ namespace ReMap.Tests
         public void Dispose() => CommandHost.Reset();
 
         /// <summary>Calibration points 1 and 2 (positions typed in the drawing, latitude/longitude in the dialog).</summary>
-        internal static void Calibrate()
+        internal static void Calibrate() => Calibrate("45.0", "11.0", "45°0'32.40\"", "11.0127");
+
+        /// <summary>Calibration points 1 and 2 at (0,0) and (1000,1000), with the latitudes/longitudes typed.</summary>
+        internal static void Calibrate(string lat1, string long1, string lat2, string long2)
         {
             Session.TypeWithDialogs(new[] { "REMAP_SELPOINTS" }, f =>
             {
@@ -24,8 +27,8 @@ namespace ReMap.Tests
                 CommandHost.Input = new StringReader("0,0\n1000,1000\n");
                 Session.Button(dlg, "Punto 1").PerformClick();
                 Session.Button(dlg, "Punto 2").PerformClick();
-                texts[0].Text = "45.0"; texts[1].Text = "11.0";
-                texts[2].Text = "45°0'32.40\""; texts[3].Text = "11.0127";
+                texts[0].Text = lat1; texts[1].Text = long1;
+                texts[2].Text = lat2; texts[3].Text = long2;
                 Session.Button(dlg, "OK").PerformClick();
             });
         }
@@ -201,6 +204,23 @@ namespace ReMap.Tests
             CommandHost.RunScript();
             Assert.Equal(45.009, lat, 4);
             Assert.Equal(11.0127, lon, 4);
+        }
+
+        /// <summary>TRACKER_COORD west of 90° W: the picked point keeps its longitude (X of the earth-centred point below 0).</summary>
+        [Fact]
+        public void TrackerCoord_WestOfNinetyDegrees_ShowsTheLatLongOfThePickedPoint()
+        {
+            Session.Start();
+            Calibrate("40.0", "-105.0", "40.009", "-104.9873");
+            double lat = 0, lon = 0;
+            CommandHost.Input = new Answers(new[] { "TRACKER_COORD", "1000,1000" }, () =>
+            {
+                var dlg = Application.OpenForms.OfType<AnLatLongDlg>().Single();
+                lat = dlg.Latitudine; lon = dlg.Longitudine;
+            });
+            CommandHost.RunScript();
+            Assert.Equal(40.009, lat, 4);
+            Assert.Equal(-104.9873, lon, 4);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 namespace ZenriTra
 {
     using System;
+    using System.Globalization;
     using ReMap;
     using GlobalMapperDLLWrapper;
     /// <summary>
@@ -171,7 +172,7 @@ namespace ZenriTra
 
             dLat = latGrad;
 
-            double dGradLong = Math.Atan(dY / dX);
+            double dGradLong = Math.Atan2(dY, dX);
             dLong = dGradLong;
 
             double N = a / (Math.Sqrt(1 - e2 * Math.Pow(Math.Sin(dLat), 2)));
@@ -208,7 +209,7 @@ namespace ZenriTra
 
             dLat = latGrad;
 
-            double longGrad = Math.Atan(dY / dX);
+            double longGrad = Math.Atan2(dY, dX);
             dLong = longGrad;
         }
 
@@ -232,9 +233,14 @@ namespace ZenriTra
                 csSecondi = arrSec[0];
             else
                 return false;
-            double dGradi = System.Convert.ToDouble(csGradi);
-            double dMin = System.Convert.ToDouble(csMinuti);
-            dAng = System.Convert.ToDouble(csSecondi);
+            double dGradi;
+            double dMin;
+            double dSec;
+            if (!double.TryParse(csGradi.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dGradi)
+                || !double.TryParse(csMinuti.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dMin)
+                || !double.TryParse(csSecondi.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dSec))
+                return false;
+            dAng = dSec;
             dAng = dGradi + dMin / 60 + dAng / 3600;
             // Result is in radians; 90°0'0" gives pi/2.
             dAng = dAng / 180 * Math.PI;
