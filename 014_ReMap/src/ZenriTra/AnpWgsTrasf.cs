@@ -159,7 +159,7 @@ namespace ZenriTra
             AnpConvertAngle.Car2Geo(csWGSPointLong, ref dLong);
             AnpConvertAngle.Car2Geo(csWGSPointLat, ref dLat);
 
-            return Wgs2Loc(dLong, dLat, dH, ref dX, ref dY, ref dZ);
+            return Wgs2Loc(dLat, dLong, dH, ref dX, ref dY, ref dZ);
         }
  //--------------------       
 
@@ -292,7 +292,7 @@ namespace ZenriTra
             dLat = dAppLat;
 
             //Longitude
-            dLong =  Math.Atan(dY / dX); //angle is in radianti
+            dLong =  Math.Atan2(dY, dX); //angle is in radianti
 
             //Altitude
             double dRe = dRa / Math.Sqrt(1 - dE * Math.Pow(Math.Sin(dLat), 2));
