@@ -116,9 +116,9 @@ namespace ZenriTra
 
             dLat = latGrad;
 
-            // Atan(dY/dX) only returns values in -pi/2..pi/2, so a point with negative X gets a
-            // longitude off by pi, and dX of zero divides by zero.
-            double longGrad = Math.Atan(dY / dX);
+            // Atan2 uses the signs of both components, so the longitude falls in the correct
+            // quadrant over the full -pi..pi range.
+            double longGrad = Math.Atan2(dY, dX);
             dLong = longGrad;
 
             double N = a / (Math.Sqrt(1 - e2 * Math.Pow(Math.Sin(dLat), 2)));
