@@ -50,9 +50,10 @@ public class AnConvertAngle
     {
         //controllo se è inserita la lat lon    
         csAngle = csAngle.Replace("N", "");
-        // Only N and E are stripped; a trailing S or W stays and makes that part parse as 0 rather
-        // than giving a negative angle.
+        // N and E are stripped; S or W are stripped as well and make the angle negative.
         csAngle = csAngle.Replace("E", "");
+        bool bNeg = csAngle.Contains('S') || csAngle.Contains('W');
+        csAngle = csAngle.Replace("S", "").Replace("W", "");
 
         csAngle = csAngle.TrimStart();
         csAngle = csAngle.TrimEnd();
@@ -92,7 +93,7 @@ public class AnConvertAngle
         csD = csDeg[0];
 
         //leggo min
-        string[] csMin = csDeg[1].Split('\'');
+        string[] csMin = csDeg.Length > 1 ? csDeg[1].Split('\'') : new string[0];
         string csM = string.Empty;
         if (csMin.Length >= 1) 
         {
@@ -110,9 +111,15 @@ public class AnConvertAngle
         double dD = ConvertToDouble(csD);
         double dM = ConvertToDouble(csM);
         double dS = ConvertToDouble(csS);
-        // Example: 12°30'15" gives 12 + 30/60 + 15/3600 = 12.504166...; the sign of the degrees is
-        // not carried to minutes and seconds.
-        return dD + dM / 60 + dS / 3600;
+        // Example: 12°30'15" gives 12 + 30/60 + 15/3600 = 12.504166...; the sign of the degrees
+        // applies to minutes and seconds as well; DegToDms output, where every part carries the
+        // minus sign, reads back the same.
+        double dVal = Math.Abs(dD) + Math.Abs(dM) / 60 + Math.Abs(dS) / 3600;
+        if (bNeg || csD.TrimStart().StartsWith("-") || dM < 0 || dS < 0)
+        {
+            dVal = -dVal;
+        }
+        return dVal;
     }
     /// <summary>
     /// Converte un angolo in sessadecimale
@@ -240,9 +247,8 @@ public class AnConvertAngle
         dLat0 = Math.Atan((dZ + (csi_2_quad_e * WGS84_b * Math.Pow(Math.Sin(dAlt2), 3))) / (P - csi_quad_e * WGS84_a * Math.Pow(Math.Cos(dAlt2), 3)));
         dLat = dLat0;
         double rad;
-        // Atan(dY/dX) only returns -90°..90°, so longitudes with negative X fall in the wrong
-        // half-plane, and dX = 0 divides by zero. The result stays in radians.
-        rad = Math.Atan((dY / dX));
+        // Atan2 keeps the full -180°..180° range. The result stays in radians.
+        rad = Math.Atan2(dY, dX);
         dLong = rad;
 
         double N = (WGS84_a / Math.Sqrt(1.0 - csi_quad_e * Math.Pow(Math.Sin(dLat), 2)));
@@ -323,7 +329,7 @@ public class AnConvertAngle
         dLat0 = Math.Atan((dZ + (csi_2_quad_e * WGS84_b * Math.Pow(Math.Sin(dAlt2), 3))) / (P - csi_quad_e * WGS84_a * Math.Pow(Math.Cos(dAlt2), 3)));
         dLat = dLat0;
         double rad;
-        rad = Math.Atan((dY / dX));
+        rad = Math.Atan2(dY, dX);
         dLong = rad;
 
         double N = (WGS84_a / Math.Sqrt(1.0 - csi_quad_e * Math.Pow(Math.Sin(dLat), 2)));
@@ -370,9 +376,13 @@ public class AnConvertAngle
         }
         else return false;
 
-        double dDeg = Convert.ToDouble(csDeg);
-        double dMin = Convert.ToDouble(csMin);
-        dAng = Convert.ToDouble(csSec);
+        if (!IsNumeric(csDeg) || !IsNumeric(csMin) || !IsNumeric(csSec))
+        {
+            return false;
+        }
+        double dDeg = ConvertToDouble(csDeg);
+        double dMin = ConvertToDouble(csMin);
+        dAng = ConvertToDouble(csSec);
 
         dAng = dDeg + dMin / 60 + dAng / 3600;
 
@@ -391,11 +401,11 @@ public class AnConvertAngle
     public static double Sess2Deg(double dAngle)
     {
         // Reads dd.mmss: 12.3015 gives minutes 30 and seconds 15, so 12 + (30 + 0.25)/60 =
-        // 12.50416...; binary rounding of the fraction can drop a unit from the integer minutes.
+        // 12.50416...; the fraction is taken in decimal so the integer minutes keep their value.
         int deg = (int)dAngle;
 
         int tMin = (int)dAngle;
-        double dApp = (double)(dAngle - tMin) * 100;
+        double dApp = (double)(((decimal)dAngle - tMin) * 100);
         int dSec = (int)dApp;
         double dMin1 = ((double)(dApp - dSec)) / 0.60;
         double dMin = dSec + dMin1;

@@ -15,6 +15,16 @@ namespace ZenriTra.Tests
             Assert.Equal(12.5041666667, AnConvertAngle.DmsToDeg(csAngle), 8);
         }
 
+        // Sud e ovest, un meno davanti ai gradi o su ogni parte (come scrive DegToDms) danno lo stesso angolo negativo.
+        [Theory]
+        [InlineData("-12°30'15\"")]
+        [InlineData("12°30'15\" S")]
+        [InlineData("-12°-30'-15\"")]
+        public void DmsToDeg_reads_a_negative_angle(string csAngle)
+        {
+            Assert.Equal(-12.5041666667, AnConvertAngle.DmsToDeg(csAngle), 8);
+        }
+
         [Fact]
         public void GetGradi_and_GetRadianti_are_inverse()
         {
