@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 
 using static ZenriTra.AnpCommon;
@@ -217,8 +218,8 @@ namespace ZenriTra
         {
             this.MaterialName = cColor.Name;
             // Produces a diffuse colour line for a material, e.g. pure red gives "Kd 1 0 0". The
-            // number format follows the current culture.
-            this.KdColor = String.Format("Kd {0} {1} {2}", NC(cColor.Color.R), NC(cColor.Color.G), NC(cColor.Color.B));
+            // number format is culture-invariant.
+            this.KdColor = String.Format(CultureInfo.InvariantCulture, "Kd {0} {1} {2}", NC(cColor.Color.R), NC(cColor.Color.G), NC(cColor.Color.B));
             this.MeshColor = cColor;
         }
 
