@@ -184,6 +184,8 @@ namespace AnalistPrj
                                 nPlineOut++;
                             }
 
+                            if (lstPline.Count == 0) continue;
+
                             // Eliminiamo l'hatch.
                             hatch.UpgradeOpen();
                             hatch.Erase(true);
