@@ -347,7 +347,7 @@ namespace ZenriTra
                     Line cLine = refentity as Line;
 
                     // The plot point is the start point of the reference line.
-                    cProfile.PlotPoint = cLine.StartPoint;
+                    if (cLine != null) cProfile.PlotPoint = cLine.StartPoint;
                 }
             }
 
@@ -547,7 +547,7 @@ namespace ZenriTra
                     AnpPromptMng.GetEntityByIdTr(cRefId, out refentity);
                     Line cLine = refentity as Line;
 
-                    cProfile.PointQuotaRif = cLine.StartPoint;
+                    if (cLine != null) cProfile.PointQuotaRif = cLine.StartPoint;
                 }
 
             }
