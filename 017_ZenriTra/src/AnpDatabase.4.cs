@@ -289,17 +289,16 @@ namespace ZenriTra
                                             {
                                                 // validProgr is reset to false for each section, so
                                                 // a zero distance is always kept as zero here and
-                                                // the else branch only runs for nonzero distances.
+                                                // any nonzero distance is kept as computed.
                                                 if (progr == 0 && !validProgr)
                                                 {
                                                     validProgr = true;
                                                 }
-                                                else
+                                                else if (progr == 0)
                                                 {
-                                                    // Any nonzero distance is replaced by the full
-                                                    // profile length. For example, a crossing 12.5 from
-                                                    // the origin on a 100-long profile stores 100, not
-                                                    // 12.5.
+                                                    // A repeated zero distance would take the full
+                                                    // profile length; as validProgr starts false for
+                                                    // each section, this is not reached.
                                                     progr = cProfile.Length();
                                                 }
 

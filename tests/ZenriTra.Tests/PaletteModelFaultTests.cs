@@ -45,6 +45,71 @@ namespace ZenriTra.Tests
                     .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
         }
 
+        // Sessione nuova con la palette caricata.
+        private static AnpPaletteMainUc Session()
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Messages.Clear();
+            return Program.MainPalette;
+        }
+
+        private static void Click(object o, string csName)
+        {
+            object c = Field<object>(o, csName);
+            if (c is ToolStripMenuItem cItem) cItem.PerformClick();
+            else ((Button)c).PerformClick();
+        }
+
+        private static void Ok(Form d) => ((Button)d.Controls.Find("m_btnOk", true).Single()).PerformClick();
+
+        // Terreno di due facce 3D sul quadrato d x d (quota z = fnZ(x, y) ai vertici) e il modello che lo raccoglie.
+        private static void Terrain(double d, Func<double, double, double> fnZ)
+        {
+            AnpLayerMng.Create("TERRENO", out ObjectId _);
+            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, fnZ(x, y));
+            Add(new Face(P(0, 0), P(d, 0), P(d, d), true, true, true, true) { Layer = "TERRENO" });
+            Add(new Face(P(0, 0), P(d, d), P(0, d), true, true, true, true) { Layer = "TERRENO" });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection cNodes) => cNodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        // Sceglie nel tree della palette (rifatto) il nodo del primo oggetto del tipo dato.
+        private static void SelectNode<T>(AnpPaletteMainUc cPalette)
+        {
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            cTree.SelectedNode = All(cTree.Nodes).First(n => n.Tag is T);
+        }
+
+        // Il profilo del terreno lungo l'asse, fatto da ANPPROFILE e disegnato in 100,100.
+        private static AnpProfile Profile(ObjectId cAxis)
+        {
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Click(d, "m_cBtnSelPolyLine");
+                if (!d.IsDisposed && d.Visible) d.Close();
+            }, null);
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            return Assert.Single(cProfiles);
+        }
+
+        // La dialog delle sezioni del profilo: ogni 10, larghe 5 per lato; OK fuori dal tick.
+        private static void FillSectionsGroup(AnpSectionsGroupDlg d)
+        {
+            Field<NumericUpDown>(d, "m_NumDist").Value = 10;
+            Field<NumericUpDown>(d, "m_NumProfSin").Value = 5;
+            Field<NumericUpDown>(d, "m_NumProfDex").Value = 5;
+            d.BeginInvoke((Action)(() => Ok(d)));
+        }
+
         [Fact]
         public void Hatch2pline_keeps_a_hatch_whose_only_loop_gives_no_outline()
         {
@@ -61,6 +126,20 @@ namespace ZenriTra.Tests
             // nessuna polilinea fatta, quindi il retino resta nel disegno e non è contato fra i convertiti
             Assert.Contains("Completato: 0 hatch → 0 polilinee. (1 loop ignorati)", log);
             Assert.Single(ModelSpace<Hatch>());
+        }
+
+        [Fact]
+        public void CreateSections_stores_each_section_at_its_progressive_along_the_profile()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(40, (x, y) => x / 2);
+            AnpProfile cProfile = Profile(Pline(false, 5, 20, 35, 20));
+            SelectNode<AnpProfile>(cPalette);
+            Drive<AnpSectionsGroupDlg>(() => Click(cPalette, "m_MnuCreaSections"), FillSectionsGroup, null);
+
+            // le sezioni rilette dal disegno stanno a 0, 10, 20 e 30 lungo l'asse lungo 30
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            Assert.Equal(new[] { 0.0, 10.0, 20.0, 30.0 }, cSections.Select(s => Math.Round(s.Progressive, 6)).OrderBy(p => p));
         }
     }
 }
