@@ -96,7 +96,7 @@ namespace ZenriTra
                         {
                           if (dLn == 0 && !bAlreadyFoundedCoordZero)
                             bAlreadyFoundedCoordZero = true;
-                          else
+                          else if (dLn == 0)
                             dLn = cProfile.Length();
                           cSection.Progressive = dLn;
                         }
