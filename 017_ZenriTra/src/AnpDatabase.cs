@@ -152,7 +152,7 @@ namespace ZenriTra
 
                     if (cHtPoints.Contains(cAnpPoint.Name))
                     {
-                        ((AnpPairPoints)cHtPoints[cAnpPoint.Name]).PointTo = new AnpPoint(csValue, cPoint.Position, AnpPointType.MODELPOINT);
+                        ((AnpPairPoints)cHtPoints[cAnpPoint.Name]).PointTo = cAnpPoint;
                     }
                 }
             }
