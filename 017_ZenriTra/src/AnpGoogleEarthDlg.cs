@@ -159,13 +159,18 @@ namespace ZenriTra
         private void InportGoogleSurface(int numCampioni, bool bInportImage, bool bTriangle)
         {
             double dState;
-            // This blocks the UI thread until the page reports exactly 100, and the cast expects
-            // the script to return a double.
+            // This waits, pumping messages, until the page reports at least 100; the script may
+            // return an integer or a double.
             do
             {
-                dState = (double)m_cWebBrowserGe.Document.InvokeScript("GetStreamingPercent");
+                dState = Convert.ToDouble(m_cWebBrowserGe.Document.InvokeScript("GetStreamingPercent"));
+                if (dState < 100)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(100);
+                }
             }
-            while (dState != 100);
+            while (dState < 100);
 
             // Each Checked assignment fires its CheckStateChanged handler, which pushes the change
             // to the page. This leaves terrain and atmosphere on, and roads, borders, buildings,
