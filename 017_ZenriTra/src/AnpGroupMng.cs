@@ -157,7 +157,7 @@ namespace ZenriTra
 		}
 
 		/// <summary>
-		/// This overload takes ObjectIds and passes them straight to AppendItems without filtering
+		/// This overload takes ObjectIds and appends them to the group as given, without filtering
 		/// out nulls. Errors are written to the editor rather than swallowed silently.
 		/// </summary>
 		public static Acad.AcadGroup CreateGroupOneTr(Database db2, Transaction ta, string csName, bool bIsSelectable, List<ObjectId> cEntitiesList)
@@ -177,7 +177,7 @@ namespace ZenriTra
 			{
 				if (cEntitiesList.Count > 0)
 				{
-					group.AppendItems(cEntitiesList.ToArray());
+					((Group)ta.GetObject(new ObjectId((IntPtr)group.ObjectID), OpenMode.ForWrite)).Append(new ObjectIdCollection(cEntitiesList.ToArray()));
 				}
 				ObjectId groupId = new ObjectId((IntPtr)group.ObjectID);
 				using (Group subentity = ta.GetObject(groupId, OpenMode.ForWrite) as Group)
@@ -206,9 +206,8 @@ namespace ZenriTra
 		{
 			DBDictionary dBDictionary = (DBDictionary)AnpTransactionMng.m_ta.GetObject(AnpTransactionMng.m_cCurDB.GroupDictionaryId, OpenMode.ForWrite);
 			Group value = new Group(csName, true);
-			// The dictionary key is always "MyGroup" and csName is only passed to the Group
-			// constructor, so each call stores under the same key.
-			cGroupId = dBDictionary.SetAt("MyGroup", value);
+			// The dictionary key is csName, so each call stores the group under its requested name.
+			cGroupId = dBDictionary.SetAt(csName, value);
 			AnpTransactionMng.m_ta.AddNewlyCreatedDBObject(value, add: true);
 			// The ids must belong to the database of m_cCurDB; the group is appended to only after
 			// AddNewlyCreatedDBObject has made it database-resident.
@@ -927,8 +926,13 @@ namespace ZenriTra
 			{
 				// Default names count from the current number of groups plus one. For example,
 				// with 3 groups the name is "Gruppo4". If a group with that name already exists,
-				// CreateGroup reuses it and appends to it instead of making a new one.
-				csGroupName = "Gruppo" + (GetGroups().Count + 1);
+				// the number is raised until the name is free.
+				int nGroupNum = GetGroups().Count + 1;
+				while (AnpGroupMng.GetGroup("Gruppo" + nGroupNum, out Acad.AcadGroup _))
+				{
+					nGroupNum++;
+				}
+				csGroupName = "Gruppo" + nGroupNum;
 			}
 			AnpGroupMng.CreateGroup(csGroupName, bIsSelectable: true, list);
 		}

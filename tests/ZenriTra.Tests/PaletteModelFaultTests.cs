@@ -141,5 +141,39 @@ namespace ZenriTra.Tests
             Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
             Assert.Equal(new[] { 0.0, 10.0, 20.0, 30.0 }, cSections.Select(s => Math.Round(s.Progressive, 6)).OrderBy(p => p));
         }
+
+        [Fact]
+        public void Raggruppa_gives_the_new_group_a_name_no_group_of_the_drawing_has()
+        {
+            ObjectId cOld = ObjectId.Null;
+            Run(db =>
+            {
+                string a = Add(new Line(new Point3d(0, 0, 0), new Point3d(1, 0, 0))).Handle.ToString();
+                string b = Add(new Line(new Point3d(0, 1, 0), new Point3d(1, 1, 0))).Handle.ToString();
+                cOld = Add(new Line(new Point3d(0, 2, 0), new Point3d(1, 2, 0)));
+                // il disegno ha già un gruppo "Gruppo2" (il "Gruppo1" di prima è stato tolto)
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var cGroups = (DBDictionary)tr.GetObject(db.GroupDictionaryId, OpenMode.ForWrite);
+                    var cGroup = new Group("", true);
+                    cGroups.SetAt("Gruppo2", cGroup);
+                    tr.AddNewlyCreatedDBObject(cGroup, true);
+                    cGroup.Name = "Gruppo2";
+                    cGroup.Append(new ObjectIdCollection(new[] { cOld }));
+                    tr.Commit();
+                }
+                return "RAGGRUPPA\n" + a + " " + b + "\n";
+            });
+
+            // le due linee scelte vanno in un gruppo nuovo, "Gruppo3"; il "Gruppo2" resta con la sua sola linea
+            Database cDb = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = cDb.TransactionManager.StartTransaction())
+            {
+                var cGroups = (DBDictionary)tr.GetObject(cDb.GroupDictionaryId, OpenMode.ForRead);
+                Assert.Equal(new[] { cOld }, ((Group)tr.GetObject(cGroups.GetAt("Gruppo2"), OpenMode.ForRead)).GetAllEntityIds());
+                Assert.True(cGroups.Contains("Gruppo3"));
+                Assert.Equal(2, ((Group)tr.GetObject(cGroups.GetAt("Gruppo3"), OpenMode.ForRead)).GetAllEntityIds().Length);
+            }
+        }
     }
 }
