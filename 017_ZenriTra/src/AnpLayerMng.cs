@@ -41,7 +41,7 @@ namespace ZenriTra
 			Color color = null;
 			if (nColor > 0)
 			{
-				color = Color.FromColorIndex(ColorMethod.ByLayer, nColor);
+				color = Color.FromColorIndex(ColorMethod.ByAci, nColor);
 			}
 
 			if (Create(csLayer, false, color, false, out cLyrId) == false)
@@ -78,8 +78,8 @@ namespace ZenriTra
 					ltr.IsFrozen = false;
 					ltr.IsOff = false;
 					ltr.IsLocked = false;
-					// This overload uses ByAci, while the ones that call Create build the colour
-					// with ByLayer from the same index.
+					// This overload uses ByAci, as do the ones that call Create when they build the
+					// colour from the same index.
 					ltr.Color = Color.FromColorIndex(ColorMethod.ByAci, nColor);
 
 					layerTable.UpgradeOpen();
@@ -107,7 +107,7 @@ namespace ZenriTra
 			Color color = null;
 			if (nColor > 0)
 			{
-				color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, nColor);
+				color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, nColor);
 			}
 
 			if (Create(csLayer, false, color, false, out cLyrId) == false)
@@ -155,7 +155,7 @@ namespace ZenriTra
 							if (Program.AnpDocument.Database.GetXData(acObjId, "ANALIST_P", csBlockdata, out csData))
 							{
 								BlockReference acEnt;
-								acEnt = acTrans.GetObject(acObjId, OpenMode.ForWrite) as BlockReference;
+								acEnt = acTrans.GetObject(acObjId, OpenMode.ForRead) as BlockReference;
 								// Objects that carry the extended data but are not block
 								// references are skipped.
 								if (acEnt == null)
@@ -476,10 +476,10 @@ namespace ZenriTra
 						cLayers.Add(new AnpLayer(layAnp.Name, cId));
 					}
 				}
-				// The wildcard branch ignores csEntType and selects objects of every type on the
+				// The wildcard branch passes csEntType on and selects objects of that type on the
 				// matching layers. If no layer matches, cLayers is empty, objIdArray stays empty
 				// and the method still returns true.
-				GetEntIdArrayFromLayers(cLayers,"", out objIdArray);
+				GetEntIdArrayFromLayers(cLayers,csEntType, out objIdArray);
 				return true;
 			}
 			Editor acDocEd = Program.AnpDocument.ActiveEditor;
@@ -1954,7 +1954,7 @@ namespace ZenriTra
 						acLyrTblRec.Name = csLayer;
 
 						acLyrTblRec.IsLocked = false;
-						acLyrTblRec.Color = Color.FromColorIndex(ColorMethod.ByLayer, nColorIndex);
+						acLyrTblRec.Color = Color.FromColorIndex(ColorMethod.ByAci, nColorIndex);
 						acLyrTbl.UpgradeOpen();
 						acLyrTbl.Add(acLyrTblRec);
 						cLayerId = acLyrTblRec.ObjectId;
@@ -2207,7 +2207,7 @@ namespace ZenriTra
 								continue;
 							}
 							Entity acEnt;
-							acEnt = acTrans.GetObject(acObjId, OpenMode.ForWrite) as Entity;
+							acEnt = acTrans.GetObject(acObjId, OpenMode.ForRead) as Entity;
 							if (acEnt.Layer.ToUpper() == csLayer)
 							{
 								acEnt.UpgradeOpen();
@@ -2283,7 +2283,7 @@ namespace ZenriTra
 								continue;
 							}
 							Entity acEnt;
-							acEnt = acTrans.GetObject(acObjId, OpenMode.ForWrite) as Entity;
+							acEnt = acTrans.GetObject(acObjId, OpenMode.ForRead) as Entity;
 							if (acEnt.Layer.ToUpper() == csLayer)
 							{
 								acEnt.UpgradeOpen();
@@ -2410,7 +2410,7 @@ namespace ZenriTra
 								continue;
 							}
 							Entity acEnt;
-							acEnt = acTrans.GetObject(objid, OpenMode.ForWrite) as Entity;
+							acEnt = acTrans.GetObject(objid, OpenMode.ForRead) as Entity;
 							if (acEnt.Layer == csLayer)
 							{
 								acEnt.UpgradeOpen();
@@ -2473,7 +2473,7 @@ namespace ZenriTra
 								continue;
 							}
 							Entity acEnt;
-							acEnt = acTrans.GetObject(objid, OpenMode.ForWrite) as Entity;
+							acEnt = acTrans.GetObject(objid, OpenMode.ForRead) as Entity;
 							if (acEnt.Layer == csLayer)
 							{
 								acEnt.UpgradeOpen();
@@ -2607,9 +2607,13 @@ namespace ZenriTra
 							LayerTableRecord acLyrTblRec = (LayerTableRecord)ta.GetObject(objid, OpenMode.ForWrite);
 							if (csLayer == acLyrTblRec.Name)
 							{
-								// AutoCAD refuses to erase some layers, such as layer "0", the
-								// current layer or a layer still in use. The exception ends up in
-								// the catch below and is reported as false.
+								// AutoCAD refuses to erase some layers, such as layer "0" or the
+								// current layer; the exception ends up in the catch below and is
+								// reported as false. A layer still in use is kept (Purge leaves it out).
+								ObjectIdCollection ids = new ObjectIdCollection();
+								ids.Add(objid);
+								cCurDB.Purge(ids);
+								if (ids.Count == 0) return false;
 								acLyrTblRec.Erase();
 								ta.Commit();
 								return true;
@@ -2649,6 +2653,10 @@ namespace ZenriTra
 					LayerTableRecord acLyrTblRec = (LayerTableRecord)AnpTransactionMng.m_ta.GetObject(objid, OpenMode.ForWrite);
 					if (csLayer == acLyrTblRec.Name)
 					{
+						ObjectIdCollection ids = new ObjectIdCollection();
+						ids.Add(objid);
+						AnpTransactionMng.m_cCurDB.Purge(ids);
+						if (ids.Count == 0) return false;
 						acLyrTblRec.Erase();
 						return true;
 					}
