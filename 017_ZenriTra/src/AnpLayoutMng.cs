@@ -145,6 +145,8 @@ namespace ZenriTra
             AcadLayout cAcadLayout;
 
             cAcadLayout = CreateLayout(csName);
+            if (cAcadLayout == null)
+                return;
 
             // AddPViewport adds to paper space, so the layout is made active first so that the
             // viewport lands on it.
@@ -159,7 +161,7 @@ namespace ZenriTra
             viewport.Display(true);
             viewport.ViewportOn = true;
             // The snap base is set to a fixed point.
-            aPoint = new double[] { 1500, 1005, 0 };
+            aPoint = new double[] { 1500, 1005 };
             viewport.SnapBasePoint = aPoint;
         }
     }
