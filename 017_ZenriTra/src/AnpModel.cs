@@ -698,7 +698,7 @@ namespace ZenriTra
                         foreach (DBText cTxt in cCenterEntitys)
                         {
                             Point3d cPoint1 = cTxt.Position;
-                            foreach (Polyline cPolyline in cAreaEntitys)
+                            foreach (Polyline cPolyline in cAreaEntitys.OfType<Polyline>())
                             {
                                 if (AnpUtil.PointInPolygon(cPoint1, AnpPolylineMng.GetPoints3DFromPolyline(cPolyline)))
                                 {
@@ -712,7 +712,7 @@ namespace ZenriTra
                             // the innermost one. With no enclosing polyline cPolyW is null.
                             Polyline cPolyW = cPolylines.OrderBy(a => a.Area).FirstOrDefault();
 
-                            string csCol = AnpLayerMng.GetColorAsString(cPolyW.Layer);
+                            string csCol = cPolyW == null ? string.Empty : AnpLayerMng.GetColorAsString(cPolyW.Layer);
 
                             this.PreProcessPolyline(cDataRoot, csCol, csCol, cPolyW, csTextCenter);
                             this.PreProcessPoint(cDataRoot, cTxt.Layer, "#00FF00", cPoint1, cTxt.TextString);
@@ -847,9 +847,10 @@ namespace ZenriTra
 
                 foreach (ObjectId id in CPoints)
                 {
-                    // Only the comment is reset here; csCode keeps the previous point's code when
-                    // this point has no stored name.
+                    // The comment and the code are reset here, so a point with no stored name
+                    // does not keep the previous point's values.
                     csTextComm = string.Empty;
+                    csCode = string.Empty;
                     DBObject cObj;
                     AnpPromptMng.GetEntityById(id, out cObj);
 
@@ -957,7 +958,7 @@ namespace ZenriTra
                     foreach (DBText cTxt in cCenterEntitys)
                     {
                         Point3d cPoint1 = cTxt.Position;
-                        foreach ( Polyline cPolyline in cAreaEntitys)
+                        foreach ( Polyline cPolyline in cAreaEntitys.OfType<Polyline>())
                         {
                             if (AnpUtil.PointInPolygon(cPoint1, AnpPolylineMng.GetPoints3DFromPolyline(cPolyline)))
                             {
@@ -1092,14 +1093,6 @@ namespace ZenriTra
         {
             cZoneObjId = ObjectId.Null;
 
-            // 1. byDef Path for Image
-            string path1 = Path.GetDirectoryName(csFilePath);
-            // The tmp and layers folders sit next to the target file. They come from the path
-            // passed in, before any save dialog runs, so a path picked in the dialog does not move
-            // them.
-            string outputFolder = @path1 + "\\tmp";
-            string layersFolder = outputFolder + "\\layers";
-
             try
             {
                 int nZone;
@@ -1154,6 +1147,13 @@ namespace ZenriTra
                     }
                 }
 
+                // 1. byDef Path for Image
+                string path1 = Path.GetDirectoryName(csFilePath);
+                // The tmp and layers folders sit next to the target file. They come from the final
+                // path, after any save dialog or temp-path fallback.
+                string outputFolder = @path1 + "\\tmp";
+                string layersFolder = outputFolder + "\\layers";
+
                 MapMobRoot cDataRoot = new MapMobRoot();
                 cDataRoot.Project = new MapMobProject();
                 cDataRoot.Project.Name = System.IO.Path.GetFileNameWithoutExtension(csFilePath);
@@ -1191,6 +1191,7 @@ namespace ZenriTra
                         foreach (ObjectId id in CPoints)
                         {
                             this.csTextComm = string.Empty;
+                            this.csCode = string.Empty;
                             DBObject cObj;
                             AnpPromptMng.GetEntityById(id, out cObj);
 
