@@ -74,7 +74,10 @@ namespace ZenriTra
             }
             AnpTransactionMng.StartTransaction();
             if (!VerifyData(cLayersSel))
+            {
+                AnpTransactionMng.StopTransaction();
                 return;
+            }
 
             if (m_bIsNew)
             {

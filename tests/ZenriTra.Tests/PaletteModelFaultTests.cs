@@ -175,5 +175,23 @@ namespace ZenriTra.Tests
                 Assert.Equal(2, ((Group)tr.GetObject(cGroups.GetAt("Gruppo3"), OpenMode.ForRead)).GetAllEntityIds().Length);
             }
         }
+
+        [Fact]
+        public void Anpmodel_refused_for_an_empty_name_leaves_no_transaction_open()
+        {
+            Session();
+            // OK senza nome: la dialog lo rifiuta con un avviso
+            Drive<AnpModelDlg>(() => CommandHost.Execute("ANPMODEL"), d =>
+            {
+                Field<TextBox>(d, "m_txtName").Text = "";
+                d.BeginInvoke((Action)(() => Ok(d)));
+            }, null);
+
+            // nessun modello fatto e nessuna transazione lasciata aperta sul disegno
+            Assert.NotEmpty(Messages);
+            Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
+            Assert.Empty(cModels);
+            Assert.Equal(0, CommandHost.ActiveDocument.Database.TransactionManager.NumberOfActiveTransactions);
+        }
     }
 }
