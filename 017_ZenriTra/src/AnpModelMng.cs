@@ -1818,10 +1818,10 @@ namespace ZenriTra
                         Table cT = null;
 
                         //Numero totale di colonne utili = ncolumns-1; 1 per la colonna del progressivo
-                        int nColsNum = 2;
-                        // Rows from InsertTable = nRowsNum + 2 = Items.Count + 1. For example, 3
-                        // items give 4 rows.
-                        int nRowsNum = nRows - 1;
+                        int nColsNum = 3;
+                        // Rows from InsertTable = nRowsNum + 2 = Items.Count + 2. For example, 3
+                        // items give 5 rows.
+                        int nRowsNum = nRows;
                         double cRowsHeigth = 5.0;
                         double cColsWidth = 10.0;
                         cT = AnpPromptMng.InsertTable(cPointPlot, "ANP_ABAC_TABLE", nRowsNum + 2, nColsNum, cRowsHeigth, cColsWidth, cBlkTblRec, db);
@@ -1925,9 +1925,6 @@ namespace ZenriTra
                             }
                         }
                         trans.Commit();
-                        // Disposes the active document's Database after commit, while the document
-                        // is still open.
-                        db.Dispose();
                     }
                     catch (System.Exception e)
                     {
