@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Diagnostics;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -253,19 +254,19 @@ namespace ZenriTra
 					Vector3d normal;
 
 					if (AnpPromptMng.GetPointsFromFace(ent, out directPointsList) && AnpPromptMng.GetNormalFromFace(ent, out normal)) {
-						// Normals and vertices use f8, eight decimals, in the current culture.
-						string csToWrite = " facet normal " + normal.X.ToString("f8") + " " + normal.Y.ToString("f8") + " " + normal.Z.ToString("f8");
+						// Normals and vertices use f8, eight decimals, in the invariant culture.
+						string csToWrite = " facet normal " + normal.X.ToString("f8", CultureInfo.InvariantCulture) + " " + normal.Y.ToString("f8", CultureInfo.InvariantCulture) + " " + normal.Z.ToString("f8", CultureInfo.InvariantCulture);
 						sw.WriteLine(csToWrite);
 
 						sw.WriteLine("  outer loop");
 
-						csToWrite = "   vertex " + directPointsList[0].X.ToString("f8") + " " + directPointsList[0].Y.ToString("f8") + " " + directPointsList[0].Z.ToString("f8");
+						csToWrite = "   vertex " + directPointsList[0].X.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[0].Y.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[0].Z.ToString("f8", CultureInfo.InvariantCulture);
 						sw.WriteLine(csToWrite);
 
-						csToWrite = "   vertex " + directPointsList[1].X.ToString("f8") + " " + directPointsList[1].Y.ToString("f8") + " " + directPointsList[1].Z.ToString("f8");
+						csToWrite = "   vertex " + directPointsList[1].X.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[1].Y.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[1].Z.ToString("f8", CultureInfo.InvariantCulture);
 						sw.WriteLine(csToWrite);
 
-						csToWrite = "   vertex " + directPointsList[2].X.ToString("f8") + " " + directPointsList[2].Y.ToString("f8") + " " + directPointsList[2].Z.ToString("f8");
+						csToWrite = "   vertex " + directPointsList[2].X.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[2].Y.ToString("f8", CultureInfo.InvariantCulture) + " " + directPointsList[2].Z.ToString("f8", CultureInfo.InvariantCulture);
 						sw.WriteLine(csToWrite);
 
 						sw.WriteLine("  endloop");
@@ -936,7 +937,7 @@ for (int dmi = 0; dmi < scene.MaterialCount; dmi++)
 						normal = -normal;
 					}
 
-					string csNormalPoint = "facet normal " + normal.X + " " + normal.Y + " " + normal.Z;
+					string csNormalPoint = "facet normal " + normal.X.ToString(CultureInfo.InvariantCulture) + " " + normal.Y.ToString(CultureInfo.InvariantCulture) + " " + normal.Z.ToString(CultureInfo.InvariantCulture);
 					cw.WriteLine(csNormalPoint);
 					cw.WriteLine("outer loop");
 
@@ -951,9 +952,9 @@ for (int dmi = 0; dmi < scene.MaterialCount; dmi++)
 							dy = dirPoint.Y - cPointRef.Y;
 							dz = dirPoint.Z - cPointRef.Z;
 						}
-						// Coordinates use the current culture's default ToString, unlike the fixed
+						// Coordinates use the invariant culture's default ToString, unlike the fixed
 						// formats elsewhere.
-						csVRow = "vertex " + dx + " " + dy + " " + dz;
+						csVRow = "vertex " + dx.ToString(CultureInfo.InvariantCulture) + " " + dy.ToString(CultureInfo.InvariantCulture) + " " + dz.ToString(CultureInfo.InvariantCulture);
 						cw.WriteLine(csVRow);
 					}
 					cw.WriteLine("endloop");
