@@ -108,6 +108,7 @@ namespace ZenriTra
 
         private void DoVectorizeImage()
         {
+            AnpProgressBar progressBar = null;
             try
             {
                 // request for raster image selection 
@@ -163,7 +164,7 @@ namespace ZenriTra
                 if (imageVectorized.ShowDialog() == DialogResult.OK)
                 {
                     
-                    Program.AnpProgressBar = new AnpProgressBar("Import draw", "process...", true, 2, 2);
+                    Program.AnpProgressBar = progressBar = new AnpProgressBar("Import draw", "process...", true, 2, 2);
                     Program.ProgressBarChanged("Import draw", false, 1);
                     Program.AnpProgressBar.Show();
 
@@ -218,7 +219,7 @@ namespace ZenriTra
             }
             finally
             {
-                Program.AnpProgressBar.Close();
+                progressBar?.Close();
             }
         }
 
@@ -355,6 +356,7 @@ namespace ZenriTra
 
         private void ListBlocks_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (ListBlocks.SelectedItem == null) return;
             if (comboFolder.SelectedItem is not ComboDirItem dir)
             {
                 System.Windows.Forms.MessageBox.Show("Select a block folder first.");
