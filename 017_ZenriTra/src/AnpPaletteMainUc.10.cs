@@ -29,10 +29,10 @@ namespace ZenriTra
         private void selezionaEntitàToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Entity cEntity;
-            // Only a return value of 1 is treated as nothing found. Any other result continues
-            // with the selected entity.
+            // Any non-zero return value is treated as nothing found. Only zero continues with
+            // the selected entity.
             if (AnpPromptMng.SelectEntity(out cEntity, /*Option*/ "LWPOLYLINE,POLYLINE",
-                                            Properties.AnpCustomResource.msgSelPolyline, "") == 1)
+                                            Properties.AnpCustomResource.msgSelPolyline, "") != 0)
             {
                 Program.AnpDocument.ActiveEditor.WriteMessage(Properties.AnpCustomResource.msgFoundZero);
                 return;
@@ -225,7 +225,7 @@ namespace ZenriTra
             ObjectId idInteriorLayer, idExternLayer;
 
             // Layer delle facce interne
-            Color layerColor = Color.FromColorIndex(ColorMethod.ByLayer, 40);
+            Color layerColor = Color.FromColorIndex(ColorMethod.ByAci, 40);
             AnpLayerMng.Create(sCurLayerPrefix + "_INT", true, layerColor, false, out idInteriorLayer);
 
             // Layer delle facce esterne
@@ -524,9 +524,9 @@ namespace ZenriTra
                 System.Windows.Forms.MessageBox.Show(Properties.AnpCustomResource.msgNoDoublePointFind);
                 return;
             }
-            // The sort compares Name directly, so every near point must have a non-null name.
+            // The sort compares Name, and points without a name sort first.
             ptDoppi.Sort(delegate (AnpPoint cNum1, AnpPoint cNum2)
-            { return cNum1.Name.CompareTo(cNum2.Name); });
+            { return String.Compare(cNum1.Name, cNum2.Name); });
 
             Application.ShowModelessDialog(new AnPointsDoppiMngDlg(oGroup, ptDoppi));
         }
