@@ -360,8 +360,8 @@ namespace ZenriTra
 				}
 				// Unfilled nodes are later written with the lowest sampled height. Nodes whose
 				// height is exactly 0.0 are left out of this minimum, so a real zero elevation is
-				// ignored here. If every node is 0.0, Min throws on the empty sequence.
-				double dMin2 = m_cMeshPts.Where((Point3d p) => p.Z != 0.0).Min((Point3d p) => p.Z);
+				// ignored here. If every node is 0.0, the minimum falls back to 0.0.
+				double dMin2 = m_cMeshPts.Where((Point3d p) => p.Z != 0.0).Select((Point3d p) => p.Z).DefaultIfEmpty(0.0).Min();
 				StreamWriter wrt = new StreamWriter(tmpFileName);
 				// The file holds a "columns,rows" header followed by one "i,j,z" line per node.
 				// The indices are grid steps, not drawing coordinates.
@@ -377,7 +377,7 @@ namespace ZenriTra
 						{
 							z = dMin2;
 						}
-						string cline = i3 + "," + j3 + "," + z;
+						string cline = i3 + "," + j3 + "," + z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 						wrt.WriteLine(cline);
 						baCnt++;
 					}
@@ -524,7 +524,9 @@ namespace ZenriTra
 					{
 						Hide();
 						AnpPromptMng.SetFocusToActiveDocument();
-						if (!AnpCloudPointsMng.GetCloudPoints(out cCloudId))
+						bool bPicked = AnpCloudPointsMng.GetCloudPoints(out cCloudId);
+						Show();
+						if (!bPicked)
 						{
 							return;
 						}
