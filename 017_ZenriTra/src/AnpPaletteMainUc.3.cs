@@ -254,6 +254,7 @@ namespace ZenriTra
                 // When the profile has no sections, the user is offered the group dialog to create
                 // them. Cancelling stops the draw.
                 if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new AnpSectionsGroupDlg(Profilo)) == DialogResult.Cancel) return;
+                Program.AnpDocument.Database.LoadSectionsProfileFromDb(Profilo, out PrintList);
             }
 
             AnpSectionsDrawDlg Dlg = new(Profilo, PrintList);
@@ -445,7 +446,7 @@ namespace ZenriTra
             this.Cursor = Cursors.WaitCursor;
             AnpSurfacesMng SurfaceMng = new();
             List<AnpVolumiGroup> VolumiGroupList;
-            SurfaceMng.CalcolaVolumeElemento(NomeElemento, Profilo, SectionsList, out VolumiGroupList);
+            SurfaceMng.CalcolaVolumeElemento(NomeElemento, Profilo, SectionsListOut, out VolumiGroupList);
             this.Cursor = Cursors.Arrow;
             AnpSectionsMng SectionMng = new();
             // The report is drawn when PrintReport is false and saved when it is true, because

@@ -110,6 +110,30 @@ namespace ZenriTra.Tests
             d.BeginInvoke((Action)(() => Ok(d)));
         }
 
+        // Finestre di un altro tipo aperte durante un Drive: un timer a parte le guida, una volta ciascuna; il Drive le
+        // lascia stare. Dispose ferma il timer.
+        private sealed class Also<TForm> : IDisposable where TForm : Form
+        {
+            private readonly Timer m_cTimer = new Timer { Interval = 100 };
+            private readonly HashSet<Form> m_cDone = new HashSet<Form>();
+
+            public Also(Action<TForm> fnAct)
+            {
+                Nested.Add(typeof(TForm));
+                m_cTimer.Tick += (s, e) =>
+                {
+                    foreach (TForm f in Application.OpenForms.OfType<TForm>().Where(f => f.Visible && m_cDone.Add(f)).ToArray()) fnAct(f);
+                };
+                m_cTimer.Start();
+            }
+
+            public void Dispose()
+            {
+                m_cTimer.Dispose();
+                Nested.Remove(typeof(TForm));
+            }
+        }
+
         [Fact]
         public void Hatch2pline_keeps_a_hatch_whose_only_loop_gives_no_outline()
         {
@@ -192,6 +216,25 @@ namespace ZenriTra.Tests
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
             Assert.Empty(cModels);
             Assert.Equal(0, CommandHost.ActiveDocument.Database.TransactionManager.NumberOfActiveTransactions);
+        }
+
+        [Fact]
+        public void DrawSections_draws_the_sections_the_user_makes_when_the_profile_had_none()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(40, (x, y) => x / 2);
+            AnpProfile cProfile = Profile(Pline(false, 5, 20, 35, 20));
+            SelectNode<AnpProfile>(cPalette);
+            CommandHost.Input = new StringReader("200,0\n");
+
+            // il profilo non ha sezioni: "Disegna sezioni" apre la dialog che le crea, poi quella che le disegna
+            using (new Also<AnpSectionsGroupDlg>(FillSectionsGroup))
+                Drive<AnpSectionsDrawDlg>(() => Click(cPalette, "m_MnuDrawSections"), d => Ok(d), null);
+
+            // le quattro sezioni create sono disegnate dal punto scelto
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            Assert.Equal(4, cSections.Count);
+            Assert.All(cSections, s => Assert.NotEqual(Point3d.Origin, s.PointRef));
         }
     }
 }
