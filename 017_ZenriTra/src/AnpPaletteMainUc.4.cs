@@ -775,7 +775,7 @@ namespace ZenriTra
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                doc.LockDocument();
+                using (doc.LockDocument())
                 using (tr = db.TransactionManager.StartTransaction())
                 {
                     Point3d cpt =  Point3d.Origin; 
