@@ -485,12 +485,12 @@ namespace ZenriTra
             // recupero la polilinea da ridisegnare
             bool bChiusa = false;
             DBObject obj;
-            // Closure is read from the source polyline only when GetEntityById returns false, as
-            // the code is written. The start-equals-end test below can also set the closed flag.
-            if (AnpPromptMng.GetEntityById(ent.ObjectId, out obj) == false)
+            // Closure is read from the source polyline when GetEntityById succeeds. The
+            // start-equals-end test below can also set the closed flag.
+            if (AnpPromptMng.GetEntityById(ent.ObjectId, out obj) == true)
             {
                 Polyline3d plSource = obj as Polyline3d;
-                if (plSource.Closed)
+                if (plSource != null && plSource.Closed)
                     bChiusa = true;
             }
 
