@@ -868,6 +868,8 @@ namespace ZenriTra
          Cursor = Cursors.WaitCursor;
 
          AnpProgressBar2 obProgressBar = new AnpProgressBar2(AnpCustomResource.msgSearchLidar, AnpCustomResource.msgSearchFileInProg);
+         try
+         {
          obProgressBar.Show();
 
          // Текстовые объекты.
@@ -926,8 +928,8 @@ namespace ZenriTra
             }
          }
 
-         // The StreamWriter is closed only on the normal path. If an earlier step throws, the wait
-         // cursor and the progress bar also stay as they are.
+         // The StreamWriter is closed only on the normal path. The wait cursor and the progress
+         // bar are restored in every case.
          StreamWriter fileLidar = new StreamWriter(csCompletePathOutput);
          for (int iL = 0; iL < lsFilesNames.Count; iL++)
          {
@@ -937,12 +939,20 @@ namespace ZenriTra
 
          fileLidar.Flush();
          fileLidar.Close();
-
+         }
+         catch (Exception exc)
+         {
+            AnpPromptMng.WriteMessage(exc.Message);
+            return;
+         }
+         finally
+         {
          // Свернуть окно.
          obProgressBar.Close();
 
          // Курсор.
          Cursor = Cursors.Arrow;
+         }
 
          MessageBox.Show(AnpCustomResource.msgImportSucceded + csPathOutput);
       }
