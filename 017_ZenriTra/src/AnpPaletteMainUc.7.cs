@@ -568,8 +568,8 @@ public partial class AnpPaletteMainUc : UserControl
 
         if (kmlFile.Points.Count > 0)
         {
-            // The extents come only from the polylines and polygons just drawn. If none were
-            // drawn, or none had extents, extents stays null and reading its Value below throws.
+            // The extents come from the polylines and polygons just drawn. If none were drawn, or
+            // none had extents, they are taken from the KML points instead.
             Extents3d? extents = null;
             foreach (ObjectId objID in cEntities)
             {
@@ -594,10 +594,22 @@ public partial class AnpPaletteMainUc : UserControl
                 }
             }
 
-            // The point size and label height are one seventy-fifth of the drawn geometry's
-            // height. For example, lines spanning 1500 units in Y give delta_y = 20, so labels are
-            // 20 high and sit 6 units right and 26 units below their point.
+            foreach (var kp in kmlFile.Points)
+            {
+                if (extents.HasValue) break;
+                var pointExtents = new Extents3d(kp.Point, kp.Point);
+                foreach (var other in kmlFile.Points)
+                    pointExtents.AddPoint(other.Point);
+                extents = pointExtents;
+            }
+
+            // The point size and label height are one seventy-fifth of the extents' height, or the
+            // drawing's text size when that height is zero. For example, lines spanning 1500 units
+            // in Y give delta_y = 20, so labels are 20 high and sit 6 units right and 26 units
+            // below their point.
             var delta_y = (extents!.Value.MaxPoint.Y - extents.Value.MinPoint.Y) / 75;
+            if (delta_y <= 0)
+                delta_y = AnpTransactionMng.m_cCurDB.Textsize;
 
             // Pdmode and Pdsize are database-wide settings, so they change how every point in the
             // drawing is displayed, not only the imported ones.
