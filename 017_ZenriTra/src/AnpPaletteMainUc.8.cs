@@ -483,7 +483,7 @@ namespace ZenriTra
                         return;
                     }
                     Stopwatch cSw = Stopwatch.StartNew();
-                    var cPlExt = (nPl as Autodesk.AutoCAD.DatabaseServices.Polyline).Bounds.Value;
+                    var cPlExt = nPl.Bounds.Value;
                     string cPathCloud = string.Empty;
                     // With more than one cloud in the drawing the user must pick one; with a
                     // single cloud the id from CountCloudPoints is used directly.
@@ -491,7 +491,9 @@ namespace ZenriTra
                     {
                         Hide();
                         AnpPromptMng.SetFocusToActiveDocument();
-                        if (!AnpCloudPointsMng.GetCloudPoints(out cCloudPoints)) return;
+                        bool bCloudSel = AnpCloudPointsMng.GetCloudPoints(out cCloudPoints);
+                        Show();
+                        if (!bCloudSel) return;
                     }
                     _ = AnpCloudPointsMng.GetFileName(cCloudPoints, out cPathCloud);
                     if (string.IsNullOrEmpty(cPathCloud))
@@ -557,7 +559,7 @@ namespace ZenriTra
                     Autodesk.AutoCAD.EditorInput.Editor? ed = doc.Editor;
                     // The document is locked because this runs from a palette outside a command
                     // context.
-                    _ = doc.LockDocument();
+                    using var docLock = doc.LockDocument();
                     List<Point3d> PtPoint3d = new List<Point3d>();
                     using (Transaction tr = db.TransactionManager.StartTransaction())
                     {
