@@ -67,13 +67,15 @@ namespace ZenriTra
 				string csXyzFile = string.Empty;
 				ObjectId cCloudPointsId = new ObjectId();
 				// The user is asked to pick only when there is more than one cloud; otherwise the
-				// id returned by the count is used. The palette is hidden so the pick happens in
+				// id returned by the count is used. The palette is hidden while the pick happens in
 				// the drawing.
 				if(AnpCloudPointsMng.CountCloudPoints(out cCloudPointsId) > 1)
 				{
 					Hide();
 					AnpPromptMng.SetFocusToActiveDocument();
-					if(!AnpCloudPointsMng.GetCloudPoints(out cCloudPointsId))
+					bool bCloudSel = AnpCloudPointsMng.GetCloudPoints(out cCloudPointsId);
+					Show();
+					if(!bCloudSel)
 						throw new System.Exception("Invalid Cloud Selection");
 				}
 				AnpCloudPointsMng.GetFileName(cCloudPointsId, out csCloudPointsFole);
@@ -109,9 +111,9 @@ namespace ZenriTra
 	                string[] values = cRow.Split('\t');
 	                if(values.Length >= 3)
 	                {
-		                dPtX=Convert.ToDouble(values[0]);
-		                dPtY=Convert.ToDouble(values[1]);
-		                dPtZ=Convert.ToDouble(values[2]);
+		                dPtX=Convert.ToDouble(values[0], System.Globalization.CultureInfo.InvariantCulture);
+		                dPtY=Convert.ToDouble(values[1], System.Globalization.CultureInfo.InvariantCulture);
+		                dPtZ=Convert.ToDouble(values[2], System.Globalization.CultureInfo.InvariantCulture);
 		                m_cPt3D.Add( new Point3d(dPtX, dPtY, dPtZ));
 		                n++;
 					}
@@ -123,7 +125,7 @@ namespace ZenriTra
 				Editor cEd = cDoc.Editor;
 				// Writing to the database from the palette, outside a command, requires the
 				// document lock.
-				cDoc.LockDocument();	
+				using (cDoc.LockDocument())
 				using (cTrans = cDb.TransactionManager.StartTransaction())
 				{
 					
@@ -182,10 +184,10 @@ namespace ZenriTra
 						// skipped.
 						if(acPt3d.Count >= 2)
 						{
-							// Layer lookup, creation and clearing run only while the first line is
-							// handled (n1 == 1). This empties the layer once per run, before
+							// Layer lookup, creation and clearing run only for the first line that
+							// is drawn. This empties the layer once per run, before
 							// anything is drawn on it.
-							if(n1 == 1)
+							if(AnalistLayer == null)
 							{
 								// creo il layer solo al primo pl non nullo
 								if(!AnpLayerMng.GetLayerFromName(csLayerName, out AnalistLayer) || AnalistLayer == null)
@@ -477,7 +479,6 @@ namespace ZenriTra
 					tab.SetValue(4, 1 , Math.Round(dAreaTotal, 2).ToString() +"mq ");
 
 					acTrans.Commit();
-					acCurDb.Dispose();
 				}
 			}
 		}
