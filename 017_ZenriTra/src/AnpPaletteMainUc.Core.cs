@@ -180,9 +180,9 @@ namespace ZenriTra
             // when loading fails.
             if (Program.AnpDocument.Database.LoadModelsFromDbTransaction(out List<AnpModel> lstModels))
             {
-                // With no models, the existing child nodes are left as they are and are not
-                // cleared.
-                if (lstModels.Count() > 0)
+                // With no models, the existing child nodes are cleared and the node is left
+                // empty.
+                if (lstModels != null)
                 {
                     // This throws if the menu was built without "Node_Models".
                     TreeNode CurNode = m_TreeViewMenu.Nodes[0].Nodes["Node_Models"];
