@@ -36,8 +36,8 @@ namespace ZenriTra
 
         public int GetHashCode(AnpPoint bx)
         {
-            // The exact-coordinate hash lets hashed lookups skip pairs inside the tolerance box.
-            return bx.Point.GetHashCode();
+            // A constant hash makes hashed lookups compare every pair with Equals, tolerance box included.
+            return 0;
         }
     }
 }
