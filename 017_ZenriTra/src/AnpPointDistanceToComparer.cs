@@ -23,9 +23,9 @@ namespace ZenriTra
 
         public int GetHashCode(AnpPoint bx)
         {
-            // The exact-coordinate hash lets hashed lookups skip pairs that this tolerance would
-            // accept.
-            return bx.Point.GetHashCode();
+            // A constant hash keeps hashed lookups consistent with the tolerance used by Equals,
+            // since points within the tolerance can have different coordinates.
+            return 0;
         }
     }
 }
