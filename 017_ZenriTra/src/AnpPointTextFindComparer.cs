@@ -28,7 +28,8 @@ namespace ZenriTra
 
         public int GetHashCode(AnpPoint bx)
         {
-            return bx.Point.GetHashCode();
+            // Points within the match radius must share a bucket, so the hash is constant.
+            return 0;
         }
     }
 }
