@@ -31,9 +31,8 @@ namespace ZenriTra
 
         public int GetHashCode(AnpPoint bx)
         {
-            // Name is mixed into the hash, so two points equal by coordinates but with different
-            // names can land in different buckets of a HashSet or Distinct.
-            return bx.Point.GetHashCode() ^ bx.Name.GetHashCode();
+            // Only X, Y and Z enter the hash, matching Equals, so equal points share a bucket.
+            return bx.Point.X.GetHashCode() ^ (bx.Point.Y.GetHashCode() * 397) ^ (bx.Point.Z.GetHashCode() * 7919);
         }
     }
 }
