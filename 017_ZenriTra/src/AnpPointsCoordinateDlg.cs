@@ -508,9 +508,9 @@ namespace ZenriTra
                 // Caso Nome Numerico
                 if (AnpCommon.ConvertToDouble(cPoint.Name) != 0)
                 {
-                    // Convert.ToInt32 needs an integer string. A name such as "12.5" passes the
-                    // test above but throws here.
-                    numeroInt = Convert.ToInt32(cPoint.Name);
+                    // The numeric value is truncated to an integer, so a name such as "12.5"
+                    // counts as 12.
+                    numeroInt = (int)AnpCommon.ConvertToDouble(cPoint.Name);
                     // E' Numero
                     if (numeroInt > massimoPunto)
                     {
@@ -530,7 +530,7 @@ namespace ZenriTra
                         
                         if (AnpCommon.ConvertToDouble(nomePunto) != 0)
                         {
-                            numeroInt = Convert.ToInt32(nomePunto);
+                            numeroInt = (int)AnpCommon.ConvertToDouble(nomePunto);
                             // E' Numero
                             if (numeroInt > massimoPunto)
                             {
@@ -1039,6 +1039,7 @@ namespace ZenriTra
                 DialogResult dRes = cDlg.ShowDialog(this);
                 if (dRes == DialogResult.Cancel)
                 {
+                    m_cPointsList.Remove(cNewPoint);
                     this.BackColor = System.Drawing.Color.White;
                     this.Enabled = true;
                     return;
@@ -1049,7 +1050,7 @@ namespace ZenriTra
                 // the original counter.
                 if (AnpCommon.ConvertToDouble(cNewPoint.Name) != 0)
                 {
-                    nPtCount = Convert.ToInt32(cNewPoint.Name);
+                    nPtCount = (int)AnpCommon.ConvertToDouble(cNewPoint.Name);
                 }
                 else if (!string.IsNullOrEmpty(cNewPoint.Name))
                 {
@@ -1060,7 +1061,7 @@ namespace ZenriTra
                     nomePunto = nomePunto.Substring(1);
                     if (AnpCommon.ConvertToDouble(nomePunto) != 0)
                     {
-                        nPtCount = Convert.ToInt32(nomePunto);
+                        nPtCount = (int)AnpCommon.ConvertToDouble(nomePunto);
                     }
                 }
 
@@ -1435,6 +1436,7 @@ namespace ZenriTra
                 DialogResult dRes = cDlg2.ShowDialog(this);
                 if (dRes == DialogResult.Cancel)
                 {
+                    m_cPointsList.Remove(cNewPoint);
                     this.BackColor = System.Drawing.Color.White;
                     this.Enabled = true;
                     this.Show();
@@ -1445,7 +1447,7 @@ namespace ZenriTra
                 // confirmed in the edit dialog.
                 if (AnpCommon.ConvertToDouble(cNewPoint.Name) != 0)
                 {
-                    nPtCount = Convert.ToInt32(cNewPoint.Name);
+                    nPtCount = (int)AnpCommon.ConvertToDouble(cNewPoint.Name);
                 }
                 else if (!string.IsNullOrEmpty(cNewPoint.Name))
                 {
@@ -1453,7 +1455,7 @@ namespace ZenriTra
                     nomePunto = nomePunto.Substring(1);
                     if (AnpCommon.ConvertToDouble(nomePunto) != 0)
                     {
-                        nPtCount = Convert.ToInt32(nomePunto);
+                        nPtCount = (int)AnpCommon.ConvertToDouble(nomePunto);
                     }
                 }
 

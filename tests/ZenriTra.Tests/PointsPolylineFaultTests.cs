@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.StandIn;
+using Xunit;
+using static ZenriTra.Tests.DialogJobTests2;
+
+namespace ZenriTra.Tests
+{
+    // Lavori di punti e polilinee (importazione, tabella dei punti, decimazione, blocchi su polilinea) avviati come li
+    // avvia l'utente: comando nell'host o voce della palette, le dialog guidate da un timer.
+    [Collection("AcadHost")]
+    public class PointsPolylineFaultTests
+    {
+        // Sessione nuova con la palette caricata.
+        private static AnpPaletteMainUc Palette(string input = "")
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            CommandHost.Input = new StringReader(input);
+            Messages.Clear();
+            return Program.MainPalette;
+        }
+
+        // La tabella dei punti aperta dalla voce "nuovo gruppo punti" della palette (non modale).
+        private static AnpPointsCoordinateDlg OpenTable(string input = "")
+        {
+            AnpPaletteMainUc cPalette = Palette(input);
+            Form[] cBefore = Application.OpenForms.Cast<Form>().ToArray();
+            Field<ToolStripMenuItem>(cPalette, "m_mnuNewGroupPoints").PerformClick();
+            return Assert.Single(Application.OpenForms.Cast<Form>().Except(cBefore).OfType<AnpPointsCoordinateDlg>());
+        }
+
+        private static List<AnpPoint> Points(AnpPointsCoordinateDlg d) => Field<List<AnpPoint>>(d, "m_cPointsList");
+
+        // Gruppo di punti del plug-in (blocco, gruppo e punti disegnati sul layer del gruppo).
+        private static void GroupPoints(string csName, params AnpPoint[] aPoints)
+        {
+            Static("AnpPointsMng", "CreateGroupPoints", csName, new List<AnpPoint>(), false, "");
+            Program.AnpDocument.Database.LoadGroupsPointsFromDb(out List<AnpGroupPoints> cGroups);
+            Static("AnpPointsMng", "ReDrawPoints", cGroups.Single(g => g.Name == csName), aPoints.ToList());
+        }
+
+        private static object Static(string csType, string csMethod, params object[] aArgs) =>
+            typeof(Program).Assembly.GetType("ZenriTra." + csType, true).GetMethods(Any)
+                .Single(m => m.Name == csMethod && m.GetParameters().Length == aArgs.Length).Invoke(null, aArgs);
+
+        // Il nodo dell'albero della palette che porta l'oggetto cercato diventa quello scelto.
+        private static TreeNode SelectNode(AnpPaletteMainUc cPalette, Func<object, bool> fnTag)
+        {
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            var cStack = new Stack<TreeNode>(cTree.Nodes.Cast<TreeNode>());
+            while (cStack.Count > 0)
+            {
+                TreeNode n = cStack.Pop();
+                if (n.Tag != null && fnTag(n.Tag)) { cTree.SelectedNode = n; return n; }
+                foreach (TreeNode c in n.Nodes) cStack.Push(c);
+            }
+            throw new InvalidOperationException("node not found");
+        }
+
+        private sealed class NoDialog : Form { }
+
+        private static List<T> ModelSpace<T>() where T : Entity
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+                var cList = ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+                tr.Commit();
+                return cList;
+            }
+        }
+
+        [Fact]
+        public void PointsCoordinate_proposes_the_next_number_after_a_point_given_a_decimal_name()
+        {
+            AnpPointsCoordinateDlg d = OpenTable();
+            try
+            {
+                // il primo punto, chiamato 2.5 dall'utente; il secondo riceve il numero seguente
+                Drive<AnpPointsModifyPntDlg>(() => Call(d, "m_linkAddPoint_LinkClicked", null, null), p =>
+                {
+                    Field<TextBox>(p, "m_txtName").Text = "2.5";
+                    Field<TextBox>(p, "m_txtX").Text = "10";
+                });
+                string csProposed = null;
+                Drive<AnpPointsModifyPntDlg>(() => Call(d, "m_linkAddPoint_LinkClicked", null, null), p =>
+                {
+                    csProposed = Field<TextBox>(p, "m_txtName").Text;
+                    Field<TextBox>(p, "m_txtX").Text = "20";
+                });
+
+                Assert.Equal(Field<TextBox>(d, "m_txtPrefix").Text + "3", csProposed);
+                Assert.Equal(new[] { 10.0, 20.0 }, Points(d).Select(p => p.Point.X).ToArray());
+            }
+            finally { d.Close(); }
+        }
+
+        [Fact]
+        public void PointsCoordinate_leaves_out_the_point_picked_in_the_drawing_when_its_dialog_is_cancelled()
+        {
+            AnpPointsCoordinateDlg d = OpenTable("5,6,7\n");
+            try
+            {
+                // "aggiungi punti dalla grafica": il punto preso nel disegno, poi Annulla nella dialog del punto
+                Drive<AnpPointsModifyPntDlg>(() => Call(d, "linkLabel1_LinkClicked", null, null), p => p.DialogResult = DialogResult.Cancel, null);
+
+                Assert.Empty(Points(d));
+                Assert.True(d.Enabled);
+            }
+            finally { d.Close(); }
+        }
+    }
+}
