@@ -324,10 +324,12 @@ namespace ZenriTra
                             if (m_rbImportPoint.Checked)
                             {
                                 int liFiltro = (int)nFilterValue;
-                                // allPoints is reassigned with this file's own list rather than
-                                // appended to, so with several text files it holds only the last
-                                // one's points.
-                                bRes = InportFile(csPointLayer, f, csFormat, caSep, cPointsBorder, out nPointsNr, ref cAddedEntList, ref allAddedPoints, out allPoints, liFiltro);
+                                // This file's own list is appended to allPoints, so with several
+                                // text files it holds the points of all of them.
+                                List<AnpPoint> filePoints;
+                                bRes = InportFile(csPointLayer, f, csFormat, caSep, cPointsBorder, out nPointsNr, ref cAddedEntList, ref allAddedPoints, out filePoints, liFiltro);
+                                if (filePoints != null)
+                                    allPoints.AddRange(filePoints);
                                 csResult = nPointsNr.ToString();
                             }
                             else
@@ -542,7 +544,7 @@ namespace ZenriTra
                 return;
 
             // estraggo dal file il numero dei punti
-            string csFormat = m_cmbFormatFile.SelectedItem.ToString();
+            string csFormat = m_cmbFormatFile.Text;
 
             string csSeparetor = m_cmbSeparetor.Text;
             if (string.IsNullOrEmpty(csSeparetor))

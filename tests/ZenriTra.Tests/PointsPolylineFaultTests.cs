@@ -122,5 +122,45 @@ namespace ZenriTra.Tests
             }
             finally { d.Close(); }
         }
+
+        [Fact]
+        public void PointsImport_keeps_in_the_group_the_points_of_every_text_file_imported_together()
+        {
+            Palette();
+            string csFile1 = Path.Combine(Path.GetTempPath(), "zenritra_punti_a_" + Guid.NewGuid().ToString("N") + ".txt");
+            string csFile2 = Path.Combine(Path.GetTempPath(), "zenritra_punti_b_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(csFile1, "10 20 1.5\n11 21 2.5\n");
+            File.WriteAllText(csFile2, "30 40 3.5\n31 41 4.5\n32 42 5.5\n");
+            string csGroup = null;
+            try
+            {
+                // i due file come li elenca "Aggiungi file", importati insieme da ANPPOINTS
+                Drive<AnpPointsImportDlg>(() => Assert.True(CommandHost.Execute("ANPPOINTS")), d =>
+                {
+                    csGroup = Field<TextBox>(d, "m_txtGroupName").Text;
+                    foreach (string csFile in new[] { csFile1, csFile2 })
+                    {
+                        ListViewItem cItem = Field<ListView>(d, "m_lvFiles").Items.Add(Path.GetFileName(csFile));
+                        cItem.Tag = csFile;
+                        cItem.Checked = true;
+                        foreach (string cs in new[] { "ENZ", " ", "" }) cItem.SubItems.Add(cs);
+                    }
+                    Field<CheckBox>(d, "m_ckTestiQuote").Checked = false;
+                    Field<CheckBox>(d, "m_ckTestiNomi").Checked = false;
+                    // OK fuori dal tick (il pulsante sta in un campo locale del designer); la dialog resta aperta con l'esito
+                    d.BeginInvoke((Action)(() => { ((Button)d.Controls.Find("m_btnOk", true).Single()).PerformClick(); if (!d.IsDisposed && d.Visible) d.Close(); }));
+                }, null);
+            }
+            finally
+            {
+                File.Delete(csFile1);
+                File.Delete(csFile2);
+            }
+
+            // il gruppo di punti creato tiene i cinque punti dei due file, non solo i tre dell'ultimo
+            AnpGroupPoints cGroup = Program.AnpDocument.Database.GroupPointsList.Last(g => g.Name == csGroup);
+            Assert.Equal(new[] { new Point3d(10, 20, 1.5), new Point3d(11, 21, 2.5), new Point3d(30, 40, 3.5), new Point3d(31, 41, 4.5), new Point3d(32, 42, 5.5) },
+                cGroup.Points.Select(p => p.Point).OrderBy(p => p.X).ToArray());
+        }
     }
 }
