@@ -481,19 +481,15 @@ namespace ZenriTra
         /// <summary>
         /// Skips the label when it would overlap the last drawn label. The X test assumes about one
         /// drawing unit per character at height 1. The Y test allows the text height plus 0.5
-        /// above. For example, "12" at X 101 against a previous X of 100 overlaps, because 101 lies
-        /// between 100 and 102. Points to the left of or below the previous one never count as
-        /// overlapping.
+        /// above. Both tests must hold. For example, "12" at X 101 against a previous X of 100 at
+        /// the same Y overlaps, because 101 lies between 100 and 102. Points to the left of or
+        /// below the previous one never count as overlapping.
         /// </summary>
         private bool TextIntersectWith(DBText cText, Point3d cPointPrev)
         {
             int Count = cText.TextString.Length;
-            if (cText.Position.X > cPointPrev.X)
-                if (cText.Position.X < cPointPrev.X + Count)
-                    return true;
-
-            if (cText.Position.Y > cPointPrev.Y)
-                if (cText.Position.Y < cPointPrev.Y + cText.Height + 0.5)
+            if (cText.Position.X > cPointPrev.X && cText.Position.X < cPointPrev.X + Count)
+                if (cText.Position.Y >= cPointPrev.Y && cText.Position.Y < cPointPrev.Y + cText.Height + 0.5)
                     return true;
             return false;
         }
@@ -507,12 +503,8 @@ namespace ZenriTra
             int Count = cText.TextString.Length;
             foreach (Point3d point in cTextList)
             {
-                if (cText.Position.X > point.X)
-                    if (cText.Position.X < point.X + Count)
-                        return true;
-
-                if (cText.Position.Y > point.Y)
-                    if (cText.Position.Y < point.Y + cText.Height + 0.5)
+                if (cText.Position.X > point.X && cText.Position.X < point.X + Count)
+                    if (cText.Position.Y >= point.Y && cText.Position.Y < point.Y + cText.Height + 0.5)
                         return true;
             }
             return false;
