@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Dynamic;
+using System.Globalization;
 using System.Numerics;
 using System.Linq;
 using ZenriTra.Class.Utility;
@@ -41,7 +42,7 @@ namespace ZenriTra
 
             try
             {
-                using (var waitCursor = Cursors.WaitCursor)
+                var waitCursor = Cursors.WaitCursor;
                 {
                     Cursor.Current = waitCursor;
 
@@ -765,6 +766,10 @@ namespace ZenriTra
                     nDBP.Position = new Point3d(nC.X, nC.Y, nC.Z);
                     nDBP.Layer = csLayer;
                     cPnts.Add(nDBP);
+
+                    var nAnpCentre = new AnpPoint("", nDBP.Position, AnpPointType.MODELPOINT);
+                    cEntItems.Add(nAnpCentre);
+                    _points.Add(nAnpCentre);
                 }
                 else
                 {
@@ -854,9 +859,9 @@ namespace ZenriTra
                             // elevation and optional comment. A header line, or one with fewer
                             // than four fields, throws and aborts the import.
                             sName = tokens[0];
-                            sE = Convert.ToDouble(tokens[1]);
-                            sN = Convert.ToDouble(tokens[2]);
-                            sQ = Convert.ToDouble(tokens[3]);
+                            sE = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
+                            sN = Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture);
+                            sQ = Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture);
 
                             double csX, csY;
                             ConvertWGS84ToUTM(sE, sN, out csX, out csY, bFirst);
