@@ -610,6 +610,7 @@ namespace ZenriTra
             Program.ProgressBarChanged(AnpCustomResource.m_msgReadFile + " " + Path.GetFileName(csFilePath) + " " + AnpCustomResource.m_msgInProgress, true, i);
 
             int j = 1;
+            oSr.Close();
             oSr = new StreamReader(csFilePath);
             string csCodPre = "";
             string csComm = "";
