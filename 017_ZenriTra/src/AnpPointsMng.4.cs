@@ -394,6 +394,11 @@ namespace ZenriTra
             if (bCreateBlock)
             {
                 BlockReference blkRef = AnpBlockMng.CreateBlockReference(cAnpPoint.GroupName + "_" + cAnpPoint.Name, cAnpPoint.Point, csLayer, cAnpAttributes, entSet);
+                if (blkRef == null)
+                {
+                    AnpPromptMng.WriteMessage(AnpBlockMng.LastError);
+                    return;
+                }
 
                 cEntitiesList.Add(blkRef.AcadObject as AcadEntity);
 
