@@ -30,7 +30,7 @@ namespace ZenriTra
 
             // The color index goes to the base, name and code layers. The elevation layer below is
             // given no color.
-            Color c_color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, (short)(nColorIndex));
+            Color c_color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, (short)(nColorIndex));
             // LAYER BASE USATO IN TUTTI I CASI
             ObjectId cLayerId;
             AnpLayerMng.Create(csLayer, true, null, false, out cLayerId);
@@ -177,7 +177,7 @@ namespace ZenriTra
             int nNumPoints = cPoints.Count;
             Program.ProgressBarChanged(AnpCustomResource.msgLetturaPunti, true, nNumPoints / 100);
 
-            Color c_color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, (short)(nColorIndex));
+            Color c_color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, (short)(nColorIndex));
             // LAYER BASE USATO IN TUTTI I CASI
             ObjectId cLayerId;
             AnpLayerMng.CreateTransaction(csLayer, true, null, false, out cLayerId);
