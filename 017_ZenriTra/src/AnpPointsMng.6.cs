@@ -72,7 +72,7 @@ namespace ZenriTra
                             DBText dbText = obj as DBText;
                             txt = dbText.TextString;
                             pos = dbText.Position;
-                            textExtents = dbText.GeometricExtents;
+                            try { textExtents = dbText.GeometricExtents; } catch { continue; }
                         }
 
                         else if (obj is MText)
@@ -80,12 +80,12 @@ namespace ZenriTra
                             MText mText = obj as MText;
                             txt = mText.Text;
                             pos = mText.Location;
-                            textExtents = mText.GeometricExtents;
+                            try { textExtents = mText.GeometricExtents; } catch { continue; }
                         }
                         else continue;
 
-                        // GeometricExtents can throw on some texts; the empty catch simply skips
-                        // that text and goes on to the next one.
+                        // GeometricExtents can throw on some texts; such a text is skipped above,
+                        // and the empty catch skips any other failure and goes on to the next one.
                         try
                         {
                             if (string.IsNullOrEmpty(txt)) continue;
@@ -214,7 +214,7 @@ namespace ZenriTra
                             DBText dbText = obj as DBText;
                             txt = dbText.TextString;
                             pos = dbText.Position;
-                            textExtents = dbText.GeometricExtents;
+                            try { textExtents = dbText.GeometricExtents; } catch { continue; }
                         }
 
                         else if (obj is MText)
@@ -222,7 +222,7 @@ namespace ZenriTra
                             MText mText = obj as MText;
                             txt = mText.Text;
                             pos = mText.Location;
-                            textExtents = mText.GeometricExtents;
+                            try { textExtents = mText.GeometricExtents; } catch { continue; }
                         }
                         else continue;
 
@@ -325,13 +325,12 @@ namespace ZenriTra
                         point = obj.Position;
                     }
 
-                    // Only markers within dDistPointsMax are considered. Their distance is then
-                    // flipped to dDistPointsMax minus dist, so the farthest marker inside the
-                    // radius gets the smallest score. Example: with a radius of 5, markers at 1
-                    // and 4 score 4 and 1, and the marker at 4 wins.
+                    // Only markers within dDistPointsMax are considered, and the nearest of them
+                    // gets the smallest score. Example: with a radius of 5, markers at 1
+                    // and 4 score 1 and 4, and the marker at 1 wins.
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist - dDistPointsMax);
+                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
@@ -378,11 +377,11 @@ namespace ZenriTra
                 foreach (DBText cObj in objPoints)
                 {
                     double dist = cObj.Position.Convert2d(plane).GetDistanceTo(pAppo);
-                    // Elevation texts use the same inverted scoring as GetPointsPosition, so the
-                    // farthest text within the radius supplies the elevation, not the nearest.
+                    // Elevation texts use the same scoring as GetPointsPosition, so the
+                    // nearest text within the radius supplies the elevation.
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist - dDistPointsMax);
+                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
@@ -430,7 +429,7 @@ namespace ZenriTra
                     double dist = cObj.Position.Convert2d(plane).GetDistanceTo(pAppo);
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist - dDistPointsMax);
+                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
