@@ -567,7 +567,7 @@ namespace ZenriTra
                     }
                 }
                 if (nextPoint == resultset[0])
-                    return;
+                    break;
                 else
                 {
                     j = j + 1;
@@ -587,6 +587,7 @@ namespace ZenriTra
             {
                 if (resultset[i] == Point3d.Origin)
                     break;
+                result2.Add(resultset[i]);
             }
             AnpPromptMng.DrawPolyline3D(result2, "", false);
         }
