@@ -96,6 +96,7 @@ namespace ZenriTra
             int p = 0;
             bool[] used = new bool[n];
             int endpoint;
+            List<int> hullOrder = new List<int>();
 
             // Start from the point with the smallest X; ties keep the lowest index. With an empty
             // list n is 0, and the X[p] read below throws.
@@ -112,6 +113,7 @@ namespace ZenriTra
             // the loop.
             do
             {
+                hullOrder.Add(p);
                 int r = -1;
                 double longdist = 0;
 
@@ -124,11 +126,10 @@ namespace ZenriTra
                             r = i;
                         }
 
-                        // Only X differences enter both the turn test and the distance, so the
-                        // choice of the next point ignores Y. "f" is the product of X offsets, not
-                        // a cross product.
-                        double f = (X[i].X - X[p].X) * (X[r].X - X[p].X);
-                        double dist = (X[i].X - X[p].X) * (X[i].X - X[p].X);
+                        // The turn test is the cross product of the offsets from p, and the
+                        // distance is the squared plan distance from p.
+                        double f = (X[r].X - X[p].X) * (X[i].Y - X[p].Y) - (X[r].Y - X[p].Y) * (X[i].X - X[p].X);
+                        double dist = (X[i].X - X[p].X) * (X[i].X - X[p].X) + (X[i].Y - X[p].Y) * (X[i].Y - X[p].Y);
 
                         if (f < 0)
                         {
@@ -157,9 +158,8 @@ namespace ZenriTra
 
             } while (endpoint != p);
 
-            // The output follows input index order, not walk order, so the drawn polyline joins
-            // the points in list order.
-            for (int i = 0; i < used.Length; i++) 
+            // The output follows walk order, so the drawn polyline joins the hull points in turn.
+            foreach (int i in hullOrder) 
             {
                 if (used[i]) 
                 {
@@ -569,14 +569,14 @@ namespace ZenriTra
             double w = maxX - minX;
             double h = maxY - minY;
 
-            // The area is split into 20-unit cells. Cell counts are truncated with a minimum of 1.
-            // For example, a width of 45 gives 2 columns covering 40 units, so points beyond that
-            // edge are never placed in a cell and are left out of the result.
+            // The area is split into 20-unit cells. Cell counts are rounded up with a minimum of 1.
+            // For example, a width of 45 gives 3 columns covering 60 units, so the grid covers
+            // the whole area.
             double dDSize = 20;
 
-            int ix = (int)(w / dDSize);
+            int ix = (int)Math.Ceiling(w / dDSize);
             if (ix == 0) ix = 1;
-            int iy = (int)(h / dDSize);
+            int iy = (int)Math.Ceiling(h / dDSize);
             if (iy == 0) iy = 1;
 
             List<AnpPoint> cPoints = cGrPoints.Points;
@@ -710,6 +710,7 @@ namespace ZenriTra
                     }
                 }
 
+                cDecimatePoints.AddRange(cPoints);
                 cGrPoints.Points = cDecimatePoints;
                 cPoints.Clear();
 
@@ -718,8 +719,8 @@ namespace ZenriTra
                     ReDrawPoints(cGrPoints, cDecimatePoints);
                 }
                 
-                // Points dropped as exact duplicates and points outside the grid both count as
-                // hidden. For example, 200 points reduced to 150 gives 50 hidden and 25 %.
+                // Points dropped as exact duplicates or by the thresholds count as hidden. For
+                // example, 200 points reduced to 150 gives 50 hidden and 25 %.
                 int nPointsDel = dPointStart - cDecimatePoints.Count;
                 // Integer truncation means 33.9 % is shown as 33 %.
                 int nPerc = (int)(((double)nPointsDel / (double)dPointStart) * 100);
@@ -796,7 +797,6 @@ namespace ZenriTra
                     AddLinePointsDec(cT, cOrange, dHeightText, ZenriTra.Properties.AnpCustomResource.msgDecPerc, nPerc.ToString() + " %", 4);
 
                     transaction.Commit();
-                    db.Dispose();
                 }
             }
         }

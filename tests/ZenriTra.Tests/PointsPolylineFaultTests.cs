@@ -162,5 +162,21 @@ namespace ZenriTra.Tests
             Assert.Equal(new[] { new Point3d(10, 20, 1.5), new Point3d(11, 21, 2.5), new Point3d(30, 40, 3.5), new Point3d(31, 41, 4.5), new Point3d(32, 42, 5.5) },
                 cGroup.Points.Select(p => p.Point).OrderBy(p => p.X).ToArray());
         }
+
+        [Fact]
+        public void DecimaPunti_keeps_in_the_group_the_points_outside_the_area_chosen()
+        {
+            AnpPaletteMainUc cPalette = Palette();
+            GroupPoints("Rilievo", new AnpPoint("P1", new Point3d(10, 10, 1), AnpPointType.NONE),
+                new AnpPoint("P2", new Point3d(10.1, 10.1, 1.05), AnpPointType.NONE),
+                new AnpPoint("P3", new Point3d(100, 100, 2), AnpPointType.NONE));
+            TreeNode cNode = SelectNode(cPalette, t => t is AnpGroupPoints g && g.Name == "Rilievo");
+
+            // l'area da 0,0 a 50,50, distanza minima e differenza di quota 0.25: P2 vicino a P1 si nasconde, P3 è fuori
+            CommandHost.Input = new StringReader("0,0\n50,50\n0.25\n0.25\n");
+            Drive<NoDialog>(() => Field<ToolStripMenuItem>(cPalette, "m_mnuDecimaPoints").PerformClick(), n => { }, null, false);
+
+            Assert.Equal(new[] { "P1", "P3" }, ((AnpGroupPoints)cNode.Tag).Points.Select(p => p.Name).OrderBy(s => s).ToArray());
+        }
     }
 }
