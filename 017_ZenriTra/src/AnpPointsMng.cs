@@ -314,9 +314,9 @@ namespace ZenriTra
                         double y = ((nRows - (nRow - 1)) * nCellSize) + yCorner - 1;
                         double z = AnpCommon.ConvertToDouble(csQuota);
 
-                        // ToString uses the current culture. Under a comma-decimal locale the
-                        // decimal separator collides with the field separator.
-                        string csLine1 = x.ToString() + "," + y.ToString() + "," + z.ToString();
+                        // Values are written with the invariant culture, so the decimal
+                        // separator never collides with the field separator.
+                        string csLine1 = x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + y.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + z.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         sw.WriteLine(csLine1);
                     }
                 }
@@ -433,10 +433,10 @@ namespace ZenriTra
                                 else
                                     dSumX = 0;
 
-                                // This X has no +1 offset, unlike the other grid readers. Imported
-                                // points therefore sit one unit west of the outline drawn by
+                                // This X uses the same +1 offset as the other grid readers, so
+                                // imported points line up with the outline drawn by
                                 // InportBorderFileAsc for the same file.
-                                double x = (i * nCellSize) + xCorner;
+                                double x = (i * nCellSize) + xCorner + 1;
                                 double y = ((nRows - (nRow - 1)) * nCellSize) + yCorner - 1;
                                 double z = AnpCommon.ConvertToDouble(csQuota);
 
@@ -567,12 +567,12 @@ namespace ZenriTra
                         foreach (Class.AnpManagement.AnpPointsBag item in lpp)
                         {
                             nLine++;
-                            // nCellSize stays 0 for JSON input, so dSumY never grows. With
-                            // dDistMin above 0 every item is skipped; with 0 or less, none is. No
+                            // nCellSize stays 0 for JSON input, so dSumY never grows. The
+                            // distance test is then bypassed and no item is skipped. No
                             // thinning by distance happens here.
                             dSumY += nCellSize;
 
-                            if (dSumY < dDistMin)
+                            if (nCellSize > 0 && dSumY < dDistMin)
                                 continue;
                             else
                                 dSumY = 0;
@@ -689,8 +689,8 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Draws one 3D polyline per trkseg. The XPath has no namespace prefix, so files declaring
-        /// a default GPX namespace match no segments.
+        /// Draws one 3D polyline per trkseg. Elements are matched on local names, so files declaring
+        /// a default GPX namespace match too.
         /// </summary>
         public static bool ImportGpx(string csFilePath)
         {
@@ -710,11 +710,11 @@ namespace ZenriTra
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.Load(csFilePath);
 
-            foreach (System.Xml.XmlNode node in doc.DocumentElement.SelectNodes("//trkseg"))
+            foreach (System.Xml.XmlNode node in doc.DocumentElement.SelectNodes("//*[local-name()='trkseg']"))
             {
                 bool bFirst = true;
 
-                System.Xml.XmlNodeList coordList = node.SelectNodes("trkpt");
+                System.Xml.XmlNodeList coordList = node.SelectNodes("*[local-name()='trkpt']");
                 System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d> cPoints = new System.Collections.Generic.List<Autodesk.AutoCAD.Geometry.Point3d>();
 
                 foreach (System.Xml.XmlNode coordInfo in coordList)
@@ -785,11 +785,10 @@ namespace ZenriTra
 
             try
             {
-                // Only the wait cursor is set; the previous cursor is not kept, and disposal at
-                // the end of the block does not restore it.
+                // Only the wait cursor is set; the previous cursor is not kept or restored. The
+                // shared system cursor is not disposed, so later uses still work.
                 System.Windows.Forms.Cursor oldCursor = System.Windows.Forms.Cursors.WaitCursor;
                 System.Windows.Forms.Cursor.Current = oldCursor; //WAIT CURSOR
-                using (oldCursor)
                 {
                     AnGdalNet.AnGdalNet.SetVariablesEx();
 
