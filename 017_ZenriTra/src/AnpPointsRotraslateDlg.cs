@@ -259,9 +259,12 @@ namespace ZenriTra
             AnpPointsMng cPointsMng = new AnpPointsMng();
             // Labels and circles of the source group are moved with the same parameters, so they
             // stay aligned with their points.
-            cPointsMng.GetCodiciFromGroup(m_cGrPointsFrom, out eEntPointList, out eEntCircleList);
-            anGestRoto.ApplyRototraslazioneText(eEntPointList);
-            anGestRoto.ApplyRototraslazioneCircle(eEntCircleList);
+            if (m_cGrPointsFrom != null)
+            {
+                cPointsMng.GetCodiciFromGroup(m_cGrPointsFrom, out eEntPointList, out eEntCircleList);
+                anGestRoto.ApplyRototraslazioneText(eEntPointList);
+                anGestRoto.ApplyRototraslazioneCircle(eEntCircleList);
+            }
 
             Cursor = Cursors.Arrow;
             Opacity = 0;
@@ -283,7 +286,8 @@ namespace ZenriTra
                 psPointsOldList = psPointsOldList + ";" + item.Point.X + ";" + item.Point.Y + ";" + item.Point.Z;
             }
             // Stored on the source group, like the target list and the parameters below.
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOPNTSFROM", psPointsOldList);
+            if (m_cGrPointsFrom != null)
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOPNTSFROM", psPointsOldList);
 
             string psPointsNewList = "";
             foreach (AnpPoint item in listNewPoints)
@@ -294,14 +298,18 @@ namespace ZenriTra
                     psPointsNewList = psPointsNewList + "$" + item.Name; ;
                 psPointsNewList = psPointsNewList + ";" + item.Point.X + ";" + item.Point.Y + ";" + item.Point.Z;
             }
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOPNTSTO", psPointsNewList);
+            if (m_cGrPointsFrom != null)
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOPNTSTO", psPointsNewList);
             
 
             //IMPOSTO I DATI XDATA SUL GRUPPO PUNTI
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCMEDIO", anGestRoto.SM + "");
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOANGOLO", anGestRoto.AN + "");
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCALA", anGestRoto.SC + "");
-            Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTODISLMEDIO", anGestRoto.DislivelloMedio + "");
+            if (m_cGrPointsFrom != null)
+            {
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCMEDIO", anGestRoto.SM + "");
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOANGOLO", anGestRoto.AN + "");
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCALA", anGestRoto.SC + "");
+                Program.AnpDocument.Database.SetXData(m_cGrPointsFrom.ObjectId, AnpCommon.AppXDataName, "ANP_POINTS_ROTODISLMEDIO", anGestRoto.DislivelloMedio + "");
+            }
 
             //MOSTRO LA FINESTRA DEI RISULTATI
             var fmRot = new AnpPointsRotResultDlg(listOldPoints, listNewPoints, anGestRoto.SM, anGestRoto.AN, anGestRoto.SC, anGestRoto.DislivelloMedio);
