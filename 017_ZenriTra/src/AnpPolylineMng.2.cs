@@ -115,9 +115,9 @@ namespace ZenriTra
             // = pi (a half circle) and a negative bulge gives a negative angle, meaning the arc
             // turns clockwise.
             double theta = 4.0 * Math.Atan(bulge); // ampla angle arc
-            // With a chord of 10 and bulge 1 this gives radius 10 / 2 / sin(pi/2) = 5; a negative
-            // theta gives a negative radius here.
-            double radius = segmentLengthDouble / 2.0 / Math.Sin(theta / 2.0);
+            // With a chord of 10 and bulge 1 this gives radius 10 / 2 / sin(pi/2) = 5; the sign of
+            // theta is ignored so the radius is always positive.
+            double radius = segmentLengthDouble / 2.0 / Math.Sin(Math.Abs(theta) / 2.0);
 
             // Vector base de p1 a p2
             Vector2d baseVector = p2 - p1;
@@ -183,7 +183,7 @@ namespace ZenriTra
             double theta = 4.0 * Math.Atan(bulge); // included angle
             // This value is the arc radius despite its name; dist below is the centre's offset
             // from the chord midpoint.
-            double apothem = p1.GetDistanceTo(p2) / 2.0 / Math.Sin(theta / 2.0);
+            double apothem = p1.GetDistanceTo(p2) / 2.0 / Math.Sin(Math.Abs(theta) / 2.0);
 
             Vector2d v = p2 - p1;
             Point2d mid = p1 + v * 0.5;
@@ -357,7 +357,7 @@ namespace ZenriTra
             Point3d P;
             int lVertex = pline.NumberOfVertices -1;
             // Arcs i segments en Polylines de solids y superficies
-            for (int i = 0; i < lVertex; i++)
+            for (int i = 0; i < (pline.Closed && lVertex > 0 ? lVertex + 1 : lVertex); i++)
             {
                 double adBulge = pline.GetBulgeAt(i);
                 LineSegment3d ld = pline.GetLineSegmentAt(i);
@@ -380,13 +380,13 @@ namespace ZenriTra
                     // Straight segments are checked against the whole list, not just the last
                     // point, so a vertex already present anywhere is not added again.
                     if (points.Exists(x => x == P) == false) points.Add(P);
-                    P = pline.GetPoint3dAt(i + 1);
+                    P = pline.GetPoint3dAt((i + 1) % pline.NumberOfVertices);
                     if (points.Exists(x => x == P) == false) points.Add(P);
                 }
             }
             ///////Closed ////////////////////////
             if (pline.Closed == true)
-                points.Add(pline.GetPoint3dAt(0));
+                AddPointIfNotLast(points, pline.GetPoint3dAt(0));
             else if (pline.GetPoint3dAt(0) == pline.GetPoint3dAt(lVertex))
                 points.Add(pline.GetPoint3dAt(0));
             return points;
