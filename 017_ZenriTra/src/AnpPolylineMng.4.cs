@@ -141,7 +141,9 @@ namespace ZenriTra
 
             // Slope and intercept of the least-squares line y = m·x + p over the XY vertices. For
             // (0,1), (1,3), (2,5): N = 3, xSum = 3, x2Sum = 5, ySum = 9, xySum = 13, so m = (39 −
-            // 27) / (15 − 9) = 2 and p = (9 − 6) / 3 = 1.
+            // 27) / (15 − 9) = 2 and p = (9 − 6) / 3 = 1. When all vertices share one X the fitted
+            // line is the vertical x = X, and each point keeps its own Y on it.
+            bool bVertical = (N > 0) && cPoints.All(c => c.X == cPoints[0].X);
             m = (N * xySum - (xSum * ySum)) / ((N * x2Sum) - Math.Pow(xSum, 2));
             p = (ySum - (m * xSum)) / N;
 
@@ -149,8 +151,8 @@ namespace ZenriTra
             foreach (Point3d cP in cPoints)
             {
                 // Each output point keeps its own X and gets the Y of the fitted line, with Z set
-                // to 0. The Y values and elevations of the input are lost.
-                Point3d cOutP = new Point3d(cP.X, (cP.X * m) + p, 0);
+                // to 0. The Y values (but on a vertical line) and elevations of the input are lost.
+                Point3d cOutP = new Point3d(cP.X, bVertical ? cP.Y : (cP.X * m) + p, 0);
                 cOut.Add(cOutP);
             }
 
@@ -191,7 +193,8 @@ namespace ZenriTra
             }
 
             // Same fit as the Point3d overload: m = (N·Σxy − Σx·Σy) / (N·Σx² − (Σx)²) and p = (Σy
-            // − m·Σx) / N.
+            // − m·Σx) / N, and the vertical line x = X when all vertices share one X.
+            bool bVertical = (N > 0) && cPoints.All(c => c.X == cPoints[0].X);
             m = (N * xySum - (xSum * ySum)) / ((N * x2Sum) - Math.Pow(xSum, 2));
             p = (ySum - (m * xSum)) / N;
 
@@ -201,7 +204,7 @@ namespace ZenriTra
             {
                 AnpPoint cOutP = new AnpPoint();
 
-                cOutP.Point = new Point3d(cP.X, (cP.X * m) + p, 0);
+                cOutP.Point = new Point3d(cP.X, bVertical ? cP.Y : (cP.X * m) + p, 0);
                 cOut.Add(cOutP);
             }
 
@@ -329,7 +332,6 @@ namespace ZenriTra
             }
             catch (System.Exception ex)
             {
-                ta.Commit();
                 System.Windows.Forms.MessageBox.Show(ex.ToString());
                 Program.AnpDocument.ActiveEditor.WriteMessage("Unexpected Error: " + ex.ToString());
                 return false;
@@ -606,7 +608,6 @@ namespace ZenriTra
             }
             catch (System.Exception ex)
             {
-                ta.Commit();
                 System.Windows.Forms.MessageBox.Show(ex.ToString());
                 Program.AnpDocument.ActiveEditor.WriteMessage("Unexpected Error: " + ex.ToString());
                 return false;
@@ -633,7 +634,7 @@ namespace ZenriTra
                 {
                     ObjectId polyRef = (ObjectId)Myenum.Current;
 
-                    Vertex2d polyObj = ta.GetObject(polyRef, OpenMode.ForWrite) as Vertex2d;
+                    Vertex2d polyObj = ta.GetObject(polyRef, OpenMode.ForRead) as Vertex2d;
 
                     if (polyObj != null)
                     {
@@ -794,7 +795,7 @@ namespace ZenriTra
 
             // The start point is not added. For parameters 0 to 9 with divisor 9, points are added
             // at 1 through 8, and then the end point at 9.
-            for (double i = dStep; i < dEnd; i += dStep)
+            for (double i = dBegin + dStep; i < dEnd; i += dStep)
             {
                 cp = cCurve.GetPointAtParameter(i);
                 // Points are appended to whatever cArrayNewVtx already holds.

@@ -178,5 +178,30 @@ namespace ZenriTra.Tests
 
             Assert.Equal(new[] { "P1", "P3" }, ((AnpGroupPoints)cNode.Tag).Points.Select(p => p.Name).OrderBy(s => s).ToArray());
         }
+
+        // La sezione di una polilinea 3D disegnata dal suo lavoro (palette, "profilo su binario", "profilo da polilinea"):
+        // i vertici della polilinea 2D disegnata a partire dal punto dato.
+        private static Point3d[] Section(AnpPaletteMainUc cPalette, Point3d[] aVertices, string csPlot)
+        {
+            ObjectId cId = Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(aVertices), false));
+            List<Polyline2d> cBefore = ModelSpace<Polyline2d>();
+            CommandHost.Input = new StringReader(cId.Handle + "\n" + csPlot + "\n");
+            Drive<ZenriTra.Dialogs.Profili_e_Sezioni.AnpProfilesRailsDlg>(() => Call(cPalette, "profileOnRailToolStripMenuItem_Click", null, null), r => { }, "BtnProfileFromPoly");
+            Polyline2d cSection = Assert.Single(ModelSpace<Polyline2d>().Where(p => !cBefore.Any(b => b.ObjectId == p.ObjectId)));
+            using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
+                return cSection.Cast<ObjectId>().Select(v => ((Vertex2d)tr.GetObject(v, OpenMode.ForRead)).Position).ToArray();
+        }
+
+        [Fact]
+        public void ProfileFromPoly_draws_the_section_of_a_3d_polyline_running_north_as_of_one_running_east()
+        {
+            AnpPaletteMainUc cPalette = Palette();
+            Point3d[] aEast = Section(cPalette, new[] { new Point3d(0, 5, 1), new Point3d(10, 5, 3), new Point3d(20, 5, 2) }, "100,200");
+            // gli stessi vertici su una linea nord-sud (tutti con la stessa X): la stessa sezione, 100 più in basso
+            Point3d[] aNorth = Section(cPalette, new[] { new Point3d(5, 0, 1), new Point3d(5, 10, 3), new Point3d(5, 20, 2) }, "100,100");
+
+            Assert.Equal(3, aNorth.Length);
+            Assert.Equal(aEast.Select(p => new Point3d(Math.Round(p.X, 6), Math.Round(p.Y - 100, 6), 0)), aNorth.Select(p => new Point3d(Math.Round(p.X, 6), Math.Round(p.Y, 6), 0)));
+        }
     }
 }
