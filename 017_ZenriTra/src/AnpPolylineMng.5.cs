@@ -41,10 +41,10 @@ namespace ZenriTra
             Point3d cPoint = cCurve.GetPointAtParameter(dpst);
             cArrayNewVtx.Add(cPoint);
 
-            double i = dPasso;
+            double i = dpst + dPasso;
             // The loop runs while i stays below the end parameter, so the end point is never
-            // produced here; it is added once after the loop. When the start parameter is not
-            // zero, the first samples can still come before it.
+            // produced here; it is added once after the loop. Sampling starts one step after the
+            // start parameter.
             while (i < dpnd)
             {
                 cPoint = cCurve.GetPointAtParameter(i);
@@ -87,17 +87,13 @@ namespace ZenriTra
                 LineSegment3d cLine = new LineSegment3d(cPointStart, cPointEnd);
                 double dLenTmp = dLen;
 
-                // dLenTot keeps adding segment lengths while it stays below dLen, so short
-                // segments are treated as one run. Once it reaches dLen it restarts from the
-                // current segment's length.
-                if (dLenTot < dLenTmp)
-                    dLenTot += cPointStart.DistanceTo(cPointEnd);
-                else
-                    dLenTot = cPointStart.DistanceTo(cPointEnd);
+                // dLenTot is the current segment's length; the distance already run since the
+                // previous point over shorter segments is carried in dLenLast.
+                dLenTot = cPointStart.DistanceTo(cPointEnd);
 
                 Point3d cPointLast = cPointEnd;
                 // A point is placed on this segment only when the distance still left from the
-                // previous point (dLen - dLenLast) fits inside the accumulated length.
+                // previous point (dLen - dLenLast) fits inside this segment.
                 if (dLenTmp - dLenLast < dLenTot)
                 {
                     if (!bVertex)
@@ -121,7 +117,7 @@ namespace ZenriTra
                         dLenLast = cPointLast.DistanceTo(cPointEnd);
                 }
                 else
-                    dLenLast = 0;
+                    dLenLast = bVertex ? 0 : dLenLast + dLenTot;
             }
 
             // The final input vertex is appended unless the last produced point already lies
@@ -177,9 +173,9 @@ namespace ZenriTra
                 dPasso += dLen;
             }
             AnpPoint cAnpPointEnd = cArrayAnpVtx[cArrayAnpVtx.Count - 1];
-            // The last vertex is appended again even when the loop already added it, so it can
-            // appear twice at the end.
-            cArrayNewVtx.Add(cAnpPointEnd);
+            // The last vertex is appended only when the loop has not already added it.
+            if (!cArrayNewVtx.Contains(cAnpPointEnd))
+                cArrayNewVtx.Add(cAnpPointEnd);
 
             return true;
         }
@@ -324,9 +320,9 @@ namespace ZenriTra
                 return false;
 
             Point3dCollection cPoints3dCol = new Point3dCollection(cArrayVtx.ToArray());
-            // Built with closed = true, so Length and the distances include the closing segment
-            // back to the first vertex.
-            Polyline3d cPoly = new Polyline3d(Poly3dType.SimplePoly, cPoints3dCol, true);
+            // Built closed only when bIsClosed is set; then Length and the distances include the
+            // closing segment back to the first vertex.
+            Polyline3d cPoly = new Polyline3d(Poly3dType.SimplePoly, cPoints3dCol, bIsClosed);
             dPasso = cPoly.Length / (dPasso * cArrayVtx.Count);
             List<AnpPoint> cArrayAnpVtx;
             AnpUtil.GetAnpPoints(cArrayVtx, AnpPointType.MODELPOINT, out cArrayAnpVtx);
