@@ -518,12 +518,12 @@ namespace ZenriTra
                 }
                 else
                 {
-                    // Otherwise the degree is the point count minus one, with 4 zeros and 4 ones.
-                    // That knot count fits a 4-point, cubic curve.
+                    // Otherwise the degree is the point count minus one, with as many zeros and
+                    // as many ones as there are points. That knot count is points plus degree plus 1.
                     deg = cPoints.Count - 1;
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < cPoints.Count; i++)
                         knots.Add(0);
-                    for (int i = 4; i < 8; i++)
+                    for (int i = 0; i < cPoints.Count; i++)
                         knots.Add(1);
 
                 }
@@ -667,7 +667,8 @@ namespace ZenriTra
                                 Region region = (Region)regionCollecton[0];
 
                                 region.SetDatabaseDefaults();
-                                region.Layer = csLayer2D;
+                                if (!string.IsNullOrEmpty(csLayer2D))
+                                    region.Layer = csLayer2D;
                                 Point3d origin = new Point3d(0, 0, 0);
                                 // Example: dStart 10 and dSp 3 put the region at Z 7, so the solid
                                 // reaches Z 10.
@@ -677,10 +678,11 @@ namespace ZenriTra
 
                                 sol.Extrude(region, dSp, 0);
                                 entExtruded = sol;
-                                entExtruded.Layer = csLayer3D;
-                                // SetDatabaseDefaults runs after the layer assignment, so it may
-                                // reset the layer to the default.
+                                // SetDatabaseDefaults runs before the layer assignment, so a given
+                                // layer replaces the default one.
                                 entExtruded.SetDatabaseDefaults();
+                                if (!string.IsNullOrEmpty(csLayer3D))
+                                    entExtruded.Layer = csLayer3D;
 
 
                                 BlockTable bt = (BlockTable)tr.GetObject(
@@ -705,10 +707,11 @@ namespace ZenriTra
                             catch (Exception err)
                             {
                                 LastError = err.Message;
+                                return false;
                             }
                         }
                     }
-                    // Reached also after an inner exception, which is only stored in LastError.
+                    // Reached only when the inner block completes without an exception.
                     return true;
                 }
             }
