@@ -76,7 +76,7 @@ namespace ZenriTra
                         if (p2dList.Count > 1 && nMode == 1)
                         {
                             AnpUtil.DeleteDoublePoints(ref p2dList);
-                            Polyline poly = CreatePolyFromArrays(p2dList, pPolyToken.Closed);
+                            Polyline poly = CreatePolyFromArrays(p2dList, false);
                             Outs.Add((Curve)poly);
                             p2dList.Clear();
                         }
@@ -111,8 +111,9 @@ namespace ZenriTra
                     AnpUtil.DeleteDoublePoints(ref p2dList);
                     bool bClosed = false;
                     // Closing is only applied when at least three distinct points survive
-                    // duplicate removal; two points cannot form a closed outline.
-                    if (p2dList.Count > 2 && pPolyToken.Closed)
+                    // duplicate removal; two points cannot form a closed outline. A run that
+                    // follows other pieces stays open, like the pieces before it.
+                    if (p2dList.Count > 2 && pPolyToken.Closed && Outs.Count == 0)
                         bClosed = true;
 
                     Polyline poly = CreatePolyFromArrays(p2dList, bClosed);
@@ -284,7 +285,7 @@ namespace ZenriTra
         {
             try {
                 cP = cPoly.GetClosestPointTo(cPointPlot, false);
-                double u = cPoly.GetParameterAtPoint(cPointPlot);
+                double u = cPoly.GetParameterAtPoint(cP);
                 cP = cPoly.GetPointAtParameter(u);
                 Vector3d  nrmv = ((Curve)cPoly).GetFirstDerivative(cP);
                 nrmv = nrmv.GetNormal();
@@ -327,7 +328,7 @@ namespace ZenriTra
             try
             {
                 cP = cPoly.GetClosestPointTo(cPointPlot, false);
-                double u = cPoly.GetParameterAtPoint(cPointPlot);
+                double u = cPoly.GetParameterAtPoint(cP);
                 cP = cPoly.GetPointAtParameter(u);
                 Vector3d nrmv = ((Curve)cPoly).GetFirstDerivative(cP);
                 nrmv = nrmv.GetNormal();
