@@ -396,8 +396,9 @@ internal partial class AnpPolylineMng
 			// cap - inserimento finale
 			var pEnd = cCurCurve.GetPointAtParameter(dEnd);
 			// The end block is added when capping is requested and the end is more than 0.1 from
-			// the last placed block. It is always added in instance mode.
-			if ((bCurCap && pEnd.DistanceTo(pCh) > 0.1) | bInsertInstances)
+			// the last placed block. In instance mode it is added unless the loop already reached the end
+			// (the summed steps can fall short of the length by a rounding error, e.g. 6 steps of 1/6).
+			if ((bCurCap && pEnd.DistanceTo(pCh) > 0.1) | (bInsertInstances && dDist - (dis - dStep) > 1e-6))
 			{
 				pCh = pEnd;
 				if (bAlign)

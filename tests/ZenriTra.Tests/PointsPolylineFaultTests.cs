@@ -203,5 +203,61 @@ namespace ZenriTra.Tests
             Assert.Equal(3, aNorth.Length);
             Assert.Equal(aEast.Select(p => new Point3d(Math.Round(p.X, 6), Math.Round(p.Y - 100, 6), 0)), aNorth.Select(p => new Point3d(Math.Round(p.X, 6), Math.Round(p.Y, 6), 0)));
         }
+
+        [Fact]
+        public void APOLYINSBL_places_one_block_for_each_instance_asked()
+        {
+            var output = new StringWriter();
+            CommandHost.Input = new StringReader("");
+            CommandHost.Output = output;
+            CommandHost.Reset();
+            Database db = CommandHost.ActiveDocument.Database;
+            // il blocco da inserire, fuori dalla polilinea lunga 1 su cui vanno 7 istanze (passo 1/6)
+            ObjectId cBlkRef;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var def = new BlockTableRecord { Name = "PALO" };
+                ObjectId defId = bt.Add(def);
+                tr.AddNewlyCreatedDBObject(def, true);
+                var c = new Circle(Point3d.Origin, Vector3d.ZAxis, 0.05);
+                def.AppendEntity(c);
+                tr.AddNewlyCreatedDBObject(c, true);
+                tr.Commit();
+                cBlkRef = Add(new BlockReference(new Point3d(-50, -50, 0), defId));
+            }
+            var cPoly = new Polyline();
+            cPoly.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
+            cPoly.AddVertexAt(1, new Point2d(1, 0), 0, 0, 0);
+            ObjectId cPolyId = Add(cPoly);
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            CommandHost.Input = new StringReader("SETVAR\nOSMODE\n0\nANPPALETTE\nAPOLYINSBL\n" + cPolyId.Handle + "\n" + cBlkRef.Handle + "\n");
+
+            var cHandled = new HashSet<Form>();
+            Form[] cBefore = Application.OpenForms.Cast<Form>().ToArray();
+            using (var cTimer = new Timer { Interval = 100 })
+            {
+                cTimer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Except(cBefore).ToArray())
+                    {
+                        if (!f.Visible || !f.Modal || !cHandled.Add(f)) continue;
+                        // 7 istanze, nessun passo; il blocco preso col link "scegli blocco"
+                        ((NumericUpDown)f.Controls.Find("m_NumDist2D", true).Single()).Value = 0;
+                        ((NumericUpDown)f.Controls.Find("mNumInstances", true).Single()).Value = 7;
+                        f.GetType().GetMethod("m_cBlkPick_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, null });
+                        ((Button)f.Controls.Find("m_cBtnOK", true).Single()).PerformClick();
+                    }
+                };
+                cTimer.Start();
+                try { CommandHost.RunScript(); }
+                finally { cTimer.Stop(); }
+            }
+
+            // sette blocchi da 0 a 1, uno per istanza: l'ultimo giro del passo arriva già alla fine
+            double[] aX = ModelSpace<BlockReference>().Where(b => b.Position.Y == 0).Select(b => b.Position.X).OrderBy(x => x).ToArray();
+            Assert.Equal(7, aX.Length);
+            for (int i = 0; i < 7; i++) Assert.Equal(i / 6.0, aX[i], 6);
+        }
     }
 }
