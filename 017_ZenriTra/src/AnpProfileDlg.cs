@@ -14,6 +14,7 @@ namespace ZenriTra
     {
         AnpProfile m_cProfile;
         AnpProfileFinche m_cFinche = new AnpProfileFinche();
+        AnpProfileFinche m_cFincheEnelAdded;
         List<AnpModel> m_cModelsList;
 
         #region WDForms
@@ -817,7 +818,10 @@ namespace ZenriTra
             using (AnpProfileMng c = new AnpProfileMng())
             {
                 if (!c.DrawProfileByStretchPolyline(cMod, m_cProfile, dCamp))
+                {
                     AnpPromptMng.EditorWriteMessage(c.LastError);
+                    return;
+                }
             }
 
             AnpPromptMng.EditorWriteMessage(AnpCustomResource.msgProfileOk);
@@ -866,8 +870,9 @@ namespace ZenriTra
                 bool bFincheEnel = m_ckProfileEnel.Checked;
                 // These rows are appended to m_cFinche, which lives as long as the dialog. They
                 // remain in it after this call returns.
-                if (bFincheEnel)
+                if (bFincheEnel && m_cFincheEnelAdded != m_cFinche)
                 {
+                    m_cFincheEnelAdded = m_cFinche;
                     m_cFinche.FincheNuove.Add("N. SOSTEGNI@Orizzontale");
                     m_cFinche.FincheNuove.Add("CAMPATE (DISLIVELLO)@Orizzontale");
                     m_cFinche.FincheNuove.Add("TIPO SOSTEGNI / FONDAZIONI@Orizzontale");
@@ -879,8 +884,8 @@ namespace ZenriTra
 
                 List<string> aProfileNames = new List<string>();
                 // The form is made fully transparent while the manager runs the polyline
-                // selection. Only a result other than 2 makes it visible again, and the dialog
-                // then stays open for another attempt.
+                // selection. A result other than 2, or an exception, makes it visible again, and
+                // the dialog then stays open for another attempt.
                 this.Opacity = 0;
                 int r;
                 using (AnpProfileMng cSectionMng = new AnpProfileMng())
@@ -925,6 +930,7 @@ namespace ZenriTra
             }
             catch (System.Exception e)
             {
+                this.Opacity = 100;
                 AnpPromptMng.WriteMessage(e.Message);
             }
 

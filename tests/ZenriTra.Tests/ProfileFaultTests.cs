@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.StandIn;
+using Xunit;
+using static ZenriTra.Tests.DialogJobTests2;
+
+namespace ZenriTra.Tests
+{
+    // Profili fatti come li fa l'utente (ANPPROFILE, le voci della palette e le loro dialog): il test guarda il profilo
+    // disegnato e riletto dal disegno.
+    [Collection("AcadHost")]
+    public class ProfileFaultTests
+    {
+        // Sessione nuova con la palette caricata.
+        private static AnpPaletteMainUc Session()
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Assert.True(CommandHost.Execute("ANPPALETTE"));
+            Messages.Clear();
+            return Program.MainPalette;
+        }
+
+        private static void Click(object o, string csName)
+        {
+            object c = Field<object>(o, csName);
+            if (c is ToolStripMenuItem cItem) cItem.PerformClick();
+            else ((Button)c).PerformClick();
+        }
+
+        // Terreno di due facce 3D sul quadrato d x d (quota z = fnZ(x, y) ai vertici) e il modello che lo raccoglie.
+        private static void Terrain(double d, Func<double, double, double> fnZ)
+        {
+            AnpLayerMng.Create("TERRENO", out ObjectId _);
+            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, fnZ(x, y));
+            Add(new Face(P(0, 0), P(d, 0), P(d, d), true, true, true, true) { Layer = "TERRENO" });
+            Add(new Face(P(0, 0), P(d, d), P(0, d), true, true, true, true) { Layer = "TERRENO" });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+        }
+
+        private static ObjectId Pline(params double[] aXY)
+        {
+            var cPoly = new Polyline();
+            for (int i = 0; i < aXY.Length; i += 2) cPoly.AddVertexAt(i / 2, new Point2d(aXY[i], aXY[i + 1]), 0, 0, 0);
+            return Add(cPoly);
+        }
+
+        private static List<T> ModelSpace<T>() where T : Entity
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+        }
+
+        [Fact]
+        public void Anpprofile_with_the_enel_table_retried_in_its_dialog_draws_the_enel_rows_once()
+        {
+            Session();
+            Terrain(10, (x, y) => x / 2);
+            ObjectId cAxis = Pline(1, 5, 9, 5);
+            object oEnel = Setting("g_bProfiloEnel");
+            // la prima scelta della polilinea annullata (Esc), la seconda fatta: il profilo in 100,100
+            CommandHost.Input = new StringReader("*Cancel*\n" + cAxis.Handle + "\n100,100\n");
+            try
+            {
+                Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+                {
+                    Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                    Field<CheckBox>(d, "m_ckProfileEnel").Checked = true;
+                    Click(d, "m_cBtnSelPolyLine");
+                    Click(d, "m_cBtnSelPolyLine");
+                    if (!d.IsDisposed && d.Visible) d.Close();
+                }, null);
+            }
+            finally { Setting("g_bProfiloEnel", oEnel); }
+
+            // le sette finche Enel, una volta sola, nel profilo riletto e nel disegno
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            AnpProfile cProfile = Assert.Single(cProfiles);
+            Assert.Single(cProfile.Finche.FincheNuove, "N. SOSTEGNI@Orizzontale");
+            Assert.Single(cProfile.Finche.FincheNuove, "COLTURE@Orizzontale");
+            Assert.Single(ModelSpace<DBText>(), t => t.TextString == "N. SOSTEGNI");
+        }
+    }
+}
