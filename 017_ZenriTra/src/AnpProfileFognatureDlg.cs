@@ -41,8 +41,8 @@ namespace ZenriTra
 
         private void SelectPolyline()
         {
-            // Hidden so the user can pick in the drawing. It is shown again only when the pick is
-            // cancelled.
+            // Hidden so the user can pick in the drawing. It is shown again when the pick is
+            // cancelled or rejected.
             Visible = false;
             Entity entPoly;
             if (!AnpPromptMng.SelectPolyline(out entPoly, ""))
@@ -53,6 +53,7 @@ namespace ZenriTra
             //verifica se la polilinea selezionata è effettivamente parte del profilo
             if (!AnpProfileMng.IsPolylineInProfile(m_cProfile, entPoly.ObjectId))
             {
+                Visible = true;
                 MessageBox.Show(Properties.AnpCustomResource.msgErrorPolySel);
                 return;
             }
