@@ -218,7 +218,7 @@ namespace ZenriTra
                 {
                     // The helper gets the distance since the last drawn label, this partial plus
                     // any skipped offset. A return of 0 means a label was drawn. Any other value
-                    // is added to the carried offset.
+                    // is that whole distance, which becomes the carried offset.
                     double dOffse = DrawVertText(dProgr, cPoint1, dFontSize, dDistParz + dOffsetNorm, ref cEntitiesList, csLayerQuot);
 
                     if (dOffse == 0)
@@ -230,7 +230,7 @@ namespace ZenriTra
                     }
                     else
                     {
-                        dOffsetNorm += dOffse;
+                        dOffsetNorm = dOffse;
                     }
                     bAfterVert = false;
                 }
@@ -360,7 +360,7 @@ namespace ZenriTra
                     }
                     else
                     {
-                        dOffsetNorm += dOffse;
+                        dOffsetNorm = dOffse;
                     }
                     bAfterVert = false;
                 }
@@ -407,6 +407,7 @@ namespace ZenriTra
                     dFontFinche, csLayerBase);
             cEntitiesList.Add(aText as AcadEntity);
 
+            double dSumOff = 0.0;
             for (int i = 0; i < cPointsProjList.Count; i++)
             {
                 Point3d pCurr = cPointsProjList[i];
@@ -420,7 +421,11 @@ namespace ZenriTra
 
                 // This line offsets by dScaleX, whereas the other bands use dFattScFinche.
                 Point3d cPoint1 = new Point3d(pCurr.X + (dFontSize / 2), cPointH1.Y + (1 * dScaleX), 0.0);
-                DrawVertText(z, cPoint1, dFontSize, dDist, ref cEntitiesList, csLayerQuot);
+                double dOuoff = DrawVertText(z, cPoint1, dFontSize, dDist + dSumOff, ref cEntitiesList, csLayerQuot);
+                if (dOuoff == 0)
+                    dSumOff = 0.0;
+                else
+                    dSumOff += dDist;
 
                 aLine = AnpPromptMng.DrawLine(new Point3d(pCurr.X, cPointH1.Y - dHeightSeg, 0.0),
                                 new Point3d(pCurr.X, cPointH1.Y + dHeightSeg, 0.0), csLayerQuot);
@@ -586,7 +591,7 @@ namespace ZenriTra
                     }
                     else
                     {
-                        dSumOff += dOuoff;
+                        dSumOff = dOuoff;
                     }
                     bAfterVert = false;
                 }
