@@ -81,7 +81,7 @@ namespace ZenriTra
                     {
                         // A non-zero return means nothing was drawn. The unused gap is carried
                         // over to the next point.
-                        nQuotRemainLength += nQuotRemainLengthNew;
+                        nQuotRemainLength = nQuotRemainLengthNew;
                     }
                     bCheckVertSec = false;
                 }
