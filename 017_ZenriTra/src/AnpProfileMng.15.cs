@@ -293,11 +293,11 @@ namespace ZenriTra
                         cTextPointTrPend = new Point3d(cTextPointTrPend.X, cTextPointTrPend.Y - 1.3 * dRatio, 0);
                         AcadCom.AcadText cText7TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%", cTextPointTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
                         cEntitiesList.Add(cText7TrPend as AcadCom.AcadEntity);
-                        // The running totals are reset only when the slope is drawn. When drawing
-                        // is off, they carry on past a break point into the next segment.
-                        dDeltaYTot = 0;
-                        dDeltaXTot = 0;
                     }
+                    // The running totals are reset at every break point, whether or not the
+                    // slope is drawn.
+                    dDeltaYTot = 0;
+                    dDeltaXTot = 0;
                     cPointXY1 = cPointXY2;
                 }
             }
@@ -551,7 +551,7 @@ namespace ZenriTra
                 }
                 // Each step is measured from the previous vertex, because cPoint1_2 is advanced at
                 // the end of the loop, and the steps accumulate into the running distance.
-                double dValue = (cPointXY3.X - cPoint1_2.X) / cProfile.ScaleXDraw;
+                double dValue = (cPointXY3.X - cPoint1_2.X) * cProfile.ScaleXDraw;
                 cListDeltaXDist.Add(dValue);
                 dStartXREsta += dValue;
                 cListProgrProj.Add(dProgrRifDo + dStartXREsta);
