@@ -167,7 +167,7 @@ namespace ZenriTra
       // The list must hold at least one point, or indexing throws here.
       var oPoint1 = cPointsProjList[0];
       // The first point's offset from the profile start is the starting progressive. Each later
-      // step adds the horizontal run divided by the X drawing scale.
+      // step adds the horizontal run multiplied by the X drawing scale.
       double nProg2 = (oPoint1.X - cPointProfileStart.X) * cProfile.ScaleXDraw;
       for (int k = 1; k < cPointsProjList.Count; k++)
       {
@@ -195,7 +195,7 @@ namespace ZenriTra
           bAdd0 = true;
           oDistProgList.Add(nProg + nProg2);
         }
-        double nLenParzHoriz = (oPoint2.X - oPoint1.X) / cProfile.ScaleXDraw;
+        double nLenParzHoriz = (oPoint2.X - oPoint1.X) * cProfile.ScaleXDraw;
         oDistsParzList.Add(nLenParzHoriz);
         nProg2 = nProg2 + nLenParzHoriz;
         oDistProgList.Add(nProg + nProg2);
@@ -389,8 +389,8 @@ namespace ZenriTra
       // loop does not run and no progressive distance is recorded.
       var oPoint1 = cPointsProjList[0];
       // The first point's offset from the profile start is the starting progressive. Each later
-      // step adds the horizontal run divided by the X drawing scale; for example a run of 50
-      // drawing units at scale 0.5 adds 100.
+      // step adds the horizontal run multiplied by the X drawing scale; for example a run of 50
+      // drawing units at scale 0.5 adds 25.
       double nProg2 = (oPoint1.X - cPointProfileStart.X) * cProfile.ScaleXDraw;
       for (int k = 1; k < cPointsProjList.Count; k++)
       {
@@ -419,7 +419,7 @@ namespace ZenriTra
           bAdd0 = true;
           cDistProgProjList.Add(nProg + nProg2);
         }
-        double nLenParzHoriz = (oPoint2.X - oPoint1.X) / cProfile.ScaleXDraw;
+        double nLenParzHoriz = (oPoint2.X - oPoint1.X) * cProfile.ScaleXDraw;
         cDistParzProjList.Add(nLenParzHoriz);
         nProg2 = nProg2 + nLenParzHoriz;
         cDistProgProjList.Add(nProg + nProg2);
