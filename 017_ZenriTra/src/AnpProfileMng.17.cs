@@ -241,10 +241,10 @@ namespace ZenriTra
                     cDistProgProjList.Add(dProgResult + dProgSezPrec);
                 }
 
-                // Drawing X is divided by ScaleXDraw to get real length, while elevations above
+                // Drawing X is multiplied by ScaleXDraw to get real length, as elevations above
                 // are multiplied by ScaleYDraw. Example: a 50 unit drawing gap with ScaleXDraw 0.5
-                // gives a partial distance of 100.
-                dDistSue = (pointX.X - pointPrec.X) / cProfile.ScaleXDraw;
+                // gives a partial distance of 25.
+                dDistSue = (pointX.X - pointPrec.X) * cProfile.ScaleXDraw;
                 cDistParzProjList.Add(dDistSue);
 
                 dProgSezPrec += dDistSue;

@@ -90,5 +90,50 @@ namespace ZenriTra.Tests
             Assert.Single(cProfile.Finche.FincheNuove, "COLTURE@Orizzontale");
             Assert.Single(ModelSpace<DBText>(), t => t.TextString == "N. SOSTEGNI");
         }
+
+        [Fact]
+        public void Anpprofile_enel_at_horizontal_scale_2_gives_the_design_progressives_in_metres()
+        {
+            Session();
+            Terrain(40, (x, y) => x / 2);
+            // il modello di progetto: piano a quota 10 sullo stesso quadrato
+            AnpLayerMng.Create("PROGETTO", out ObjectId _);
+            Add(new Face(new Point3d(0, 0, 10), new Point3d(40, 0, 10), new Point3d(40, 40, 10), true, true, true, true) { Layer = "PROGETTO" });
+            Add(new Face(new Point3d(0, 0, 10), new Point3d(40, 40, 10), new Point3d(0, 40, 10), true, true, true, true) { Layer = "PROGETTO" });
+            Assert.True(AnpModelMng.CreateModel("Progetto", "PROGETTO"));
+            // l'asse lungo 30 m attraversa la diagonale delle facce a 15 m dall'inizio
+            ObjectId cAxis = Pline(5, 20, 35, 20);
+            string[] aSettings = { "g_bProfiloEnel", "g_dProfiloScalaX", "g_dProfiloScalaY", "g_bProfileViewFincaDistProgrProg", "g_bProfileViewFincaQuoteProg" };
+            object[] aSaved = aSettings.Select(n => Setting(n)).ToArray();
+            Setting("g_bProfileViewFincaDistProgrProg", true);
+            Setting("g_bProfileViewFincaQuoteProg", false);
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            try
+            {
+                // profilo Enel in scala orizzontale 1:2000 (1 unità di disegno ogni 2 m) con le progressive del progetto (senza le sue quote)
+                Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+                {
+                    var cModels = Field<ComboBox>(d, "m_cmbModelli");
+                    cModels.SelectedItem = cModels.Items.Cast<AnpModel>().Single(m => m.Name == "Rilievo");
+                    var cProj = Field<ComboBox>(d, "m_cmbModelliProj");
+                    cProj.SelectedItem = cProj.Items.Cast<AnpModel>().Single(m => m.Name == "Progetto");
+                    Field<CheckBox>(d, "m_ckProfileEnel").Checked = true;
+                    Field<NumericUpDown>(d, "m_NumScalaX").Value = 2000;
+                    Field<NumericUpDown>(d, "m_NumScalaY").Value = 2000;
+                    Click(d, "m_cBtnSelPolyLine");
+                    if (!d.IsDisposed && d.Visible) d.Close();
+                }, null);
+            }
+            finally
+            {
+                for (int i = 0; i < aSettings.Length; i++) Setting(aSettings[i], aSaved[i]);
+            }
+
+            // le progressive del progetto lungo l'asse: 0, 15 e 30 m
+            string csLayer = AnpCommon.LayerProfiliProgQuot;
+            List<double> cValues = ModelSpace<DBText>().Where(t => t.Layer == csLayer && t.Rotation != 0)
+                .Select(t => double.Parse(t.TextString)).ToList();
+            Assert.Equal(new[] { 0, 15, 30.0 }, cValues.OrderBy(v => v));
+        }
     }
 }
