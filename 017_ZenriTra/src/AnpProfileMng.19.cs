@@ -177,10 +177,13 @@ namespace ZenriTra
 
                         // Creo solo il blocco per il profilo
                         string cErr = string.Empty;
-                        // When DmsProfileDraw does not return Ok, the method returns 1 straight
-                        // away and skips the XData save.
-                        if (DmsProfileDraw(cProfile, cEntity, pntProfile, csErr, out cErr) != AnpCommon.Status.Ok)
-                           return 1;
+                        // When DmsProfileDraw does not return Ok, the method rolls back and
+                        // returns 0 straight away, skipping the XData save.
+                        if (DmsProfileDraw(cProfile, cEntity, pntProfile, csErr, out cErr) != AnpCommon.Status.Ok) {
+                           AnpTransactionMng.RollbackTransaction();
+                           Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
+                           return 0;
+                        }
 
                   } else {
                         // piu' i piu' gli assi
@@ -239,10 +242,13 @@ namespace ZenriTra
                               // after saving.
                               AnpModelMng.GetEntitiesFromModel(cModel, "ACDBPOINTCLOUDEX,ACDBPOINTCLOUD,INSERT", out cTmpIds);
                               if (cTmpIds.Count == 0) {
-                                 // Answering No returns 1, not 0, so the command counts as handled
-                                 // and no rollback takes place.
-                                 if (MessageBox.Show(Properties.AnpCustomResource.msgPolySelNotIntModel + " '" + cModel.Name + "' " + Properties.AnpCustomResource.msgContinue + "?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
-                                    return 1;
+                                 // Answering No rolls back the transaction and returns 0, so the
+                                 // command counts as cancelled.
+                                 if (MessageBox.Show(Properties.AnpCustomResource.msgPolySelNotIntModel + " '" + cModel.Name + "' " + Properties.AnpCustomResource.msgContinue + "?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No) {
+                                    AnpTransactionMng.RollbackTransaction();
+                                    Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
+                                    return 0;
+                                 }
                               } else {
                                  MessageBox.Show(Properties.AnpCustomResource.msgCloudModelProfile);
                                  bPointCloudConvertionAsk = true;
@@ -267,10 +273,13 @@ namespace ZenriTra
                         // PROGRESS enablesrics off
                         Program.AnpProgressBar.Close();
                         if (!bRc) {
-                           // Answering No returns 1 without saving XData. Answering Yes keeps the
-                           // partial profile and saves it.
-                           if (MessageBox.Show(Properties.AnpCustomResource.msgProfileNotIntSurface, "", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
-                              return 1;
+                           // Answering No rolls back and returns 0 without saving XData. Answering
+                           // Yes keeps the partial profile and saves it.
+                           if (MessageBox.Show(Properties.AnpCustomResource.msgProfileNotIntSurface, "", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No) {
+                              AnpTransactionMng.RollbackTransaction();
+                              Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
+                              return 0;
+                           }
                         }
                      }
                   }
@@ -356,7 +365,10 @@ namespace ZenriTra
                     double dElevation;
                     // Points that fall outside the surface are skipped entirely, so they add no
                     // vertex.
-                    if (!AnpSurfaceMngr.CheckPoint(cPoint.Point, out dElevation)) continue;
+                    if (!AnpSurfaceMngr.CheckPoint(cPoint.Point, out dElevation)) {
+                        dStartOffset += cPoint.QuotaProj;
+                        continue;
+                    }
 
                     // X accumulates each point's QuotaProj onto the running offset. For example,
                     // start 10 with QuotaProj 5 and then 3 gives X 15 and then 18.

@@ -61,6 +61,35 @@ namespace ZenriTra.Tests
                     .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
         }
 
+        // Le finestre di messaggio aperte durante un Drive: un timer a parte vi preme il pulsante col testo della risposta
+        // data e ne annota il messaggio; il Drive le lascia stare. Dispose ferma il timer.
+        private sealed class Answer : IDisposable
+        {
+            private static readonly Type MessageBoxForm = typeof(MessageBox).Assembly.GetTypes().Single(t => t.Name == "MessageBoxForm");
+            private readonly Timer m_cTimer = new Timer { Interval = 100 };
+            public readonly List<string> Texts = new List<string>();
+
+            public Answer(DialogResult eAnswer)
+            {
+                Nested.Add(MessageBoxForm);
+                m_cTimer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && MessageBoxForm.IsInstanceOfType(f)).ToArray())
+                    {
+                        Texts.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
+                        f.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == eAnswer.ToString()).PerformClick();
+                    }
+                };
+                m_cTimer.Start();
+            }
+
+            public void Dispose()
+            {
+                m_cTimer.Dispose();
+                Nested.Remove(MessageBoxForm);
+            }
+        }
+
         [Fact]
         public void Anpprofile_with_the_enel_table_retried_in_its_dialog_draws_the_enel_rows_once()
         {
@@ -134,6 +163,37 @@ namespace ZenriTra.Tests
             List<double> cValues = ModelSpace<DBText>().Where(t => t.Layer == csLayer && t.Rotation != 0)
                 .Select(t => double.Parse(t.TextString)).ToList();
             Assert.Equal(new[] { 0, 15, 30.0 }, cValues.OrderBy(v => v));
+        }
+
+        [Fact]
+        public void Anpprofile_declined_on_a_polyline_off_the_model_leaves_no_profile_block_and_its_dialog_open()
+        {
+            Session();
+            Terrain(10, (x, y) => x / 2);
+            // l'asse è fuori dal terreno: alla domanda se continuare l'utente risponde No
+            ObjectId cAxis = Pline(20, 5, 30, 5);
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            bool bStaysOpen = false;
+            using (var cAnswer = new Answer(DialogResult.No))
+            {
+                Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+                {
+                    Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                    Click(d, "m_cBtnSelPolyLine");
+                    bStaysOpen = !d.IsDisposed && d.Visible;
+                    if (bStaysOpen) d.Close();
+                }, null);
+                Assert.Single(cAnswer.Texts);
+            }
+
+            // nessun blocco di profilo lasciato nel disegno e la dialog resta aperta per un altro tentativo
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                Assert.DoesNotContain(bt.Cast<ObjectId>().Select(id => ((BlockTableRecord)tr.GetObject(id, OpenMode.ForRead)).Name), n => n.StartsWith("ANP_PROFILE_"));
+            }
+            Assert.True(bStaysOpen);
         }
     }
 }
