@@ -522,6 +522,8 @@ namespace ZenriTra
             double dH;
             //disegna i dxf impostati nella cartella 0 
             LoadDxfFromFolder(csFolder, out dH);
+            if (dH > 0)
+                LocalPos = new Point3d(dOrigX, LocalPos.Y - (dH + dSpanY), 0);
             //carica i DXF dalle sottocartelle di 1° livello
             foreach (string item in subItems)
                 {
