@@ -284,7 +284,7 @@ namespace ZenriTra
                                 // steps 0, 10, 15 give chainages 0, 10, 25.
                                 if (nFileFormat == 1 || nFileFormat == 3)
                                 {
-                                    dProgr = dValX;
+                                    dProgr = dValX - cProfile.ProgrRif;
                                 }
                                 else
                                 {
@@ -653,15 +653,14 @@ namespace ZenriTra
             {
                 Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "0");
             }
-            // This writes the same PICCHETTIPROJ key as the block above, so the stored value
-            // always follows ProjOnTerrain.
+            // ProjOnTerrain is stored under its own key, separate from ANP_PROFILE_PICCHETTIPROJ.
             if (cProfile.ProjOnTerrain)
             {
-                Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "1");
+                Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PROJONTERRAIN", "1");
             }
             else
             {
-                Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "0");
+                Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PROJONTERRAIN", "0");
             }
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_FOGLIOINDEX", cProfile.FoglioIndex.ToString());
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_FOGLIOW", cProfile.FoglioWidth.ToString());
