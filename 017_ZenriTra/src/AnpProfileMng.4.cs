@@ -290,15 +290,14 @@ namespace ZenriTra
             {
                 Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "0");
             }
-            // This writes to the same key, ANP_PROFILE_PICCHETTIPROJ, as the block above, so the
-            // ProjOnTerrain value is the one that persists.
+            // ProjOnTerrain is stored under its own key, separate from ANP_PROFILE_PICCHETTIPROJ.
             if (cProfile.ProjOnTerrain)
             {
-                Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "1");
+                Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PROJONTERRAIN", "1");
             }
             else
             {
-                Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PICCHETTIPROJ", "0");
+                Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PROJONTERRAIN", "0");
             }
             Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_FOGLIOINDEX", cProfile.FoglioIndex.ToString());
             Program.AnpDocument.Database.SetXDataTransaction(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_FOGLIOW", cProfile.FoglioWidth.ToString());

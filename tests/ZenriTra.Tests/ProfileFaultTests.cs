@@ -195,5 +195,44 @@ namespace ZenriTra.Tests
             }
             Assert.True(bStaysOpen);
         }
+
+        [Fact]
+        public void Profile_redrawn_from_its_properties_keeps_the_stakes_in_projection_chosen_in_anpprofile()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            Terrain(10, (x, y) => x / 2);
+            ObjectId cAxis = Pline(1, 5, 9, 5);
+            object oProj = Setting("g_bProfiloDrawPicchProj");
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            try
+            {
+                // i picchetti in proiezione scelti in ANPPROFILE (proiettati sul profilo, non sul terreno)
+                Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+                {
+                    Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                    Field<CheckBox>(d, "m_ckDrawPicchettiProj").Checked = true;
+                    Click(d, "m_cBtnSelPolyLine");
+                    if (!d.IsDisposed && d.Visible) d.Close();
+                }, null);
+            }
+            finally { Setting("g_bProfiloDrawPicchProj", oProj); }
+
+            // il profilo ridisegnato dalla dialog delle sue proprietà
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            Func<TreeNodeCollection, IEnumerable<TreeNode>> fnAll = null;
+            fnAll = c => c.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(fnAll(n.Nodes)));
+            cTree.SelectedNode = fnAll(cTree.Nodes).First(n => n.Tag is AnpProfile);
+            Drive<AnpProfileFromFileDlg>(() => Click(cPalette, "m_mnuProfiloFileProprieta"), d =>
+            {
+                Click(d, "m_btnDrawProfile");
+                if (!d.IsDisposed && d.Visible) d.Close();
+            }, null);
+
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            AnpProfile cProfile = Assert.Single(cProfiles);
+            Assert.True(cProfile.DrawPicchettiProj);
+            Assert.False(cProfile.ProjOnTerrain);
+        }
     }
 }
