@@ -474,10 +474,13 @@ namespace ZenriTra
                 }
 
                 bool bSwap = false;
-                // Segments running toward decreasing X, or almost vertical within 0.02, have their
-                // sorted points reversed so that the list follows the path from start to end.
-                if (cStartLine.X > cEndLine.X - 0.02)
-                    bSwap = true;
+                // Segments running toward decreasing X, or nearly vertical and running toward
+                // decreasing Y, have their sorted points reversed so that the list follows the
+                // path from start to end.
+                if (Math.Abs(cStartLine.X - cEndLine.X) > 0.5)
+                    bSwap = cStartLine.X > cEndLine.X;
+                else
+                    bSwap = cStartLine.Y > cEndLine.Y;
 
                 if (bSwap)
                 {
