@@ -568,8 +568,8 @@ public partial class AnpProfileMng : IDisposable
         }
 
         List<AnpPoint> cPointsListRet = new List<AnpPoint>();
-        // Drops consecutive points within 1e-4 on all three axes. The first point is kept only
-        // when the first pair differs; if it does not, the kept run starts at a later pair.
+        // Drops consecutive points within 1e-4 on all three axes. The first point of the first
+        // differing pair is kept, so the run always begins at the starting vertex.
         for (int i = 1; i < cPointsModelList.Count; i++)
         {
             AnpPoint cPointAnp1 = cPointsModelList[i - 1];
@@ -580,7 +580,7 @@ public partial class AnpProfileMng : IDisposable
                     if (Math.Abs(cPointAnp1.Point.Z - cPointAnp2.Point.Z) <= 1e-4)
                         continue;
 
-            if (i == 1)
+            if (cPointsListRet.Count == 0)
                 cPointsListRet.Add(cPointAnp1);
 
             cPointsListRet.Add(cPointAnp2);
@@ -731,7 +731,7 @@ public partial class AnpProfileMng : IDisposable
                     if (Math.Abs(cPointAnp1.Point.Z - cPointAnp2.Point.Z) <= 1e-4)
                         continue;
 
-            if (i == 1)
+            if (cPointsListRet.Count == 0)
                 cPointsListRet.Add(cPointAnp1);
 
             cPointsListRet.Add(cPointAnp2);
