@@ -207,7 +207,7 @@ namespace ZenriTra
 			}
 
 			// When sections are drawn, the vertex list is replaced by the recomputed section
-			// points and the partial distances are rebuilt as drawing-space X gaps; if that list
+			// points and the partial distances are rebuilt from the X gaps in real plan units; if that list
 			// comes back empty, the terrain vertices are kept.
 			if (cProfile.DrawProfileSections)
 			{
@@ -221,7 +221,7 @@ namespace ZenriTra
 					{
 						Point3d point1 = cPointsProfile[i - 1].Point;
 						Point3d point2 = cPointsProfile[i].Point;
-						double distPoints = Math.Abs(point1.X - point2.X);
+						double distPoints = Math.Abs(point1.X - point2.X) * dScaleX;
 						cDistParzList.Add(distPoints);
 					}
 				}
