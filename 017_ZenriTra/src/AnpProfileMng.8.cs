@@ -96,6 +96,8 @@ namespace ZenriTra
                 Plane sPlane = new Plane(new Point3d(pt.X, pt.Y + 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z + 10.0));
                 List<Point3d> sPointList;
                 AnpPolylineMng.GetIntersectPoints(cPointsProfileList, sPlane, new Point3d(pt.X, pt.Y + 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z), out sPointList);
+                if (sPointList.Count > 0)
+                    dTerreno[i] = dQuotaRif + ((sPointList[0].Y - cPointProfileStart.Y) * dScaleY);
                 if (sPointList.Count > 0 && lenght > fontSz)
                 {
                     //      point
@@ -107,8 +109,8 @@ namespace ZenriTra
                     // 52.0.
                     double dCurrentValue = dQuotaRif + ((sPointList[0].Y - cPointProfileStart.Y) * dScaleY);
                     // Stores the terrain elevation per section index so the design pass can
-                    // subtract it. Sections skipped here keep 0, so their difference row shows the
-                    // design elevation unchanged.
+                    // subtract it. Sections whose label is skipped here still get their value
+                    // stored above.
                     dTerreno[i] = dCurrentValue;
                     //      text
                     if (cProfile.DrawFincheSections)
@@ -155,8 +157,8 @@ namespace ZenriTra
                 List<Point3d> sPointList;
                 AnpPolylineMng.GetIntersectPoints(cPointsProj, sPlane, new Point3d(pt.X, pt.Y + 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z), out sPointList);
                 // This check uses its own run counter, reset before the loop. A section can
-                // therefore get a design label without a terrain label, and the difference then
-                // uses a terrain value of 0.
+                // therefore get a design label without a terrain label; the difference still
+                // uses the terrain value stored in the first pass.
                 if (sPointList.Count > 0 && lenght > fontSz)
                 {
                     //      point
@@ -263,6 +265,8 @@ namespace ZenriTra
                 Plane sPlane = new Plane(new Point3d(pt.X, pt.Y + 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z + 10.0));
                 List<Point3d> sPointList;
                 AnpPolylineMng.GetIntersectPointsTr(cPointsProfileList, sPlane, new Point3d(pt.X, pt.Y + 1000.0, pt.Z), new Point3d(pt.X, pt.Y - 1000.0, pt.Z), out sPointList);
+                if (sPointList.Count > 0)
+                    dTerreno[i] = dQuotaRif + ((sPointList[0].Y - cPointProfileStart.Y) * dScaleY);
                 if (sPointList.Count > 0 && lenght > fontSz)
                 {
                     //      point
