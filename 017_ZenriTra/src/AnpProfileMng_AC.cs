@@ -264,7 +264,7 @@ namespace ZenriTra
           }
           else if (cProfileFinche.ViewFincaPicchetti && cPoint.Name.StartsWith("v") && DrawText(csPicchetto,
                                               cPInicioPicchetto,
-                                              dFontSize, dLength + dTotLength1, 
+                                              dFontSize, dTotLength1, 
                                               ref cEntitiesList, csLayer) == 0)
           {
             // The helper returns 0 when it drew the label. After that the newest entity in the
@@ -457,7 +457,7 @@ namespace ZenriTra
           }
           else if (cProfileFinche.ViewFincaPicchetti && cPoint.Name.StartsWith("v") && DrawTextOneTr(cCurDb, ta, csPicchetto,
                                               cPInicioPicchetto,
-                                              dFontSize, dLength + dTotLength1,
+                                              dFontSize, dTotLength1,
                                               ref cEntitiesList, csLayer) == 0)
           {
             cLastTextEnt = cEntitiesList[cEntitiesList.Count - 1];
