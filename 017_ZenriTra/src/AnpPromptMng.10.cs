@@ -347,9 +347,8 @@ namespace ZenriTra
                     // (0,50).
                     Vector2d worldVect = -pixH * v;
 
-                    // This raises the origin by the drawing height times the row step's Y
-                    // component. With a negative row step the corner moves down by that amount.
-                    Point3d worldO = new Point3d(worldO0.X, worldO0.Y + img.Height * fWy, 0.0);
+                    // The lower-left corner computed above is used as the image origin.
+                    Point3d worldO = new Point3d(worldO0.X, worldO0.Y, 0.0);
                     Vector3d ImgU = new Vector3d(worldUnit.X, worldUnit.Y, 0.0);
                     Vector3d ImgV = new Vector3d(worldVect.X, worldVect.Y, 0.0);
 
