@@ -302,6 +302,8 @@ namespace Melbelix
             }
             else
             {
+                if (string.IsNullOrEmpty(m_csLat) || string.IsNullOrEmpty(m_csLong))
+                    return;
                 // m_csLat/m_csLong are parsed with the current culture, the same culture
                 // UpdateCoordinates uses to format them.
                 double pLat = Convert.ToDouble(m_csLat); 
