@@ -178,7 +178,7 @@ namespace Melbelix
             // m_cBtnAssignCoords
             // 
             this.m_cBtnAssignCoords.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.m_cBtnAssignCoords.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.m_cBtnAssignCoords.DialogResult = System.Windows.Forms.DialogResult.None;
             resources.ApplyResources(this.m_cBtnAssignCoords, "m_cBtnAssignCoords");
             this.m_cBtnAssignCoords.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(84)))), ((int)(((byte)(129)))), ((int)(((byte)(177)))));
             this.m_cBtnAssignCoords.Name = "m_cBtnAssignCoords";
