@@ -155,7 +155,6 @@ namespace ZenriTra.Class.Utility
                             cTable.SetTextString(nRow, nCol, csData);
 
                             cTran.Commit();
-                            cDb.Dispose();
 
                             return true;
                         }
@@ -206,7 +205,6 @@ namespace ZenriTra.Class.Utility
                             cTable.Rows[nRow].SetCustomData(csKey, csData);
 
                             cTran.Commit();
-                            cDb.Dispose();
 
                             return true;
                         }
@@ -447,7 +445,6 @@ namespace ZenriTra.Class.Utility
                         cT.Rows[nCurRow].SetCustomData("ext", csDetailOsto);
 
                         cTran.Commit();
-             cDb.Dispose();
 
                         return true;
                     }
@@ -616,7 +613,6 @@ namespace ZenriTra.Class.Utility
                         }
 
                         cTran.Commit();
-                         cDb.Dispose();
 
                     }
                     catch (System.Exception ex)
@@ -785,7 +781,6 @@ namespace ZenriTra.Class.Utility
                         }
 
                         cTran.Commit();
-                        cDb.Dispose();
                     }
                     catch (System.Exception ex)
                         {
@@ -836,7 +831,6 @@ namespace ZenriTra.Class.Utility
 
 
                         cTran.Commit();
-                        cDb.Dispose();
 
                         return true;
                     }
