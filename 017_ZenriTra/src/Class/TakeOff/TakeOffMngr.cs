@@ -224,7 +224,6 @@ namespace ZenriTra.Class.TakeOff
                         #endregion
 
                         acTrans.Commit();
-                        cDb.Dispose();
                         return true;
                     }
                     catch (System.Exception ex)
@@ -396,7 +395,6 @@ namespace ZenriTra.Class.TakeOff
                         #endregion
 
                         acTrans.Commit();
-                        cDb.Dispose();
                         return true;
                     }
                     catch (System.Exception ex)
