@@ -403,7 +403,6 @@ namespace ZenriTra
                         // the report path.
                         if (ZenriTra.Program.AnpProgressBar != null) ZenriTra.Program.AnpProgressBar.Close();
                         acTrans.Commit();
-                        acCurDb.Dispose();
                     }
                     catch
                     {
@@ -598,7 +597,6 @@ namespace ZenriTra
                     acTable.SetValue(iRow, 3, dVolEccedenzaTot.ToString("f3"));
 
                     acTrans.Commit();
-                    acCurDb.Dispose();
                 }
             }
         }
