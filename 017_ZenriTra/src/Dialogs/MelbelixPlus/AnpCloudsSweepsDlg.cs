@@ -655,7 +655,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
             try
             {
                 Entity cPolylineEnt;
-                if (AnpPromptMng.SelectEntity(out cPolylineEnt, "LWPOLYLINE,POLYLINE", AnpCustomResource.msgSelPolyline) == 1)
+                if (AnpPromptMng.SelectEntity(out cPolylineEnt, "LWPOLYLINE,POLYLINE", AnpCustomResource.msgSelPolyline) != 0)
                 {
                     return;
                 }
