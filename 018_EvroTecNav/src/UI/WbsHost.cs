@@ -179,6 +179,7 @@ namespace EvroTec.Nav.UI
             if (_paletteSet != null && HasActiveDocument)
             {
                 SetVisibility(true);
+                SaveStateToProfile();
                 RefreshModelData();
             }
         }
@@ -187,6 +188,7 @@ namespace EvroTec.Nav.UI
         {
             _userWantsItVisible = false;
             SetVisibility(false);
+            SaveStateToProfile();
         }
 
         public void Toggle()
