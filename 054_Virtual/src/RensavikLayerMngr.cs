@@ -48,7 +48,7 @@ namespace Virtual
                                 // reading Layer throws. The per-object catch logs that and the
                                 // scan moves on, so such objects are left out.
                                 using (Autodesk.AutoCAD.DatabaseServices.BlockReference acBlkRef = 
-                                    acTrans.GetObject(objId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as 
+                                    acTrans.GetObject(objId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as 
                                     Autodesk.AutoCAD.DatabaseServices.BlockReference)
                                 {
                                     if ( acBlkRef.Layer == csLayer )
@@ -414,7 +414,7 @@ namespace Virtual
                                 try
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.Entity acEnt =
-                                    acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as
+                                    acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as
                                     Autodesk.AutoCAD.DatabaseServices.Entity;
                                     csLay = acEnt.Layer.ToUpper();
                                     if (csLay == csLayer)
@@ -488,7 +488,7 @@ namespace Virtual
                             if (acObjId != cIdEsclude)
                             {
                                 Autodesk.AutoCAD.DatabaseServices.Entity acEnt =
-                                    acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as
+                                    acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as
                                     Autodesk.AutoCAD.DatabaseServices.Entity;
                                 csLay = acEnt.Layer.ToUpper();
                                 if (csLay == csLayer)
@@ -562,7 +562,7 @@ namespace Virtual
                             if (!boErase)
                                 continue;
                             Autodesk.AutoCAD.DatabaseServices.Entity acEnt =
-                                acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as
+                                acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as
                                 Autodesk.AutoCAD.DatabaseServices.Entity;
                             csLay = acEnt.Layer.ToUpper();
                             if (csLay == csLayer)
@@ -705,7 +705,7 @@ namespace Virtual
                             if (acObjId != objIdEsclude)
                             {
                                 Autodesk.AutoCAD.DatabaseServices.Entity acEnt =
-                                    acTrans.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite)
+                                    acTrans.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead)
                                         as Autodesk.AutoCAD.DatabaseServices.Entity;
                                 // The filter has already matched the layer, but this check
                                 // compares case-sensitively. An entity is erased only when its
@@ -782,7 +782,7 @@ namespace Virtual
                             if ( boErase )
                             {
                                 Autodesk.AutoCAD.DatabaseServices.Entity acEnt =
-                                    acTrans.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite)
+                                    acTrans.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead)
                                         as Autodesk.AutoCAD.DatabaseServices.Entity;
                                 // As in the single-exclusion overload, an entity is erased only
                                 // when its layer name equals csLayer exactly, including case.
