@@ -44,7 +44,7 @@ namespace DorbeVan
 						{
 							// Opening as BlockReference yields null for every other entity type,
 							// which is how non-blocks are filtered out.
-							BlockReference obj = trans.GetObject(objId, OpenMode.ForWrite) as BlockReference;
+							BlockReference obj = trans.GetObject(objId, OpenMode.ForRead) as BlockReference;
 							if (obj == null)
 							{
 								continue;
@@ -413,7 +413,7 @@ namespace DorbeVan
 							}
 							try
 							{
-								Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+								Entity obj = trans.GetObject(objId, OpenMode.ForRead) as Entity;
 								csEnType = obj.Layer.ToUpper();
 								if (csEnType == csLayer)
 								{
@@ -483,7 +483,7 @@ namespace DorbeVan
 							{
 								continue;
 							}
-							Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+							Entity obj = trans.GetObject(objId, OpenMode.ForRead) as Entity;
 							csEnType = obj.Layer.ToUpper();
 							if (csEnType == csLayer)
 							{
@@ -556,7 +556,7 @@ namespace DorbeVan
 							{
 								continue;
 							}
-							Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+							Entity obj = trans.GetObject(objId, OpenMode.ForRead) as Entity;
 							csEnType = obj.Layer.ToUpper();
 							if (csEnType == csLayer)
 							{
@@ -681,7 +681,7 @@ namespace DorbeVan
 							{
 								continue;
 							}
-							Entity ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+							Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
 							string _ldr = ent.Layer;
 							if (_ldr == csLayer)
 							{
@@ -750,7 +750,7 @@ namespace DorbeVan
 							{
 								continue;
 							}
-							Entity ent = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+							Entity ent = trans.GetObject(objId, OpenMode.ForRead) as Entity;
 							string _ldr = ent.Layer;
 							if (_ldr == csLayer)
 							{
