@@ -151,7 +151,7 @@ namespace Norrimex
 		/// <summary>
 		/// Converts geocentric X, Y, Z on the WGS84 ellipsoid to latitude, longitude and height,
 		/// with angles in radians. dE is the first eccentricity squared and dP the second.
-		/// Longitude comes from Atan(Y/X), so it stays within ±π/2, and X = 0 divides by zero.
+		/// Longitude comes from Atan2(Y, X), so it covers the full circle.
 		/// </summary>
 		public static void ConvertCartesianeToWGS84(double dX, double dY, double dZ,
 			out double dLong, out double dLat, out double dAlt)
@@ -165,7 +165,7 @@ namespace Norrimex
 			double dTheta = System.Math.Atan((dZ + dP * dRs * (System.Math.Pow(System.Math.Sin(dTheta1), 3))) /
 				(dLam - dE * dRg * (System.Math.Pow(System.Math.Cos(dTheta1), 3))));
 			dLat = dTheta;
-			double dLong1 = System.Math.Atan(dY / dX);
+			double dLong1 = System.Math.Atan2(dY, dX);
 			dLong = dLong1;
 
 			double dN = dRg / (System.Math.Sqrt(1 - dE * (System.Math.Pow(System.Math.Sin(dLat), 2))));
@@ -230,7 +230,7 @@ namespace Norrimex
 			double dLat1 = System.Math.Atan((dZ + dEp2 * dRs * System.Math.Pow(System.Math.Sin(dTheta), 3)) /
 				(dLam - dE2 * dRg * System.Math.Pow(System.Math.Cos(dTheta), 3)));
 			dLat = dLat1;
-			double dLong1 = System.Math.Atan(dY / dX);
+			double dLong1 = System.Math.Atan2(dY, dX);
 			dLong = dLong1;
 
 			double dN = dRg / (System.Math.Sqrt(1 - dE2 * (System.Math.Pow(System.Math.Sin(dLat), 2))));
@@ -262,9 +262,12 @@ namespace Norrimex
 				return false;
 
 			// Calcolo il numero di angoli in Radianti
-			double dd = System.Convert.ToDouble(csdddd);
-			double mm = System.Convert.ToDouble(csmmmm);
-			dAng = System.Convert.ToDouble(csssss);
+			double dd, mm, ss;
+			if (!double.TryParse(csdddd.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dd) ||
+				!double.TryParse(csmmmm.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out mm) ||
+				!double.TryParse(csssss.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ss))
+				return false;
+			dAng = ss;
 			dAng = dAng + (dd / 60) + (mm / 3600);
 			dAng = (dAng / 180) * System.Math.PI;
 
