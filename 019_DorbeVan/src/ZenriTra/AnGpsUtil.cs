@@ -39,9 +39,8 @@ namespace ZenriTra
 			dLat=Fifth;
 
 			
-			// Soluzione per latitudini normali ossian diverse da 90
-			// per 90 gradi non e' possibile calominatore a zero
-			double Sixth=Math.Atan(dY/dX);
+			// Atan2 copre l'intero giro della longitudine (anche X negativo o nullo)
+			double Sixth=Math.Atan2(dY, dX);
 			dLong=Sixth;
 
 			// Formula di calcolo della quota "S" (Non presente nella pagina web)
