@@ -289,10 +289,10 @@ namespace DorbeVan
 
         public void geEvent(string screenLat, string screenLong, string screenAlt)
         {
-            // Commas become dots before parsing, so the parse depends on the current culture
-            // accepting '.' as its decimal separator.
-            double dLong = System.Convert.ToDouble(screenLong.Replace(",", "."));
-            double dLat = System.Convert.ToDouble(screenLat.Replace(",", "."));
+            // Commas become dots and the text is parsed with the invariant culture, so "45,5" and
+            // "45.5" both give 45.5 whatever the machine locale is.
+            double dLong = System.Convert.ToDouble(screenLong.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+            double dLat = System.Convert.ToDouble(screenLat.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             string csLat, csLong;
             // Ten places matches DecimalPlaces on the spinners. For example, 45.123456789012
             // becomes 45.123456789.
