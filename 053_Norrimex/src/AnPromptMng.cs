@@ -126,15 +126,15 @@ namespace Norrimex
         }
 
         /// <summary>
-        /// This overload takes no key. It returns the value part of the first 1000 entry in the
-        /// buffer, whatever its key is.
+        /// This overload takes no key. It returns the value part of the first "key|value" 1000
+        /// entry in the buffer, whatever its key is.
         /// </summary>
         private bool RB_ExistData(ResultBuffer rb, out string csValue)
         {
             string[] values;
             foreach (TypedValue rbItem in rb)
             {
-                if (rbItem.TypeCode.ToString() == "1000")
+                if (rbItem.TypeCode.ToString() == "1000" && rbItem.Value.ToString().IndexOf('|') >= 0)
                 {
                     values = rbItem.Value.ToString().Split(new char[] { '|' });
                     csValue = values[1];
@@ -183,12 +183,11 @@ namespace Norrimex
                     values = rbItem.Value.ToString().Split(new char[] { '|' });
                     if (values[0] == csKey)
                     {
-                        // The matching entry is removed and its new value is appended at the end.
-                        // The key therefore moves to the last position: for [1001 app, 1000 a|1,
-                        // 1000 b|2], replacing a gives [app, b|2, a|9]. The count tot stays the
-                        // same, so the rebuild loop below copies every entry.
-                        arrl.RemoveAt(i);
-                        arrl.Add(new TypedValue(1000, csKey + "|" + csValue));
+                        // The matching entry gets its new value in place, so the key keeps its
+                        // position and its application: for [1001 app, 1000 a|1, 1000 b|2],
+                        // replacing a gives [app, a|9, b|2]. The count tot stays the same, so the
+                        // rebuild loop below copies every entry.
+                        arrl[i] = new TypedValue(1000, csKey + "|" + csValue);
                         // The passed buffer is disposed and a new one is built, then assigned to
                         // cEntity.XData. Only the entity gets the new content; the caller's rb
                         // reference now points to a disposed object.
@@ -263,6 +262,8 @@ namespace Norrimex
                         string csV;
                         if (!RB_ExistData(rb, csKey, out csV))
                         {
+                            if (!RB_ExistApp(rb, csApp))
+                                rb.Add(new TypedValue(1001, csApp));
                             RB_AddData(rb, csKey, csData);
                             en.XData = rb;
                         }
@@ -358,6 +359,8 @@ namespace Norrimex
                                 string csV;
                                 if (!RB_ExistData(rb, csKey, out csV))
                                 {
+                                    if (!RB_ExistApp(rb, csApp))
+                                        rb.Add(new TypedValue(1001, csApp));
                                     RB_AddData(rb, csKey, csData);
                                     en.XData = rb;
                                 }
@@ -532,9 +535,9 @@ namespace Norrimex
                                 csData = rbItem.Value.ToString();
                                 if (csAppExists == "1001" && csData == csApp)
                                 {
-                                    // Returns the value of the first "key|value" entry in the
-                                    // buffer, whatever its key is.
-                                    if (RB_ExistData(rb, out csData))
+                                    // Returns the value of the first "key|value" entry of this
+                                    // application, whatever its key is.
+                                    if (RB_ExistData(en.GetXDataForApplication(csApp), out csData))
                                     {
                                         return true;
                                     }

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using AnJobs;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
 
@@ -112,6 +113,31 @@ namespace Norrimex.Tests
             Assert.Equal("3", csType);
             var cParams = Assert.Single(DatiMetrici(out _)).Params;
             Assert.Equal(("20.00", "1"), (cParams["@SUP_DIRETTI2$"], cParams["@NUM_DIRETTI2$"]));
+        }
+
+        [Fact]
+        public void InfoVaniTypesARoomThatCarriesAHyperlink()
+        {
+            // DC_VANI on a room outline with a hyperlink, which AutoCAD keeps as XData of its application PE_URL: the type
+            // chosen is written in the plug-in's own XData, where it is read back.
+            Scheda("Sub1", 0);
+            long nRoom = Outline(AnInDocfaMng.LayerDocfaPoligoniA, 10, 10, 4, 5);
+            Database cDb = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = cDb.TransactionManager.StartTransaction())
+            {
+                var cRegApps = (RegAppTable)tr.GetObject(cDb.RegAppTableId, OpenMode.ForWrite);
+                var cPeUrl = new RegAppTableRecord { Name = "PE_URL" };
+                cRegApps.Add(cPeUrl);
+                tr.AddNewlyCreatedDBObject(cPeUrl, true);
+                tr.GetObject(new ObjectId(new IntPtr(nRoom)), OpenMode.ForWrite).XData =
+                    new ResultBuffer(new TypedValue(1001, "PE_URL"), new TypedValue(1000, "http://www.example.com/vano"));
+                tr.Commit();
+            }
+            CommandHost.Output = new StringWriter();
+            CommandHost.Input = new StringReader("12,12\n3\n");
+            AnInDocfaMng.InfoVani();
+            Assert.True(Program.Database.GetXData(nRoom, AnCommon.AppXDataName, AnInDocfaMng.TAG_POLYTYPE, out string csType));
+            Assert.Equal("3", csType);
         }
 
         [Fact]
