@@ -218,8 +218,8 @@ namespace Virtual
     }
 
     /// <summary>
-    /// Returns the value part of the first 1000 entry in the buffer, whatever its key. For example,
-    /// with "CAMERA|Cam1" first, this gives "Cam1".
+    /// Returns the value part of the first "KEY|value" 1000 entry in the buffer, whatever its key.
+    /// For example, with "CAMERA|Cam1" first, this gives "Cam1".
     /// </summary>
     private bool RB_ExistData(ResultBuffer rb, out string csValue)
     {
@@ -232,9 +232,9 @@ namespace Virtual
         csTypeCode = typeVal.TypeCode.ToString();
         csKeyAux = typeVal.Value.ToString();
         csTmp = csKeyAux.Split('|')[0];
-        if (csTypeCode == "1000")
+        // An entry with no '|' has no value part and is skipped.
+        if (csTypeCode == "1000" && csKeyAux.IndexOf('|') >= 0)
         {
-          // Same rule as the keyed lookup: an entry with no '|' makes this index throw.
           csValue = csKeyAux.Split('|')[1];
           return true;
         }
@@ -258,15 +258,15 @@ namespace Virtual
 
     /// <summary>
     /// Replaces the first 1000 entry whose key equals csKey and writes the rebuilt buffer back to
-    /// cEntity. The replaced entry moves to the end of the list. For example, [1001 APP, 1000 A|1,
-    /// 1000 B|2] with key A becomes [1001 APP, 1000 B|2, 1000 A|new]. Returns false, and leaves the
+    /// cEntity. The replaced entry keeps its place in the list. For example, [1001 APP, 1000 A|1,
+    /// 1000 B|2] with key A becomes [1001 APP, 1000 A|new, 1000 B|2]. Returns false, and leaves the
     /// entity untouched, when the key is not found.
     /// </summary>
     private bool RB_ReplaceData(DBObject cEntity, ResultBuffer rb, string csKey, string csValue)
     {
       string csTmp;
       ArrayList aList = new ArrayList();
-      // Works on a copy of the entries so the list can be reordered before it is rebuilt.
+      // Works on a copy of the entries so the list can be changed before it is rebuilt.
       aList.AddRange(rb.AsArray());
       int iMax = aList.Count;
       for (int i = 0; i < iMax; i++)
@@ -280,10 +280,9 @@ namespace Virtual
         {
           if (csTmp == csKey)
           {
-            // Remove and Add together keep the count equal to iMax, so the rebuild loop below
+            // Replacing in place keeps the count equal to iMax, so the rebuild loop below
             // copies every entry.
-            aList.RemoveAt(i);
-            aList.Add(new TypedValue(1000, csKey + "|" + csValue));
+            aList[i] = new TypedValue(1000, csKey + "|" + csValue);
             rb.Dispose();
             rb = new ResultBuffer();
             // This reuses the outer loop counter. The method returns right after the rebuild, so
@@ -372,9 +371,14 @@ namespace Virtual
                 ResultBuffer rb = obj.XData;
                 // An existing key is replaced in place; otherwise the new pair is appended to the
                 // end of the current buffer. Appended pairs sit after whatever application block
-                // comes last, not necessarily after csApp's header.
+                // comes last, not necessarily after csApp's header; that header is added first
+                // when the object has none.
                 if (RB_ExistData(rb, csKey, out csValue) == false)
                 {
+                  if (RB_ExistApp(rb, csApp) == false)
+                  {
+                    rb.Add(new TypedValue(1001, csApp));
+                  }
                   RB_AddData(rb, csKey, csData);
                   // XData returns a copy of the buffer, so the appended buffer has to be assigned
                   // back for the change to reach the object.
@@ -484,7 +488,7 @@ namespace Virtual
 
     /// <summary>
     /// Like the keyed GetXData, but returns the value of the first "KEY|value" entry of any key
-    /// once a 1001 header equals csApp.
+    /// in the block of the 1001 header equal to csApp.
     /// </summary>
     public bool GetXData(ObjectId cObj, string csApp, out string csData)
     {
@@ -520,7 +524,7 @@ namespace Virtual
                 {
                   if (csData == csApp)
                   {
-                    if (RB_ExistData(rb, out csData) == true)
+                    if (RB_ExistData(acObj.GetXDataForApplication(csApp), out csData) == true)
                     {
                       return true;
                     }
