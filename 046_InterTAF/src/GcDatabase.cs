@@ -142,9 +142,9 @@ namespace InterTAF
                 string csCode = cObj.TypeCode.ToString();
                 string csDato = cObj.Value.ToString();
                 string csKeyR = csDato.Split('|')[0];
-                // Returns the value of the first 1000 string of any key, which gives the single
-                // tag when an object carries only one.
-                if (csCode == "1000")
+                // Returns the value of the first "key|value" 1000 string of any key, which gives
+                // the single tag when an object carries only one.
+                if (csCode == "1000" && csDato.IndexOf('|') >= 0)
                 {
                     csValue = csDato.Split('|')[1];
                     return true;
@@ -194,11 +194,10 @@ namespace InterTAF
                 string csKeyR = csDato.Split('|')[0];
                 if (csCode == "1000" & csKeyR == csKey)
                 {
-                    // The matched tag is removed and its new version added at the end, so the
-                    // count stays iMax and the rebuild loop below covers every entry. The tag's
-                    // position changes, but lookup is by key, not position.
-                    array.RemoveAt(i);
-                    array.Add(new TypedValue(1000, csKey + "|" + csValue));
+                    // The matched tag is replaced in place, so the count stays iMax and the
+                    // rebuild loop below covers every entry. The tag keeps its position, and so
+                    // its application's group.
+                    array[i] = new TypedValue(1000, csKey + "|" + csValue);
                     rb.Dispose();
                     rb = new ResultBuffer();
                     // Reusing i is safe only because the method returns right after this loop; the
@@ -281,6 +280,8 @@ namespace InterTAF
                             // replaced, so a key never appears twice through this method.
                             if (!RB_ExistData(rb, csKey, out csValue))
                             {
+                                if (!RB_ExistApp(rb, csApp))
+                                    rb.Add(new TypedValue(1001, csApp));
                                 RB_AddData(rb, csKey, csData);
                                 cEntity.XData = rb;
                             }
@@ -399,9 +400,9 @@ namespace InterTAF
                                 if (csTypeCode == "1001")
                                     if (csData == csApp)
                                     {
-                                        // Returns the first tag's value without checking its key,
-                                        // which fits objects carrying one tag under csApp.
-                                        if (RB_ExistData(rb, out csData))
+                                        // Returns the first tag's value under csApp without
+                                        // checking its key, which fits objects carrying one tag.
+                                        if (RB_ExistData(cEntity.GetXDataForApplication(csApp), out csData))
                                             return true;
                                         else
                                             return false;
