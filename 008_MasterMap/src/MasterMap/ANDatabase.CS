@@ -108,7 +108,7 @@ namespace MasterMap
                 String csData    = tv.Value.ToString();
                 String csRilKey  = csData.Split('|')[0];
 
-                if (csCode == "1000")
+                if (csCode == "1000" && csData.IndexOf('|') >= 0)
                 {
                     csValue = csData.Split('|')[1];
                     return true;
@@ -128,7 +128,7 @@ namespace MasterMap
         private bool RB_ReplaceData(DBObject cEntity, ResultBuffer rb, String csKey, String csValue)
         {
 
-             // Cancello il dato esistente con la chiave presente nel resultbuffer
+             // Sostituisco al suo posto il dato esistente con la chiave presente nel resultbuffer
             ArrayList cList = new ArrayList();
             cList.AddRange(rb.AsArray());
 
@@ -146,8 +146,7 @@ namespace MasterMap
                 if (csCode == "1000" && csRilKey == csKey)
                 {
 
-                    cList.RemoveAt(iIndex);
-                    cList.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, csKey + "|" + csValue));
+                    cList[iIndex] = new TypedValue((int)DxfCode.ExtendedDataAsciiString, csKey + "|" + csValue);
 
                     // Inserisco l'array nella resultbuffer
                     rb.Dispose();
@@ -235,6 +234,8 @@ namespace MasterMap
                             String csValue = "";
                             if (!RB_ExistData(rb, csKey, out csValue))
                             {
+                                if (!RB_ExistApp(rb, csApp))
+                                    rb.Add(new TypedValue((int)DxfCode.ExtendedDataRegAppName, csApp));
                                 RB_AddData(rb, csKey, csData);
                                 cEntity.XData = rb;
                             }
@@ -359,7 +360,7 @@ namespace MasterMap
 
                             if (csTypeCode == "1001" && csData == csApp)
                             {
-                                if (RB_ExistData(rb, out csData) == false)
+                                if (RB_ExistData(cEntity.GetXDataForApplication(csApp), out csData) == false)
                                     return false;
 
                                 return true;
