@@ -126,7 +126,7 @@ namespace Melbelix
                 TypedValue tv = (TypedValue)ie.Current;
                 string csType = tv.TypeCode.ToString();
                 string csVal = tv.Value.ToString();
-                if (csType == "1000")
+                if (csType == "1000" && csVal.IndexOf('|') >= 0)
                 {
                     csValue = csVal.Split(new Char[] { '|' })[1];
                     return true;
