@@ -931,14 +931,15 @@ namespace MasterMap
 
         /// <summary>
         /// Prompts for a single pick. Returns 0 on success with cEntity set, 1 on error, and 2 on
-        /// cancel or empty selection. csType is a DXF type filter; empty means any type.
+        /// cancel, empty selection or a closed document. csType is a DXF type filter; empty means
+        /// any type.
         /// </summary>
         public static int SelectEntity(out Entity cEntity, string csType, string csPrompt)
         {
             cEntity = null;
 
             if (Program.AnpDocument.DocumentDestroyed)
-                return 1;
+                return 2;
 
             Document doc = Program.AnpDocument.ActiveDocument;
             using (doc.LockDocument())
