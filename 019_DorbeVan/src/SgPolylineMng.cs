@@ -421,7 +421,7 @@ namespace DorbeVan
 
                         foreach (ObjectId id in cPoly3D)
                         {
-                            PolylineVertex3d ent = ta.GetObject(id, OpenMode.ForWrite) as PolylineVertex3d;
+                            PolylineVertex3d ent = ta.GetObject(id, OpenMode.ForRead) as PolylineVertex3d;
 
                             if (ent != null)
                             {
@@ -473,7 +473,7 @@ namespace DorbeVan
             {
                 foreach (ObjectId id in cPoly3D)
                 {
-                    PolylineVertex3d ent = ta.GetObject(id, OpenMode.ForWrite) as PolylineVertex3d;
+                    PolylineVertex3d ent = ta.GetObject(id, OpenMode.ForRead) as PolylineVertex3d;
 
                     if (ent != null)
                     {
@@ -642,7 +642,7 @@ namespace DorbeVan
 
                 foreach (ObjectId id in cPoly2D)
                 {
-                    Vertex2d ent = ta.GetObject(id, OpenMode.ForWrite) as Vertex2d;
+                    Vertex2d ent = ta.GetObject(id, OpenMode.ForRead) as Vertex2d;
 
                     if (ent != null)
                     {
@@ -695,23 +695,20 @@ namespace DorbeVan
                 LineSegment3d cLine = new LineSegment3d(cPoint, cPointNext);
                 double dLenCut = dLen;
 
-                // dLenCurr grows across segments until it reaches dLen, then restarts from the
-                // length of the current segment, so a cut can span more than one short segment.
-                if (dLenCurr < dLenCut)
-                    dLenCurr = dLenCurr + cPoint.DistanceTo(cPointNext);
-                else
-                    dLenCurr = cPoint.DistanceTo(cPointNext);
+                // dLenCurr is the length of the current segment; what was covered on earlier
+                // segments since the last cut is carried in dLenPointCut.
+                dLenCurr = cPoint.DistanceTo(cPointNext);
 
                 Point3d cOldPoint = cPointNext;
 
                 // A cut falls inside this segment only when the part of dLen still to cover is
-                // shorter than the running length.
+                // shorter than the segment length.
                 if (dLenCut - dLenPointCut < dLenCurr)
                 {
                     if (!bVertex)
                     {
                         // BaryComb takes a fraction of the segment. For example, 3 left over out
-                        // of a running length of 10 puts the point at 0.3 along the line.
+                        // of a segment length of 10 puts the point at 0.3 along the line.
                         cOldPoint = cLine.BaryComb((dLenCut - dLenPointCut) / dLenCurr);
                         cArrayNewVtx.Add(cOldPoint);
                         dLenCut = dLenCut + (dLen - dLenPointCut);
@@ -731,8 +728,9 @@ namespace DorbeVan
                 }
                 else
                 {
-                    // No cut was made here, so nothing is carried over.
-                    dLenPointCut = 0.00;
+                    // No cut was made here, so the whole segment is carried over.
+                    if (!bVertex)
+                        dLenPointCut += dLenCurr;
                 }
             }
 
