@@ -1247,8 +1247,8 @@ namespace Virtual
 
             }
             
-            // Carries distance from one segment to the next. It keeps growing while it is still
-            // shorter than dLen and restarts at the current segment length once it reaches dLen.
+            // Carries the distance covered since the last point placed from one segment to the
+            // next.
             double dDist4End = 0;
             
             for (int i = 0; i < cArrayVtx.Count-1;i++ )
@@ -1263,33 +1263,25 @@ namespace Virtual
 
                 LineSegment3d line = new LineSegment3d(pnt, pnt2);
                 
-                // Each segment restarts the spacing at dLen, so points are measured from the
-                // segment start and not from the last point placed.
-                double dNext = dLen;
-
-                if (dDist4End < dNext)
-                {
-                    dDist4End += pnt.DistanceTo(pnt2);
-                }
-                else
-                {
-                    dDist4End = pnt.DistanceTo(pnt2);
-                }
+                // The next point falls dLen after the last point placed, which may lie on an
+                // earlier segment.
+                double dNext = dLen - dDist4End;
+                double dSegLen = pnt.DistanceTo(pnt2);
                 
                 // Example: a segment of length 10 with dLen 4 gives points at fractions 0.4 and
                 // 0.8. If the length were exactly 8, only the point at 4 is added, because the
                 // test is strictly less than.
-                while (dNext < dDist4End)
+                while (dNext < dSegLen)
                 {
-                    // BaryComb takes a fraction of the current segment. Here the fraction is dNext
-                    // over the accumulated distance, so after a short segment it maps onto the
-                    // current segment only. For example, two segments of length 3 with dLen 4 give
-                    // a point at 4/6 along the second segment.
-                    Point3d ptMid = line.BaryComb(dNext / dDist4End);
+                    // BaryComb takes a fraction of the current segment. For example, two segments
+                    // of length 3 with dLen 4 give a point at 1/3 along the second segment.
+                    Point3d ptMid = line.BaryComb(dNext / dSegLen);
                     cArrayNewVtx.Add(ptMid);
 
                     dNext += dLen;
                 }
+
+                dDist4End = dSegLen - (dNext - dLen);
                 
             }
 

@@ -118,6 +118,22 @@ namespace Virtual.Tests
             Assert.Contains("Centro", All(Program.UCScenaPanel.Controls.OfType<TreeView>().Single().Nodes).Select(n => n.Text));
         }
 
+        // r3dCamera: the picked 3D polyline is copied as the camera path with a vertex every 3 m along it; here the
+        // first segment (2 m) is shorter than the step.
+        [Fact]
+        public void CameraPath_PutsAVertexEveryThreeMetresAlongThePolyline()
+        {
+            Drawing.New();
+            ObjectId id = Drawing.Polyline3d("CAMERE", new Point3d(0, 0, 5), new Point3d(2, 0, 5), new Point3d(8, 0, 5));
+            using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                var cPoly = (Polyline3d)tr.GetObject(id, OpenMode.ForRead);
+                var cPoints = (System.Collections.ArrayList)typeof(Program).Assembly.GetType("Virtual.RensavikPromptMng")
+                    .GetMethod("CreateSplit3DPolyLine").Invoke(null, new object[] { cPoly, 3.0, "RENSAVIK-CMR-CAMERAS", true, false, null });
+                Assert.Equal(new[] { 0.0, 3.0, 6.0, 8.0 }, cPoints.Cast<Point3d>().Select(p => Math.Round(p.X, 6)).ToArray());
+            }
+        }
+
         private static Polyline Footprint(double dX)
         {
             var cPoly = new Polyline();
