@@ -983,25 +983,22 @@ namespace DorbeVan
 
                 LineSegment3d LineSeg = new LineSegment3d(cPointInit, cPointEnd);
 
-                // dDistCount carries length across segments only while it is still below dLen;
-                // once it reaches dLen it restarts from the current segment length alone.
-                double dIp = dLen;
-                if (dDistCount < dIp) dDistCount += cPointInit.DistanceTo(cPointEnd);
-                else dDistCount = cPointInit.DistanceTo(cPointEnd);
+                // dDistCount carries the length covered since the last point across segments, so
+                // the next point falls dLen after it.
+                double dIp = dLen - dDistCount;
+                double dSegLen = cPointInit.DistanceTo(cPointEnd);
 
-                // Points are placed at fractions dIp/dDistCount of the current segment; for a
+                // Points are placed at fractions dIp/dSegLen of the current segment; for a
                 // segment of length 10 with dLen 3 the points fall at 0.3, 0.6 and 0.9 of the
                 // segment, and no point is placed exactly at the segment end.
-                while (dIp < dDistCount)
+                while (dIp < dSegLen)
                 {
-                    // When dDistCount includes carried length, the fraction is taken against the
-                    // summed length but applied to the current segment only, so points move toward
-                    // the segment start compared with a true arc-length split.
-                    Point3d cIpPoint = LineSeg.BaryComb(dIp / dDistCount);
+                    Point3d cIpPoint = LineSeg.BaryComb(dIp / dSegLen);
                     cArrayNewVtx.Add(cIpPoint);
 
                     dIp += dLen;
                 }
+                dDistCount = dSegLen - (dIp - dLen);
             }
             cArrayNewVtx.Add(cArrayVtx[cArrayVtx.Count - 1]);
 
