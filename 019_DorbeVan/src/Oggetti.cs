@@ -377,7 +377,7 @@ namespace DorbeVan
 
             // KML coordinates are written longitude first, then latitude, with altitude fixed at
             // 0.
-            return String.Format("<Placemark>{5}<name>{0}</name>{5}{1}{5}<description>{5}<![CDATA[{2}]]>{5}</description>{5}<Point>{5}<coordinates>{3}, {4}, 0</coordinates>{5}</Point>{5}</Placemark>{5}{5}",
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "<Placemark>{5}<name>{0}</name>{5}{1}{5}<description>{5}<![CDATA[{2}]]>{5}</description>{5}<Point>{5}<coordinates>{3}, {4}, 0</coordinates>{5}</Point>{5}</Placemark>{5}{5}",
                 m_cTipology.Name, csInlineStyle, csDescription + csClearDescription + csDescriptionEnd, dLon, dLat, SgCommon.vbCrLf);
         }
     }
@@ -423,7 +423,7 @@ namespace DorbeVan
 
             String csInlineStyle = SgKMLHelper.CreateInLineStyle(m_nColorIndex);
 
-            return String.Format("<Placemark>{6}<name>line_{0}</name>{6}{1}{6}<LineString>{6}" +
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "<Placemark>{6}<name>line_{0}</name>{6}{1}{6}<LineString>{6}" +
                 "<tessellate>1</tessellate>{6}<altitudeMode>clampToGround</altitudeMode>{6}" +
                 "<coordinates>{6}{2},{3},0 {4},{5},0{6}</coordinates>{6}</LineString>{6}</Placemark>{6}{6}",
                 m_cObjectId.OldIdPtr, csInlineStyle, dStartLon, dStartLat, dEndLon, dEndLat, SgCommon.vbCrLf);
@@ -528,7 +528,7 @@ namespace DorbeVan
                 // Every vertex goes through the same transformer. The z value is dropped from the
                 // output, so the shape lies on the ground.
                 Program.GetTrasformer.Loc2Wgs(cPoint.X, cPoint.Y, cPoint.Z, ref dLon, ref dLat, ref dAlt);
-                csCoordinates += dLon.ToString() + "," + dLat.ToString() + ",0 " + SgCommon.vbCrLf;
+                csCoordinates += dLon.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + dLat.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",0 " + SgCommon.vbCrLf;
             }
 
             String csInlineStyle = SgKMLHelper.CreateInLineStyle(m_nColorIndex, 2.5);
@@ -615,8 +615,8 @@ namespace DorbeVan
             String csInlineStyle = SgKMLHelper.CreateInLineStyle(m_nColorIndex);
 
             // The text content is used both as the placemark name and as its description.
-            return String.Format("<Placemark>{4}<name>{0}</name>{4}{1}{4}<description>{0}</description>{4}<Point>{4}" +
-                "<coordinates>{4}{2}, {3}, 0</coordinates>{4}</Point>{4}</Placemark>{4}{4}", csValue, csInlineStyle, dLon, dLat, SgCommon.vbCrLf);
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "<Placemark>{4}<name>{0}</name>{4}{1}{4}<description>{0}</description>{4}<Point>{4}" +
+                "<coordinates>{4}{2}, {3}, 0</coordinates>{4}</Point>{4}</Placemark>{4}{4}", System.Security.SecurityElement.Escape(csValue), csInlineStyle, dLon, dLat, SgCommon.vbCrLf);
         }
     }
 
@@ -667,7 +667,7 @@ namespace DorbeVan
             foreach (Point3d cPoint in m_cPointCollection)
             {
                 Program.GetTrasformer.Loc2Wgs(cPoint.X, cPoint.Y, cPoint.Z, ref dLon, ref dLat, ref dAlt);
-                cListPoints.Add(String.Format("{0},{1},0 {2}", dLon, dLat, SgCommon.vbCrLf));
+                cListPoints.Add(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},0 {2}", dLon, dLat, SgCommon.vbCrLf));
             }
 
 
@@ -726,7 +726,7 @@ namespace DorbeVan
             foreach (Point3d p in cPoints)
             {
                 Program.GetTrasformer.Loc2Wgs(p.X, p.Y, p.Z, ref Lon, ref Lat, ref Alt);
-                csCoord += Lon.ToString() + "," + Lat.ToString() + ",0 " + SgCommon.vbCrLf;
+                csCoord += Lon.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + Lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",0 " + SgCommon.vbCrLf;
             }
             
             
