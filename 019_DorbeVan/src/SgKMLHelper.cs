@@ -85,7 +85,7 @@ namespace DorbeVan
             //Stile linee e colori
             string csLineStyle = string.Format("\n<LineStyle><color>{0}</color><width>{1}</width></LineStyle>\n" +
                      "<PolyStyle><color>{0}</color></PolyStyle>\n",
-                     csColor, dWidth.ToString());
+                     csColor, dWidth.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 
             //Stile icona
@@ -94,7 +94,7 @@ namespace DorbeVan
             {
                 csIconStyle = string.Format("\n<IconStyle><scale>{0}</scale>\n" +
                     "<Icon><href>{1}</href></Icon></IconStyle>\n",
-                    dScale.ToString(), csIconPath);
+                    dScale.ToString(System.Globalization.CultureInfo.InvariantCulture), csIconPath);
             }
 
             string strTmp = "<Style>" + csLineStyle + csIconStyle +  "</Style>";
@@ -113,7 +113,7 @@ namespace DorbeVan
             string csLayer = string.Format("<Folder>\n" +
                                           "<name>{0}</name>\n" +
                                           "<open>0</open>\n\n",
-                                          csLayerName);
+                                          System.Security.SecurityElement.Escape(csLayerName));
 
             return csLayer;
         }
