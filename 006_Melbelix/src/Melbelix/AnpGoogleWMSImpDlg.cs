@@ -718,7 +718,7 @@ namespace Melbelix
             double dLat2 = Math.Atan((dZ + e12 * Rp * Math.Pow(Math.Sin(teta), 3)) /
                         (r - e2 * Re * Math.Pow(Math.Cos(teta), 3)));
             dLat = dLat2;
-            double dLong2 = Math.Atan(dY / dX);
+            double dLong2 = Math.Atan2(dY, dX);
             dLong = dLong2;
             // Radius of curvature in the prime vertical, taken at the latitude just computed.
             // Altitude is the distance along the normal minus this radius.
