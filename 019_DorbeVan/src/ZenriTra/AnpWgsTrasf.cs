@@ -218,7 +218,7 @@ namespace ZenriTra
 			double dLat = 0, dLong = 0;
 			AnpConvertAngle.Car2Geo(csWGSPointLong, ref dLong);
 			AnpConvertAngle.Car2Geo(csWGSPointLat, ref dLat);
-			return Wgs2Loc(dLong, dLat, dH, ref dX, ref dY, ref dZ);
+			return Wgs2Loc(dLat, dLong, dH, ref dX, ref dY, ref dZ);
 		}
 
 		/// <summary>
