@@ -33,12 +33,14 @@ namespace DorbeVan
             try
             {
                 byte[] buff = null;
-                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                BinaryReader br = new BinaryReader(fs);
-                long numBytes = new FileInfo(fileName).Length;
-                buff = br.ReadBytes((int)numBytes);
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                using (BinaryReader br = new BinaryReader(fs))
+                {
+                    long numBytes = new FileInfo(fileName).Length;
+                    buff = br.ReadBytes((int)numBytes);
 
-                return buff;
+                    return buff;
+                }
             }
             catch (Exception e) { return null; }
         }
