@@ -65,8 +65,8 @@ namespace ZenriTra
                 double dShowDist = dProgrRif + dDistOriz;
                 // The available width passed in is the current segment plus dDistY0, the space
                 // carried over from earlier labels. A returned height of 0 restarts the carry, and
-                // any other height adds to it, so labels crowded into short segments can be spaced
-                // out.
+                // any other value is that whole width, which becomes the carry, so labels crowded
+                // into short segments can be spaced out.
                 double dTextHeight = DrawVertText(dShowDist, point1, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
                 if (dTextHeight == 0)
                 {
@@ -75,7 +75,7 @@ namespace ZenriTra
                 }
                 else
                 {
-                    dDistY0 = dDistY0 + dTextHeight;
+                    dDistY0 = dTextHeight;
                 }
                 AcadLine acLine1 = AnpPromptMng.DrawLine(new Point3d(p2.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p2.X, cPointH1.Y + dHeightSeg, 0), csLayer);
                 cEntitiesList.Add(acLine1 as AcadEntity);
@@ -134,7 +134,7 @@ namespace ZenriTra
                 }
                 else
                 {
-                    dDistY0 = dDistY0 + dTextHeight;
+                    dDistY0 = dTextHeight;
                 }
                 AcadLine acLine1 = AnpPromptMng.DrawLineOneTr(cDb, ta, new Point3d(p2.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p2.X, cPointH1.Y + dHeightSeg, 0), csLayer);
                 cEntitiesList.Add(acLine1 as AcadEntity);
