@@ -12,12 +12,15 @@ namespace Norrimex
 
 		/// <summary>
 		/// Converts a DMS string to decimal degrees. "12°30'36\"" gives 12 + 30/60 + 36/3600 =
-		/// 12.51. N and E letters are removed first.
+		/// 12.51. N and E letters are removed first; S and W are removed too and make the angle
+		/// negative.
 		/// </summary>
 		public static double DmsToDeg(string csAngle)
 		{
 			csAngle = csAngle.Replace("N", "");
 			csAngle = csAngle.Replace("E", "");
+			bool bNeg = csAngle.Contains("S") || csAngle.Contains("W");
+			csAngle = csAngle.Replace("S", "").Replace("W", "");
 			
 			// An empty trim set trims whitespace.
 			csAngle = csAngle.TrimStart(new char[0]);
@@ -49,9 +52,8 @@ namespace Norrimex
 			string csdddd = string.Empty;
 			csdddd = atoks[0];
 
-			// Needs at least one separator. A bare number has no second token, so indexing it
-			// throws.
-			string[] atoks1 = atoks[1].Split(new char[] { '\'' });
+			// A bare number has no second token: it is read as degrees only.
+			string[] atoks1 = atoks.Length > 1 ? atoks[1].Split(new char[] { '\'' }) : new string[0];
 			string csmmmm = string.Empty;
 			if (atoks1.Length > 0)
 				csmmmm = atoks1[0];
@@ -66,7 +68,11 @@ namespace Norrimex
 			double dd = AnUtility.ConvertToDouble(csdddd);
 			double mm = AnUtility.ConvertToDouble(csmmmm);
 			double ss = AnUtility.ConvertToDouble(csssss);
-			double dDegrees = dd + mm / 60 + ss / 3600;
+			// The sign of the degrees applies to minutes and seconds as well; DegToDms output, where
+			// each part carries the minus sign, reads back the same.
+			double dDegrees = System.Math.Abs(dd) + System.Math.Abs(mm) / 60 + System.Math.Abs(ss) / 3600;
+			if (bNeg || csdddd.TrimStart().StartsWith("-") || mm < 0 || ss < 0)
+				dDegrees = -dDegrees;
 
 			return dDegrees;
 		}
@@ -278,8 +284,8 @@ namespace Norrimex
 		{
 			int nDeg = (int)dAngle;
 			int nPrim = (int)dAngle;
-			double dSess = (dAngle - nPrim);
-			dSess *= 100;
+			// The fraction is taken in decimal, so the integer minutes keep their value (45.29 gives 29).
+			double dSess = (double)(((decimal)dAngle - nPrim) * 100);
 			int nSec = (int)dSess;
 			double dTriSec = (dSess - nSec) / (0.6);
 			double dSec = (nSec + dTriSec) / 60;
