@@ -111,7 +111,10 @@ namespace Melbelix
             double dG = AnUtil.ConvertToDouble(csA);
             double dP = AnUtil.ConvertToDouble(csB);
             double dS = AnUtil.ConvertToDouble(csC);
-            return (dG + (dP / 60) + (dS / 3600));
+            // The sign of the degrees applies to minutes and seconds as well; DegToDms output, where
+            // every part carries the minus sign, reads back the same.
+            double dVal = Math.Abs(dG) + (Math.Abs(dP) / 60) + (Math.Abs(dS) / 3600);
+            return (csA.TrimStart().StartsWith("-") || dP < 0 || dS < 0) ? -dVal : dVal;
         }
         /// <summary>
         /// Converte un valore double in DMS
