@@ -50,7 +50,11 @@ namespace ReMap
             double dPrimi = AnpUtil.ConvertToDouble(pszPrimi);
             double dSecondi = AnpUtil.ConvertToDouble(pszSecondi);
 
-            double dAngolo = dGradi + dPrimi / 60d + dSecondi / 3600d;
+            // The sign of the degrees applies to minutes and seconds as well; DegToDms output, where
+            // every part carries the minus sign, reads back the same.
+            double dAngolo = Math.Abs(dGradi) + Math.Abs(dPrimi) / 60d + Math.Abs(dSecondi) / 3600d;
+            if (pszDeg.TrimStart().StartsWith("-") || dPrimi < 0 || dSecondi < 0)
+                dAngolo = -dAngolo;
 
             return dAngolo;
         }
