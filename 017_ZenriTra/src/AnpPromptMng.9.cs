@@ -762,10 +762,9 @@ namespace ZenriTra
           // the Earth's surface.
           double lat = Math.Atan((dZ + e2sq * b * Math.Pow(Math.Sin(B), 3)) / (p - e1sq * a * Math.Pow(Math.Cos(B), 3)));
           dLat = lat;
-          // Atan(dY / dX) only returns values in -pi/2..pi/2, so points with negative X land in
-          // the wrong half of the globe. At dX of zero the division gives infinity, which maps to
-          // plus or minus pi/2.
-          double longit = Math.Atan(dY / dX);
+          // Atan2 keeps the full -pi..pi range, so points with negative X keep their half of the
+          // globe.
+          double longit = Math.Atan2(dY, dX);
           dLong = longit;
           // v is the prime-vertical radius of curvature at this latitude. It equals a at the
           // equator and grows toward the poles.
