@@ -306,10 +306,11 @@ internal partial class AnpPolylineMng
     {
         cPointOut = Point3d.Origin;
 
-        // A zero angle would divide by tan(0) = 0 below, so it is nudged to a tiny positive value;
-        // dAngleE gets no such guard.
+        // A zero angle would divide by tan(0) = 0 below, so it is nudged to a tiny positive value.
         if (dAngleS == 0)
             dAngleS = 0.000001;
+        if (dAngleE == 0)
+            dAngleE = 0.000001;
 
         if (cPointsPolyModel.Count < 2)
             return false;
