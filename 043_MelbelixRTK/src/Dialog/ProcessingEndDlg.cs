@@ -101,7 +101,7 @@ namespace Melbelix.RTK.Dialog
                 return;
             }
 
-            using (Cursor.Current = Cursors.WaitCursor)
+            Cursor.Current = Cursors.WaitCursor;
             {
                 Process.Start(new ProcessStartInfo { FileName = raystudioExe, UseShellExecute = true });
             }
