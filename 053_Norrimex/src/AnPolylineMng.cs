@@ -204,9 +204,8 @@ namespace Norrimex
                   int j = 0;
                   foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId cObjectId in cPoly3D)
                   {
-                     // Vertices are opened for write although only their positions are read.
                      var cVertex = acTrans.GetObject(cObjectId,
-                        Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.PolylineVertex3d;
+                        Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.PolylineVertex3d;
                      if (cVertex != null)
                      {
                         Point3d cVertPoint = cVertex.Position;
