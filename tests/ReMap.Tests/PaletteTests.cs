@@ -21,9 +21,13 @@ namespace ReMap.Tests
             return (Button)Program.m_cMainPalette.Controls.Find(name, true).First();
         }
 
+        // A folder of its own: a file dialog answered with a path moves into its folder, and Mono's dialog deadlocks
+        // closing while it draws the thumbnails of the pictures other tests leave in the temp folder.
+        private static readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "remap_palette")).FullName;
+
         private static string Temp(string name)
         {
-            string path = Path.Combine(Path.GetTempPath(), name);
+            string path = Path.Combine(Dir, name);
             File.Delete(path);
             return path;
         }
