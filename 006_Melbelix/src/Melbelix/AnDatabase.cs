@@ -345,16 +345,11 @@ namespace Melbelix
                                 {
                                     if (csData == csApp)
                                     {
-                                        using (ResultBuffer rbApp = new ResultBuffer())
+                                        if (RB_ExistData(dbObj.GetXDataForApplication(csApp), out csData))
                                         {
-                                            while (ie.MoveNext() && ((TypedValue)ie.Current).TypeCode != 1001)
-                                                rbApp.Add((TypedValue)ie.Current);
-                                            if (RB_ExistData(rbApp, out csData))
-                                            {
-                                                return true;
-                                            }
-                                            return false;
+                                            return true;
                                         }
+                                        return false;
                                     }
                                 }
                             }
