@@ -594,12 +594,11 @@ public partial class AnpPaletteMainUc : UserControl
                 }
             }
 
-            foreach (var kp in kmlFile.Points)
+            if (!extents.HasValue)
             {
-                if (extents.HasValue) break;
-                var pointExtents = new Extents3d(kp.Point, kp.Point);
-                foreach (var other in kmlFile.Points)
-                    pointExtents.AddPoint(other.Point);
+                var pointExtents = new Extents3d(kmlFile.Points[0].Point, kmlFile.Points[0].Point);
+                foreach (var kp in kmlFile.Points)
+                    pointExtents.AddPoint(kp.Point);
                 extents = pointExtents;
             }
 
