@@ -330,7 +330,6 @@ namespace ZenriTra
                     // and 4 score 1 and 4, and the marker at 1 wins.
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
@@ -381,7 +380,6 @@ namespace ZenriTra
                     // nearest text within the radius supplies the elevation.
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
@@ -429,7 +427,6 @@ namespace ZenriTra
                     double dist = cObj.Position.Convert2d(plane).GetDistanceTo(pAppo);
                     if (dist <= dDistPointsMax)
                     {
-                        dist = Math.Abs(dist);
                         if (dist < minDist)
                         {
                             minDist = dist;
