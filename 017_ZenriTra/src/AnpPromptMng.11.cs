@@ -108,9 +108,8 @@ namespace ZenriTra
                     return StResImg;
                 }
 
-                // When no map path is stored, a TIFF is inserted with the configured palette, but
-                // csFileName is not read again, so the check below still finds it empty and the
-                // call ends with "Image not found".
+                // When no map path is stored, a TIFF is inserted with the configured palette and
+                // csFileName is read again.
                 string csFileName = GetIRReflectanceMap();
 
                 if (string.IsNullOrEmpty(csFileName))
@@ -120,6 +119,7 @@ namespace ZenriTra
                     {
                         return StResImg;
                     }
+                    csFileName = GetIRReflectanceMap();
                 }
 
 
@@ -220,12 +220,10 @@ namespace ZenriTra
                             // the setting is zero or negative the fixed 0.03 is kept.
                             dTagSize = Convert.ToDouble(Settings.Default.g_cInfraProTextHeight) / 6.0;
                         }
-                        // Rounding is followed by "n1" formatting to one decimal; removing commas
-                        // drops the group separator so that values such as 1,234.5 parse back as
-                        // numbers. On cultures that use a comma as the decimal mark, removing it
-                        // also drops the decimal point.
-                        string csTemp = Math.Round(dRet, 3).ToString("n1");
-                        csTemp = csTemp.Replace(",", "");
+                        // Rounding is followed by "F1" formatting to one decimal, which writes no
+                        // group separator, so values such as 1234.5 parse back as numbers and the
+                        // decimal mark is kept.
+                        string csTemp = Math.Round(dRet, 3).ToString("F1");
                         // The tag count is read before anything new is drawn, so the tag stored on
                         // the circle comes from the state before this hot spot is added.
                         int iTagCount = TagHSGet();
@@ -334,13 +332,14 @@ namespace ZenriTra
 
                 if (string.IsNullOrEmpty(csFileName))
                 {
-                    // As in the overload above, csFileName stays empty after the TIFF is inserted,
-                    // so this path ends with "Image not found".
+                    // As in the overload above, csFileName is read again after the TIFF is
+                    // inserted.
                     StResImg = InserisciIRtif(Settings.Default.g_cInfraProColorPalette);
                     if (StResImg != StatusI.Ok)
                     {
                         return StResImg;
                     }
+                    csFileName = GetIRReflectanceMap();
                 }
 
 
@@ -437,12 +436,8 @@ namespace ZenriTra
                               .Round(dRet, 3)
                               .ToString
                               (
-                                 "n1"
+                                 "F1"
                               );
-                            csTempToString = csTempToString.Replace
-                            (
-                              ",", "" // delete comma
-                            );
                             DrawText(csTempToString, cPointPlot, dRefTxtH, csLayName);
 
                             ObjectId cidLayer;
@@ -537,6 +532,7 @@ namespace ZenriTra
                     {
                         return StResImg;
                     }
+                    csFileName = GetIRReflectanceMap();
                 }
 
 
@@ -615,8 +611,9 @@ namespace ZenriTra
                 return StatusI.Error;
             }
 
-            // Reached when GetPixelCoord fails: Ok is returned with dTemp still 0.
-            return StatusI.Ok;
+            // Reached when GetPixelCoord fails: Error is returned with dTemp still 0.
+            LastError = "Error on GetPixelCoord";
+            return StatusI.Error;
         }
 
         /// <summary>
@@ -915,8 +912,7 @@ namespace ZenriTra
                 // If every grid point was skipped, iCount is 0 and the average is NaN.
                 dAvg = dTotal / iCount;
 
-                string csTemp = Math.Round(dAvg, 3).ToString("n1");
-                csTemp = csTemp.Replace(",", "");
+                string csTemp = Math.Round(dAvg, 3).ToString("F1");
                 WriteToDbDictionary("CUR_REFLECTANCE_AVG", csTemp);
                 string csTInfo = string.Empty;
                 // The delta is the absolute difference between the stored temperature reading and
@@ -925,8 +921,7 @@ namespace ZenriTra
                 double dVal = 0;
                 double.TryParse(csTInfo, out dVal);
                 double dVal2 = Math.Abs(dVal - dAvg);
-                string csDelta = Math.Round(dVal2, 3).ToString("n1");
-                csDelta = csDelta.Replace(",", "");
+                string csDelta = Math.Round(dVal2, 3).ToString("F1");
                 WriteToDbDictionary("CUR_REFLECTANCE_DELTA", csDelta);
                 string str = string.Empty;
                 int iItem = -1;
@@ -1050,8 +1045,7 @@ namespace ZenriTra
                     // zero gives NaN and that is stored as the average.
                     dAvg = dTotal / iCount;
 
-                    csTemp = Math.Round(dAvg, 3).ToString("n1");
-                    csTemp = csTemp.Replace(",", "");
+                    csTemp = Math.Round(dAvg, 3).ToString("F1");
 
                     Program.AnpDocument.Database.SetXData(cRectId, "INFRAPRO", "AUTO_REFLECTANCE_AVG", csTemp);
                 }  
@@ -1081,8 +1075,7 @@ namespace ZenriTra
                 double dVal2 = Math.Abs(dVal - dAvg);
 
                 // DELTA TEMPERATURE
-                string csTemp2 = Math.Round(dVal2, 3).ToString("n1");
-                csTemp2 = csTemp2.Replace(",", "");
+                string csTemp2 = Math.Round(dVal2, 3).ToString("F1");
 
                 Program.AnpDocument.Database.SetXData(cRectId, "INFRAPRO", "AUTO_REFLECTANCE_DELTA", csTemp2);
 
