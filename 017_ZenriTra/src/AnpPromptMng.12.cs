@@ -238,7 +238,7 @@ namespace ZenriTra
                     {
                         if (csColorPalette == AnpCommon.EProjectProintViewColorMap.Grayscale.ToString())
                         {
-                            if (AnGdalNet.AnGdalNet.TiffFloat32To8BitConverter(m_csTifFilePath, csDestinationPath) != AnGdalNet.Status.Ok)
+                            if (AnGdalNet.AnGdalNet.TiffFloat32To8BitConverter(sourceFile, csDestinationPath) != AnGdalNet.Status.Ok)
                             {
                                 System.Windows.Forms.MessageBox.Show("Error creating " + csDestinationPath);
                                 return AnpCommon.Status.Error;
@@ -247,9 +247,9 @@ namespace ZenriTra
                         else
                         {
                             string cvColorPaletteFile = string.Empty;
-                            // Both this colour file and the conversion below read m_csTifFilePath,
-                            // the file as selected, not sourceFile.
-                            var status = CreteColorFile(csColorPalette, m_csTifFilePath, out cvColorPaletteFile, false);
+                            // Both this colour file and the conversion below read sourceFile, the
+                            // reprojected copy when one was made.
+                            var status = CreteColorFile(csColorPalette, sourceFile, out cvColorPaletteFile, false);
                             if ( status != AnpCommon.Status.Ok)
                             {
                                 System.Windows.Forms.MessageBox.Show("Error creating color file");
@@ -266,7 +266,7 @@ namespace ZenriTra
                             Program.ProgressBarChanged("Apply color palette", true, 1);
                             Program.AnpProgressBar.SetProgressBarValue(1);
                             Program.AnpProgressBar.SetProgressBarValue2(1);
-                            if (AnGdalNet.AnGdalNet.TiffColorConverter(m_csTifFilePath, csDestinationPath, cvColorPaletteFile) != AnGdalNet.Status.Ok)
+                            if (AnGdalNet.AnGdalNet.TiffColorConverter(sourceFile, csDestinationPath, cvColorPaletteFile) != AnGdalNet.Status.Ok)
                             {
                                 System.Windows.Forms.MessageBox.Show("Error creating " + csDestinationPath);
                                 return AnpCommon.Status.Error;
@@ -278,7 +278,7 @@ namespace ZenriTra
                     }
                     // The world file is copied to the output so that ImportTifTfwFile can place it
                     // with the source georeference.
-                    AnGdalNet.AnGdalNet.CloneTfw(m_csTifFilePath, csDestinationPath);
+                    AnGdalNet.AnGdalNet.CloneTfw(sourceFile, csDestinationPath);
                     ObjectId objId = ObjectId.Null;
                     // If the georeferenced import fails, the selected file is inserted at the
                     // origin at scale 1 on layer AN_EXF_IMG, which is created when it is absent.
@@ -343,8 +343,8 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Same flow as InserisciIRtif, but the proxy is built from the selected file with a fixed
-        /// argument of 2, and the output is named "_gray.tif" or "_infrapro.tif". An empty palette
+        /// Same flow as InserisciIRtif, but the proxy is built with a fixed argument of 2, and the
+        /// output is named "_gray.tif" or "_infrapro.tif". An empty palette
         /// is not replaced here and gives the "_infrapro" output.
         /// </summary>
         public static AnpCommon.Status InserisciIRtifEX(string csColorPalette)
@@ -428,14 +428,14 @@ namespace ZenriTra
                         if (csColorPalette == AnpCommon.EProjectProintViewColorMap.Grayscale.ToString())
                         {
 
-                            AnGdalNet.AnGdalNet.CreaProxyVisivoTermico(filename, csDestinationPath, 2);
+                            AnGdalNet.AnGdalNet.CreaProxyVisivoTermico(sourceFile, csDestinationPath, 2);
                         }
                         else
                         {
-                            AnGdalNet.AnGdalNet.CreaProxyVisivoTermicoRGB(filename, csDestinationPath, 2);
+                            AnGdalNet.AnGdalNet.CreaProxyVisivoTermicoRGB(sourceFile, csDestinationPath, 2);
                         }
                     }
-                    AnGdalNet.AnGdalNet.CloneTfw(m_csTifFilePath, csDestinationPath);
+                    AnGdalNet.AnGdalNet.CloneTfw(sourceFile, csDestinationPath);
                     ObjectId objId = ObjectId.Null;
                     if (!ImportTifTfwFile(csDestinationPath, out objId, true))
                     {
