@@ -69,9 +69,9 @@ namespace ZenriTra
                         if (int.TryParse(error, out int zone) && zone >= 1 && zone <= 60)
                         {
                             // The zone is appended to "326", so a reported zone of 32 gives 32632
-                            // and zone 5 gives 3265; the string is later parsed as an integer and
+                            // and zone 5 gives 32605; the string is later parsed as an integer and
                             // passed to the layer as the zone.
-                            utm = "326" + error;
+                            utm = "326" + zone.ToString("D2");
 
                             // criodiamo una directory dove salvare il dsm/dtm riproiettato
                             string utm_folder = Path.Combine(Path.GetDirectoryName(filename), "data_utm");
@@ -402,7 +402,10 @@ namespace ZenriTra
 
                         Bitmap blended = ArithmeticBlend(image1, image2, AnColorCalculator.ColorCalculationType.Multiply);
 
-                        blended.Save(imgDSMpath);
+                        blended.Save(imgDSMpath, System.Drawing.Imaging.ImageFormat.Tiff);
+                        blended.Dispose();
+                        image2.Dispose();
+                        image1.Dispose();
 
                         // Copy tfw
                         string tfwFileName = Path.GetDirectoryName(m_csTifFilePath) +
