@@ -517,7 +517,7 @@ namespace ZenriTra
                 Document doc = Program.AnpDocument.ActiveDocument;
                 using (DocumentLock docLock = doc.LockDocument())
                 {
-                    using (Database AcDb = doc.Database)
+                    Database AcDb = doc.Database;
                     {
                         using (Transaction tm = AcDb.TransactionManager.StartTransaction())
                         {
