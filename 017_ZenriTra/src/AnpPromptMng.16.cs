@@ -169,7 +169,7 @@ public partial class AnpPromptMng
                             var j = 1;
                             foreach (var pt in pts2)
                             {
-                                cLine = cLine + pt.X + " " + pt.Y;
+                                cLine = cLine + pt.X.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + pt.Y.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                 // A separator goes between points only, never after the last one.
                                 if (j < pts2.Count())
                                 {
@@ -609,7 +609,7 @@ public partial class AnpPromptMng
                     var objAr = new ObjectId[oscList.Count];
                     oscList.CopyTo(objAr, 0);
                     var ss = Autodesk.AutoCAD.EditorInput.SelectionSet.FromObjectIds(objAr);
-                    doc.Database.Filletrad = 5.0;
+                    doc.Database.Filletrad = filletRadius;
                     ed.Command("_.FILLET", "", ss, "");
                 }
             }
@@ -683,10 +683,9 @@ public partial class AnpPromptMng
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        // A line with fewer than three space-separated fields switches the
-                        // separator to tab, and it stays tab for the rest of the file. Lines with
-                        // fewer than three fields either way are skipped.
-                        var x = line.Split(cSeparator);
+                        // A line with fewer than three space-separated fields is split again on
+                        // tab. Lines with fewer than three fields either way are skipped.
+                        var x = line.Split(' ');
                         if (x.Length < 3)
                         {
                             cSeparator = '\t';
@@ -804,7 +803,12 @@ public partial class AnpPromptMng
             }
         }
 
-        double mean = zList.Max();
+        if (zList.Count == 0)
+        {
+            return false;
+        }
+
+        double mean = zList.Average();
         double stdDev = Math.Sqrt(zList.Average(v => Math.Pow(v - mean, 2)));
         // The same dOutLier value is used both as the lower Z bound and as the deviation ratio
         // limit.
