@@ -98,7 +98,8 @@ namespace ZenriTra
 
         /// <summary>
         /// Converts a geometric arc into ActiveX start and end angles. CircularArc3d angles are
-        /// measured from its ReferenceVector, so the reference's angle on the arc plane is added.
+        /// measured from its ReferenceVector around its normal, so the reference's world XY angle
+        /// is added, or the angles are subtracted from it when the normal points down.
         /// Example: a reference at π/2 with a start of 0 gives π/2.
         /// </summary>
         public static AcadArc DrawArc(CircularArc3d cCArc, String csLayer)
@@ -107,12 +108,14 @@ namespace ZenriTra
             Vector3d normal = cCArc.Normal;
             Vector3d refVector = cCArc.ReferenceVector;
 
-            Plane pNormal = new Plane(center, normal);
-            double refAngleOnPlane = refVector.AngleOnPlane(pNormal);
+            double refAngleOnPlane = Math.Atan2(refVector.Y, refVector.X);
 
             double radius = cCArc.Radius;
             double startOnPlane = cCArc.StartAngle;
             double endOnPlane = cCArc.EndAngle;
+
+            if (normal.Z < 0)
+                return DrawArc(center, radius, refAngleOnPlane - endOnPlane, refAngleOnPlane - startOnPlane, csLayer);
 
             return DrawArc(center, radius, startOnPlane + refAngleOnPlane, endOnPlane + refAngleOnPlane, csLayer);
         }
