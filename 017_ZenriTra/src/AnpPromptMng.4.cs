@@ -184,7 +184,7 @@ namespace ZenriTra
                                 Entity acEnt = acTrans.GetObject(acText.ObjectId, OpenMode.ForWrite) as Entity;
 
                                 // Set the insertion point
-                                acText.Position = cNewPosition;
+                                ((DBText)acEnt).Position = cNewPosition;
                             }
                         }
 
@@ -213,14 +213,13 @@ namespace ZenriTra
             using (DocumentLock docLock = Program.AnpDocument.ActiveDocument.LockDocument())
             {
                 // The value is always rounded to 3 decimals first, then padded or cut to the
-                // configured count. For example, 1234.5678 with 3 decimals becomes 1234.568, then
-                // "1,234.568" with the "n" format under a culture whose group separator is a
-                // comma, and "1234.568" once commas are stripped.
+                // configured count. For example, 1234.5678 with 3 decimals becomes 1234.568, and
+                // "1234.568" with the "F" format.
                 double dRound = System.Math.Round(dValue, 3);
-                var csText = dRound.ToString("n" + Properties.Settings.Default.g_nNumCifre.ToString());  // quelli di interfaccia per ora sempre a 3
-                // The "n" format inserts group separators; removing commas keeps large values as
-                // one unbroken number, such as 1234567.000 instead of 1,234,567.000.
-                csText = csText.Replace(",", "");
+                // The "F" format writes no group separators, so large values stay one unbroken
+                // number, such as 1234567.000 instead of 1,234,567.000, and the decimal mark is
+                // kept.
+                var csText = dRound.ToString("F" + Properties.Settings.Default.g_nNumCifre.ToString());  // quelli di interfaccia per ora sempre a 3
                 // AddText takes the insertion point as a three-element array of X, Y and Z.
                 AcadText cText = Program.AnpDocument.ActiveAcadDatabase.ModelSpace.AddText(csText, new double[] { cPoint1.X, cPoint1.Y, cPoint1.Z }, dHeight);
 
@@ -288,11 +287,10 @@ namespace ZenriTra
                                 using (DBText acText2 = new DBText())
                                 {
                                     // Same formatting as the COM overload: round to 3 decimals,
-                                    // format with the configured count, drop commas.
+                                    // format with the configured count, no group separators.
                                     var nRoundDig = Properties.Settings.Default.g_nNumCifre;  // qui per ora a 3 quelli di interfaccia
                                     double dRound = System.Math.Round(dValue, 3);
-                                    string csText = dRound.ToString("n" + nRoundDig.ToString());
-                                    csText = csText.Replace(",", "");
+                                    string csText = dRound.ToString("F" + nRoundDig.ToString());
                                     // Set the text string and insertion point
                                     acText2.TextString = csText;
 
@@ -355,8 +353,7 @@ namespace ZenriTra
                         {
                             var nRoundDig = Properties.Settings.Default.g_nNumCifre;  // qui per ora a 3 quelli di interfaccia
                             double dRound = System.Math.Round(dValue, 3);
-                            string csText = dRound.ToString("n" + nRoundDig.ToString());
-                            csText = csText.Replace(",", "");
+                            string csText = dRound.ToString("F" + nRoundDig.ToString());
                             // Set the text string and insertion point
                             acText2.TextString = csText;
 
@@ -398,8 +395,7 @@ namespace ZenriTra
 
             var nRoundDig = Properties.Settings.Default.g_nNumCifre;  // qui per ora a 3 quelli di interfaccia
             double dRound = System.Math.Round(dValue, 3);
-            string csText = dRound.ToString("n" + nRoundDig.ToString());
-            csText = csText.Replace(",", "");
+            string csText = dRound.ToString("F" + nRoundDig.ToString());
 
             Document acDoc = Program.AnpDocument.ActiveDocument;
             Database acCurDb = acDoc.Database;
@@ -487,8 +483,7 @@ namespace ZenriTra
 
             var nRoundDig = Properties.Settings.Default.g_nNumCifre;  // qui per ora a 3 quelli di interfaccia
             double dRound = System.Math.Round(dValue, 3);
-            string csText = dRound.ToString("n" + nRoundDig.ToString());
-            csText = csText.Replace(",", "");
+            string csText = dRound.ToString("F" + nRoundDig.ToString());
 
             using (DocumentLock docLock = Program.AnpDocument.ActiveDocument.LockDocument())
             {
