@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -134,8 +135,8 @@ namespace ZenriTra
 
         // Coordinates are written with three decimals, so a value such as 12.34567 becomes 12.346;
         // finer precision is lost in the command string.
-        string sX = cPointFrom.X.ToString("f3") + "," + cPointFrom.Y.ToString("f3") + "," + cPointFrom.Z.ToString("f3");
-        string sTo = cPointTo.X.ToString("f3") + "," + cPointTo.Y.ToString("f3") + "," + cPointTo.Z.ToString("f3");
+        string sX = cPointFrom.X.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointFrom.Y.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointFrom.Z.ToString("f3", CultureInfo.InvariantCulture);
+        string sTo = cPointTo.X.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointTo.Y.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointTo.Z.ToString("f3", CultureInfo.InvariantCulture);
 
 
         sCmd += sX + "\n";
@@ -180,8 +181,8 @@ namespace ZenriTra
         Point3d cPointFrom = cPointsFrom[i].Point;
         Point3d cPointTo = cPointsTo[i].Point;
 
-        string sX = cPointFrom.X.ToString("f3") + "," + cPointFrom.Y.ToString("f3") + "," + cPointFrom.Z.ToString("f3");
-        string sTo = cPointTo.X.ToString("f3") + "," + cPointTo.Y.ToString("f3") + "," + cPointTo.Z.ToString("f3");
+        string sX = cPointFrom.X.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointFrom.Y.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointFrom.Z.ToString("f3", CultureInfo.InvariantCulture);
+        string sTo = cPointTo.X.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointTo.Y.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointTo.Z.ToString("f3", CultureInfo.InvariantCulture);
 
 
         sCmd += sX + "\n";
