@@ -192,10 +192,10 @@ namespace ZenriTra
                                         }
                                     }
 
-                                    // The orientation axes are set to twice the size computed
-                                    // above, so the image is placed at double the
+                                    // The orientation axes are set to the size computed
+                                    // above, so the image is placed at the
                                     // pixel-times-resolution size.
-                                    CoordinateSystem3d cImageCoord = new CoordinateSystem3d(cPlotPoint, xAxis * 2.0, yAxis * 2.0);
+                                    CoordinateSystem3d cImageCoord = new CoordinateSystem3d(cPlotPoint, xAxis, yAxis);
 
                                     cImage.Orientation = cImageCoord;
 
