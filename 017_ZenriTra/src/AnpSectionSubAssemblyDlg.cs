@@ -191,6 +191,12 @@ namespace ZenriTra
                     break;
             }
 
+            if (cSectionsSel.Count == 0)
+            {
+                AnpCommon.AnpMessageWarning(AnpCustomResource.msgErrSelSectIncorrect);
+                return;
+            }
+
             if (m_bDelete == true)
             {
                 bool bRes = DeleteSectionProj(cSectionsSel);
