@@ -142,7 +142,8 @@ namespace ZenriTra
                 return;
             }
 
-            if (m_cmbSectionsStart.SelectedIndex > m_cmbSectionsEnd.SelectedIndex)
+            if (m_cmbSectionsStart.SelectedIndex > m_cmbSectionsEnd.SelectedIndex ||
+                m_cSectionsList.IndexOf(m_cSectionStart) > m_cmbSectionsEnd.SelectedIndex)
             {
                 AnpCommon.AnpMessageWarning(ZenriTra.Properties.AnpCustomResource.msgErrSelSectIncorrect);
                 return;
