@@ -292,6 +292,7 @@ namespace ZenriTra
         /// </summary>
         private void DrawSectionsTr()
         {
+            bool bUndoStarted = false;
             try
             {
                 // Saved before the name check, so the values persist even when the method returns
@@ -312,8 +313,8 @@ namespace ZenriTra
                     return;
                 }
 
-                // The form is hidden before drawing starts. Close at 446 is reached only when no
-                // exception is thrown.
+                // The form is hidden before drawing starts. It is closed after the steps below, or in
+                // the catch when one of them throws.
                 Visible = false;
 
                 // Scale X
@@ -335,6 +336,7 @@ namespace ZenriTra
 
                 // start undo mark
                 Program.AnpDocument.ActiveAcadDocument.StartUndoMark();
+                bUndoStarted = true;
 
                 // Set new Scale
                 m_cProfile.Sections.ScaleX = dScalaX;
@@ -500,11 +502,15 @@ namespace ZenriTra
 
                 Close();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                // Any failure in the steps above ends here. The dialog stays hidden and is not
-                // closed, and EndUndoMark is not reached.
+                // Any failure in the steps above ends here. The undo mark is ended if it was
+                // started, the error is shown and the dialog is closed.
                 AnpTransactionMng.RollbackTransaction();
+                if (bUndoStarted)
+                    Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
+                MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Close();
             }
             finally {
                 // StopTransaction is also called here on every exit, including the early return at
