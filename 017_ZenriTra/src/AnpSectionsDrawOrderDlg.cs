@@ -101,9 +101,9 @@ namespace ZenriTra
                 AnpCommon.AnpMessageWarning(Properties.AnpCustomResource.msgErrNoSectEndSel);
                 return false;
             }
-            // Start must be strictly before end. Picking the same section for both is refused,
-            // even though the combo handlers allow it.
-            if (this.m_cmbSectionsStart.SelectedIndex >= this.m_cmbSectionsEnd.SelectedIndex)
+            // Start must not be after end. Picking the same section for both draws that one
+            // section, as the combo handlers allow.
+            if (this.m_cmbSectionsStart.SelectedIndex > this.m_cmbSectionsEnd.SelectedIndex)
             {
                 AnpCommon.AnpMessageWarning(Properties.AnpCustomResource.msgErrSelSectIncorrect);
                 return false;
@@ -142,6 +142,7 @@ namespace ZenriTra
             if (cSewctionsDraw.Count < m_cSections.Count)
                 bOrdered = false;
             this.Cursor = Cursors.WaitCursor;
+            bool bDrawn = true;
             using (AnpSectionsMng cDrawMng = new AnpSectionsMng())
             {
                 try
@@ -151,9 +152,11 @@ namespace ZenriTra
                         bBox, dHFoglio, dWFoglio, dRaoBox, this.m_cmbBox.SelectedIndex, false,bOrdered);
                     AnpTransactionMng.StopTransaction();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     AnpTransactionMng.RollbackTransaction();
+                    bDrawn = false;
+                    AnpCommon.AnpMessageWarning(ex.Message);
                 }
             }
             // These steps run even when drawing threw and the transaction was rolled back, so the
@@ -161,10 +164,11 @@ namespace ZenriTra
             Program.MainPalette.InitializeControl();
             GetDrawSections(out this.m_cSections);
             // The old indices are reapplied to the reloaded list, which can be shorter.
-            // SelectedIndex throws when an index is outside the new item count.
-            InitCombo(this.m_cmbSectionsStart.SelectedIndex, this.m_cmbSectionsEnd.SelectedIndex);
+            // They are capped at the last index of the new list.
+            int nLast = this.m_cSections.Count - 1;
+            InitCombo(Math.Min(this.m_cmbSectionsStart.SelectedIndex, nLast), Math.Min(this.m_cmbSectionsEnd.SelectedIndex, nLast));
             this.Cursor = Cursors.Arrow;
-            return true;
+            return bDrawn;
         }
         bool GetDrawSections(out List<AnpSection> cSectionsDraw)
         {
@@ -234,9 +238,9 @@ namespace ZenriTra
         private void m_numNColPage_ValueChanged(object sender, EventArgs e)
         {
             int nNumCol = (int)m_numNColPage.Value;
-            // This copies the per-page columns into the plain count and then recomputes the group
-            // maximum from them.
-            this.m_numNCol.Value = nNumCol;
+            // This copies the per-page columns, capped at the plain maximum, into the plain count
+            // and then recomputes the group maximum from them.
+            this.m_numNCol.Value = Math.Min(nNumCol, this.m_numNCol.Maximum);
             this.m_numNRow_ValueChanged(null, null);
         }
 
