@@ -88,7 +88,7 @@ namespace ZenriTra
             // DrawSectionsTr can return early with the wait cursor still set, so the cursor is
             // reset here.
             Cursor = Cursors.Arrow; //Set cursor as default arrow
-            DialogResult = DialogResult.OK;
+            if (DialogResult != DialogResult.OK) return;
             Close();
         }
 
@@ -249,12 +249,14 @@ namespace ZenriTra
                     ProfileMng.DrawSectiosInProfileTr(m_cProfile, out Points, ref TrNotDrawed);
                     Program.MainPalette.InitializeProfilesNode(m_cProfile.Handle); 
                 }
+                DialogResult = DialogResult.OK;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any failure undoes the whole group, so no partial set of sections stays in the
                 // drawing.
                 AnpTransactionMng.RollbackTransaction();
+                AnpCommon.AnpMessageWarning(ex.Message);
             }
             finally
             { 
