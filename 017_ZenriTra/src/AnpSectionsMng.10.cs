@@ -247,7 +247,7 @@ namespace ZenriTra
                 if (pSectPoint != cPointAsse || i == cPointsSection.Count - 1)
                 {
                     Point3d pTestoDist = new Point3d(pSectPoint.X + nFontSize / 2, pStart.Y + dRiquadro, 0);
-                    if (AddVertText(nDistanzaParzialeOne, pTestoDist, nFontSize, nDistanzaParzialeSospesa + dDistParziale, ref cTempEntList, sLayerSezioniHQuot))
+                    if (AddVertText(nDistanzaParzialeOne, pTestoDist, nFontSize, (nDistanzaParzialeSospesa + dDistParziale) / cProfile.Sections.ScaleXDraw, ref cTempEntList, sLayerSezioniHQuot))
                     {
                         nDistanzaParzialeSospesa = 0;
                     }
@@ -289,7 +289,7 @@ namespace ZenriTra
                 }
                 // This is never reset when a label is refused, so the gap keeps growing until one
                 // is written.
-                nDistanzaSospesa += dDistParziale;
+                nDistanzaSospesa += i > 0 ? dDistParziale / cProfile.Sections.ScaleXDraw : dDistParziale;
 
                 Point3d pSectPoint = cPointsSection[i];
                 Point3d pPoint = cPointsList[i];
