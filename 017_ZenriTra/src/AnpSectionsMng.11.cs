@@ -160,8 +160,7 @@ namespace ZenriTra
 			DrawSectionInfoLeftTr(cBlockId, csSectionName, csLayerSectionName, csLayerText, p1, cProfile.Sections.ScaleX, cProfile.Sections.ScaleY, dFontFinche, dHeightFinche, dQuotaMin, dQuotaSez, nBordoYMax, bDrawHatch, dAreaSterro, dAreaRiporto, ref cEntitiesList);
 
 			///Disegna divisioni ciuffo informazioni sezione a Sx	
-			p2 = new Point3d(p1.X, p1.Y - 8.5 * dDistanza - (dHeightFinche * 2), 0);
-			AnpPromptMng.AddLine(p1, p2, csLayerText, ref cEntOut);
+			AnpPromptMng.AddLine(p1, new Point3d(p1.X, p1.Y - 8.5 * dDistanza - (dHeightFinche * 2), 0), csLayerText, ref cEntOut);
 
 			///Disegna stringa Picchetti
 			string StrTmp = ZenriTra.Properties.AnpCustomResource.lblPicchetti;
@@ -652,7 +651,7 @@ namespace ZenriTra
 
 						}
 
-						double dDistSezioneParzialeNew = (cPointSection.X - cPointSectionPrec.X) / dScalaX;
+						double dDistSezioneParzialeNew = (cPointSection.X - cPointSectionPrec.X) * dScalaX;
 
 						dDistProgressiva += dDistSezioneParzialeNew;
 
