@@ -120,13 +120,13 @@ namespace ZenriTra
             foreach (AnpSection cSection in cSectionsList)
             {
                 List<Point3d> sectPtsSection = AnpPolylineMng.GetPoints3DFromPolyline(cSection.PolylineSectionId);
-                // A section with fewer than two points ends the whole method, so no group is
-                // created or stored for any section.
+                // A section with fewer than two points is skipped; the other sections are still
+                // drawn and grouped.
                 if (sectPtsSection.Count < 2)
-                    return;
+                    continue;
                 List<Point3d> sectPtsProject = AnpPolylineMng.GetPoints3DFromPolyline(cSection.PolylineProjId);
                 if (sectPtsProject.Count < 2)
-                    return;
+                    continue;
                 double dX1 = sectPtsProject[0].X;
                 double dY1 = sectPtsProject[0].Y;
                 Point3d cPointA;
@@ -155,6 +155,8 @@ namespace ZenriTra
                     // must lie within that band; the first intersection found becomes D, the
                     // terrain point under A.
                     AnpPolylineMng.GetIntersectPoints2D(sectPtsSection, new Point3d(cPointA.X, cPointA.Y - 1000, 0), new Point3d(cPointA.X, cPointA.Y + 1000, 0), out cPointsIntersect);
+                    if (cPointsIntersect == null || cPointsIntersect.Count == 0)
+                        continue;
                     cPointD = cPointsIntersect[0];
                     for (int j = 0; j < sectPtsSection.Count; j++)
                     {
