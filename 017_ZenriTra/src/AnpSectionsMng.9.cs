@@ -339,7 +339,7 @@ namespace ZenriTra
 		/// </summary>
 		private void GetPolyAndIntersectionPoints(List<AnpPoint> cPointsPolyList, List<AnpPoint> cPointsIntList, bool bPointDuplicate, out List<AnpPoint> cPointsPolyOut)
 		{
-			cPointsPolyOut = new List<AnpPoint>();
+			cPointsPolyOut = new List<AnpPoint>(cPointsPolyList);
 			foreach (AnpPoint cPointInt in cPointsIntList)
 			{
 				// A line 2000 units long, parallel to Y, through the intersection point. Only
