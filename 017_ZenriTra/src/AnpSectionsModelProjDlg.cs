@@ -134,10 +134,6 @@ namespace ZenriTra
 
         private void m_btnOk_Click(object sender, EventArgs e)
         {
-            // The dialog stays hidden while the profile is rebuilt. A failed rebuild shows it
-            // again.
-            Cursor = Cursors.WaitCursor;
-            this.Visible = false;
             
             // Name checks run before anything is changed, so a rejected name leaves the profile
             // and the drawing untouched.
@@ -151,6 +147,10 @@ namespace ZenriTra
                 AnpCommon.AnpMessageWarning(AnpCustomResource.msgNameIncorrect);
                 return;
             }
+            // The dialog stays hidden while the profile is rebuilt. A failed rebuild shows it
+            // again.
+            Cursor = Cursors.WaitCursor;
+            this.Visible = false;
             // Inverting draws a new 3D polyline from the old one's points in reverse order, then
             // deletes the old one. The new one must be created first, because its points are read
             // from the old entity.
@@ -167,6 +167,7 @@ namespace ZenriTra
                 // The stored handle must follow the replaced polyline, or the XData would point to
                 // the deleted entity.
                 Program.AnpDocument.Database.SetXData(m_cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_PLID", hand_pl.ToString());
+                m_ckInvertProfile.Checked = false;
             }
 
 
