@@ -39,7 +39,9 @@ namespace ZenriTra
 			nVal = (decimal)m_cProfile.Sections.HeightFinche;
 			if (nVal <= m_numHeightFinche.Maximum)
 				m_numHeightFinche.Value = nVal;
-			m_numHeightPicch.Value = (decimal)m_cProfile.Sections.HeightPicchetti;
+			nVal = (decimal)m_cProfile.Sections.HeightPicchetti;
+			if (nVal <= m_numHeightPicch.Maximum)
+				m_numHeightPicch.Value = nVal;
 			m_ckDrawPicchPlan.Checked = m_cProfile.Sections.DrawPicchettiPlan;
 			m_ckDrawAree.Checked = m_cProfile.Sections.DrawAreeSterroRiporto;
 		}
