@@ -81,8 +81,8 @@ namespace ZenriTra
                 AnpCommon.AnpMessageWarning(AnpCustomResource.msgErrNoSectEndSel);
                 return;
             }
-            // Start must come strictly before end, so picking one section twice is rejected.
-            if (m_cmbSectionsStart.SelectedIndex >= m_cmbSectionsEnd.SelectedIndex)
+            // Start must not come after end; picking one section twice selects just that section.
+            if (m_cmbSectionsStart.SelectedIndex > m_cmbSectionsEnd.SelectedIndex)
             {
                 AnpCommon.AnpMessageWarning(AnpCustomResource.msgErrSelSectIncorrect);
                 return;
