@@ -234,7 +234,7 @@ namespace ZenriTra
                 // Sections before the first one whose name equals the start name are skipped. Once
                 // started, every following section is collected up to the end section.
                 if (!bEliminate &&
-                    cSection.Name == m_cSectionStart.Name)
+                    cSection.Name == ((AnpSection)m_cmbSectionsStart.SelectedItem).Name)
                 {
                     // parte eliminazione
                     bEliminate = true;
