@@ -118,15 +118,15 @@ namespace ZenriTra
                     return;
                 }
             }
+            AnpSection cSectionSelStart = (AnpSection)m_cmbSectionsStart.SelectedItem;
             AnpSection cSectionSelEnd = (AnpSection)m_cmbSectionsEnd.SelectedItem;
             List<AnpSection> cSectionsSel = new List<AnpSection>();
             bool bStart = false;
             foreach (AnpSection cSectionCur in m_cSectionsList)
             {
-                // The range starts at the section matched by name to the one found from the picked
-                // polyline, not at the start combo's selected item; the start combo index is only
-                // checked for order against the end. If no name matches, the list stays empty.
-                if (bStart == false && cSectionCur.Name == m_cSectionStart.Name)
+                // The range starts at the start combo's selected item, compared by reference with
+                // the items of m_cSectionsList.
+                if (bStart == false && cSectionCur == cSectionSelStart)
                 {
                     bStart = true;
                     cSectionsSel.Add(cSectionCur);
