@@ -286,14 +286,14 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Draws a side slope from cPointGrad for each selected section. Both sides use the
-        /// left-side angle spinners, and the result is always true.
+        /// Draws a side slope from cPointGrad for each selected section. Each side uses its own
+        /// angle spinners, and the result is always true.
         /// </summary>
         private bool AddSectionGrad(List<AnpSection> cSectionsSel, Point3d cPointGrad, bool bIsLeft, Point3d cPointRef)
         {
             //Angoli
-            double dAngolo1 = AnpUtil.GetRadianti((double)m_numAngleStart.Value);
-            double dAngolo2 = AnpUtil.GetRadianti((double)m_numAngleEnd.Value);
+            double dAngolo1 = AnpUtil.GetRadianti((double)(bIsLeft ? m_numAngleStart.Value : m_numAngleDexStart.Value));
+            double dAngolo2 = AnpUtil.GetRadianti((double)(bIsLeft ? m_numAngleEnd.Value : m_numAngleDexEnd.Value));
             using (AnpSectionsMng cProjSect = new AnpSectionsMng())
             {
                 cProjSect.DrawSectionsSubAssemblyGrad(cSectionsSel, cPointGrad, cPointRef, m_cProfile.Sections.ScaleXDraw, m_cProfile.Sections.ScaleYDraw, dAngolo1, dAngolo2, bIsLeft, 1, m_ckDrawFinche.Checked);
