@@ -141,6 +141,12 @@ namespace ZenriTra
                     break;
             }
 
+            if (cSectionsSel.Count == 0)
+            {
+                AnpCommon.AnpMessageWarning(AnpCustomResource.msgErrSelSectIncorrect);
+                return;
+            }
+
             if (!AddSectionProj(cSectionsSel))
                 return;
 
