@@ -13,8 +13,8 @@ namespace ZenriTra
     {
         private AnpProfile m_cProfile;
         /// <summary>
-        /// Drawing indices used when no colour is picked in this session. Picking a colour replaces
-        /// them.
+        /// Drawing indices, loaded from the profile when the dialog opens if it has them stored
+        /// (not 0). Picking a colour replaces them.
         /// </summary>
         short m_nColorIndex = 1;
         short m_nColorExtIndex = 94;
@@ -137,8 +137,12 @@ namespace ZenriTra
         {
             m_ckDrawSurfExt.Checked = m_cProfile.DrawSurfaceExt;
             m_ckLoftSurface.Checked = m_cProfile.IsCorridorSurfaceLoft;
-            m_btnColor.BackColor = AnpUtil.GetColor(m_cProfile.SurfaceProjColorIndex);
-            m_btnColorExt.BackColor = AnpUtil.GetColor(m_cProfile.SurfaceExtColorIndex);
+            if (m_cProfile.SurfaceProjColorIndex != 0)
+                m_nColorIndex = m_cProfile.SurfaceProjColorIndex;
+            if (m_cProfile.SurfaceExtColorIndex != 0)
+                m_nColorExtIndex = m_cProfile.SurfaceExtColorIndex;
+            m_btnColor.BackColor = AnpUtil.GetColor(m_nColorIndex);
+            m_btnColorExt.BackColor = AnpUtil.GetColor(m_nColorExtIndex);
             
             m_cmbModelli.DisplayMember = "Name";
             List<AnpModel> models;
