@@ -173,7 +173,12 @@ namespace ZenriTra
 
                     btr.Dispose();
                 }
-                catch{}
+                catch (System.Exception ex)
+                {
+                    this.Cursor = Cursors.Arrow;
+                    MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
             }
             finally
             {
