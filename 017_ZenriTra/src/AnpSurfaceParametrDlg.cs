@@ -282,13 +282,15 @@ namespace ZenriTra {
                 if (!AnpLayerMng.GetFaces3DFromLayerTr(m_cSurface.LayerName, out cFaces3DList))
                 {
                     AnpCommon.AnpMessageWarning(Properties.AnpCustomResource.msgAttSupNoCorr);
-                    // This returns with the transaction still open and the dialog still visible.
+                    // This rolls back the transaction and returns with the dialog still visible.
+                    AnpTransactionMng.RollbackTransaction();
                     return;
                 }
 
                 if (!cTerrMng.GetQuotaMin(cFaces3DList, out dMinQuota))
                 {
                     AnpCommon.AnpMessageWarning(Properties.AnpCustomResource.msgAttSupNoCorr);
+                    AnpTransactionMng.RollbackTransaction();
                     return;
                 }
 
@@ -455,11 +457,15 @@ namespace ZenriTra {
 
                 Close(); // chiudo la form
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // An exception is swallowed after the rollback, so the dialog stays open and no
-                // message is shown.
+                // After the rollback, the progress bar is closed, the dialog is made visible
+                // again and the error message is shown.
                 AnpTransactionMng.RollbackTransaction();
+                if (Program.AnpProgressBar != null)
+                    Program.AnpProgressBar.Close();
+                Opacity = 1;
+                AnpCommon.AnpMessageWarning(ex.Message);
             }
         }
 
