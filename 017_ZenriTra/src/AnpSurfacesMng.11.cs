@@ -525,7 +525,7 @@ namespace ZenriTra
                         Vertex3 = new Point3d(x, y, 0);
 
                         //disegna il poligono e il tratteggio
-                        plId = AnpPromptMng.DrawPolylineTransaction(new List<Point3d>() { Vertex1, Vertex2, Vertex3 }, lRiportoName, false, 0);
+                        plId = AnpPromptMng.DrawPolylineTransaction(new List<Point3d>() { Vertex1, Vertex2, Vertex3 }, lRiportoName, true, 0);
                         AnpPromptMng.DrawHatch(plId, lRiportoName, true, AnpTransactionMng.m_ta, btr);
                         //cancella l'oggetto
                         AnpPromptMng.DeleteEntityTr(plId);
