@@ -110,6 +110,7 @@ namespace ZenriTra;
                     // closed here because the normal close further down is never reached, and the
                     // Null id is returned with bResult false.
                     Program.AnpProgressBar.Close();
+                    AnpTransactionMng.RollbackTransaction();
                     bResult = false;
                     return rObjectId;
                 }
