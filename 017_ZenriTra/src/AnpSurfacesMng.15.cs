@@ -32,7 +32,7 @@ namespace ZenriTra
             AnpLayerMng.Create(csLayer, true, null, false, out cIdSurfLayer);
             // The color is set on the new surface layer, so the copied faces, drawn on this layer,
             // take it on by layer.
-            AnpLayerMng.Modify(csLayer, false, false, Color.FromColorIndex(ColorMethod.ByLayer, nColorIndex), false);
+            AnpLayerMng.Modify(csLayer, false, false, Color.FromColorIndex(ColorMethod.ByAci, nColorIndex), false);
             vcvLayers.Add(new AnpLayer(csLayer, cIdSurfLayer));
 
             ObjectId cIdPointsLayer;
@@ -255,8 +255,8 @@ namespace ZenriTra
         {
             try
             {
-                // A zero or negative step would make the cell counts below zero, infinite or
-                // negative. The call is rejected before any progress bar is opened.
+                // A zero or negative step would give an invalid grid spacing below. The call is
+                // rejected before any progress bar is opened.
                 if (dGridSample <= 0)
                 {
                     return false;
@@ -298,11 +298,10 @@ namespace ZenriTra
                     vPoints.Add(new Point3d(cExt.MaxPoint.X, cExt.MinPoint.Y, 0));
                     vPoints.Add(new Point3d(cExt.MinPoint.X, cExt.MinPoint.Y, 0));
 
-                    // Here GridCalculate gets the extent divided by the sample step rather than
-                    // the step itself. For example, an image 100 units wide with a step of 2 gives
-                    // 50 for the width argument.
-                    dRIWidth = ( ( cExt.MaxPoint.X - cExt.MinPoint.X) / dGridSample );
-                    dRIHeight = ( ( cExt.MaxPoint.Y - cExt.MinPoint.Y) / dGridSample );
+                    // Here GridCalculate gets the sample step itself for both the width and the
+                    // height arguments.
+                    dRIWidth = dGridSample;
+                    dRIHeight = dGridSample;
 
                     //Get Image Max and Min Height
                     dMax = AnGdalNet.AnGdalNet.DataSetGetMax(csImagePath, AnGdalNet.GBand.One);
