@@ -228,7 +228,10 @@ namespace ZenriTra
             cANTable.Columns.Add(AnpCustomResource.lblAreaTot);
             cANDataset.Tables.Add(cANTable);
 
+            double dTotalArea = 0;
             AnpTransactionMng.StartTransaction();
+            try
+            {
 
             string csTextLayer = "ANP_AREA_SUR_TEXT";
             ObjectId nLayerTestId;
@@ -238,10 +241,10 @@ namespace ZenriTra
             
             if (MessageBox.Show(AnpCustomResource.msgDrawSurfaceText, "Analist", MessageBoxButtons.YesNoCancel) == DialogResult.Cancel)
             {
+                AnpTransactionMng.StopTransaction();
                 return;
             }
 
-            double dTotalArea = 0;
             int nIdx = 1;
 
             // Calcolo l'area di ogni triangolo
@@ -275,6 +278,12 @@ namespace ZenriTra
             }
 
             AnpTransactionMng.StopTransaction();
+            }
+            catch
+            {
+                AnpTransactionMng.RollbackTransaction();
+                throw;
+            }
 
             AnpPromptMng.EditorWriteMessage(AnpCustomResource.lblAreaTotale + Math.Round(dTotalArea, 3) + "\n");
 
