@@ -670,9 +670,9 @@ namespace ZenriTra
                                         Point2d cItem2 = cPoints3[j];
 
                                         List<Point3d> cPList3d1 = new List<Point3d>();
-                                        if (cPoints.Contains(sHandle + j.ToString()))
+                                        if (cPoints.Contains(sHandle + "_" + j.ToString()))
                                         {
-                                            cPList3d1 = (List<Point3d>)cPoints[sHandle + j.ToString()];
+                                            cPList3d1 = (List<Point3d>)cPoints[sHandle + "_" + j.ToString()];
                                         }
 
                                         Point3d cP3d1 = this.TransferSectPointOnPlan(cItem1, cSection1,
@@ -691,7 +691,7 @@ namespace ZenriTra
                                             cPList3d1.Add(cP3d2);
                                         }
 
-                                        cPoints[sHandle + j.ToString()] = cPList3d1;
+                                        cPoints[sHandle + "_" + j.ToString()] = cPList3d1;
 
                                     }
                                     // Only the first polyline in the second section with a
