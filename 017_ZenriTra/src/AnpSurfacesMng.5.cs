@@ -474,7 +474,7 @@ namespace ZenriTra
             // route is closed. The last section is replaced by the first one so that the final
             // loft joins back to the starting section. nSectionCount is taken before this step, so
             // the list length stays the same.
-            if (cSectionsList[0].AssePointLine.DistanceTo(cSectionsList[nSectionCount - 1].AssePointLine) <= 0.001)
+            if (nSectionCount > 1 && cSectionsList[0].AssePointLine.DistanceTo(cSectionsList[nSectionCount - 1].AssePointLine) <= 0.001)
             {
                 cSectionsList.RemoveAt(nSectionCount - 1);
                 cSectionsList.Add(cSectionsList[0]);
