@@ -297,13 +297,14 @@ namespace ZenriTra
                     cNewLine3.SterroRiporto = cLine1.SterroRiporto;
                     cNewLine3.Perc = cLine1.Perc / 3;
                     cNewLinesGp1.Add(cNewLine3);
-                    // Together with the increment at the end of the loop, this skips two lines of
+                    // Together with the increment at the end of the loop, this skips three lines of
                     // the second list for a three-way split.
-                    nLine2IndexStart++;
+                    nLine2IndexStart += 2;
 
                     // Marked so the swapped call keeps these partner lines whole.
                     cLine2.IsSigned = true;
                     cLine3.IsSigned = true;
+                    cLine4.IsSigned = true;
                 }
                 else if ( (dPercMigliori2 <= dPercLine1 && cLine2.Perc <= (dPercLine1 * 0.75)) ||
                     (cLinesGp1.Count == 1 && cLinesGp2.Count == 2 && cLine2.GetLenght() >= cLine1.GetLenght() * 0.70))
@@ -685,7 +686,7 @@ namespace ZenriTra
                     int nDiff = cLinesGp2.Count - cLinesGp1.Count;
                     for (int i = 0; i < nDiff; i++)
                     {
-                        AnpLine cLineEmp = new AnpLine(cLine.PointEnd, cLine.PointEnd);
+                        AnpLine cLineEmp = new AnpLine(cLine.PointStart, cLine.PointStart);
                         cLineEmp.SterroRiporto = 0;
                         cNewLinesGp.Add(cLineEmp);
                     }
