@@ -379,7 +379,7 @@ namespace ZenriTra
                             cNewPoly.Add(cPoints2[k]);
                         }
 
-                        for (int k = cPoints2.Count - 1; k > j + 1; k--)
+                        for (int k = cPoints2.Count - 1; k > j; k--)
                         {
                             cNewPoly.Add(cPoints2[k]);
                         }
