@@ -511,8 +511,11 @@ namespace ZenriTra
                         dQuota = AnpFacesMng.FindElevation(faceEntityList_Model, pointCurr);
                         // Points without a terrain elevation are collected so they can be logged
                         // after all cells are processed.
-                        if (dQuota == -9999 && !pointsBadFinded.Contains(pointCurr))
-                            pointsBadFinded.Add(pointCurr);
+                        if (dQuota == -9999)
+                        {
+                            if (!pointsBadFinded.Contains(pointCurr))
+                                pointsBadFinded.Add(pointCurr);
+                        }
                         else
                         {
                             cPointsModelHt.Add(pointCurr, dQuota);
@@ -528,8 +531,11 @@ namespace ZenriTra
                         else
                             dQuota = AnpFacesMng.FindElevation(faceEntityList_Proj, pointCurr);
 
-                        if (dQuota == -9999 && !pointsBadFindedDesign.Contains(pointCurr))
-                            pointsBadFindedDesign.Add(pointCurr);
+                        if (dQuota == -9999)
+                        {
+                            if (!pointsBadFindedDesign.Contains(pointCurr))
+                                pointsBadFindedDesign.Add(pointCurr);
+                        }
                         else
                         {
                             cPointsProjHt.Add(pointCurr, dQuota);
