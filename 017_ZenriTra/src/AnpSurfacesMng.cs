@@ -157,6 +157,10 @@ internal partial class AnpSurfacesMng
 			return true;
 		}
 		num = AnpFacesMng.FindElevation(cEntsList, cPoint);
+		if (num == -9999.0)
+		{
+			return false;
+		}
 		cPoint = new Point3d(cPoint.X, cPoint.Y, num);
 		return true;
 	}
@@ -308,6 +312,7 @@ internal partial class AnpSurfacesMng
 		AnpBorder borderExtern = cSurface.BorderExtern;
 		if (borderExtern == null || !borderExtern.PolyId.IsValid || borderExtern.PolyId.IsErased)
 		{
+			((IAcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
 			return false;
 		}
 		Points = borderExtern.PolyId.GetPoints3DFromPolyline();
@@ -487,6 +492,7 @@ internal partial class AnpSurfacesMng
 			Points2.GetLinesFromPolyline(bPolyline3D: true, out var cLinesList);
 			lines.AddRange(cLinesList);
 		}
+		Points.RemoveAll(p => list.Exists(b => p.PointInPolygon(b)));
 		string text = "ANP_STRADA_TERRENO";
 		// Clears the fixed-name layer as well as the layer being rebuilt, so old terrain output
 		// does not remain beside the new one.
