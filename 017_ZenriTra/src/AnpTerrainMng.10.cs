@@ -432,8 +432,8 @@ namespace ZenriTra
                 if (cBorderPoints.Count > 0)
                 {
                     // Points inside the border or lying on it are copied into cInputPoints2, and
-                    // zero elevations are warned about only there. However, cInputPoints2 is never
-                    // assigned back, so cInputPoints itself is not filtered by the outer border.
+                    // zero elevations are warned about only there. cInputPoints2 then replaces
+                    // cInputPoints, so the input is filtered by the outer border.
                     List<Point3d> cInputPoints2 = new List<Point3d>();
                     foreach (Point3d cI in cInputPoints)
                     {
@@ -450,6 +450,7 @@ namespace ZenriTra
                                 AddWarningPoint(cI, AnpCustomResource.msgPuntoQuotaZero);
                         }
                     }                        
+                    cInputPoints = cInputPoints2;
                 }
                 //
                 //
