@@ -218,10 +218,10 @@ namespace ZenriTra
                 Point3d cPoint = cPointsProj[iP];
                 double dDistTrac = dDists[iP - 1];
 
-                // Each step adds the X difference divided by ScaleXDraw, while the starting
-                // progressive above multiplies by it. For example, with a scale of 2, a 10 unit X
-                // step adds 5 here.
-                double dProg = (cPoint.X - cP0.X) / cProfile.ScaleXDraw;
+                // Each step adds the X difference multiplied by ScaleXDraw, as the starting
+                // progressive above does. For example, with a scale of 2, a 10 unit X
+                // step adds 20 here.
+                double dProg = (cPoint.X - cP0.X) * cProfile.ScaleXDraw;
                 dProgressivaIniziale += dProg;
                 dProgressive.Add(dProgressivaIniziale);
                 cP0 = cPoint;
@@ -270,8 +270,8 @@ namespace ZenriTra
 
             for (int iP = 1; iP < cPointsTracciato.Count; iP++)
             {
-                // The last index is skipped, so the final trace segment never gets a constraint.
-                if (iP != cPointsTracciato.Count - 1)
+                // Every index is processed, so the final trace segment also gets a constraint.
+                if (iP < cPointsTracciato.Count)
                 {
                     if (Program.AnpProgressBar.CancelExecute)
                     {
@@ -333,14 +333,22 @@ namespace ZenriTra
                 }
                 Line ln = new Line(cPointsInter[0], cPointsInter[1]);
                 // Each end is inset only when the chord is longer than that inset. Otherwise the
-                // raw perpendicular end is kept.
+                // end is placed at the border intersection.
                 if (ln.Length > dPctDist1)
                 {
                     cPOut1 = ln.GetPointAtDist(dPctDist1);
                 }
+                else
+                {
+                    cPOut1 = cPointsInter[0];
+                }
                 if (ln.Length > dPctDist2)
                 {
                     cPOut2 = ln.GetPointAtDist(ln.Length - dPctDist2);
+                }
+                else
+                {
+                    cPOut2 = cPointsInter[1];
                 }
                 AnpLine cVinc = new AnpLine(cPOut1, cPOut2);
                 cVincles.Add(cVinc);
