@@ -462,7 +462,7 @@ namespace ZenriTra
                 List<AnpLine> cLinesOver = new List<AnpLine>();
                 // For concave benches the outer boundary is the offset one step past the last
                 // tread, at elevation 0 before projection.
-                DrawOffsetPolyline(oPolyline, dOffSet + dPendenza + dPedata, 0, ref cLinesOver, false, bIsClosed);
+                DrawOffsetPolyline(oPolyline, dOffSet, 0, ref cLinesOver, false, bIsClosed);
                 cPolLine = AnpPolylineMng.GetPoints3dFromLines(cLinesOver);
             }
 
