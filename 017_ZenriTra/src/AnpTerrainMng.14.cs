@@ -57,7 +57,11 @@ namespace ZenriTra
                 {
                     #region progressBar
                     if (Program.AnpProgressBar.CancelExecute)
+                    {
+                        acadDoc.EndUndoMark();
+                        Program.AnpProgressBar.Close();
                         return;
+                    }
                     // The counter is incremented on every pair tested, but the progress bar is
                     // refreshed only when the count before incrementing is a multiple of the
                     // divider, so for a large pair count it moves at most a few thousand times.
@@ -150,7 +154,11 @@ namespace ZenriTra
             } while (aLinesFinal.Count != 0);
 
             if (pLongest == null)
+            {
+                acadDoc.EndUndoMark();
+                Program.AnpProgressBar.Close();
                 return;
+            }
             // Drawing the outlines and building the union surface are alternatives: the union
             // surface is triangulated only when outlines are not being drawn.
             if(!bDrawPoly)
@@ -262,13 +270,13 @@ namespace ZenriTra
             // rejected if it lies on no edge of the second face and not inside it.
             if (AnpUtil.PointInSegment2(cPStart, cEnt1.Points[0], cEnt1.Points[1]) ||
                 AnpUtil.PointInSegment2(cPStart, cEnt1.Points[1], cEnt1.Points[2]) ||
-                AnpUtil.PointInSegment2(cPStart, cEnt1.Points[1], cEnt1.Points[3]) ||
+                AnpUtil.PointInSegment2(cPStart, cEnt1.Points[2], cEnt1.Points[0]) ||
                 AnpUtil.PointInTriangle(cEnt1.Points[0], cEnt1.Points[1], cEnt1.Points[2], cPStart) != 0)
                 bIntersection = true;
             if (bIntersection) //se non è su nessun segmento e non è all'interno possiamo scartare
                 if (!AnpUtil.PointInSegment2(cPStart, cEnt2.Points[0], cEnt2.Points[1]) &&
                     !AnpUtil.PointInSegment2(cPStart, cEnt2.Points[1], cEnt2.Points[2]) &&
-                    !AnpUtil.PointInSegment2(cPStart, cEnt2.Points[1], cEnt2.Points[3]) &&
+                    !AnpUtil.PointInSegment2(cPStart, cEnt2.Points[2], cEnt2.Points[0]) &&
                     AnpUtil.PointInTriangle(cEnt2.Points[0], cEnt2.Points[1], cEnt2.Points[2], cPStart) == 0)
                     bIntersection = false;
             return bIntersection;
