@@ -53,7 +53,7 @@ namespace ZenriTra
             AnpLayerMng.CreateTransaction(csLayer + "_INT", true, Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Red), false, out oLayerId_Int2);
 
             AnpLayer oLayer = new AnpLayer(csLayer, oLayerId);
-            AnpLayer oLayerSC = new AnpLayer(csLayer, oLayerId_SC);
+            AnpLayer oLayerSC = new AnpLayer(csLayer + "_SC", oLayerId_SC);
             AnpLayer oLayerOut = new AnpLayer(csLayer + "_EXT", oLayerId_Ext);
             AnpLayer oLayerInt = new AnpLayer(csLayer + "_INT", oLayerId_Int2);
 
@@ -149,7 +149,7 @@ namespace ZenriTra
 			AnpLayerMng.CreateTransaction(csLayer + "_EXT", true, Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Green), false, out oLayerId_Ext);
 
 			AnpLayer oLayer = new AnpLayer(csLayer, oLayerId);
-			AnpLayer oLayerSC = new AnpLayer(csLayer, oLayerId_SC);
+			AnpLayer oLayerSC = new AnpLayer(csLayer + "_SC", oLayerId_SC);
 			AnpLayer oLayerOut = new AnpLayer(csLayer + "_EXT", oLayerId_Ext);
 
 			AnpLayerMng.DeleteEntitiesTr(csLayer, "3DFACE");
