@@ -81,7 +81,7 @@ namespace ZenriTra
             if (bDrawDirect == true)
                 DrawViewpoint = Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem;
             else
-                DrawViewpoint = Matrix3d.Identity;
+                DrawViewpoint = PCSToWCS;
 
 
             //Convierte las Coord del Mundo a las Coord del CurUCS
@@ -407,9 +407,11 @@ namespace ZenriTra
                                 }
                                 catch (Exception ex)
                                 {
-                                    // A failure part way through is only reported; the Commit
-                                    // below still keeps the faces drawn before it.
+                                    // A failure part way through is reported and the method
+                                    // returns before Commit, so faces from this pass are not kept.
                                     AnpPromptMng.EditorWriteMessage(ex.Message);
+                                    Program.AnpProgressBar.Close();
+                                    return AnpCommon.Status.Error;
                                 }
                             }
                         }
