@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -548,7 +549,7 @@ namespace ZenriTra
                         foreach (Point3d pt in cPointAllUnique)
                         {
                             // One "X Y Z" line per point, separated by spaces.
-                            cSW.WriteLine(string.Format("{0} {1} {2}", pt.X, pt.Y, pt.Z));
+                            cSW.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", pt.X, pt.Y, pt.Z));
                         }
                     }
 
