@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop.Common;
@@ -312,10 +313,9 @@ namespace ZenriTra
 																foreach (string coord in coordinates)
 																{
 																	stringCooord = coord.Split(",");
-																	// double.TryParse follows the current culture, so on
-																	// systems using a decimal comma the GML values may
-																	// not parse and the points are dropped.
-																	if (stringCooord.Length >= 3 && double.TryParse(stringCooord[0], out dCoordinata) && double.TryParse(stringCooord[1], out dCoordinata1) && double.TryParse(stringCooord[2], out dCoordinata2))
+																	// The values are parsed with the invariant culture,
+																	// since GML always writes a dot as decimal separator.
+																	if (stringCooord.Length >= 3 && double.TryParse(stringCooord[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata) && double.TryParse(stringCooord[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata1) && double.TryParse(stringCooord[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata2))
 																	{
 																		cPoint3D = new Point3d(dCoordinata, dCoordinata1, dCoordinata2);
 																		cCurveList.Add(cPoint3D);
@@ -392,7 +392,7 @@ namespace ZenriTra
 												foreach (string coord in coordinates)
 												{
 													stringCooord = coord.Split(",");
-													if (stringCooord.Length >= 2 && double.TryParse(stringCooord[0], out dCoordinata) && double.TryParse(stringCooord[1], out dCoordinata1))
+													if (stringCooord.Length >= 2 && double.TryParse(stringCooord[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata) && double.TryParse(stringCooord[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata1))
 													{
                                                         double dCoordXmap = 0;
                                                         double dCoordYmap = 0;
@@ -493,7 +493,7 @@ namespace ZenriTra
                                 foreach (string coord in coordinates)
                                 {
                                     stringCooord = coord.Split(",");
-                                    if (stringCooord.Length >= 2 && double.TryParse(stringCooord[0], out dCoordinata) && double.TryParse(stringCooord[1], out dCoordinata1))
+                                    if (stringCooord.Length >= 2 && double.TryParse(stringCooord[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata) && double.TryParse(stringCooord[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinata1))
                                     {
                                         double dCoordXmap = 0;
                                         double dCoordYmap = 0;
