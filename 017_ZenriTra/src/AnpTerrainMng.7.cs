@@ -97,8 +97,8 @@ namespace ZenriTra
                     // on the stored path, not on the image.
                     AnpPromptMng.ReadFromDbDictionary("DSM_IMAGE_PATH", ref strDsmPath);
 
-                    // If no DSM path is stored, scanning stops for this layer. bDsmFound is reset,
-                    // which also discards a match found on an earlier layer.
+                    // If no DSM path is stored, scanning stops for this layer and bDsmFound is
+                    // reset.
                     if (string.IsNullOrEmpty(strDsmPath))
                     {
                         bDsmFound = false;
@@ -117,6 +117,10 @@ namespace ZenriTra
                     }
                 }
 
+                if (bDsmFound)
+                {
+                    break;
+                }
             }
 
             // ==== AVVIO WINDOW DI ANALYST ====
@@ -545,8 +549,8 @@ namespace ZenriTra
                 Autodesk.AutoCAD.DatabaseServices.ObjectId cCurveInt = ObjectId.Null;
                 Autodesk.AutoCAD.DatabaseServices.ObjectId cCurveText = ObjectId.Null;
 
-                // Layers are only created when missing. For existing layers the ids stay
-                // ObjectId.Null, and those null ids are what get written into the model below.
+                // Layers are only created when missing. For existing layers the ids are read
+                // from the layer table.
                 if (AnpLayerMng.ExistTr(csLayer + "_FOND") == false)
                 {
                     AnpLayerMng.CreateTransaction(csLayer + "_FOND", true, null, false, out cCurve);
@@ -556,6 +560,7 @@ namespace ZenriTra
                 {
                     // The main-curve layer is emptied with ClearExTr, while the other two layers
                     // use ClearTr.
+                    AnpLayerMng.GetLayerObjectIdTransaction(csLayer + "_FOND", out cCurve);
                     AnpLayerMng.ClearExTr(csLayer + "_FOND");
                 }
                 
@@ -566,6 +571,7 @@ namespace ZenriTra
                 }
                 else
                 {
+                    AnpLayerMng.GetLayerObjectIdTransaction(csLayer + "_INT", out cCurveInt);
                     AnpLayerMng.ClearTr(csLayer + "_INT", true);
                 }
 
@@ -576,6 +582,7 @@ namespace ZenriTra
                 }
                 else
                 {
+                    AnpLayerMng.GetLayerObjectIdTransaction(csLayer + "_FOND_TEXT", out cCurveText);
                     AnpLayerMng.ClearTr(csLayer + "_FOND_TEXT", true);
                 }
 
@@ -623,6 +630,10 @@ namespace ZenriTra
                         }
                     }
 
+                    if (bSurfaceFound)
+                    {
+                        break;
+                    }
                 }
 
                 // ==== AVVIO WINDOW DI ANALYST ====
