@@ -179,9 +179,9 @@ namespace ZenriTra
             foreach (AnpEntity cEntity in cFacesList)
             {
                 double nPend = AnpFacesMng.GetPendenza(cEntity.Points);
-                if (dPendMin > Math.Abs(nPend))
+                if (dPendMin > nPend)
                     dPendMin = nPend;
-                if (dPendMax < Math.Abs(nPend))
+                if (dPendMax < nPend)
                     dPendMax = nPend;
             }
         }
