@@ -190,8 +190,8 @@ namespace ZenriTra
                     return;
                 }
 
-                // In normal mode, when neither probe point is inside no flag is added, so
-                // cIsBarycentrikList can be shorter than cAnpPoints and later indices shift; the
+                // In normal mode, when neither probe point is inside a false flag is added, so
+                // cIsBarycentrikList stays index-aligned with cAnpPoints; the
                 // Count check in the main loop only guards against reading past its end.
                 if (!bIsInverse)
                 {
@@ -202,6 +202,10 @@ namespace ZenriTra
                     else if (AnpUtil.PointInPolygon(cPNoSectionPoint2, cPolyPoints))
                     {
                         cIsBarycentrikList.Add(true);
+                    }
+                    else
+                    {
+                        cIsBarycentrikList.Add(false);
                     }
                 }
                 else
@@ -443,8 +447,8 @@ namespace ZenriTra
                     return;
                 }
 
-                // As in the non-Tr version, a point with neither probe inside adds no flag in
-                // normal mode, so later flags may belong to earlier points.
+                // As in the non-Tr version, a point with neither probe inside adds a false flag in
+                // normal mode, so flags stay aligned with points.
                 if (!bIsInverse)
                 {
                     if (AnpUtil.PointInPolygon(cPNoSectionPoint1, cPolyPoints))
@@ -454,6 +458,10 @@ namespace ZenriTra
                     else if (AnpUtil.PointInPolygon(cPNoSectionPoint2, cPolyPoints))
                     {
                         cIsBarycentrikList.Add(true);
+                    }
+                    else
+                    {
+                        cIsBarycentrikList.Add(false);
                     }
                 }
                 else
