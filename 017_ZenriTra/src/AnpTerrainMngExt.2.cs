@@ -235,12 +235,11 @@ namespace ZenriTra
                         {
                             pp++;
 
-                            // On cancel, the transaction is committed, so the faces drawn so far
-                            // stay in the drawing even though false is returned.
+                            // On cancel, the finally block commits the transaction, so the faces
+                            // drawn so far stay in the drawing even though false is returned.
                             if (Program.AnpProgressBar.CancelExecute)
                             {
 
-                                acTrans.Commit();
                                 return false;
                             }
 
