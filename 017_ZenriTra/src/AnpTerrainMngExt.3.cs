@@ -87,6 +87,8 @@ namespace ZenriTra
 
             List<AnpEntity> cFacesList;
             AnpFacesMng.GetFaces3D(cEntitiesList, out cFacesList);
+            // le facce vengono riaggiunte sotto solo se mantenute
+            cEntitiesList.RemoveAll(e => e is Interop.Common.Acad3DFace);
 
             // ora verifica se i triangoli da eliminare o mantenere
             if (bHide == true)
