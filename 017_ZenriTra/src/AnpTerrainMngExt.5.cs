@@ -313,9 +313,9 @@ internal partial class AnpTerrainMngExt
                 out var Points3DRetPoints3D))
             return false;
 
-        // The return value is ignored; on failure lstPoints2 is whatever was produced, possibly
-        // empty.
-        ProjectPolyOnModel(cProfile, lstPoints, cModel, out var lstPoints2);
+        // When the boundary cannot be draped on the model nothing further is built.
+        if (!ProjectPolyOnModel(cProfile, lstPoints, cModel, out var lstPoints2))
+            return false;
         lstPoints = lstPoints2;
 
 
