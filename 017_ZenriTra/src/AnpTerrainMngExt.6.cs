@@ -272,7 +272,7 @@ namespace ZenriTra
             List<AcadEntity> lstEntitiesForGroup = new List<AcadEntity>();
 
             ObjectId oLayerExtId;
-            AnpLayerMng.Create(csLayer, true, AcCm.Color.FromColorIndex(AcCm.ColorMethod.ByLayer, nColorIndex), false, out oLayerExtId);
+            AnpLayerMng.Create(csLayer, true, AcCm.Color.FromColorIndex(AcCm.ColorMethod.ByAci, nColorIndex), false, out oLayerExtId);
 
             ObjectId oLayerExt1Id;
             AnpLayerMng.Create(csLayer + "EXT", true, AcCm.Color.FromColor(Color.Green), false, out oLayerExt1Id);
