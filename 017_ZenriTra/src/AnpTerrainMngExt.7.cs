@@ -126,7 +126,11 @@ namespace ZenriTra
                 {
                     //progress bar
                     if (Program.AnpProgressBar.CancelExecute)
+                    {
+                        ((AcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
+                        Program.AnpProgressBar.Close();
                         return;
+                    }
                     if ((nIndice++) % nVerify == 0)
                     {
                         Program.ProgressBarChanged2(ZenriTra.Properties.AnpCustomResource.msgCercaIntModels  + " " + ZenriTra.Properties.AnpCustomResource.msgInCorso, false, nIndice);
@@ -219,14 +223,18 @@ namespace ZenriTra
                 double dArea2d = AnpPolylineMng.GetArea2d(cPoints);
                 if (dAreaMin < dArea2d)
                 {
-                    dArea2d = dAreaMin;
+                    dAreaMin = dArea2d;
                     cPointsMinor = cPoints;
                 }
             }
             while (cVincles.Count != 0);
 
             if (cPointsMinor == null) 
+            {
+                ((AcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
+                Program.AnpProgressBar.Close();
                 return;
+            }
 
             //Triangulate
             if (!bDrawPoly)
