@@ -164,6 +164,8 @@ namespace ZenriTra
                         cHits.Add(false);
                     else if (AnpUtil.PointInPolygon(p2, cPolyPoints))
                         cHits.Add(true);
+                    else
+                        cHits.Add(false);
                 }
                 else
                 {
@@ -189,8 +191,8 @@ namespace ZenriTra
                 Program.ProgressBarChanged2(csDescrProgressBar + " " + AnpCustomResource.msgInCorso, false, i + 1);
 
                 Point3d cTarget = cLinesD[i];
-                // cHits can hold fewer entries than pPoints, so the count is checked first. With
-                // no entry the target stays on the cLinesD side.
+                // cHits holds one entry per point; with a false entry the target stays on the
+                // cLinesD side.
                 if (cHits.Count > i && cHits[i] == true)
                     cTarget = cLinesC[i];
                 AnpPoint cPoint = pPoints[i];
@@ -585,7 +587,7 @@ namespace ZenriTra
 
             List<AnpLayer> cLayersAll = new List<AnpLayer>();
             cLayersAll.Add(new AnpLayer(csLayerName, tempId));
-            cLayersAll.Add(new AnpLayer(csLayerName, tempIdSc));
+            cLayersAll.Add(new AnpLayer(csLayerName + "_SC", tempIdSc));
             cLayersAll.Add(new AnpLayer(csLayerName + "_EXT", tempIdExt));
 
 
