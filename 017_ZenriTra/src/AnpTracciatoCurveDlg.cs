@@ -60,7 +60,7 @@ namespace ZenriTra
       // This must match the name built in ModifyCurve, so all arcs of one alignment share one
       // layer, e.g. name "Nord" gives LayerTracciati + "_NORD_CURVE".
       string csLayer = AnpCommon.LayerTracciati + "_" + m_csTracciatoName.ToUpper() + "_CURVE";
-      Autodesk.AutoCAD.Colors.Color Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, m_nColorCurveIndex);
+      Autodesk.AutoCAD.Colors.Color Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, m_nColorCurveIndex);
       Autodesk.AutoCAD.DatabaseServices.ObjectId IdLayerCurve;
       AnpLayerMng.Create(csLayer, true, Color, false, out IdLayerCurve);
 
@@ -144,13 +144,14 @@ namespace ZenriTra
       }
 
       // Creo il binding dell'elenco sulla griglia
+      m_dgCurve.DataSource = null;
       m_dgCurve.DataSource = m_cCurve;      
     }
 
     private void ModifyCurve(int nIndex)
     {      
       string csLayer = AnpCommon.LayerTracciati + "_" + m_csTracciatoName.ToUpper() + "_CURVE";
-      Autodesk.AutoCAD.Colors.Color Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, m_nColorCurveIndex);
+      Autodesk.AutoCAD.Colors.Color Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, m_nColorCurveIndex);
       Autodesk.AutoCAD.DatabaseServices.ObjectId IdLayerCurve;
       AnpLayerMng.Create(csLayer, true, Color , false, out IdLayerCurve);
       
