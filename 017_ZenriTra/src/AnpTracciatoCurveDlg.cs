@@ -160,6 +160,8 @@ namespace ZenriTra
       AnpTracciatoMng.AddArcToTracciato(m_cPolyline, m_nHandleTracciato, cCurve.Index, csLayer, cCurve.Radius, ref m_cCurve);
       
       AnpTracciatoMng.CreatePolyTracciato(ref m_cTracciato);
+      // A curve whose radius no longer fits is dropped from the list, so the grid is rebound.
+      InitGriglia();
 
       AnpPromptMng.Regen();                
     }

@@ -243,12 +243,22 @@ namespace ZenriTra
 
             if (cVertex.LineEnd == null || cVertex.LineStart == null)
             {
+                if (bIsFound)
+                {
+                    cCurvePrec.Remove(cCurvaPrec);
+                }
+
                 return false;
             }
 
             AcadArc cArc = AnpTracciatoMng.DrawArcFromTwoLines(cVertex.LineStart, cVertex.LineEnd, dRadius, csLayer, out Point3d cPInt1, out Point3d cPInt2, out Point3d cPCenter);
             if (cArc == null)
             {
+                if (bIsFound)
+                {
+                    cCurvePrec.Remove(cCurvaPrec);
+                }
+
                 return false;
             }
 
@@ -719,14 +729,14 @@ namespace ZenriTra
 
             Point3d cPText = new Point3d(cLine.StartPoint.X + nDiffXText, cLine.StartPoint.Y + nDiffYText, 0.00);
             double nAzi = AnpUtil.GetAzimut(cPText, cLine.EndPoint);
-            // The label reads kilometres plus metres; only a zero metre part is padded, e.g. 2000
-            // gives "2+000" while 2050 gives "2+50".
+            // The label reads kilometres plus metres; the metre part is padded to three digits,
+            // e.g. 2000 gives "2+000" and 2050 gives "2+050".
             int nKm = (int)dDist / 1000;
             int nM = (int)dDist - (nKm * 1000);
             string csM = nM.ToString();
-            if (nM == 0)
+            if (nM < 100)
             {
-                csM = "00" + csM;
+                csM = nM.ToString("000");
             }
 
             AcadText cTitleText = (AcadText)AnpPromptMng.DrawText(nKm.ToString() + "+" + csM, cPText, 1, nAzi, csLayerTracciato);
@@ -1324,7 +1334,7 @@ namespace ZenriTra
             List<AnpCurve> cCurvePrec = cTracciato.Curve;
             // Each stored curve is redrawn on the current polyline with its own radius, so moved
             // vertices get fresh arcs.
-            for (int nCurv = 0; nCurv < cTracciato.Curve.Count; nCurv++)
+            for (int nCurv = cTracciato.Curve.Count - 1; nCurv >= 0; nCurv--)
             {
                 AnpCurve cCurv = cTracciato.Curve[nCurv];
                 AnpTracciatoMng.AddArcToTracciato(cPolyEnt as Entity, cTracciato.Handle, cCurv.Index, csLayerTracciatoCurve, cCurv.Radius, ref cCurvePrec);
