@@ -139,7 +139,7 @@ namespace ZenriTra
             int iSectStart = (int)m_numSection.Value;
             // The planimetry scale uses the same ×1000 display convention as the profile scales.
             double dScale = ((double)m_NumScale.Value) / 1000;
-            double dFontH = (double)m_numFontSize.Value;
+            double dFontH = (double)m_numSectHText.Value;
             // The colour lives only as the picture box BackColor and is turned back into a colour
             // index here.
             Int16 sIndexColor = AnpUtil.GetColorIndex(m_btnColor.BackColor);
