@@ -19,7 +19,7 @@ namespace ZenriTra
         public static string LastError { get; internal set; }
         
         [DllImport("Triangulation.dll", EntryPoint = "?TrAddSeg@@YA_NAEBN000@Z", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        internal static extern bool TrAddSeg(double x1, double y1, double x2, double y2);
+        internal static extern bool TrAddSeg(in double x1, in double y1, in double x2, in double y2);
         [DllImport("Triangulation.dll", EntryPoint = "?TrCreate@@YAXHH@Z", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         internal static extern void TrCreate(int nPoints, int nSegs);
         [DllImport("Triangulation.dll", EntryPoint = "?TrDispose@@YAXXZ", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
@@ -35,7 +35,7 @@ namespace ZenriTra
         [DllImport("Triangulation.dll", EntryPoint = "?TrTriangulate@@YAHPEAD@Z", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         internal static extern int TrTriangulate(string csParams);
         [DllImport("Triangulation.dll", EntryPoint = "?TrGetPointIndex@@YAHAEBN0@Z", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        internal static extern int TrGetPointIndex(double x1, double y1);
+        internal static extern int TrGetPointIndex(in double x1, in double y1);
         [DllImport("Triangulation.dll", EntryPoint = "?TrGetVtxTriangleAt@@YAXHHAEAN00@Z", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         internal static extern void TrGetVtxTriangleAt(int nTrng, int nVtx, ref double dX, ref double dY, ref double dZ);
         [DllImport("Triangulation.dll", EntryPoint = "?TrGetTrianglesCount@@YAHXZ", ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
