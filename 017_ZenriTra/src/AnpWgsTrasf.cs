@@ -295,7 +295,7 @@ namespace ZenriTra
             sOTranProj.Attr1.mAttr = GlobalMapperDLLWrapper.PROJATTR.mpFalseEasting;     //set it to override the default mmEasting value of 500000 
             sOTranProj.Attr1.mValue = Convert.ToDouble(nFuso); //false.Easting
             sOTranProj.NumAttrs = 1;                //set number of attributes tagged
-            return GlobalMapperDLLWrapper.GlobalMapperDLL.GM_ProjectPoint(aXIn, aYIn, out aLatOut, out aLongOut, ref sOTranProj, ref eProjection);
+            return GlobalMapperDLLWrapper.GlobalMapperDLL.GM_ProjectPoint(aXIn, aYIn, out aLongOut, out aLatOut, ref sOTranProj, ref eProjection);
         }
 
         private AnEuleroTrasf m_cEuBaseTrasf = new AnEuleroTrasf();
