@@ -303,7 +303,7 @@ namespace ZenriTra.Class
                     coord = lineStringNode.InnerText.Trim();
                     geometryType = "LineString";
                 }
-                else if (polygonNode != null)
+                else if (polygonNode != null && multiGeometryNode == null)
                 {
                     coord = polygonNode.InnerText.Trim();
                     geometryType = "Polygon";
