@@ -69,10 +69,10 @@ namespace ZenriTra.Class
             // X and Y split into integer and fraction parts. A shorter address throws here.
             String[] vAddresses = Address.Split('.');
             Frame = vAddresses[0];
-            // The number is rebuilt with a '.' separator and parsed with the current culture, so a
-            // locale using ',' as the decimal separator would parse it differently.
-            X =Convert.ToDouble(vAddresses[1] + "." + vAddresses[2]);
-            Y= Convert.ToDouble(vAddresses[3] + "." + vAddresses[4]);
+            // The number is rebuilt with a '.' separator and parsed with the invariant culture, so
+            // the result does not depend on the locale's decimal separator.
+            X =Convert.ToDouble(vAddresses[1] + "." + vAddresses[2], System.Globalization.CultureInfo.InvariantCulture);
+            Y= Convert.ToDouble(vAddresses[3] + "." + vAddresses[4], System.Globalization.CultureInfo.InvariantCulture);
 
             Extent = PolyItem.GeometricExtents;
             double dX = (((Extent.MaxPoint.X - Extent.MinPoint.X) / 2) + Extent.MinPoint.X);
