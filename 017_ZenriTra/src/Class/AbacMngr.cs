@@ -23,6 +23,7 @@ namespace ZenriTra.Class
         private void StateReset()
         {
             CountState = 0;
+            PrevState = string.Empty;
             CurContour = null;
             Items.Clear();
             AbacMatrix.Clear();
@@ -181,6 +182,10 @@ namespace ZenriTra.Class
                 if(PrevState==csData)
                 {
                     CountState++;
+                }
+                else
+                {
+                    CountState = 0;
                 }
                 PrevState = csData;
                 switch(CountState)
