@@ -79,7 +79,8 @@ namespace ZenriTra.Class.AcadUtility
                 ObjectId oId = ObjectId.Null;
                 // Falls back to attaching at the origin, with scale 1, on layer AN_IR_IMG when no
                 // world file import succeeds.
-                if (!AnpPromptMng.ImportTifTfwFile(csColorTiffFile, out oId, true))
+                bool bGeoRef = AnpPromptMng.ImportTifTfwFile(csColorTiffFile, out oId, true);
+                if (!bGeoRef)
                 {
                     if (!AnpLayerMng.Exist("AN_IR_IMG"))
                     {
@@ -95,9 +96,10 @@ namespace ZenriTra.Class.AcadUtility
 
                 AnpPromptMng.GetRasterImageFromId(oId, out string csPath, out Point3d p, out dWidth, out dHeight, out dImWidth, out dImHeight);
                 Point3d newPos = new Point3d(0, 0, 0);
-                // Shifts the image down by its height so the top edge sits on the origin.
-                AnpPromptMng.MoveEntity(oId, new Point3d(0, 0, 0), new Point3d(newPos.X, newPos.Y - dHeight, 0));
-                AnpPromptMng.gAnImageParameters.Position = new Point3d(newPos.X, newPos.Y - dHeight, 0);
+                // When attached at the origin, shifts the image down by its height so the top edge sits on the origin.
+                if (!bGeoRef)
+                    AnpPromptMng.MoveEntity(oId, new Point3d(0, 0, 0), new Point3d(newPos.X, newPos.Y - dHeight, 0));
+                AnpPromptMng.gAnImageParameters.Position = bGeoRef ? p : new Point3d(newPos.X, newPos.Y - dHeight, 0);
                 AnpPromptMng.gAnImageParameters.Width = dWidth;
                 AnpPromptMng.gAnImageParameters.Height = dHeight;
                 AnpPromptMng.gAnImageParameters.ImageWidth = dImWidth;
