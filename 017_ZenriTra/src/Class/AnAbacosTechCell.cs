@@ -51,8 +51,8 @@ namespace ZenriTra.Class
                 DBObject dbObj;
                 AnpPromptMng.GetEntityById(ePolyId, out dbObj);
                 // A polyline counts as an opening when its centre lies inside the facade outline;
-                // the facade outline itself has its centre inside too, so it is also picked up.
-                if (dbObj as Polyline != null || dbObj as Polyline2d != null)
+                // the facade outline itself has its centre inside too, so it is skipped by id.
+                if ((dbObj as Polyline != null || dbObj as Polyline2d != null) && dbObj.ObjectId != PolyItem.ObjectId)
                 {
                     Point3d polCenter = AnpPolylineMng.GetCenterFromEnt(dbObj as Entity);
                     if (AnpPolylineMng.Contains(PolyItem as Polyline, polCenter))
