@@ -148,9 +148,10 @@ namespace ZenriTra.Class.AnpManagement
             foreach (ObjectId cTextId in cTextIds)
             {
 
-              // The "as MText" cast yields null for a single-line TEXT, and the next line then
-              // throws, which the catch turns into false.
-              MText oText = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite) as MText;
+              // Single-line TEXT and MTEXT expose the rotation through different classes.
+              DBObject oObj = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite);
+              MText oText = oObj as MText;
+              if (oText == null) { ((DBText)oObj).Rotation = dAlfaMenturale; continue; }
               oText.Rotation = dAlfaMenturale;
 
             }
@@ -232,7 +233,9 @@ namespace ZenriTra.Class.AnpManagement
           {
             foreach (ObjectId cTextId in cTextIds)
             {
-              MText oText = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite) as MText;
+              DBObject oObj = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite);
+              MText oText = oObj as MText;
+              if (oText == null) { ((DBText)oObj).TransformBy(Matrix3d.Displacement(new Vector3d(dX, dY, dZ))); continue; }
               // Each axis gets the same offset, including Z, so a pick at another elevation also
               // moves the texts vertically.
               Point3d oPoint = new Point3d(oText.Location.X + dX, oText.Location.Y + dY, oText.Location.Z + dZ);
@@ -283,10 +286,13 @@ namespace ZenriTra.Class.AnpManagement
             BlockTable oDbBlockTable = (BlockTable)oDbTransaction.GetObject(oDb.BlockTableId, OpenMode.ForRead);
             foreach (ObjectId cTextId in cTextIds)
             {
-              MText oText = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite) as MText;
-              // The entered "width factor" is written to LineSpaceDistance, the MText line
-              // spacing.
-              oText.LineSpaceDistance = dWFactor;
+              DBObject oObj = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite);
+              MText oText = oObj as MText;
+              if (oText == null) { ((DBText)oObj).WidthFactor = dWFactor; continue; }
+              // MText has no width factor property, so the factor is applied as an inline \W
+              // format code, in place of any \W code the text already has.
+              string csContents = System.Text.RegularExpressions.Regex.Replace(oText.Contents, @"\\W[0-9.]+;", "");
+              oText.Contents = "{\\W" + dWFactor.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";" + csContents + "}";
             }
             oDbTransaction.Commit();
           }
@@ -332,7 +338,9 @@ namespace ZenriTra.Class.AnpManagement
             BlockTable oDbBlockTable = (BlockTable)oDbTransaction.GetObject(oDb.BlockTableId, OpenMode.ForRead);
             foreach (ObjectId cTextId in cTextIds)
             {
-              MText oText = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite) as MText;
+              DBObject oObj = oDbTransaction.GetObject(cTextId, OpenMode.ForWrite);
+              MText oText = oObj as MText;
+              if (oText == null) { ((DBText)oObj).Height = dAltezza; continue; }
               oText.TextHeight = dAltezza;
             }
             oDbTransaction.Commit();
