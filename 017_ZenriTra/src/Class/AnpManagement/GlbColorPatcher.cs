@@ -64,17 +64,16 @@ namespace ZenriTra.Class.AnpManagement
                 //    I materiali reali iniziano da index 1 o 0 dipende dall'exporter
                 List<float[]> colors = new List<float[]>();
 
-                // Scene materials are collected in scene order. The grey default inserted below
-                // shifts them, so scene material i fills the (i+1)-th baseColorFactor found in the
-                // JSON.
+                // Scene materials are collected in scene order, so scene material i fills the
+                // (i+1)-th baseColorFactor found in the JSON.
                 for (int i = 0; i < cScene.MaterialCount; i++)
                 {
                     var c = cScene.Materials[i].ColorDiffuse;
                     colors.Add(new float[] { c.R, c.G, c.B, c.A });
                 }
 
-                // Aggiungi il default index 0 in testa
-                colors.Insert(0, new float[] { 0.6f, 0.6f, 0.6f, 1.0f });
+                // Aggiungi il default grigio in coda
+                colors.Add(new float[] { 0.6f, 0.6f, 0.6f, 1.0f });
 
                 // 3. Patcha ogni occorrenza di "baseColorFactor" nel JSON
                 string csPatchedJson = PatchMaterialColors(csJson, colors);
