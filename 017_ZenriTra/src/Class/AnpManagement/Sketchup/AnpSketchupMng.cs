@@ -214,7 +214,11 @@ namespace ZenriTra.Class.AnpManagement.Sketchup
 
                     cTrXform = System.Numerics.Matrix4x4.Transpose(cTrXform);
 
-                    Tuple<Skp2OneWrapper.OneMeshInfo, Mesh> tuple = mapMeshesByID[oNode.MeshID];
+                    Tuple<Skp2OneWrapper.OneMeshInfo, Mesh> tuple;
+                    if (!mapMeshesByID.TryGetValue(oNode.MeshID, out tuple))
+                    {
+                        continue;
+                    }
                     Skp2OneWrapper.OneMeshInfo info = tuple.Item1;
                     Mesh mesh = tuple.Item2;
 
