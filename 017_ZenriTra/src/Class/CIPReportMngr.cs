@@ -194,8 +194,8 @@ namespace ZenriTra.Class
                     foreach (ObjectId acObjId in acBlkTblRec)
                     {
 
-                        // The objects are returned after the transaction has ended, so callers
-                        // should only read properties from them.
+                        // Copies of the matching objects are returned after the transaction has
+                        // ended, so callers should only read properties from them.
                         DBObject ent = trans.GetObject(acObjId, OpenMode.ForRead);
                         if (ent is Line && csEntType == "LINE")
                         {
@@ -232,6 +232,7 @@ namespace ZenriTra.Class
                             }
                         }
                     }
+                    objIdArray = objIdArray.Select(o => (DBObject)o.Clone()).ToList();
                     // Commit your transaction
                     trans.Commit();
                 }
