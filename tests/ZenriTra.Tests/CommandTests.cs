@@ -54,7 +54,7 @@ namespace ZenriTra.Tests
                 });
                 Assert.Contains("File .PAT corretto salvato", log);
                 string[] rows = File.ReadAllLines(csFile);
-                Assert.Equal(new[] { "*MELBELIX, tratteggio corretto con tratti e spazi", "0, 0, 0, 4, -1", "90, 1, 1, 2.5, -1" }, rows);
+                Assert.Equal(new[] { "*MELBELIX, tratteggio corretto con tratti e spazi", "0, 0, 0, 0, 5, 4, -1", "90, 1, 1, 0, 3.5, 2.5, -1" }, rows);
             }
             finally
             {

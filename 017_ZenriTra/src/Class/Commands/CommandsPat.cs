@@ -36,7 +36,7 @@ namespace ZenriTra.Class.Commands
                 foreach (SelectedObject so in selRes.Value)
                 {
                     // Each selected Line becomes one pattern row of angle, origin X, origin Y,
-                    // dash length and a fixed gap of -1; other entity types are skipped.
+                    // row offsets, dash length and a fixed gap of -1; other entity types are skipped.
                     if (so == null)
                         continue;
 
@@ -73,7 +73,10 @@ namespace ZenriTra.Class.Commands
                         double spazio = -1; // sempre negativo per spazio invisibile
                         string spazioStr = (spazio % 1 == 0) ? ((int)spazio).ToString() : spazio.ToString("G", System.Globalization.CultureInfo.InvariantCulture);
 
-                        string linea = $"{angleStr}, {x0Str}, {y0Str}, {segStr}, {spazioStr}";
+                        double passo = seg - spazio;
+                        string passoStr = (passo % 1 == 0) ? ((int)passo).ToString() : passo.ToString("G", System.Globalization.CultureInfo.InvariantCulture);
+
+                        string linea = $"{angleStr}, {x0Str}, {y0Str}, 0, {passoStr}, {segStr}, {spazioStr}";
                         patternLines.Add(linea);
                     }
                 }
