@@ -72,6 +72,8 @@ namespace ZenriTra.Class.Hover
             else
             {
                 // se il mouse è in un punto a cui è associato un oggetto
+                _hoverPos = GetEntityCenter(id);
+                DrawIcon(_hoverPos);
                 ShowTooltip(id, cad1, e.Context.RawPoint);
             }
         }
