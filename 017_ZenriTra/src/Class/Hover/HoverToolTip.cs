@@ -29,6 +29,7 @@ namespace ZenriTra.Class.Hover
             ShowInTaskbar = false;
             TopMost = true;
             this.AutoSize = true;
+            this.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             _label.AutoSize = true;
             _label.Font = new Font("Segoe UI", 9f);
             _label.ForeColor = Color.White;
