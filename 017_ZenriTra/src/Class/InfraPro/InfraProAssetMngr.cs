@@ -405,13 +405,18 @@ namespace ZenriTra.Class.InfraPro
                 finish = ExistThermalFiles(dbObjsList);
                 if (!finish)
                 {
-                    // The conversion runs on a worker thread, and its FinishThread result is the
-                    // only thing that ends the wait loop below. If the response never reports
-                    // finished, the loop never exits.
+                    // The conversion runs on a worker thread, and the wait loop below ends once
+                    // that worker completes, whether it succeeds or not.
                     Task.Run(() =>
                         {
-                            AnpImageResponse cResponse = AnpImageMng.CreateThermalTiffFile(csPath, cContext);
-                            bFinish = cResponse.FinishThread;
+                            try
+                            {
+                                AnpImageMng.CreateThermalTiffFile(csPath, cContext);
+                            }
+                            finally
+                            {
+                                bFinish = true;
+                            }
                         }
                     );
 
@@ -474,6 +479,8 @@ namespace ZenriTra.Class.InfraPro
                     //Reset del punto
                     csMaxT = 0;
                     csMinT = 900;
+                    csPosMaxT = Point3d.Origin;
+                    csMaxImage = string.Empty;
                     if (Program.AnpDocument.Database.GetXData(csZone, "INFRAPRO_ASSET", IrRectArrayMngr.ZoneName, out string csZoneLabel)
                         && AnpPromptMng.GetEntityById(csZone, out DBObject oldZone))
                     {
@@ -786,8 +793,14 @@ namespace ZenriTra.Class.InfraPro
                 {
                     Task.Run(() =>
                     {
-                        AnpImageResponse cReponse = AnpImageMng.CreateThermalTiffFile(csPath, cContext);
-                        bFinish = cReponse.FinishThread;
+                        try
+                        {
+                            AnpImageMng.CreateThermalTiffFile(csPath, cContext);
+                        }
+                        finally
+                        {
+                            bFinish = true;
+                        }
                     }
                     );
 
