@@ -116,10 +116,10 @@ namespace ZenriTra.Class.KmlHelper
             kml.AppendLine(@"<?xml version=""1.0"" encoding=""UTF-8""?>");
             kml.AppendLine(@"<kml xmlns=""http://www.opengis.net/kml/2.2"">");
             kml.AppendLine("  <Document>");
-            // The name goes in unescaped, so characters such as '<' or '&' in it give invalid XML.
-            kml.AppendLine($"    <name>{name}</name>");
+            // The name is escaped, so characters such as '<' or '&' in it stay valid XML.
+            kml.AppendLine($"    <name>{System.Security.SecurityElement.Escape(name)}</name>");
             kml.AppendLine("    <Placemark>");
-            kml.AppendLine($"      <name>{name}</name>");
+            kml.AppendLine($"      <name>{System.Security.SecurityElement.Escape(name)}</name>");
             kml.AppendLine("      <Style>");
             kml.AppendLine("        <LineStyle>");
             // KML colours are aabbggrr, so ff0000ff is opaque red.
@@ -171,7 +171,7 @@ namespace ZenriTra.Class.KmlHelper
                 var points = poly.Points;
 
                 kml.AppendLine("    <Placemark>");
-                kml.AppendLine($"      <name>{poly.Name}</name>");
+                kml.AppendLine($"      <name>{System.Security.SecurityElement.Escape(poly.Name)}</name>");
 
                 // Stile per forzare visibilità e colore rosso
                 kml.AppendLine("      <Style>");
@@ -268,7 +268,7 @@ namespace ZenriTra.Class.KmlHelper
                         AnpPointsMng.ConvertUTMToWGS84(p.Lon, p.Lat, out var lon, out var lat, iZoneNum);
 
                         kml.AppendLine("    <Placemark>");
-                        kml.AppendLine($"      <name>{p.Name}</name>");
+                        kml.AppendLine($"      <name>{System.Security.SecurityElement.Escape(p.Name)}</name>");
 
                         kml.AppendLine("      <Style>");
                         kml.AppendLine("        <IconStyle>");
@@ -298,7 +298,7 @@ namespace ZenriTra.Class.KmlHelper
                     foreach (var poly in polylines)
                     {
                         kml.AppendLine("    <Placemark>");
-                        kml.AppendLine($"      <name>{poly.Name}</name>");
+                        kml.AppendLine($"      <name>{System.Security.SecurityElement.Escape(poly.Name)}</name>");
 
                         kml.AppendLine("      <Style>");
                         kml.AppendLine("        <LineStyle>");
@@ -337,7 +337,7 @@ namespace ZenriTra.Class.KmlHelper
                         kml.AppendLine(FormattableString.Invariant($"          {lon},{lat},{t.Alt}"));
 
                         kml.AppendLine("    <Placemark>");
-                        kml.AppendLine($"      <name>{t.Text}</name>");
+                        kml.AppendLine($"      <name>{System.Security.SecurityElement.Escape(t.Text)}</name>");
 
                         kml.AppendLine("      <Style>");
                         kml.AppendLine("        <LabelStyle>");
