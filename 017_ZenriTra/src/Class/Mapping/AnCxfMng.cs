@@ -383,7 +383,7 @@ namespace ZenriTra.Class.Mapping
             {
                 AnpTransactionMng.StopTransaction();
             }
-            return true;
+            return false;
         }
 
         /// <summary>
