@@ -24,7 +24,7 @@ namespace ZenriTra.Class.Mapping
         {
             try
             {
-                StreamReader sr = new StreamReader(csFileName);
+                using (StreamReader sr = new StreamReader(csFileName))
                 while (sr.Peek() >= 0)
                 {
                     var str = sr.ReadLine();
@@ -97,7 +97,7 @@ namespace ZenriTra.Class.Mapping
                                     // Example: nItem = 25 reads up to 2 more lines (10 + 10), each
                                     // with vertex names starting at field 2; the loop stops once
                                     // nCountMem reaches nItem - 1.
-                                    int nNumRows = nItem / 10;
+                                    int nNumRows = (nItem - 1) / 10;
                                     int n = 0;
                                     for (; n < nNumRows; n++)
                                     {
