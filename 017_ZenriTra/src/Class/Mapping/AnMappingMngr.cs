@@ -59,15 +59,14 @@ namespace ZenriTra.Class.Mapping
                 m_cmbModelli.Items.Clear();
                 int index = 0;
                 int selIdx = 0;
-                // Selects the entry whose name matches the current model, else the first. The loop
-                // stops at the match, so later models are not added to the combo.
+                // Selects the entry whose name matches the current model, else the first. Every
+                // model is added to the combo.
                 foreach (AnpModel aCurrItem in aDbModelList)
                 {
                     m_cmbModelli.Items.Add(aCurrItem);
                     if (m_cCurModel != null && aCurrItem.Name == m_cCurModel.Name)
                     {
                         selIdx = index;
-                        break;
                     }
                     index++;
                 }
@@ -95,6 +94,7 @@ namespace ZenriTra.Class.Mapping
                 AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "TEXT", out List<DBObject> aTextArray); // Get all text
                 AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "POLYLINE,LWPOLYLINE", out List<DBObject> aPolyArray); // Get all polyline
                 AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "LINE", out List<DBObject> aLineArray); // Get all line
+                aPolyArray.RemoveAll(o => !(o is Polyline)); // Only lightweight polylines are processed below
 
                 List<Entity> aUnclosedPoly = new List<Entity>();
                 List<Entity> aDeadText = new List<Entity>();
@@ -378,6 +378,11 @@ namespace ZenriTra.Class.Mapping
 
         private void DoProcessHatch()
         {
+            if (m_cmbModelli.Items.Count == 0)
+            {
+                MessageBox.Show(AnpCustomResource.msgNoModelSelect);
+                return;
+            }
             m_cCurModel = m_cmbModelli.Items[m_cmbModelli.SelectedIndex] as AnpModel;
             lblStatus.Visible = true;
 
