@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
@@ -34,7 +35,7 @@ namespace ZenriTra.Class.Mapping
         {
             try
             {
-                string url = $"https://maps.googleapis.com/maps/api/elevation/json?locations={lat},{lon}&key={_apiKey}";
+                string url = $"https://maps.googleapis.com/maps/api/elevation/json?locations={lat.ToString(CultureInfo.InvariantCulture)},{lon.ToString(CultureInfo.InvariantCulture)}&key={_apiKey}";
 
                 var response = await _client.GetAsync(url);
                 response.EnsureSuccessStatusCode();
@@ -56,7 +57,7 @@ namespace ZenriTra.Class.Mapping
             }
             catch (Exception)
             {
-                return 0;
+                return null;
             }
         }
     }
