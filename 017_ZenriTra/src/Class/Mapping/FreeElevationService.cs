@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -11,7 +12,7 @@ namespace ZenriTra.Class.Mapping
         private readonly HttpClient _client = new HttpClient();
         public async Task<double?> GetElevationAsync(double lat, double lon)
         {
-            string url = $"https://api.opentopodata.org/v1/eudem25m?locations={lat},{lon}";
+            string url = $"https://api.opentopodata.org/v1/eudem25m?locations={lat.ToString(CultureInfo.InvariantCulture)},{lon.ToString(CultureInfo.InvariantCulture)}";
 
             var response = await _client.GetAsync(url);
             // A non-success status throws HttpRequestException. Nothing is caught here, so network
