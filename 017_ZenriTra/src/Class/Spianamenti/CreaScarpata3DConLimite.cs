@@ -111,6 +111,11 @@ namespace ZenriTra.Class.Spianamenti
                 {
                     cEd.WriteMessage("\nScarpata: limite 2D, la quota del piede viene calcolata dall'angolo.");
                     bUsaQuotaLimite = false;
+                    if (dAngRad <= 0.0 || dAngRad >= Math.PI / 2.0)
+                    {
+                        cEd.WriteMessage("\nScarpata: angolo non valido (deve essere compreso tra 0 e 90° sull'orizzontale).");
+                        return false;
+                    }
                 }
 
                 // --------------------------------------------
