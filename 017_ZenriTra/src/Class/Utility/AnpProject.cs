@@ -121,6 +121,7 @@ namespace ZenriTra.Class.Utility
             else
             {
                 P1A = lstPointsPoly1[0].Point;
+                AbacusProc.Base = P1A;
                 P1b = lstPointsPoly1[1].Point;
             }
             AbacusProc.Direction = P1b;
@@ -339,8 +340,8 @@ namespace ZenriTra.Class.Utility
                 }
                 string sCurrCom = cPlaneProj2.Commento;
                 // An empty previous code with pending points flushes them as a polyline before the
-                // current point is handled.
-                if (string.IsNullOrEmpty(sPaCom) && lstA.Count > 0)
+                // current point is handled, unless the point is the second of a "2" pair.
+                if (string.IsNullOrEmpty(sPaCom) && lstA.Count > 0 && sCurrCom != "2")
                 {
                     DoPlotPoly(lstA, sCodeLayerLine);
                     lstA.Clear();
@@ -364,6 +365,7 @@ namespace ZenriTra.Class.Utility
                     }
                     else if (nPaCom == 1)
                     {
+                        lstA.Add(cPlaneProj2.Point);
                         DoPlotPoly(lstA, sCodeLayerLine);
                         lstA.Clear();
                         nPaCom = 0;
@@ -403,6 +405,9 @@ namespace ZenriTra.Class.Utility
                     lstA.Add(cPlaneProj2.Point);
                 }
             }
+
+            DoPlotPoly(lstA, sCodeLayerLine);
+            lstA.Clear();
 
             // Flush is called before Draw, and both run before the Windows and Polygons lists are
             // read below.
