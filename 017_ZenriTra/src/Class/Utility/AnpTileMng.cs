@@ -53,7 +53,7 @@ namespace ZenriTra.Class.Utility
         /// <summary>
         /// Entry point for one placed orthophoto: it ensures georeference files exist, converts
         /// JPEG to TIFF, reads the corner coordinates, then tiles the TIFF. Result is true only
-        /// when every step succeeds. FinishThread is left false only when the tiling step fails.
+        /// when every step succeeds. FinishThread is set on every return, failed steps included.
         /// </summary>
         public static AnpImageResponse ProcessOrthoPhoto(RasterImage cOrthoPhoto, out string csOutputDir, out string csErrorMessage)
         {
@@ -73,9 +73,9 @@ namespace ZenriTra.Class.Utility
             try
             {
                 // check if image is a jpg/jpeg file
-                string csFileExt = Path.GetExtension(csJPG_NAME);
+                string csFileExt = Path.GetExtension(csJPG_NAME).ToLowerInvariant();
 
-                // The comparison is case-sensitive, so only lower-case ".jpg" and ".jpeg" take the
+                // The extension is lower-cased first, so ".jpg" and ".jpeg" in any case take the
                 // conversion path. Any other extension is tiled from the original path.
                 if (csFileExt == ".jpg" || csFileExt == ".jpeg")
                 {
@@ -130,6 +130,7 @@ namespace ZenriTra.Class.Utility
                         out csOutputDir))
                 {
                     csErrorMessage = "Error on orthophoto tile transform.";
+                    cResResult.FinishThread = true;
                     return cResResult;
                 }
 
@@ -209,9 +210,8 @@ namespace ZenriTra.Class.Utility
                 {
                     return false;
                 }
-                // The EPSG code passed here is fixed and does not follow the nEPSG value chosen
-                // above.
-                if (!AnpPromptMng.VerifyAndCompleteAuxFile(cOrthoPhoto.Path, csOutFile, "32633"))
+                // The EPSG code passed here follows the nEPSG value chosen above.
+                if (!AnpPromptMng.VerifyAndCompleteAuxFile(cOrthoPhoto.Path, csOutFile, nEPSG.ToString()))
                 {
                     return false;
                 }
@@ -300,8 +300,8 @@ namespace ZenriTra.Class.Utility
                     }
                 }
 
-                // The tiler's exit code is not examined. Success here means only that the process
-                // ended.
+                // The tiler's exit code is examined after the temp folder is removed. A nonzero
+                // code means the tiling failed.
                 cProcess.WaitForExit();
 
                 // Rimuovi file temporanei
@@ -311,6 +311,9 @@ namespace ZenriTra.Class.Utility
                     cDInfo.Attributes = (cDInfo.Attributes & ~FileAttributes.ReadOnly); // Remove read-only attribute
                     cDInfo.Delete(true); // Delete folder and all of its contents
                 }
+
+                if (cProcess.ExitCode != 0)
+                    return false;
 
                 // Creazione geodata.dat utilizzando la bounding box dell'immagine
                 using (var geoPointsFile = new StreamWriter(csOutputDir + "\\geodata.dat"))
@@ -367,7 +370,7 @@ namespace ZenriTra.Class.Utility
             try
             {
                 string fileOrthoPhoto = cOrthoPhoto.Path;
-                string originalExtension = Path.GetExtension(fileOrthoPhoto);
+                string originalExtension = Path.GetExtension(fileOrthoPhoto).ToLowerInvariant();
                 // The path is stored so that GeoZipCreation can name the zip after the image.
                 m_csOrto = fileOrthoPhoto;
 
