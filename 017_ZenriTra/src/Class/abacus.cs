@@ -333,7 +333,7 @@ namespace ZenriTra.Class
                 Vector3d cV1 = new Vector3d(cPointBase.X, cPointBase.Y, 0);
                 Vector3d cV2 = new Vector3d(cPointDir.X, cPointDir.Y, 0);
                 Vector3d cDelta = cV2 - cV1;
-                var Ang = cDelta.GetAngleTo(Vector3d.XAxis);
+                var Ang = cDelta.GetAngleTo(Vector3d.XAxis, Vector3d.ZAxis);
                 Point3d cPointNew;
                 foreach (AnpPoint cPs in this.Sections)
                 {
@@ -678,7 +678,7 @@ namespace ZenriTra.Class
                 Extents3d ext = cCout.GetExtent();
                 double dDY = ext.MaxPoint.Y - ext.MinPoint.Y;
                 Point3d cPmove = new Point3d(cPlot.X, cPlot.Y - dDY - dY, 0);
-                dY = dY + cPlot.Y - dDY;
+                dY = dY + dDY;
                 AnpPromptMng.DrawPolyline(cCout.MoveAt(cPmove), LayerCounturs, false, 0);
             }
             return dY;
