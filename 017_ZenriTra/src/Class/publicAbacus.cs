@@ -48,12 +48,12 @@ namespace ZenriTra.Class
             // plays no part.
             Vector3d v1 = cFrom - cTo;
             Vector2d v2 = new Vector2d(v1.X, v1.Y);
-            Vector2d v3 = v2.GetNormal();
+            Vector2d v3 = v2.GetPerpendicularVector().GetNormal();
             PrjBase = cBase;
             Point3d P1 = new Point3d(0, 0, PrjBase.Z);
             Point3d P2 = new Point3d(v1.X, v1.Y, PrjBase.Z);
-            // P3 is a unit vector along the same plan direction as P2, so the two plane axes are
-            // parallel. When cFrom and cTo coincide in plan, GetNormal has a zero vector to work
+            // P3 is a unit vector perpendicular in plan to P2, so the two plane axes are
+            // orthogonal. When cFrom and cTo coincide in plan, GetNormal has a zero vector to work
             // with.
             Point3d P3 = new Point3d(v3.X, v3.Y, PrjBase.Z);
             PlanePrj = new Plane(P2, P1, P3);
@@ -69,9 +69,9 @@ namespace ZenriTra.Class
         {
             // ClosestPointTo drops the point onto the plane; ParameterOf then gives its
             // coordinates in the plane's own axes, in units of the axis vectors used to build it.
-            Point3d OldPoint = ((Surface)PlanePrj).ClosestPointTo(cStPoint);
+            Point3d OldPoint = ((Autodesk.AutoCAD.Geometry.Surface)PlanePrj).ClosestPointTo(cStPoint);
             double Dist = OldPoint.DistanceTo(cStPoint);
-            Point2d pt2d = ((Surface)PlanePrj).ParameterOf(OldPoint);
+            Point2d pt2d = ((Autodesk.AutoCAD.Geometry.Surface)PlanePrj).ParameterOf(OldPoint);
             // Parameters are scaled back by the axis lengths taken when the plane was built, so
             // the result is in drawing units. For the plain Z section both lengths are 10, so a
             // parameter of 0.3 becomes 3.
@@ -251,9 +251,9 @@ namespace ZenriTra.Class
             Vector3d W1 = new Vector3d(Pti.X, Pti.Y, 0);
             Vector3d W2 = new Vector3d(Ptf.X, Ptf.Y, 0);
             Vector3d Wn = W2 - W1;
-            // GetAngleTo is unsigned, from 0 to pi, so chords below the X axis turn by the same
-            // amount as their mirror image above it.
-            double cAng = Wn.GetAngleTo(Vector3d.XAxis);
+            // GetAngleTo with the Z axis as reference gives the counter-clockwise angle from the
+            // chord to the X axis, from 0 to 2 pi.
+            double cAng = Wn.GetAngleTo(Vector3d.XAxis, Vector3d.ZAxis);
             double dAsGrade = cAng * 180.0 / System.Math.PI;
             foreach (Point3d p in cPoints)
             {
@@ -330,9 +330,8 @@ namespace ZenriTra.Class
                 List<Point3d> cPts = new List<Point3d>();
                 foreach (AnpPoint p in Points)
                 {
-                    // Adding dOffset - Y to Y puts every vertex at Y = dOffset, so the outline is
-                    // drawn flattened onto one horizontal line.
-                    double dOffY = dOffset - p.Point.Y;
+                    // Every vertex is shifted in Y by dOffset, so the outline keeps its shape.
+                    double dOffY = dOffset;
                     Point3d cPLoc = new Point3d(p.Point.X, p.Point.Y + dOffY, 0);
                     cPts.Add(cPLoc);
                 }
