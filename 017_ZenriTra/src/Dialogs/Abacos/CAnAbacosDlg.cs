@@ -271,12 +271,16 @@ public partial class CAnAbacosDlg : Form
         int nCol = e.ColumnIndex;
         int nRow = e.RowIndex;
         // Column 0 is the "Det" button inserted in InitDataGrid; a header click arrives with a
-        // negative row index, which the handlers pass on unchecked.
+        // negative row index and is ignored.
+        if (nRow < 0)
+        {
+            return;
+        }
         if (nCol == 0)
         {
             AddPolylineDetail(nRow);
         }
-        if (nCol == 1)
+        if (nCol == DataGridCtrl.Columns["Calc"].Index)
         {
             Hide();
             DoShowWbsMng(nRow);
@@ -323,7 +327,7 @@ public partial class CAnAbacosDlg : Form
         {
             return;
         }
-        string descr = DataGridCtrl.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
+        string descr = DataGridCtrl.Rows[e.RowIndex].Cells[e.ColumnIndex].Value?.ToString() ?? string.Empty;
         // Same +2 offset as the other writes: grid row 3 edits table row 5, column COL_DESCR.
         AnpAbacMng.SetCellText(CurAbacosTable.CurTable, e.RowIndex + 2, COL_DESCR, descr);
         AnpPromptMng.Regen();
