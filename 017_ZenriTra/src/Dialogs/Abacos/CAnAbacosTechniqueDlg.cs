@@ -40,6 +40,9 @@ namespace ZenriTra.Dialogs.Abacos
                 catch (System.Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message);
+                    mCurTakeOffDoc = "";
+                    TechCells = new List<AnAbacosTechCell>();
+                    DoInitGrid();
                 }
             }
             else
@@ -85,7 +88,20 @@ namespace ZenriTra.Dialogs.Abacos
                 asmName => Array.Find(CurKnown, a => String.Equals(a.GetName().Name, asmName.Name, StringComparison.OrdinalIgnoreCase)),
                 (asm, name, ignoreCase) => asm == null ? null : asm.GetType(name, false, ignoreCase),
                 false);
-            return CurType != null;
+            return CurType != null && IsAllowedType(CurType);
+        }
+
+        private static bool IsAllowedType(Type t)
+        {
+            if (t.HasElementType)
+                return IsAllowedType(t.GetElementType());
+            if (t.IsGenericType && !Array.TrueForAll(t.GetGenericArguments(), IsAllowedType))
+                return false;
+            if (t.Assembly != typeof(object).Assembly)
+                return true;
+            return t.IsPrimitive || t.IsEnum || t == typeof(String) || t == typeof(Decimal) || t == typeof(DateTime)
+                || t == typeof(TimeSpan) || t == typeof(Guid)
+                || (t.IsGenericType && (t.Namespace == "System.Collections.Generic" || t.GetGenericTypeDefinition() == typeof(Nullable<>)));
         }
 
         public String CurTemplate { get; private set; }
@@ -236,6 +252,19 @@ namespace ZenriTra.Dialogs.Abacos
                     {
                         System.Windows.Forms.MessageBox.Show(ex.Message);
                     }
+                }
+            }
+            else
+            {
+                try
+                {
+                    var CurSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, NullValueHandling = NullValueHandling.Ignore };
+                    String CurJson = JsonConvert.SerializeObject(TechCells, CurSettings);
+                    File.WriteAllText(mCurTakeOffDoc, CurJson);
+                }
+                catch (System.Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message);
                 }
             }
         }
