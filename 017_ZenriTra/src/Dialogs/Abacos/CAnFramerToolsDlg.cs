@@ -80,7 +80,7 @@ namespace ZenriTra.Dialogs.Abacos
             base.Hide();
             AnpProject ObjProj = new AnpProject();
             double panelWidth = (double)Settings.Default.g_dFramerPanelWidth;
-            double subpanelWidth = 0.6;
+            double subpanelWidth = (double)Settings.Default.g_dFramerSubPanelWidth;
             ObjProj.DoCreateFrame(panelWidth, subpanelWidth);
             base.Show();
             AnpPromptMng.SetFocusToActiveDocument();
