@@ -37,11 +37,6 @@ namespace ZenriTra.Dialogs.Agro
 
             string strZoneOldName;
             Program.AnpDocument.Database.GetXData(cZoneEntity.ObjectId, AnpCommon.AppXDataName, CallaTiaCommons.AGS_ZONE_LABEL_VALUE, out strZoneOldName);
-            if (!string.IsNullOrEmpty(csActLabelHandle))
-            {
-                bOldLabelFind = true;
-            }
-
             csLastZoneName = strZoneOldName;
 
             // Without the dialog, the label is redrawn with the name already stored on the shape.
