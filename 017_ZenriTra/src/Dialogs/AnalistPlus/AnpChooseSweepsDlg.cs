@@ -8,7 +8,7 @@ namespace ZenriTra.Dialogs.AnalistPlus
     public partial class AnpChooseSweepsDlg : Form
     {
         #region Class Members
-        List<AnpSweepPoint> SweepPoints;
+        List<AnpSweepPoint> SweepPoints = new List<AnpSweepPoint>();
         private CheckBox headerPartCheckBox;
         #endregion Class Members
 
