@@ -1194,7 +1194,7 @@ namespace ZenriTra.Dialogs
 
             m_cThermalImage.Measurements.Remove(m_cThermalImage.Measurements.MeasurementRectangles[m_cThermalImage.Measurements.MeasurementRectangles.Count - 1]);
             this.BRefTemperature = true;
-            this.BRemoveMeasure = true;
+            this.BRemoveMeasure = false;
             NIndexRefTemp = -1;
             DRefTemperature = -1;
 
