@@ -96,6 +96,10 @@ namespace ZenriTra.Dialogs
 
                 AnpPromptMng.Regen();
 
+                // The pick gives no circle id: the circle drawn at the hot spot, if any, is taken.
+                DBObject cCircle = null;
+                m_cCircleId = AnpPromptMng.GetEntityAtPoint("CIRCLE", m_cPointPlot, ref cCircle) ? cCircle.ObjectId : ObjectId.Null;
+
                 string[] aInfo = vcOutInfo.Split(';');
                 // The third semicolon field is the image name. It is joined to the folder by plain
                 // concatenation, so the folder string is used exactly as GetImagesPath returns it.
@@ -121,10 +125,8 @@ namespace ZenriTra.Dialogs
                 // Every successful pick opens the classification dialog at once.
                 m_btnClassify_Click(null, null);
 
-                m_cCircleId = ObjectId.Null;
-
                 // Picking repeats until IdentifyHotSpot returns false. Each pick adds one call
-                // level.
+                // level; a pick that ends the loop leaves the circle of the last hot spot.
                 m_btnSelHotSpot_Click(null, null);
             }
         }
