@@ -209,11 +209,6 @@ namespace ZenriTra.Dialogs
                     temp = cImageInfo[1];
                     String csImageFile = cImageInfo[2];
 
-                    // Only file names are compared, so the match holds even when the stored record
-                    // and the list use different folders.
-                    if (Path.GetFileName(csImageFile) == Path.GetFileName(csImageSelected))
-                        m_nCurSel = nIndex;
-
                     csImageFile = CInfraPro.ForceImgPath + csImageFile;
 
                     Flir.Atlas.Image.ThermalImageFile cFLIRIR = new Flir.Atlas.Image.ThermalImageFile(csImageFile);
@@ -228,9 +223,15 @@ namespace ZenriTra.Dialogs
 
                     ListViewItem cItem = new ListViewItem(Path.GetFileNameWithoutExtension(csImageFile));
                     cItem.ImageIndex = nIndex;
+                    cItem.Tag = csImage;
                     m_ListThumb.Items.Add(cItem);
 
                     m_cImages.Add(csImageFile);
+
+                    // Only file names are compared, so the match holds even when the stored record
+                    // and the list use different folders.
+                    if (Path.GetFileName(csImageFile) == Path.GetFileName(csImageSelected))
+                        m_nCurSel = nIndex;
                     nIndex++;
                     
                 }
@@ -421,7 +422,7 @@ namespace ZenriTra.Dialogs
             // the last chosen image.
             if (m_ListThumb.SelectedIndices.Count > 0)
             {
-                m_nCurSel = m_ListThumb.SelectedIndices[0];
+                m_nCurSel = m_cListImage.IndexOf((String)m_ListThumb.SelectedItems[0].Tag);
                 ShowCurImage();
                 UpdateInfoFile();
             }
@@ -562,7 +563,8 @@ namespace ZenriTra.Dialogs
                                     try
                                     {
                                         DBText cDBText = cEntTemp as DBText;
-                                        if (cTransaction.GetObject(cDBText.ObjectId, OpenMode.ForWrite) as Entity == null)
+                                        cDBText = cTransaction.GetObject(cDBText.ObjectId, OpenMode.ForWrite) as DBText;
+                                        if (cDBText == null)
                                             return;
                                         cDBText.TextString = csClassification;
                                         cTransaction.Commit();
