@@ -388,6 +388,11 @@ namespace ZenriTra.Dialogs.GeoMap
 
             // Get cloud to georef
             DoSelectCloud();
+            if (cCloudId == ObjectId.Null)
+            {
+                ((IAcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
+                return;
+            }
             // Z is dropped from both drawing points so the alignment is planar. Height is applied
             // afterwards as a separate vertical move.
             Point3d cAnlOrig     = new Point3d(mAnlOrig.X, mAnlOrig.Y, 0);
@@ -577,7 +582,8 @@ namespace ZenriTra.Dialogs.GeoMap
                     sfd.OverwritePrompt = true;
                     sfd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                     sfd.FileName = outputPdfPath;
-                    if (sfd.ShowDialog() == DialogResult.OK) outputPdfPath = sfd.FileName;
+                    if (sfd.ShowDialog() != DialogResult.OK) return;
+                    outputPdfPath = sfd.FileName;
                 }
 
                 Cursor.Current = Cursors.WaitCursor;
