@@ -138,18 +138,19 @@ namespace ZenriTra.Dialogs.GestionePolilinee
             // and (3,4,0) give a step of 5, not the 3D length.
             var point3d3 = new Point3d(point3d.X, point3d.Y, 0.0);
             var point3d4 = new Point3d(point3d2.X, point3d2.Y, 0.0);
-            m_NumDist2D.Value = Convert.ToDecimal(point3d3.DistanceTo(point3d4));
+            m_NumDist2D.Value = Math.Min(Convert.ToDecimal(point3d3.DistanceTo(point3d4)), m_NumDist2D.Maximum);
         }
 
         private void m_cBlkPick_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            // InsBlock is overwritten even when the selection fails, but the label and Tag keep
-            // the earlier block.
-            if (!AnpPromptMng.SelectEntityM(out InsBlock,
+            // InsBlock, the label and Tag keep the earlier block when the selection fails.
+            Entity selected;
+            if (!AnpPromptMng.SelectEntityM(out selected,
                     "BLOCKREFERENCE,INSERT", AnpCustomResource.msgSelBlock))
             {
                 return;
             }
+            InsBlock = selected;
 
             var blockReference = InsBlock as BlockReference;
             mBlockName.Text = blockReference.Name;
