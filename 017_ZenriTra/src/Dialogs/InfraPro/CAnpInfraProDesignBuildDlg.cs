@@ -177,11 +177,13 @@ namespace ZenriTra.Dialogs.InfraPro
             AnpPromptMng.SetFocusToActiveDocument();
             // The pick is filtered to block reference types, so the cast below expects a
             // BlockReference.
-            if (!(AnpPromptMng.SelectEntityM(out InsBlock, "BLOCKREFERENCE,INSERT", Properties.AnpCustomResource.msgSelBlock)))
+            Autodesk.AutoCAD.DatabaseServices.Entity aPicked;
+            if (!(AnpPromptMng.SelectEntityM(out aPicked, "BLOCKREFERENCE,INSERT", Properties.AnpCustomResource.msgSelBlock)))
             {
                 this.Show();
                 return;
             }
+            this.InsBlock = aPicked;
             // The label turns red first and green only once Name and Tag have been set, so it
             // stays red if that assignment throws.
             lblBlockName.ForeColor = System.Drawing.Color.Red;
