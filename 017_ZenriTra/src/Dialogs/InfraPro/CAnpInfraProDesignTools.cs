@@ -33,10 +33,12 @@ namespace ZenriTra.Dialogs.InfraPro
 
         /// <summary>
         /// Hides the toolbox instead of letting it close, so the same instance can be shown again.
-        /// Note the close is not cancelled here.
+        /// Note the close is cancelled here only when the user closes it.
         /// </summary>
         private void CAnpInfraProDesignTools_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason == CloseReason.UserClosing)
+                e.Cancel = true;
             this.Hide();
         }
 
