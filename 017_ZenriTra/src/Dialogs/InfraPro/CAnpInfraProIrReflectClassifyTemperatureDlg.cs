@@ -56,13 +56,14 @@ namespace ZenriTra.Dialogs.InfraPro
             }
             else
             {
-                if (string.IsNullOrEmpty(m_csHotspotOid)) { MessageBox.Show("It is not possible to edit the Hotspot", "InfraPro"); Close(); }
+                if (string.IsNullOrEmpty(m_csHotspotOid)) { MessageBox.Show("It is not possible to edit the Hotspot", "InfraPro"); Load += (s, e) => Close(); return; }
 
                 AnpHotspot cAnpHotspot = null;
                 if (CIPReportMngr.GetHotSpotByObjectIdAsString(m_csHotspotOid, out cAnpHotspot) != AnpCommon.Status.Ok)
                 {
                     MessageBox.Show("It is not possible load the Hotspot", "InfraPro");
-                    Close();
+                    Load += (s, e) => Close();
+                    return;
                 }
                 DoPublishValueFromHotSpot(cAnpHotspot);
 
