@@ -350,7 +350,7 @@ namespace ZenriTra.Dialogs.InfraPro
                     foreach (ObjectId objectId in ids)
                     {
                         string sData;
-                        if (Program.AnpDocument.Database.GetXData(objectId, "ACAD",
+                        if (Program.AnpDocument.Database.GetXData(objectId, "INFRAPRO",
                                                               "CLASSIFY", out sData))
                         {
                             nLeaderId += 1;
