@@ -55,9 +55,9 @@ namespace ZenriTra.Dialogs.Matterport
 				// TAG
 				string 		CDataTag	= cDataGridView[0, r].ToString();
 				List<string> CTags		= new List<string>();
-				// This assumes grid row r and MtMngr.Items[r] are in the same order. PopulateGrid
-				// adds rows in Items order, and btnClassify_Click appends to both.
-				AnMtClassifyObj CItem = MtMngr.Items.ElementAt(r);
+				// The item is looked up by the row's tag name, so grid sorting does not matter.
+				// This relies on tag names being unique.
+				AnMtClassifyObj CItem = MtMngr.Items.First(i => i.Name == (string)cDataGridView[0, r].Value);
 
 				// Open dlg
 				var op    = new AnMtTagDlg();
@@ -347,6 +347,7 @@ namespace ZenriTra.Dialogs.Matterport
 
 			// The height controls start hidden. They appear only after a caller supplies a height
 			// here.
+			HGeom.Maximum = Math.Max(HGeom.Maximum, Convert.ToDecimal(dH));
 			HGeom.Value = Convert.ToDecimal(dH);
 
 			HGeom.Visible = true;
@@ -357,7 +358,10 @@ namespace ZenriTra.Dialogs.Matterport
 		private void BtnGetH_Click(object sender, EventArgs e)
 		{
 			// Hide
-			Hide();
+			var ui = Modal ? Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor.StartUserInteraction(this) : null;
+			if (ui == null) {
+				Hide();
+			}
 
 			// Get min H
 			Point3d pkElemRes;
@@ -368,7 +372,11 @@ namespace ZenriTra.Dialogs.Matterport
 			}
 
 			// show
-			Show();
+			if (ui != null) {
+				ui.Dispose();
+			} else {
+				Show();
+			}
 		}
 	}
 }
