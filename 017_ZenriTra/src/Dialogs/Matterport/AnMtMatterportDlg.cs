@@ -102,8 +102,9 @@ namespace ZenriTra.Dialogs.Matterport
 
                     WebMngr.DefaultBackgroundColor = Color.White;
                 }
-                catch (Exception)
+                catch (Exception excep)
                 {
+                    AnpPromptMng.WriteMessage("\n WebView2 initialization error: " + excep.Message);
                     return;
                 }
             }
@@ -246,8 +247,6 @@ namespace ZenriTra.Dialogs.Matterport
                 // Imposta i dati della vista
                 view.Target = target;
                 view.ViewDirection = viewDir;
-                // The view height is set to 0 on every camera sync.
-                view.Height = 0;
                 ed.SetCurrentView(view);
 
                 tr1.Commit();
@@ -262,6 +261,12 @@ namespace ZenriTra.Dialogs.Matterport
             {
                 WebMngr.Visible = false;
                 return;
+            }
+
+            if (!Regex.IsMatch(csUrl, @"^https?:\/\/", RegexOptions.IgnoreCase))
+            {
+                csUrl = "https://" + csUrl;
+                m_txtUrl.Text = csUrl;
             }
 
             WebMngr.Visible = true;
