@@ -44,7 +44,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
 
         private void WebDialog_Closed(object sender, EventArgs e)
         {
-            webView21.CoreWebView2.WebMessageReceived -= WebView21_WebMessageReceived;
+            if (webView21.CoreWebView2 != null) webView21.CoreWebView2.WebMessageReceived -= WebView21_WebMessageReceived;
             webView21.CoreWebView2?.Stop();
             webView21.Dispose();
         }
@@ -180,8 +180,8 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                 }
 
              
-                // Width 1091 opens the right-hand browser area; 409 shows only the list. Invoke is
-                // needed because this method may run on a pool thread.
+                // Width 1091 opens the right-hand browser area; 409 shows only the list. Invoke
+                // keeps the change on the UI thread.
                 this.Invoke(new Action(() => this.Width = 1091));
                 m_csCurrentSkyboxViewed = csCurEntity;
             }
@@ -324,8 +324,8 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                 isCloudChecked = false;
                 string number = System.Text.RegularExpressions.Regex.Match(E57Project.Parts[i].Name, pattern).Value;
 
-                // Parts whose name has no trailing number add no row, and later rows are then
-                // written through data.Rows[i], which assumes every earlier part produced a row.
+                // Parts whose name has no trailing number add no row; each value is written to
+                // the row just added.
                 if (int.TryParse(number, out int nNum))
                 {
                     // Layers and row labels are one above the trailing number in the part name, so
@@ -348,7 +348,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                     data.Rows.Add($"Sweep {nNum + 1}");
                     // The row index equals the part index only while every part so far has added a
                     // row.
-                    data.Rows[i]["IsCloudChecked"] = isCloudChecked;
+                    data.Rows[data.Rows.Count - 1]["IsCloudChecked"] = isCloudChecked;
                 }
 
 
@@ -410,13 +410,12 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                 if (bHideCloud)
                 {
                     ZoomBlock(RowIndex);
-                    // View360 runs here on a pool thread while the grid stays responsive; it
-                    // marshals only the width change through Invoke, so its other work on the
-                    // browser control happens off the UI thread.
-                    Task.Run(() =>
+                    // View360 is queued on the UI thread so the grid finishes handling the change
+                    // first.
+                    BeginInvoke(new Action(() =>
                     {
                         View360(RowIndex);
-                    });
+                    }));
                     // DoLoadRcp receives the number minus one because it matches parts by name
                     // "Sweep" plus the index and then names the layer index plus one; row text
                     // "Sweep 5" gives index 4, part "Sweep4" and layer ANP_CLOUD_5.
@@ -947,6 +946,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
 
 
                 E57Project = csE57Project;
+                m_csCurrentSkyboxViewed = string.Empty;
                 m_txtPrjPath.Text = AnpPromptMng.ShortenPath(openFileDialog.FileName, 34);
                 // The data source is cleared before repopulating; the columns from InitializeGrid
                 // are kept.
@@ -1057,6 +1057,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                 bPick = true;
                 Entity ent;
                 AnpPromptMng.SelectEntity(out ent, "INSERT", "Select Sweep");
+                if (ent == null) { bPick = false; return; }
                 AnpTransactionMng.StartTransaction();
                 DBObject dbObj;
                 AnpPromptMng.GetEntityByIdTr(ent.ObjectId, out dbObj);
