@@ -159,7 +159,14 @@ namespace ZenriTra.Dialogs.MelbelixPlus
 
         private void m_SelectCloud_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            DoSelectCloud();
+            try
+            {
+                DoSelectCloud();
+            }
+            catch (System.Exception ex)
+            {
+                AnpPromptMng.WriteMessage(ex.Message);
+            }
         }
 
         private void m_btnDrawRegion_Click(object sender, EventArgs e)
@@ -674,9 +681,8 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                     string csTag;
                     if (GetTag(dbo.ObjectId, out dH) && GetTag(dbo.ObjectId, out dI) && GetTag(dbo.ObjectId, out csTag))
                     {
-                        Extents3d extents = ((Entity)rectan).GeometricExtents;
-                        double width = extents.MaxPoint.X - extents.MinPoint.X;
-                        double height = extents.MaxPoint.Y - extents.MinPoint.Y;
+                        double width, height;
+                        GetPolylineRotatedDimensions(AnpPolylineMng.GetPoints3DFromPolyline(dbo.ObjectId), out width, out height);
                         height = ((Curve)rectan).Area/ width;
 
                         double dA = polyline.Length * dH;
