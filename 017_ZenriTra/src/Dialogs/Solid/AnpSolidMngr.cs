@@ -205,11 +205,24 @@ namespace ZenriTra.Dialogs.Solid
                             s.StartPoint.IsEqualTo(last, new Tolerance(1e-6, 1e-6)) ||
                             s.EndPoint.IsEqualTo(last, new Tolerance(1e-6, 1e-6)));
 
-                    // If no remaining segment touches the last point the chain stops here;
-                    // leftover parallel segments are dropped, and the polyline follows only the
-                    // chain grown from the first segment's end point.
+                    // If no remaining segment touches the last point the chain is grown backwards
+                    // from its first point; when neither end is touched the chain stops here and
+                    // leftover parallel segments are dropped.
                     if (next == null)
-                        break;
+                    {
+                        Point3d first = pts.First();
+                        LineSegment3d prev = axisSegs.FirstOrDefault(s =>
+                                s.StartPoint.IsEqualTo(first, new Tolerance(1e-6, 1e-6)) ||
+                                s.EndPoint.IsEqualTo(first, new Tolerance(1e-6, 1e-6)));
+                        if (prev == null)
+                            break;
+                        if (prev.StartPoint.IsEqualTo(first, new Tolerance(1e-6, 1e-6)))
+                            pts.Insert(0, prev.EndPoint);
+                        else
+                            pts.Insert(0, prev.StartPoint);
+                        axisSegs.Remove(prev);
+                        continue;
+                    }
 
                     // A segment may touch the chain at either end; the opposite end is the one
                     // appended, so the vertex order keeps running along the chain.
