@@ -216,6 +216,7 @@ public class AnpSolidPipeDlg : Form
 
         AnpTransactionMng.StartTransaction();
 
+        var moved = false;
         foreach (var line in lines)
         {
             // A line that ends at the selected line's start gets a vertical segment from its end
@@ -228,7 +229,16 @@ public class AnpSolidPipeDlg : Form
                 var pt2 = new Point3d(selLine.EndPoint.X, selLine.EndPoint.Y, CurZ);
                 AnpPromptMng.DrawLineTr(pt1, pt2, WorkingLayer);
                 AnpPromptMng.DeleteEntityTr(selLine.ObjectId);
+                moved = true;
             }
+        }
+
+        if (!moved)
+        {
+            var PointB1 = new Point3d(selLine.StartPoint.X, selLine.StartPoint.Y, CurZ);
+            var PointB2 = new Point3d(selLine.EndPoint.X, selLine.EndPoint.Y, CurZ);
+            AnpPromptMng.DrawLineTr(PointB1, PointB2, WorkingLayer);
+            AnpPromptMng.DeleteEntityTr(selLine.ObjectId);
         }
 
         AnpTransactionMng.StopTransaction();
