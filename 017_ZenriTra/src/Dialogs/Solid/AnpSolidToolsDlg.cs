@@ -230,8 +230,7 @@ namespace ZenriTra.Dialogs.Solid
                 return;
             }
             // Only the first line whose end point equals the picked line's start point is joined;
-            // baseLine is deleted inside the loop, so later matches would redraw from the same
-            // start.
+            // baseLine is deleted there, so the loop stops at that match.
             Line baseLine = baseEnt as Line;
             ObjectId[] LinesId;
             AnpPromptMng.GetEntitiesIdByType("LINE", WorkingLayer, out LinesId);
@@ -261,6 +260,7 @@ namespace ZenriTra.Dialogs.Solid
                     p2 = new Point3d(baseLine.EndPoint.X, baseLine.EndPoint.Y, CurZ);
                     AnpPromptMng.DrawLineTr(prevp2, p2, WorkingLayer);
                     AnpPromptMng.DeleteEntityTr(baseLine.ObjectId);
+                    break;
                 }
             }
             AnpTransactionMng.StopTransaction();
