@@ -18,10 +18,9 @@ namespace ZenriTra.Dialogs.Solid
         public int GetHashCode(Vector3d v)
         {
             // Hash codes must be equal for equal objects.
-            // Simple hash ignoring direction: use absolute components of the normalized vector
-            var n = v.GetNormal();
-            // Absolute components give v and -v the same hash.
-            return Math.Abs(n.X).GetHashCode() ^ Math.Abs(n.Y).GetHashCode() ^ Math.Abs(n.Z).GetHashCode();
+            // Parallelism is tested within a tolerance, so no hash built from the components matches Equals;
+            // a constant hash puts all vectors in one bucket and leaves the decision to Equals.
+            return 0;
         }
     }
 }
