@@ -20,6 +20,7 @@ namespace ZenriTra.Dialogs.Spianamenti {
         private string m_csLearnLinkEN = "https://docs.example/en/pile-volume/";
         private AnpSurface m_cMainSurface;
 		private CutAndFillContext m_cContext;
+		private Dictionary<string, CutAndFillContext> m_cContexts = new Dictionary<string, CutAndFillContext>();
 		private IContainer components;
 		private Label m_lblTitolo;
 		private Button m_btnCalcVolume;
@@ -121,6 +122,7 @@ namespace ZenriTra.Dialogs.Spianamenti {
 			}
 		}
 		private void DoCalcPileTr() {
+			bool blnTrOpen = false;
 			try {
 				List<AnpVolumeRow> cVolumes = new List<AnpVolumeRow>();
 				if(!AnpCloudPointsMng.GetCloudPoints(out ObjectId cPoints)) {
@@ -139,6 +141,7 @@ namespace ZenriTra.Dialogs.Spianamenti {
 					return;
 				}
 				AnpTransactionMng.StartTransaction();
+				blnTrOpen = true;
 				foreach(AnpBorder item in m_cMainSurface.Borders) {
 					++n_Surf;
 					AnpPromptMng.GetEntityByIdTr(item.PolyId, out DBObject cEntity);
@@ -261,7 +264,7 @@ namespace ZenriTra.Dialogs.Spianamenti {
 					cSurfContainer.ModelToSurf = cModelTerrain;
 					cSurfContainer.Surface = cSurface;
 					cSurfContainer.ColorIndex = 3;
-					// Failure here returns from the loop without stopping the transaction and
+					// Failure here returns from the loop, rolling back the transaction, and
 					// without adding rows for boundaries already computed.
 					if(cTerrainMng.CreateSurfaceTr(cSurfContainer) != AnpCommon.Status.Ok) {
 						Program.AnpProgressBar.Hide();
@@ -354,6 +357,7 @@ namespace ZenriTra.Dialogs.Spianamenti {
 					// When the calculation fails for a boundary no row is added and the working
 					// models are kept, but the loop goes on with the next boundary.
 					if(cSurfacesMng.VolumeCutAndFillTr(m_cContext) == AnpCommon.Status.Ok) {
+						m_cContexts[csVolumeName] = m_cContext;
 						cModels.Add(cSurfTerrainModel);
 						cModels.Add(cSurfPileModel);
 						List<AnpLayer> cBaseLayers = new List<AnpLayer>();
@@ -383,13 +387,19 @@ namespace ZenriTra.Dialogs.Spianamenti {
 					cBaseLayers1.AddRange(cModel.Layers);
 				AnpModelMng.CreateModelTransaction(csAllPileVolumes, cBaseLayers1);
 				// Reached only when every boundary got through without an early return; each early
-				// return above leaves the transaction open.
+				// return above rolls the transaction back.
 				AnpTransactionMng.StopTransaction();
+				blnTrOpen = false;
 			}
 			catch(Exception) {
 				// Any exception rolls back the whole run, including boundaries that already
 				// succeeded, and no message is shown.
 				AnpTransactionMng.RollbackTransaction();
+				blnTrOpen = false;
+			}
+			finally {
+				if(blnTrOpen)
+					AnpTransactionMng.RollbackTransaction();
 			}
 		}
 		/// <summary>
@@ -821,16 +831,18 @@ namespace ZenriTra.Dialogs.Spianamenti {
                 AnpVolumeRow cVolume = cRow.DataBoundItem as AnpVolumeRow;
                 if(cVolume == null)
                     return AnpCommon.Status.Error;
-                // The model names, file and areas come from m_cContext, which holds only the last
-                // boundary computed, whatever row is selected. When no calculation has run in this
+                // The model names, file and areas come from the context computed for the selected
+                // volume, or from m_cContext when none is stored. When no calculation has run in this
                 // dialog m_cContext is null and the resulting exception becomes an Error status.
+                if(!m_cContexts.TryGetValue(cVolume.Name, out CutAndFillContext cContext))
+                    cContext = m_cContext;
                 CPVReport cReport = new CPVReport() {
                     Volume = cVolume,
-                    ModelloTerreno = m_cContext.Model.Name,
-                    ModelloProgetto = m_cContext.ModelProjet.Name,
-                    DetailsFileName = m_cContext.DetailFileName,
-                    AreaTerreno = m_cContext.TerrainArea2D,
-                    AreaProgetto = m_cContext.ProjectArea2D
+                    ModelloTerreno = cContext.Model.Name,
+                    ModelloProgetto = cContext.ModelProjet.Name,
+                    DetailsFileName = cContext.DetailFileName,
+                    AreaTerreno = cContext.TerrainArea2D,
+                    AreaProgetto = cContext.ProjectArea2D
                 };
                 AnpReportVolumeCumoloDlg cDlg = new AnpReportVolumeCumoloDlg(cReport);
                 cDlg.ShowDialog();
