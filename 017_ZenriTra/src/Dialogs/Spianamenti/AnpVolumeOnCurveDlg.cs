@@ -187,10 +187,9 @@ namespace ZenriTra.Dialogs.Spianamenti
                 newCat=newCat.ToUpper();
 
                 //Sostituisco o aggiungo
-                int idx=m_cmbCategories.FindString(newCat);
-                // FindString matches the first item that starts with the text, ignoring case. A
-                // new name that is a prefix of an existing item selects that item instead of
-                // adding.
+                int idx=m_cmbCategories.FindStringExact(newCat);
+                // FindStringExact matches the first item whose whole text equals the name, ignoring
+                // case. A name that already exists selects that item instead of adding.
                 if (idx >= 0)
                 {
                     //Lo seleziono
