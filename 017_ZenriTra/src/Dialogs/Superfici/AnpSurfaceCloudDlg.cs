@@ -93,18 +93,20 @@ namespace ZenriTra.Dialogs.Superfici
 
             // With several clouds, the user picks one in the drawing while the form is hidden. If
             // the pick is cancelled, the previous selection and text stay as they were.
-            if (AnpCloudPointsMng.CountCloudPoints(out cCloudId) > 1)
+            ObjectId cPickId;
+            if (AnpCloudPointsMng.CountCloudPoints(out cPickId) > 1)
             {
                 Hide();
 
                 AnpPromptMng.SetFocusToActiveDocument();
-                if (!AnpCloudPointsMng.GetCloudPoints(out cCloudId))
+                if (!AnpCloudPointsMng.GetCloudPoints(out cPickId))
                 {
                     Show();
                     return;
                 }
                 Show();
             }
+            cCloudId = cPickId;
 
             string csFileName;
             AnpCloudPointsMng.GetFileName(cCloudId, out csFileName);
@@ -121,6 +123,7 @@ namespace ZenriTra.Dialogs.Superfici
 
         private void m_btnOk_Click(object sender, EventArgs e)
         {
+            this.DialogResult = System.Windows.Forms.DialogResult.None;
             try
             {
                 // Regeneration is forced and adding as a new layer is turned off, so both files
@@ -228,6 +231,7 @@ namespace ZenriTra.Dialogs.Superfici
 
                     // The palette is refreshed so the new surface is listed.
                     Program.MainPalette.InitializeControl();
+                    this.DialogResult = System.Windows.Forms.DialogResult.OK;
                 }
 
 
