@@ -85,6 +85,7 @@ namespace ZenriTra.Dialogs.Superfici
         //
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
+            ObjectId lPrevB = cCloudBId;
             // For default two PointCloud entities in drawing -> select a third
             if (AnpCloudPointsMng.CountCloudPoints(out cCloudBId) > 1) {
                 // The modeless form is hidden so the user can pick in the drawing, and it is shown
@@ -97,6 +98,7 @@ namespace ZenriTra.Dialogs.Superfici
                 // When the pick is cancelled or fails, the dialog comes back with the previous
                 // name and file left as they were.
                 if (!AnpCloudPointsMng.GetCloudPoints(out cCloudBId)) {
+                    cCloudBId = lPrevB;
                     Show();
                     return;
                 }
@@ -118,6 +120,7 @@ namespace ZenriTra.Dialogs.Superfici
         //
         private void m_SelectCloud_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
+            ObjectId lPrevA = cCloudAId;
             if (AnpCloudPointsMng.CountCloudPoints(out cCloudAId) > 1) {
                 Hide();
 
@@ -125,6 +128,7 @@ namespace ZenriTra.Dialogs.Superfici
                 AnpPromptMng.SetFocusToActiveDocument();
 
                 if (!AnpCloudPointsMng.GetCloudPoints(out cCloudAId)) {
+                    cCloudAId = lPrevA;
                     Show();
                     return;
                 }
