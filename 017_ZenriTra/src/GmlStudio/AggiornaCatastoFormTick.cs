@@ -76,9 +76,9 @@ namespace GmlStudio
                                             name = item5.Name;
                                             foreach (XmlNode item6 in item5.ChildNodes)
                                             {
-                                                // InnerText joins all descendant text, so each child
-                                                // of a surface member becomes one polygon.
-                                                string s = item6.InnerText;
+                                                // Only the exterior ring text is read when present, so each
+                                                // child of a surface member becomes one polygon without holes.
+                                                string s = (item6["gml:exterior"] ?? item6).InnerText;
 
                                                 List<(double X, double Y)> asd = ConvertiStringaInCoordinate(s);
 
