@@ -286,7 +286,7 @@ namespace ZenriTra.JigClasses
                 // after this method returns.
                 if (!AnpLayerMng.GetLayerFromName(AnJigRectangle.JIGLAYER, out oLayer) || oLayer == null)
                 {
-                    Color nLayerColor = Color.FromColorIndex(ColorMethod.ByLayer, AnJigRectangle.YELLOW);
+                    Color nLayerColor = Color.FromColorIndex(ColorMethod.ByAci, AnJigRectangle.YELLOW);
                     ObjectId id;
                     if (!AnpLayerMng.Create(AnJigRectangle.JIGLAYER, true, nLayerColor, false, out id))
                         throw new Exception("Error on create layer");
@@ -313,6 +313,8 @@ namespace ZenriTra.JigClasses
                     rc = Melbelix_Application.DocumentManager.MdiActiveDocument.Editor.Drag(jigger);
                     if (rc.Status == PromptStatus.OK)
                     {
+                        if (jigger.Count == 1 && jigger.mLastVertex.IsEqualTo(jigger.mAllVertexes[0]))
+                            continue;
                         jigger.mAllVertexes.Add(jigger.mLastVertex);
 
                         ++jigger.Count;
