@@ -44,7 +44,7 @@ namespace ZenriTra
                     _pointStart = _point;
 
                 }
-                // The End keyword was entered.  Stop the jig and complete
+                // The input was cancelled.  Stop the jig and abort
                 // the command.
 
                 else if (dres.Status == PromptStatus.Cancel)
@@ -98,9 +98,9 @@ namespace ZenriTra
 
             PromptPointResult dres = prompts.AcquirePoint(jigOpts);
 
-            // The End keyword is mapped to Cancel from the sampler.
+            // The End keyword is passed back to Drag as a keyword reply.
             if(dres.Status == PromptStatus.Keyword && dres.StringResult == "End")
-                return SamplerStatus.Cancel;
+                return SamplerStatus.OK;
 
             // Check if the dragged point is same as the last one, return "no change" if so.
             if(_point == dres.Value) return SamplerStatus.NoChange;
