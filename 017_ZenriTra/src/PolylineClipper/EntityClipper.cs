@@ -158,7 +158,7 @@ sealed class EntityClipper
             // Block references are sent straight to block handling without the extents pre-check,
             // because an insert's contents must be inspected entity by entity.
             result = ent is BlockReference br
-                ? ClipBlockRef(br.BlockTransform, br.BlockTableRecord)
+                ? ClipBlockRefKeepProps(br)
                 : ClipWCSEntity(ent);
         }
         catch { return ClipResult.Skipped; }
@@ -180,6 +180,9 @@ sealed class EntityClipper
 
         // Erase original
         var orig = (_tr.GetObject(id, OpenMode.ForWrite) as Entity);
+        // The attributes of a clipped insert are copied before it is erased, for its replacement.
+        var atts = (orig as BlockReference)?.AttributeCollection.Cast<ObjectId>()
+            .Select(a => (AttributeReference)_tr.GetObject(a, OpenMode.ForRead).Clone()).ToList();
         // The original is erased before replacements are added; an empty result leaves it erased
         // and returns Erased.
         orig?.Erase(true);
@@ -188,6 +191,12 @@ sealed class EntityClipper
 
         foreach (var e in result)
             AddToSpace(e);
+        if (atts != null && result.Count == 1 && result[0] is BlockReference nbr)
+            foreach (var ar in atts)
+            {
+                nbr.AttributeCollection.AppendAttribute(ar);
+                _tr.AddNewlyCreatedDBObject(ar, true);
+            }
 
         return ClipResult.Clipped;
     }
@@ -223,7 +232,7 @@ sealed class EntityClipper
             Autodesk.AutoCAD.DatabaseServices.Spline   s  => ClipSplineWCS(s),
             Autodesk.AutoCAD.DatabaseServices.DBText   t   => ClipPointWCS(t.Position),
             Autodesk.AutoCAD.DatabaseServices.MText    m  => ClipPointWCS(m.Location),
-            Autodesk.AutoCAD.DatabaseServices.BlockReference b => ClipBlockRef(b.BlockTransform, b.BlockTableRecord),
+            Autodesk.AutoCAD.DatabaseServices.BlockReference b => ClipBlockRefKeepProps(b),
             _ => null  // unsupported/complex: leave as-is
         };
     }
@@ -304,6 +313,7 @@ sealed class EntityClipper
         // An open polyline with n vertices has n − 1 segments; a closed one adds the segment from
         // the last vertex back to the first.
         int segCount = pl.Closed ? n : n - 1;
+        bool cut = false;
 
         var outputPolylines = new List<List<Point3d>>();
         List<Point3d>? cur = null;
@@ -329,7 +339,10 @@ sealed class EntityClipper
 
             foreach (var (sp, ep) in sub)
             {
-                foreach (var s in ClipSegment(sp, ep))
+                var segs = ClipSegment(sp, ep);
+                if (segs.Count != 1 || !segs[0].P0.IsEqualTo(sp) || !segs[0].P1.IsEqualTo(ep))
+                    cut |= sp.DistanceTo(ep) >= Eps;
+                foreach (var s in segs)
                 {
                     // A piece that starts where the previous piece ended continues the current
                     // output polyline; any gap starts a new one, so one input can give several
@@ -345,6 +358,7 @@ sealed class EntityClipper
         }
 
         if (outputPolylines.Count == 0) return EmptyList();
+        if (!cut) return null;
 
         var result = new List<Entity>(outputPolylines.Count);
         foreach (var pts in outputPolylines)
@@ -353,6 +367,7 @@ sealed class EntityClipper
             // vertices for a segment.
             if (pts.Count < 2) continue;
             var pl2 = new Autodesk.AutoCAD.DatabaseServices.Polyline(pts.Count);
+            pl2.Elevation = pl.Elevation;
             for (int k = 0; k < pts.Count; k++)
                 pl2.AddVertexAt(k, new Point2d(pts[k].X, pts[k].Y), 0, 0, 0);
             CopyProps(pl, pl2);
@@ -704,8 +719,8 @@ sealed class EntityClipper
                 Entity? child;
                 try { child = _tr.GetObject(childId, OpenMode.ForRead) as Entity; }
                 catch { continue; }
-                // Attribute definitions are left out of the new block, so inserts of it get no
-                // attributes.
+                // Attribute definitions are left out of the new block; the replacement insert
+                // takes the attributes of the original one instead (see ApplyDBResult).
                 if (child == null || child is AttributeDefinition) continue; // skip attdefs
 
                 List<Entity>? res;
@@ -775,6 +790,13 @@ sealed class EntityClipper
                 try { if (!e.IsDisposed && e.ObjectId.IsNull) e.Dispose(); } catch { }
             }
         }
+    }
+
+    private List<Entity>? ClipBlockRefKeepProps(BlockReference b)
+    {
+        var res = ClipBlockRef(b.BlockTransform, b.BlockTableRecord);
+        if (res != null && res.Count == 1) CopyProps(b, res[0]);
+        return res;
     }
 
     // ─── Singular matrix guard ────────────────────────────────────────────────
