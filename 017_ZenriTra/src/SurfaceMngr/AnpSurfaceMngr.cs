@@ -18,6 +18,7 @@ using Microsoft.Win32;
 using Autodesk.AutoCAD.Interop;
 using System.Xml.Linq;
 using System.Diagnostics;
+using System.Globalization;
 namespace ZenriTra.SurfaceMngr
 {
     public class AnpSurfaceMngr
@@ -646,7 +647,7 @@ namespace ZenriTra.SurfaceMngr
             catch 
             {
                  AnpTransactionMng.RollbackTransaction();
-                Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
+                throw;
             }
             finally
             {
@@ -1269,9 +1270,9 @@ namespace ZenriTra.SurfaceMngr
                             string[] parts = line.Split(' ');
                             if (parts.Length >= 3)
                             {
-                                double x = double.Parse(parts[0]);
-                                double y = double.Parse(parts[1]);
-                                double z = double.Parse(parts[2]);
+                                double x = double.Parse(parts[0], CultureInfo.InvariantCulture);
+                                double y = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                double z = double.Parse(parts[2], CultureInfo.InvariantCulture);
                                 Point3d point = new Point3d(x, y, z);
                                 pts.Add(point);
                             }
@@ -1446,6 +1447,7 @@ namespace ZenriTra.SurfaceMngr
                     throw new Exception("No model handle found");
                 }
                 AnpModelMng.GetFaces3DFromModel(cModel, out List<AnpEntity> cFacesList);
+                bool bFirst = true;
                 using (StreamWriter sw = new StreamWriter(csFileTrn))
                 {
                     foreach (AnpEntity cEnt in cFacesList)
@@ -1454,6 +1456,11 @@ namespace ZenriTra.SurfaceMngr
                         sw.WriteLine($"{cEnt.Points[1].X} {cEnt.Points[1].Y} {cEnt.Points[1].Z}");
                         sw.WriteLine($"{cEnt.Points[2].X} {cEnt.Points[2].Y} {cEnt.Points[2].Z}");
 
+                        if (bFirst)
+                        {
+                            cExt = new Extents3d(cEnt.Points[0], cEnt.Points[0]);
+                            bFirst = false;
+                        }
                         cExt.AddPoint(cEnt.Points[0]);
                         cExt.AddPoint(cEnt.Points[1]);
                         cExt.AddPoint(cEnt.Points[2]);
