@@ -17,19 +17,23 @@ public static class ViewportUtils
 {
 
     private static IntPtr _cachedGsHwnd = IntPtr.Zero;
+    private static Document _cachedGsDoc;
 
     /// <summary>
     /// Trova la HWND della GraphicsWindow (render window AutoCAD).
     /// </summary>
     public static IntPtr GetGraphicsWindowHandle()
     {
-        // The first handle found is kept for the whole session and is never searched for again,
-        // even if the window set changes later.
-        if (_cachedGsHwnd != IntPtr.Zero)
+        // The handle found is kept while the same drawing stays active and its window still exists;
+        // otherwise it is searched for again.
+        var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+        if (_cachedGsHwnd != IntPtr.Zero && _cachedGsDoc == doc && IsWindow(_cachedGsHwnd))
             return _cachedGsHwnd;
+        _cachedGsHwnd = IntPtr.Zero;
+        _cachedGsDoc = doc;
 
         EnumChildWindows(
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle,
+            doc != null ? doc.Window.Handle : Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle,
             (hwnd, l) =>
             {
                 var sb = new System.Text.StringBuilder(256);
@@ -71,7 +75,8 @@ public static class ViewportUtils
     public static View GetGsView(Editor ed)
     {
         // Usa la View corrente di AutoCAD
-        return ed.Document.GraphicsManager.GetCurrentAcGsView(0);
+        return ed.Document.GraphicsManager.GetCurrentAcGsView(
+            Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CVPORT")));
     }
 
     /// <summary>
@@ -133,6 +138,9 @@ public static class ViewportUtils
 
     [DllImport("user32.dll")]
     private static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+
+    [DllImport("user32.dll")]
+    private static extern bool IsWindow(IntPtr hWnd);
 
     private struct RECT
     {
