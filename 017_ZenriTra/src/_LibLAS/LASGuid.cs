@@ -107,7 +107,7 @@ public class LASGuid : IDisposable
 
     public override int GetHashCode() 
     {
-        return base.GetHashCode();
+        return ToString().GetHashCode();
     }
 
     public bool Equals(LASGuid obj) 
