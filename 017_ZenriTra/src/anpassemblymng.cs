@@ -42,25 +42,24 @@ namespace ZenriTra
 
                 // Section line across the vertex at the end of the current segment, perpendicular
                 // to that segment.
-                DrawSectionLine(cPointTemp, cPointStart, cPointStart, out cPointSectT1S, out cPointSectT1E);
+                bool bSectOk = DrawSectionLine(cPointTemp, cPointStart, cPointStart, out cPointSectT1S, out cPointSectT1E);
 
                 // The first vertex has no previous section, so one is built at the start point and
                 // the first strip is drawn from it.
-                if (i == 1)
+                if (i == 1 && bSectOk)
                 {
                     Point3d cPointSectT2S;
                     Point3d cPointSectT2E;
 
-                    DrawSectionLine(cPointTemp, cPointTemp, cPointStart, out cPointSectT2S, out cPointSectT2E);
-
-                    DrawSurface("", cPointsBase, cPointSectT2S, cPointSectT2E, cPointsPoly[0], cPointAsseSect,
-                                                 cPointSectT1S, cPointSectT1E, cPointsPoly[1], cPointAsseSect,
-                                                 ref aEntitiesList);
+                    if (DrawSectionLine(cPointTemp, cPointTemp, cPointStart, out cPointSectT2S, out cPointSectT2E))
+                        DrawSurface("", cPointsBase, cPointSectT2S, cPointSectT2E, cPointsPoly[0], cPointAsseSect,
+                                                     cPointSectT1S, cPointSectT1E, cPointsPoly[1], cPointAsseSect,
+                                                     ref aEntitiesList);
 		        }
 
                 // Origin is used as the "not set" marker for the previous section; a section
                 // ending truly at Origin would also be skipped.
-                if (cPointSectT0S != Point3d.Origin && cPointSectT0E != Point3d.Origin)
+                if (bSectOk && cPointSectT0S != Point3d.Origin && cPointSectT0E != Point3d.Origin)
                 {
                     DrawSurface("", cPointsBase, cPointSectT0S, cPointSectT0E, cPointsPoly[i - 1], cPointAsseSect,
                                                  cPointSectT1S, cPointSectT1E, cPointsPoly[i], cPointAsseSect,
@@ -80,11 +79,11 @@ namespace ZenriTra
                 cPointSectT0S = cPointSectT1S;
                 cPointSectT0E = cPointSectT1E;
 
-                DrawSectionLine(aPoints[0], aPoints[0], aPoints[1], out cPointSectT1S, out cPointSectT1E);
-
-                DrawSurface("", cPointsBase, cPointSectT0S, cPointSectT0E, cPointsPoly[cPointsPoly.Count - 1], cPointAsseSect,
-                                             cPointSectT1S, cPointSectT1E, cPointsPoly[0], cPointAsseSect,
-                                             ref aEntitiesList);
+                if (DrawSectionLine(aPoints[0], aPoints[0], aPoints[1], out cPointSectT1S, out cPointSectT1E)
+                    && cPointSectT0S != Point3d.Origin && cPointSectT0E != Point3d.Origin)
+                    DrawSurface("", cPointsBase, cPointSectT0S, cPointSectT0E, cPointsPoly[cPointsPoly.Count - 1], cPointAsseSect,
+                                                 cPointSectT1S, cPointSectT1E, cPointsPoly[0], cPointAsseSect,
+                                                 ref aEntitiesList);
             }
 		}
 
