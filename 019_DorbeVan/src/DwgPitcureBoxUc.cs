@@ -40,6 +40,7 @@ namespace DorbeVan
     {
       // Any failure while reading, including a short or malformed file, is swallowed, so the
       // picture box simply keeps its previous image.
+      FileStream fileStream = null;
       try
       {
         if (!File.Exists(csFilePath))
@@ -50,7 +51,7 @@ namespace DorbeVan
                 string strFile = csFilePath;
         // FileShare.ReadWrite lets the preview be read while the drawing is still open and being
         // written by another process.
-        FileStream fileStream = new FileStream(strFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+        fileStream = new FileStream(strFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         BinaryReader binaryReader = new BinaryReader((Stream) fileStream);
 
         //working with bitmap
@@ -147,10 +148,14 @@ namespace DorbeVan
             this.m_cPictureBox.Image = (Image) bitmap;
           }
         }
-        fileStream.Close();
       }
       catch
       {
+      }
+      finally
+      {
+        if (fileStream != null)
+          fileStream.Close();
       }
     }
 
