@@ -87,11 +87,13 @@ namespace DorbeVan
 		/// </summary>
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
+			// A zero-width or zero-height client area, for example when the panel is minimized,
+			// would make LinearGradientBrush throw, so nothing is painted then.
+			if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+				return;
 			//Ridisegnamo il pennello ad ogni OnPaintBackground
 			if (gradientBrush != null)
 				gradientBrush.Dispose();
-			// A zero-width or zero-height client area makes LinearGradientBrush throw, for example
-			// when the panel is minimized.
 			gradientBrush = new LinearGradientBrush(this.ClientRectangle,
 				m_cColorA, m_cColorB, GradientFillStyle);
 			//Ricolorazione rettangolo
