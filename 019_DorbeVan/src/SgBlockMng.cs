@@ -417,7 +417,11 @@ namespace DorbeVan
                         cBlockRefId = acblkRef.ObjectId;
 
                         //explode block to database
-                        if (bExplode) acblkRef.ExplodeToOwnerSpace();
+                        if (bExplode)
+                        {
+                            acblkRef.ExplodeToOwnerSpace();
+                            acblkRef.Erase();
+                        }
 
                         //save all operator into database
                         acTransBlkTbl.Commit();
