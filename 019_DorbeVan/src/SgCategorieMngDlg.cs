@@ -10,7 +10,7 @@ namespace DorbeVan
 
         /// <summary>
         /// Category list. On any connection or read failure it reports the error and closes itself.
-        /// Callers must still expect ShowDialog to run on a closed form.
+        /// The close is deferred until the form loads, so callers may still call ShowDialog.
         /// </summary>
         public SgCategorieMngDlg()
         {
@@ -19,7 +19,7 @@ namespace DorbeVan
             if (LoadTables() != true)
             {
                 MessageBox.Show("Nessun database selezionato.");
-                Close();
+                Load += delegate { Close(); };
             }
         }
         #endregion
