@@ -118,7 +118,7 @@ namespace DorbeVan
                 }
             }
 
-            this.stream.Write("\n</Folder></Folder>\n</Document>\n</kml>");
+            this.stream.Write("\n</Folder>\n</Document>\n</kml>");
 
             try
             {
