@@ -390,7 +390,16 @@ namespace DorbeVan
           if (cEntity != null)
             m_cColorPolySelected = cEntity.Color;
           else
+          {
             Close();
+            return;
+          }
+        }
+
+        if (m_cColorPolySelected == null)
+        {
+          Close();
+          return;
         }
 
         // Any hatch recorded in the object's XData is deleted before a new one is drawn, so each
