@@ -56,9 +56,11 @@ namespace DorbeVan
             }
 
             // The data source binding in LoadTipologies selects the first tipology, so it is
-            // cleared here to start on "all tipologies"; LoadRecord may select one again
-            // afterwards.
-            m_cCmbTipologies.SelectedIndex = -1;
+            // cleared here to start on "all tipologies", unless LoadRecord has already selected
+            // and locked one.
+            if (m_cCmbTipologies.Enabled) {
+                m_cCmbTipologies.SelectedIndex = -1;
+            }
 
             try {
                 // Designer-placed controls live on the form, not in the flow panel, so after
@@ -306,7 +308,7 @@ namespace DorbeVan
 
             try {
                 String csAppNameCompressed = String.Empty;
-                foreach (DataGridViewRow cRow in m_cDatagridView.Rows) { //last row empty
+                foreach (DataGridViewRow cRow in m_cDatagridView.Rows.Cast<DataGridViewRow>().ToList()) { //last row empty
                     DataRowView cDataView = cRow.DataBoundItem as DataRowView;
                     if (cRow == null || cDataView == null) {
                         continue;
@@ -317,9 +319,8 @@ namespace DorbeVan
                     
                     ObjectId cId;
                     if (!SgPromptMng2.GetObjectIdByHandle(nHandle, out cId)) {
-                        // Removing a row while enumerating Rows can end the loop with an
-                        // exception. The catch shows it on the error label, and the later rows are
-                        // left without a Tag.
+                        // The loop runs over a copy of Rows, so removing a row here does not
+                        // disturb the enumeration.
                         m_cDatagridView.Rows.Remove(cRow);
                         continue;
                     }
