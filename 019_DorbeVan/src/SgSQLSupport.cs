@@ -204,8 +204,8 @@ namespace DorbeVan
 
             foreach (System.Data.DataColumn cTable in cLstColumns)
             {
-                string[] csValues = cTable.ColumnName.Split('_');
-                if (csValues[1] == csFieldName)         { return eSqlSuppResult.TRUE; }
+                // Il nome del campo segue il prefisso "<tabella>_" fino al prossimo '_'
+                if (cTable.ColumnName.StartsWith(csTblName + "_") && cTable.ColumnName.Substring(csTblName.Length + 1).Split('_')[0] == csFieldName) { return eSqlSuppResult.TRUE; }
             }
             return eSqlSuppResult.FALSE;
         }
@@ -691,7 +691,7 @@ namespace DorbeVan
                 {
                     if (!bSepHasBeenSetted)
                     {
-                        csQuery += " AND ";
+                        csQuery += " AND ( ";
                         bSepHasBeenSetted = true;
                     }
 
@@ -723,6 +723,7 @@ namespace DorbeVan
                 }
             }
             if (!string.IsNullOrEmpty(csCongiunzione) && csQuery.EndsWith(csCongiunzione)) { csQuery = csQuery.Remove(csQuery.Length - csCongiunzione.Length); }
+            if (bSepHasBeenSetted) { csQuery += " ) "; }
 
             if (!Program.GetDBLayer.LoadData(csQuery + ";"))
             {
