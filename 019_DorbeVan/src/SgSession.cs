@@ -70,7 +70,7 @@ namespace DorbeVan
                     break;
                 }
 
-                return m_nIDCurrUser;
+                return Program.GetDBLayer.DT.Rows.Count > 0 ? m_nIDCurrUser : 0;
             }
             else
             {
