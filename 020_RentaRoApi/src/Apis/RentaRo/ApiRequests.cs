@@ -127,7 +127,7 @@ namespace RentaRo.Api.Apis.RentaRo
 
                 // Here the key is checked first, so a missing visitor gives "Visitor empty" rather
                 // than an exception.
-                if (cResult.Result["Visitor"] != null)
+                if (cResult.Result["Visitor"] != null && cResult.Result["Visitor"].Type != JTokenType.Null)
                 {
                     cResult.Visitor = cResult.Result["Visitor"].ToObject<MPVisitorRestModel>();
                 }
@@ -283,6 +283,8 @@ namespace RentaRo.Api.Apis.RentaRo
                     return cResult;
 
                 m_cApiClient.RestManager.ClearCookies();
+                m_cApiClient.Visitor = null;
+                m_cApiClient.HasAccess = false;
 
                 return cResult;
             }
