@@ -21,24 +21,24 @@ namespace MapMobData.Net.Entities
         /// </summary>
         public DbJsonForm()
         {
-            // Only the parameterless constructor sets EntityName; the other two leave it empty.
+            // The parameterless constructor sets EntityName; the other two chain to it.
             EntityName = "jsonForm";
         }
 
         
         /// <summary>
-        /// Leaves EntityName empty because it does not chain to the parameterless constructor.
+        /// Chains to the parameterless constructor, which sets EntityName.
         /// </summary>
-        public DbJsonForm(string csJsonformSchema)
+        public DbJsonForm(string csJsonformSchema) : this()
         {
             this.JsonformSchema = csJsonformSchema;
         }
 
         
         /// <summary>
-        /// Leaves EntityName empty as well.
+        /// Sets EntityName through the parameterless constructor as well.
         /// </summary>
-        public DbJsonForm(string csJsonformSchema, string JsonformData)
+        public DbJsonForm(string csJsonformSchema, string JsonformData) : this()
         {
             this.JsonformSchema = csJsonformSchema;
             this.JsonformData = JsonformData;
