@@ -104,9 +104,10 @@ namespace ObroZo.VelsabexMeshTools
                 "images/imgSceneTree.png", "images/imgSceneTreeGray.png",
                 false, OneRayContext.PluginSide.Left);
             OperationList.Add(cCmd);
-            // Reassigning ItemsSource to the same list is what makes the ListBox pick up the
-            // appended item, because a List raises no change notifications.
+            // Refreshing the items is what makes the ListBox pick up the appended item,
+            // because a List raises no change notifications.
             m_cOperList.ItemsSource = OperationList;
+            m_cOperList.Items.Refresh();
         }
  
         private OneStatus  LoadCommanderStock()
