@@ -28,6 +28,7 @@ namespace RealBimInterface
             if (pip == null)
             {
                 MessageBox.Show("Select a project, please");
+                this.DialogResult = DialogResult.None;
                 return;
             }
            RBInterface.RBDocument.SelectedProject = pip;
