@@ -126,7 +126,7 @@ namespace WelraTor.Api.Api.RentaRo
 
                 // A missing key is checked here before converting, unlike the token and password
                 // sign-in paths.
-                if (cResult.Result["Visitor"] != null)
+                if (cResult.Result["Visitor"] != null && cResult.Result["Visitor"].Type != JTokenType.Null)
                 {
                     cResult.Visitor = cResult.Result["Visitor"].ToObject<MPVisitorRestModel>();
                 }
