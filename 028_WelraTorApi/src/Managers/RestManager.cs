@@ -583,6 +583,7 @@ namespace WelraTor.Api.Managers
                     // The whole response is awaited before the local file is opened, so an
                     // unreachable host leaves any existing local file untouched.
                     var GetCall = await client.GetAsync(cUri);
+                    GetCall.EnsureSuccessStatusCode();
                     // FileMode.Create truncates an existing file at that path.
                     using (Stream fileToWriteTo = new FileStream(csLocalFilePath, FileMode.Create))
                     {
