@@ -147,7 +147,8 @@ public static class AcusticInputModelBuilder
                $"{segmentAdjacencies.Count} verifiche (media {avgFlanking:F1}, massimo {maxFlanking}). " +
                $"Dettaglio per giunto disponibile nel report completo.");
         // 15 is a fixed threshold for an unusually high path count. Each distinct F/f pair adds
-        // three paths, so 3 F by 3 f candidates at a single junction already gives 27.
+        // an Ff path, plus one Fd per F and one Df per f, so 3 F by 3 f candidates at a single
+        // junction already gives 15.
         if (maxFlanking > 15)
         {
             warnings.Add($"Almeno una verifica con {maxFlanking} percorsi di fiancheggiamento inclusi — " +
@@ -258,6 +259,8 @@ public static class AcusticInputModelBuilder
 
             // Baseline count, so we can tell whether this junction added any path.
             int addedBefore = flanking.Count;
+            HashSet<string> fdAdded = new(StringComparer.Ordinal);
+            HashSet<string> dfAdded = new(StringComparer.Ordinal);
             // Per ogni coppia F/f distinta: percorso Ff tra i due muri laterali, più i
             // percorsi Fd e Df che passano per il muro diretto.
             foreach (string fWall in candidatesF)
@@ -272,10 +275,12 @@ public static class AcusticInputModelBuilder
                         continue;
                     }
                     flanking.Add(new FlankingPath(PathType.Ff, junction.Id, fWall, fWallBelow));
-                    // Fd and Df repeat for each pairing, so with F=[a,b] and f=[c] the path
-                    // a->direct appears once and direct->c appears twice.
-                    flanking.Add(new FlankingPath(PathType.Fd, junction.Id, fWall, directWallHandle));
-                    flanking.Add(new FlankingPath(PathType.Df, junction.Id, directWallHandle, fWallBelow));
+                    // Fd and Df are emitted once per side wall in this junction, so with F=[a,b]
+                    // and f=[c] the path direct->c appears only once.
+                    if (fdAdded.Add(fWall))
+                        flanking.Add(new FlankingPath(PathType.Fd, junction.Id, fWall, directWallHandle));
+                    if (dfAdded.Add(fWallBelow))
+                        flanking.Add(new FlankingPath(PathType.Df, junction.Id, directWallHandle, fWallBelow));
                 }
             }
             if (flanking.Count == addedBefore)
