@@ -240,7 +240,7 @@ namespace ZenriTra
             AnpCommon.Status cRes = SampleIrReflectanceEx(out double dTemp, true, out Point3d cPoint);
             if (cRes != AnpCommon.Status.Ok)
                 return cRes;
-            string csTemp = Math.Round(dTemp, 3).ToString("n1").Replace(",", "");
+            string csTemp = Math.Round(dTemp, 3).ToString("F1");
             WriteToDbDictionary("CUR_REFLECTANCE_TEMPERATURE", csTemp);
             WriteToDbDictionary("CUR_REFLECTANCE_POS", string.Format(CultureInfo.InvariantCulture, "{0:F3},{1:F3}", cPoint.X, cPoint.Y));
             if (AnpUtil.GetImageFromPoint(cPoint, out RasterImage cImage) == AnpCommon.Status.Ok && cImage != null)
@@ -294,7 +294,7 @@ namespace ZenriTra
                 if (SampleIrReflectanceEx(out double dValue2, false, out Point3d p2) != AnpCommon.Status.Ok)
                     return;
                 DrawLine(p1, p2, csLayer);
-                string csDiff = Math.Round(dValue2 - dValue1, 3).ToString("n2").Replace(",", "");
+                string csDiff = Math.Round(dValue2 - dValue1, 3).ToString("F2");
                 DrawText(csDiff, new Point3d((p1.X + p2.X) / 2.0, (p1.Y + p2.Y) / 2.0, 0), dTextHeight, csLayer);
             }
         }
