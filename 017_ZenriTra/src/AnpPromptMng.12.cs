@@ -179,9 +179,10 @@ namespace ZenriTra
                     {
                         if (int.TryParse(csUtmZone, out int iTmp) && iTmp >= 1 && iTmp <= 60)
                         {
-                            // The EPSG code is "326" followed by the zone text, so zone 33 gives
-                            // "32633". The hemisphere is passed separately to the reprojection.
-                            csEpsg = "326" + csUtmZone;
+                            // The EPSG code is "326" followed by the zone in two digits, so zone 33
+                            // gives "32633" and zone 5 "32605". The hemisphere is passed separately
+                            // to the reprojection.
+                            csEpsg = "326" + csUtmZone.PadLeft(2, '0');
                             // Reprojected copies go into a "data_utm" folder beside the source and
                             // keep the source file name. The later outputs are written next to
                             // that copy.
@@ -207,7 +208,7 @@ namespace ZenriTra
                         // whenever it is in the range 1 to 60.
                         if (int.TryParse(csUtmZone, out int iTmp) && iTmp >= 1 && iTmp <= 60)
                         {
-                            csEpsg = "326" + csUtmZone;
+                            csEpsg = "326" + csUtmZone.PadLeft(2, '0');
                             int.TryParse(csEpsg, out iTmp);
                             ZoneSave(iTmp);
                         }
@@ -384,7 +385,7 @@ namespace ZenriTra
                     {
                         if (int.TryParse(csUtmZone, out int iTmp) && iTmp >= 1 && iTmp <= 60)
                         {
-                            csEpsg = "326" + csUtmZone;
+                            csEpsg = "326" + csUtmZone.PadLeft(2, '0');
                             string csOutPath = Path.Combine(Path.GetDirectoryName(filename), "data_utm");
                             if (!System.IO.Directory.Exists(csOutPath)) System.IO.Directory.CreateDirectory(csOutPath);
 
@@ -404,7 +405,7 @@ namespace ZenriTra
                     {
                         if (int.TryParse(csUtmZone, out int iTmp) && iTmp >= 1 && iTmp <= 60)
                         {
-                            csEpsg = "326" + csUtmZone;
+                            csEpsg = "326" + csUtmZone.PadLeft(2, '0');
                             int.TryParse(csEpsg, out iTmp);
                             ZoneSave(iTmp);
                         }
