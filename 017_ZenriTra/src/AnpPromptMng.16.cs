@@ -445,9 +445,9 @@ public partial class AnpPromptMng
                     // XYZ step.
                     if (!isUtm && int.TryParse(utmZone, out var zone) && zone >= 1 && zone <= 60)
                     {
-                        // WGS 84 UTM north codes are "326" plus the zone. Example: zone 33 gives
-                        // EPSG 32633.
-                        sEpsg = "326" + utmZone;
+                        // WGS 84 UTM north codes are "326" plus the zone in two digits. Example:
+                        // zone 33 gives EPSG 32633 and zone 5 gives EPSG 32605.
+                        sEpsg = "326" + utmZone.PadLeft(2, '0');
 
                         string folderReProj = Path.Combine(Path.GetDirectoryName(file), "data_utm");
                         if (!Directory.Exists(folderReProj))
