@@ -175,7 +175,7 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Despite the parameter, UNION is always queued and csCommand is never used. The implied
+        /// The given command is queued first. The implied
         /// selection is set afterwards, under a second lock, so it is already in place when the
         /// queued command runs.
         /// </summary>
@@ -190,8 +190,8 @@ namespace ZenriTra
                 {
                     Editor ed = doc.Editor;
 
-                    // Call the UNION command first.
-                    doc.SendStringToExecute("_.UNION ",
+                    // Call the given command first.
+                    doc.SendStringToExecute(csCommand,
                       false, false, false);
                 }
 
@@ -215,7 +215,7 @@ namespace ZenriTra
             Editor ed = doc.Editor;
 
             // Editor.Command runs synchronously, so this must be called from a command context.
-            ed.Command("_.PDFIMPORT", "_f", "");
+            ed.Command("_.PDFIMPORT", "_f", csFile);
 
         }
 
