@@ -287,7 +287,7 @@ namespace ZenriTra
 				{
 					Point3d p = new Point3d(cPointSection.X + nFontSize / 2, p1.Y + dDistanza1, 0);
 
-					if (AddVertText(dDistProgressiva, p, nFontSize, dDistSezioneParziale + dDistMaxSez, ref cEntOut, csLayerText) == true)
+					if (AddVertText(dDistProgressiva, p, nFontSize, (dDistSezioneParziale + dDistMaxSez) / cProfile.Sections.ScaleXDraw, ref cEntOut, csLayerText) == true)
 					{
 						dDistMaxSez = 0;
 					}
@@ -341,7 +341,7 @@ namespace ZenriTra
 
 				// Unlike the other rows, dDistMaxSez is added before the call and reset only when
 				// a label is drawn. The first value includes 9999, so it always has room.
-				dDistMaxSez += dDistSezioneParziale;
+				dDistMaxSez += nSp > 0 ? dDistSezioneParziale / cProfile.Sections.ScaleXDraw : dDistSezioneParziale;
 
 				Point3d cPointSectionPr = cPointsList[nSp]; //dem
 
