@@ -93,7 +93,8 @@ namespace ZenriTra
             }
             m_numIntCamp.Value = (decimal)m_cProfile.Campionatura;
             m_numProgrRif.Value = (decimal)m_cProfile.ProgrRif;
-            m_numAltPicch.Value = (decimal)m_cProfile.HeightPicchetti;
+            if (m_numAltPicch.Maximum >= (decimal)m_cProfile.HeightPicchetti)
+                m_numAltPicch.Value = (decimal)m_cProfile.HeightPicchetti;
             m_ckProjOnTerrain.Checked = cProfile.ProjOnTerrain;
 
             if (m_cProfile.IsProfileEnel)
