@@ -79,9 +79,8 @@ namespace ZenriTra
 				return;
 			}
 
-			// Start must be strictly before end, so a single section, or a list of one, is always
-			// rejected.
-			if (m_cmbSectionsStart.SelectedIndex >= m_cmbSectionsEnd.SelectedIndex)
+			// Start must not come after end; picking one section twice selects just that section.
+			if (m_cmbSectionsStart.SelectedIndex > m_cmbSectionsEnd.SelectedIndex)
 			{
 				AnpCommon.AnpMessageWarning(AnpCustomResource.msgErrSelSectIncorrect);
 				return;
