@@ -65,6 +65,14 @@ namespace ZenriTra.Tests
             }
         }
 
+        private static List<T> ModelSpace<T>() where T : Entity
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+        }
+
         // Nessuna dialog da guidare: le finestre che il lavoro apre (messaggi) si chiudono e vanno in Messages.
         private sealed class NoDialog : Form { }
 
@@ -224,6 +232,27 @@ namespace ZenriTra.Tests
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_SURFEXTCOLOR", "3");
             Surface();
             Assert.Equal(new[] { "5", "3" }, new[] { Stored("ANP_PROFILE_SURFPROJCOLOR"), Stored("ANP_PROFILE_SURFEXTCOLOR") });
+        }
+
+        [Fact]
+        public void CutFillAreas_are_drawn_also_where_the_design_goes_past_the_right_end_of_the_terrain()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
+            // la linea di progetto della prima sezione, 1 sopra il terreno, va 3 oltre il suo estremo destro
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            AnpSection cSection = cSections[0];
+            Point3d[] aTerrain = Vertices(cSection.PolylineSectionId);
+            double y = aTerrain[0].Y + 1, x0 = aTerrain.Min(p => p.X), x1 = aTerrain.Max(p => p.X);
+            ObjectId cProj = Pline(x0 + 1, y, x1 - 2, y, x1 + 2, y, x1 + 3, y);
+            Program.AnpDocument.Database.SetXData(cSection.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_PLPROJID", cProj.Handle.Value.ToString());
+            SelectProfile(cPalette);
+
+            Only(() => Click(cPalette, "m_SubAreeTerrProj"));
+
+            // le aree tra progetto e terreno, col nome della sezione e la superficie
+            Assert.Contains(ModelSpace<DBText>(), t => t.TextString == "N: " + cSection.Name + "-1");
+            Assert.Contains(ModelSpace<DBText>(), t => t.TextString.StartsWith("A: "));
         }
     }
 }
