@@ -486,8 +486,7 @@ namespace ZenriTra
             }
 
             Point3d cPF = cPointsProj[0];
-            // The first distance multiplies the X offset by ScaleXDraw, while the later steps
-            // divide by it. The two agree only when ScaleXDraw is 1.
+            // The first distance and the later steps all multiply the X offset by ScaleXDraw.
             double dDist1 = (cPF.X - cPDraft.X) * cProfile.ScaleXDraw;
             List<double> dStartDists = new List<double>();
             dStartDists.Add(dDist1);
@@ -495,7 +494,7 @@ namespace ZenriTra
             for (int n = 1; n < cPointsProj.Count; n++)
             {
                 Point3d cP = cPointsProj[n];
-                double dDist = (cP.X - cPF.X) / cProfile.ScaleXDraw;
+                double dDist = (cP.X - cPF.X) * cProfile.ScaleXDraw;
                 dDist1 += dDist;
                 dStartDists.Add(dDist1);
                 cPF = cP;
@@ -543,11 +542,11 @@ namespace ZenriTra
             Program.AnpProgressBar = new AnpProgressBar(AnpCustomResource.msgCreazSurface, AnpCustomResource.msgCreazSurfaceInProgr,
                                           true, 1, cPointsTracciato.Count);
             Program.AnpProgressBar.Show(Program.MainPalette);
-            // The last vertex is never processed, so the final segment adds no constraint. On the
-            // first pass the segment from vertex 0 to vertex 1 is added twice.
+            // Every segment adds its constraint, the final one too. On the first pass the
+            // segment from vertex 0 to vertex 1 is added twice.
             for (int n = 1; n < cPointsTracciato.Count; n++)
             {
-                if (n != cPointsTracciato.Count - 1)
+                if (n < cPointsTracciato.Count)
                 {
                     if (Program.AnpProgressBar.CancelExecute == true)
                     {
@@ -599,15 +598,23 @@ namespace ZenriTra
                     dDist2 = Math.Abs(dQE - cPointTrac2.Z) * Math.Tan(dAngle);
                 }
                 Line cLine = new Line(cPointsInt[0], cPointsInt[1]);
-                // When the offset reaches the crossing length, the endpoint stays at the full
-                // perpendicular end instead of moving along the crossing line.
+                // When the offset reaches the crossing length, the endpoint is placed at the
+                // border crossing.
                 if (cLine.Length > dDist1)
                 {
                     cP1 = cLine.GetPointAtDist(dDist1);
                 }
+                else
+                {
+                    cP1 = cPointsInt[0];
+                }
                 if (cLine.Length > dDist2)
                 {
                     cP2 = cLine.GetPointAtDist(cLine.Length - dDist2);
+                }
+                else
+                {
+                    cP2 = cPointsInt[1];
                 }
                 AnpLine cLineV = new AnpLine(cP1, cP2);
                 cVincles.Add(cLineV);
