@@ -588,7 +588,7 @@ internal partial class AnpTerrainMngExt
         if (!bConvessi)
         {
             var LinesD = new List<AnpLine>();
-            DrawOffsetPolyline(polyProj, dProgMget + dSgAngolo + dPedata, 0, ref LinesD, false, terrainClosed);
+            DrawOffsetPolyline(polyProj, dProgMget, 0, ref LinesD, false, terrainClosed);
             boundaryPoints = AnpPolylineMng.GetPoints3dFromLines(LinesD);
         }
 
