@@ -69,7 +69,11 @@ namespace ZenriTra
             }
             
             List<Point3d> Vertices1;
-            ProjectPolyOnModel(cProfile, Vertices, cModel, out Vertices1);
+            // When the border cannot be draped on the model nothing further is built.
+            if (!ProjectPolyOnModel(cProfile, Vertices, cModel, out Vertices1))
+            {
+                return false;
+            }
 
             Vertices = Vertices1;
 
