@@ -367,7 +367,7 @@ namespace ZenriTra
             bool bP_InPoly1 = false;
             if ( AnpUtil.PointInSegment2(cPStart, Ent1.Points[0], Ent1.Points[1]) ||
                  AnpUtil.PointInSegment2(cPStart, Ent1.Points[1], Ent1.Points[2]) ||
-                 AnpUtil.PointInSegment2(cPStart, Ent1.Points[1], Ent1.Points[3]) || 
+                 AnpUtil.PointInSegment2(cPStart, Ent1.Points[2], Ent1.Points[0]) || 
                  AnpUtil.PointInTriangle(Ent1.Points[0], Ent1.Points[1], Ent1.Points[2], cPStart) != 0)
             {
                 bP_InPoly1 = true;
@@ -376,7 +376,7 @@ namespace ZenriTra
             {
                 if (!AnpUtil.PointInSegment2(cPStart, Ent2.Points[0], Ent2.Points[1]) &&
                      !AnpUtil.PointInSegment2(cPStart, Ent2.Points[1], Ent2.Points[2]) &&
-                     !AnpUtil.PointInSegment2(cPStart, Ent2.Points[1], Ent2.Points[3]) &&
+                     !AnpUtil.PointInSegment2(cPStart, Ent2.Points[2], Ent2.Points[0]) &&
                      AnpUtil.PointInTriangle(Ent2.Points[0], Ent2.Points[1], Ent2.Points[2], cPStart) == 0)
                 {
                     bP_InPoly1 = false;
