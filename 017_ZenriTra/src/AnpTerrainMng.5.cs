@@ -61,10 +61,12 @@ namespace ZenriTra
                 matModelUSC = Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem;
                 matCurUCS = matModelUSC.Inverse();
             }
-            // matWorldUSC is used only for separate faces; without bDrawDirect they are drawn with
-            // the UCS coordinates unchanged.
+            // matWorldUSC is used only for separate faces; without bDrawDirect they are mapped back
+            // with matModelUSC, as the polyface vertices are.
             if (bDrawDirect)
                 matWorldUSC = Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem;
+            else
+                matWorldUSC = matModelUSC;
 
             // The caller's point list is transformed through the ref call, so cPoints holds UCS
             // coordinates from here on.
@@ -347,9 +349,10 @@ namespace ZenriTra
                 }
                 catch (Exception ex)
                 {
-                    // Errors while drawing are only reported, so the method goes on and builds
-                    // whatever was collected before the failure.
+                    // Errors while drawing are reported and the method returns Error.
                     AnpPromptMng.EditorWriteMessage(ex.Message);
+                    Program.AnpProgressBar.Close();
+                    return AnpCommon.Status.Error;
                 }
                 cWatch2.Stop();
                 long nCreate3DFaceTime = cWatch2.ElapsedMilliseconds;
