@@ -84,7 +84,7 @@ internal partial class AnpTerrainMng
         {
             cPoints.Add(cPoints[0]);
         }
-        AnpLayerMng.Create(csLayer, true, Color.FromColorIndex(ColorMethod.ByLayer, nColorIndex), false, out var layerId);
+        AnpLayerMng.Create(csLayer, true, Color.FromColorIndex(ColorMethod.ByAci, nColorIndex), false, out var layerId);
 
         AnpLayerMng.Create(csLayer + "EXT", true, Color.FromColor(System.Drawing.Color.Green), false, out var layerExtId);
         AnpLayerMng.Create(csLayer + "ARGINE1", true, Color.FromColor(System.Drawing.Color.Green), false, out var layerArgineId);
