@@ -81,7 +81,7 @@ namespace ZenriTra.Class.AcadUtility
         }
 
         /// <summary>
-        /// Adds "value#text" only for leaders carrying CLASSIFY XData under the ACAD application.
+        /// Adds "value#text" only for leaders carrying CLASSIFY XData under the INFRAPRO application.
         /// Any id that is not a leader makes ld null and throws.
         /// </summary>
         public static bool ReadLeader(ObjectId[] cIds, ref List<string> cTextItems)
@@ -99,7 +99,7 @@ namespace ZenriTra.Class.AcadUtility
                         var tt = text.Text;
                         // The XData is read through a separate accessor while this transaction is
                         // open.
-                        if(  Program.AnpDocument.Database.GetXData(cId, "ACAD", "CLASSIFY", out var csValue))
+                        if(  Program.AnpDocument.Database.GetXData(cId, "INFRAPRO", "CLASSIFY", out var csValue))
                         {
                             cTextItems.Add(csValue + "#" + text.Text);
                         }
