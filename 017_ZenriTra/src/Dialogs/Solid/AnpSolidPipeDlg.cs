@@ -230,6 +230,7 @@ public class AnpSolidPipeDlg : Form
                 AnpPromptMng.DrawLineTr(pt1, pt2, WorkingLayer);
                 AnpPromptMng.DeleteEntityTr(selLine.ObjectId);
                 moved = true;
+                break;
             }
         }
 
