@@ -243,6 +243,7 @@ namespace ZenriTra.Dialogs.Solid
                     OtherLines.Add(AnpPromptMng.GetEntityById(id) as Line);
             }
             AnpTransactionMng.StartTransaction();
+            bool bMoved = false;
             foreach(Line otl in OtherLines)
             {
                 // Point3d.Equals compares coordinates exactly with no tolerance, so a line ending
@@ -260,8 +261,16 @@ namespace ZenriTra.Dialogs.Solid
                     p2 = new Point3d(baseLine.EndPoint.X, baseLine.EndPoint.Y, CurZ);
                     AnpPromptMng.DrawLineTr(prevp2, p2, WorkingLayer);
                     AnpPromptMng.DeleteEntityTr(baseLine.ObjectId);
+                    bMoved = true;
                     break;
                 }
+            }
+            // With no line ending at its start, the picked line is redrawn at CurZ on its own.
+            if(!bMoved)
+            {
+                AnpPromptMng.DrawLineTr(new Point3d(baseLine.StartPoint.X, baseLine.StartPoint.Y, CurZ),
+                    new Point3d(baseLine.EndPoint.X, baseLine.EndPoint.Y, CurZ), WorkingLayer);
+                AnpPromptMng.DeleteEntityTr(baseLine.ObjectId);
             }
             AnpTransactionMng.StopTransaction();
             AnpPromptMng.WriteMessage("\nDone!");
