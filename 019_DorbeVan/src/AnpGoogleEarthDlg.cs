@@ -281,6 +281,8 @@ namespace DorbeVan
             }
             else
             {
+                if (string.IsNullOrEmpty(m_csLat) || string.IsNullOrEmpty(m_csLong))
+                    return;
                 double dLat = System.Convert.ToDouble(m_csLat);
                 double dLong = System.Convert.ToDouble(m_csLong);
                 FindLocation(dLat, dLong, 950);
