@@ -542,7 +542,7 @@ namespace DorbeVan
             // Slot 3 is never used.
             String csStyle = "<Placemark>{4}<name>{0}</name>{4}{1}{4}<LineString>{4}<tessellate>1</tessellate>{4}<altitudeMode>clampToGround</altitudeMode>{4}<coordinates>{4}{2}{4}</coordinates>{4}</LineString>{4}</Placemark>{4}{4}";
 
-            String csFormattedLine = String.Format(csStyle, csCategoryLabel, csInlineStyle, csCoordinates, SgCommon.vbCrLf);
+            String csFormattedLine = String.Format(csStyle, csCategoryLabel, csInlineStyle, csCoordinates, string.Empty, SgCommon.vbCrLf);
 
             String csRetStr = string.Empty;
 
