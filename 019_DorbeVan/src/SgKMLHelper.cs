@@ -173,6 +173,9 @@ namespace DorbeVan
     
                 }
 
+                if (bIsFirstLayer)
+                    cFileKML.AddEntity("</Folder>");
+
                 //Serializzo
                 SgFileKML.SerializeStatus status = cFileKML.Serialize();
 
