@@ -235,7 +235,7 @@ namespace DorbeVan
 				using (Transaction trans = db.TransactionManager.StartTransaction())
 				{
 					LayerTable layerTable = trans.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
-					// An existing layer is searched by exact name after Has. With bModify false it
+					// An existing layer is searched by name, ignoring case, after Has. With bModify false it
 					// returns its id without committing, so nothing is changed. With bModify true
 					// its on/off state and colour are updated and committed.
 					if (layerTable.Has(csLayer))
@@ -243,7 +243,7 @@ namespace DorbeVan
 						foreach (ObjectId id in layerTable)
 						{
 							LayerTableRecord lyr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-							if (lyr.Name == csLayer)
+							if (string.Equals(lyr.Name, csLayer, StringComparison.OrdinalIgnoreCase))
 							{
 								cLayerId = lyr.ObjectId;
 								if (bModify)
@@ -320,7 +320,7 @@ namespace DorbeVan
 						foreach (ObjectId id in layerTable)
 						{
 							LayerTableRecord lyr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-							if (lyr.Name == csLayer)
+							if (string.Equals(lyr.Name, csLayer, StringComparison.OrdinalIgnoreCase))
 							{
 								cLayerId = lyr.ObjectId;
 								if (bModify)
