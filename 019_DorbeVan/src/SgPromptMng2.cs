@@ -1137,10 +1137,9 @@ namespace DorbeVan
             using (pDocLock)
             {
                 AcadDatabase acadDatabase = Program.Document.ActiveAcadDatabase;
-                // The COM database looks objects up by a 32-bit id taken from OldIdPtr; on a
-                // 64-bit process the pointer value can be larger than int allows, so this cast is
-                // only good while it fits.
-                int newp = (int)objectId.OldIdPtr;
+                // The COM database looks objects up by the id taken from OldIdPtr, kept whole
+                // (64 bit) so that a pointer beyond the int range still fits.
+                long newp = objectId.OldIdPtr.ToInt64();
                 cBlock = acadDatabase.ObjectIdToObject(newp) as AcadBlock;
             }
         }
@@ -1157,9 +1156,9 @@ namespace DorbeVan
             using (pDocLock)
             {
                 AcadDatabase acadDb = Program.Document.ActiveAcadDatabase;
-                // Same 32-bit id lookup as the block getter; a non-face object gives null rather
+                // Same id lookup as the block getter; a non-face object gives null rather
                 // than an exception.
-                Acad3DFace ac3d = acadDb.ObjectIdToObject((int)id.OldIdPtr) as Acad3DFace;
+                Acad3DFace ac3d = acadDb.ObjectIdToObject(id.OldIdPtr.ToInt64()) as Acad3DFace;
                 return ac3d;
             }
         }
