@@ -424,7 +424,7 @@ namespace DorbeVan
         /// <returns>Il colore HTL</returns>
         public static string GetHTMLColorFrom(System.Drawing.Color cColor)
         {
-            string csColor = cColor.Name;
+            string csColor = string.Format("#{0:X2}{1:X2}{2:X2}", cColor.R, cColor.G, cColor.B);
             return csColor;
         }
 
