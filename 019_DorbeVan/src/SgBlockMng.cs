@@ -37,10 +37,9 @@ namespace DorbeVan
             using (DocumentLock acDocLock = acDoc.LockDocument())
             {
                 var acDb = Program.Document.ActiveAcadDatabase;
-                // The COM database looks objects up by the old 32-bit object id, so the id pointer
-                // is narrowed to an int here; the same narrowing is used wherever ids cross
-                // between the COM and managed sides.
-                int nObject = objectId.OldIdPtr.ToInt32();
+                // The COM database looks objects up by the id taken from OldIdPtr, kept whole
+                // (64 bit) so that a pointer beyond the int range still fits.
+                long nObject = objectId.OldIdPtr.ToInt64();
                 cBlock = acDb.ObjectIdToObject(nObject) as AcadBlock;
             }
         }
