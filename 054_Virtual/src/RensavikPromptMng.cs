@@ -1458,7 +1458,7 @@ namespace Virtual
         }
 
         /// <summary>
-        /// COM lookups take a 32-bit pointer from OldIdPtr, so the id is converted with ToInt32
+        /// COM lookups take the pointer from OldIdPtr, so the id is converted with ToInt64
         /// before calling ObjectIdToObject.
         /// </summary>
         internal static bool GetAeccSurfaceById(ObjectId objectId, out AeccSurface cAeccSurface)
@@ -1480,9 +1480,7 @@ namespace Virtual
             using (DocumentLock itoker = acDoc.LockDocument())
             {
                 AcadDatabase acadDB = Program.LandDocument.ActiveAcadDatabase;
-                // ObjectIdToObject expects the legacy 32-bit id. On a 64-bit pointer that does not
-                // fit in 32 bits, ToInt32 throws OverflowException.
-                int intPtr = objectId.OldIdPtr.ToInt32();
+                long intPtr = objectId.OldIdPtr.ToInt64();
                 cAeccSurface = acadDB.ObjectIdToObject(intPtr) as AeccSurface;
             }
 
@@ -1518,7 +1516,7 @@ namespace Virtual
             {
                 AcadDatabase acadDB = Program.LandDocument.ActiveAcadDatabase;
 
-                int intPtr = objectId.OldIdPtr.ToInt32();
+                long intPtr = objectId.OldIdPtr.ToInt64();
                 cAeccCorridor = acadDB.ObjectIdToObject(intPtr) as AeccCorridor;
             }
         }
@@ -1546,7 +1544,7 @@ namespace Virtual
             {
                 AcadDatabase acadDB = Program.LandDocument.ActiveAcadDatabase;
 
-                int intPtr = objectId.OldIdPtr.ToInt32();
+                long intPtr = objectId.OldIdPtr.ToInt64();
                 cAeccSubassembly = acadDB.ObjectIdToObject(intPtr) as AeccSubassembly;
 
             }
@@ -1575,7 +1573,7 @@ namespace Virtual
             {
                 AcadDatabase acadDB = Program.LandDocument.ActiveAcadDatabase;
 
-                int intPtr = objectId.OldIdPtr.ToInt32();
+                long intPtr = objectId.OldIdPtr.ToInt64();
                 cBlock = acadDB.ObjectIdToObject(intPtr) as AcadBlock;
             }
         }
@@ -1648,7 +1646,7 @@ namespace Virtual
             using (DocumentLock itoker = acDoc.LockDocument())
             {
                 AcadDatabase acadDB = Program.LandDocument.ActiveAcadDatabase;
-                Acad3DFace cFace = acadDB.ObjectIdToObject(id.OldIdPtr.ToInt32()) as Acad3DFace;
+                Acad3DFace cFace = acadDB.ObjectIdToObject(id.OldIdPtr.ToInt64()) as Acad3DFace;
 
                 return cFace;
             }
