@@ -240,10 +240,8 @@ namespace ReMap
                         {
 
                             LayerTableRecord layerTableRec = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-                            // Has found the name, but the record is located by an exact,
-                            // case-sensitive comparison. A name that differs only in case leaves
-                            // cLayerId null, yet the method still returns true.
-                            if (layerTableRec.Name == csLayer)
+                            // Has ignores case, so the record is located ignoring case too.
+                            if (string.Equals(layerTableRec.Name, csLayer, StringComparison.OrdinalIgnoreCase))
                             {
                                 cLayerId = layerTableRec.ObjectId;
 
@@ -329,7 +327,7 @@ namespace ReMap
                         {
 
                             LayerTableRecord layerTableRec = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-                            if (layerTableRec.Name == csLayer)
+                            if (string.Equals(layerTableRec.Name, csLayer, StringComparison.OrdinalIgnoreCase))
                             {
                                 cLayerId = layerTableRec.ObjectId;
 
