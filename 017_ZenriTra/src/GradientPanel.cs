@@ -42,6 +42,9 @@ namespace ZenriTra
 
         protected override void OnPaintBackground(PaintEventArgs e)
         {
+            // An empty client area (panel minimized) would make LinearGradientBrush throw.
+            if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+                return;
             // Rebuilt on every background paint to match the current ClientRectangle; the previous
             // brush is disposed first so only one is held.
             if (gradientBrush != null)
