@@ -76,6 +76,9 @@ namespace PelreTec
 		// but that does not scale with scollbars or window size.
 		protected override void OnPaintBackground(PaintEventArgs e)
         {
+            // An empty client area (panel minimized) would make LinearGradientBrush throw.
+            if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+                return;
             // A new brush is created on every background paint and replaces the previous
             // reference; only the last one is disposed in Dispose or GradientChanged.
             this.gradientBrush = new LinearGradientBrush(this.ClientRectangle, this.m_cColorA, this.m_cColorB, this.GradientFillStyle);
