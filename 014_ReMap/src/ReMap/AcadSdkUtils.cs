@@ -271,7 +271,7 @@ namespace ReMap
 
 		public static string GetHTMLColorFrom(System.Drawing.Color cColor)
 		{
-			return cColor.Name;
+			return string.Format("#{0:X2}{1:X2}{2:X2}", cColor.R, cColor.G, cColor.B);
 		}
 
 		/// <summary>
