@@ -23,7 +23,7 @@ namespace ZenriTra
             using (Program.AnpDocument.ActiveDocument.LockDocument())
             {
                 string csLayerFiumi = AnpCommon.LayerTracciati + "_" + cTracciato.Name.ToUpper();
-                Color cColor = Color.FromColorIndex(ColorMethod.ByLayer, cTracciato.ColorIndex);
+                Color cColor = Color.FromColorIndex(ColorMethod.ByAci, cTracciato.ColorIndex);
                 ObjectId nIdLayerTracce;
                 // Create is followed by Modify so that an existing layer also takes the new
                 // colour.
@@ -31,7 +31,7 @@ namespace ZenriTra
                 AnpLayerMng.Modify(csLayerFiumi, false, false, cColor, false);
 
                 string csLayerFiumiCurve = AnpCommon.LayerTracciati + "_" + cTracciato.Name.ToUpper() + "_CURVE";
-                cColor = Color.FromColorIndex(ColorMethod.ByLayer, cTracciato.ColorCurveIndex);
+                cColor = Color.FromColorIndex(ColorMethod.ByAci, cTracciato.ColorCurveIndex);
                 AnpLayerMng.Create(csLayerFiumiCurve, true, cColor, false, out nIdLayerTracce);
                 AnpLayerMng.Modify(csLayerFiumiCurve, false, false, cColor, false);
                 List<Point3d> cPointsPoly = AnpTracciatoMng.CreatePolyTracciato(ref cTracciato);
@@ -76,7 +76,7 @@ namespace ZenriTra
             {
                 ObjectId nTextNameId;
                 string csLayerTracce = AnpCommon.LayerTracciati + "_" + csTraceName.ToUpper();
-                Color cColor = Color.FromColorIndex(ColorMethod.ByLayer, nColoTraccIndex);
+                Color cColor = Color.FromColorIndex(ColorMethod.ByAci, nColoTraccIndex);
                 ObjectId nIdLayerTracce;
                 AnpLayerMng.Create(csLayerTracce, true, cColor, false, out nIdLayerTracce);
                 AnpPromptMng.SetLayerEntity(cPolyId, csLayerTracce);
@@ -171,7 +171,7 @@ namespace ZenriTra
 
             dRaggio = Program.Raggio;
             string csLayer = AnpCommon.LayerTracciati + "_" + cTracciato.Name.ToUpper() + "_CURVE";
-            Color cColor = Color.FromColorIndex(ColorMethod.ByLayer, cTracciato.ColorCurveIndex);
+            Color cColor = Color.FromColorIndex(ColorMethod.ByAci, cTracciato.ColorCurveIndex);
             AnpLayerMng.Create(csLayer, true, cColor, false, out ObjectId nIdLayer);
 
             // Arcs from an earlier run are erased first, since the list is rebuilt from scratch
@@ -1324,7 +1324,7 @@ namespace ZenriTra
 
             AnpPromptMng.GetEntityById(cTracciato.PolyId, out DBObject cPolyEnt);
             string csLayerTracciatoCurve = AnpCommon.LayerTracciati + "_" + cTracciato.Name.ToUpper() + "_CURVE";
-            Color cColor = Color.FromColorIndex(ColorMethod.ByLayer, cTracciato.ColorCurveIndex);
+            Color cColor = Color.FromColorIndex(ColorMethod.ByAci, cTracciato.ColorCurveIndex);
             AnpLayerMng.Create(csLayerTracciatoCurve, true, cColor, false, out ObjectId nIdLayer);
 
             // Re-Drawing the text
