@@ -744,7 +744,7 @@ namespace ZenriTra.Class.Utility
                 {
                     nCount = 3;
                 }
-                string sPrm = $"{nCount}.{bar.X:N1}.{bar.Y:N1}";
+                string sPrm = FormattableString.Invariant($"{nCount}.{bar.X:N1}.{bar.Y:N1}");
                 Program.AnpDocument.Database.SetXData(pln.ObjectId, AnpCommon.AppXDataName, "ANP_ABAC_FRAME", sPrm);
                 // All frames from one DoCreateFrame run share the same GUID.
                 Program.AnpDocument.Database.SetXData(pln.ObjectId, AnpCommon.AppXDataName, "ANP_ABAC_FRAME_GUID", csGuid);
