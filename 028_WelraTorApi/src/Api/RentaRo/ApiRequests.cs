@@ -269,8 +269,8 @@ namespace WelraTor.Api.Api.RentaRo
         {
             try
             {
-                // Cookies are cleared only when the server confirms the sign-out. On failure the
-                // session cookies remain. Visitor and HasAccess on the client are not reset here.
+                // Cookies, Visitor and HasAccess are cleared only when the server confirms the
+                // sign-out. On failure the session remains.
                 var cResult = await m_cApiClient.RestManager.GetAsync<ApiResults.VisitorResult>(APICalls.LOGOUT, ResultType.JSON);
 
                 if (cResult.Status != eStatus.Ok)
@@ -279,6 +279,8 @@ namespace WelraTor.Api.Api.RentaRo
                 }
 
                 m_cApiClient.RestManager.ClearCookies();
+                m_cApiClient.Visitor = null;
+                m_cApiClient.HasAccess = false;
                 return cResult;
             }
             catch (Exception ex)
