@@ -533,8 +533,8 @@ namespace AiApi.Managers
         }
 
         /// <summary>
-        /// Uses its own HttpClient with no cookies, token or timeout, and does not check the HTTP
-        /// status, so an error body can be written to the file.
+        /// Uses its own HttpClient with no cookies, token or timeout. An error HTTP status throws
+        /// before the file is opened, so an error body is never written to it.
         /// </summary>
         public static async Task<Result> DownloadFileAsync(string csRemoteFilePath, string csLocalFilePath)
         {
@@ -545,6 +545,7 @@ namespace AiApi.Managers
                 using HttpClient httpClient = new HttpClient();
 
                 var response = await httpClient.GetAsync(uri);
+                response.EnsureSuccessStatusCode();
                 // FileMode.Create overwrites any existing file at that path.
                 using var fs = new FileStream(csLocalFilePath, FileMode.Create);
 
