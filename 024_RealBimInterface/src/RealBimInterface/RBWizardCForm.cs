@@ -25,6 +25,7 @@ namespace RealBimInterface
             if (pip == null)
             {
                 MessageBox.Show("Select a valid date, please");
+                this.DialogResult = DialogResult.None;
                 return;
             }
             RBInterface.RBDocument.SelectedSlot = pip;
