@@ -22,9 +22,13 @@ namespace RealBimInterface.Tests
         private readonly RealBimService m_cService = new RealBimService();
         private readonly ServiceHost m_cHost;
         private readonly string m_csUrl;
+        private Timer m_cTimer;
 
         public RBConnectTests()
         {
+            // Under Mono a synchronous service call from a thread holding a WinForms context waits for a reply
+            // posted to that context, which nothing pumps: the wizard's forms install none.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             m_cService.AddAccount("admin", "segreta");
             m_cService.AddProject(7, "Cantiere Nord", "03/04/2020", "non-data", "15/04/2020");
             m_cService.AddProject(9, "Cantiere Sud");
@@ -34,16 +38,17 @@ namespace RealBimInterface.Tests
 
         public void Dispose()
         {
+            m_cTimer?.Dispose();
             RBConnect.ResetStatus();
             m_cHost.Close();
         }
 
         /// <summary>Answers each wizard page as a user would, while ShowDialog waits.</summary>
-        private static void Answer(Action<Form> cAct)
+        private void Answer(Action<Form> cAct)
         {
             var cDone = new HashSet<Form>();
             // A timer, not Application.Idle: Mono may raise no Idle while a modal dialog waits.
-            var cTimer = new Timer { Interval = 50 };
+            var cTimer = m_cTimer = new Timer { Interval = 50 };
             cTimer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
