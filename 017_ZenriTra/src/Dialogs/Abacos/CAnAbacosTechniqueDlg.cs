@@ -233,39 +233,29 @@ namespace ZenriTra.Dialogs.Abacos
 
         private void BtnOK_Click(object sender, EventArgs e)
         {
-            if (String.IsNullOrEmpty(mCurTakeOffDoc))
+            String CurFile = mCurTakeOffDoc;
+            if (String.IsNullOrEmpty(CurFile))
             {
                 var CurSaveFileDlg = new SaveFileDialog();
                 var CurDoc = Program.AnpDocument.ActiveDocument;
                 CurSaveFileDlg.FileName = Path.GetFileNameWithoutExtension(CurDoc.Name);
                 CurSaveFileDlg.Filter = "File TakeOff (*.tkf)|*.tkf";
-                if (CurSaveFileDlg.ShowDialog() == DialogResult.OK)
-                {
-                    try
-                    {
-                        var CurSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, NullValueHandling = NullValueHandling.Ignore };
-                        String CurJson = JsonConvert.SerializeObject(TechCells, CurSettings);
-                        File.WriteAllText(CurSaveFileDlg.FileName, CurJson);
-                        AnpPromptMng.WriteToDbDictionary("TAKEOFF-DOC", CurSaveFileDlg.FileName);
-                    }
-                    catch (System.Exception ex)
-                    {
-                        System.Windows.Forms.MessageBox.Show(ex.Message);
-                    }
-                }
+                if (CurSaveFileDlg.ShowDialog() != DialogResult.OK)
+                    return;
+                CurFile = CurSaveFileDlg.FileName;
             }
-            else
+            try
             {
-                try
-                {
-                    var CurSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, NullValueHandling = NullValueHandling.Ignore };
-                    String CurJson = JsonConvert.SerializeObject(TechCells, CurSettings);
-                    File.WriteAllText(mCurTakeOffDoc, CurJson);
-                }
-                catch (System.Exception ex)
-                {
-                    System.Windows.Forms.MessageBox.Show(ex.Message);
-                }
+                var CurSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, NullValueHandling = NullValueHandling.Ignore };
+                String CurJson = JsonConvert.SerializeObject(TechCells, CurSettings);
+                File.WriteAllText(CurFile, CurJson);
+                // A new file is recorded in the drawing; a loaded one is already.
+                if (String.IsNullOrEmpty(mCurTakeOffDoc))
+                    AnpPromptMng.WriteToDbDictionary("TAKEOFF-DOC", CurFile);
+            }
+            catch (System.Exception ex)
+            {
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
         }
     }
