@@ -422,8 +422,8 @@ namespace EvroTec.Compute
         private static List<QuantityBinding> ReadExistingBindings(
             Cad.DatabaseServices.Transaction tr, ObjectId oid)
         {
-            // Any read or parse failure yields an empty list, and the caller then writes back only
-            // the new binding. Unreadable existing data is therefore overwritten, not kept.
+            // Any read or parse failure is rethrown, so the caller reports the entity as failed
+            // and does not write. Unreadable existing data is therefore kept, not overwritten.
             try
             {
                 var dbo = tr.GetObject(oid, OpenMode.ForRead) as Cad.DatabaseServices.DBObject;
@@ -440,8 +440,8 @@ namespace EvroTec.Compute
                 if (buffer == null || buffer.Length == 0) return new();
 
                 // This assumes the first typed value holds the whole JSON string written by
-                // WriteComputeBindingToXRecord. If it is not a string, the cast throws and an
-                // empty list is returned.
+                // WriteComputeBindingToXRecord. If it is not a string, the cast throws and the
+                // error reaches the caller.
                 string json = (string)buffer[0].Value;
                 // The reader accepts any property-name casing and enums written as names. This
                 // matches the writer's JsonStringEnumConverter.
@@ -455,7 +455,7 @@ namespace EvroTec.Compute
             }
             catch
             {
-                return new();
+                throw;
             }
         }
 
