@@ -251,17 +251,17 @@ public static class ReconciliationEngine
     {
         try
         {
-            // Stima dell'area della faccia dalla sua BoundBlock come bounding box XY
+            // Area effettiva della faccia calcolata dalla sua geometria Brep
             // In contesto BIM-2DPro solidi sono estrusi verticalmente: la faccia "superiore"
-            // è facilmente individuabile; misuriamo l'extent XY.
+            // è facilmente individuabile; l'extent XY resta disponibile come riferimento.
             var bb = face.BoundBlock;
             var bbMinPt = bb.GetMinimumPoint();
             var bbMaxPt = bb.GetMaximumPoint();
             double lenX = Math.Abs(bbMaxPt.X - bbMinPt.X);
             double lenY = Math.Abs(bbMaxPt.Y - bbMinPt.Y);
-            // This is the XY box area of the face. Example: a 4 × 5 rectangle aligned with the
-            // axes gives 20. A face that does not fill its XY box gives more than its true area.
-            return lenX * lenY;
+            // This is the true area of the face. Example: a 4 × 5 rectangle gives 20, and an
+            // L-shaped, curved or rotated face gives its own area rather than its XY box area.
+            return face.GetArea();
         }
         catch { return 0.0; }
     }
