@@ -212,8 +212,8 @@ namespace EvroTec.Core.BIM.Commands
             for (var v = 0; v < nVert; v++) { deg[v] = adj[v].Count; if (deg[v] == 1) queue.Enqueue(v); }
             var removed = new HashSet<(int, int)>();
             // Leaf pruning: each vertex of degree 1 loses its only remaining edge, which may turn
-            // its neighbour into a new leaf. What survives is exactly the edges that lie on some
-            // cycle, so every removed edge is open.
+            // its neighbour into a new leaf. What survives is the edges that lie on some cycle plus
+            // any bridges joining cycles; the bridges are removed below, so every removed edge is open.
             while (queue.Count > 0)
             {
                 var u = queue.Dequeue();
@@ -227,6 +227,34 @@ namespace EvroTec.Core.BIM.Commands
                     removed.Add(key); deg[u]--; deg[w]--;
                     if (deg[w] == 1) queue.Enqueue(w);
                     break;
+                }
+            }
+
+            // Bridges between loops survive leaf pruning but lie on no cycle; they are open too.
+            var disc = new int[nVert]; var low = new int[nVert]; var time = 0;
+            for (var root = 0; root < nVert; root++)
+            {
+                if (disc[root] != 0) continue;
+                var stack = new Stack<(int v, int p, int k)>();
+                disc[root] = low[root] = ++time;
+                stack.Push((root, -1, 0));
+                while (stack.Count > 0)
+                {
+                    var (v, p, k) = stack.Pop();
+                    if (k < adj[v].Count)
+                    {
+                        stack.Push((v, p, k + 1));
+                        var w = adj[v][k];
+                        var key = v < w ? (v, w) : (w, v);
+                        if (w == p || removed.Contains(key)) continue;
+                        if (disc[w] == 0) { disc[w] = low[w] = ++time; stack.Push((w, v, 0)); }
+                        else low[v] = Math.Min(low[v], disc[w]);
+                    }
+                    else if (p >= 0)
+                    {
+                        low[p] = Math.Min(low[p], low[v]);
+                        if (low[v] > disc[p]) removed.Add(p < v ? (p, v) : (v, p));
+                    }
                 }
             }
 
