@@ -210,11 +210,21 @@ namespace EvroTec.Core.BIM.Commands
                 int updatedCount = 0;
                 foreach (var (blkRefId, plotData) in plotBlocks)
                 {
-                    // A failure on one block returns false and the loop goes on. The whole
-                    // transaction still commits, so blocks that were rebuilt are kept even if
-                    // others fail.
-                    if (RegeneratePlotBlock(db, tr, msBtr, ed, blkRefId, plotData, profile))
-                        updatedCount++;
+                    // A failure on one block returns false, its own nested transaction is
+                    // aborted so its old reference and definition are kept, and the loop goes on.
+                    // The whole transaction still commits, so blocks that were rebuilt are kept
+                    // even if others fail.
+                    using (var blockTr = db.TransactionManager.StartTransaction())
+                    {
+                        var blockMsBtr = (BlockTableRecord)blockTr.GetObject(msBtr.ObjectId, OpenMode.ForWrite);
+                        if (RegeneratePlotBlock(db, blockTr, blockMsBtr, ed, blkRefId, plotData, profile))
+                        {
+                            blockTr.Commit();
+                            updatedCount++;
+                        }
+                        else
+                            blockTr.Abort();
+                    }
                 }
 
                 // Purging runs once, after all rebuilds, because each Build call needs the "_EXP"
