@@ -1197,13 +1197,14 @@ namespace EvroTec.Core.BIM.Commands
             Autodesk.AutoCAD.DatabaseServices.Solid3d solid,
             string srcHandle)
         {
-            // The extension dictionary can only be created with the object open for write. The
-            // solid is then returned to read mode.
+            // The extension dictionary can only be created with the object open for write. A
+            // solid that was open for read is then returned to read mode.
             if (solid.ExtensionDictionary == ObjectId.Null)
             {
-                solid.UpgradeOpen();
+                bool wasReadOnly = !solid.IsWriteEnabled;
+                if (wasReadOnly) solid.UpgradeOpen();
                 solid.CreateExtensionDictionary();
-                solid.DowngradeOpen();
+                if (wasReadOnly) solid.DowngradeOpen();
             }
 
             DBDictionary extDict = (DBDictionary)tr.GetObject(
@@ -1331,9 +1332,9 @@ namespace EvroTec.Core.BIM.Commands
             List<Autodesk.AutoCAD.DatabaseServices.Curve> holes = [];
             foreach (ObjectId id in btr)
             {
-                // The outer itself is excluded. Unlike CEILING_3D, every closed curve on the layer
-                // whose centroid is inside counts as a hole, including tagged ones, curves larger
-                // than the outer, and curves nested two levels deep.
+                // The outer itself is excluded. Unlike CEILING_3D, every smaller closed curve on
+                // the layer whose centroid is inside counts as a hole, including tagged ones and
+                // curves nested two levels deep.
                 if (id == outerId) continue;
                 Autodesk.AutoCAD.DatabaseServices.Entity? ent =
                     tr.GetObject(id, OpenMode.ForRead)
@@ -1343,6 +1344,8 @@ namespace EvroTec.Core.BIM.Commands
 
                 Autodesk.AutoCAD.DatabaseServices.Curve? crv = BimLayerUtils.AsClosedCurve(ent);
                 if (crv == null) continue;
+
+                if (ClosedCurveGeometry.GetArea(crv) >= ClosedCurveGeometry.GetArea(outerCrv)) continue;
 
                 Autodesk.AutoCAD.Geometry.Point2d centroid = ClosedCurveGeometry.GetCentroid(crv);
                 if (IsPointInside(outerCrv, centroid))
