@@ -757,8 +757,15 @@ public class ColumnCommands
                         var clonedCutter = (Solid3d)loftCutter.Clone();
                         btr.AppendEntity(clonedCutter);
                         tr.AddNewlyCreatedDBObject(clonedCutter, true);
-                        colSolid.BooleanOperation(BooleanOperationType.BoolSubtract, clonedCutter);
-                        done = true;
+                        try
+                        {
+                            colSolid.BooleanOperation(BooleanOperationType.BoolSubtract, clonedCutter);
+                            done = true;
+                        }
+                        finally
+                        {
+                            clonedCutter.Erase();
+                        }
                     }
                     catch { }
                 }
