@@ -654,7 +654,8 @@ public class FaceUnwrapCommand
         }
         finally
         {
-            poly3d.UpgradeOpen(); poly3d.Erase();
+            if (!poly3d.IsWriteEnabled) poly3d.UpgradeOpen();
+            poly3d.Erase();
         }
         return result;
     }
@@ -940,14 +941,14 @@ public class FaceUnwrapCommand
         }
         catch { /* dispose may throw in .NET */ }
 
-        // With fewer than two loops no cross product is possible, so +X is returned as a
+        // With fewer than two loops no cross product is possible, so a zero vector is returned as a
         // placeholder normal.
-        if (samples.Count < 2) return Vector3d.XAxis;
+        if (samples.Count < 2) return new Vector3d(0, 0, 0);
 
         var prevVec = samples[1].p - samples[0].p;
         var nextVec = samples[0].next - samples[0].p;
         var normal = prevVec.CrossProduct(nextVec);
-        return normal.Length < 1e-10 ? Vector3d.XAxis : normal.GetNormal();
+        return normal.Length < 1e-10 ? new Vector3d(0, 0, 0) : normal.GetNormal();
     }
 
     /// <summary>
