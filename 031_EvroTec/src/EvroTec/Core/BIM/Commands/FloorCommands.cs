@@ -52,6 +52,7 @@ namespace EvroTec.Core.BIM.Commands
                 layerTr.Commit();
             }
 
+            LevelManager.EnsureLoaded(db);
             LevelData levelData = LevelManager.Get(currentLayer);
             bool hasLevel = LevelManager.HasLevel(currentLayer);
 
@@ -1182,6 +1183,8 @@ namespace EvroTec.Core.BIM.Commands
         public static (int created, int holes, string layer3D) ExecuteFloor3D(Document doc)
         {
             Database db = doc.Database;
+
+            LevelManager.EnsureLoaded(db);
 
             int created = 0;
             int holes = 0;
