@@ -655,6 +655,7 @@ namespace EvroTec.Core.BIM.Commands
 
                 // Z values are shown relative to the level that is current now, using the offsets
                 // stored in each section.
+                LevelManager.EnsureLoaded(db);
                 LevelData ld = LevelManager.Get(currentLayer);
 
                 foreach (var g in groups)
@@ -733,20 +734,24 @@ namespace EvroTec.Core.BIM.Commands
                     }
 
                     string groupId = group.Value.gid;
+                    string groupLayer = group.Value.model.SourceLayer;
 
-                    // The group record is removed from the current layer first, then its solids,
-                    // then its shell entry, all in one transaction.
-                    PillarLoftRepository.PurgeGroup(tr, db, currentLayer, groupId);
+                    // The group record is removed from the group's own layer first, then its
+                    // solids, then its shell entry, all in one transaction.
+                    PillarLoftRepository.PurgeGroup(tr, db, groupLayer, groupId);
 
                     // Purge solidi sul layer _PI3D
                     string targetLayer = BimLayerUtils.GetTargetLayer(
-                        currentLayer, "_PI3D");
+                        groupLayer, "_PI3D");
                     BlockTableRecord btr = (BlockTableRecord)tr.GetObject(
                         SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                    // PurgeSolidsOnLayer is given only the layer, not the group id. The count it
-                    // returns is what the message reports.
+                    // PurgeSolidsOnLayer is given only the layer, not the group id, so the other
+                    // groups of the layer are rebuilt; the message reports the difference.
                     int purged = BimLayerUtils.PurgeSolidsOnLayer(
                         btr, tr, targetLayer);
+                    LevelManager.EnsureLoaded(db);
+                    purged -= PillarLoft3DGenerator.RegenerateLayer(
+                        db, tr, btr, groupLayer, targetLayer);
 
                     // Remove NOD entry
                     PillarLoftShellApplicator.DeleteNodEntry(db, tr, groupId);
@@ -788,6 +793,7 @@ namespace EvroTec.Core.BIM.Commands
             // ─── Legge gruppo e Shell corrente ────────────────────────────────────
 
             string groupId;
+            string groupLayer;
 
             bool shellEnabled = false;
 
@@ -805,6 +811,7 @@ namespace EvroTec.Core.BIM.Commands
                 }
 
                 groupId = group.Value.gid;
+                groupLayer = group.Value.model.SourceLayer;
 
                 var shell = PillarLoftShellApplicator.ReadNodEntry(
                     db,
@@ -917,8 +924,8 @@ namespace EvroTec.Core.BIM.Commands
                 using (Transaction tr =
                     db.TransactionManager.StartTransaction())
                 {
-                    // Only the NOD entry is changed here. The existing solid is rebuilt by the
-                    // queued regen, not in this transaction.
+                    // The NOD entry is changed here, and the edited group's layer is rebuilt
+                    // in this transaction.
                     PillarLoftShellApplicator.WriteNodEntry(
                         db,
                         tr,
@@ -926,9 +933,16 @@ namespace EvroTec.Core.BIM.Commands
                         newShellEnabled,
                         newThickness);
 
+                    LevelManager.EnsureLoaded(db);
+                    BlockTableRecord btr = (BlockTableRecord)tr.GetObject(
+                        SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+                    PillarLoft3DGenerator.RegenerateLayer(db, tr, btr, groupLayer,
+                        BimLayerUtils.EnsureTargetLayer(db, tr, groupLayer, "_PI3D"));
+
                     tr.Commit();
                 }
             }
+            ed.Regen();
 
             ed.WriteMessage(
                 "\n  ✓ Shell aggiornato: " +
