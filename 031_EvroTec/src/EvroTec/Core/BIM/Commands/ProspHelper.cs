@@ -84,12 +84,13 @@ namespace EvroTec.Core.BIM.Commands
                     // The tag is written as a text Xrecord under TAG_KEY. CollectBoundaries later
                     // matches it case-insensitively and only on closed polylines.
                     WriteBoundaryTag(tr, p.BoundaryId);
+                    string layer = pline.Layer;
                     tr.Commit();
 
                     res.Created = 1;
-                    // pline is still read after Commit; it was opened for read, so only its Layer
-                    // and handle are used for the message.
-                    res.Messages.Add("\n  ✓ " + string.Format(Properties.Resource.prospMsgTagged, TAG_BOUNDARY, p.BoundaryId.Handle, pline.Layer) + "\n");
+                    // The Layer is read before Commit, so only that value and the handle are used
+                    // for the message.
+                    res.Messages.Add("\n  ✓ " + string.Format(Properties.Resource.prospMsgTagged, TAG_BOUNDARY, p.BoundaryId.Handle, layer) + "\n");
                 }
             }
             return res;
