@@ -251,7 +251,16 @@ namespace EvroTec.Core.BIM.Commands
             Database db = doc.Database;
 
             // Raccogli tutti i nomi di stile referenziati dalle ringhiere nel DWG
-            HashSet<string> referenced = CollectReferencedStyleNames(db);
+            HashSet<string> referenced;
+            try
+            {
+                referenced = CollectReferencedStyleNames(db);
+            }
+            catch (global::System.Exception ex)
+            {
+                ed.WriteMessage($"\n  ERR: {ex.Message}");
+                return;
+            }
             ed.WriteMessage($"\n  Stili referenziati: {referenced.Count}. " +
                             $"Procedo con il purge...");
 
@@ -314,7 +323,7 @@ namespace EvroTec.Core.BIM.Commands
                     }
                 }
             }
-            catch { }
+            catch { throw; }
             return result;
         }
 
