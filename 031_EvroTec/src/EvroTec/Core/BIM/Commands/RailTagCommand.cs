@@ -156,7 +156,7 @@ namespace EvroTec.Core.BIM.Commands
                 EraseScopedSolids(db, tr, oldSolidHandles);
 
                 // Write XRecord
-                WriteRailXRecord(db, tr, bimData, xrecKey, hostHandle, hostType, rp, baseLayer, baseZ);
+                WriteRailXRecord(db, tr, bimData, xrecKey, hostHandle, hostType, rp, layer2D, baseZ);
 
                 // Ensure 2D layer
                 EnsureLayer(db, tr, layer2D);
@@ -263,7 +263,7 @@ namespace EvroTec.Core.BIM.Commands
                 string layer3D = baseLayerName + "_RNG3D";
                 Purge2DEntities(db, tr, layer2D, hostHandle);
                 EraseScopedSolids(db, tr, oldSolidHandles);
-                WriteRailXRecord(db, tr, bimData, xrecKey, hostHandle, hostType, rp, baseLayerName, baseZ);
+                WriteRailXRecord(db, tr, bimData, xrecKey, hostHandle, hostType, rp, layer2D, baseZ);
                 EnsureLayer(db, tr, layer2D);
 
                 var hostCurve = hostEnt as Curve;
