@@ -17,7 +17,7 @@ public class RampeTests : IDisposable
         return ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
     }
 
-    /// <summary>A 10 m open axis on LIV1 (current layer, no level) and the answers of RAMP_ADD: start 0, axis side 0.6 + 0.6, rise 0.5.</summary>
+    /// <summary>A 10 m open axis on LIV1 (current layer, no level) and the answers of RAMP_ADD: start 0, axis side 0.6 + 0.6, rise 0.5, no slab (0).</summary>
     private static string Rampa(Database db)
     {
         SolaiTests.Contorno(db, 1, 1);
@@ -27,7 +27,7 @@ public class RampeTests : IDisposable
         pl.AddVertexAt(0, new Point2d(0, 5), 0, 0, 0); pl.AddVertexAt(1, new Point2d(10, 5), 0, 0, 0);
         ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
         tr.Commit();
-        return "RAMP_ADD\n" + pl.Handle + "\n0\nR1\n\n\n\n0.5\n\n\n\n";
+        return "RAMP_ADD\n" + pl.Handle + "\n0\nR1\n\n\n\n0.5\n0\n\n\n";
     }
 
     [Fact]

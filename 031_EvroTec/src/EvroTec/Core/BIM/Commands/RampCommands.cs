@@ -256,10 +256,9 @@ public class RampCommands
 
         // ── Step 6: Slab thickness ────────────────────────────────────────────────
         double defSlab = DrawingUnitHelper.M(db, 0.15);
-        // The prompt shows defSlab, but pressing Enter stores 0, so a start slab is only created
-        // when a value is typed.
+        // The prompt shows defSlab, and pressing Enter stores defSlab.
         double slabStart = PromptDoubleRaw(ed, "\n" + string.Format(Properties.Resource.rampAddPrmSlabStart, defSlab, suffix),
-            0.0, allowZero: true) ?? 0.0;
+            defSlab, allowZero: true) ?? 0.0;
         // The slab at the start is clamped to the rise, so it can never be thicker than the height
         // the ramp climbs. With a rise of 0.10 and an entry of 0.15, the stored value is 0.10.
         slabStart = Math.Min(slabStart, rise);
