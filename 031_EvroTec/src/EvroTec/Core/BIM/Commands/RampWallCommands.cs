@@ -170,7 +170,7 @@ namespace EvroTec.Core.BIM.Commands
                 if (model.Side == RampSide.Both)
                 {
                     using var tr = db.TransactionManager.StartTransaction();
-                    rightCurve = RampRepository.GetRightCurve(db, tr, model);
+                    rightCurve = RampRepository.GetRightCurve(db, tr, model)?.Clone() as Curve;
                     tr.Commit();
                 }
 
@@ -529,7 +529,7 @@ namespace EvroTec.Core.BIM.Commands
         private static Curve? GetCurve(Database db, ObjectId id)
         {
             using var tr = db.TransactionManager.StartTransaction();
-            var c = tr.GetObject(id, OpenMode.ForRead) as Curve;
+            var c = (tr.GetObject(id, OpenMode.ForRead) as Curve)?.Clone() as Curve;
             tr.Commit();
             return c;
         }
@@ -590,7 +590,7 @@ namespace EvroTec.Core.BIM.Commands
             if (obj == null || obj.IsErased) return;
             // Object may be open for read only; it is upgraded to write before erasing, and
             // failures are ignored.
-            try { obj.UpgradeOpen(); obj.Erase(); }
+            try { if (!obj.IsWriteEnabled) obj.UpgradeOpen(); obj.Erase(); }
             catch { }
         }
     }
