@@ -159,6 +159,8 @@ public class RectBlockSplCommand
 
                 var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                 ObjectId blockId;
+                // Local Y shift of the instance when a reused block runs the other way in Y.
+                double insertShiftY = 0;
 
                 // A reused block keeps its own geometry and label, and the text height asked for
                 // in this run is not applied to it.
@@ -176,6 +178,15 @@ public class RectBlockSplCommand
                     }
                     blockId = existing.ObjectId;
                     res.BlockReused = true;
+                    foreach (ObjectId eid in existing)
+                    {
+                        if (tr.GetObject(eid, OpenMode.ForRead) is Polyline epl && epl.NumberOfVertices == 4)
+                        {
+                            var ey = epl.GetPoint2dAt(2).Y;
+                            if (Math.Sign(ey) == -Math.Sign(sign)) insertShiftY = -ey;
+                            break;
+                        }
+                    }
                 }
                 else
                 {
@@ -273,7 +284,10 @@ public class RectBlockSplCommand
                 }
 
                 // Istanza 1:1 al posto del rettangolo, stessa rotazione.
-                var br = new BlockReference(frame.Origin, blockId);
+                var br = new BlockReference(new Point3d(
+                    frame.Origin.X - insertShiftY * Math.Sin(frame.Rotation),
+                    frame.Origin.Y + insertShiftY * Math.Cos(frame.Rotation),
+                    frame.Origin.Z), blockId);
                 br.SetDatabaseDefaults(db);
                 // The instance goes on the current layer, not on the rectangle's layer.
                 br.LayerId = db.Clayer;
