@@ -1338,7 +1338,11 @@ public class RoofCommands
                 Centroid = GetCentroid(refreshedCrv),
             };
 
-            GenerateRoof3DForEntry(roofEntry, null, level, solidLayer, btr, tr);
+            var editCurves = CollectClosedCurves(SnapshotBtr(btr), tr, layerName);
+            var editHoleMap = BuildHoleMap(editCurves, editCurves.Where(e => e.Model != null).ToList());
+            editHoleMap.TryGetValue(pickedId, out var editHoles);
+
+            GenerateRoof3DForEntry(roofEntry, editHoles, level, solidLayer, btr, tr);
             GenerateRoof2DForEntry(roofEntry, level, annoLayer, btr, tr);
 
             tr.Commit();
