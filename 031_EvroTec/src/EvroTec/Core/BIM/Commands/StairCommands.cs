@@ -229,7 +229,7 @@ public class StairCommands
 
             var pioSteps = new PromptIntegerOptions("\n" + Properties.Resource.stairAddPrmSteps)
             {
-                AllowNegative = false, AllowZero = false, AllowNone = true, DefaultValue = 10
+                AllowNegative = false, AllowZero = false, AllowNone = true, DefaultValue = 10, UseDefaultValue = true
             };
             var pirSteps = ed.GetInteger(pioSteps);
             if (pirSteps.Status != PromptStatus.OK && pirSteps.Status != PromptStatus.None) return;
@@ -754,6 +754,7 @@ public class StairCommands
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 var stairs = StairRepository.FindStairsOnLayer(db, tr, currentLayer);
+                polyCurve = (Curve)tr.GetObject(polyId, OpenMode.ForRead);
                 foreach (var (sid, sModel, sCurve) in stairs)
                 {
                     // The first stair that touches this outline gives its TopZAbsolute, so the
