@@ -185,7 +185,7 @@ public class WindowBlockTestCommand
                     wallStyle.Thickness, opStyle,
                     op.Model.CenterParam, baseZ,
                     wallModel.Params.JustificationOffset, wallModel.Params.FlipNormal,
-                    layerName, op.Id, isOpening: false);
+                    layerName, op.Id, isOpening: true);
 
                 if (blockId != ObjectId.Null)
                 {
