@@ -173,7 +173,8 @@ namespace EvroTec.Core.BIM.Commands
             WindowStyleManager.EnsureLoaded(db);
 
             // Risolvi lo stile corrente
-            var style = WindowStyleManager.Get(_currentStyleName);
+            string styleName = _currentStyleName;
+            var style = WindowStyleManager.Get(styleName);
             // With no style chosen yet, _currentStyleName is null and the command stops here
             // before asking for anything.
             if (style == null)
@@ -312,7 +313,7 @@ namespace EvroTec.Core.BIM.Commands
                         var winModel = new WindowModel
                         {
                             HostWallHandle = wallHandle,
-                            StyleName = _currentStyleName,
+                            StyleName = styleName,
                             CenterParam = jigClass.CenterParam
                         };
                         // The data is saved once before the block exists, so the opening keeps its
@@ -352,7 +353,7 @@ namespace EvroTec.Core.BIM.Commands
                                     {
                                         HostWallHandle = wallHandle,
                                         CenterParam = jigClass.CenterParam,
-                                        StyleName = _currentStyleName
+                                        StyleName = styleName
                                     });
                             }
                         }
@@ -506,7 +507,8 @@ namespace EvroTec.Core.BIM.Commands
             WindowStyleManager.EnsureLoaded(db);
 
             // This uses _currentOpeningStyle, which is separate from the WINDOW_ADD style.
-            var style = WindowStyleManager.Get(_currentOpeningStyle);
+            string openingStyleName = _currentOpeningStyle;
+            var style = WindowStyleManager.Get(openingStyleName);
             if (style == null)
             {
                 ed.WriteMessage("\n" + string.Format(EvroTec.Properties.Resource.winErrOpeningStyleNotFound, _currentOpeningStyle));
@@ -625,7 +627,7 @@ namespace EvroTec.Core.BIM.Commands
                             var winModel = new WindowModel
                             {
                                 HostWallHandle = wallHandle,
-                                StyleName = _currentOpeningStyle,
+                                StyleName = openingStyleName,
                                 CenterParam = jigClass.CenterParam
                             };
                             WindowRepository.Save(tr, rectId, winModel);
@@ -656,7 +658,7 @@ namespace EvroTec.Core.BIM.Commands
                                         {
                                             HostWallHandle = wallHandle,
                                             CenterParam = jigClass.CenterParam,
-                                            StyleName = _currentOpeningStyle
+                                            StyleName = openingStyleName
                                         });
                                 }
                             }
@@ -770,7 +772,7 @@ namespace EvroTec.Core.BIM.Commands
 
             // Transazione 1: risolvi finestra, leggi muro host (ForRead)
             Curve hostCurve = null;
-            double distLeft, distRight, thickness, justOffset;
+            double distLeft, distRight, thickness, justOffset, baseZ;
             bool flipNormal;
             string layer;
             {
@@ -868,6 +870,8 @@ namespace EvroTec.Core.BIM.Commands
                     justOffset = wallModel.Params.JustificationOffset;
                     flipNormal = wallModel.Params.FlipNormal;
                     hostCurve = (Curve)hostEnt.Clone();
+                    baseZ = LevelManager.Get(layer).BaseElevation
+                          + wallModel.Params.BaseHeight;
                     tr.Commit();
                 }
             }  // chiudi transazione
@@ -933,13 +937,13 @@ namespace EvroTec.Core.BIM.Commands
                                 blockId, OpenMode.ForWrite) as BlockReference;
                             if (blockRef != null)
                             {
-                                // The sill is passed as 0 here, while WINDOW_EDIT passes baseZ.
+                                // The base elevation is passed as baseZ, as in WINDOW_EDIT.
                                 DynamicBlockInserter.Reposition(
                                     tr, blockRef,
                                     hostCurve, newParam,
                                     thickness, justOffset,
                                     flipNormal,
-                                    0.0,
+                                    baseZ,
                                     effStyle,
                                     oldWin.UserFlip);
 
