@@ -30,10 +30,10 @@ namespace EvroTec.Core.BIM.Data
 
             var extDict = (DBDictionary)tr.GetObject(obj.ExtensionDictionary, OpenMode.ForRead);
 
-            // An existing sub-dictionary is always returned open for write, even to readers, so
-            // one method serves both Get and Set.
+            // An existing sub-dictionary is returned open for write to writers (createMsg true)
+            // and open for read to readers, so one method serves both Get and Set.
             if (extDict.Contains(MainDictName))
-                return (DBDictionary)tr.GetObject(extDict.GetAt(MainDictName), OpenMode.ForWrite);
+                return (DBDictionary)tr.GetObject(extDict.GetAt(MainDictName), createMsg ? OpenMode.ForWrite : OpenMode.ForRead);
 
             if (!createMsg) return null;
 
