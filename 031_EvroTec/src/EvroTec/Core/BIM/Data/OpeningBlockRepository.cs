@@ -144,10 +144,9 @@ namespace EvroTec.Core.BIM.Data
                 _cache[wallHandle] = list;
             }
 
-            // Removing before adding lets an opening appear once; only this wall's list is
-            // cleaned, so an opening moved to another wall still stays under its old wall until
-            // RemoveCacheEntry.
-            list.RemoveAll(e => e.Id == id);
+            // Removing before adding lets an opening appear once; every wall's list is
+            // cleaned, so an opening moved to another wall no longer stays under its old wall.
+            RemoveCacheEntry(id);
             list.Add(new OpeningCacheEntry { Id = id, Model = model });
         }
 
