@@ -205,10 +205,9 @@ public static class WindowRepository
             _cache[wallHandle] = list;
         }
 
-        // Removing before adding keeps at most one entry per id within this wall's list. If the
-        // same id was cached earlier under a different HostWallHandle, that older entry stays in
-        // the other wall's list.
-        list.RemoveAll(e => e.Id == id);
+        // Removing before adding keeps at most one entry per id across all wall lists, including
+        // an older entry cached under a different HostWallHandle.
+        RemoveCacheEntry(id);
         list.Add(new WindowCacheEntry { Id = id, Model = model });
     }
 
