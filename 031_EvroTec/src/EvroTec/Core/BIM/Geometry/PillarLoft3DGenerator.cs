@@ -83,7 +83,7 @@ public static class PillarLoft3DGenerator
             if (alreadyInBtr)
             {
                 // CreateRuledLoft ha già aggiunto e appeso al btr dentro il metodo
-                solid.UpgradeOpen();
+                if (!solid.IsWriteEnabled) solid.UpgradeOpen();
                 solid.Layer = targetLayer;
             }
             else
