@@ -405,9 +405,9 @@ namespace EvroTec.Core.BIM.Geometry
             {
                 if (!cs.IsErased)
                 {
-                    // The wire was appended through the transaction, so it may still be open
-                    // read-only and needs UpgradeOpen before Erase.
-                    cs.UpgradeOpen();
+                    // The wire was appended through the transaction; UpgradeOpen is needed only
+                    // when it is not already open for write.
+                    if (!cs.IsWriteEnabled) cs.UpgradeOpen();
                     cs.Erase();
                 }
             }
@@ -728,6 +728,7 @@ namespace EvroTec.Core.BIM.Geometry
             try
             {
                 wrk = (Curve)crv.Clone();
+                FlattenCurve(wrk);
                 if (Math.Abs(baseZ) > TOLL)
                     wrk.TransformBy(
                         Matrix3d.Displacement(new Vector3d(0, 0, baseZ)));
