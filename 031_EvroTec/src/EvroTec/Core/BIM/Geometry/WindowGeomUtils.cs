@@ -221,6 +221,9 @@ namespace EvroTec.Core.BIM.Geometry
             // Only one 2π wrap is applied, so the input angle is assumed to be within one turn
             // below startAngle.
             if (delta < 0) delta += 2 * Math.PI;
+            // An angle outside the sweep snaps to whichever arc end is nearer.
+            if (delta > totalSweep)
+                delta = (delta - totalSweep) < (2 * Math.PI - delta) ? totalSweep : 0;
             delta = Math.Max(0, Math.Min(delta, totalSweep));
             return startAngle + delta;
         }
