@@ -160,7 +160,7 @@ namespace EvroTec.Core.BIM.Logic
 
         public static void FlushToDwg(Database db)
         {
-            if (db == null || !_isDirty) return;
+            if (db == null || !_isDirty || db.UnmanagedObject != _loadedDbPtr) return;
             // The finally block clears the pending flag even when the save throws. The marks stay
             // in memory, but HasPendingFlush stays false until the next change.
             try { SaveToDwg(db); }
