@@ -177,7 +177,7 @@ namespace EvroTec.Core.BIM.Logic
                 bool hasParams  = (flags & BimDirtyTracker.DirtyFlags.Params)   != 0;
                 bool hasOpening = (flags & BimDirtyTracker.DirtyFlags.Openings) != 0;
 
-                if (hasGeom)
+                if (hasGeom && (geoChanged || (!hasParams && !hasOpening)))
                 {
                     // Geometry was flagged but the hash matches, so only metadata changed. The
                     // wall goes to geoChangedSet, not to any action list.
