@@ -1258,7 +1258,8 @@ namespace EvroTec.Core.BIM.Logic
             // computed.
             if (Math.Abs(dist) < TOLL) return pt;
 
-            var deriv = c.GetFirstDerivative(param);
+            double pClamped = Math.Max(c.StartParam, Math.Min(param, c.EndParam));
+            var deriv = c.GetFirstDerivative(pClamped);
             Vector3d perp = new Vector3d(-deriv.Y, deriv.X, 0).GetNormal();
             return pt + (perp * dist);
         }
