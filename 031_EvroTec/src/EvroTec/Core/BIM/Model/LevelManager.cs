@@ -76,17 +76,19 @@ namespace EvroTec.Core.BIM.Model
         /// </summary>
         public static LevelData Get(string layerName)
         {
-            // Auto-load dal database attivo se non ancora caricato
-            if (_levels.Count == 0 && _loadedDbPtr == IntPtr.Zero)
+            // Auto-load dal database attivo se non ancora caricato o se il database attivo è cambiato
+            try
             {
-                try
-                {
-                    var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application
-                        .DocumentManager.MdiActiveDocument;
-                    if (doc?.Database != null) EnsureLoaded(doc.Database);
-                }
-                catch { /* ignora in contesti senza documento */ }
+                var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application
+                    .DocumentManager.MdiActiveDocument;
+                var activeDb = doc?.Database;
+                if (activeDb != null &&
+                    (_loadedDbPtr == IntPtr.Zero
+                        ? _levels.Count == 0
+                        : _loadedDbPtr != activeDb.UnmanagedObject))
+                    EnsureLoaded(activeDb);
             }
+            catch { /* ignora in contesti senza documento */ }
 
             if (layerName != null && _levels.TryGetValue(layerName, out var d))
                 return d;
@@ -159,6 +161,7 @@ namespace EvroTec.Core.BIM.Model
         public static void SetAndPersist(Database db, string layerName,
                                          double baseElevation, double levelHeight)
         {
+            if (db != null && _loadedDbPtr != db.UnmanagedObject) EnsureLoaded(db);
             Set(layerName, baseElevation, levelHeight);
             SaveToDwg(db);
         }
