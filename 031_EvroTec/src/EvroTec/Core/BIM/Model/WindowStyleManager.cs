@@ -383,7 +383,8 @@ namespace EvroTec.Core.BIM.Model
                             : true,
                         // EVROTEC: chiave componente ereditata dal blocco-padre
                         // (i record a 7 elementi → ComponentKey vuoto)
-                        ComponentKey = values.Length >= 8 ? (string?)values[7].Value : null
+                        ComponentKey = values.Length >= 8 && !string.IsNullOrEmpty((string?)values[7].Value)
+                            ? (string?)values[7].Value : null
                     };
 
                     // The saver writes an empty string when a style has no block, and this turns
@@ -418,6 +419,7 @@ namespace EvroTec.Core.BIM.Model
         //    [4] string  BlockName (vuoto se nessun blocco)
         //    [5] short   Category
         //    [6] short   IsUserDefined (1/0)
+        //    [7] string  ComponentKey (vuoto se nessuna chiave)
         // ───────────────────────────────────────────────────────────────────────
 
         private static void SaveSingleStyle(Database db, WindowStyle style)
@@ -450,7 +452,8 @@ namespace EvroTec.Core.BIM.Model
                     new TypedValue(40, style.SillHeight),
                     new TypedValue(1, style.BlockName ?? ""),
                     new TypedValue(70, (short)style.Category),
-                    new TypedValue(70, (short)(style.IsUserDefined ? 1 : 0))
+                    new TypedValue(70, (short)(style.IsUserDefined ? 1 : 0)),
+                    new TypedValue(1, style.ComponentKey ?? "")
                 )
             };
 
