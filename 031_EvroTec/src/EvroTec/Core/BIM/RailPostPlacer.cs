@@ -466,10 +466,11 @@ namespace EvroTec.Core.BIM
             }
 
             // Processa ogni segmento della spezzata
-            for (int i = 0; i < numVertices - 1; i++)
+            int segCount = pline.Closed ? numVertices : numVertices - 1;
+            for (int i = 0; i < segCount; i++)
             {
                 Point2d pt0_2d = pline.GetPoint2dAt(i);
-                Point2d pt1_2d = pline.GetPoint2dAt(i + 1);
+                Point2d pt1_2d = pline.GetPoint2dAt((i + 1) % numVertices);
 
                 double segLength = pt0_2d.GetDistanceTo(pt1_2d);
                 // The start vertex of a zero-length segment is skipped too, but it is the same
@@ -510,9 +511,9 @@ namespace EvroTec.Core.BIM
             {
                 // The end vertex is always added, with the direction of the final segment, and it
                 // bypasses the distance filter.
-                Point2d pt2d = pline.GetPoint2dAt(numVertices - 1);
-                double paramEnd = numVertices - 1;
-                var dir2d = (pline.GetPoint2dAt(numVertices - 1) - pline.GetPoint2dAt(numVertices - 2)).GetNormal();
+                Point2d pt2d = pline.GetPoint2dAt(segCount % numVertices);
+                double paramEnd = segCount;
+                var dir2d = (pline.GetPoint2dAt(segCount % numVertices) - pline.GetPoint2dAt(segCount - 1)).GetNormal();
                 var dir3d = new Vector3d(dir2d.X, dir2d.Y, 0);
                 var normal2D = dir3d.RotateBy(Math.PI / 2.0, Vector3d.ZAxis);
                 AddVertexPost(pt2d, paramEnd, false, true,
