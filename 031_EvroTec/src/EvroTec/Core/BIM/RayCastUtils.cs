@@ -346,7 +346,7 @@ namespace EvroTec.Core.BIM
                     if (!IsInPointsBoxXY(boundaryPts, x, y, XY_TOLERANCE))
                         continue;
 
-                    if (!TryFitPlane(boundaryPts, out Point3d planeOrigin, out Vector3d normal))
+                    if (!IsFacePlanar(face) || !TryFitPlane(boundaryPts, out Point3d planeOrigin, out Vector3d normal))
                     {
                         needsScanFallback = true;
                         continue;
@@ -501,6 +501,21 @@ namespace EvroTec.Core.BIM
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Verifica che la superficie della faccia sia piana; un bordo complanare
+        /// non basta (es. una cupola con bordo circolare).
+        /// </summary>
+        private static bool IsFacePlanar(Autodesk.AutoCAD.BoundaryRepresentation.Face face)
+        {
+            try
+            {
+                using var surf = face.Surface;
+                if (surf is ExternalBoundedSurface ebs) return ebs.IsPlane;
+                return surf is PlanarEntity;
+            }
+            catch { return true; }
         }
 
         /// <summary>Z del piano a (x, y) dato un point di riferimento e normale.</summary>
