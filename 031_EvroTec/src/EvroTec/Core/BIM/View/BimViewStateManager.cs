@@ -124,7 +124,7 @@ namespace EvroTec.Core.BIM.View
             if (d != null)
                 SetView(doc, d, vsId);
             else
-                SetIsometric(doc, db, levelId, ObjectId.Null);
+                SetIsometric(doc, db, levelId, vsId);
         }
 
         /// <summary>3D → 2D: restituisce layer all'utente.</summary>
