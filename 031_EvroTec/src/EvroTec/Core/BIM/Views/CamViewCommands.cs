@@ -89,8 +89,8 @@ namespace EvroTec.Core.BIM.Views
 
                 var p = new CamViewParams
                 {
-                    CameraPointXY = r1.Value,
-                    TargetPointXY = r2.Value,
+                    CameraPointXY = r1.Value.TransformBy(ed.CurrentUserCoordinateSystem),
+                    TargetPointXY = r2.Value.TransformBy(ed.CurrentUserCoordinateSystem),
                     QuotaCamera = quotaCam,
                     QuotaOsservazione = quotaOss,
                     Obiettivo = focale
@@ -113,6 +113,7 @@ namespace EvroTec.Core.BIM.Views
             var targetPt = p.TargetPoint3D;
 
             rensavik.Target = targetPt;
+            rensavik.CenterPoint = Point2d.Origin;
             // ViewDirection points from the target toward the camera, so target minus camera would
             // show the scene from behind.
             rensavik.ViewDirection = camPos - targetPt;
