@@ -434,7 +434,9 @@ namespace EvroTec.Core.Commands
                 try
                 {
                     // Punto medio dell'arco del jig.
-                    double midParam = (arcInit.StartAngle + arcInit.EndAngle) / 2.0;
+                    double endAngleCcw = arcInit.EndAngle < arcInit.StartAngle
+                        ? arcInit.EndAngle + 2.0 * Math.PI : arcInit.EndAngle;
+                    double midParam = (arcInit.StartAngle + endAngleCcw) / 2.0;
                     var jigPt = new Point3d(
                         arcInit.Center.X + arcInit.Radius * Math.Cos(midParam),
                         arcInit.Center.Y + arcInit.Radius * Math.Sin(midParam),
