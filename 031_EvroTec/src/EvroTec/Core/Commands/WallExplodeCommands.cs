@@ -832,7 +832,9 @@ namespace EvroTec.Core.Commands
         {
             if (c is Arc a)
             {
-                double bulge = Math.Tan((a.EndAngle - a.StartAngle) / 4.0);
+                double sweep = a.EndAngle - a.StartAngle;
+                if (sweep < 0) sweep += 2.0 * Math.PI;
+                double bulge = Math.Tan(sweep / 4.0);
                 return forward ? bulge : -bulge;
             }
             return 0.0;
