@@ -173,7 +173,14 @@ public class WallFromCurveCommand
                 var src = (Curve)tr.GetObject(p.SourceCurveId, OpenMode.ForRead);
 
                 var pieces = new DBObjectCollection();
-                src.Explode(pieces);
+                try
+                {
+                    src.Explode(pieces);
+                }
+                catch (Autodesk.AutoCAD.Runtime.Exception)
+                {
+                    pieces.Clear();
+                }
 
                 // A curve that explodes into nothing, such as a single line, is converted through
                 // a clone so that the source entity stays unchanged.
