@@ -188,7 +188,10 @@ namespace EvroTec.Core.Graphics
             {
                 var pStart = BimGeomUtils.GetPointVirtual(axis, sParam);
                 var pEnd   = BimGeomUtils.GetPointVirtual(axis, eParam);
-                AddSegmentSnaps(null, pStart, pEnd, mode, pickPoint, snapPoints, geometryIds);
+                // On an arc axis this face is the axis itself, so its midpoint is at the middle
+                // angle, not on the chord.
+                AddSegmentSnaps(null, pStart, pEnd, mode, pickPoint, snapPoints, geometryIds,
+                    axis is Arc ? BimGeomUtils.GetPointVirtual(axis, (sParam + eParam) / 2) : (AcGeometry.Point3d?)null);
                 return;
             }
 
@@ -234,7 +237,8 @@ namespace EvroTec.Core.Graphics
 
         private void AddSegmentSnaps(Curve offCurve, AcGeometry.Point3d pStart, AcGeometry.Point3d pEnd,
                                      ObjectSnapModes mode, AcGeometry.Point3d pickPoint,
-                                     AcGeometry.Point3dCollection snapPoints, AcGeometry.IntegerCollection geometryIds)
+                                     AcGeometry.Point3dCollection snapPoints, AcGeometry.IntegerCollection geometryIds,
+                                     AcGeometry.Point3d? midOnFace = null)
         {
             if (mode.HasFlag(ObjectSnapModes.ModeEnd))
             {
@@ -242,7 +246,10 @@ namespace EvroTec.Core.Graphics
                 Emit(pEnd, snapPoints, geometryIds);
             }
             if (mode.HasFlag(ObjectSnapModes.ModeMid))
-                Emit(Midpoint(pStart, pEnd), snapPoints, geometryIds);
+                Emit(midOnFace ?? (offCurve != null && !(offCurve is Line)
+                         ? MidpointOnCurve(offCurve, pStart, pEnd)
+                         : Midpoint(pStart, pEnd)),
+                     snapPoints, geometryIds);
 
             // Nearest: ponto mais próximo na curva de offset, ou no segmento quando não há curva.
             if (mode.HasFlag(ObjectSnapModes.ModeNear))
@@ -417,6 +424,13 @@ namespace EvroTec.Core.Graphics
 
         private static AcGeometry.Point3d Midpoint(AcGeometry.Point3d a, AcGeometry.Point3d b)
             => new AcGeometry.Point3d((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2);
+
+        private static AcGeometry.Point3d MidpointOnCurve(Curve c, AcGeometry.Point3d a, AcGeometry.Point3d b)
+        {
+            double da = c.GetDistAtPoint(a);
+            double db = c.GetDistAtPoint(b);
+            return c.GetPointAtDist((da + db) / 2);
+        }
 
         private static void Emit(AcGeometry.Point3d pt, AcGeometry.Point3dCollection snapPoints,
                                  AcGeometry.IntegerCollection geometryIds)
