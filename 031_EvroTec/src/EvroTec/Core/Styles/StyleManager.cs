@@ -388,6 +388,7 @@ namespace EvroTec.Core.Styles
             // styles unchanged.
             if (existingTypeId.IsNull)
             {
+                if (oldStyleName != null) _styles.Remove(oldStyleName);
                 _styles[newWallStyle.StyleName] = newWallStyle;
                 var typeId = PersistOne(db, newWallStyle);
                 _styleNameByTypeId[typeId] = newWallStyle.StyleName;
