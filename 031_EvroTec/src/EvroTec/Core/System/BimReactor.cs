@@ -322,6 +322,8 @@ namespace EvroTec.Core.System
                     // Keeps the window's half width inside the wall. For example, width 1.2 on a
                     // wall of length 5 should keep the center between 0.6 and 4.4.
                     double center = WindowGeomUtils.ClampCenterParam(newCenter, halfWidth, wallLength);
+                    window.CenterParam = center;
+                    WindowRepository.Save(tr, windowId, window);
                     Point3d[] corners = WindowGeomUtils.ComputeRectangle(wallCurve, center, windowStyle.Width, offsetA, offsetB);
 
                     var outline = (Polyline)tr.GetObject(windowId, OpenMode.ForWrite);
