@@ -80,12 +80,11 @@ namespace EvroTec.Gui.Wizard
                         cmbPostStyle.SelectedItem = styles.First().Name;
                     }
 
-                    // When the saved handrail style is missing, the last style is picked only if
-                    // there are at least two; with a single style the handrail combo stays
-                    // unselected.
+                    // When the saved handrail style is missing, the last style is picked; with a
+                    // single style that is the same style as the post.
                     if (cmbHandrailStyle.Items.Contains(tagParam.HandrailStyle))
                         cmbHandrailStyle.SelectedItem = tagParam.HandrailStyle;
-                    else if (styles.Count > 1)
+                    else
                         cmbHandrailStyle.SelectedItem = styles.Last().Name;
                 }
 
