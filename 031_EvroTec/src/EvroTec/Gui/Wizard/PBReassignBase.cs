@@ -45,9 +45,12 @@ namespace EvroTec.Gui.Wizard
             // Shown with two decimals to match the two decimal places of the numeric input, e.g.
             // 3.456 shows as 3.46.
             PBLblCurrBaseValue.Text = _currentLevelData.BaseElevation.ToString("F2");
-            // The numeric input has a minimum of -1000 and the default maximum of 100; an
-            // elevation outside that range makes this setter throw.
-            PBNmrUpDwnNewBase.Value = Convert.ToDecimal(_currentLevelData.BaseElevation);
+            // The numeric input has a minimum of -1000 and the default maximum of 100; the
+            // range is widened to hold an elevation outside it before the value is set.
+            decimal currentBase = Convert.ToDecimal(_currentLevelData.BaseElevation);
+            PBNmrUpDwnNewBase.Minimum = Math.Min(PBNmrUpDwnNewBase.Minimum, currentBase);
+            PBNmrUpDwnNewBase.Maximum = Math.Max(PBNmrUpDwnNewBase.Maximum, currentBase);
+            PBNmrUpDwnNewBase.Value = currentBase;
         }
 
         private void OKbutton_Click(object sender, EventArgs e)
@@ -71,11 +74,15 @@ namespace EvroTec.Gui.Wizard
                         LevelManager.Set(_currentLevelName, selectedNewBase, _currentLevelData.LevelHeight);
                     }
 
-                    // Reached only if LevelManager.Set did not throw; on an exception DialogResult
-                    // keeps the button's OK value.
+                    // Reached only if LevelManager.Set did not throw; on an exception the form
+                    // stays open and the error is shown.
                     this.DialogResult = System.Windows.Forms.DialogResult.OK;
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    this.DialogResult = System.Windows.Forms.DialogResult.None;
+                    MessageBox.Show(this, ex.Message);
+                }
 
             }
         }
