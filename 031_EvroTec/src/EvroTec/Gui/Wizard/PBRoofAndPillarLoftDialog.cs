@@ -171,6 +171,13 @@ namespace EvroTec.Gui.Wizard
                         return;
                     }
 
+                    if (ent is Autodesk.AutoCAD.DatabaseServices.Curve curve && !curve.Closed)
+                    {
+                        ed.WriteMessage("\n  ✗ La curva non è chiusa. Ignorata.");
+                        t.Commit();
+                        return;
+                    }
+
                     // The same curve cannot be added twice; it is matched by ObjectId, not by
                     // geometry.
                     if (paramOutputResut.prmEntities.Any(s => s.Item1 == selId))
