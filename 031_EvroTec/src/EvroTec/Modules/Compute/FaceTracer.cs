@@ -324,15 +324,24 @@ public static class PlanarFaceTracer
                 // Rimozione vertice duplicato: prev-cur oppure cur-next < tol
                 if (Dist2D(prevPt, curPt) < tol || Dist2D(curPt, nextPt) < tol)
                 {
-                    // Estende il segmento prev → next proiettandolo
+                    // Fonde il lato corto proiettando i due lati che lo affiancano
                     int prevPrev = (prev - 1 + n) % n;
                     int nextNext = (next + 1) % n;
                     Point2d pp = result[prevPrev].Pt;
                     Point2d nn = result[nextNext].Pt;
 
-                    Point2d? intersection = LineIntersect2D(pp, prevPt, nextPt, nn);
-                    if (intersection.HasValue)
-                        result[prev] = new FaceVertex(intersection.Value, result[prev].SourceTag);
+                    if (Dist2D(prevPt, curPt) < tol)
+                    {
+                        Point2d? intersection = LineIntersect2D(pp, prevPt, curPt, nextPt);
+                        if (intersection.HasValue)
+                            result[prev] = new FaceVertex(intersection.Value, result[prev].SourceTag);
+                    }
+                    else
+                    {
+                        Point2d? intersection = LineIntersect2D(prevPt, curPt, nextPt, nn);
+                        if (intersection.HasValue)
+                            result[next] = new FaceVertex(intersection.Value, result[next].SourceTag);
+                    }
 
                     result.RemoveAt(i);
                     changed = true;
