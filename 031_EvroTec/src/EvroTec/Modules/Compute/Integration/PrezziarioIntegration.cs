@@ -142,8 +142,12 @@ namespace EvroTec.Modules.Compute.Integration
             var editor = doc.Editor;
             try
             {
-                // The data comes from the pending queue; the tokens sent on the command line are
-                // not read here. Consume returns null when nothing is queued.
+                // The tokens sent on the command line are prompted for so that they are consumed
+                // here; their values are not used.
+                editor.GetString("\nCodice: ");
+                editor.GetString("\nHandle: ");
+
+                // The data comes from the pending queue. Consume returns null when nothing is queued.
                 var pendingData = PendingAssignment.Consume();
                 if (pendingData == null)
                 {
