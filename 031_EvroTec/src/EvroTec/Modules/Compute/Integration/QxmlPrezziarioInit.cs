@@ -38,7 +38,10 @@ public class QxmlPrezziarioInit
             _service = new QxmlPrezziarioService();
 
             if (!string.IsNullOrEmpty(qxmlFilePath) && File.Exists(qxmlFilePath))
-                _service.LoadFile(qxmlFilePath);
+            {
+                try { _service.LoadFile(qxmlFilePath); }
+                catch (System.Exception) { /* PREZZIARIO_LOAD permette il caricamento manuale */ }
+            }
             else
                 TryLoadFromDefaultPath();
 
