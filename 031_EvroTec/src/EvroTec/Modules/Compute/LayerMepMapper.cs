@@ -58,6 +58,7 @@ namespace EvroTec.Modules.Compute
         public static void Register(Database db, LayerMepMapping mapping)
         {
             ArgumentNullException.ThrowIfNull(mapping);
+            EnsureLoaded(db);
             // The cache is updated even if the save below fails, because the save swallows its
             // errors.
             _cache[mapping.LayerName] = mapping;
@@ -69,6 +70,7 @@ namespace EvroTec.Modules.Compute
         {
             // Only names present in the cache are deleted from the drawing. A record on disk whose
             // name is not in the cache is left in place.
+            EnsureLoaded(db);
             if (!_cache.Remove(layerName)) return;
             DeleteMappingFromNod(db, layerName);
         }
@@ -77,6 +79,8 @@ namespace EvroTec.Modules.Compute
         {
             // All mappings are written in one transaction, so either all are saved on Commit or
             // none are. An exception propagates here, unlike in Register.
+            EnsureLoaded(db);
+            var written = new List<LayerMepMapping>();
             using var tr = db.TransactionManager.StartTransaction();
             var computeDict = GetOrCreateComputeDict(db, tr);
             var mapDict     = GetOrCreateSubDict(db, tr, computeDict, "MEP_LayerMap");
@@ -84,10 +88,11 @@ namespace EvroTec.Modules.Compute
             {
                 // Within a batch, a later mapping for the same layer replaces an earlier one in
                 // both the cache and the drawing.
-                _cache[m.LayerName] = m;
                 WriteMappingXRecord(db, tr, mapDict, m);
+                written.Add(m);
             }
             tr.Commit();
+            foreach (var m in written) _cache[m.LayerName] = m;
             _loadedFor = db;
         }
 
@@ -111,11 +116,11 @@ namespace EvroTec.Modules.Compute
                 return MakePipe(layerName, BimSystem.RainwaterDrainage);
 
             // Electrical
-            if (MatchesAny(u, "FM", "FORZAMOTRICE", "POWER", "PRESA"))
+            if (MatchesAny(u, "FM", "FORZAMOTRICE", "POWER", "PRESA") && !MatchesAny(u, "RIPRESA"))
                 return Make(layerName, BimSystem.ElectricalPower, MepElementType.CableTray);
             if (MatchesAny(u, "LUCE", "LIGHT", "ILLUM", "LUCI"))
                 return Make(layerName, BimSystem.ElectricalLighting, MepElementType.CableTray);
-            if (MatchesAny(u, "DATI", "LAN", "DATA", "TV", "VOCE", "BUS"))
+            if (MatchesAny(u, "DATI", "LAN", "DATA", "TV", "VOCE", "BUS") && !MatchesAny(u, "MANDATA"))
                 return Make(layerName, BimSystem.ElectricalLV, MepElementType.CableTray);
             if (MatchesAny(u, "TERRA", "EARTH", "PE", "MESSA"))
                 return Make(layerName, BimSystem.ElectricalEarth, MepElementType.Cable);
