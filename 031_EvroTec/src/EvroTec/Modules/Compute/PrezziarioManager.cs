@@ -30,10 +30,12 @@ namespace EvroTec.Modules.Compute
         public static async Task EnsureLoadedAsync(CancellationToken ct = default)
         {
             if (_loaded) return;
-            await RefreshAsync(ct).ConfigureAwait(false);
+            await RefreshAsync(false, ct).ConfigureAwait(false);
         }
 
-        public static async Task RefreshAsync(CancellationToken ct = default)
+        public static Task RefreshAsync(CancellationToken ct = default) => RefreshAsync(true, ct);
+
+        private static async Task RefreshAsync(bool force, CancellationToken ct)
         {
             // With no provider the caches are emptied and marked loaded, so later calls return
             // empty results without retrying.
@@ -49,7 +51,7 @@ namespace EvroTec.Modules.Compute
             try
             {
                 // Rechecked under the lock so concurrent callers load only once.
-                if (_loaded && !ct.IsCancellationRequested) return;
+                if (!force && _loaded && !ct.IsCancellationRequested) return;
 
                 var items = await _provider.GetItemsAsync(ct).ConfigureAwait(false);
                 var dict  = new Dictionary<string, PrezziarioItem>(items.Count, StringComparer.OrdinalIgnoreCase);
