@@ -162,11 +162,10 @@ namespace EvroTec.Modules.Compute
                     {
                         var edp      = GetOrCreateEdp(model, row);
                         decimal qta  = (decimal)row.Quantity;
-                        // The movement value uses the price stored on the shared EDP, which is the
-                        // price of the first row seen with that code. The body total uses each
-                        // row's own price, so the two can differ. For example, with 2.5 m² at
-                        // 40.00 the movement value is 100.00.
-                        decimal val  = qta * edp.Price;
+                        // The movement value uses the row's own resolved price, the same rule as
+                        // the body total, even when the shared EDP holds another row's price.
+                        // For example, with 2.5 m² at 40.00 the movement value is 100.00.
+                        decimal val  = ResolvedValue(row);
                         // The counter runs across all levels. It serves as both the movement
                         // sequence and the measurement id, and the first row gets 1.
                         progressivo++;
