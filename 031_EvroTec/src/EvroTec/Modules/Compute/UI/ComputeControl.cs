@@ -464,6 +464,7 @@ public sealed class ComputeControl : UserControl
             );
 
             var gridRow = _grid.Rows[idx];
+            gridRow.Tag = row;
 
             // Colore riga
             gridRow.DefaultCellStyle.BackColor = row.HasDiscrepancy
@@ -584,8 +585,9 @@ public sealed class ComputeControl : UserControl
         // the cell.
         if (!decimal.TryParse(newPriceStr, out var newPrice)) return;
 
-        var handle = _filteredRows[e.RowIndex].Handle;
-        var qty    = _filteredRows[e.RowIndex].Quantity;
+        if (_grid.Rows[e.RowIndex].Tag is not ComputeRow source) return;
+        var handle = source.Handle;
+        var qty    = source.Quantity;
 
         // Aggiorna immediatamente la colonna Totale nel grid (feedback visivo)
         var newTotal = newPrice * (decimal)qty;
