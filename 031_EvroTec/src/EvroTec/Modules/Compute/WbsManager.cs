@@ -156,7 +156,7 @@ namespace EvroTec.Modules.Compute
             // Rejects a move that would put a node under its own subtree, since that would leave
             // the branch with no path to a root. A null newParentId makes the node a root and
             // needs no check.
-            if (newParentId != null && IsDescendant(id, newParentId))
+            if (newParentId != null && (string.Equals(id, newParentId, StringComparison.OrdinalIgnoreCase) || IsDescendant(id, newParentId)))
                 throw new InvalidOperationException("Impossibile spostare un nodo sotto uno dei suoi discendenti.");
 
             // The moved node itself is left out of the siblings, so moving it within its current
