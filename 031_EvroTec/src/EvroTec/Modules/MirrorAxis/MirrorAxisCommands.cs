@@ -152,17 +152,17 @@ namespace EvroTec.Modules.MirrorAxis
                             if (p.Mode == MirrorAxisMode.Copy)
                             {
                                 step = "B:clone";
-                                Solid3d mirrored = (Solid3d)source.Clone();
+                                using var cloneMap = new IdMapping();
+                                db.DeepCloneObjects(new ObjectIdCollection(new[] { id }), ms.ObjectId, cloneMap, false);
+                                Solid3d mirrored = (Solid3d)tr.GetObject(cloneMap[id].Value, OpenMode.ForWrite);
 
                                 // Transform geometry ONLY.
                                 step = "C:transform";
                                 mirrored.TransformBy(mirror);
 
-                                // After appending, strip all XData, copy visual props from source,
+                                // The clone is already in model space; strip all XData, copy visual props from source,
                                 // re-add the BIM_TAG with MIRRORED status and copy the XData back.
                                 step = "D:append-entity";
-                                ms.AppendEntity(mirrored);
-                                tr.AddNewlyCreatedDBObject(mirrored, true);
                                 ed.WriteMessage($"  →copy={mirrored.Handle}");
 
                                 step = "E:strip-all-xdata";
