@@ -69,6 +69,7 @@ public static class PointCloudPlanCropCommands
             YMax      = bbox.Value.MaxPoint.Y,
             IsActive  = true,
             LayerName = layer,
+            MarkerHandle = PointCloudPlanCropManager.EnsureLoaded(db, layer)?.MarkerHandle ?? string.Empty,
         };
 
         using (doc.LockDocument())
