@@ -254,14 +254,14 @@ namespace EvroTec.Modules.PointCloud
             // מישור XZ ‑ חותך לפי Y
             AddRectangularCrop(pc,
                 new Point3d(0, midY, 0), new Vector3d(0, 1, 0),
-                new Point3d(-halfBig, midY, zBottom),
-                new Point3d( halfBig, midY, zTop));
+                new Point3d(midX - halfBig, midY, zBottom),
+                new Point3d(midX + halfBig, midY, zTop));
 
             // מישור YZ ‑ חותך לפי X
             AddRectangularCrop(pc,
                 new Point3d(midX, 0, 0), new Vector3d(1, 0, 0),
-                new Point3d(midX, -halfBig, zBottom),
-                new Point3d(midX,  halfBig, zTop));
+                new Point3d(midX, midY - halfBig, zBottom),
+                new Point3d(midX, midY + halfBig, zTop));
         }
 
         private static void AddRectangularCrop(PointCloudEx pc,
