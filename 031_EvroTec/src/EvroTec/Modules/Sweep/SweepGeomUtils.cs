@@ -177,8 +177,9 @@ namespace EvroTec.Modules.Sweep
                     arbitrary = Vector3d.XAxis;
 
                 Vector3d N2 = tangent.CrossProduct(arbitrary).GetNormal();
-                // Recomputing the axis makes N2, arbitrary and tangent a right-handed orthonormal
-                // frame, which AlignCoordinateSystem needs.
+                // Recomputing the axis makes N2, arbitrary and tangent orthonormal, with arbitrary
+                // the part of Z (X for a vertical path) across the path, so the section's Y axis
+                // stays upright and its X axis runs along N2, to the right looking along the path.
                 arbitrary = N2.CrossProduct(tangent).GetNormal();
 
                 // Align the region from the section start onto the path start
@@ -205,6 +206,7 @@ namespace EvroTec.Modules.Sweep
                 if (!TryCreateSweptSolid(result, region, pathCurve))
                 {
                     result.Dispose();
+                    region.TransformBy(wcs.Inverse());
                     result = FallbackLoftSweep(tr, db, region, pathCurve, item.OffsetZ);
                     if (result == null)
                         throw new InvalidOperationException(
