@@ -78,10 +78,9 @@ public static class SweepRegistry
         item.Validate();
 
         var nod = (DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
-        // Save builds the key by cutting the first seven characters off Id and adding the prefix
-        // back, so it assumes Id already starts with "SWP_WI_"; a bare guid would lose its first
-        // seven characters and land under a different key.
-        string key = "SWP_WI_" + item.Id.Substring("SWP_WI_".Length);
+        // Save builds the key the same way as LoadById and Delete: Id is used as is when it
+        // already starts with "SWP_WI_", otherwise the prefix is added.
+        string key = item.Id.StartsWith("SWP_WI_") ? item.Id : "SWP_WI_" + item.Id;
         Xrecord xr;
 
         // An existing key is updated rather than re-added, because SetAt on an existing key would
