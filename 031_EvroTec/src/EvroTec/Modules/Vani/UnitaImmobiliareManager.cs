@@ -206,6 +206,9 @@ namespace EvroTec.Modules.Vani
             }
             catch (System.Exception)
             {
+                _cache.Clear();
+                _vanoToUnit.Clear();
+                throw;
             }
         }
 
