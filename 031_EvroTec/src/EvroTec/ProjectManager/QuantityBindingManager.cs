@@ -115,8 +115,8 @@ namespace EvroTec.ProjectManager
             var newCb = new ComputeBinding(handleHex, typologyId ?? cb?.TypologyId, newList);
             SaveToXRecord(db, newCb);
 
-            // The cache is updated even if the save failed silently, so the cache can differ from
-            // the drawing until it is invalidated.
+            // A failed save throws before this point, so the cache only holds data that was
+            // written to the drawing.
             _cache[handleHex] = newCb;
             return binding.BindingId;
         }
@@ -245,9 +245,13 @@ namespace EvroTec.ProjectManager
                             null,
                             ov);
 
-                        // Migrated records start with no typology and exactly one binding, which
-                        // uses Auto mode, no parameters and a new 32-character id.
-                        var cb = new ComputeBinding(handle, null, new[] { qb });
+                        // The migrated binding uses Auto mode, no parameters and a new
+                        // 32-character id. It is appended to any bindings and typology the
+                        // element already has; otherwise the record starts with no typology.
+                        var existing = GetBinding(db, handle);
+                        var cb = existing == null
+                            ? new ComputeBinding(handle, null, new[] { qb })
+                            : existing with { Bindings = existing.Bindings.Append(qb).ToList() };
                         // The new record is written before the legacy ones are erased. If writing
                         // throws, the catch below skips the erase and the old data stays on the
                         // element.
@@ -342,7 +346,7 @@ namespace EvroTec.ProjectManager
                 WriteComputeBindingXRecord(db, tr, oid, binding);
                 tr.Commit();
             }
-            catch (System.Exception) { }
+            catch (System.Exception) { throw; }
         }
 
         private static void WriteComputeBindingXRecord(Database db, Transaction tr, ObjectId oid, ComputeBinding binding)
