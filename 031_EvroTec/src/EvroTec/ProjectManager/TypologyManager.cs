@@ -210,6 +210,8 @@ namespace EvroTec.ProjectManager
 
                 // Update inverse index
                 string handle = entityOid.Handle.ToString();
+                foreach (var set in _inverseIndex.Values)
+                    set.Remove(handle);
                 // The typology id is not checked against the catalog, so entities can be tagged
                 // with ids that have no catalog entry.
                 if (!_inverseIndex.ContainsKey(typologyId))
@@ -274,6 +276,10 @@ namespace EvroTec.ProjectManager
                 ((Autodesk.AutoCAD.DatabaseServices.Xrecord)tr.GetObject(xrecId,
                     Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite))
                     .Erase();
+
+                string handle = entityOid.Handle.ToString();
+                foreach (var set in _inverseIndex.Values)
+                    set.Remove(handle);
             }
             catch (System.Exception) { }
         }
