@@ -253,7 +253,7 @@ namespace EvroTec.Safety
 		//  HELPERS
 		// ════════════════════════════════════════════════════════
 
-		private static string Rtf(string content) => @"{\pard " + content + @"\par}";
+		private static string Rtf(string content) => @"{" + content + @"}";
 
 		private static string EscapeRtf(string s)
 		{
