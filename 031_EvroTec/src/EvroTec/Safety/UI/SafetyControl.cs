@@ -439,9 +439,10 @@ public sealed class SafetyControl : UserControl
         // Aggiorna padre in base allo stato dei figli
         if (e.Node.Parent is { } parent)
         {
-            // Only the parent's check box is updated here, not its saved state. Because the flag
-            // is set, the parent's inclusion isn't saved.
+            // The parent's check box is updated with the flag set, so its inclusion is saved
+            // explicitly here.
             UpdateParentCheck(parent);
+            PersistInclusion(parent.Tag as string ?? string.Empty, parent.Checked);
         }
 
         _suppressCheck = false;
@@ -527,15 +528,24 @@ public sealed class SafetyControl : UserControl
             // Mirrors the grid's check on the tree with the flag set, so OnNodeChecked doesn't
             // save a second time.
             UpdateTreeNode(nodeId, included);
+            // The section's check box follows its items here too, and its inclusion is saved.
+            var parent = _tree.Nodes.Cast<TreeNode>().FirstOrDefault(n => (string?)n.Tag == sectionId);
+            if (parent is not null)
+            {
+                _suppressCheck = true;
+                UpdateParentCheck(parent);
+                _suppressCheck = false;
+                PersistInclusion(sectionId, parent.Checked);
+            }
             UpdateSummary();
         }
         else if (e.ColumnIndex == 4) // completion combo
         {
             var displayVal = row.Cells[4].Value as string;
             var completion = DisplayToCompletion(displayVal);
-            // The status is written straight to the database and _state isn't updated.
-            // GetCompletion and GetCurrentState keep the old value until Bind reloads the state.
+            // The status is written straight to the database, then _state is reloaded from it.
             SafetyWbsStateManager.SetCompletion(_db, nodeId, completion);
+            _state = SafetyWbsStateManager.LoadState(_db);
             UpdateTreeNodeCompletion(nodeId, completion);
             UpdateSummary();
         }
