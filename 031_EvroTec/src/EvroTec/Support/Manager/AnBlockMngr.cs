@@ -61,7 +61,7 @@ namespace EvroTec.Support.Manager
 					Database destDb = doc.Database;
 					IdMapping idMap = new IdMapping();
 					// Replace overwrites any existing definition that has the same name.
-					destDb.WblockCloneObjects(idColl, destDb.BlockTableId, idMap, DuplicateRecordCloning.Replace, false);
+					sourceDb.WblockCloneObjects(idColl, destDb.BlockTableId, idMap, DuplicateRecordCloning.Replace, false);
 				}
 			}
 		}
