@@ -196,9 +196,10 @@ internal class AnViewMngr {
 						if(_Is2DViewDefined)
 							rensavik.CopyFrom( _2DView );
 						else {
-							// When no plan view is stored, the current viewport is kept as the 3D
-							// view before the default plan direction overwrites it.
-							_3DView = rensavik;
+							// When no plan view is stored, a current non-plan viewport is kept as
+							// the 3D view before the default plan direction overwrites it.
+							if( !rensavik.ViewDirection.IsParallelTo( Vector3d.ZAxis, Tolerance.Global ) )
+								_3DView = rensavik;
 							rensavik.ViewDirection = _2DView.ViewDirection;
 							rensavik.Target = _2DView.Target;
 						}
