@@ -238,9 +238,10 @@ namespace EvroTec.UI.Panels
                     // its items when the lookup below runs.
                     UpdateUI();
 
-                    // Last() throws if the import reports no blocks, so this assumes the chosen
-                    // file always yields at least one block; the newest one is preselected only if
-                    // the refresh listed it.
+                    // Nothing is preselected when the import reports no blocks; otherwise the
+                    // newest one is preselected only if the refresh listed it.
+                    if (!result.ImportedBlocks.Any())
+                        return;
                     string lastImported = result.ImportedBlocks.Last().BlockName;
                     if (cmbPillarBlockStyles.Items.Contains(lastImported))
                         cmbPillarBlockStyles.SelectedItem = lastImported;
