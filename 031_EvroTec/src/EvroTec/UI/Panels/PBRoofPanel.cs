@@ -237,6 +237,10 @@ public class PBRoofPanel : BIMPanelBase
 	private void LnkLblTip_LinkClicked_1(object sender, LinkLabelLinkClickedEventArgs e)
 	{
 		LnkLblTip.Visible = false;
+		if (AnpPromptMng.IsACommandActive())
+		{
+			AnpPromptMng.ClearActiveCommand();
+		}
 		AnpPromptMng.GoFocus();
 		Application.DocumentManager.MdiActiveDocument?.SendStringToExecute("_.PLINE\n", activate: true, wrapUpInactiveDoc: false, echoCommand: false);
 		Autodesk.AutoCAD.Internal.Utils.SetFocusToDwgView();
@@ -247,6 +251,10 @@ public class PBRoofPanel : BIMPanelBase
 	/// </summary>
 	private void PBVroof_Click(object sender, EventArgs e)
 	{
+		if (Application.DocumentManager.MdiActiveDocument == null)
+		{
+			return;
+		}
 		using (Application.DocumentManager.MdiActiveDocument.LockDocument())
 		{
 			AnpPromptMng.GoFocus();
@@ -263,6 +271,10 @@ public class PBRoofPanel : BIMPanelBase
 	private void PBVault_Click(object sender, EventArgs e)
 	{
 		Autodesk.AutoCAD.ApplicationServices.Document mdiActiveDocument = Application.DocumentManager.MdiActiveDocument;
+		if (mdiActiveDocument == null)
+		{
+			return;
+		}
 		Autodesk.AutoCAD.EditorInput.Editor editor = mdiActiveDocument.Editor;
 		try
 		{
