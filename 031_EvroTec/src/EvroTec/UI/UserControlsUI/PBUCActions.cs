@@ -301,7 +301,10 @@ public class PBUCActions : System.Windows.Forms.UserControl, ILocalizableControl
         // Import2DBlock then takes a second lock on the same document.
         using (doc.LockDocument())
         {
-            if (!Import2DBlock(doc, e.FullPath))
+            bool imported;
+            try { imported = Import2DBlock(doc, e.FullPath); }
+            catch (System.Exception) { imported = false; }
+            if (!imported)
             {
                 doc.Editor.WriteMessage("\n  ⚠ EvroTec Catalog import failure: " + e.FullPath);
             }
