@@ -191,7 +191,7 @@ public partial class PBUCWallProperties : UserControl, ILocalizableControl
 
     AnUpdateUIMngr anUpdateUIMngr = new AnUpdateUIMngr();
     /// <summary>
-    /// Current level for which None was chosen; a different current level in UpdateUIControl resets
+    /// Current level for which the upper constraint was chosen; a different current level in UpdateUIControl resets
     /// the selection.
     /// </summary>
     string activeLevel = string.Empty;
@@ -225,6 +225,7 @@ public partial class PBUCWallProperties : UserControl, ILocalizableControl
         {
             PBLblUpperOffset.Enabled = false;
             PBNmrUpperOffset.Enabled = false;
+            activeLevel = currLevelName;
         }
 
         var currentLevel = LevelManager.Get(currLevelName);
