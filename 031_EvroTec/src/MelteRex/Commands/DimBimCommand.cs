@@ -378,12 +378,13 @@ namespace MelteRex.Commands
                     return;
 
                 // This is read after the switch above, so the engine gets the view-aligned matrix
-                // and not the user's original UCS.
+                // and not the user's original UCS; it is inverted, because the engine's UcsMatrix
+                // maps WCS to UCS.
                 Matrix3d    ucsToWorld   = ed.CurrentUserCoordinateSystem;
                 Vector3d    viewDir      = GetCurrentViewDirection(doc);
 
                 BimDim3DParams p = BimDim3DParams.CreateDefault(
-                    db, box, ucsToWorld, viewDir) with
+                    db, box, ucsToWorld.Inverse(), viewDir) with
                 {
                     Precision         = precision,
                     DepthTolerance    = BimUnitConverter.ToDrawingUnits(db, 5000.0)
@@ -449,7 +450,7 @@ namespace MelteRex.Commands
                 Vector3d viewDir    = GetCurrentViewDirection(doc);
 
                 BimDim3DParams p = BimDim3DParams.CreateDefault(
-                    db, box, ucsToWorld, viewDir) with
+                    db, box, ucsToWorld.Inverse(), viewDir) with
                 {
                     Precision      = precision,
                     DepthTolerance = BimUnitConverter.ToDrawingUnits(db, 5000.0)
@@ -569,19 +570,21 @@ namespace MelteRex.Commands
 
             Autodesk.AutoCAD.Geometry.Point3d p1 = ppr1.Value;
             Autodesk.AutoCAD.Geometry.Point3d p2 = ppr2.Value;
-            // Each axis of the picked box grows by 1e6 on both sides. For example, picks at X 0
-            // and X 100 give X from -1,000,000 to 1,000,100. Two picks at the same Z still give a
-            // box 2,000,000 deep.
+            // The picks are in the current (view-aligned) UCS. Only its Z axis, the view depth,
+            // grows by 1e6 on both sides; X and Y stay as picked. Two picks at the same Z still
+            // give a box 2,000,000 deep. The box is then taken to WCS (the box around its eight
+            // corners), where the extractor compares it with the entities' extents.
             const double big = 1e6; // margine di espansione del box
             box = new Extents3d(
                 new Autodesk.AutoCAD.Geometry.Point3d(
-                    Math.Min(p1.X, p2.X) - big,
-                    Math.Min(p1.Y, p2.Y) - big,
+                    Math.Min(p1.X, p2.X),
+                    Math.Min(p1.Y, p2.Y),
                     Math.Min(p1.Z, p2.Z) - big),
                 new Autodesk.AutoCAD.Geometry.Point3d(
-                    Math.Max(p1.X, p2.X) + big,
-                    Math.Max(p1.Y, p2.Y) + big,
+                    Math.Max(p1.X, p2.X),
+                    Math.Max(p1.Y, p2.Y),
                     Math.Max(p1.Z, p2.Z) + big));
+            box.TransformBy(ed.CurrentUserCoordinateSystem);
             return true;
         }
 
@@ -628,10 +631,10 @@ namespace MelteRex.Commands
                 // Costruisce la matrice dai vettori base X, Y, Z
                 return new Autodesk.AutoCAD.Geometry.Matrix3d(new double[]
                 {
-                    xAxis.X, xAxis.Y, xAxis.Z, 0,
-                    yAxis.X, yAxis.Y, yAxis.Z, 0,
-                    vDir.X,  vDir.Y,  vDir.Z,  0,
-                    0,       0,       0,       1
+                    xAxis.X, yAxis.X, vDir.X, 0,
+                    xAxis.Y, yAxis.Y, vDir.Y, 0,
+                    xAxis.Z, yAxis.Z, vDir.Z, 0,
+                    0,       0,       0,      1
                 });
             }
             catch
