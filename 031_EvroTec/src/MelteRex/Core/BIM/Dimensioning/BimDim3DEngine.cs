@@ -265,10 +265,10 @@ namespace MelteRex.Core.BIM.Dimensioning
 
             // Near-side chains are offset negatively from the low edge and far-side chains
             // positively from the high edge, keeping them outside the bounds.
-            if (splitA.Count >= 2)
+            if (p.IsEnabled(DimHierarchy.Segments) && splitA.Count >= 2)
                 emitted += EmitChain3D(splitA, p, dir, edgeNear, -1.0, zPlane, normalWcs,
                                        BimEntityKind.Wall, db, tr, ms, styleId, minLength);
-            if (splitB.Count >= 2)
+            if (p.IsEnabled(DimHierarchy.Segments) && splitB.Count >= 2)
                 emitted += EmitChain3D(splitB, p, dir, edgeFar,  +1.0, zPlane, normalWcs,
                                        BimEntityKind.Wall, db, tr, ms, styleId, minLength);
 
@@ -321,7 +321,7 @@ namespace MelteRex.Core.BIM.Dimensioning
                 // minLength threshold.
                 if (isMeters && span < 0.5) continue;
 
-                if (p.IsEnabled(DimHierarchy.Segments))
+                // The hierarchy level (Segments or Global) is checked by the caller.
                 {
                     var dim = BuildDim3D(from, to, dir,
                                          edgeCoord + sign * p.OffsetL3,
