@@ -210,7 +210,7 @@ namespace MelteRex.Core.BIM.Dimensioning {
 
         private static string GetBlockDefinitionName(BlockReference bref, Transaction tr) {
             try {
-                var btr = tr.GetObject(bref.BlockTableRecord, OpenMode.ForRead) as BlockTableRecord;
+                var btr = tr.GetObject(bref.IsDynamicBlock ? bref.DynamicBlockTableRecord : bref.BlockTableRecord, OpenMode.ForRead) as BlockTableRecord;
                 return btr?.Name ?? string.Empty;
             }
             catch { return string.Empty; }
