@@ -345,13 +345,19 @@ namespace MelteRex.Core.BIM.Export
             double vol = solid.MassProperties.Volume;
             if (vol < 1e-12) return null;
             // With a 3% tolerance, a computed 3.14 matches real volumes from about 3.05 to 3.24.
-            // If it fails, the reflex sweep 2π − angle is tried before giving up.
+            // If it fails, the sweeps 2π − angle, π − angle and π + angle are tried before giving up.
             if (Math.Abs(approx - vol) / vol > 0.03)
             {
-                // Prova l'angolo complementare 2π - angle (rotazione nel senso opposto).
+                // Prova l'angolo complementare 2π - angle (rotazione nel senso opposto)
+                // e gli angoli π - angle e π + angle (normali dei cap uscenti).
                 double angleAlt = 2 * Math.PI - angle;
                 double approx2 = A * angleAlt * R_eff;
-                if (Math.Abs(approx2 - vol) / vol > 0.03) return null;
+                if (Math.Abs(approx2 - vol) / vol > 0.03)
+                {
+                    angleAlt = Math.PI - angle;
+                    if (Math.Abs(A * angleAlt * R_eff - vol) / vol > 0.03) angleAlt = Math.PI + angle;
+                    if (Math.Abs(A * angleAlt * R_eff - vol) / vol > 0.03) return null;
+                }
                 angle = angleAlt;
             }
             // Direzione dell'asse di rivoluzione nel sistema locale del cap.
@@ -735,7 +741,9 @@ namespace MelteRex.Core.BIM.Export
                     a0 = ell.GetParameterOf(start);
                     a1 = ell.GetParameterOf(end);
                 }
-                double sweep = a1 - a0;
+                double sweep = isClosed ? a1 - a0
+                    : forward ? (a1 >= a0 ? a1 - a0 : a1 - a0 + 2 * Math.PI)
+                              : -(a0 >= a1 ? a0 - a1 : a0 - a1 + 2 * Math.PI);
                 // A zero parameter span is read as a full turn.
                 if (Math.Abs(sweep) < 1e-10) sweep = 2 * Math.PI;
                 int divs = Math.Max(ARC_MIN_SEGS, (int)Math.Ceiling(Math.Abs(sweep) / ARC_ANGLE));
