@@ -148,6 +148,8 @@ public static class BlockEntityTessellator
             // A quad is split along the 0–2 diagonal into two triangles that share vertices 0 and
             // 2.
             AddTriangle(0, 2, 3, ref acc);
+            // Keep one normal per vertex: vertices 0–2 take the first triangle's normal, vertex 3 the second's.
+            acc.normals.RemoveRange(acc.positions.Count, acc.normals.Count - acc.positions.Count);
         }
 
         var meshData = new Mesh2dTessellator.MeshData(acc.positions.ToArray(), acc.normals.ToArray(), acc.indices.ToArray());
