@@ -276,16 +276,19 @@ public static class GlbExportCommand
                             Point3d centerOffset)
     {
         // Tessellazione via BlockEntityTessellator
-        var entMeshes = BlockEntityTessellator.TessellateEntity(face, tr, null, Quality, 1.0);
-        // Faces are offset after tessellation, in float32, unlike solids, which are moved before
-        // it.
+        bool needsOffset = centerOffset.X != 0 || centerOffset.Y != 0 || centerOffset.Z != 0;
+        using Face? tmp = needsOffset ? (Face)face.Clone() : null;
+        tmp?.TransformBy(Matrix3d.Displacement(
+            new Vector3d(-centerOffset.X, -centerOffset.Y, -centerOffset.Z)));
+        var entMeshes = BlockEntityTessellator.TessellateEntity(tmp ?? face, tr, null, Quality, 1.0);
+        // Faces, like solids, are moved on a clone before tessellation, in double precision.
         if (entMeshes.Count == 0) return;
 
         var mi = new GlbWriter.SceneMesh { Name = $"Face_{face.Handle}" };
         foreach (var em in entMeshes)
         {
-            // Sottrae l'offset di centraggio se necessario
-            float[] positions = SubtractOffset(em.Mesh.Positions, centerOffset);
+            // Offset di centraggio già applicato prima della tessellazione
+            float[] positions = em.Mesh.Positions;
             mi.Primitives.Add(new GlbWriter.ScenePrimitive {
                 Positions = positions,
                 Normals   = em.Mesh.Normals,
