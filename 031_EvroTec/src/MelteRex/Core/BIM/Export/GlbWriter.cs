@@ -58,11 +58,17 @@ namespace MelteRex.Core.BIM.Export
                 .Select((m, i) => (m, i))
                 .Where(x => x.m.Primitives.Count > 0 &&
                             x.m.Primitives.Any(p => p.Positions?.Length >= (p.Mode == 4 ? 9 : 6)))
+                .Select(x =>
+                {
+                    var kept = new SceneMesh { Name = x.m.Name };
+                    kept.Primitives.AddRange(x.m.Primitives.Where(p => p.Positions?.Length >= (p.Mode == 4 ? 9 : 6)));
+                    return (m: kept, x.i);
+                })
                 .ToList();
 
-            // Nodes are checked against the full mesh list. A node pointing at a mesh filtered out
-            // above passes this check and is resolved later through the remap.
-            var validNodes = nodes.Where(n => n.MeshIndex >= 0 && n.MeshIndex < meshes.Count).ToList();
+            // Nodes are checked against the kept meshes. A node pointing at a mesh filtered out
+            // above is dropped here.
+            var validNodes = nodes.Where(n => validMeshes.Any(x => x.i == n.MeshIndex)).ToList();
 
             if (validNodes.Count == 0)
                 throw new ArgumentException("Nessun nodo valido nella scena.");
@@ -203,7 +209,7 @@ namespace MelteRex.Core.BIM.Export
             foreach (var node in nodes)
             {
                 sb.Append(',');
-                // Nodes whose mesh was dropped get -1.
+                // Nodes whose mesh was dropped were left out in WriteScene, so -1 is not reached.
                 int gltfMesh = meshIndexRemap.TryGetValue(node.MeshIndex, out int mi) ? mi : -1;
                 sb.Append($"{{\"name\":\"{EscJson(node.Name)}\",\"mesh\":{gltfMesh}");
                 // The matrix is omitted when it is null, not 16 long, or identity. Viewers then
