@@ -58,15 +58,16 @@ namespace MelteRex.Core.BIM.Export
             // Direzioni assolute
             int zDirId = WriteDirection(0, 0, 1);
             int xDirId = WriteDirection(1, 0, 0);
-            // This 2D origin point and the direction ids are written but not stored, so they only
-            // take up entity numbers.
+            // This 2D origin point is written but not stored, so it only takes up an entity number.
             WriteCartesianPoint(0, 0);
+            int wcsId = NewId();
+            W($"#{wcsId}=IFCAXIS2PLACEMENT3D(#{_worldCoordId},#{zDirId},#{xDirId});");
 
             // Contesto geometrico
             _geometricContextId = NewId();
             // Coordinate dimension is 3 and precision is 1.0E-5 in model units, which the next
             // lines set to millimetres.
-            W($"#{_geometricContextId}=IFCGEOMETRICREPRESENTATIONCONTEXT($,'Model',3,1.0E-5,#{_worldCoordId},$);");
+            W($"#{_geometricContextId}=IFCGEOMETRICREPRESENTATIONCONTEXT($,'Model',3,1.0E-5,#{wcsId},$);");
 
             // Unità di misura
             int unitAssId = NewId();
@@ -730,9 +731,15 @@ namespace MelteRex.Core.BIM.Export
         /// <summary>
         /// G10 with the invariant culture always uses '.' as the decimal separator, which STEP
         /// requires. It keeps up to 10 significant digits, e.g. 1234.56789012 becomes 1234.56789.
-        /// Whole numbers print with no point at all, e.g. 3200.
+        /// Whole numbers get a point added, e.g. 3200., and exponents become e.g. 1.E+20.
         /// </summary>
-        private static string Fmt(double v) => v.ToString("G10", CultureInfo.InvariantCulture);
+        private static string Fmt(double v)
+        {
+            string s = v.ToString("G10", CultureInfo.InvariantCulture);
+            if (s.IndexOf('.') >= 0) return s;
+            int e = s.IndexOf('E');
+            return e >= 0 ? s.Insert(e, ".") : s + ".";
+        }
 
         /// <summary>
         /// Quotes are doubled as STEP requires and null becomes an empty string. Other characters,
