@@ -291,6 +291,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public enum Vertex3dType
     {
+        SimpleVertex,
+        ControlVertex
     }
 
     public enum XrefStatus

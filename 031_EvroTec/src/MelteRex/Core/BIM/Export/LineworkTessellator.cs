@@ -171,7 +171,7 @@ namespace MelteRex.Core.BIM.Export
                 }
                 else
                 {
-                    // Campiona l'arco del segmento e lo riporta sul piano della polilinea.
+                    // Campiona l'arco del segmento, che giace gia' sul piano della polilinea.
                     var arcSeg=poly.GetArcSegmentAt(i);
                     double start=arcSeg.StartAngle;
                     double sweep=arcSeg.EndAngle-start;
@@ -180,17 +180,14 @@ namespace MelteRex.Core.BIM.Export
                     // rejects it.
                     if(sweep<1e-9)sweep=2*Math.PI;
                     int segs=Math.Max(MIN_SEGS,(int)Math.Ceiling(sweep/ANGLE_STEP));
-                    var wcs2ucs=Matrix3d.PlaneToWorld(poly.Normal);
                     // j stops before segs so the arc's end point is not duplicated by the next
                     // vertex.
                     for(int j=0;j<segs;j++)
                     {
                         double ang=start+sweep*j/segs;
-                        // Il punto valutato sull'arco viene portato alla quota della polilinea
-                        // e trasformato via PlaneToWorld.
+                        // Il punto valutato sull'arco e' gia' in coordinate mondo.
                         var ptOrig=arcSeg.EvaluatePoint(ang);
-                        var ptElevated=new Point3d(ptOrig.X,ptOrig.Y,poly.Elevation);
-                        pts.Add(ptElevated.TransformBy(wcs2ucs));
+                        pts.Add(ptOrig);
                     }
                 }
             }
@@ -301,9 +298,9 @@ namespace MelteRex.Core.BIM.Export
             foreach(ObjectId vid in p3d)
             {
                 var vt=tr.GetObject(vid,OpenMode.ForRead) as PolylineVertex3d;
-                // Vertices that are not PolylineVertex3d are skipped; fewer than two usable
-                // vertices gives null.
-                if(vt==null)continue;
+                // Vertices that are not PolylineVertex3d and spline control vertices are skipped;
+                // fewer than two usable vertices gives null.
+                if(vt==null||vt.VertexType==Vertex3dType.ControlVertex)continue;
                 pts.Add(vt.Position);
             }
             if(pts.Count<2)return null;
