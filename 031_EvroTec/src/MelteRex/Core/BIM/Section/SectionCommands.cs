@@ -520,10 +520,10 @@ namespace MelteRex.Core.BIM.Section
 
             switch (direction)
             {
-                case "N": return (new Point3d(x0, y1, z), new Point3d(x1, y1, z));
+                case "N": return (new Point3d(x1, y1, z), new Point3d(x0, y1, z));
                 case "S": return (new Point3d(x0, y0, z), new Point3d(x1, y0, z));
                 case "E": return (new Point3d(x1, y0, z), new Point3d(x1, y1, z));
-                case "W": return (new Point3d(x0, y0, z), new Point3d(x0, y1, z));
+                case "W": return (new Point3d(x0, y1, z), new Point3d(x0, y0, z));
                 default:  return (Point3d.Origin, new Point3d(1000, 0, 0));
             }
         }
