@@ -139,7 +139,7 @@ ApplySectionStyle(settings, SectionGeometry.CurveTangencyLines,   model.Tangency
 
         // Erasing the temporary Section after generation keeps it out of the drawing; the
         // generated entities do not depend on it.
-        section.UpgradeOpen();
+        if (!section.IsWriteEnabled) section.UpgradeOpen();
         section.Erase();
 
         tr.Commit();
