@@ -45,9 +45,10 @@ public static class SectionRepository
     {
         using var oc = db.TransactionManager.StartOpenCloseTransaction();
         var xrec = FindXrecord(oc, db, name, write: false);
+        var model = xrec != null ? SectionModel.FromResultBuffer(xrec.Data) : null;
         oc.Commit();
-        // The Xrecord's data is read after the transaction has been committed.
-        return xrec != null ? SectionModel.FromResultBuffer(xrec.Data) : null;
+        // The Xrecord's data is read before the transaction is committed.
+        return model;
     }
 
     /// <summary>
@@ -57,7 +58,7 @@ public static class SectionRepository
     public static void Save(Transaction tr, Database db, SectionModel model)
     {
         var xrec = EnsureXrecord(tr, db, model.Name);
-        xrec.UpgradeOpen();
+        if (!xrec.IsWriteEnabled) xrec.UpgradeOpen();
         xrec.Data = model.ToResultBuffer();
     }
 
