@@ -201,7 +201,7 @@ public static class AcadObjImporter
         var sc   = new MaterialColor(Method.Override, 1.0, ToEntityColor(mat.SpecularColor));
         // The same empty map object serves diffuse, specular and opacity; only colours are set
         // here.
-        amat.Specular = new MaterialSpecularComponent(sc, map, mat.SpecularExponent);
+        amat.Specular = new MaterialSpecularComponent(sc, map, Math.Clamp(mat.SpecularExponent / 1000.0, 0.0, 1.0));
 
         // Opacity
         if (mat.Opacity < 1.0)
