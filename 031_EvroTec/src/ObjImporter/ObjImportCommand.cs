@@ -148,7 +148,7 @@ namespace ObjImporter
         /// </summary>
         private static string SanitizeLayerName(string name)
         {
-            char[] invalid = { '<', '>', '/', '\\', '"', ':', ';', '?', '*', '|', '=', '`' };
+            char[] invalid = { '<', '>', '/', '\\', '"', ':', ';', '?', '*', '|', '=', '`', ',' };
             string clean = name;
             foreach (char c in invalid) clean = clean.Replace(c, '_');
             return clean.Length > 255 ? clean.Substring(0, 255) : clean;
