@@ -222,7 +222,7 @@ namespace DalvoVel.WinForms
 
         /// <summary>
         /// Native estimator entry points in AwME.dll, called with the cdecl convention. Both calls
-        /// pass the width as the stride, and the estimated vector comes back through Vx and Vy.
+        /// pass the padded row length as the stride, and the estimated vector comes back through Vx and Vy.
         /// </summary>
         [DllImport("AwME.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode,
             ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = true)]
@@ -491,7 +491,7 @@ namespace DalvoVel.WinForms
                             ir_channel[0].ConvertFrom(visible_n);
                             rgb_channel[0].ConvertFrom(ir_channel_n);
 
-                            me_create(ir_channel[0].Cols, ir_channel[0].Rows, ir_channel[0].Cols);
+                            me_create(ir_channel[0].Cols, ir_channel[0].Rows, ir_channel[0].MIplImage.WidthStep);
                             rgb_channel[0] = rgb_channel[0].SmoothBlur(10, 10, true);
 
                             
@@ -499,7 +499,7 @@ namespace DalvoVel.WinForms
                         }
                         else
                         {
-                            me_create(ir_channel[comboBoxCalibrate.SelectedIndex].Cols, ir_channel[comboBoxCalibrate.SelectedIndex].Rows, ir_channel[comboBoxCalibrate.SelectedIndex].Cols);
+                            me_create(ir_channel[comboBoxCalibrate.SelectedIndex].Cols, ir_channel[comboBoxCalibrate.SelectedIndex].Rows, ir_channel[comboBoxCalibrate.SelectedIndex].MIplImage.WidthStep);
                             me_estimate(rgb_channel[comboBoxCalibrate.SelectedIndex].Bytes, ir_channel[comboBoxCalibrate.SelectedIndex].Bytes, ref bestx, ref besty);
                         }
 
@@ -532,23 +532,27 @@ namespace DalvoVel.WinForms
                 }
                 finally
                 {
-                    if (comboBoxCalibrate.SelectedIndex == 3)
+                    if (comboBoxCalibrate.SelectedIndex == 3 && visible_n != null && ir_channel_n != null)
                     {
                         visible_n.Dispose();
                         ir_channel_n.Dispose();
                     }
 
-                    viscroped.Dispose();
+                    if (viscroped != null)
+                        viscroped.Dispose();
                     viscroped = null;
-                    nircroped.Dispose();
+                    if (nircroped != null)
+                        nircroped.Dispose();
                     nircroped = null;
 
                     if (ir_channel != null && rgb_channel != null)
                     {
                         for (int i = 0; i < 3; i++)
                         {
-                            ir_channel[i].Dispose();
-                            rgb_channel[i].Dispose();
+                            if (ir_channel[i] != null)
+                                ir_channel[i].Dispose();
+                            if (rgb_channel[i] != null)
+                                rgb_channel[i].Dispose();
                         }
                         ir_channel = null;
                         rgb_channel = null;
@@ -709,17 +713,21 @@ namespace DalvoVel.WinForms
             }
             finally
             {
-                viscroped.Dispose();
+                if (viscroped != null)
+                    viscroped.Dispose();
                 viscroped = null;
-                nircroped.Dispose();
+                if (nircroped != null)
+                    nircroped.Dispose();
                 nircroped = null;
 
                 if (ir_channel != null && rgb_channel != null)
                 {
                     for (int i = 0; i < 3; i++)
                     {
-                        ir_channel[i].Dispose();
-                        rgb_channel[i].Dispose();
+                        if (ir_channel[i] != null)
+                            ir_channel[i].Dispose();
+                        if (rgb_channel[i] != null)
+                            rgb_channel[i].Dispose();
                     }
                     ir_channel = null;
                     rgb_channel = null;

@@ -3,7 +3,7 @@
    the name Mono loads for "AwME.dll".
 
    me_create(width, height, stride): sets the frame size of the following estimates (one 8-bit plane, rows of
-   `stride` bytes; the caller passes the width). Returns 0, or -1 for a size it can't take.
+   `stride` bytes; the caller passes its image's row length). Returns 0, or -1 for a size it can't take.
    me_estimate(cur, ref, &Vx, &Vy): the shift (Vx, Vy) of the current frame against the reference, such that
    ref(x, y) matches cur(x + Vx, y + Vy); the caller adds it to its offset. Returns 0, or -1 before me_create.
 

@@ -13,7 +13,7 @@ namespace Emgu.CV
         Bitmap ToBitmap();
     }
 
-    public class Image<TColor, TDepth> : IImage, IInputOutputArray
+    public partial class Image<TColor, TDepth> : IImage, IInputOutputArray
         where TColor : struct, Structure.IColor
         where TDepth : new()
     {
