@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Win32;
 namespace DalvoVel.WinForms
 {
@@ -379,6 +380,7 @@ namespace DalvoVel.WinForms
             // to it. FindFreeSlot treats an empty slot list as free for the next added scheme.
             this.m_SchemeArray[csSchemeListItem].Clear();
             this.m_SchemeArray.Remove(csSchemeListItem);
+            this.color_list_count--;
             this.comboBoxNdviScheme.Items.Remove(csSchemeListItem);
             this.comboBoxNdviScheme.SelectedIndex = 1;
             
@@ -447,7 +449,8 @@ namespace DalvoVel.WinForms
             string tempScheme = this.comboBoxNdviScheme.SelectedItem.ToString();
             // The entry goes into both the working list and the selected scheme's stored list, so
             // it survives switching schemes.
-            this.m_SchemeArray[tempScheme].Add(tempColor);
+            if (this.m_SchemeArray[tempScheme] != null)
+                this.m_SchemeArray[tempScheme].Add(tempColor);
                 // This text is the only record of the item's range in the list view. The remove
                 // and select handlers parse it back, so its bracket layout must stay as it is. "
                 // [0.1] - [0.2]  " is 16 characters and gets six spaces to reach 22.
@@ -554,7 +557,7 @@ namespace DalvoVel.WinForms
                             string tempScheme = this.comboBoxNdviScheme.SelectedItem.ToString();
                             // The stored list is trimmed at the same position as the working list.
                             // This assumes both lists hold the entries in the same order.
-                            if (this.comboBoxNdviScheme.SelectedIndex > 1)
+                            if (this.m_SchemeArray[tempScheme] != null)
                                 this.m_SchemeArray[tempScheme].RemoveAt(indxx);
                         }
                     }
@@ -815,8 +818,8 @@ if (idx >= 0) {
                             // is dropped.
                             string[] x1 = yy.Attribute("Color").Value.Split(new String[] { "=", " ", "[", "]", "," }, StringSplitOptions.RemoveEmptyEntries);
                             // On parse failure TryParse sets the bound to 0.
-                            double.TryParse(yy.Attribute("From").Value, out tempFrom);
-                            double.TryParse(yy.Attribute("To").Value, out tempTo);
+                            double.TryParse(yy.Attribute("From").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out tempFrom);
+                            double.TryParse(yy.Attribute("To").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out tempTo);
                             this.AddNDVIIndex(Color.FromArgb(Convert.ToInt32(x1[4]), Convert.ToInt32(x1[6]), Convert.ToInt32(x1[8])), tempFrom, tempTo, this.color_list_count);
                         }
                         this.m_SchemeArray.Add(xx, this.index_color_list[this.color_list_count]);
@@ -826,12 +829,12 @@ if (idx >= 0) {
                         this.color_list_count++;
                     }
                 }
-                // When the file did not contain "Bands", it is appended after the loaded tables,
-                // and here it is counted in color_list_count.
+                // When the file did not contain "Bands", it is inserted at position 4, or after the
+                // loaded tables when fewer are loaded, and here it is counted in color_list_count.
                 if(!this.comboBoxNdviScheme.Items.Contains("Bands"))
                 {
                     this.m_SchemeArray.Add("Bands", null);
-                    comboBoxNdviScheme.Items.Add("Bands");
+                    comboBoxNdviScheme.Items.Insert(Math.Min(4, comboBoxNdviScheme.Items.Count), "Bands");
                     this.color_list_count++;
                 }
                 PopulateDefaultColorList(0);
