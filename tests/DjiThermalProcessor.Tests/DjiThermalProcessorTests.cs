@@ -97,7 +97,7 @@ namespace DjiThermalProcessor.Tests
             float[] res = ReadBand(dst, out double noData, out _);
             Assert.Equal(0.0, noData);
             Assert.Equal(0f, res[0]);
-            Assert.Equal(0f, res[1]);
+            Assert.Equal(1f, res[1]);
             Assert.Equal(255f, res[15]);
             Assert.Equal((float)Math.Round(7 / 14.0 * 255), res[8]);
         }

@@ -275,7 +275,7 @@ namespace DjiThermalProcessor
             {
                 if (rasterData[i] == noData)
                 {
-                    // Valid pixels can also round to 0, so they read as NoData in the output.
+                    // Valid pixels are mapped to 1-255, so 0 marks only NoData in the output.
                     processedData[i] = 0; // NoData rimane a 0
                     continue;
                 }
@@ -291,8 +291,8 @@ namespace DjiThermalProcessor
                 float normalized = (rasterData[i] - lowCut) / cutRange;
                 normalized = Math.Max(0.0f, Math.Min(1.0f, normalized));
 
-                // Converte da float in byte reale 0-255
-                processedData[i] = (byte)Math.Round(normalized * 255.0f);
+                // Converte da float in byte reale 1-255
+                processedData[i] = (byte)(1 + Math.Round(normalized * 254.0f));
             }
 
             // --- FASE 4: CREA IL GEOTIFF BASE 8-BIT ---
