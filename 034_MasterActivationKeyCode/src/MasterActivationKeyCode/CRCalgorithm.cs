@@ -298,7 +298,7 @@ namespace MasterActivationKeyCode
 			}
 			else {
 				for (int i = 0; i < p.Length; i++)
-					crc = (ulong)(((int)(crc >> 8) | (p[i] << (m_settings.Order - 8))) ^ (int)mCrctab[crc & 0xff]);
+					crc = ((crc >> 8) | ((ulong)p[i] << (m_settings.Order - 8))) ^ mCrctab[crc & 0xff];
 			}
 			if (m_settings.RefIn == 0) {
 				// Feeding Order/8 zero bytes (2 for CRC16) pushes the last message bits through
