@@ -325,6 +325,8 @@ namespace CalsaVo
                 }
 
                 MapMobRoot cRoot = LoadData(csFileIn);
+                if (cRoot == null)
+                    throw new Exception("Failed to load data");
                 //
                 int nStatCount = GetStationsCount(cRoot);
                 List<Point> puntiList = GetPoints(cRoot);
@@ -1019,9 +1021,9 @@ namespace CalsaVo
         }
         public static void PregeoWgsWrite(List<GnssBase> records, string pathOut)
         {
+            List<PuntoWgs> puntiWgs = new List<PuntoWgs>();
             foreach (GnssBase gBase in records)
             {
-                List<PuntoWgs> puntiWgs = new List<PuntoWgs>();
 
                 var point = new Point
                 {
@@ -1047,10 +1049,10 @@ namespace CalsaVo
                     //
                     puntiWgs.Add(pPkt);
                 }
-                // Every base writes to the same .txt path, so each one overwrites the previous
-                // file and only the last base remains.
-                ScriviLibrettoWgs(Path.ChangeExtension(pathOut, @".txt"), puntiWgs);
             }
+            // All bases and their points are written together to the same .txt path.
+            if (puntiWgs.Count > 0)
+                ScriviLibrettoWgs(Path.ChangeExtension(pathOut, @".txt"), puntiWgs);
         }
         #endregion 
     }
