@@ -34,13 +34,14 @@ public static class GnssCsvParser
             if (string.IsNullOrWhiteSpace(lines[i])) continue;
 
             var cols = SplitCsvLine(lines[i]);
+            int rawCount = cols.Length;
             cols = TrimTrailingEmpty(cols);
 
             // Verifica che abbiamo almeno quante colonne ci aspettiamo dall'header
-            if (cols.Length < headers.Length) continue;
+            if (rawCount < headers.Length) continue;
 
             // Accedi per nome colonna, non per indice fisso
-            string S(string colName) => colMap.TryGetValue(colName, out int idx) ? cols[idx] : "";
+            string S(string colName) => colMap.TryGetValue(colName, out int idx) && idx < cols.Length ? cols[idx] : "";
             double D(string colName) => ParseDouble(S(colName));
 
             var record = new GnssSurveyRecord
@@ -86,9 +87,29 @@ public static class GnssCsvParser
     /// </summary>
     private static string[] SplitCsvLine(string line)
     {
-        // This is a plain comma split: quoted fields that contain commas break into extra columns
-        // and shift every later index.
-        return line.Split(',');
+        // A field that opens with a quote may contain commas; doubled quotes inside it stand for
+        // one quote. A quote inside an unquoted field is kept as it is.
+        var fields = new List<string>();
+        var sb = new System.Text.StringBuilder();
+        bool inQuotes = false;
+        for (int i = 0; i < line.Length; i++)
+        {
+            char c = line[i];
+            if (inQuotes)
+            {
+                if (c == '"')
+                {
+                    if (i + 1 < line.Length && line[i + 1] == '"') { sb.Append('"'); i++; }
+                    else inQuotes = false;
+                }
+                else sb.Append(c);
+            }
+            else if (c == '"' && sb.Length == 0) inQuotes = true;
+            else if (c == ',') { fields.Add(sb.ToString()); sb.Clear(); }
+            else sb.Append(c);
+        }
+        fields.Add(sb.ToString());
+        return fields.ToArray();
     }
 
     /// <summary>
