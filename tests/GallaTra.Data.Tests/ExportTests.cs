@@ -99,7 +99,7 @@ public class ExportTests
         Assert.Equal(2 + 4, righe.Length);
         Assert.StartsWith("PRATICA  ", righe[0]);
         Assert.Equal("    2000.000" + new string(' ', 12) + "    2000.000" + new string(' ', 12) + "       0.000", righe[1]);
-        Assert.Equal("      10.000      20.000      10.000      20.000       0.000", righe[2]);
+        Assert.Equal("      10.000      20.000       0.000      10.000      20.000", righe[2]);
     }
 
     [Fact]

@@ -73,9 +73,9 @@ public static class FileScartiWriter
                 continue;
 
             var (xTeorici, yTeorici) = esito.Parametri.Applica(punto.Storico.X, punto.Storico.Y);
-            // Order must match the five-column layout of the lower-level method: current X and Y,
-            // transformed historic X and Y, then the planimetric residual in the third slot.
-            righeDati.Add((punto.Storico.Id, punto.Attuale.X, punto.Attuale.Y, xTeorici, yTeorici, scarto.ScartoPlanimetrico));
+            // Order must match the five-column layout of the lower-level method: transformed historic
+            // X and Y, the planimetric residual in the third slot, then current X and Y.
+            righeDati.Add((punto.Storico.Id, xTeorici, yTeorici, scarto.ScartoPlanimetrico, punto.Attuale.X, punto.Attuale.Y));
         }
         Scrivi(percorsoFile, nomeFile, denominatoreScalaNominale, esito.Parametri.Scala, righeDati);
     }
