@@ -34,6 +34,8 @@ public class RilievoAttualeImporter
         // A header containing "est" or "fuso" means planar UTM; anything else, including a header
         // with neither, means the columns are read as latitude and longitude.
         bool sistemaLocale = intestazione.Contains("est") || intestazione.Contains("fuso");
+        int indiceQuota = Array.IndexOf(intestazione, "quota");
+        int indiceFuso = Array.IndexOf(intestazione, "fuso");
 
         // Skip(1) drops the header, so numbering starts at 2 to match the physical line; blank
         // lines are skipped without a warning.
@@ -52,17 +54,19 @@ public class RilievoAttualeImporter
             try
             {
                 var id = campi[0].Trim();
-                // La quota è l'ultimo campo della riga, se la riga ha almeno 4 campi
-                // e l'ultimo è un numero.
-                double? quota = campi.Length >= 4 && double.TryParse(campi[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out var q) ? q : null;
+                // La quota è la colonna «quota» dell'intestazione, altrimenti l'ultimo campo
+                // della riga (se non è il fuso), se la riga ha almeno 4 campi e il campo è un numero.
+                int iq = indiceQuota >= 0 ? indiceQuota : campi.Length - 1;
+                double? quota = iq >= 3 && iq < campi.Length && iq != indiceFuso && double.TryParse(campi[iq], NumberStyles.Float, CultureInfo.InvariantCulture, out var q) ? q : null;
 
                 if (sistemaLocale)
                 {
                     var est = ParseDouble(campi[1]);
                     var nord = ParseDouble(campi[2]);
-                    // The fourth field is read as the UTM zone; when missing or not an integer,
-                    // zone 33 is assumed.
-                    int fuso = campi.Length >= 4 && int.TryParse(campi[3], out var f) ? f : 33;
+                    // The "fuso" column, or else the fourth field unless it is the elevation, is read
+                    // as the UTM zone; when missing or not an integer, zone 33 is assumed.
+                    int jf = indiceFuso >= 0 ? indiceFuso : 3;
+                    int fuso = jf < campi.Length && jf != indiceQuota && int.TryParse(campi[jf], out var f) ? f : 33;
                     punti.Add(new PuntoRilievo
                     {
                         Id = id,
