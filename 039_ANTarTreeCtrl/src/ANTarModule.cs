@@ -139,6 +139,10 @@ namespace ANTarTreeCtrl
                 else
                 {
                     TarVoice item = TarSearchGridView.GetFocusedRow() as TarVoice;
+                    if (item == null)
+                    {
+                        return;
+                    }
                     var args = new TarVoiceEventArgs();
                     args.Item = item;
                     AddVoice(this, args);
