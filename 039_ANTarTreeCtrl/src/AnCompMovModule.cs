@@ -519,6 +519,8 @@ namespace ANTarTreeCtrl
             if (String.IsNullOrEmpty(csData))
                 return null;
             MovItem eMov    = MovGridView.GetFocusedRow() as MovItem;
+            if (eMov == null)
+                return null;
             MisItem cItem   = eMov.AddMeasure();
             cItem.Descr     = csData;
             MisGridControl.RefreshDataSource();
@@ -538,7 +540,7 @@ namespace ANTarTreeCtrl
                 MisGridControl.RefreshDataSource();
                 if (MisGridControl.Visible) {
                     MovItem cMovItem = MovGridView.GetFocusedRow() as MovItem;
-                    if (cMovItem.Own(cMisItem)) {
+                    if (cMovItem != null && cMovItem.Own(cMisItem)) {
                         cMovItem.Calc();
                         if (Recalculated != null)
                             Recalculated(this, e);
