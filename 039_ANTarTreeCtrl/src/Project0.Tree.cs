@@ -66,8 +66,14 @@ namespace ANTarTreeCtrl
             {
                 if (d[0] != '.')
                     FileList.Add(new FileModel(Path.GetFileName(docPath), Path.GetFileName(d), "", ""));
-                // Recursion descends into every subfolder.
-                BuildDirRec(docPath, d);
+                // Recursion descends into every subfolder; a subfolder that cannot be read is skipped.
+                try
+                {
+                    BuildDirRec(docPath, d);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
         }
 
