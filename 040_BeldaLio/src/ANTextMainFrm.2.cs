@@ -38,6 +38,10 @@ namespace BeldaLio
                 if (retDlg == System.Windows.Forms.DialogResult.Yes)
                 {
                     m_cFileHandler1.FileSave();
+                    if (m_cFileHandler1.DocumentFileName == "")
+                    {
+                        return;
+                    }
                 }
                 else if (retDlg == System.Windows.Forms.DialogResult.Cancel)
                 {
