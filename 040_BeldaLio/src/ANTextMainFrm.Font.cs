@@ -312,6 +312,7 @@ namespace BeldaLio
         {
             // Storing the colour in cp lets the font-colour button apply the last chosen colour
             // again.
+            if (cp == null) CreateColorPopup(popupControlContainer1);
             cp.ResultColor = color;
             m_cTextControl.Selection.ForeColor = cp.ResultColor;
             if (item != null) CurrentColorItem = item;
