@@ -113,13 +113,13 @@ namespace BeldaLio
         private void mnuFormat_BulletsAndNumbering_RomanNumbers_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             m_cTextControl.Selection.ListFormat.Type = ListType.Numbered;
-            m_cTextControl.Selection.ListFormat.NumberFormat = NumberFormat.RomanNumbers;
+            m_cTextControl.Selection.ListFormat.NumberFormat = NumberFormat.CapitalRomanNumbers;
         }
 
         private void mnuFormat_BulletsAndNumbering_SmallRomanNumbers_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             m_cTextControl.Selection.ListFormat.Type = ListType.Numbered;
-            m_cTextControl.Selection.ListFormat.NumberFormat = NumberFormat.CapitalRomanNumbers;
+            m_cTextControl.Selection.ListFormat.NumberFormat = NumberFormat.RomanNumbers;
         }
 
         private void mnuFormat_BulletsAndNumbering_Bullets_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -331,16 +331,15 @@ namespace BeldaLio
 
         private void m_tcText_ImageRightClicked(object sender, ImageEventArgs e)
         {
-            // Cursor.Position is in screen coordinates; PointToClient turns it into form
-            // coordinates for the popup.
-            m_pmImages.ShowPopup(PointToClient(Cursor.Position));
+            // Cursor.Position is in screen coordinates, which is what the popup expects.
+            m_pmImages.ShowPopup(Cursor.Position);
         }
 
         private void m_tcText_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            // e.X and e.Y are relative to the control that raised the event and are passed on
-            // unchanged.
-            Point mymouse = new Point(e.X, e.Y);
+            // e.X and e.Y are relative to the control that raised the event and are converted
+            // to screen coordinates.
+            Point mymouse = ((Control)sender).PointToScreen(new Point(e.X, e.Y));
             
             if (e.Button == MouseButtons.Right)
             {
@@ -354,11 +353,11 @@ namespace BeldaLio
             // the frame menu.
             if (m_cTextControl.TextFrames.GetItem() == null)
             {
-                m_pmText.ShowPopup(PointToClient(Cursor.Position));
+                m_pmText.ShowPopup(Cursor.Position);
             }
             else
             {
-                m_pmTextFrames.ShowPopup(PointToClient(Cursor.Position));
+                m_pmTextFrames.ShowPopup(Cursor.Position);
             }
         }
 
