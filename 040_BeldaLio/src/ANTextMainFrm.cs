@@ -339,8 +339,11 @@ namespace BeldaLio
             // closes without becoming visible.
             if (Program.m_bIsSaveOption)
             {
-                m_cFileHandler1.DocumentFileName = Program.m_csFileTmp;
-                m_cFileHandler1.FileSave();
+                if (m_cFileHandler1 != null)
+                {
+                    m_cFileHandler1.DocumentFileName = Program.m_csFileTmp;
+                    m_cFileHandler1.FileSave();
+                }
                 Close();
             }
             else
