@@ -184,9 +184,18 @@ namespace ImageVectorizerTool
                 args += $"\"{previewImagePath}\" -b dxf -o \"{m_csOutputDxf}\"";
 
                 // RunProcess waits for potrace to exit, so the DXF is written before the temporary
-                // files below are removed. A non-zero exit code is not checked, so a failed trace
-                // still closes the dialog with OK.
+                // files below are removed. Any earlier DXF is removed first, so a trace that writes
+                // no output keeps the dialog open instead of closing it with OK.
+                if (File.Exists(m_csOutputDxf))
+                {
+                    File.Delete(m_csOutputDxf);
+                }
                 RunProcess(potracePath, args);
+                if (!File.Exists(m_csOutputDxf))
+                {
+                    MessageBox.Show("Draw not generated.");
+                    return;
+                }
 
                 // All three temporary files sit next to the input image: the bordered copy, the
                 // mkbitmap BMP and its JPG preview.
@@ -652,7 +661,7 @@ namespace ImageVectorizerTool
          // 
          picPreview.BackColor = Color.FromArgb(39, 39, 39);
          picPreview.BorderStyle = BorderStyle.FixedSingle;
-         picPreview.Dock = DockStyle.Fill;
+         picPreview.Dock = DockStyle.None;
          picPreview.Location = new Point(0, 0);
          picPreview.Margin = new Padding(4);
          picPreview.Name = "picPreview";
@@ -814,7 +823,7 @@ namespace ImageVectorizerTool
          // 
          // numericUpDown1
          // 
-         numericUpDown1.Increment = new decimal(new int[] { 1, 0, 0, 131072 });
+         numericUpDown1.Increment = new decimal(new int[] { 1, 0, 0, 0 });
          numericUpDown1.Location = new Point(104, 49);
          numericUpDown1.Margin = new Padding(4);
          numericUpDown1.Maximum = new decimal(new int[] { 10, 0, 0, 0 });
