@@ -496,7 +496,7 @@ public static partial class CloudColorizer
             int c = N[i], mi = 0;
             float mq = Q[o];
             for (int t = 1; t < c; t++) if (Q[o + t] > mq) { mq = Q[o + t]; mi = t; }
-            Median(i, rgb);
+            if (c >= 3) Median(i, rgb);
             // With fewer than three candidates the best-quality colour is used directly; with
             // none, N is 0 and slot 0 is returned.
             if (c < 3) { long co = (o + mi) * 3; rgb[0] = C[co]; rgb[1] = C[co + 1]; rgb[2] = C[co + 2]; return; }
