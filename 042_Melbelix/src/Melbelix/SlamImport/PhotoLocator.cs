@@ -94,7 +94,7 @@ public static class PhotoLocator
 
                 // Sequence and relative time make the name unique per camera; seq 42 at 3.5 s
                 // gives cam_000042_3.500s.jpg.
-                string fileName = $"{cam}_{seq:D6}_{rel:F3}s.jpg";
+                string fileName = FormattableString.Invariant($"{cam}_{seq:D6}_{rel:F3}s.jpg");
                 result.Add(new PhotoPose(fileName, cam, seq, cm.StampSec, rel,
                     pose.Translation, (q.X, q.Y, q.Z, q.W), axis, layout, !inTime));
                 if (o.ExtractDir != null) File.WriteAllBytes(Path.Combine(o.ExtractDir, fileName), cm.Data);
