@@ -208,6 +208,10 @@ namespace Melbelix.SlamImport.UI
                 DialogResult = DialogResult.OK;
                 Close();
             }
+            else if (_closeAfterImport)
+            {
+                Close();
+            }
         }
 
         void SetBusy(bool busy)
@@ -225,8 +229,15 @@ namespace Melbelix.SlamImport.UI
 
         void Form2_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Cancels a running import before the service is disposed.
-            _cts?.Cancel();
+            // A running import is cancelled and the close is deferred until it has finished;
+            // the service is disposed only once no import is running.
+            if (_cts != null)
+            {
+                _cts.Cancel();
+                _closeAfterImport = true;
+                e.Cancel = true;
+                return;
+            }
             _svc.Dispose();
         }
 
@@ -247,5 +258,6 @@ namespace Melbelix.SlamImport.UI
         }
 
         readonly EvroTecSlamService _svc = new EvroTecSlamService();
+        bool _closeAfterImport;
     }
 }
