@@ -410,7 +410,7 @@ namespace Melbelix.RTK.UC
                 // Each selected row handle is used as an index into the bound collection. Any
                 // exception from the removal is swallowed.
                 int[] rowHandle = roverGridView.GetSelectedRows();
-                foreach (int handle in rowHandle)
+                foreach (int handle in rowHandle.OrderByDescending(h => h))
                 {
                     RoverInputFiles.RemoveAt(handle);
                 }
@@ -427,7 +427,7 @@ namespace Melbelix.RTK.UC
             try
             {
                 int[] rowHandle = baseGridView.GetSelectedRows();
-                foreach (int handle in rowHandle)
+                foreach (int handle in rowHandle.OrderByDescending(h => h))
                 {
                     BaseInputFiles.RemoveAt(handle);
                 }
