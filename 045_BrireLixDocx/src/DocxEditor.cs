@@ -130,7 +130,10 @@ public static class DocxEditor
                 var first = runs[i];
                 var second = runs[i + 1];
 
-                if (!IsPlainTextRun(first) || !IsPlainTextRun(second))
+                // Runs with a text-bearing element between them (a hyperlink, a field) stay apart,
+                // so the paragraph keeps its text order; markers such as proofErr do not count.
+                if (!IsPlainTextRun(first) || !IsPlainTextRun(second)
+                    || first.ElementsAfter().TakeWhile(e => !ReferenceEquals(e, second)).Any(e => e.InnerText.Length > 0))
                 {
                     continue;
                 }
