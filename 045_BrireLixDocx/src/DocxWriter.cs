@@ -77,7 +77,7 @@ public static class DocxWriter
         var numbering = new Numbering();
 
         var bulletAbstract = new AbstractNum { AbstractNumberId = 0 };
-        string[] bullets = { "\uF0B7", "\uF0A8", "\uF0D8" };
+        string[] bullets = { "\uF0B7", "o", "\uF0D8" };
         string[] bulletFonts = { "Symbol", "Courier New", "Wingdings" };
         for (int lvl = 0; lvl < 3; lvl++)
         {
@@ -607,7 +607,8 @@ public static class DocxWriter
     private static List<int> ResolveColumnWidths(List<TableColumnNode> columns, int tableWidthDxa)
     {
         // Widths are in dxa (twentieths of a point) and come out in column order. The returned
-        // list always has one entry per column, and those entries add up to tableWidthDxa.
+        // list always has one entry per column, and those entries add up to tableWidthDxa unless
+        // the fixed and header-estimated columns alone already exceed it.
         var widths = new int[columns.Count];
 
         int fixedTotal = 0;
@@ -660,7 +661,7 @@ public static class DocxWriter
         {
             int lastStarIndex = columns.FindLastIndex(c => c.Mode == ColumnWidthMode2.Star);
             int target = lastStarIndex >= 0 ? lastStarIndex : columns.Count - 1;
-            widths[target] += diff;
+            widths[target] = Math.Max(widths[target] + diff, 0);
         }
 
         return widths.ToList();
