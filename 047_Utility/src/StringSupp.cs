@@ -321,6 +321,10 @@ namespace Utility
                 int Start, End;
                 Start = strSource.IndexOf(strStart, 0) + strStart.Length;
                 End = strSource.IndexOf(strEnd, Start);
+                if (End < 0)
+                {
+                    return string.Empty;
+                }
                 return strSource.Substring(Start, End - Start);
             }
             else
