@@ -171,7 +171,7 @@ namespace Utility
                 {
                     string csRegEx = GetRegExprEmail();
 
-                    return Regex.IsMatch(csText, csRegEx, RegexOptions.IgnoreCase);
+                    return Regex.IsMatch(csText, "\\A(?:" + csRegEx + ")\\z", RegexOptions.IgnoreCase);
                 }
                 catch
                 {
