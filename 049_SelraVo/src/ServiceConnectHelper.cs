@@ -150,6 +150,7 @@ namespace SelraVo
             try
             {
                 Int32 nIdThread = Thread.CurrentThread.ManagedThreadId;
+                lock (m_cContextScopeDictionary)
                 if (m_cContextScopeDictionary.Count > 0)
                 {
                     IEnumerable<KeyValuePair<Int32, List<OperationContextScope>>> cDictionaryFilteredByThread = m_cContextScopeDictionary.Where(foo => foo.Key == nIdThread);
@@ -198,18 +199,21 @@ namespace SelraVo
 
             List<OperationContextScope> cListScope = null;
 
-            KeyValuePair<Int32, List<OperationContextScope>> cListScoreByThread = m_cContextScopeDictionary.FirstOrDefault(foo => foo.Key == nIdThread);
-            // When the thread has no entry, FirstOrDefault returns a default pair whose Value is
-            // null, and that null selects the branch that adds a new entry.
-            if (cListScoreByThread.Value != null)
+            lock (m_cContextScopeDictionary)
             {
-                cListScope = cListScoreByThread.Value;
-                cListScope.Add(cScope);
-            }
-            else
-            {
-                cListScope = new List<OperationContextScope>() { cScope };
-                m_cContextScopeDictionary.Add(nIdThread, cListScope);
+                KeyValuePair<Int32, List<OperationContextScope>> cListScoreByThread = m_cContextScopeDictionary.FirstOrDefault(foo => foo.Key == nIdThread);
+                // When the thread has no entry, FirstOrDefault returns a default pair whose Value is
+                // null, and that null selects the branch that adds a new entry.
+                if (cListScoreByThread.Value != null)
+                {
+                    cListScope = cListScoreByThread.Value;
+                    cListScope.Add(cScope);
+                }
+                else
+                {
+                    cListScope = new List<OperationContextScope>() { cScope };
+                    m_cContextScopeDictionary.Add(nIdThread, cListScope);
+                }
             }
         }
 
