@@ -134,8 +134,8 @@ public sealed class CelenitMaterialCatalogDriver : IMaterialCatalogDriver
     {
         var id = reader.GetDouble(0);
         var descr = reader.IsDBNull(1) ? "(senza descrizione)" : reader.GetString(1);
-        // A missing Rw is reported as 0.0 instead of null.
-        var rw = reader.IsDBNull(2) ? 0.0 : reader.GetDouble(2);
+        // A missing Rw is reported as null.
+        double? rw = reader.IsDBNull(2) ? null : reader.GetDouble(2);
 
         var match = CertPattern.Match(descr ?? string.Empty);
         var certNumber = match.Success ? match.Groups[1].Value : null;
