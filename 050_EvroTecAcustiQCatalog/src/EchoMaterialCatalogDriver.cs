@@ -97,15 +97,15 @@ namespace EvroTec.AcustiQ.Catalog
                     ? $"ANIT ECHO — {ditta}, certificato {cert} — indice a numero singolo, senza dati in frequenza"
                     : "ANIT ECHO — fonte non specificata, indice a numero singolo";
 
-            // Thickness is read as "spessCm" and passed unchanged as ThicknessM. Density is
-            // surface mass divided by that same value, e.g. 300 kg/m² over 25 gives 12. A zero or
+            // Thickness is read as "spessCm" and converted to metres for ThicknessM. Density is
+            // surface mass divided by that thickness in metres, e.g. 300 kg/m² over 25 cm gives 1200. A zero or
             // missing thickness gives density 0 instead of a division by zero.
             var layers = new[]
             {
                 new CatalogMaterialLayer(
                     Name: "[Aggregato] " + name,
-                    ThicknessM: spessCm,
-                    DensityKgM3: spessCm > 0.0 ? massaSupKgM2 / spessCm : 0.0)
+                    ThicknessM: spessCm / 100.0,
+                    DensityKgM3: spessCm > 0.0 ? massaSupKgM2 / (spessCm / 100.0) : 0.0)
             };
 
             return new CatalogAssembly(
