@@ -43,8 +43,8 @@ internal sealed class ExternalLibsLoadContext : AssemblyLoadContext
             var fileName = unmanagedDllName.EndsWith (".dll", StringComparison.OrdinalIgnoreCase) ? unmanagedDllName : unmanagedDllName + ".dll";
 
             // search recursively in subfolders as well
-            var resolved = Directory
-                .EnumerateFiles(folder, fileName, SearchOption.AllDirectories)
+            var resolved = !Directory.Exists(folder) ? null : Directory
+                .EnumerateFiles(folder, fileName, new EnumerationOptions { RecurseSubdirectories = true, IgnoreInaccessible = true, MatchType = MatchType.Win32, AttributesToSkip = 0 })
                 .FirstOrDefault();
             
             if (resolved != null)
