@@ -246,10 +246,11 @@ namespace BralaTra
 
                 p.Start();
 
-                // Stdout is read fully before stderr, so a tool that fills the stderr pipe first
-                // can block both processes.
+                // Stderr is drained in the background while stdout is read, so neither pipe can
+                // fill and block both processes.
+                var errTask = p.StandardError.ReadToEndAsync();
                 output = p.StandardOutput.ReadToEnd();
-                error = p.StandardError.ReadToEnd();
+                error = errTask.Result;
 
                 // With bWait false both streams are still read to end, so this returns only after
                 // the tool closes its output.
