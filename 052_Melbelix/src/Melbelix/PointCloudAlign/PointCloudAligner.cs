@@ -162,11 +162,15 @@ public static class PointCloudAligner
                     pc.Location = newLoc;
                     pc.Rotation = dRot;
                 }
-                else if (!pc.TransformBy(wcsTransform) || pc.Location.DistanceTo(newLoc) > 1e-6)
+                else
                 {
-                    // TransformBy failed or left the location off: set location and rotation directly.
-                    pc.Location = newLoc;
-                    pc.Rotation = dRot;
+                    pc.TransformBy(wcsTransform);
+                    if (pc.Location.DistanceTo(newLoc) > 1e-6 || Math.Abs(Math.IEEERemainder(pc.Rotation - dRot, 2 * Math.PI)) > 1e-9)
+                    {
+                        // TransformBy was refused or left the pose off: set location and rotation directly.
+                        pc.Location = newLoc;
+                        pc.Rotation = dRot;
+                    }
                 }
             }
             else
