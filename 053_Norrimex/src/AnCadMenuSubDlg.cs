@@ -70,14 +70,18 @@ namespace Norrimex
             }
         }
         /// <summary>
-        /// Only these three panels are reset. A panel made visible elsewhere keeps its state
-        /// through a submenu switch.
+        /// Every submenu panel is reset, so no panel keeps its state through a submenu switch.
         /// </summary>
         private void PanelsHide()
         {
             m_pnlDraw.Visibility = Visibility.Hidden;
             m_pnlFile.Visibility = Visibility.Hidden;
             m_pnlView.Visibility = Visibility.Hidden;
+            m_pnlEdit.Visibility = Visibility.Hidden;
+            m_pnlTools.Visibility = Visibility.Hidden;
+            m_pnlFormat.Visibility = Visibility.Hidden;
+            m_pnlInsert.Visibility = Visibility.Hidden;
+            m_pnlModify.Visibility = Visibility.Hidden;
         }
         /// <summary>
         /// The popup hides as soon as the pointer leaves it. It is hidden, not closed, so the same
