@@ -274,7 +274,7 @@ namespace Norrimex
 				!double.TryParse(csssss.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ss))
 				return false;
 			dAng = ss;
-			dAng = dAng + (dd / 60) + (mm / 3600);
+			dAng = dd + (mm / 60) + (dAng / 3600);
 			dAng = (dAng / 180) * System.Math.PI;
 
 			return true;
