@@ -140,7 +140,7 @@ namespace Norrimex
                     {
                         item = pStreamReader.ReadLine();
                         // The first value is passed to AddLine as an integer after the layer name.
-                        // The second value is read only to keep the line position in step.
+                        // The second value is the vertex count; consecutive vertices are joined by lines.
                         int num3 = (int)Norrimex.AnUtility.ConvertToDouble(item);
                         item = pStreamReader.ReadLine();
                         long num4 = (long)Norrimex.AnUtility.ConvertToDouble(item);
@@ -150,15 +150,19 @@ namespace Norrimex
                         double startY = 0;
                         double endX = 0;
                         double endY = 0;
-                        item = pStreamReader.ReadLine();
-                        startX = Norrimex.AnUtility.ConvertToDouble(item);
-                        item = pStreamReader.ReadLine();
-                        startY = Norrimex.AnUtility.ConvertToDouble(item);
-                        item = pStreamReader.ReadLine();
-                        endX = Norrimex.AnUtility.ConvertToDouble(item);
-                        item = pStreamReader.ReadLine();
-                        endY = Norrimex.AnUtility.ConvertToDouble(item);
-                        Program.PromptMng.AddLine(startX, startY, 0, endX, endY, 0, "LINEA", num3, "", out num5, false);
+                        for (long lv = 0; lv < num4; lv++)
+                        {
+                            item = pStreamReader.ReadLine();
+                            endX = Norrimex.AnUtility.ConvertToDouble(item);
+                            item = pStreamReader.ReadLine();
+                            endY = Norrimex.AnUtility.ConvertToDouble(item);
+                            if (lv > 0)
+                            {
+                                Program.PromptMng.AddLine(startX, startY, 0, endX, endY, 0, "LINEA", num3, "", out num5, false);
+                            }
+                            startX = endX;
+                            startY = endY;
+                        }
                     }
                     else if (item == "DIVIDENTI\\" || item == "DIVIDENTI")
                     {

@@ -119,7 +119,7 @@ namespace Norrimex.Tests
             // A CXF map sheet at 1:2000 (text heights /5): a parcel border, a line, a text and a fiducial point.
             string cxf = string.Join("\n", "MAPPA", "A509_001200", "2000",
                 "BORDO", "345", "5", "0", "50", "50", "", "", "0", "5", "0", "0", "100", "0", "100", "100", "0", "100", "0", "0",
-                "LINEA", "1", "0", "0", "0", "100", "100",
+                "LINEA", "1", "2", "0", "0", "100", "100",
                 "TESTO", "Strada", "5", "0", "10", "20",
                 "FIDUCIALE", "PF01/0012/A509", "", "30", "40", "", "",
                 "EOF");
