@@ -428,6 +428,7 @@ namespace Norrimex
             string csLayerPnt = Properties.Settings.Default.LayerPunti;
             string csLayerTxt = Properties.Settings.Default.LayerTestiPunti;
             string csLayerCirc = Properties.Settings.Default.LayerCerchiPunti;
+            var dRadius = bIsStation ? Program.RadiusCerchiStazioni : Program.RadiusCerchiPunti;
 
             if (bIsStation)
             {
@@ -465,7 +466,7 @@ namespace Norrimex
                         // by +radius on X and -radius on Y, the same layout used when drawing.
                         // With radius 0.5 and a new position (100,200), they go to (100.5,200.5)
                         // and (100.5,199.5).
-                        Program.PromptMng.SetTextPosition(lId, dX + Program.RadiusCerchiPunti, dY + Program.RadiusCerchiPunti, dZ);
+                        Program.PromptMng.SetTextPosition(lId, dX + dRadius, dY + dRadius, dZ);
                         break;
                     }
             }
@@ -477,7 +478,7 @@ namespace Norrimex
                 if (Program.Database.GetXData(lId, AnCommon.AppXDataName, "AN_POINT_NAME", out csValue))
                     if (csName == csValue)
                     {
-                        Program.PromptMng.SetTextPosition(lId, dX + Program.RadiusCerchiPunti, dY - Program.RadiusCerchiPunti, dZ);
+                        Program.PromptMng.SetTextPosition(lId, dX + dRadius, dY - dRadius, dZ);
                         break;
                     }
             }
