@@ -78,9 +78,15 @@ namespace Norrimex
 
             string csSeparator      = m_txtSep.Text;
             string csSostGradi      = m_txtSostGradi.Text;
-            // Empty or non-numeric text throws a FormatException here, before any setting is
+            // Empty or non-numeric text keeps the dialog open on the field, before any setting is
             // changed.
-            int    nFusoUTM         = Convert.ToInt32(m_txtFusoUTM.Text);
+            int    nFusoUTM;
+            if (!int.TryParse(m_txtFusoUTM.Text, out nFusoUTM))
+            {
+                m_txtFusoUTM.Focus();
+                m_txtFusoUTM.SelectAll();
+                return;
+            }
             int    nFusoGB          = m_rbGBEst.IsChecked.Value == true ? 2 : 1;
 
             if (m_rbGBEst.IsChecked.Value == true)
