@@ -69,6 +69,7 @@ namespace Norrimex
         {
             m_csName = csName;
             m_csType = csType;
+            m_dAreaNominale = dArea;
         }
 
         /// <summary>
