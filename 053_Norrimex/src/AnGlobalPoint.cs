@@ -254,8 +254,8 @@ namespace Norrimex
         }
 
         /// <summary>
-        /// Copies only the name, comment and survey readings. Color, style, Squadro, Altezza,
-        /// position and selection keep this instance's defaults.
+        /// Copies the name, comment, survey readings, color, style and position coordinates.
+        /// Squadro, Altezza and selection keep this instance's defaults.
         /// </summary>
         private void CopyObject(AnGlobalPoint cPoint)
         {
@@ -267,6 +267,11 @@ namespace Norrimex
             this.m_dHPrisma = cPoint.HPrisma;
             this.m_dDislivello = cPoint.Dislivello;
             this.m_dDistanza = cPoint.Distanza;
+            this.m_csColore = cPoint.Colore;
+            this.m_csStile = cPoint.Stile;
+            this.Nord = cPoint.Nord;
+            this.Est = cPoint.Est;
+            this.Quota = cPoint.Quota;
         }
 
         public AnGlobalPoint(string csName, string csComm)
@@ -302,10 +307,12 @@ namespace Norrimex
         }
 
         /// <summary>
-        /// Name and comment are not stored here, so both stay empty strings.
+        /// Stores name and comment, then derives the slope readings from distance and height difference.
         /// </summary>
         public AnGlobalPoint(string csName, string csComm, double dDist, double dDislivello)
         {
+            m_csNome = csName;
+            m_csCommento = csComm;
             m_dDistanza = dDist;
             m_dDislivello = dDislivello;
             //Calcolo Ang. Zenitale e dist. inclinata
