@@ -107,6 +107,14 @@ namespace Norrimex
             if (!bValue)
             {
                 Program.MessageBox("Attenzione nessun Libretto trovato.");
+
+                if (Properties.Settings.Default.RototraslaFiduciali)
+                {
+                    // ripristino la rototraslazione
+                    Analist.OptSet(Program.EngineMng.m_hEngine, 200, 1);
+                    Analist.EngineProcess(Program.EngineMng.m_hEngine, Program.EngineMng.m_hHandleHost);
+                }
+
                 return false;
             }
 
