@@ -60,8 +60,9 @@ namespace Norrimex
         {
             Process p = new Process();
 
-            // A URL works as FileName only because UseShellExecute defaults to true in .NET
-            // Framework, so the shell opens it with the default browser.
+            // A URL works as FileName only because UseShellExecute is true,
+            // so the shell opens it with the default browser.
+            p.StartInfo.UseShellExecute = true;
             p.StartInfo.FileName = "http://video.example/intro";
 
             p.StartInfo.Verb = "Open";
