@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Globalization;
 
 namespace AnJobs
 {
@@ -434,7 +435,7 @@ namespace AnJobs
             // N0 rounds to a whole number with group separators, and the commas are then stripped;
             // for example 12345.6 becomes "12,346" and then "12346" where the comma is the group
             // separator.
-            string csVal=dArea.ToString("N0");
+            string csVal=dArea.ToString("N0", CultureInfo.InvariantCulture);
             csVal = csVal.Replace(",", "");
             // The rounded text is stored as the parcel area, while the caller gets back the
             // unrounded value.
