@@ -96,6 +96,7 @@ namespace Norrimex
             }
             catch
             {
+                return false;
             }
             return true;
         }
@@ -217,7 +218,7 @@ namespace Norrimex
                 foreach (ObjectId item in layerTable)
                 {
                     LayerTableRecord ltr = (LayerTableRecord)ta.GetObject(item, OpenMode.ForWrite);
-                    if (ltr.Name == csLayer)
+                    if (String.Equals(ltr.Name, csLayer, StringComparison.OrdinalIgnoreCase))
                     {
                         cLayerTableRecord = ltr;
                         break;
