@@ -304,7 +304,7 @@ namespace Norrimex
             AnModCensRow prevRow = m_dgMappaleLines.SelectedItems[0] as AnModCensRow;
             AnModCensRow newRow;
             List<AnData> cOperazList;
-            this.GetNewRow(prevRow, nIndex, out newRow, out cOperazList);
+            this.GetNewRow(prevRow, nIndex + 1, out newRow, out cOperazList);
                                   
             AnModCensuarioRowDlg Dlg = new AnModCensuarioRowDlg(0, cOperazList, m_cAreeEstrattoList, ref newRow);
             if (!Program.ShowDialog(Dlg))
@@ -338,7 +338,7 @@ namespace Norrimex
             AnModCensRow prevRow = m_dgFrazionamentoLines.SelectedItems[0] as AnModCensRow;
             AnModCensRow newRow;
             List<AnData> cOperazList;
-            this.GetNewRow(prevRow, nIndex, out newRow, out cOperazList);
+            this.GetNewRow(prevRow, nIndex + 1, out newRow, out cOperazList);
 
             AnModCensuarioRowDlg Dlg = new AnModCensuarioRowDlg(0, cOperazList, m_cAreeEstrattoList, ref newRow);
             if (!Program.ShowDialog(Dlg))
@@ -370,7 +370,7 @@ namespace Norrimex
             AnModCensRow prevRow = m_dgSchAusilarioLines.SelectedItems[0] as AnModCensRow;
             AnModCensRow newRow;
             List<AnData> cOperazList;
-            this.GetNewRow(prevRow, nIndex, out newRow, out cOperazList);
+            this.GetNewRow(prevRow, nIndex + 1, out newRow, out cOperazList);
 
             AnModCensuarioRowDlg Dlg = new AnModCensuarioRowDlg(0, cOperazList, m_cAreeEstrattoList, ref newRow);
             if (!Program.ShowDialog(Dlg))
