@@ -30,10 +30,11 @@ namespace Norrimex
             m_cmbOperazione.DisplayMemberPath = "Name";
             m_cmbOperazione.SelectedValuePath = "Name";
             m_cmbOperazione.ItemsSource = cOperazList;
-            // Setting this index fires SelectionChanged, so the first operation's read-only layout
-            // is applied here. The operation always starts at the first list entry and is not
-            // taken from the row.
-            m_cmbOperazione.SelectedIndex = 0;
+            // Setting this index fires SelectionChanged, so the selected operation's read-only layout
+            // is applied here. The operation starts at the row's stored operation, or at the first
+            // list entry when that is not in the list.
+            int nOp = cOperazList.FindIndex(d => System.Convert.ToString(d.Name) == m_cRow.Operazione);
+            m_cmbOperazione.SelectedIndex = nOp >= 0 ? nOp : 0;
 
             // Shows Value2 but stores Value, so the row keeps the code, not the displayed text.
             m_cmbQualita.DisplayMemberPath = "Value2";
@@ -118,7 +119,7 @@ namespace Norrimex
             }
             m_cRow.LottiProvv = m_txtLottiProvv.Text;
             m_cRow.LottiDef = m_txtLottiDef.Text;
-            m_cRow.Qualita = m_cmbQualita.SelectedValue.ToString();
+            m_cRow.Qualita = m_cmbQualita.SelectedValue != null ? m_cmbQualita.SelectedValue.ToString() : m_cRow.Qualita;
             m_cRow.Classe = m_txtClasse.Text;
 
             DialogResult = true;
