@@ -48,9 +48,12 @@ namespace Norrimex
       string csPrecLin = m_cmbPrecLine.Text;
       string csPrecAng = m_cmbPrecAng.Text;
       string csEstMedia = m_txtEstMedia.Text;
-      // SelectedValue is read without a null check, so this line needs an update type to be
-      // selected in m_cmbTipoAgg.
-      string csTipoAgg = m_cmbTipoAgg.SelectedValue.ToString();
+      // With no update type selected in m_cmbTipoAgg the value is taken as empty, so the act type
+      // decides below.
+      string csTipoAgg = "";
+
+      if(m_cmbTipoAgg.SelectedValue != null)
+        csTipoAgg = m_cmbTipoAgg.SelectedValue.ToString();
       string csTipoAttoAgg = "";
 
       if(m_cmbTipoAttAgg.SelectedValue != null)
