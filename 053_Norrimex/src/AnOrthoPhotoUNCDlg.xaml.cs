@@ -136,16 +136,19 @@ namespace Norrimex
                 // At exactly 1.0 the meter stops and no percentage is printed for the final step.
                 if (dfComplete == 1.0)
                 {
-                    m_cProg.Stop();
+                    this.Dispatcher.Invoke(new Action(() => m_cProg.Stop()));
 
                     return 1;
                 }
 
-                m_cProg.MeterProgress();
-                // Truncates rather than rounds, for example 0.437 prints "43%".
-                Program.PromptMng.EditorWriteMessage(((int)(dfComplete * 100)).ToString() + "%");
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    m_cProg.MeterProgress();
+                    // Truncates rather than rounds, for example 0.437 prints "43%".
+                    Program.PromptMng.EditorWriteMessage(((int)(dfComplete * 100)).ToString() + "%");
 
-                DoEvents();
+                    DoEvents();
+                }));
 
                 return 1;
             }
@@ -165,10 +168,9 @@ namespace Norrimex
             GDALProgressFunc pOnGDALProgressFunc;
 
             // Copia il file originale per esportarlo 
-            if (File.Exists(csTmp))
+            while (File.Exists(csTmp))
             {
-                // The suffix is bumped once only: with img_1 present the name is always img_2,
-                // whatever else exists.
+                // The suffix is bumped until a name that does not exist yet is found.
                 string[] aSplittedFileName = Path.GetFileNameWithoutExtension(csTmp).Split(new string[] { "_" }, StringSplitOptions.None);
                 int nValue = Convert.ToInt16(aSplittedFileName[aSplittedFileName.Count()-1]);
 
@@ -223,6 +225,15 @@ namespace Norrimex
             {
                 ProcessOrthoPhoto();
             }; 
+            worker.RunWorkerCompleted += (s, _out) =>
+            {
+                if (_out.Error != null)
+                {
+                    MessageBox.Show(this, _out.Error.Message);
+                    this.DialogResult = false;
+                    this.Close();
+                }
+            };
             worker.RunWorkerAsync();
         }
     }
