@@ -863,9 +863,9 @@ namespace Norrimex
                                             AnJobs.AnPoint2d cPoint2dSucc = cSuccProp.Value2 as AnJobs.AnPoint2d;
 
                                             AnGlobalArea cSuccSisterAreaProp;
-                                            Program.EngineMng.FindArea(new AnJobs.AnPoint3d(cPoint2dSucc.X, cPoint2dSucc.Y, 0), 
+                                            bool bSuccFound = Program.EngineMng.FindArea(new AnJobs.AnPoint3d(cPoint2dSucc.X, cPoint2dSucc.Y, 0), 
                                                 cAreePropList, out cSuccSisterAreaProp);
-                                            if (cSuccSisterAreaProp.Name == cSisterAreaProp.Name)
+                                            if (bSuccFound && cSuccSisterAreaProp.Name == cSisterAreaProp.Name)
                                             {
                                                 dArea = dArea + AnUtility.ConvertToDouble(cSuccProp.Value.ToString());
                                                 cParticellePropValues.Remove(cSuccProp);
