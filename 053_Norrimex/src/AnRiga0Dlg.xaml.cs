@@ -117,8 +117,10 @@ namespace Norrimex
 
         private bool IsComuneLoad(string csCodeComune)
         {
-            // Assumes m_cComuni is already loaded; if the first GetComuni call failed it is still
-            // null here.
+            // If the first GetComuni call failed m_cComuni is still null here, and no
+            // municipality counts as loaded.
+            if (m_cComuni == null)
+                return false;
             foreach (AnData cData in m_cComuni)
             {
                 if (cData.Value.ToString() == csCodeComune)
