@@ -67,6 +67,11 @@ namespace Norrimex
             }
 
 
+            if (bAlreadyListed)
+            {
+                cPF = new AnGlobalPF();
+            }
+
             StreamReader sr = File.OpenText(csTAFPath);
 
             string sLine = null;
@@ -76,8 +81,8 @@ namespace Norrimex
                 // check della lunghezza della linea letta
                 if (sLine.Length == 251)
                 {
-                    // Fill runs on every 251-character line, writing into the listed entry itself
-                    // when the point was already in the list.
+                    // Fill runs on every 251-character line, writing into a separate object that
+                    // replaces the listed entry only when the point is found.
                     cPF.Fill(sLine);
 
                     if (cPF.Nome.ToUpper() == csPFName)
@@ -124,7 +129,8 @@ namespace Norrimex
 
             csNomePF = sSplit[0];
             // The first three characters are the sheet with leading zeros dropped: "007" gives
-            // "7", "014" gives "14". A second part shorter than four characters throws.
+            // "7", "014" gives "14". A second part shorter than four characters is rejected.
+            if (sSplit[1].Length < 4) return false;
             csFoglio = sSplit[1].Substring(0, 3);
             // crop per togliere zeri iniziali
             if (csFoglio[0].ToString() + csFoglio[1] == "00") csFoglio = csFoglio.Substring(2, 1);
