@@ -845,6 +845,9 @@ namespace Norrimex
                            cPIntTemp = cPIntOut1;
                            cPIntOut1 = cPIntOut2;
                            cPIntOut2 = cPIntTemp;
+                           int nIndexTemp = nIndex1;
+                           nIndex1 = nIndex2;
+                           nIndex2 = nIndexTemp;
                         }
                         return 2;
                      }
