@@ -42,7 +42,18 @@ namespace Norrimex
 
                 // Saved only when Enter is pressed with non-empty text. If building the Uri
                 // throws, the address is not saved.
-                wbMain.Navigate(new Uri(csLink, UriKind.RelativeOrAbsolute));
+                try
+                {
+                    wbMain.Navigate(new Uri(csLink, UriKind.RelativeOrAbsolute));
+                }
+                catch (UriFormatException)
+                {
+                    return;
+                }
+                catch (ArgumentException)
+                {
+                    return;
+                }
                 
                 // salvo la pagina di default
                 Settings.Default.LinkPageSIT = csLink;
