@@ -14,6 +14,7 @@ using GeoCalc;
 using AnJobs;
 using System.Net;
 using System.Net.Sockets;
+using System.Globalization;
 using FC.GEPluginCtrls.HttpServer;
 using ZenriTra;
 using AnGeoAffine = ReMap.AnGeoAffine;
@@ -1291,11 +1292,11 @@ namespace Norrimex
          {
             // Altitude is written with three decimals, which is millimetres when altitude is in
             // metres.
-            string csLine = cPointLib.Name + "," + cPointLib.Latitudine.ToString() + "," + cPointLib.Longitudine.ToString() + "," + cPointLib.Altitudine.ToString("f3") + "," + cPointLib.Commento;
+            string csLine = cPointLib.Name + "," + cPointLib.Latitudine.ToString(CultureInfo.InvariantCulture) + "," + cPointLib.Longitudine.ToString(CultureInfo.InvariantCulture) + "," + cPointLib.Altitudine.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointLib.Commento;
             // The sessagesimal format replaces only latitude and longitude. Altitude and comment
             // are unchanged.
             if (bIsFormatSess)
-               csLine = cPointLib.Name + "," + cPointLib.LatSess + "," + cPointLib.LongSess + "," + cPointLib.Altitudine.ToString("f3") + "," + cPointLib.Commento;
+               csLine = cPointLib.Name + "," + cPointLib.LatSess + "," + cPointLib.LongSess + "," + cPointLib.Altitudine.ToString("f3", CultureInfo.InvariantCulture) + "," + cPointLib.Commento;
             cStreamWriter.WriteLine(csLine);               
          }
 
