@@ -51,8 +51,8 @@ namespace Norrimex.Class.AcadUtility
         static List<AnPregeoMapItem> PregeoMapItems = new List<AnPregeoMapItem>();
         static List<AnPregeoAreeItem> PregeoEDMItems = new List<AnPregeoAreeItem>();
         /// <summary>
-        /// Year, protocol and exported field-book text passed to the dialog by SetAnnoProt; only
-        /// WizDat is filled, by PregeoWizard_PostProcess.
+        /// Year, protocol and exported field-book text passed to the dialog by SetAnnoProt; all
+        /// three are filled by PregeoWizard_PostProcess.
         /// </summary>
         static int WizAnno = 0;
         static string WizProt = string.Empty;
@@ -291,7 +291,7 @@ namespace Norrimex.Class.AcadUtility
                     Analist.OptSet(Program.EngineMng.m_hEngine, 200, 0);
                     Analist.EngineProcess(Program.EngineMng.m_hEngine, Program.EngineMng.m_hHandleHost);
                 }
-                Analist.AffineIsActive(Program.EngineMng.m_hEngine);
+                int nAffine = Convert.ToInt32(Analist.AffineIsActive(Program.EngineMng.m_hEngine));
                 Analist.AffineSetActive(Program.EngineMng.m_hEngine, 0);
                 List<AnObject> aOjbects;
                 if (!Program.EngineMng.GetLibretto(out aOjbects))
@@ -451,6 +451,12 @@ namespace Norrimex.Class.AcadUtility
                         PregeoMapItems.Add(buildPrg);
                     }
                 }
+                if (Settings.Default.RototraslaFiduciali)
+                {
+                    Analist.OptSet(Program.EngineMng.m_hEngine, 200, 1);
+                    Analist.EngineProcess(Program.EngineMng.m_hEngine, Program.EngineMng.m_hHandleHost);
+                }
+                Analist.AffineSetActive(Program.EngineMng.m_hEngine, nAffine);
                 PregeoWizard.SetMapEnvironmentAsync(PregeoMapItems);
                 return true;
             }
@@ -571,6 +577,7 @@ namespace Norrimex.Class.AcadUtility
                 MessageBox.Show("AnPregeoInterface.ConvertFileIntoString " + csLibPath);
                 return;
             }
+            PregeoGetAnnoProtocollo(out WizAnno, out WizProt);
             PregeoAnalizeLibretto();
         }
         private static void PregeoWizard_ProcessPF(object sender, EventArgs e)
