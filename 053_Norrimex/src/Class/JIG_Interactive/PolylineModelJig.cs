@@ -53,6 +53,7 @@ namespace Norrimex.Class.JIG_Interactive
             // Inizializzazione: Committamo il primo punto e ne creiamo uno fantasma
             CommitPoint(firstPoint);
             AddPhantom(firstPoint);
+            _currentPoint = firstPoint;
         }
 
         /// <summary>
@@ -111,6 +112,8 @@ namespace Norrimex.Class.JIG_Interactive
         /// </summary>
         protected override bool WorldDraw(WorldDraw draw)
         {
+            if (_previewPline.NumberOfVertices > 0)
+                _previewPline.SetPointAt(_previewPline.NumberOfVertices - 1, new Point2d(_currentPoint.X, _currentPoint.Y));
             draw.Geometry.Draw(_previewPline);
             return true;
         }
@@ -130,9 +133,9 @@ namespace Norrimex.Class.JIG_Interactive
                 Timestamp = DateTime.UtcNow
             });
 
-            // Appended after any existing vertex, so when called after construction it lands
-            // behind the phantom rather than before it.
-            _previewPline.AddVertexAt(_previewPline.NumberOfVertices, new Point2d(pt.X, pt.Y), 0, 0, 0);
+            // Inserted after the committed vertices, so when called after construction it lands
+            // before the phantom rather than behind it.
+            _previewPline.AddVertexAt(_model.Points.Count - 1, new Point2d(pt.X, pt.Y), 0, 0, 0);
         }
 
         // --- Metodi Privati ---
