@@ -214,11 +214,11 @@ namespace Norrimex.Class.JIG_Interactive
                         tempLine.Color = model.CurrentActiveColor;
 
 
-                        if (model.CurrentActiveStyle == LineState.Dashed)
+                        if (model.CurrentActiveStyle == LineState.Dashed && EnsureLinetypeExists("TRATTEGGIATA", db))
                         {
                             tempLine.Linetype = "TRATTEGGIATA";
                         }
-                        else if (model.CurrentActiveStyle == LineState.Dotted)
+                        else if (model.CurrentActiveStyle == LineState.Dotted && EnsureLinetypeExists("PUNTO", db))
                         {
                             tempLine.Linetype = "PUNTO";
                         }
@@ -255,13 +255,13 @@ namespace Norrimex.Class.JIG_Interactive
                             // The pattern scale grows with the segment length so the number of
                             // dashes stays about the same: a 50-unit dashed segment gets scale 5,
                             // a dotted one gets scale 10.
-                            if (model.CurrentActiveStyle == LineState.Dashed)
+                            if (model.CurrentActiveStyle == LineState.Dashed && EnsureLinetypeExists("TRATTEGGIATA", db))
                             {
                                 finalLine.Linetype = "TRATTEGGIATA";
                                 // Nota: la variabile si chiama LinetypeScale
                                 finalLine.LinetypeScale = segmentLength / 10.0;
                             }
-                            else if (model.CurrentActiveStyle == LineState.Dotted)
+                            else if (model.CurrentActiveStyle == LineState.Dotted && EnsureLinetypeExists("PUNTO", db))
                             {
                                 finalLine.Linetype = "PUNTO";
                                 finalLine.LinetypeScale = segmentLength / 5.0;
