@@ -247,7 +247,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
         private static void AttachToDocument(Document doc)
         {
             if (doc == null) return;
-            SetCurrent(DwgPersistence.Load());
+            doc.UserData[UserDataKey] = DwgPersistence.Load();
             // Same unsubscribe-then-subscribe pattern: activating a document again does not stack
             // BeginSave handlers.
             doc.Database.BeginSave -= OnBeginSave;
