@@ -36,7 +36,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
         /// Non sostituisce i campi strutturati: codice comunale, sezione,
         /// foglio, numero e subalterno restano distinti nel record.
         /// </summary>
-        public string ChiaveCompatta => Subalterno is null
+        public string ChiaveCompatta => string.IsNullOrEmpty(Subalterno)
             ? $"F{Foglio}/{Numero}"
             : $"F{Foglio}/{Numero}/{Subalterno}";
 
