@@ -63,14 +63,14 @@ namespace Norrimex.Class.Model.ModelloCensuario
                 AnModCensRow rigaRicevente = RigaOriginale(radice, nominale, frazOrig);
                 yield return rigaRicevente;
 
-                // Only the receiving unit's own area goes on the V row; the other sources'
-                // contributions summed above are not added in this branch.
-                yield return RigaVariataDaCentiare(risultante, SuperficieMqIntera(rigaRicevente), lettera, idLotto);
+                // The V row carries the receiving unit's own area plus the other sources'
+                // contributions summed above.
+                yield return RigaVariataDaCentiare(risultante, SuperficieMqIntera(rigaRicevente) + contributoCentiare, lettera, idLotto);
             }
             else
             {
                 // 3') Nessuna ricevente: costituzione «C» con la somma dei contributi.
-                yield return RigaCostituitaDaCentiare(risultante, contributoCentiare, "a", idLotto);
+                yield return RigaCostituitaDaCentiare(risultante, contributoCentiare, lettera, idLotto);
             }
         }
 
