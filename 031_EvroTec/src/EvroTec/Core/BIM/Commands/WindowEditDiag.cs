@@ -548,6 +548,7 @@ namespace EvroTec.Core.BIM.Commands
                                     else if (ent is Arc av)
                                     {
                                         double span = (av.EndAngle - av.StartAngle) * 180 / Math.PI;
+                                        if (span < 0) span += 360;
                                         sb.AppendLine($"    R={av.Radius:F4}m  " +
                                                       $"Span={span:F1}°  " +
                                                       "[start≠end → aperta come singola entità]");
