@@ -790,9 +790,9 @@ public static class RampGenerator
         if (obj is null || obj.IsErased) return;
         try
         {
-            // The object may be open for read, so it is upgraded before being erased. Failures are
-            // ignored so cleanup never aborts generation.
-            obj.UpgradeOpen();
+            // The object may be open for read, so it is upgraded before being erased, unless it
+            // is already open for write. Failures are ignored so cleanup never aborts generation.
+            if (!obj.IsWriteEnabled) obj.UpgradeOpen();
             obj.Erase();
         }
         catch { }
