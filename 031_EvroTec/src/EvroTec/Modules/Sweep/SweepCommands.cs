@@ -464,9 +464,8 @@ public sealed class SweepCommands
       }
     }
 
-    // The id is expected to carry the "SWP_WI_" prefix; LoadById is always given a prefixed id on
-    // both branches.
-    string sTag = wi.Id.Substring("SWP_WI_".Length);
+    // The "SWP_WI_" prefix is cut off for display; an id stored without it is shown as is.
+    string sTag = wi.Id.StartsWith("SWP_WI_") ? wi.Id.Substring("SWP_WI_".Length) : wi.Id;
     ed.WriteMessage(
       $"\n── Editing WorkItem {sTag}: '{wi.Name}' ──" +
       $"\n   OffsetZ={wi.OffsetZ:F3}  IFC={wi.IfcClass}" +
@@ -585,7 +584,7 @@ public sealed class SweepCommands
       // ends, which comes before the regeneration below opens its own lock and transaction.
       tr.Commit();
 
-      string sId = updated.Id.Substring("SWP_WI_".Length);
+      string sId = updated.Id.StartsWith("SWP_WI_") ? updated.Id.Substring("SWP_WI_".Length) : updated.Id;
       ed.WriteMessage(
         $"\n[SWEEP_EDIT] WorkItem {sId} updated: " +
         $"Name='{updated.Name}'  OffsetZ={updated.OffsetZ:F3}  IFC={updated.IfcClass}");
@@ -644,9 +643,8 @@ public sealed class SweepCommands
     // in numeric order.
     foreach (SweepWorkItem wi in items.OrderBy(x => x.Id))
       {
-        // Every stored id is assumed to start with "SWP_WI_"; a shorter id would make Substring
-        // throw.
-        string sId = wi.Id.Substring("SWP_WI_".Length);  // strip SWP_WI_
+        // The "SWP_WI_" prefix is stripped; an id stored without it is shown as is.
+        string sId = wi.Id.StartsWith("SWP_WI_") ? wi.Id.Substring("SWP_WI_".Length) : wi.Id;  // strip SWP_WI_
         ed.WriteMessage(
           $"\n║ {sId,-8} ║ {wi.Name,-20} ║ {wi.OffsetZ,7:F3} ║ {wi.IfcClass,-16} ║ {wi.PathHandle,-8} ║");
         ed.WriteMessage(
