@@ -643,7 +643,7 @@ namespace EvroTec.Core.BIM
         // ------------------------------------------------------------------ //
 
         /// <summary>
-        /// True for closed Polylines, Circles, Ellipses and closed Splines.
+        /// True for closed Polylines, Circles, full Ellipses and closed Splines.
         /// </summary>
         public static bool IsClosedCurve(Entity ent)
         {
@@ -651,7 +651,7 @@ namespace EvroTec.Core.BIM
             // Closed flag counts.
             if (ent is Polyline pl)    return pl.Closed;
             if (ent is Circle)         return true;                                 // always closed
-            if (ent is Ellipse)        return true;                                 // always closed
+            if (ent is Ellipse el)     return ((Curve)el).Closed;                   // an elliptical arc is open
             // Closed is read through Curve, so the test follows the flag the curve reports.
             if (ent is Spline sp)      return ((Curve)sp).Closed;                   // respects Closed flag
             return false;
@@ -659,7 +659,7 @@ namespace EvroTec.Core.BIM
 
         /// <summary>
         /// Casts ent to Curve ONLY if it is a closed boundary as defined by
-        /// <see cref="IsClosedCurve"/>: closed Polyline, Circle, Ellipse or closed Spline.
+        /// <see cref="IsClosedCurve"/>: closed Polyline, Circle, full Ellipse or closed Spline.
         /// Returns null otherwise.
         /// </summary>
         public static Curve AsClosedCurve(Entity ent)
