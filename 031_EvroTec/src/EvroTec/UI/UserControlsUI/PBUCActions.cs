@@ -526,7 +526,7 @@ public class PBUCActions : System.Windows.Forms.UserControl, ILocalizableControl
 /// <summary>
 /// Inserisce un catalogo di blocchi da file .dwg.
 /// Solo blocchi 2D	Filtra tutto il resto
-/// Usa doc.Database.WblockCloneObjects.
+/// Usa WblockCloneObjects del database letto dal file, verso doc.Database.
 /// </summary>
     public static bool Import2DBlock(Document doc, string path)
     {
@@ -563,7 +563,7 @@ public class PBUCActions : System.Windows.Forms.UserControl, ILocalizableControl
             {
                 var targetDb = doc.Database;
                 var map = new IdMapping();
-                targetDb.WblockCloneObjects(
+                db.WblockCloneObjects(
                     idsTo2DImport,
                     targetDb.BlockTableId,
                     map,
