@@ -52,7 +52,7 @@ namespace Virtual
 
                         // DuplicateRecordCloning.Ignore keeps any same-named definition already in
                         // the current drawing, so re-importing never replaces an existing block.
-                        doc1Database.WblockCloneObjects(cInsertList, doc1DestID, cIdMap, DuplicateRecordCloning.Ignore, false);
+                        cXFRefDWGDataBase.WblockCloneObjects(cInsertList, doc1DestID, cIdMap, DuplicateRecordCloning.Ignore, false);
                         cTransaction.Commit();
                     }
                     catch (System.Exception ex)
