@@ -211,6 +211,7 @@ namespace EvroTec.UI.Panels
                 AnpPromptMng.ClearActiveCommand();
 
             var pbDoc = AcadApp.DocumentManager.MdiActiveDocument;
+            if (pbDoc == null) return;
             using (var docLock = pbDoc.LockDocument())
             {
                 pbDoc.Window.Focus();
@@ -353,6 +354,7 @@ namespace EvroTec.UI.Panels
 
             // Lock del documento
             Document doc = AcadApp.DocumentManager.MdiActiveDocument;
+            if (doc == null) return;
             using (DocumentLock docLock = doc.LockDocument())
             {
                 var ptDoc = new PillarLoftCommand();
