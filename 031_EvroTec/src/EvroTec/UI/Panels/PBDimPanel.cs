@@ -154,7 +154,8 @@ namespace EvroTec.UI.Panels
             // prompt.
             AnpPromptMng.GoFocus();
             // Commands started from a panel button run outside the command context, so the active
-            // document is locked for their edits; this throws if no document is open.
+            // document is locked for their edits; with no document open the click does nothing.
+            if (AcadApp.DocumentManager.MdiActiveDocument == null) return;
             using (AcadApp.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 var cmdDim = new DimBimCommand();
@@ -165,6 +166,7 @@ namespace EvroTec.UI.Panels
         private void PBAutoDim3D_Click(object sender, EventArgs e)
         {
             AnpPromptMng.GoFocus();
+            if (AcadApp.DocumentManager.MdiActiveDocument == null) return;
             using (AcadApp.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 var cmdDim = new DimBimCommand();
@@ -175,6 +177,7 @@ namespace EvroTec.UI.Panels
         private void PBSec_Click(object sender, EventArgs e)
         {
             AnpPromptMng.GoFocus();
+            if (AcadApp.DocumentManager.MdiActiveDocument == null) return;
             using (AcadApp.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 var cmdSec = new SectionCommands();
@@ -185,6 +188,7 @@ namespace EvroTec.UI.Panels
         private void PBSec3D_Click(object sender, EventArgs e)
         {
             AnpPromptMng.GoFocus();
+            if (AcadApp.DocumentManager.MdiActiveDocument == null) return;
             using (AcadApp.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 var cmdSec = new SectionCommands();
