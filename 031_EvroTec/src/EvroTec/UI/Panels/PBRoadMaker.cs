@@ -219,6 +219,7 @@ public class PBRoadMaker : BIMPanelBase
         // guard.
         if (_updateUIMngr.isUpdatingUI()) return;
         var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+        if (doc == null) return;
         var ed = doc.Editor;
         if (PBCmbCommands.SelectedItem != null)
             using (doc.LockDocument())
