@@ -40,7 +40,7 @@ namespace Norrimex
       /// <summary>
       /// Fills the vertex list and area for a lightweight, 2D or 3D polyline. Closed polylines get
       /// their first vertex repeated at the end. Any other entity type yields true with an empty
-      /// list and zero area.
+      /// list and zero area; a failed 2D or 3D vertex read yields false with zero area.
       /// </summary>
       public static bool GetPoints3DFromPolylineId(
          Autodesk.AutoCAD.DatabaseServices.ObjectId cPolyId,
@@ -78,7 +78,7 @@ namespace Norrimex
          else if (cObject is Autodesk.AutoCAD.DatabaseServices.Polyline2d)
          {
             var cPoly = cObject as Autodesk.AutoCAD.DatabaseServices.Polyline2d;
-            GetPoints3DFromPolyline2D(cPoly, out cPolyLinePoints);
+            bRes = GetPoints3DFromPolyline2D(cPoly, out cPolyLinePoints);
 
             dArea = cPoly.Area; 
 
@@ -87,7 +87,7 @@ namespace Norrimex
          else if (cObject is Autodesk.AutoCAD.DatabaseServices.Polyline3d)
          {
             var cPoly = cObject as Autodesk.AutoCAD.DatabaseServices.Polyline3d;
-            GetPoints3DFromPolyline3D(cPoly, out cPolyLinePoints);
+            bRes = GetPoints3DFromPolyline3D(cPoly, out cPolyLinePoints);
 
             dArea = cPoly.Area;
 
@@ -99,7 +99,9 @@ namespace Norrimex
             cAnPolyPoints.Add(new AnPoint3d(cPoint.X, cPoint.Y, cPoint.Z));
          }
 
-         return true;
+         if (bRes == false) dArea = 0;
+
+         return bRes;
       }
 
       /// <summary>
