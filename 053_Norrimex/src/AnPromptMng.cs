@@ -983,11 +983,10 @@ namespace Norrimex
                     cc.Radius = dRadius;
                     cc.Center = new Point3d(dX, dY, dZ);
                     ObjectId id;
-                    // The result of AddEntityToDatabase is ignored. On failure the id is Null and
-                    // nId becomes 0, while the method still reports true.
-                    AddEntityToDatabase(cc, csLayer, out id);
+                    // On failure the id is Null, nId becomes 0 and false is returned.
+                    bool bRc = AddEntityToDatabase(cc, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1008,9 +1007,9 @@ namespace Norrimex
                     text.Height = dHeight;
                     text.Position = new Point3d(dPosX, dPosY, dPosZ);
                     ObjectId id;
-                    AddEntityToDatabase(text, csLayer, out id);
+                    bool bRc = AddEntityToDatabase(text, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1029,9 +1028,9 @@ namespace Norrimex
                 {
                     DBPoint point = new DBPoint(new Point3d(dPosX, dPosY, dPosZ));
                     ObjectId id;
-                    AddEntityToDatabase(point, csLayer, out id);
+                    bool bRc = AddEntityToDatabase(point, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1064,9 +1063,9 @@ namespace Norrimex
                         lineNew.LinetypeId = idLinetype;
                     }
                     ObjectId id;
-                    AddEntityToDatabase(lineNew, csLayer, out id);
+                    bool bRc = AddEntityToDatabase(lineNew, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1089,9 +1088,9 @@ namespace Norrimex
                     Point3d pointEnd = new Point3d(dPointX2, dPointY2, dPointZ2);
                     Line lineNew = new Line(pointStart, pointEnd);
                     ObjectId id;
-                    AddEntityToDatabase(lineNew, csLayer, out id);
+                    bool bRc = AddEntityToDatabase(lineNew, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1184,9 +1183,9 @@ namespace Norrimex
                     Point3d point3 = new Point3d(cPoint3);
                     Face face = new Face(point1, point2, point3, true, true, true, true);
                     ObjectId id;
-                    AddEntityToDatabase(face, csLayer, out id);
+                    bool bRc = AddEntityToDatabase(face, csLayer, out id);
                     nId = GetObjectIdValue(id);
-                    return true;
+                    return bRc;
                 }
                 catch
                 {
@@ -1547,12 +1546,12 @@ namespace Norrimex
                             foreach (long cId in cEntsId)
                             {
                                 DBObject cEnt;
-                                // These ids must be entities not yet in the database.
-                                // AddNewlyCreatedDBObject on an already-resident object fails, and
-                                // the catch turns that into false.
+                                // A copy of each entity is appended to the definition; the
+                                // original stays where it is.
                                 GetEntityById(cId, out cEnt);
-                                record.AppendEntity(cEnt as Entity);
-                                ta.AddNewlyCreatedDBObject(cEnt as Entity, true);
+                                Entity cCopy = (cEnt as Entity).Clone() as Entity;
+                                record.AppendEntity(cCopy);
+                                ta.AddNewlyCreatedDBObject(cCopy, true);
                             }
                         }
                         //Add new block reference
