@@ -213,8 +213,8 @@ namespace ZenriTra.Class.Mapping
 
                             continue;
                         }
-                        // Record layout: a line weight, a count line that is read but not used,
-                        // then the X and Y of each of the two endpoints.
+                        // Record layout: a line weight, the vertex count, then the X and Y of
+                        // each vertex; consecutive vertices are joined by lines.
                         if (csLine == "LINEA\\" | csLine == "LINEA")
                         {
                             csLine = sr.ReadLine().Trim();
@@ -228,19 +228,19 @@ namespace ZenriTra.Class.Mapping
                             double axY1 = 0;
                             double axX2 = 0;
                             double axY2 = 0;
-                            csLine = sr.ReadLine().Trim();
-                            axX1 = AnpUtil.ConvertToDouble(csLine);
+                            for (long i = 0; i < temp; i++)
+                            {
+                                csLine = sr.ReadLine().Trim();
+                                axX2 = AnpUtil.ConvertToDouble(csLine);
 
-                            csLine = sr.ReadLine().Trim();
-                            axY1 = AnpUtil.ConvertToDouble(csLine);
+                                csLine = sr.ReadLine().Trim();
+                                axY2 = AnpUtil.ConvertToDouble(csLine);
 
-                            csLine = sr.ReadLine().Trim();
-                            axX2 = AnpUtil.ConvertToDouble(csLine);
-
-                            csLine = sr.ReadLine().Trim();
-                            axY2 = AnpUtil.ConvertToDouble(csLine);
-
-                            axEntities.Add(AnpPromptMng.AddLine(new Point3d(axX1, axY1, 0), new Point3d(axX2, axY2, 0), "LINEA", ilargeWeight));
+                                if (i > 0)
+                                    axEntities.Add(AnpPromptMng.AddLine(new Point3d(axX1, axY1, 0), new Point3d(axX2, axY2, 0), "LINEA", ilargeWeight));
+                                axX1 = axX2;
+                                axY1 = axY2;
+                            }
                             continue;
                         }
                         // Record layout: a point count, then that many X/Y line pairs forming an
