@@ -83,9 +83,8 @@ namespace EvroTec.AcustiQ.Catalog
             double massaSupKgM2 = reader.IsDBNull(3) ? 0.0 : reader.GetDouble(3);
             string? ditta = reader.IsDBNull(4) ? null : reader.GetString(4);
             string? cert = reader.IsDBNull(5) ? null : reader.GetString(5);
-            // The Lnw column (index 7) is selected but not read; a NULL Rw becomes 0.0, not null,
-            // so RwLab is never null for these entries.
-            double rwEcho = reader.IsDBNull(6) ? 0.0 : reader.GetDouble(6);
+            // The Lnw column (index 7) is selected but not read; a NULL Rw is reported as null.
+            double? rwEcho = reader.IsDBNull(6) ? null : reader.GetDouble(6);
 
             // Rows whose "ditta" equals this label (any letter case) are treated as tabular values
             // rather than a manufacturer test, so "cert" becomes a table reference and is not kept
