@@ -118,7 +118,7 @@ public class CatalogTests
         Assert.Contains("certificato n. 456/2019", a.RwSourceLabel);
         Assert.Equal(new[] { "Pannello", "Intonaco" }, a.Layers.Select(l => l.Name).ToArray());
         var b = driver.GetAssembly("CELENIT_8");
-        Assert.Equal((121, '…', (double?)0.0, (string)null), (b.Name.Length, b.Name[120], b.RwLab, b.TestReportReference));
+        Assert.Equal((121, '…', (double?)null, (string)null), (b.Name.Length, b.Name[120], b.RwLab, b.TestReportReference));
         Assert.Null(driver.GetAssembly("CELENIT_abc"));
         Assert.Null(driver.GetAssembly("CELENIT_9"));
     }
