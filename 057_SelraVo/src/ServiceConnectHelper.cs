@@ -154,6 +154,7 @@ namespace SelraVo
 				int nIdThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 
 				//Controllo se ho memorizzato almeno uno scope per il thread
+				lock (m_cContextScopeDictionary)
 				if (m_cContextScopeDictionary.Count > 0)
 				{
 
@@ -211,23 +212,26 @@ namespace SelraVo
 			int nIdThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			List<OperationContextScope> cContextScopeList = null;
 
-			//Recupero eventuale scope per thread
-			var cMatchThreadScope =
-				m_cContextScopeDictionary
-				.Where(foo => foo.Key == nIdThread)
-				.FirstOrDefault();
+			lock (m_cContextScopeDictionary)
+			{
+				//Recupero eventuale scope per thread
+				var cMatchThreadScope =
+					m_cContextScopeDictionary
+					.Where(foo => foo.Key == nIdThread)
+					.FirstOrDefault();
 
-			//Se la lista degli scope esiste gia
-			if (cMatchThreadScope.Value != null)
-			{
-				cContextScopeList = cMatchThreadScope.Value;
-				cContextScopeList.Add(cScope);
-			}
-			else
-			{
-				//La creo
-				cContextScopeList = new List<OperationContextScope>( new OperationContextScope[] { cScope } );
-				m_cContextScopeDictionary.Add(nIdThread, cContextScopeList);
+				//Se la lista degli scope esiste gia
+				if (cMatchThreadScope.Value != null)
+				{
+					cContextScopeList = cMatchThreadScope.Value;
+					cContextScopeList.Add(cScope);
+				}
+				else
+				{
+					//La creo
+					cContextScopeList = new List<OperationContextScope>( new OperationContextScope[] { cScope } );
+					m_cContextScopeDictionary.Add(nIdThread, cContextScopeList);
+				}
 			}
 
 
