@@ -690,7 +690,7 @@ public class FaceUnwrapCommand
             foreach (ObjectId vId in poly3d)
             {
                 using (var v = vId.GetObject(OpenMode.ForRead) as PolylineVertex3d)
-                    if (v != null) pts.Add(new Point2d(v.Position.X, v.Position.Y));
+                    if (v != null && v.VertexType != Vertex3dType.ControlVertex) pts.Add(new Point2d(v.Position.X, v.Position.Y));
             }
             if (pts.Count > 1 && pts[0].GetDistanceTo(pts[pts.Count - 1]) > 1e-3)
                 pts.Add(pts[0]);
