@@ -224,7 +224,7 @@ public static class PointCloudPlanCropCommands
                 // transaction is already closed.
                 using var tr = pl3.Database.TransactionManager.StartOpenCloseTransaction();
                 var v = (PolylineVertex3d)tr.GetObject(vid, OpenMode.ForRead);
-                expand(v.Position.X, v.Position.Y);
+                if (v.VertexType != Vertex3dType.ControlVertex) expand(v.Position.X, v.Position.Y);
             }
         }
         else
