@@ -253,12 +253,7 @@ public static class ReconciliationEngine
         {
             // Area effettiva della faccia calcolata dalla sua geometria Brep
             // In contesto BIM-2DPro solidi sono estrusi verticalmente: la faccia "superiore"
-            // è facilmente individuabile; l'extent XY resta disponibile come riferimento.
-            var bb = face.BoundBlock;
-            var bbMinPt = bb.GetMinimumPoint();
-            var bbMaxPt = bb.GetMaximumPoint();
-            double lenX = Math.Abs(bbMaxPt.X - bbMinPt.X);
-            double lenY = Math.Abs(bbMaxPt.Y - bbMinPt.Y);
+            // è facilmente individuabile.
             // This is the true area of the face. Example: a 4 × 5 rectangle gives 20, and an
             // L-shaped, curved or rotated face gives its own area rather than its XY box area.
             return face.GetArea();

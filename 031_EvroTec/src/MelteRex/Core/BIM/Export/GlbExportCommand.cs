@@ -481,24 +481,6 @@ public static class GlbExportCommand
         Execute();
     }
 
-    /// <summary>Sottrae un offset XYZ da un array di posizioni mesh (se non zero).</summary>
-    static float[] SubtractOffset(float[] positions, Point3d offset)
-    {
-        // For a zero offset the same array is returned, not a copy, so later changes to the result
-        // would also change the tessellator's data.
-        if (offset.X == 0 && offset.Y == 0 && offset.Z == 0) return positions;
-        var result = new float[positions.Length];
-        float ox = (float)offset.X, oy = (float)offset.Y, oz = (float)offset.Z;
-        // Assumes xyz triples; a length that is not a multiple of 3 would overrun the arrays.
-        for (int i = 0; i < positions.Length; i += 3)
-        {
-            result[i]   = positions[i]   - ox;
-            result[i+1] = positions[i+1] - oy;
-            result[i+2] = positions[i+2] - oz;
-        }
-        return result;
-    }
-
     /// <summary>
     /// Component-wise min and max, so the order of the two arguments does not matter.
     /// </summary>
