@@ -269,8 +269,8 @@ namespace RentaRo.Api.Apis.RentaRo
             }
         }
         /// <summary>
-        /// Cookies are cleared only when the server confirms the logout. A failed call keeps the
-        /// session, and Visitor and HasAccess are not reset.
+        /// Cookies, Visitor and HasAccess are cleared only when the server confirms the logout;
+        /// on failure the session remains.
         /// </summary>
         public async Task<RestResult> Logout()
         {
@@ -282,9 +282,7 @@ namespace RentaRo.Api.Apis.RentaRo
                 if (cResult.Status != eStatus.SUCCESS)
                     return cResult;
 
-                m_cApiClient.RestManager.ClearCookies();
-                m_cApiClient.Visitor = null;
-                m_cApiClient.HasAccess = false;
+                m_cApiClient.Close();
 
                 return cResult;
             }

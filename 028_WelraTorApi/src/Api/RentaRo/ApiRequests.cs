@@ -278,9 +278,7 @@ namespace WelraTor.Api.Api.RentaRo
                     return cResult;
                 }
 
-                m_cApiClient.RestManager.ClearCookies();
-                m_cApiClient.Visitor = null;
-                m_cApiClient.HasAccess = false;
+                m_cApiClient.Close();
                 return cResult;
             }
             catch (Exception ex)
