@@ -34,14 +34,12 @@ public static class GnssCsvParser
             if (string.IsNullOrWhiteSpace(lines[i])) continue;
 
             var cols = SplitCsvLine(lines[i]);
-            int rawCount = cols.Length;
-            cols = TrimTrailingEmpty(cols);
 
             // Verifica che abbiamo almeno quante colonne ci aspettiamo dall'header
-            if (rawCount < headers.Length) continue;
+            if (cols.Length < headers.Length) continue;
 
             // Accedi per nome colonna, non per indice fisso
-            string S(string colName) => colMap.TryGetValue(colName, out int idx) && idx < cols.Length ? cols[idx] : "";
+            string S(string colName) => colMap.TryGetValue(colName, out int idx) ? cols[idx] : "";
             double D(string colName) => ParseDouble(S(colName));
 
             var record = new GnssSurveyRecord
