@@ -496,10 +496,10 @@ public static partial class CloudColorizer
             int c = N[i], mi = 0;
             float mq = Q[o];
             for (int t = 1; t < c; t++) if (Q[o + t] > mq) { mq = Q[o + t]; mi = t; }
-            if (c >= 3) Median(i, rgb);
             // With fewer than three candidates the best-quality colour is used directly; with
             // none, N is 0 and slot 0 is returned.
             if (c < 3) { long co = (o + mi) * 3; rgb[0] = C[co]; rgb[1] = C[co + 1]; rgb[2] = C[co + 2]; return; }
+            Median(i, rgb);
             long bo = (o + mi) * 3;
             double d = (Math.Abs(C[bo] - rgb[0]) + Math.Abs(C[bo + 1] - rgb[1]) + Math.Abs(C[bo + 2] - rgb[2])) / 3.0;
             if (d <= guard) { rgb[0] = C[bo]; rgb[1] = C[bo + 1]; rgb[2] = C[bo + 2]; }
