@@ -202,7 +202,7 @@ namespace Melbelix.SlamImport.UI
             }
 
             // The dialog closes with OK only after a successful import; failures and cancellations
-            // leave it open for another attempt.
+            // leave it open for another attempt, unless a close was asked for while it ran.
             if (bRet)
             {
                 DialogResult = DialogResult.OK;
