@@ -595,12 +595,7 @@ public partial class AnpPaletteMainUc : UserControl
             }
 
             if (!extents.HasValue)
-            {
-                var pointExtents = new Extents3d(kmlFile.Points[0].Point, kmlFile.Points[0].Point);
-                foreach (var kp in kmlFile.Points)
-                    pointExtents.AddPoint(kp.Point);
-                extents = pointExtents;
-            }
+                extents = AnpPromptMng.PointsExtension(kmlFile.Points.ConvertAll(kp => kp.Point));
 
             // The point size and label height are one seventy-fifth of the extents' height, or the
             // drawing's text size when that height is zero. For example, lines spanning 1500 units

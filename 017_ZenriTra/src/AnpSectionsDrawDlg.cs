@@ -509,7 +509,7 @@ namespace ZenriTra
                 AnpTransactionMng.RollbackTransaction();
                 if (bUndoStarted)
                     Program.AnpDocument.ActiveAcadDocument.EndUndoMark();
-                MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                AnpCommon.AnpMessageError(ex.Message);
                 Close();
             }
             finally {

@@ -176,7 +176,7 @@ namespace ZenriTra
                 catch (System.Exception ex)
                 {
                     this.Cursor = Cursors.Arrow;
-                    MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    AnpCommon.AnpMessageWarning(ex.Message);
                     return;
                 }
             }

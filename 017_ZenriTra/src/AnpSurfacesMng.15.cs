@@ -266,7 +266,6 @@ namespace ZenriTra
                 Program.AnpProgressBar.DoShow();
 
                 string csImagePath = string.Empty;
-                double dRIWidth, dRIHeight;
                 // -9999999 marks "no bound known yet". The filter when sampling compares against
                 // this exact value, so a new sentinel must be changed in both places.
                 double dMax = -9999999, dMin = -9999999;
@@ -298,18 +297,13 @@ namespace ZenriTra
                     vPoints.Add(new Point3d(cExt.MaxPoint.X, cExt.MinPoint.Y, 0));
                     vPoints.Add(new Point3d(cExt.MinPoint.X, cExt.MinPoint.Y, 0));
 
-                    // Here GridCalculate gets the sample step itself for both the width and the
-                    // height arguments.
-                    dRIWidth = dGridSample;
-                    dRIHeight = dGridSample;
-
                     //Get Image Max and Min Height
                     dMax = AnGdalNet.AnGdalNet.DataSetGetMax(csImagePath, AnGdalNet.GBand.One);
                     dMin = AnGdalNet.AnGdalNet.DataSetGetMin(csImagePath, AnGdalNet.GBand.One);
 
                     //Get DSM points Collection
                     Point3dCollection vPointsTemp;
-                    if (AnpPromptMng.GridCalculate(vPoints, dRIWidth, dRIHeight, out vPointsTemp) != AnpCommon.Status.Ok)
+                    if (AnpPromptMng.GridCalculate(vPoints, dGridSample, dGridSample, out vPointsTemp) != AnpCommon.Status.Ok)
                     {
                         return false;
                     }

@@ -153,15 +153,9 @@ namespace ZenriTra
                 }
             } while (aLinesFinal.Count != 0);
 
-            if (pLongest == null)
-            {
-                acadDoc.EndUndoMark();
-                Program.AnpProgressBar.Close();
-                return;
-            }
             // Drawing the outlines and building the union surface are alternatives: the union
-            // surface is triangulated only when outlines are not being drawn.
-            if(!bDrawPoly)
+            // surface is triangulated only when outlines are not being drawn and a contour was found.
+            if(!bDrawPoly && pLongest != null)
                 TriangulateUnionSurface(cModel1, cModel2, pLongest, aLinesIntersection, sLayer);
             #region FINE
             //finisco transazioni

@@ -97,11 +97,9 @@ namespace ZenriTra
                     // on the stored path, not on the image.
                     AnpPromptMng.ReadFromDbDictionary("DSM_IMAGE_PATH", ref strDsmPath);
 
-                    // If no DSM path is stored, scanning stops for this layer and bDsmFound is
-                    // reset.
+                    // If no DSM path is stored, scanning stops for this layer.
                     if (string.IsNullOrEmpty(strDsmPath))
                     {
-                        bDsmFound = false;
                         break;
                     }
 
@@ -617,7 +615,6 @@ namespace ZenriTra
 
                         if (string.IsNullOrEmpty(strSurfacePath))
                         {
-                            bSurfaceFound = false;
                             break;
                         }
 

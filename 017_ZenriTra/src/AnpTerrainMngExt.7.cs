@@ -229,15 +229,8 @@ namespace ZenriTra
             }
             while (cVincles.Count != 0);
 
-            if (cPointsMinor == null) 
-            {
-                ((AcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
-                Program.AnpProgressBar.Close();
-                return;
-            }
-
             //Triangulate
-            if (!bDrawPoly)
+            if (!bDrawPoly && cPointsMinor != null)
             {
                 TriangulateUnionSurface(cModel1, cModel2, cPointsMinor, cVinclesIntersect, csLayerName);
             }
