@@ -4,12 +4,11 @@ using System.Collections.Generic;
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     /// <summary>Old and new ids of the objects copied by DeepCloneObjects.</summary>
-    public partial class IdMapping : IEnumerable<IdPair>, System.IDisposable
+    public partial class IdMapping : IEnumerable<IdPair>
     {
         private readonly List<IdPair> pairs = new List<IdPair>();
 
         public IdMapping() { }
-        public void Dispose() { }
         public void Add(IdPair pair) => pairs.Add(pair);
         public IdPair this[ObjectId key] => pairs.Find(p => p.Key == key);
         public IEnumerator<IdPair> GetEnumerator() => pairs.GetEnumerator();

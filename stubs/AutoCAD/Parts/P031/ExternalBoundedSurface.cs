@@ -1,4 +1,4 @@
-// Stand-in for the AutoCAD .NET API: written from the callers in this repository, not the product.
+// Stand-in for the AutoCAD API: members that part 031 calls, written from its callers.
 namespace Autodesk.AutoCAD.Geometry
 {
     /// <summary>A B-rep face's surface as the modeler holds it; IsPlane tells whether it is flat.</summary>
