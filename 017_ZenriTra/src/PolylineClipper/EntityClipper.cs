@@ -158,7 +158,7 @@ sealed class EntityClipper
             // Block references are sent straight to block handling without the extents pre-check,
             // because an insert's contents must be inspected entity by entity.
             result = ent is BlockReference br
-                ? ClipBlockRefKeepProps(br)
+                ? ClipBlockRef(br)
                 : ClipWCSEntity(ent);
         }
         catch { return ClipResult.Skipped; }
@@ -232,7 +232,7 @@ sealed class EntityClipper
             Autodesk.AutoCAD.DatabaseServices.Spline   s  => ClipSplineWCS(s),
             Autodesk.AutoCAD.DatabaseServices.DBText   t   => ClipPointWCS(t.Position),
             Autodesk.AutoCAD.DatabaseServices.MText    m  => ClipPointWCS(m.Location),
-            Autodesk.AutoCAD.DatabaseServices.BlockReference b => ClipBlockRefKeepProps(b),
+            Autodesk.AutoCAD.DatabaseServices.BlockReference b => ClipBlockRef(b),
             _ => null  // unsupported/complex: leave as-is
         };
     }
@@ -669,11 +669,13 @@ sealed class EntityClipper
     ///   3. If nothing changed → return null.
     ///   4. If all entities erased → return empty list (INSERT erased).
     ///   5. Otherwise, create a new anonymous BlockTableRecord with the clipped content
-    ///      and return a new BlockReference pointing to it with the original transform.
-    ///      The original block definition is never changed.
+    ///      and return a new BlockReference pointing to it with the original transform and
+    ///      properties. The original block definition is never changed.
     /// </summary>
-    private List<Entity>? ClipBlockRef(Matrix3d transform, ObjectId btrId)
+    private List<Entity>? ClipBlockRef(BlockReference src)
     {
+        var transform = src.BlockTransform;
+        var btrId = src.BlockTableRecord;
         // A reference to a null or erased definition is left unchanged.
         if (btrId.IsNull || btrId.IsErased) return null;
 
@@ -719,8 +721,8 @@ sealed class EntityClipper
                 Entity? child;
                 try { child = _tr.GetObject(childId, OpenMode.ForRead) as Entity; }
                 catch { continue; }
-                // Attribute definitions are left out of the new block; the replacement insert
-                // takes the attributes of the original one instead (see ApplyDBResult).
+                // Attribute definitions are left out of the new block; a top-level replacement
+                // insert takes the attributes of the original one instead (see ApplyDBResult).
                 if (child == null || child is AttributeDefinition) continue; // skip attdefs
 
                 List<Entity>? res;
@@ -778,6 +780,7 @@ sealed class EntityClipper
             // The new insert starts at the origin with an identity transform, so applying the
             // original transform gives it the same position, rotation and scale.
             br.TransformBy(transform);
+            CopyProps(src, br);
             return new List<Entity> { br };
         }
         finally
@@ -790,13 +793,6 @@ sealed class EntityClipper
                 try { if (!e.IsDisposed && e.ObjectId.IsNull) e.Dispose(); } catch { }
             }
         }
-    }
-
-    private List<Entity>? ClipBlockRefKeepProps(BlockReference b)
-    {
-        var res = ClipBlockRef(b.BlockTransform, b.BlockTableRecord);
-        if (res != null && res.Count == 1) CopyProps(b, res[0]);
-        return res;
     }
 
     // ─── Singular matrix guard ────────────────────────────────────────────────

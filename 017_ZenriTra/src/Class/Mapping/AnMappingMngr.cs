@@ -92,9 +92,8 @@ namespace ZenriTra.Class.Mapping
                     throw new System.Exception("Invalid layer name");
                 }
                 AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "TEXT", out List<DBObject> aTextArray); // Get all text
-                AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "POLYLINE,LWPOLYLINE", out List<DBObject> aPolyArray); // Get all polyline
+                AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "LWPOLYLINE", out List<DBObject> aPolyArray); // Get all lightweight polylines, the only ones processed below
                 AnpLayerMng.GetEntitiesArrayFromLayer(cCtx.LayerName, "LINE", out List<DBObject> aLineArray); // Get all line
-                aPolyArray.RemoveAll(o => !(o is Polyline)); // Only lightweight polylines are processed below
 
                 List<Entity> aUnclosedPoly = new List<Entity>();
                 List<Entity> aDeadText = new List<Entity>();
