@@ -733,11 +733,7 @@ namespace ZenriTra
             // e.g. 2000 gives "2+000" and 2050 gives "2+050".
             int nKm = (int)dDist / 1000;
             int nM = (int)dDist - (nKm * 1000);
-            string csM = nM.ToString();
-            if (nM < 100)
-            {
-                csM = nM.ToString("000");
-            }
+            string csM = nM.ToString("000");
 
             AcadText cTitleText = (AcadText)AnpPromptMng.DrawText(nKm.ToString() + "+" + csM, cPText, 1, nAzi, csLayerTracciato);
             cEntitiesList.Add(cTitleText as AcadEntity);

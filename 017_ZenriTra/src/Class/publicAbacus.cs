@@ -69,9 +69,9 @@ namespace ZenriTra.Class
         {
             // ClosestPointTo drops the point onto the plane; ParameterOf then gives its
             // coordinates in the plane's own axes, in units of the axis vectors used to build it.
-            Point3d OldPoint = ((Autodesk.AutoCAD.Geometry.Surface)PlanePrj).ClosestPointTo(cStPoint);
+            Point3d OldPoint = ((Surface)PlanePrj).ClosestPointTo(cStPoint);
             double Dist = OldPoint.DistanceTo(cStPoint);
-            Point2d pt2d = ((Autodesk.AutoCAD.Geometry.Surface)PlanePrj).ParameterOf(OldPoint);
+            Point2d pt2d = ((Surface)PlanePrj).ParameterOf(OldPoint);
             // Parameters are scaled back by the axis lengths taken when the plane was built, so
             // the result is in drawing units. For the plain Z section both lengths are 10, so a
             // parameter of 0.3 becomes 3.
@@ -331,8 +331,7 @@ namespace ZenriTra.Class
                 foreach (AnpPoint p in Points)
                 {
                     // Every vertex is shifted in Y by dOffset, so the outline keeps its shape.
-                    double dOffY = dOffset;
-                    Point3d cPLoc = new Point3d(p.Point.X, p.Point.Y + dOffY, 0);
+                    Point3d cPLoc = new Point3d(p.Point.X, p.Point.Y + dOffset, 0);
                     cPts.Add(cPLoc);
                 }
                 AnpPromptMng.DrawPolyline(cPts, layerCounturs, bClosed, 0);

@@ -669,7 +669,8 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                 CsvEXPData.Clear();
                 foreach (DBObject dbo in listLW)
                 {
-                    Polyline polyline = AnpPolylineMng.GetPolyline(AnpPolylineMng.GetPoints3DFromPolyline(dbo.ObjectId));
+                    List<Point3d> cPoints = AnpPolylineMng.GetPoints3DFromPolyline(dbo.ObjectId);
+                    Polyline polyline = AnpPolylineMng.GetPolyline(cPoints);
                     if (!polyline.Closed)
                     {
                         polyline.Closed = true;
@@ -682,7 +683,7 @@ namespace ZenriTra.Dialogs.MelbelixPlus
                     if (GetTag(dbo.ObjectId, out dH) && GetTag(dbo.ObjectId, out dI) && GetTag(dbo.ObjectId, out csTag))
                     {
                         double width, height;
-                        GetPolylineRotatedDimensions(AnpPolylineMng.GetPoints3DFromPolyline(dbo.ObjectId), out width, out height);
+                        GetPolylineRotatedDimensions(cPoints, out width, out height);
                         height = ((Curve)rectan).Area/ width;
 
                         double dA = polyline.Length * dH;

@@ -1,4 +1,3 @@
-using System;
 using Autodesk.AutoCAD.Geometry;
 using System.Collections.Generic;
 
