@@ -389,11 +389,6 @@ namespace DorbeVan
 
           if (cEntity != null)
             m_cColorPolySelected = cEntity.Color;
-          else
-          {
-            Close();
-            return;
-          }
         }
 
         if (m_cColorPolySelected == null)

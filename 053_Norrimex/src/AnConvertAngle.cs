@@ -273,8 +273,7 @@ namespace Norrimex
 				!double.TryParse(csmmmm.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out mm) ||
 				!double.TryParse(csssss.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ss))
 				return false;
-			dAng = ss;
-			dAng = dd + (mm / 60) + (dAng / 3600);
+			dAng = dd + (mm / 60) + (ss / 3600);
 			dAng = (dAng / 180) * System.Math.PI;
 
 			return true;

@@ -31,7 +31,6 @@ namespace Norrimex
                 {
                     nIndex = i;
                     bAlreadyListed = true;
-                    cPF = cPF2;
                     break;
                 }
             }
@@ -66,11 +65,6 @@ namespace Norrimex
                 return TAFErrorCode.PF_TAF_NOTEXIST;
             }
 
-
-            if (bAlreadyListed)
-            {
-                cPF = new AnGlobalPF();
-            }
 
             StreamReader sr = File.OpenText(csTAFPath);
 

@@ -291,7 +291,7 @@ namespace Norrimex.Class.AcadUtility
                     Analist.OptSet(Program.EngineMng.m_hEngine, 200, 0);
                     Analist.EngineProcess(Program.EngineMng.m_hEngine, Program.EngineMng.m_hHandleHost);
                 }
-                int nAffine = Convert.ToInt32(Analist.AffineIsActive(Program.EngineMng.m_hEngine));
+                int nAffine = Analist.AffineIsActive(Program.EngineMng.m_hEngine);
                 Analist.AffineSetActive(Program.EngineMng.m_hEngine, 0);
                 List<AnObject> aOjbects;
                 if (!Program.EngineMng.GetLibretto(out aOjbects))

@@ -53,7 +53,6 @@ namespace Norrimex.Class.JIG_Interactive
             // Inizializzazione: Committamo il primo punto e ne creiamo uno fantasma
             CommitPoint(firstPoint);
             AddPhantom(firstPoint);
-            _currentPoint = firstPoint;
         }
 
         /// <summary>
@@ -100,6 +99,8 @@ namespace Norrimex.Class.JIG_Interactive
                 return SamplerStatus.Cancel;
 
             _currentPoint = ppr.Value;
+            // The phantom vertex follows the cursor.
+            _previewPline.SetPointAt(_previewPline.NumberOfVertices - 1, new Point2d(_currentPoint.X, _currentPoint.Y));
             HasNewPoint = true;
             // Set on every successful sample, including mouse moves, although the point is not
             // added to the model here.
@@ -112,8 +113,6 @@ namespace Norrimex.Class.JIG_Interactive
         /// </summary>
         protected override bool WorldDraw(WorldDraw draw)
         {
-            if (_previewPline.NumberOfVertices > 0)
-                _previewPline.SetPointAt(_previewPline.NumberOfVertices - 1, new Point2d(_currentPoint.X, _currentPoint.Y));
             draw.Geometry.Draw(_previewPline);
             return true;
         }
