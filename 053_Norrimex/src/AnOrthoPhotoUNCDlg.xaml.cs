@@ -229,7 +229,7 @@ namespace Norrimex
             {
                 if (_out.Error != null)
                 {
-                    MessageBox.Show(this, _out.Error.Message);
+                    Program.MessageBox(_out.Error.Message);
                     this.DialogResult = false;
                     this.Close();
                 }

@@ -40,8 +40,8 @@ namespace Norrimex
                 if (string.IsNullOrEmpty(csLink))
                     return;
 
-                // Saved only when Enter is pressed with non-empty text. If building the Uri
-                // throws, the address is not saved.
+                // Saved only when Enter is pressed with non-empty text. If the Uri can't be built
+                // or navigated to, the address is not saved.
                 try
                 {
                     wbMain.Navigate(new Uri(csLink, UriKind.RelativeOrAbsolute));

@@ -56,7 +56,7 @@ namespace Norrimex.Class.Model.ModelloCensuario
 
             if (riceventeGrezza != null)
             {
-                // 3) Riga O della ricevente e riga V del risultante con la superficie della ricevente.
+                // 3) Riga O della ricevente e riga V del risultante con la superficie della ricevente più i contributi delle altre sorgenti.
                 UnitaCatastale radice = catene.RisolviRadice(riceventeGrezza);
                 decimal nominale = geo.SuperficieNominaleMq(radice);
                 AnModCensRow frazOrig = geo.TrovaRigaFrazionamento(radice.Identificativo.Numero);
