@@ -26,6 +26,8 @@ namespace RentaRo.Api.Tests
             Assert.Equal(cLogin.Visitor.Oid, cDetail.Visitor.Oid);
 
             Assert.Equal(eStatus.SUCCESS, (await cApi.RentaRo.Logout()).Status);
+            Assert.False(cApi.HasAccess);
+            Assert.Null(cApi.Visitor);
             Assert.Equal(eStatus.ACCESS_DENIED, (await cApi.RentaRo.GetCurrentVisitor()).Status);
         }
 

@@ -13,17 +13,6 @@ namespace WelraTor.Api.Tests
         public MendFaultTests(CloudFixture cCloud) { m_cCloud = cCloud; }
 
         [Fact]
-        public async Task LogoutConfirmedByTheServer_ClearsVisitorAndAccess()
-        {
-            ApiClient cApi = await m_cCloud.SignedIn();
-            Assert.True(cApi.HasAccess);
-
-            Assert.Equal(eStatus.OK, (await cApi.RentaRo.Logout()).Status);
-            Assert.False(cApi.HasAccess);
-            Assert.Null(cApi.Visitor);
-        }
-
-        [Fact]
         public async Task DownloadOfAMissingFile_FailsAndLeavesTheLocalFile()
         {
             string csLocal = Path.GetTempFileName();

@@ -26,6 +26,8 @@ namespace WelraTor.Api.Tests
             var cDetail = await cApi.RentaRo.GetCurrentVisitorDetail();
             Assert.Equal(CloudFixture.USER, cDetail.Person.Username);
             Assert.Equal(eStatus.OK, (await cApi.RentaRo.Logout()).Status);
+            Assert.False(cApi.HasAccess);
+            Assert.Null(cApi.Visitor);
             Assert.Equal(eStatus.ACCESS_DENIED, (await cApi.RentaRo.GetCurrentVisitor()).Status);
         }
 
