@@ -337,16 +337,12 @@ namespace EvroTec.ProjectManager
 
         private static void SaveToXRecord(Database db, ComputeBinding binding)
         {
-            try
-            {
-                var handle = new Handle(System.Convert.ToInt64(binding.EntityHandle, 16));
-                if (!db.TryGetObjectId(handle, out var oid)) return;
+            var handle = new Handle(System.Convert.ToInt64(binding.EntityHandle, 16));
+            if (!db.TryGetObjectId(handle, out var oid)) return;
 
-                using var tr = db.TransactionManager.StartTransaction();
-                WriteComputeBindingXRecord(db, tr, oid, binding);
-                tr.Commit();
-            }
-            catch (System.Exception) { throw; }
+            using var tr = db.TransactionManager.StartTransaction();
+            WriteComputeBindingXRecord(db, tr, oid, binding);
+            tr.Commit();
         }
 
         private static void WriteComputeBindingXRecord(Database db, Transaction tr, ObjectId oid, ComputeBinding binding)

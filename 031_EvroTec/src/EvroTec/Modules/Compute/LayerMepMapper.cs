@@ -63,7 +63,6 @@ namespace EvroTec.Modules.Compute
             // errors.
             _cache[mapping.LayerName] = mapping;
             SaveMappingToNod(db, mapping);
-            _loadedFor = db;
         }
 
         public static void Unregister(Database db, string layerName)
@@ -93,7 +92,6 @@ namespace EvroTec.Modules.Compute
             }
             tr.Commit();
             foreach (var m in written) _cache[m.LayerName] = m;
-            _loadedFor = db;
         }
 
         // ---- Auto-detect by layer name keywords --------------------------------

@@ -701,14 +701,6 @@ namespace EvroTec.Core.BIM.Commands
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            string currentLayer;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                currentLayer = tr.GetObject(db.Clayer, OpenMode.ForRead)
-                               is LayerTableRecord ltr ? ltr.Name : "0";
-                tr.Commit();
-            }
-
             PromptEntityOptions peo = new PromptEntityOptions(
                 "\n  Seleziona una curva del gruppo da rimuovere: ");
             peo.SetRejectMessage("\n  Deve essere una curva.");

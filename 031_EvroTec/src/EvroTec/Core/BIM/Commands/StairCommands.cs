@@ -730,7 +730,6 @@ public class StairCommands
             if (ids.Length == 0) return;
             ObjectId polyId = ids[0];
 
-            Curve polyCurve;
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 var entity = tr.GetObject(polyId, OpenMode.ForRead) as Entity;
@@ -742,7 +741,6 @@ public class StairCommands
                     tr.Abort();
                     return;
                 }
-                polyCurve = (Curve)entity!;
                 tr.Commit();
             }
 
@@ -754,7 +752,7 @@ public class StairCommands
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 var stairs = StairRepository.FindStairsOnLayer(db, tr, currentLayer);
-                polyCurve = (Curve)tr.GetObject(polyId, OpenMode.ForRead);
+                var polyCurve = (Curve)tr.GetObject(polyId, OpenMode.ForRead);
                 foreach (var (sid, sModel, sCurve) in stairs)
                 {
                     // The first stair that touches this outline gives its TopZAbsolute, so the

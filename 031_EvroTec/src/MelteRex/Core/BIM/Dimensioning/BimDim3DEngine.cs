@@ -322,13 +322,11 @@ namespace MelteRex.Core.BIM.Dimensioning
                 if (isMeters && span < 0.5) continue;
 
                 // The hierarchy level (Segments or Global) is checked by the caller.
-                {
-                    var dim = BuildDim3D(from, to, dir,
-                                         edgeCoord + sign * p.OffsetL3,
-                                         edgeCoord, zPlane, normalWcs, p,
-                                         styleId, layerName);
-                    if (dim != null) { ms.AppendEntity(dim); tr.AddNewlyCreatedDBObject(dim, true); MarkDimension(dim, tr, db); emitted++; }
-                }
+                var dim = BuildDim3D(from, to, dir,
+                                     edgeCoord + sign * p.OffsetL3,
+                                     edgeCoord, zPlane, normalWcs, p,
+                                     styleId, layerName);
+                if (dim != null) { ms.AppendEntity(dim); tr.AddNewlyCreatedDBObject(dim, true); MarkDimension(dim, tr, db); emitted++; }
             }
             return emitted;
         }

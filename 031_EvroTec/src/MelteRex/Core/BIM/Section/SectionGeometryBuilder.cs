@@ -138,8 +138,8 @@ ApplySectionStyle(settings, SectionGeometry.CurveTangencyLines,   model.Tangency
         }
 
         // Erasing the temporary Section after generation keeps it out of the drawing; the
-        // generated entities do not depend on it.
-        if (!section.IsWriteEnabled) section.UpgradeOpen();
+        // generated entities do not depend on it. It was created in this transaction, so it is
+        // still open for write.
         section.Erase();
 
         tr.Commit();

@@ -58,7 +58,6 @@ public static class SectionRepository
     public static void Save(Transaction tr, Database db, SectionModel model)
     {
         var xrec = EnsureXrecord(tr, db, model.Name);
-        if (!xrec.IsWriteEnabled) xrec.UpgradeOpen();
         xrec.Data = model.ToResultBuffer();
     }
 
@@ -105,8 +104,9 @@ public static class SectionRepository
         var bimDict = GetOrCreate(nod, BimDataKey);
         var secDict = GetOrCreate(bimDict, SectionsGroup);
 
+        // The record is returned open for write, whether it already existed or is new.
         if (secDict.Contains(name))
-            return (Xrecord)tr.GetObject(secDict.GetAt(name), OpenMode.ForRead);
+            return (Xrecord)tr.GetObject(secDict.GetAt(name), OpenMode.ForWrite);
 
         var xrec = new Xrecord();
         secDict.SetAt(name, xrec);
