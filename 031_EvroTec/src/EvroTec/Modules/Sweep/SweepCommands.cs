@@ -464,8 +464,7 @@ public sealed class SweepCommands
       }
     }
 
-    // The "SWP_WI_" prefix is cut off for display; an id stored without it is shown as is.
-    string sTag = wi.Id.StartsWith("SWP_WI_") ? wi.Id.Substring("SWP_WI_".Length) : wi.Id;
+    string sTag = ShortWorkItemId(wi.Id);
     ed.WriteMessage(
       $"\n── Editing WorkItem {sTag}: '{wi.Name}' ──" +
       $"\n   OffsetZ={wi.OffsetZ:F3}  IFC={wi.IfcClass}" +
@@ -584,7 +583,7 @@ public sealed class SweepCommands
       // ends, which comes before the regeneration below opens its own lock and transaction.
       tr.Commit();
 
-      string sId = updated.Id.StartsWith("SWP_WI_") ? updated.Id.Substring("SWP_WI_".Length) : updated.Id;
+      string sId = ShortWorkItemId(updated.Id);
       ed.WriteMessage(
         $"\n[SWEEP_EDIT] WorkItem {sId} updated: " +
         $"Name='{updated.Name}'  OffsetZ={updated.OffsetZ:F3}  IFC={updated.IfcClass}");
@@ -643,8 +642,7 @@ public sealed class SweepCommands
     // in numeric order.
     foreach (SweepWorkItem wi in items.OrderBy(x => x.Id))
       {
-        // The "SWP_WI_" prefix is stripped; an id stored without it is shown as is.
-        string sId = wi.Id.StartsWith("SWP_WI_") ? wi.Id.Substring("SWP_WI_".Length) : wi.Id;  // strip SWP_WI_
+        string sId = ShortWorkItemId(wi.Id);
         ed.WriteMessage(
           $"\n║ {sId,-8} ║ {wi.Name,-20} ║ {wi.OffsetZ,7:F3} ║ {wi.IfcClass,-16} ║ {wi.PathHandle,-8} ║");
         ed.WriteMessage(
@@ -656,6 +654,10 @@ public sealed class SweepCommands
   }
 
   // ── private helpers ───────────────────────────────────────────
+
+  // The "SWP_WI_" prefix is cut off for display; an id stored without it is shown as is.
+  private static string ShortWorkItemId(string id) =>
+    id.StartsWith("SWP_WI_") ? id.Substring("SWP_WI_".Length) : id;
 
   private static string ResolveCurrentLayer(Database db)
   {

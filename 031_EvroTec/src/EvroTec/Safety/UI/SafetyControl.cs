@@ -439,10 +439,9 @@ public sealed class SafetyControl : UserControl
         // Aggiorna padre in base allo stato dei figli
         if (e.Node.Parent is { } parent)
         {
-            // The parent's check box is updated with the flag set, so its inclusion is saved
-            // explicitly here.
+            // The parent's check box is updated with the flag set, so UpdateParentCheck saves its
+            // inclusion itself.
             UpdateParentCheck(parent);
-            PersistInclusion(parent.Tag as string ?? string.Empty, parent.Checked);
         }
 
         _suppressCheck = false;
@@ -460,6 +459,8 @@ public sealed class SafetyControl : UserControl
             parent.Checked = false;
         else
             parent.Checked = true; // indeterminato → consideriamo true se almeno uno
+
+        PersistInclusion(parent.Tag as string ?? string.Empty, parent.Checked);
     }
 
     private void OnNodeSelected(object? sender, TreeViewEventArgs e)
@@ -535,7 +536,6 @@ public sealed class SafetyControl : UserControl
                 _suppressCheck = true;
                 UpdateParentCheck(parent);
                 _suppressCheck = false;
-                PersistInclusion(sectionId, parent.Checked);
             }
             UpdateSummary();
         }

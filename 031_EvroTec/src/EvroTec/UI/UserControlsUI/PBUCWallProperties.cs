@@ -219,14 +219,13 @@ public partial class PBUCWallProperties : UserControl, ILocalizableControl
         {
             PBLblUpperOffset.Enabled = true;
             PBNmrUpperOffset.Enabled = true;
-            activeLevel = currLevelName;
         }
         else
         {
             PBLblUpperOffset.Enabled = false;
             PBNmrUpperOffset.Enabled = false;
-            activeLevel = currLevelName;
         }
+        activeLevel = currLevelName;
 
         var currentLevel = LevelManager.Get(currLevelName);
         // Overwrites any typed offset with the derived value each time the selection is committed.

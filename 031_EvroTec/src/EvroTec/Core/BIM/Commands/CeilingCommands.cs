@@ -1319,7 +1319,7 @@ namespace EvroTec.Core.BIM.Commands
         // ════════════════════════════════════════════════════════════
 
         /// <summary>
-        /// Trova le curve chiuse sul layer sorgente il cui centroide
+        /// Trova le curve chiuse più piccole sul layer sorgente il cui centroide
         /// cade all'interno della curva esterna.
         /// </summary>
         internal static List<Autodesk.AutoCAD.DatabaseServices.Curve> FindHolesForOuter(
@@ -1330,6 +1330,7 @@ namespace EvroTec.Core.BIM.Commands
             string sourceLayer)
         {
             List<Autodesk.AutoCAD.DatabaseServices.Curve> holes = [];
+            double outerArea = ClosedCurveGeometry.GetArea(outerCrv);
             foreach (ObjectId id in btr)
             {
                 // The outer itself is excluded. Unlike CEILING_3D, every smaller closed curve on
@@ -1345,7 +1346,7 @@ namespace EvroTec.Core.BIM.Commands
                 Autodesk.AutoCAD.DatabaseServices.Curve? crv = BimLayerUtils.AsClosedCurve(ent);
                 if (crv == null) continue;
 
-                if (ClosedCurveGeometry.GetArea(crv) >= ClosedCurveGeometry.GetArea(outerCrv)) continue;
+                if (ClosedCurveGeometry.GetArea(crv) >= outerArea) continue;
 
                 Autodesk.AutoCAD.Geometry.Point2d centroid = ClosedCurveGeometry.GetCentroid(crv);
                 if (IsPointInside(outerCrv, centroid))

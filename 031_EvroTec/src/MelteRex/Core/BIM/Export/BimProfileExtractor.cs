@@ -341,25 +341,16 @@ namespace MelteRex.Core.BIM.Export
             double R_eff = Math.Abs(cU); // distanza del baricentro dall'asse
             // A centroid on the axis would sweep zero volume, so it cannot confirm a revolution.
             if (R_eff < 1e-9) return null;
-            double approx = A * angle * R_eff;
             double vol = solid.MassProperties.Volume;
             if (vol < 1e-12) return null;
             // With a 3% tolerance, a computed 3.14 matches real volumes from about 3.05 to 3.24.
             // If it fails, the sweeps 2π − angle, π − angle and π + angle are tried before giving up.
-            if (Math.Abs(approx - vol) / vol > 0.03)
-            {
-                // Prova l'angolo complementare 2π - angle (rotazione nel senso opposto)
-                // e gli angoli π - angle e π + angle (normali dei cap uscenti).
-                double angleAlt = 2 * Math.PI - angle;
-                double approx2 = A * angleAlt * R_eff;
-                if (Math.Abs(approx2 - vol) / vol > 0.03)
-                {
-                    angleAlt = Math.PI - angle;
-                    if (Math.Abs(A * angleAlt * R_eff - vol) / vol > 0.03) angleAlt = Math.PI + angle;
-                    if (Math.Abs(A * angleAlt * R_eff - vol) / vol > 0.03) return null;
-                }
-                angle = angleAlt;
-            }
+            // Dopo l'angolo misurato: il complementare 2π - angle (rotazione nel senso opposto)
+            // e gli angoli π - angle e π + angle (normali dei cap uscenti).
+            double[] candidates = { angle, 2 * Math.PI - angle, Math.PI - angle, Math.PI + angle };
+            int fit = Array.FindIndex(candidates, a => !(Math.Abs(A * a * R_eff - vol) / vol > 0.03));
+            if (fit < 0) return null;
+            angle = candidates[fit];
             // Direzione dell'asse di rivoluzione nel sistema locale del cap.
             var axisDir = (lineDir.DotProduct(ax), lineDir.DotProduct(ay), lineDir.DotProduct(localZ));
             double s = UnitScale;

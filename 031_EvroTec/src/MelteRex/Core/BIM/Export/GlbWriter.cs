@@ -51,24 +51,28 @@ namespace MelteRex.Core.BIM.Export
             List<SceneNode> nodes,
             bool yUpSwap = true)
         {
-            // The original index is kept for the remap. A mesh counts only if at least one
-            // primitive has 9 floats (one triangle) for mode 4, or 6 floats (one segment)
-            // otherwise.
+            // The original index is kept for the remap. A primitive is kept only if it has 9 floats
+            // (one triangle) for mode 4, or 6 floats (one segment) otherwise; a mesh counts only if
+            // at least one primitive is kept.
+            bool Usable(ScenePrimitive p) => p.Positions?.Length >= (p.Mode == 4 ? 9 : 6);
             var validMeshes = meshes
-                .Select((m, i) => (m, i))
-                .Where(x => x.m.Primitives.Count > 0 &&
-                            x.m.Primitives.Any(p => p.Positions?.Length >= (p.Mode == 4 ? 9 : 6)))
-                .Select(x =>
+                .Select((m, i) =>
                 {
-                    var kept = new SceneMesh { Name = x.m.Name };
-                    kept.Primitives.AddRange(x.m.Primitives.Where(p => p.Positions?.Length >= (p.Mode == 4 ? 9 : 6)));
-                    return (m: kept, x.i);
+                    var kept = new SceneMesh { Name = m.Name };
+                    kept.Primitives.AddRange(m.Primitives.Where(Usable));
+                    return (m: kept, i);
                 })
+                .Where(x => x.m.Primitives.Count > 0)
                 .ToList();
+
+            // Build meshIndex remap: original index -> position in validMeshes
+            var meshIndexRemap = new Dictionary<int, int>();
+            for (int i = 0; i < validMeshes.Count; i++)
+                meshIndexRemap[validMeshes[i].i] = i;
 
             // Nodes are checked against the kept meshes. A node pointing at a mesh filtered out
             // above is dropped here.
-            var validNodes = nodes.Where(n => validMeshes.Any(x => x.i == n.MeshIndex)).ToList();
+            var validNodes = nodes.Where(n => meshIndexRemap.ContainsKey(n.MeshIndex)).ToList();
 
             if (validNodes.Count == 0)
                 throw new ArgumentException("Nessun nodo valido nella scena.");
@@ -105,11 +109,6 @@ namespace MelteRex.Core.BIM.Export
                     primDescs.Add(WritePrimitive(bw, prim, yUpSwap));
                 primDescsAll.Add(primDescs);
             }
-
-            // Build meshIndex remap: original index -> position in validMeshes
-            var meshIndexRemap = new Dictionary<int, int>();
-            for (int i = 0; i < validMeshes.Count; i++)
-                meshIndexRemap[validMeshes[i].i] = i;
 
             // Flush before ToArray so that every written byte is in the array.
             bw.Flush();

@@ -109,7 +109,7 @@ public sealed class SectionModel
                 ForegroundStyle    = ReadStyle(v, ref i),
                 TangencyStyle      = ReadStyle(v, ref i),
                 BlockRefHandle     = S(v, ref i),
-                MarkerHandles      = v.Length > 48 ? S(v, ref i) : string.Empty
+                MarkerHandles      = v.Length > i ? S(v, ref i) : string.Empty
             };
             return model;
         }
