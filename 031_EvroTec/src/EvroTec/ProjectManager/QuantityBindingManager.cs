@@ -115,8 +115,8 @@ namespace EvroTec.ProjectManager
             var newCb = new ComputeBinding(handleHex, typologyId ?? cb?.TypologyId, newList);
             SaveToXRecord(db, newCb);
 
-            // A failed save throws before this point, so the cache only holds data that was
-            // written to the drawing.
+            // A failed save throws before this point and the cache is left as it was. A handle
+            // not found in the drawing is not written, yet it is still cached here.
             _cache[handleHex] = newCb;
             return binding.BindingId;
         }

@@ -261,8 +261,8 @@ public static class AcusticInputModelBuilder
             int addedBefore = flanking.Count;
             HashSet<string> fdAdded = new(StringComparer.Ordinal);
             HashSet<string> dfAdded = new(StringComparer.Ordinal);
-            // Per ogni coppia F/f distinta: percorso Ff tra i due muri laterali, più i
-            // percorsi Fd e Df che passano per il muro diretto.
+            // Per ogni coppia F/f distinta: percorso Ff tra i due muri laterali; i percorsi
+            // Fd e Df che passano per il muro diretto, una sola volta per muro laterale.
             foreach (string fWall in candidatesF)
             {
                 foreach (string fWallBelow in candidatesB)

@@ -431,7 +431,8 @@ namespace EvroTec.Core.BIM
                 if (Math.Abs(polyline.GetBulgeAt(i)) > 1e-9) return false;
             }
             // A single-vertex polyline is rejected because the end-vertex block in
-            // PlaceOnRectilinearPolyline reads vertex n-2.
+            // PlaceOnRectilinearPolyline takes its direction from vertex segCount-1 to the end
+            // vertex, which needs two vertices.
             return n >= 2;
         }
 

@@ -126,8 +126,8 @@ namespace EvroTec.Modules.MirrorAxis
                     ed.WriteMessage($"\n  Mirror plane normal: " +
                         $"({mirrorPlane.Normal.X:F4}, {mirrorPlane.Normal.Y:F4}, {mirrorPlane.Normal.Z:F4})");
 
-                    // Model space is opened for write because appending mirrored copies needs
-                    // that.
+                    // Model space is opened for write. In Copy mode it is the owner that
+                    // DeepCloneObjects clones each copy into, so no copy is appended here.
                     BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                     BlockTableRecord ms = (BlockTableRecord)tr.GetObject(
                         bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);

@@ -195,7 +195,7 @@ namespace EvroTec.Core.BIM.Commands
                 s.Add(ib[i]);
                 // AddEdge drops self-loops and duplicates, so two overlapping segments contribute
                 // each shared sub-edge once, and the sub-edge counts as closed only if the
-                // undirected edge survives pruning.
+                // undirected edge survives pruning and bridge removal.
                 for (var k = 1; k < s.Count; k++) AddEdge(s[k - 1], s[k]);
             }
 

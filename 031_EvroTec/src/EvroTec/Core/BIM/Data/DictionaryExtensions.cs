@@ -15,7 +15,7 @@ namespace EvroTec.Core.BIM.Data
         /// </summary>
         private const string MainDictName = "MelteRex_BIM_Data";
 
-        /// <summary>Apre in scrittura o crea (se richiesto) il sotto-dizionario MelteRex_BIM_Data.</summary>
+        /// <summary>Apre il sotto-dizionario MelteRex_BIM_Data: in scrittura, creandolo se manca, con createMsg true; in lettura altrimenti.</summary>
         public static DBDictionary GetMelteRexDictionary(this DBObject obj, Transaction tr, bool createMsg = false)
         {
             // Read-only callers (createMsg false) never create anything, so reading an entity with

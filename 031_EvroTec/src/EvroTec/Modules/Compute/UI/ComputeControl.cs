@@ -577,7 +577,8 @@ public sealed class ComputeControl : UserControl
     private void OnGridCellEndEdit(object? sender, DataGridViewCellEventArgs e)
     {
         if (e.ColumnIndex != ColUnitPrice) return;
-        // The bounds check guards against the grid and _filteredRows getting out of step.
+        // Only row indices within _filteredRows' count are handled; the row's data itself is read
+        // from the grid row's Tag below.
         if (e.RowIndex < 0 || e.RowIndex >= _filteredRows.Count) return;
 
         var newPriceStr = _grid.Rows[e.RowIndex].Cells[ColUnitPrice].Value?.ToString();
