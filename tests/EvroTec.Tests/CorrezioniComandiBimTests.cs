@@ -8,7 +8,7 @@ namespace EvroTec.Tests;
 
 /// <summary>
 /// BIM commands after the issue 44 mends, typed in the host: FLOOR_3D on a reopened drawing, CEILING_EDIT of an
-/// island, PILLAR_LOFT_REMOVE beside another group, RAIL_TAG's 2D layer, RAMP_ADD and STAIR_L_ADD defaults.
+/// island, PILLAR_LOFT_REMOVE beside another group.
 /// </summary>
 public class CorrezioniComandiBimTests : IDisposable
 {
@@ -96,81 +96,5 @@ public class CorrezioniComandiBimTests : IDisposable
         var pilastro = Assert.Single(Solidi(doc.Database, "LIV1_PI3D"));
         Assert.Equal(new Point3d(5, 0, 0), pilastro.GeometricExtents.MinPoint);
         Assert.Equal(new Point3d(6, 1, 3), pilastro.GeometricExtents.MaxPoint);
-    }
-
-    /// <summary>RAIL_TAG keeps the railing's 2D layer (the level's _RNG2D) in its record, as RAIL_LIST shows.</summary>
-    [Fact]
-    public void RailTag_IlRecordTieneIlLayer2D()
-    {
-        var doc = Disegno.Nuovo();
-        CommandHost.Load(typeof(RailStyleCommands).Assembly);
-        string host;
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var profilo = new Polyline();
-            profilo.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0); profilo.AddVertexAt(1, new Point2d(40, 0), 0, 0, 0);
-            profilo.AddVertexAt(2, new Point2d(40, 8), 0, 0, 0); profilo.AddVertexAt(3, new Point2d(0, 8), 0, 0, 0);
-            profilo.Closed = true;
-            ms.AppendEntity(profilo); tr.AddNewlyCreatedDBObject(profilo, true);
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(4000, 100), 0, 0, 0);
-            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-            host = pl.Handle.ToString();
-            tr.Commit();
-        }
-        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\n" + "last\n" +
-            "RAIL_TAG\n" + host + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_LIST\n");
-        CommandHost.RunScript();
-
-        string lista = Disegno.Uscita.Substring(Disegno.Uscita.IndexOf("Command: RAIL_LIST", StringComparison.Ordinal));
-        Assert.Contains("Layer2D  : 0_RNG2D", lista);
-    }
-
-    /// <summary>Enter at RAMP_ADD's start slab prompt takes the 0.15 it shows; the end slab follows it.</summary>
-    [Fact]
-    public void RampAdd_InvioSullaSolettaInizialePrendeIlDefault()
-    {
-        var doc = Disegno.Nuovo();
-        SolaiTests.Contorno(doc.Database, 1, 1);
-        string asse;
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var pl = new Polyline { Layer = "LIV1" };
-            pl.AddVertexAt(0, new Point2d(0, 5), 0, 0, 0); pl.AddVertexAt(1, new Point2d(10, 5), 0, 0, 0);
-            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-            asse = pl.Handle.ToString();
-            tr.Commit();
-        }
-        // Start 0, name R1, axis side 0.6 + 0.6, rise 0.5, then Enter at the slabs, the transition and the interval.
-        CommandHost.Input = new StringReader("RAMP_ADD\n" + asse + "\n0\nR1\n\n\n\n0.5\n\n\n\n\nRAMP_LIST\n");
-        CommandHost.Load(typeof(RampCommands).Assembly);
-        CommandHost.RunScript();
-
-        Assert.Contains("\"R1\" | Axis | L=1.200 m | Rise=0.500 m | Z:0.00→0.50 | Slab:0.150/0.150", Disegno.Uscita);
-    }
-
-    /// <summary>Enter at STAIR_L_ADD's step count takes the 10 steps it offers.</summary>
-    [Fact]
-    public void StairLAdd_InvioSulNumeroDiGradiniPrendeIDieci()
-    {
-        var doc = Disegno.Nuovo();
-        string linea;
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var l = new Polyline();
-            l.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0); l.AddVertexAt(1, new Point2d(3, 0), 0, 0, 0);
-            ms.AppendEntity(l); tr.AddNewlyCreatedDBObject(l, true);
-            linea = l.Handle.ToString();
-            tr.Commit();
-        }
-        CommandHost.Input = new StringReader("STAIR_L_ADD\n" + linea + "\n0\nS1\nLeft\n1.2\n\n\n1.7\n\n\n\n\nSTAIR_L_LIST\n");
-        CommandHost.Load(typeof(StairCommands).Assembly);
-        CommandHost.RunScript();
-
-        string lista = Disegno.Uscita.Substring(Disegno.Uscita.IndexOf("Command: STAIR_L_LIST", StringComparison.Ordinal));
-        Assert.Matches(@"\[\s*" + linea + @"\] S1\s+0\s+Left\s+1\.20m\s+10\s+17cm", lista);
     }
 }

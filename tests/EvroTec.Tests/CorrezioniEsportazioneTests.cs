@@ -22,23 +22,30 @@ public class CorrezioniEsportazioneTests : IDisposable
         Directory.Delete(dir, true);
     }
 
-    [Fact]
-    public void GlbExport_FacciaLontanaDallOrigineCentrataSenzaArrotondamenti()
+    /// <summary>BIM_GLB_EXPORT of a drawing saved as dir/nome.dwg holding the one entity made; the first accessor of nome.glb.</summary>
+    private JsonElement PrimoAccessorGlb(string nome, Func<Entity> entita)
     {
         var doc = Disegno.Nuovo("BIM_GLB_EXPORT\n");
-        doc.Database.Filename = Path.Combine(dir, "lotto.dwg");
+        doc.Database.Filename = Path.Combine(dir, nome + ".dwg");
         using (var tr = doc.Database.TransactionManager.StartTransaction())
         {
             var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var face = new Face(new Point3d(4000000.1, 0, 0), new Point3d(4000002.3, 0, 0), new Point3d(4000002.3, 3, 0), true, true, true, true);
-            ms.AppendEntity(face); tr.AddNewlyCreatedDBObject(face, true);
+            var e = entita();
+            ms.AppendEntity(e); tr.AddNewlyCreatedDBObject(e, true);
             tr.Commit();
         }
         CommandHost.Load(typeof(GlbExportCommand).Assembly);
         CommandHost.RunScript();
+        return Json(Path.Combine(dir, nome + ".glb")).RootElement.GetProperty("accessors")[0];
+    }
+
+    [Fact]
+    public void GlbExport_FacciaLontanaDallOrigineCentrataSenzaArrotondamenti()
+    {
+        var acc = PrimoAccessorGlb("lotto", () =>
+            new Face(new Point3d(4000000.1, 0, 0), new Point3d(4000002.3, 0, 0), new Point3d(4000002.3, 3, 0), true, true, true, true));
 
         // The face, 2.2 wide, is centred on its own box: x from -1.1 to 1.1, as the linework and solids are.
-        var acc = Json(Path.Combine(dir, "lotto.glb")).RootElement.GetProperty("accessors")[0];
         Assert.Equal(-1.1, acc.GetProperty("min")[0].GetDouble(), 4);
         Assert.Equal(1.1, acc.GetProperty("max")[0].GetDouble(), 4);
     }
@@ -46,23 +53,16 @@ public class CorrezioniEsportazioneTests : IDisposable
     [Fact]
     public void GlbExport_ArcoDiPolilineaSuPianoVerticaleResta()
     {
-        var doc = Disegno.Nuovo("BIM_GLB_EXPORT\n");
-        doc.Database.Filename = Path.Combine(dir, "arco.dwg");
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        var acc = PrimoAccessorGlb("arco", () =>
         {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
             // A half circle of radius 1 drawn on the YZ plane (normal X): from y 0 to y 2, dipping to z -1.
             var pl = new Polyline { Normal = Vector3d.XAxis };
             pl.AddVertexAt(0, new Point2d(0, 0), 1, 0, 0);
             pl.AddVertexAt(1, new Point2d(2, 0), 0, 0, 0);
-            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-            tr.Commit();
-        }
-        CommandHost.Load(typeof(GlbExportCommand).Assembly);
-        CommandHost.RunScript();
+            return pl;
+        });
 
         // glTF is Y-up: its y is the drawing's z (the arc's 1 of depth), its z the drawing's -y (the 2 of width).
-        var acc = Json(Path.Combine(dir, "arco.glb")).RootElement.GetProperty("accessors")[0];
         Assert.Equal(0, acc.GetProperty("max")[0].GetDouble() - acc.GetProperty("min")[0].GetDouble(), 4);
         Assert.Equal(1, acc.GetProperty("max")[1].GetDouble() - acc.GetProperty("min")[1].GetDouble(), 2);
         Assert.Equal(2, acc.GetProperty("max")[2].GetDouble() - acc.GetProperty("min")[2].GetDouble(), 4);

@@ -5,7 +5,7 @@ using EvroTec.Core.BIM.Commands;
 
 namespace EvroTec.Tests;
 
-/// <summary>Issue 44, BIM model mends typed in the host: WALL_FROM_CURVE on a line, LANDING_3D on a raised outline, EVROTEC_CAMVIEW in a user coordinate system, RAIL_3D on a closed polyline.</summary>
+/// <summary>Issue 44, BIM model mends typed in the host: WALL_FROM_CURVE on a line, EVROTEC_CAMVIEW in a user coordinate system, RAIL_3D on a closed polyline.</summary>
 public class CorrezioniModelloBimTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
@@ -41,27 +41,6 @@ public class CorrezioniModelloBimTests : IDisposable
         Assert.Equal(6.0, muro.Length, 9);
         using var tr = doc.Database.TransactionManager.StartTransaction();
         Assert.True(EvroTec.Core.BIM.Data.WallRepository.HasBimData(muro.ObjectId, tr));
-    }
-
-    [Fact]
-    public void Landing3D_ContornoInQuota_SolidoDallaQuotaInferiore()
-    {
-        var doc = Disegno.Nuovo();
-        string c = SolaiTests.Contorno(doc.Database, 1.2, 1.2);
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var pl = (Polyline)tr.GetObject(doc.Database.GetObjectId(false, new Handle(Convert.ToInt64(c, 16)), 0), OpenMode.ForWrite);
-            pl.Elevation = 1.0;
-            tr.Commit();
-        }
-        CommandHost.Input = new StringReader("LANDING_ADD\n" + c + "\n1.7\nP1\n0.2\nLANDING_3D\n");
-        CommandHost.Load(typeof(StairCommands).Assembly);
-        CommandHost.RunScript();
-
-        // The outline drawn at 1.00 still gives the landing from its bottom (1.50) to its top (1.70).
-        var solido = Assert.Single(Entita(doc.Database).OfType<Solid3d>());
-        Assert.Equal(1.5, solido.GeometricExtents.MinPoint.Z, 9);
-        Assert.Equal(1.7, solido.GeometricExtents.MaxPoint.Z, 9);
     }
 
     [Fact]

@@ -1,43 +1,18 @@
-using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using EvroTec.Modules.Compute;
-using EvroTec.Modules.PointCloud;
 using EvroTec.Modules.Sweep;
 
 namespace EvroTec.Tests;
 
-/// <summary>Take-off, point-cloud and sweep modules: faults mended in issue 44.</summary>
+/// <summary>Take-off and sweep modules: faults mended in issue 44.</summary>
 public class CorrezioniModuliTests : IDisposable
 {
-    private readonly string file = Path.Combine(Path.GetTempPath(), "evrotec_i44c_" + Guid.NewGuid().ToString("N") + ".xyz");
-
     public void Dispose()
     {
         CommandHost.Reset();
-        File.Delete(file);
         PrezziarioManager.Reset();
         LayerMepMapper.Invalidate();
-    }
-
-    /// <summary>A closed polyline through the points, on layer 0.</summary>
-    private static string Poligono(Database db, params Point2d[] pts)
-    {
-        using var tr = db.TransactionManager.StartTransaction();
-        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-        var pl = new Polyline();
-        for (int i = 0; i < pts.Length; i++) pl.AddVertexAt(i, pts[i], 0, 0, 0);
-        pl.Closed = true;
-        ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-        tr.Commit();
-        return pl.Handle.ToString();
-    }
-
-    private static List<Entity> Entita(Database db)
-    {
-        using var tr = db.TransactionManager.StartTransaction();
-        var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
-        return ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
     }
 
     [Fact]
@@ -117,45 +92,6 @@ public class CorrezioniModuliTests : IDisposable
 
         Assert.Contains("[COMPUTO_ASSIGN_FROM_TOOL] Nessuna assegnazione in coda.", Disegno.Uscita);
         Assert.DoesNotContain("Unknown command", Disegno.Uscita);
-    }
-
-    [Fact]
-    public void PcloudCrop_RipetutoSulLayerLasciaUnSoloRiquadro()
-    {
-        File.WriteAllText(file, "0 0 0\n10 0 0\n10 8 0\n0 8 3\n");
-        var doc = Disegno.Nuovo();
-        string primo = Poligono(doc.Database, new Point2d(2, 1), new Point2d(6, 1), new Point2d(6, 5), new Point2d(2, 5));
-        string secondo = Poligono(doc.Database, new Point2d(3, 2), new Point2d(8, 2), new Point2d(8, 6), new Point2d(3, 6));
-        CommandHost.Input = new StringReader("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDCROP\n" + primo + "\n\nPCLOUDCROP\n" + secondo + "\n\n");
-        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
-        CommandHost.RunScript();
-
-        Assert.Contains("Crop piano [0] X[3.00,8.00] Y[2.00,6.00]", Disegno.Uscita);
-        // The second crop replaces the first one's frame.
-        var marker = Assert.Single(Entita(doc.Database).OfType<Polyline3d>());
-        Assert.Equal(new Point3d(3, 2, 0), marker.StartPoint);
-    }
-
-    [Fact]
-    public void PcloudSec_NuvolaLontanaDallOrigineTagliataAttornoAlSuoCentro()
-    {
-        // A survey cloud 20 km from the origin.
-        File.WriteAllText(file, "20000 5000 0\n20010 5000 0\n20010 5008 0\n20000 5008 3\n");
-        var doc = Disegno.Nuovo("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDSEC_SET\n1\n0.5\n");
-        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
-        CommandHost.RunScript();
-
-        var pc = Entita(doc.Database).OfType<PointCloudEx>().Single();
-        var crops = (List<PointCloudCrop>)typeof(PointCloudEx)
-            .GetField("crops", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(pc)!;
-        // Both vertical crops span the cloud, centred on it.
-        Assert.Equal(2, crops.Count);
-        foreach (var crop in crops)
-        {
-            var v = crop.Vertices.Cast<Point3d>().ToList();
-            Assert.InRange(20005.0, v.Min(q => q.X), v.Max(q => q.X));
-            Assert.InRange(5004.0, v.Min(q => q.Y), v.Max(q => q.Y));
-        }
     }
 
     [Fact]

@@ -36,13 +36,14 @@ public class NuvolaTests : IDisposable
         return ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<PointCloudEx>().Single();
     }
 
-    private static string Rettangolo(Database db)
+    /// <summary>A closed rectangle on layer 0 from (x0, y0) to (x1, y1), by default 2..6 x 1..5; returns its handle.</summary>
+    private static string Rettangolo(Database db, double x0 = 2, double y0 = 1, double x1 = 6, double y1 = 5)
     {
         using var tr = db.TransactionManager.StartTransaction();
         var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
         var pl = new Polyline();
-        pl.AddVertexAt(0, new Point2d(2, 1), 0, 0, 0); pl.AddVertexAt(1, new Point2d(6, 1), 0, 0, 0);
-        pl.AddVertexAt(2, new Point2d(6, 5), 0, 0, 0); pl.AddVertexAt(3, new Point2d(2, 5), 0, 0, 0);
+        pl.AddVertexAt(0, new Point2d(x0, y0), 0, 0, 0); pl.AddVertexAt(1, new Point2d(x1, y0), 0, 0, 0);
+        pl.AddVertexAt(2, new Point2d(x1, y1), 0, 0, 0); pl.AddVertexAt(3, new Point2d(x0, y1), 0, 0, 0);
         pl.Closed = true;
         ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
         tr.Commit();
@@ -105,6 +106,43 @@ public class NuvolaTests : IDisposable
         CommandHost.RunScript();
         Assert.Contains("Crop piano [0] rimosso.", Disegno.Uscita);
         Assert.Empty(Entita(doc.Database).OfType<Polyline3d>());
+    }
+
+    [Fact]
+    public void PcloudCrop_RipetutoSulLayerLasciaUnSoloRiquadro()
+    {
+        var doc = Disegno.Nuovo();
+        string primo = Rettangolo(doc.Database);
+        string secondo = Rettangolo(doc.Database, 3, 2, 8, 6);
+        CommandHost.Input = new StringReader("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDCROP\n" + primo + "\n\nPCLOUDCROP\n" + secondo + "\n\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("Crop piano [0] X[3.00,8.00] Y[2.00,6.00]", Disegno.Uscita);
+        // The second crop replaces the first one's frame.
+        var marker = Assert.Single(Entita(doc.Database).OfType<Polyline3d>());
+        Assert.Equal(new Point3d(3, 2, 0), marker.StartPoint);
+    }
+
+    [Fact]
+    public void PcloudSec_NuvolaLontanaDallOrigineTagliataAttornoAlSuoCentro()
+    {
+        // A survey cloud 20 km from the origin, in place of the fixture's.
+        File.WriteAllText(file, "20000 5000 0\n20010 5000 0\n20010 5008 0\n20000 5008 3\n");
+        var doc = Disegno.Nuovo("POINTCLOUDATTACH\n" + file + "\n\n\n\nPCLOUDSEC_SET\n1\n0.5\n");
+        CommandHost.Load(typeof(PointCloudSectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        var pc = Nuvola(doc.Database);
+        var crops = Campo<List<PointCloudCrop>>(pc, "crops");
+        // Both vertical crops span the cloud, centred on it.
+        Assert.Equal(2, crops.Count);
+        foreach (var crop in crops)
+        {
+            var v = crop.Vertices.Cast<Point3d>().ToList();
+            Assert.InRange(20005.0, v.Min(q => q.X), v.Max(q => q.X));
+            Assert.InRange(5004.0, v.Min(q => q.Y), v.Max(q => q.Y));
+        }
     }
 
     private static T Campo<T>(object o, string nome) =>

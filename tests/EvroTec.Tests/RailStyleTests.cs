@@ -75,6 +75,8 @@ public class RailStyleTests : IDisposable
         Assert.Contains("Stato    : NEEDS_REGEN", lista);
         Assert.Contains("Corrimano: PIATTO_40  H=1", lista);
         Assert.Contains("Passo    : 1.2  Offset=0.05", lista);
+        // The record keeps the railing's 2D layer, the level's _RNG2D, as the label's.
+        Assert.Contains("Layer2D  : 0_RNG2D", lista);
         using var tr2 = doc.Database.TransactionManager.StartTransaction();
         var ms2 = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
         var etichetta = Assert.Single(ms2.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<DBText>());

@@ -17,8 +17,11 @@ public class RampeTests : IDisposable
         return ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
     }
 
-    /// <summary>A 10 m open axis on LIV1 (current layer, no level) and the answers of RAMP_ADD: start 0, axis side 0.6 + 0.6, rise 0.5, no slab (0).</summary>
-    private static string Rampa(Database db)
+    /// <summary>
+    /// A 10 m open axis on LIV1 (current layer, no level) and the answers of RAMP_ADD: start 0, axis side 0.6 + 0.6,
+    /// rise 0.5, then <paramref name="solette"/> from the start slab on (by default no slab (0), the end slab, the interval).
+    /// </summary>
+    private static string Rampa(Database db, string solette = "0\n\n\n")
     {
         SolaiTests.Contorno(db, 1, 1);
         using var tr = db.TransactionManager.StartTransaction();
@@ -27,7 +30,7 @@ public class RampeTests : IDisposable
         pl.AddVertexAt(0, new Point2d(0, 5), 0, 0, 0); pl.AddVertexAt(1, new Point2d(10, 5), 0, 0, 0);
         ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
         tr.Commit();
-        return "RAMP_ADD\n" + pl.Handle + "\n0\nR1\n\n\n\n0.5\n0\n\n\n";
+        return "RAMP_ADD\n" + pl.Handle + "\n0\nR1\n\n\n\n0.5\n" + solette;
     }
 
     [Fact]
@@ -45,11 +48,20 @@ public class RampeTests : IDisposable
         Assert.Equal("P2  Z=2.00m  sp=0.20m", testo.TextString);
     }
 
-    [Fact]
-    public void Landing3D_SolidoDelPianerottoloSulLayerStl()
+    /// <summary>The outline drawn at 0, or raised to 1.00: either way the landing stands at its own heights.</summary>
+    [Theory]
+    [InlineData(0.0)]
+    [InlineData(1.0)]
+    public void Landing3D_SolidoDelPianerottoloSulLayerStl(double quotaContorno)
     {
         var doc = Disegno.Nuovo();
         string c = SolaiTests.Contorno(doc.Database, 1.2, 1.2);
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var pl = (Polyline)tr.GetObject(doc.Database.GetObjectId(false, new Handle(Convert.ToInt64(c, 16)), 0), OpenMode.ForWrite);
+            pl.Elevation = quotaContorno;
+            tr.Commit();
+        }
         CommandHost.Input = new StringReader("LANDING_ADD\n" + c + "\n1.7\nP1\n0.2\nLANDING_3D\n");
         CommandHost.Load(typeof(StairCommands).Assembly);
         CommandHost.RunScript();
@@ -79,6 +91,18 @@ public class RampeTests : IDisposable
         Assert.Contains(ents.OfType<DBText>(), t => t.TextString == "R1  ↑5.0%  Z:0.00→0.50");
         var bordi = ents.OfType<Polyline>().Where(p => !p.Closed && p.NumberOfVertices > 2).Select(p => p.GetPoint2dAt(0).Y).OrderBy(y => y);
         Assert.Equal(new[] { 4.4, 5.6 }, bordi.Select(y => Math.Round(y, 9)));
+    }
+
+    [Fact]
+    public void RampAdd_InvioSullaSolettaInizialePrendeIlDefault()
+    {
+        var doc = Disegno.Nuovo();
+        // Enter at the slabs, the transition and the interval: the start slab takes the 0.15 it shows, the end slab follows it.
+        CommandHost.Input = new StringReader(Rampa(doc.Database, "\n\n\n\n") + "RAMP_LIST\n");
+        CommandHost.Load(typeof(RampCommands).Assembly);
+        CommandHost.RunScript();
+
+        Assert.Contains("\"R1\" | Axis | L=1.200 m | Rise=0.500 m | Z:0.00→0.50 | Slab:0.150/0.150", Disegno.Uscita);
     }
 
     [Fact]

@@ -10,8 +10,11 @@ public class ScaleTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
 
-    [Fact]
-    public void StairLAdd_RampaSullaPolilineaConPedataEAlzata()
+    /// <summary>The step count typed, or Enter on the 10 offered.</summary>
+    [Theory]
+    [InlineData("10")]
+    [InlineData("")]
+    public void StairLAdd_RampaSullaPolilineaConPedataEAlzata(string gradini)
     {
         var doc = Disegno.Nuovo();
         string linea;
@@ -24,7 +27,7 @@ public class ScaleTests : IDisposable
             linea = l.Handle.ToString();
             tr.Commit();
         }
-        CommandHost.Input = new StringReader("STAIR_L_ADD\n" + linea + "\n0\nS1\nLeft\n1.2\n10\n\n1.7\n\n\n\n\nSTAIR_L_LIST\n");
+        CommandHost.Input = new StringReader("STAIR_L_ADD\n" + linea + "\n0\nS1\nLeft\n1.2\n" + gradini + "\n\n1.7\n\n\n\n\nSTAIR_L_LIST\n");
         CommandHost.Load(typeof(StairCommands).Assembly);
         CommandHost.RunScript();
 
