@@ -17,7 +17,7 @@ namespace ZenriTra.Tests
     public class SectionsProfilesJobTests
     {
         // Sessione nuova con la palette caricata.
-        private static AnpPaletteMainUc Session()
+        internal static AnpPaletteMainUc Session()
         {
             CommandHost.Output = new StringWriter();
             CommandHost.Input = new StringReader("");
@@ -56,12 +56,32 @@ namespace ZenriTra.Tests
             return Add(cPoly);
         }
 
-        private static List<T> ModelSpace<T>() where T : Entity
+        internal static List<T> ModelSpace<T>() where T : Entity
         {
             Database db = CommandHost.ActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
                 return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
                     .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+        }
+
+        // Gli estremi di una curva del disegno.
+        private static Point3d[] Vertices(ObjectId cId)
+        {
+            using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                var cCurve = (Curve)tr.GetObject(cId, OpenMode.ForRead);
+                return new[] { cCurve.StartPoint, cCurve.EndPoint };
+            }
+        }
+
+        private static LayerTableRecord Layer(string csName)
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var cTable = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
+                return (LayerTableRecord)tr.GetObject(cTable[csName], OpenMode.ForRead);
+            }
         }
 
         private static IEnumerable<TreeNode> All(TreeNodeCollection cNodes) => cNodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
@@ -155,6 +175,84 @@ namespace ZenriTra.Tests
             Assert.True(cArc.Center.DistanceTo(new Point3d(200, 100, 0)) < 1e-3, cArc.Center.ToString());
         }
 
+        // Il tracciato "Nord" fatto da ANPTRACCIATO sulla polilinea data, con le progressive ogni 25; nella dialog delle
+        // curve che segue si fa fnCurves (poi Annulla, che la chiude). Restituisce il tracciato riletto dal disegno.
+        private static AnpTracciato Tracciato(ObjectId cAxis, string csPicks, Action<AnpTracciatoCurveDlg> fnCurves)
+        {
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n" + csPicks);
+            using (new Also<AnpTracciatoDlg>(d =>
+            {
+                Field<TextBox>(d, "m_txtName").Text = "Nord";
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Field<NumericUpDown>(d, "m_numProgressive").Value = 25;
+                Click(d, "m_cBtnSelPolyLine");
+            }))
+                Drive(() => Assert.True(CommandHost.Execute("ANPTRACCIATO")), fnCurves, "m_btnCancel");
+            Assert.True(Program.AnpDocument.Database.LoadTracciatiFromDb());
+            return Assert.Single(Program.AnpDocument.Database.Tracciati);
+        }
+
+        // Sessione nuova, terreno piano 400 x 400 e il tracciato "Nord" sull'asse 0,0 - 300,0 - 300,300 con la curva di
+        // raggio 100 sul vertice 300,0.
+        private static AnpTracciato NordWithCurve(out ObjectId cAxis)
+        {
+            Session();
+            Terrain(400, (x, y) => 0);
+            cAxis = Pline(false, 0, 0, 300, 0, 300, 300);
+            return Tracciato(cAxis, "300,0\n", c =>
+            {
+                Field<NumericUpDown>(c, "m_NumRaggio").Value = 100;
+                Click(c, "m_cBtnSelPolyLine");
+            });
+        }
+
+        [Fact]
+        public void Anptracciato_puts_the_curve_layer_in_the_curve_colour_of_the_alignment()
+        {
+            AnpTracciato cTrack = NordWithCurve(out ObjectId _);
+
+            Assert.Single(ModelSpace<Arc>());
+            LayerTableRecord cLayer = Layer(AnpCommon.LayerTracciati + "_NORD_CURVE");
+            Assert.False(cLayer.Color.IsByLayer);
+            Assert.Equal(cTrack.ColorCurveIndex, cLayer.Color.ColorIndex);
+        }
+
+        [Fact]
+        public void Anptracciato_labels_the_chainages_with_three_digit_metres()
+        {
+            Session();
+            Terrain(1200, (x, y) => 0);
+            Tracciato(Pline(false, 0, 0, 1100, 0), "", c => { });
+
+            // una progressiva ogni 50 (due tacche da 25) e in fondo la lunghezza
+            List<string> cLabels = ModelSpace<DBText>().Select(t => t.TextString).Where(s => s.Contains("+")).ToList();
+            Assert.Contains("0+050", cLabels);
+            Assert.Contains("1+050", cLabels);
+            Assert.Contains("1+100", cLabels);
+            Assert.DoesNotContain("0+50", cLabels);
+        }
+
+        [Fact]
+        public void Redrawing_an_alignment_whose_curve_no_longer_fits_keeps_the_whole_path()
+        {
+            NordWithCurve(out ObjectId cAxis);
+            Assert.Single(ModelSpace<Arc>());
+
+            // l'ultimo vertice portato a 50 dalla curva (il raggio 100 non ci sta più): il tracciato si ridisegna da sé
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                ((Polyline)tr.GetObject(cAxis, OpenMode.ForWrite)).SetPointAt(2, new Point2d(300, 50));
+                tr.Commit();
+            }
+
+            Assert.Empty(ModelSpace<Arc>());
+            // la progressiva finale è la lunghezza del percorso intero, 300 + 50, e le tacche seguono i due lati
+            List<string> cLabels = ModelSpace<DBText>().Select(t => t.TextString).Where(s => s.Contains("+")).ToList();
+            Assert.True(cLabels.Contains("0+350"), string.Join(" ", cLabels));
+            Assert.Contains(ModelSpace<Line>(), l => l.StartPoint.IsEqualTo(new Point3d(299.25, 50, 0)));
+        }
+
         [Fact]
         public void Anpprofile_shows_the_name_given_in_its_dialog_in_the_tree_and_in_the_title()
         {
@@ -166,12 +264,18 @@ namespace ZenriTra.Tests
             Assert.Contains(ModelSpace<DBText>(), t => t.TextString == "STRADA NORD");
         }
 
-        // Profilo lungo l'asse 5,20 - 35,20 sul terreno z = x / 2 e le sue sezioni ogni 10, larghe 5 per lato, fatte da
-        // "Crea sezioni" del suo nodo; restituisce le sezioni rilette dal disegno.
-        private static List<AnpSection> Sections(AnpPaletteMainUc cPalette, out AnpProfile cProfile)
+        // Profilo "Asse" lungo l'asse 5,20 - 35,20 sul terreno z = x / 2.
+        private static AnpProfile AsseProfile()
         {
             Terrain(40, (x, y) => x / 2);
-            cProfile = Profile(Pline(false, 5, 20, 35, 20), "Asse");
+            return Profile(Pline(false, 5, 20, 35, 20), "Asse");
+        }
+
+        // Il profilo di AsseProfile e le sue sezioni ogni 10, larghe 5 per lato, fatte da "Crea sezioni" del suo nodo;
+        // restituisce le sezioni rilette dal disegno.
+        private static List<AnpSection> Sections(AnpPaletteMainUc cPalette, out AnpProfile cProfile)
+        {
+            cProfile = AsseProfile();
             SelectNode<AnpProfile>(cPalette);
             Drive<AnpSectionsGroupDlg>(() => Click(cPalette, "m_MnuCreaSections"), d =>
             {
@@ -213,19 +317,141 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
-        public void DrawSections_draws_the_sections_of_the_profile_from_the_picked_point()
+        public void CreateSections_with_zero_spacing_warns_and_stays_open_so_the_spacing_can_be_corrected()
         {
             AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = AsseProfile();
+            SelectNode<AnpProfile>(cPalette);
+            bool bOpen = false;
+            Drive<AnpSectionsGroupDlg>(() => Click(cPalette, "m_MnuCreaSections"), d =>
+            {
+                Field<NumericUpDown>(d, "m_NumDist").Value = 0;
+                Field<NumericUpDown>(d, "m_NumProfSin").Value = 5;
+                Field<NumericUpDown>(d, "m_NumProfDex").Value = 5;
+                // OK fuori dal tick, così l'avviso si chiude; poi, se la dialog è ancora aperta, il passo giusto e OK
+                d.BeginInvoke((Action)(() =>
+                {
+                    Ok(d);
+                    bOpen = !d.IsDisposed && d.Visible;
+                    if (!bOpen) return;
+                    Field<NumericUpDown>(d, "m_NumDist").Value = 10;
+                    Ok(d);
+                }));
+            }, null);
+
+            Assert.Single(Messages);
+            Assert.True(bOpen);
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            Assert.Equal(4, cSections.Count);
+        }
+
+        // Le sezioni di Sections disegnate da "Disegna sezioni" a partire da 200,0; restituisce il loro profilo.
+        private static AnpProfile DrawnSections(AnpPaletteMainUc cPalette)
+        {
             Sections(cPalette, out AnpProfile cProfile);
             SelectNode<AnpProfile>(cPalette);
             CommandHost.Input = new StringReader("200,0\n");
             Drive<AnpSectionsDrawDlg>(() => Click(cPalette, "m_MnuDrawSections"), d => Ok(d), null);
+            return cProfile;
+        }
+
+        [Fact]
+        public void DrawSections_draws_the_sections_of_the_profile_from_the_picked_point()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
 
             // le sezioni disegnate: ciascuna col suo punto di riferimento e il terreno tagliato (quota x / 2 lungo la sezione)
             Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
             Assert.Equal(4, cSections.Count);
             Assert.All(cSections, s => Assert.NotEqual(Point3d.Origin, s.PointRef));
             Assert.Contains(ModelSpace<Entity>(), e => e.Layer == AnpCommon.LayerSezioniTerr);
+            // il bordo destro della tabella (angolo in basso a destra) sta all'estremo destro del terreno della sezione
+            Assert.All(cSections, s => Assert.Equal(Vertices(s.PolylineSectionId).Max(p => p.X), s.BordoRightBottom.X, 3));
+        }
+
+        [Fact]
+        public void OrderSections_draws_one_section_also_with_more_page_columns_than_sections()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            DrawnSections(cPalette);
+            SelectNode<AnpProfile>(cPalette);
+            // la dialog non è modale: resta aperta dopo la voce della palette
+            Click(cPalette, "m_MnuOrderSections");
+            AnpSectionsDrawOrderDlg d = Application.OpenForms.OfType<AnpSectionsDrawOrderDlg>().Single();
+            try
+            {
+                // gruppi con 6 colonne per foglio (le sezioni sono 4), e la sola terza sezione
+                Field<CheckBox>(d, "m_ckCreaGroups").Checked = true;
+                Field<NumericUpDown>(d, "m_numNColPage").Value = 6;
+                Field<ComboBox>(d, "m_cmbSectionsStart").SelectedIndex = 2;
+                Field<ComboBox>(d, "m_cmbSectionsEnd").SelectedIndex = 2;
+                Only(() => Ok(d));
+
+                Assert.Empty(Messages);
+                Assert.True(d.IsDisposed);
+            }
+            finally { if (!d.IsDisposed) d.Close(); }
+        }
+
+        [Fact]
+        public void RebuildSections_dialog_opens_with_a_stored_stake_height_above_its_maximum()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
+            // altezza dei picchetti 20 salvata nel profilo (la casella arriva a 10)
+            Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_HEIGHTPICCHETTI", "20");
+            SelectNode<AnpProfile>(cPalette);
+
+            AnpSectionsRbdDlg cDlg = Drive<AnpSectionsRbdDlg>(() => Click(cPalette, "m_MnuRicreaSections"), d => d.Close(), null);
+            Assert.NotNull(cDlg);
+        }
+
+        [Fact]
+        public void SurfaceProj_stores_the_proposed_colours_or_keeps_those_stored_in_the_profile()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
+            Func<string, string> Stored = csKey =>
+            {
+                Program.AnpDocument.Database.GetXData(cProfile.ObjectId, AnpCommon.AppXDataName, csKey, out string csValue);
+                return csValue;
+            };
+            Action Surface = () =>
+            {
+                SelectNode<AnpProfile>(cPalette);
+                Drive<AnpSectionsSurfaceProjDlg>(() => Click(cPalette, "m_mnuDrawSurfaceProj"), d => d.BeginInvoke((Action)(() => Ok(d))), null);
+            };
+
+            // profilo senza colori salvati: i colori proposti, 1 e 94
+            Surface();
+            Assert.Equal(new[] { "1", "94" }, new[] { Stored("ANP_PROFILE_SURFPROJCOLOR"), Stored("ANP_PROFILE_SURFEXTCOLOR") });
+            // colori 5 e 3 salvati nel profilo: OK senza scegliere un colore li tiene
+            Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_SURFPROJCOLOR", "5");
+            Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_SURFEXTCOLOR", "3");
+            Surface();
+            Assert.Equal(new[] { "5", "3" }, new[] { Stored("ANP_PROFILE_SURFPROJCOLOR"), Stored("ANP_PROFILE_SURFEXTCOLOR") });
+        }
+
+        [Fact]
+        public void CutFillAreas_are_drawn_also_where_the_design_goes_past_the_right_end_of_the_terrain()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
+            // la linea di progetto della prima sezione, 1 sopra il terreno, va 3 oltre il suo estremo destro
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            AnpSection cSection = cSections[0];
+            Point3d[] aTerrain = Vertices(cSection.PolylineSectionId);
+            double y = aTerrain[0].Y + 1, x0 = aTerrain.Min(p => p.X), x1 = aTerrain.Max(p => p.X);
+            ObjectId cProj = Pline(false, x0 + 1, y, x1 - 2, y, x1 + 2, y, x1 + 3, y);
+            Program.AnpDocument.Database.SetXData(cSection.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_PLPROJID", cProj.Handle.Value.ToString());
+            SelectNode<AnpProfile>(cPalette);
+
+            Only(() => Click(cPalette, "m_SubAreeTerrProj"));
+
+            // le aree tra progetto e terreno, col nome della sezione e la superficie
+            Assert.Contains(ModelSpace<DBText>(), t => t.TextString == "N: " + cSection.Name + "-1");
+            Assert.Contains(ModelSpace<DBText>(), t => t.TextString.StartsWith("A: "));
         }
 
         [Fact]

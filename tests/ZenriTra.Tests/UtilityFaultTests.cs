@@ -8,154 +8,16 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
 using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.SectionsProfilesJobTests;
 
 namespace ZenriTra.Tests
 {
-    // Tracciati e curve, testi, file del catasto: lavori avviati come li avvia l'utente (comando nell'host o voce della
-    // palette, le dialog guidate da un timer); il test guarda il risultato del lavoro nel disegno.
+    // Testi, file del catasto, proiezione su un piano: lavori avviati come li avvia l'utente (comando nell'host o
+    // pulsante della dialog, le dialog guidate da un timer); il test guarda il risultato del lavoro nel disegno.
+    // Sessione e lettura del disegno sono quelle di SectionsProfilesJobTests.
     [Collection("AcadHost")]
     public class UtilityFaultTests
     {
-        // Sessione nuova con la palette caricata.
-        private static AnpPaletteMainUc Session()
-        {
-            CommandHost.Output = new StringWriter();
-            CommandHost.Input = new StringReader("");
-            CommandHost.Reset();
-            CommandHost.Load(typeof(ZenriTra.Program).Assembly);
-            Assert.True(CommandHost.Execute("ANPPALETTE"));
-            Assert.True(CommandHost.Execute("ANPPALETTE"));
-            Messages.Clear();
-            return Program.MainPalette;
-        }
-
-        private static void Click(object o, string csName)
-        {
-            object c = Field<object>(o, csName);
-            if (c is ToolStripMenuItem cItem) cItem.PerformClick();
-            else ((Button)c).PerformClick();
-        }
-
-        // Terreno piano di due facce 3D sul quadrato d x d e il modello che lo raccoglie.
-        private static void Terrain(double d)
-        {
-            AnpLayerMng.Create("TERRENO", out ObjectId _);
-            Add(new Face(new Point3d(0, 0, 0), new Point3d(d, 0, 0), new Point3d(d, d, 0), true, true, true, true) { Layer = "TERRENO" });
-            Add(new Face(new Point3d(0, 0, 0), new Point3d(d, d, 0), new Point3d(0, d, 0), true, true, true, true) { Layer = "TERRENO" });
-            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
-        }
-
-        private static ObjectId Pline(params double[] aXY)
-        {
-            var cPoly = new Polyline();
-            for (int i = 0; i < aXY.Length; i += 2) cPoly.AddVertexAt(i / 2, new Point2d(aXY[i], aXY[i + 1]), 0, 0, 0);
-            return Add(cPoly);
-        }
-
-        private static List<T> ModelSpace<T>() where T : Entity
-        {
-            Database db = CommandHost.ActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
-                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
-        }
-
-        private static LayerTableRecord Layer(string csName)
-        {
-            Database db = CommandHost.ActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var cTable = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
-                return (LayerTableRecord)tr.GetObject(cTable[csName], OpenMode.ForRead);
-            }
-        }
-
-        // Il tracciato "Nord" fatto da ANPTRACCIATO sulla polilinea data, con le progressive ogni nProgr; nella dialog
-        // delle curve che segue si fa fnCurves (poi Annulla, che la chiude). Restituisce il tracciato riletto dal disegno.
-        private static AnpTracciato Tracciato(ObjectId cAxis, int nProgr, string csPicks, Action<AnpTracciatoCurveDlg> fnCurves)
-        {
-            CommandHost.Input = new StringReader(cAxis.Handle + "\n" + csPicks);
-            Nested.Add(typeof(AnpTracciatoDlg));
-            var cTimer = new Timer { Interval = 100 };
-            bool bDone = false;
-            cTimer.Tick += (s, e) =>
-            {
-                AnpTracciatoDlg d = Application.OpenForms.OfType<AnpTracciatoDlg>().FirstOrDefault(f => f.Visible);
-                if (d == null || bDone) return;
-                bDone = true;
-                Field<TextBox>(d, "m_txtName").Text = "Nord";
-                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
-                Field<NumericUpDown>(d, "m_numProgressive").Value = nProgr;
-                Click(d, "m_cBtnSelPolyLine");
-            };
-            cTimer.Start();
-            try { Drive(() => Assert.True(CommandHost.Execute("ANPTRACCIATO")), fnCurves, "m_btnCancel"); }
-            finally { cTimer.Dispose(); Nested.Remove(typeof(AnpTracciatoDlg)); }
-            Assert.True(Program.AnpDocument.Database.LoadTracciatiFromDb());
-            return Assert.Single(Program.AnpDocument.Database.Tracciati);
-        }
-
-        [Fact]
-        public void Anptracciato_puts_the_curve_layer_in_the_curve_colour_of_the_alignment()
-        {
-            Session();
-            Terrain(400);
-            ObjectId cAxis = Pline(0, 0, 300, 0, 300, 300);
-            AnpTracciato cTrack = Tracciato(cAxis, 25, "300,0\n", c =>
-            {
-                Field<NumericUpDown>(c, "m_NumRaggio").Value = 100;
-                Click(c, "m_cBtnSelPolyLine");
-            });
-
-            Assert.Single(ModelSpace<Arc>());
-            LayerTableRecord cLayer = Layer(AnpCommon.LayerTracciati + "_NORD_CURVE");
-            Assert.False(cLayer.Color.IsByLayer);
-            Assert.Equal(cTrack.ColorCurveIndex, cLayer.Color.ColorIndex);
-        }
-
-        [Fact]
-        public void Anptracciato_labels_the_chainages_with_three_digit_metres()
-        {
-            Session();
-            Terrain(1200);
-            Tracciato(Pline(0, 0, 1100, 0), 25, "", c => { });
-
-            // una progressiva ogni 50 (due tacche da 25) e in fondo la lunghezza
-            List<string> cLabels = ModelSpace<DBText>().Select(t => t.TextString).Where(s => s.Contains("+")).ToList();
-            Assert.Contains("0+050", cLabels);
-            Assert.Contains("1+050", cLabels);
-            Assert.Contains("1+100", cLabels);
-            Assert.DoesNotContain("0+50", cLabels);
-        }
-
-        [Fact]
-        public void Redrawing_an_alignment_whose_curve_no_longer_fits_keeps_the_whole_path()
-        {
-            Session();
-            Terrain(400);
-            ObjectId cAxis = Pline(0, 0, 300, 0, 300, 300);
-            Tracciato(cAxis, 25, "300,0\n", c =>
-            {
-                Field<NumericUpDown>(c, "m_NumRaggio").Value = 100;
-                Click(c, "m_cBtnSelPolyLine");
-            });
-            Assert.Single(ModelSpace<Arc>());
-
-            // l'ultimo vertice portato a 50 dalla curva (il raggio 100 non ci sta più): il tracciato si ridisegna da sé
-            Database db = CommandHost.ActiveDocument.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                ((Polyline)tr.GetObject(cAxis, OpenMode.ForWrite)).SetPointAt(2, new Point2d(300, 50));
-                tr.Commit();
-            }
-
-            Assert.Empty(ModelSpace<Arc>());
-            // la progressiva finale è la lunghezza del percorso intero, 300 + 50, e le tacche seguono i due lati
-            List<string> cLabels = ModelSpace<DBText>().Select(t => t.TextString).Where(s => s.Contains("+")).ToList();
-            Assert.True(cLabels.Contains("0+350"), string.Join(" ", cLabels));
-            Assert.Contains(ModelSpace<Line>(), l => l.StartPoint.IsEqualTo(new Point3d(299.25, 50, 0)));
-        }
-
         [Fact]
         public void Load_emp_draws_a_parcel_of_ten_vertices_and_the_parcel_after_it()
         {
