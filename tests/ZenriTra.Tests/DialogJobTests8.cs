@@ -47,7 +47,7 @@ namespace ZenriTra.Tests
         }
 
         // Polilinea di base a quota 0 con due lati, e la scarpata "Argine" fatta dalla voce della palette.
-        private static ObjectId NewScarpata(AnpPaletteMainUc cPalette)
+        internal static ObjectId NewScarpata(AnpPaletteMainUc cPalette)
         {
             var cBase = new Polyline();
             foreach (var p in new[] { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 10) })

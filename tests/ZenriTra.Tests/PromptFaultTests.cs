@@ -80,12 +80,6 @@ namespace ZenriTra.Tests
             finally { cTools.Hide(); }
         }
 
-        // Proiezione WGS 84 / UTM 33N in WKT.
-        private const string Utm33N = "PROJCS[\"WGS 84 / UTM zone 33N\",GEOGCS[\"WGS 84\",DATUM[\"WGS_1984\",SPHEROID[\"WGS 84\",6378137,298.257223563]]," +
-            "PRIMEM[\"Greenwich\",0],UNIT[\"degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"latitude_of_origin\",0]," +
-            "PARAMETER[\"central_meridian\",15],PARAMETER[\"scale_factor\",0.9996],PARAMETER[\"false_easting\",500000],PARAMETER[\"false_northing\",0]," +
-            "UNIT[\"metre\",1],AUTHORITY[\"EPSG\",\"32633\"]]";
-
         [Fact]
         public void InfraProTools_measure_loads_the_missing_temperature_map_and_writes_the_temperature_picked()
         {
@@ -108,7 +102,7 @@ namespace ZenriTra.Tests
                         cBmp.SetPixel(x, y, System.Drawing.Color.FromArgb(42, 0, 0));
                 cBmp.Save(csMap, System.Drawing.Imaging.ImageFormat.Tiff);
             }
-            File.WriteAllText(csMap + ".aux.xml", "<PAMDataset><SRS>" + Utm33N + "</SRS></PAMDataset>");
+            File.WriteAllText(csMap + ".aux.xml", "<PAMDataset><SRS>" + PaletteLeafJobTests.Utm33N + "</SRS></PAMDataset>");
             // la foto termica nel disegno, 8 x 4 unità dall'origine, con la sua posizione ma senza mappa
             string csPhoto = Path.Combine(csDir, "foto.png");
             using (var cBmp = new System.Drawing.Bitmap(8, 4)) cBmp.Save(csPhoto, System.Drawing.Imaging.ImageFormat.Png);

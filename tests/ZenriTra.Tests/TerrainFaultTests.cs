@@ -37,30 +37,27 @@ namespace ZenriTra.Tests
 
         private static string Round(Point3d p) => $"({p.X:0.###},{p.Y:0.###},{p.Z:0.###})";
 
+        // Due facce 3D sul layer dato (fatto qui), sul quadrato d x d a quota z, e il modello che le raccoglie.
+        private static void Plane(string csLayer, string csModel, double d, double z)
+        {
+            AnpLayerMng.Create(csLayer, out ObjectId _);
+            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, z);
+            foreach (Face f in new[] { new Face(P(0, 0), P(d, 0), P(d, d), true, true, true, true), new Face(P(0, 0), P(d, d), P(0, d), true, true, true, true) })
+            {
+                f.Layer = csLayer;
+                Add(f);
+            }
+            Assert.True(AnpModelMng.CreateModel(csModel, csLayer));
+        }
+
         [Fact]
         public void Scarpata_made_with_a_ucs_moved_from_the_world_has_its_faces_on_its_edges()
         {
             AnpPaletteMainUc cPalette = Palette();
-            var cBase = new Polyline();
-            foreach (var p in new[] { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 10) })
-                cBase.AddVertexAt(cBase.NumberOfVertices, p, 0, 0, 0);
-            ObjectId cBaseId = Add(cBase);
             // l'utente lavora in un UCS spostato di (100, 50) dall'origine del mondo
             var cEditor = CommandHost.ActiveDocument.Editor;
             cEditor.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(100, 50, 0));
-            try
-            {
-                CommandHost.Input = new StringReader(cBaseId.Handle + "\n");
-                Drive<AnpScarpataDlg>(() => Field<ToolStripMenuItem>(cPalette, "m_mnuCreaScarpata3D").PerformClick(), d =>
-                {
-                    Field<TextBox>(d, "m_txtName").Text = "Argine";
-                    Field<Button>(d, "m_btnSelPoly").PerformClick();
-                    Field<NumericUpDown>(d, "m_numDist").Value = 3;
-                    Field<NumericUpDown>(d, "m_numAngle").Value = 45;
-                    Field<RadioButton>(d, "m_rbSin").Checked = true;
-                    Field<CheckBox>(d, "m_chkBaseSup").Checked = false;
-                });
-            }
+            try { DialogJobTests8.NewScarpata(cPalette); }
             finally { cEditor.CurrentUserCoordinateSystem = Matrix3d.Identity; }
 
             // le facce della triangolazione stanno sui vertici della base e del piede, nel mondo come loro
@@ -75,14 +72,7 @@ namespace ZenriTra.Tests
         {
             Palette();
             // terreno piano a quota 0 (modello "Rilievo") e il ciglio: una polilinea aperta da (40,50) a (60,50)
-            AnpLayerMng.Create("TERRENO", out ObjectId _);
-            Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, 0);
-            foreach (Face f in new[] { new Face(P(0, 0), P(100, 0), P(100, 100), true, true, true, true), new Face(P(0, 0), P(100, 100), P(0, 100), true, true, true, true) })
-            {
-                f.Layer = "TERRENO";
-                Add(f);
-            }
-            Assert.True(AnpModelMng.CreateModel("Rilievo", "TERRENO"));
+            Plane("TERRENO", "Rilievo", 100, 0);
             var cEdge = new Polyline();
             cEdge.AddVertexAt(0, new Point2d(40, 50), 0, 0, 0);
             cEdge.AddVertexAt(1, new Point2d(60, 50), 0, 0, 0);
@@ -115,17 +105,8 @@ namespace ZenriTra.Tests
         {
             AnpPaletteMainUc cPalette = Palette();
             // due piani paralleli, a quota 0 e a quota 5: nessuna intersezione
-            foreach (var (csLayer, dZ) in new[] { ("PIANO_A", 0.0), ("PIANO_B", 5.0) })
-            {
-                AnpLayerMng.Create(csLayer, out ObjectId _);
-                Func<double, double, Point3d> P = (x, y) => new Point3d(x, y, dZ);
-                foreach (Face f in new[] { new Face(P(0, 0), P(10, 0), P(10, 10), true, true, true, true), new Face(P(0, 0), P(10, 10), P(0, 10), true, true, true, true) })
-                {
-                    f.Layer = csLayer;
-                    Add(f);
-                }
-                Assert.True(AnpModelMng.CreateModel(csLayer, csLayer));
-            }
+            Plane("PIANO_A", "PIANO_A", 10, 0);
+            Plane("PIANO_B", "PIANO_B", 10, 5);
 
             // la voce della palette, con i due modelli proposti dalla sua dialog
             Drive<AnpModelsSelDlg>(() => Field<ToolStripMenuItem>(cPalette, "m_mnuIntersectModels2").PerformClick(),
