@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
@@ -73,25 +74,30 @@ namespace DorbeVan.Tests
             return values;
         }
 
-        [Fact]
-        public void KmzExportInSurveyCoordinatesPutsTheReferencePointsAtTheirLatitudeAndLongitude()
+        /// <summary>Two reference points in survey coordinates, as "Seleziona punto" leaves them: circles with their WGS84 position.</summary>
+        private static readonly (string n, double x, double y, double lat, double lon)[] points =
+            { (n: "1", x: 1512000.0, y: 5034000.0, lat: 45.5, lon: 11.5), (n: "2", x: 1513000.0, y: 5035000.0, lat: 45.509, lon: 11.5128) };
+
+        /// <summary>
+        /// On a fresh drawing, the reference points and what draw adds, exported by the palette's "Esporta KMZ" into a
+        /// folder of the test; returns the KMZ's doc.kml.
+        /// </summary>
+        private static string ExportKmz(Action draw)
         {
-            using (new TestDatabase())
+            CommandHost.Reset();
+            SgPaletteMainUc palette = Palette();
+            foreach (var p in points)
             {
-                CommandHost.Reset();
-                SgPaletteMainUc palette = Palette();
-                // Two reference points in survey coordinates, as "Seleziona punto" leaves them: circles with their WGS84 position.
-                var points = new[] { (n: "1", x: 1512000.0, y: 5034000.0, lat: 45.5, lon: 11.5), (n: "2", x: 1513000.0, y: 5035000.0, lat: 45.509, lon: 11.5128) };
-                foreach (var p in points)
-                {
-                    ObjectId id = Session.Add(new Circle(new Point3d(p.x, p.y, 0), Vector3d.ZAxis, 1), SgCommon.SgLayerCoords);
-                    Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_PUNTO", p.n);
-                    Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_LATITUDINE", p.lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                    Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_LONGITUDINE", p.lon.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                }
-                Session.Add(new Line(new Point3d(points[0].x, points[0].y, 0), new Point3d(points[1].x, points[1].y, 0)), "STRADE");
-                string dir = Path.Combine(Path.GetTempPath(), "dorbevan_kmz_" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(dir);
+                ObjectId id = Session.Add(new Circle(new Point3d(p.x, p.y, 0), Vector3d.ZAxis, 1), SgCommon.SgLayerCoords);
+                Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_PUNTO", p.n);
+                Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_LATITUDINE", p.lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Program.Document.Database.SetXData(id, SgCommon.AppXDataName, "SG_LONGITUDINE", p.lon.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+            draw();
+            string dir = Path.Combine(Path.GetTempPath(), "dorbevan_kmz_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
                 // The save window opens in the (empty) folder of the test: Mono's file window, listing a folder of
                 // pictures, can hang as it closes while it still makes their thumbnails.
                 ((SaveFileDialog)typeof(SgPaletteMainUc).GetField("saveKmlDlg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(palette)).InitialDirectory = dir;
@@ -101,11 +107,19 @@ namespace DorbeVan.Tests
                 string kmz = Directory.GetFiles(dir, "*.kmz").Single();
                 Assert.True(opened == null || opened is System.ComponentModel.Win32Exception, opened?.ToString());
 
-                string kml;
                 using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(kmz))
                 using (var reader = new StreamReader(zip.GetInputStream(zip.GetEntry("doc.kml"))))
-                    kml = reader.ReadToEnd();
-                Directory.Delete(dir, true);
+                    return reader.ReadToEnd();
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void KmzExportInSurveyCoordinatesPutsTheReferencePointsAtTheirLatitudeAndLongitude()
+        {
+            using (new TestDatabase())
+            {
+                string kml = ExportKmz(() => Session.Add(new Line(new Point3d(points[0].x, points[0].y, 0), new Point3d(points[1].x, points[1].y, 0)), "STRADE"));
                 Match line = Regex.Match(kml, @"<name>line_[^<]*</name>.*?<coordinates>\s*([^<]*?)\s*</coordinates>", RegexOptions.Singleline);
                 Assert.True(line.Success, kml);
                 double[][] lonLat = line.Groups[1].Value.Split(' ').Select(c => c.Split(',').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();
@@ -114,6 +128,30 @@ namespace DorbeVan.Tests
                 Assert.Equal(points[0].lat, lonLat[0][1], 7);
                 Assert.Equal(points[1].lon, lonLat[1][0], 3);
                 Assert.Equal(points[1].lat, lonLat[1][1], 3);
+            }
+        }
+
+        [Fact]
+        public void KmzExportOfADrawingWithAPolylineWritesWellFormedKml()
+        {
+            using (new TestDatabase())
+            {
+                // An open polyline on a layer of its own.
+                string kml = ExportKmz(() =>
+                {
+                    var pl = new Polyline();
+                    pl.AddVertexAt(0, new Point2d(points[0].x, points[0].y), 0, 0, 0);
+                    pl.AddVertexAt(1, new Point2d(points[0].x + 500, points[0].y), 0, 0, 0);
+                    pl.AddVertexAt(2, new Point2d(points[1].x, points[1].y), 0, 0, 0);
+                    Session.Add(pl, "CONFINI");
+                });
+
+                // The document parses as XML, and the polyline is a line placemark in its layer's folder.
+                XNamespace k = "http://www.opengis.net/kml/2.2";
+                XDocument doc = XDocument.Parse(kml);
+                XElement polyline = doc.Descendants(k + "Placemark").Single(p => ((string)p.Element(k + "name")).StartsWith("polyline_"));
+                Assert.NotNull(polyline.Element(k + "LineString"));
+                Assert.Equal("CONFINI", (string)polyline.Parent.Element(k + "name"));
             }
         }
 

@@ -127,20 +127,27 @@ namespace DorbeVan.Tests
             }
         }
 
+        /// <summary>The search form of category Pali, as the search window builds it from the table's columns.</summary>
+        private static FlowLayoutPanel SearchPanel()
+        {
+            Assert.True(Program.GetDBLayer.GetColumnsFromTable("Pali", out List<DataColumn> cols));
+            var panel = new FlowLayoutPanel();
+            foreach (DataColumn c in cols)
+            {
+                var f = new SgField();
+                Assert.True(f.ParseToField(c));
+                panel.Controls.Add(new SgTextBoxUcSQL(f));
+            }
+            return panel;
+        }
+
         [Fact]
         public void SearchMatchesTextByPartAndRejectsANonNumberForANumber()
         {
             using (new TestDatabase())
             {
                 ObjectId plId = StoreRecordForNewPolyline();
-                Assert.True(Program.GetDBLayer.GetColumnsFromTable("Pali", out List<DataColumn> cols));
-                var panel = new FlowLayoutPanel();
-                foreach (DataColumn c in cols)
-                {
-                    var f = new SgField();
-                    Assert.True(f.ParseToField(c));
-                    panel.Controls.Add(new SgTextBoxUcSQL(f));
-                }
+                FlowLayoutPanel panel = SearchPanel();
                 SgTextBoxUcSQL text = panel.Controls.Cast<SgTextBoxUcSQL>().Single(t => t.CsFieldName == "csMateriale");
                 SgTextBoxUcSQL number = panel.Controls.Cast<SgTextBoxUcSQL>().Single(t => t.CsFieldName == "dAltezza");
 
@@ -156,6 +163,27 @@ namespace DorbeVan.Tests
                 number.m_cTxtValue.Text = "7,5x";
                 Assert.False(SgSQLSupport.DoSearchQuery("Pali", null, panel.Controls));
                 Assert.Contains("7,5x", SgSQLSupport.CsErrorStatus);
+            }
+        }
+
+        [Fact]
+        public void SearchWithOrLeavesDeletedRecordsOut()
+        {
+            using (new TestDatabase())
+            {
+                StoreRecordForNewPolyline();
+                FlowLayoutPanel panel = SearchPanel();
+                // Material "Legno" OR height 7.5: the record (Cemento, 7.5) matches by its height.
+                foreach (SgTextBoxUcSQL box in panel.Controls) box.m_cCmbCongiunzione.SelectedIndex = 1;
+                panel.Controls.Cast<SgTextBoxUcSQL>().Single(t => t.CsFieldName == "csMateriale").m_cTxtValue.Text = "Legno";
+                panel.Controls.Cast<SgTextBoxUcSQL>().Single(t => t.CsFieldName == "dAltezza").m_cTxtValue.Text = "7.5";
+                Assert.True(SgSQLSupport.DoSearchQuery("Pali", null, panel.Controls), SgSQLSupport.CsErrorStatus);
+                Assert.Single(Program.GetDBLayer.DT.Rows);
+
+                // Once the record is deleted, the same search finds nothing.
+                Assert.True(Program.GetDBLayer.ExecuteQuery("UPDATE Pali SET Pali_IsDeleted = 1;"), Program.GetDBLayer.CsErrorStatus);
+                Assert.True(SgSQLSupport.DoSearchQuery("Pali", null, panel.Controls), SgSQLSupport.CsErrorStatus);
+                Assert.Empty(Program.GetDBLayer.DT.Rows);
             }
         }
     }
