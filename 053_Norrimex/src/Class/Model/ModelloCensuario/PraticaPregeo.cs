@@ -92,9 +92,8 @@ namespace Norrimex.Class.Model.ModelloCensuario
 
         public CambioCodice AggiungiCambioCodice(string csCodiceOriginale, string csCodiceNuovo)
         {
-            // Progressivo is not set here, so it keeps its default until RinumeraProgressivi runs
-            // after a removal.
-            var op = new CambioCodice { CodiceOriginale = csCodiceOriginale, CodiceNuovo = csCodiceNuovo };
+            // Progressivo is Count + 1 at insertion, as for the other operations.
+            var op = new CambioCodice { CodiceOriginale = csCodiceOriginale, CodiceNuovo = csCodiceNuovo, Progressivo = Operazioni.Count + 1 };
             Operazioni.Add(op);
             return op;
         }
