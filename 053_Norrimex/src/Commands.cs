@@ -88,9 +88,9 @@ namespace Norrimex
                 Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.DocumentDestroyed +=
                     new DocumentDestroyedEventHandler(DocumentManager_DocumentDestroyed);
 
-                // This handler and the BeginSave handler below attach only to the drawing that is
-                // active on the first call. Drawings opened later save their survey data only
-                // through the deactivation handler.
+                // This handler and the BeginSave handler below attach to the drawing that is
+                // active on the first call. Drawings opened later get their BeginSave handler in
+                // the DocumentCreated handler.
                 Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.ImpliedSelectionChanged +=
                     new EventHandler(Database_ObjectSelected);
 
@@ -496,6 +496,8 @@ namespace Norrimex
 
         private static void DocumentManager_DocumentCreated(object sender, DocumentCollectionEventArgs e)
         {
+            e.Document.Database.BeginSave +=
+                new Autodesk.AutoCAD.DatabaseServices.DatabaseIOEventHandler(Database_BeginSave);
         }
 
         /// <summary>
