@@ -161,7 +161,7 @@ namespace Norrimex.Dialogs.Libretto
             m_dgPoints.Columns.Add(styleCol);
 
             // BIND DATI
-            _bsPoints.DataSource = new List<AnGlobalPoint>();
+            _bsPoints.DataSource = m_cPointsList;
             m_dgPoints.DataSource = _bsPoints;
 
             // Setting the index raises SelectedIndexChanged, which sets the row defaults to the
@@ -209,6 +209,7 @@ namespace Norrimex.Dialogs.Libretto
         // Gestione evento al termine del tracciamento
         private void JIGEndProcess(object sender, EventArgs e)
         {
+            this.Show();
 
             // The tolerance is in drawing units. A traced vertex farther than this from every
             // point on the RILPunti layer is left out of the list.
@@ -395,9 +396,8 @@ namespace Norrimex.Dialogs.Libretto
 
         private void m_btnOk_Click(object sender, EventArgs e)
         {
-            // The listener is stopped before the checks. A check that fails returns without
-            // calling StartListner.
-            Program.StopListner();
+            // The listener is stopped only after the checks pass, so a failed check leaves it
+            // running.
 
             m_csCommento = this.m_txtName.Text;
 
@@ -430,6 +430,8 @@ namespace Norrimex.Dialogs.Libretto
                     return;
                 }
             }
+
+            Program.StopListner();
 
             // The dialog closes before the boundary is drawn.
             this.Close();
