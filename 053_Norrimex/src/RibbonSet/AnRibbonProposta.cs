@@ -92,6 +92,9 @@ namespace Norrimex.RibbonSet
         /// </summary>
         public void UpdateThemeButton(uint nColor)
         {
+            if (m_splitBtn == null)
+                return;
+
             // This compares against the same constant used when the tab is built, so the split
             // button shows the dark entry only for that exact background value. Any other value
             // selects the light entry.
