@@ -184,7 +184,8 @@ namespace Norrimex.Tasks
             {
                 // Returns false if the connection check does not finish within 2.5 seconds or
                 // throws.
-                return Task.Run(() => NetworkTimeService.CheckInternetConnectionAsync()).Wait(TimeSpan.FromSeconds(2.5)) && NetworkTimeService.CheckInternetConnectionAsync().Result;
+                var checkTask = Task.Run(() => NetworkTimeService.CheckInternetConnectionAsync());
+                return checkTask.Wait(TimeSpan.FromSeconds(2.5)) && checkTask.Result;
             }
             catch
             {
