@@ -124,6 +124,7 @@ namespace Norrimex
             }
 
             m_dgPointsGps.ItemsSource = m_cPointsList;
+            m_cmbNames.Items.Refresh();
         }
 
         private void m_btnAccodalib_Click(object sender, RoutedEventArgs e)
