@@ -268,10 +268,13 @@ namespace Norrimex
                 for (int i = 0; i < selectedCount; i++)
                 {
                     AnGlobalPoint itemToRemove = m_dgPointsDisl.SelectedItems[0] as AnGlobalPoint;
-                    m_cStation.PointsList.Remove(itemToRemove);
-                    // PasteRows accepts only lines that split into six '|' fields, so each point's
-                    // ToString text must keep that shape for cut and paste to round-trip.
-                    csSelection += itemToRemove.ToString() + "\n";
+                    if (itemToRemove != null)
+                    {
+                        m_cStation.PointsList.Remove(itemToRemove);
+                        // PasteRows accepts only lines that split into six '|' fields, so each point's
+                        // ToString text must keep that shape for cut and paste to round-trip.
+                        csSelection += itemToRemove.ToString() + "\n";
+                    }
                 }
             }
             else
