@@ -80,7 +80,10 @@ namespace PelreTec
             if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
                 return;
             // A new brush is created on every background paint and replaces the previous
-            // reference; only the last one is disposed in Dispose or GradientChanged.
+            // one, which is disposed first; the last one is disposed in Dispose or GradientChanged.
+            if (this.gradientBrush != null) {
+                this.gradientBrush.Dispose();
+            }
             this.gradientBrush = new LinearGradientBrush(this.ClientRectangle, this.m_cColorA, this.m_cColorB, this.GradientFillStyle);
             e.Graphics.FillRectangle(this.gradientBrush, this.ClientRectangle);
         }
