@@ -33,8 +33,9 @@ namespace Virtual
             using (DocumentLock docLok = doc.LockDocument())
             {
                 // A side database with no default objects, opened only to read the source file. It
-                // is closed with the transaction and never disposed here.
-                Database cXFRefDWGDataBase = new Database(false, true);
+                // is disposed here after the transaction closes.
+                using (Database cXFRefDWGDataBase = new Database(false, true))
+                {
                 cXFRefDWGDataBase.ReadDwgFile(csDwg, FileShare.ReadWrite, true, "");
                 ObjectIdCollection cInsertList = new ObjectIdCollection();
                 using (Transaction cTransaction = cXFRefDWGDataBase.TransactionManager.StartTransaction())
@@ -61,6 +62,7 @@ namespace Virtual
                         cEditor.WriteMessage("Unexpected Error: " + ex.ToString());
                         return false;
                     }
+                }
                 }
             }
 
@@ -301,7 +303,7 @@ namespace Virtual
                                     string csData;
                                     if (Program.LandDocument.Database.GetXData(cObjId, "VIRTUAL", csBlockdata, out csData) == true)
                                     {
-                                        BlockReference cBlockRef = cTransaction.GetObject(cObjId, OpenMode.ForWrite) as BlockReference;
+                                        BlockReference cBlockRef = cTransaction.GetObject(cObjId, OpenMode.ForRead) as BlockReference;
                                         // The layer comparison is an ordinal string match, so a
                                         // difference in letter case excludes the block.
                                         if (cBlockRef.Layer == csLayer)
@@ -495,7 +497,7 @@ namespace Virtual
                     Database cDatabase = Program.LandDocument.ActiveDatabase;
                     using (Transaction cTransaction = cDatabase.TransactionManager.StartTransaction())
                     {
-                        BlockReference cBlockRef = cTransaction.GetObject(cBlockRefId, OpenMode.ForWrite) as BlockReference;
+                        BlockReference cBlockRef = cTransaction.GetObject(cBlockRefId, OpenMode.ForRead) as BlockReference;
                         cPoint = cBlockRef.Position;
                         cTransaction.Commit();
                         cBlockRef.Dispose();
