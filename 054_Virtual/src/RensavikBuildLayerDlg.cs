@@ -200,9 +200,8 @@ namespace Virtual
 			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGS", m_cTxtName.Text);
 			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGSLN", m_cBuildings.LayerName);
 			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGSLR", m_cBuildings.LayerRef);
-			// The height is cast to int, so a value of 3.75 is stored as "3". The fractional part
-			// the control allows is lost on reload.
-			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGSH", ((int)m_cNumHeight.Value).ToString());
+			// The height is stored with its fractional part, so a value of 3.75 is stored as "3.75".
+			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGSH", m_cNumHeight.Value.ToString());
 			Program.LandDocument.Database.SetXData(objId, "VIRTUAL", "BUILDINGSC", csColorA);
 		}
 
