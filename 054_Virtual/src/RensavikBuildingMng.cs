@@ -168,8 +168,8 @@ namespace Virtual
         }
 
         /// <summary>
-        /// Ids that are not polylines are skipped without notice. The solid goes to the building's
-        /// own LayerName.
+        /// Ids that are not polylines are skipped without notice. The solid goes to the group's
+        /// target layer csBuildLayerName.
         /// </summary>
         private void CreateBuilding(RensavikBuild cBuild, string csBuildLayerName, decimal nHeight, string csColor)
         {
@@ -178,7 +178,7 @@ namespace Virtual
             Polyline cPolylineObject = cDBObject as Polyline;
             if (cPolylineObject != null)
             {
-                CreateFromPolyline(cPolylineObject, cBuild.LayerName, nHeight, csColor);
+                CreateFromPolyline(cPolylineObject, csBuildLayerName, nHeight, csColor);
             }
         }
 
