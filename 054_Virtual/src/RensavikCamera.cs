@@ -200,9 +200,9 @@ namespace Virtual
             try
             {
 
-                // The database comes from the active document, not from Program.LandDocument as in
-                // the lookups above; they differ if another drawing is active.
-                Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                // The database comes from Program.LandDocument, as in the lookups above, so it
+                // matches the locked document even if another drawing is active.
+                Database acCurDb = Program.LandDocument.ActiveDatabase;
 
                 Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
 
