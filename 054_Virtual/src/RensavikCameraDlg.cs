@@ -88,7 +88,7 @@ namespace Virtual
             Program.LandDocument.Database.SetXData(id, "VIRTUAL", "CAMERAS", this.m_cNumVel.Value.ToString());
             // CAMERAID records the picked source polyline, not the split copy the XData is written
             // on, so the two can be linked later.
-            Program.LandDocument.Database.SetXData(id, "VIRTUAL", "CAMERAID", ((int)m_cCamera.PolyOriginId.OldIdPtr).ToString());
+            Program.LandDocument.Database.SetXData(id, "VIRTUAL", "CAMERAID", m_cCamera.PolyOriginId.OldIdPtr.ToInt64().ToString());
             int iReverse = 0;
             if (this.m_ckPathReverse.Checked)
             {
@@ -157,7 +157,7 @@ namespace Virtual
                 // The picked polyline is copied onto the RENSAVIK-CMR-CAMERAS layer and the copy
                 // becomes the camera path; the original stays where it was.
                 RensavikPromptMng.CreateSplit3DPolyLine(poly3d, 3.0, "RENSAVIK-CMR-CAMERAS", true, false, out poly3dAcad);
-                if (poly3d != null)
+                if (poly3dAcad != null)
                 {
                     // The ActiveX ObjectID of the new polyline is turned back into a managed
                     // ObjectId so the XData calls can reach it.
@@ -171,6 +171,7 @@ namespace Virtual
                     // The OK handler is run at once, so a successful pick saves and closes the
                     // dialog without a second click.
                     this.m_cBtnOk_Click(null, null); 
+                    return;
                 }
                 else
                 {
