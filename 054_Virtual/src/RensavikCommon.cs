@@ -750,14 +750,13 @@ namespace Virtual
 				// rende le dimensioni dela foto multiple di 10
 				cImage = System.Drawing.Image.FromFile(csImage);
 				int nWidth = cImage.Width;
-				// Remainders above 5 add the remainder instead of rounding to the next ten, so 127
-				// becomes 134, while remainders 1..5 round up, e.g. 123 becomes 130.
+				// Any remainder rounds up to the next ten, e.g. 123 and 127 both become 130.
 				int n = cImage.Width % 10;
 				if (n != 0)
 				{
 					if (n > 5)
 					{
-						nWidth += n;
+						nWidth = nWidth + 10 - n;
 					}
 					else
 					{
@@ -770,7 +769,7 @@ namespace Virtual
 				{
 					if (m > 5)
 					{
-						nHeight += m;
+						nHeight = nHeight + 10 - m;
 					}
 					else
 					{
