@@ -72,22 +72,24 @@ namespace Virtual
             else
             {
                 // A stored detail path whose file is gone is blanked in the layer's extended data.
-                // The return skips setting up the texture image too, so that picture and link keep
-                // their designer defaults.
                 if (!File.Exists(this.m_cCorrSurface.Detail))
                 {
                     Program.LandDocument.Database.SetXData(m_cCorrSurface.LayerId, "VIRTUAL", "CORRSURFACEDETAIL", "");
-                    return;
+                    this.m_ptcDetail.Image = null;
+                    this.m_linkDetail.Text = RensavikCustomResource.lblSelect;
                 }
                 // Image.FromFile keeps the file open until the image is disposed.
-                try
+                else
                 {
-                    this.m_ptcDetail.Image = Image.FromFile(this.m_cCorrSurface.Detail);
-                    this.m_linkDetail.Text = RensavikCustomResource.lblDelImage;
-                }
-                catch
-                {
-                    MessageBox.Show(RensavikCustomResource.msgImageNotCorrect);
+                    try
+                    {
+                        this.m_ptcDetail.Image = Image.FromFile(this.m_cCorrSurface.Detail);
+                        this.m_linkDetail.Text = RensavikCustomResource.lblDelImage;
+                    }
+                    catch
+                    {
+                        MessageBox.Show(RensavikCustomResource.msgImageNotCorrect);
+                    }
                 }
             }      
 
@@ -98,7 +100,7 @@ namespace Virtual
             }
             else
             {
-                // As for the detail: the stored path is blanked and the rest of the constructor is
+                // As for the detail, the stored path is blanked; the rest of the constructor is
                 // skipped.
                 if (!File.Exists(this.m_cCorrSurface.Image))
                 {
@@ -160,10 +162,11 @@ namespace Virtual
             if (eDialogResult == DialogResult.No)
                 return;
 
-            // Only the swatch is reset; the surface's colour string keeps its old value. SaveXData
+            // The swatch is reset and the surface's colour string is cleared. SaveXData
             // reads the swatch, so it is the swatch colour that reaches the layer.
             this.m_cLinkColor.Text = RensavikCustomResource.lblSelect;
             this.m_btnColor.BackColor = Color.Transparent;
+            this.m_cCorrSurface.Color = "";
         }
 
         /// <summary>
