@@ -436,8 +436,8 @@ namespace Virtual
 
                             // Offsets are measured from the baseline and start at zero. The
                             // greatest positive offset is taken as one edge and the most negative
-                            // as the other. If a station has no point on a side, that side keeps
-                            // the zero array {0,0,0}.
+                            // as the other. If a station has no point on a side, that side takes
+                            // the baseline point at that station.
                             if (USpan < sco[1])
                             {
                                 USpan = sco[1];
@@ -462,6 +462,14 @@ namespace Virtual
                         bRuningAssemblyGeneration = false;
                         break;
                     }
+                }
+                if (USpan == 0 || LSpan == 0)
+                {
+                    double elevationBase = cAeccProfile.ElevationAt(station);
+                    cAeccRoadState.SoeToXyz(cAeccAlign, station, 0.0, 0.0, ref csdX, ref csdY, ref csdZ);
+                    double[] scoBase = { csdX, csdY, csdZ + elevationBase };
+                    if (USpan == 0) scoLTP = scoBase;
+                    if (LSpan == 0) scoRTP = scoBase;
                 }
                 // cPointsLineStart and cPointsLineEnd get exactly one entry per processed station,
                 // so they always have the same length.
