@@ -133,9 +133,9 @@ namespace Virtual
                 foreach (double nPoint in nCoord)
                 {
                     nPCoord = (double)nPoint;
-                    // ToString uses the current culture, so coordinates may be written with a
-                    // comma decimal separator, and a trailing space follows the last value.
-                    cCoord = cCoord + nPCoord.ToString() + " ";
+                    // ToString uses the invariant culture, so coordinates are written with a
+                    // period decimal separator, and a trailing space follows the last value.
+                    cCoord = cCoord + nPCoord.ToString(System.Globalization.CultureInfo.InvariantCulture) + " ";
                 }
                 cXmlWriter.WriteStartElement("P");
                 cXmlWriter.WriteAttributeString("id", i.ToString());
