@@ -71,10 +71,11 @@ namespace Virtual
                         System.IO.File.Delete(csFilePath);
                     }
 
-                    var fileWriteStream = new FileStream(csFilePath, FileMode.Create, FileAccess.Write);
-
-                    bool bRet = this.ReadWriteStream(oWebReadStream, fileWriteStream, nTotalBytes);
-                    return bRet;
+                    using (var fileWriteStream = new FileStream(csFilePath, FileMode.Create, FileAccess.Write))
+                    {
+                        bool bRet = this.ReadWriteStream(oWebReadStream, fileWriteStream, nTotalBytes);
+                        return bRet;
+                    }
                 }
 
                 return false;
