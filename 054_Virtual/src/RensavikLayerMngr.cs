@@ -247,7 +247,7 @@ namespace Virtual
                         {
                             Autodesk.AutoCAD.DatabaseServices.LayerTableRecord acLyrTblRec = 
                                 acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.LayerTableRecord;
-                            if (acLyrTblRec.Name == csLayer)
+                            if (string.Equals(acLyrTblRec.Name, csLayer, StringComparison.OrdinalIgnoreCase))
                             {
                                 cLayerId = acLyrTblRec.ObjectId;
 
@@ -323,7 +323,7 @@ namespace Virtual
                         {
                             Autodesk.AutoCAD.DatabaseServices.LayerTableRecord acLyrTblRec = 
                                 acTran.GetObject(acObjId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.LayerTableRecord;
-                            if (acLyrTblRec.Name == csLayer)
+                            if (string.Equals(acLyrTblRec.Name, csLayer, StringComparison.OrdinalIgnoreCase))
                             {
                                 cLayerId = acLyrTblRec.ObjectId;
 
@@ -941,7 +941,7 @@ namespace Virtual
         /// </summary>
         public System.Drawing.Color GetColor(short nIndex)
         {
-            Autodesk.AutoCAD.Colors.Color oColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex( Autodesk.AutoCAD.Colors.ColorMethod.None, nIndex );
+            Autodesk.AutoCAD.Colors.Color oColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex( Autodesk.AutoCAD.Colors.ColorMethod.ByAci, nIndex );
             return oColor.ColorValue;
         }
         /// <summary>
