@@ -39,6 +39,7 @@ namespace Virtual
                     // The cast yields null when the id points to some other entity type, so a
                     // wrong-type id returns false instead of throwing.
                     cAecMassElement = cTransaction.GetObject(objectId, OpenMode.ForRead) as AeccDbMgd.MassElement;
+                    cTransaction.Commit();
                 }
             }
             if (cAecMassElement == null) return false;
@@ -56,10 +57,16 @@ namespace Virtual
             // result as calling it directly.
             RensavikMassElementMng cRensavikMassElementMng = new RensavikMassElementMng();
             AeccDbMgd.MassElement cAecMassElement;                        
-            Boolean fRetVal = cRensavikMassElementMng.GetAecMassElementById(objectId, out cAecMassElement);
-            if (fRetVal == false) return false;
-            // The surface stores the element's layer and ObjectId, not the element object itself.
-            cSurface = new RensavikSurface(csSurfaceName, cAecMassElement.Layer, cAecMassElement.ObjectId, RensavikSurfaceType.AEC_MASS_ELEM);
+            if (Program.LandDocument.DocumentDestroyed) return false;
+            using (Program.LandDocument.ActiveDocument.LockDocument())
+            using (Transaction cOuterTransaction = Program.LandDocument.ActiveDatabase.TransactionManager.StartTransaction())
+            {
+                Boolean fRetVal = cRensavikMassElementMng.GetAecMassElementById(objectId, out cAecMassElement);
+                if (fRetVal == false) return false;
+                // The surface stores the element's layer and ObjectId, not the element object itself.
+                cSurface = new RensavikSurface(csSurfaceName, cAecMassElement.Layer, cAecMassElement.ObjectId, RensavikSurfaceType.AEC_MASS_ELEM);
+                cOuterTransaction.Commit();
+            }
             return true;
         }
 
@@ -72,11 +79,17 @@ namespace Virtual
             cTriangles = new List<Face>();
 
             AeccDbMgd.MassElement cMassEl;            
-            Boolean fRetVal = GetAecMassElementById(cMassElId, out cMassEl);
-            if (fRetVal == false) return false;
-
             DBObjectCollection cDBObjectCollection_Level1 = new DBObjectCollection();
-            cMassEl.Explode(cDBObjectCollection_Level1);
+            if (Program.LandDocument.DocumentDestroyed) return false;
+            using (Program.LandDocument.ActiveDocument.LockDocument())
+            using (Transaction cOuterTransaction = Program.LandDocument.ActiveDatabase.TransactionManager.StartTransaction())
+            {
+                Boolean fRetVal = GetAecMassElementById(cMassElId, out cMassEl);
+                if (fRetVal == false) return false;
+
+                cMassEl.Explode(cDBObjectCollection_Level1);
+                cOuterTransaction.Commit();
+            }
             if (cDBObjectCollection_Level1 == null || cDBObjectCollection_Level1.Count == 0) return false;
             // Exploding the mass element gives a block reference, and only the first item is used;
             // exploding that block gives the actual faces.
