@@ -251,6 +251,10 @@ namespace Virtual
 				MessageBox.Show(RensavikCustomResource.msgNameForestRequired, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
+			if (!this.m_cRegion.LayerId.IsValid && !this.CreateForest(this.m_cTxtName.Text))
+			{
+				return;
+			}
 			this.SaveXData();
 			Program.UCScenaPanel.InizializeControl();
 			this.DialogResult = DialogResult.OK;
@@ -464,12 +468,6 @@ namespace Virtual
 			this.m_cRegion.LayerId = layerId;
 			
 			
-			Type TypeObjectToErase = typeof(BlockReference);
-			if (!cLayMng.Clear(layerName, TypeObjectToErase))
-			{
-				MessageBox.Show(RensavikCustomResource.msgLayerEntNotRemove + " " + layerName);
-			}
-			
 			string csBlockPath = RensavikCommon.TreePathName;
 			if (!File.Exists(csBlockPath))
 			{
@@ -484,6 +482,12 @@ namespace Virtual
 			{
 				this.Cursor = Cursors.Arrow;
 				return false;
+			}
+			
+			Type TypeObjectToErase = typeof(BlockReference);
+			if (!cLayMng.Clear(layerName, TypeObjectToErase))
+			{
+				MessageBox.Show(RensavikCustomResource.msgLayerEntNotRemove + " " + layerName);
 			}
 			RensavikPolygon cPoly = new RensavikPolygon();
 			cPoly.CreateFromPoly(poly);
