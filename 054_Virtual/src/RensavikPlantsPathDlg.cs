@@ -329,7 +329,20 @@ namespace Virtual
             if ((cPolyId.IsValid) && (!cPolyId.IsErased))
             {
                 RensavikPromptMng.GetPolylineFromId(cPolyId, out polyline);
-                m_lblLengthValue.Text = System.Math.Round(polyline.Length, 2).ToString();
+                if (polyline != null)
+                {
+                    m_lblLengthValue.Text = System.Math.Round(polyline.Length, 2).ToString();
+                }
+                else
+                {
+                    DBObject cEntity;
+                    RensavikPromptMng.GetEntityById(cPolyId, out cEntity);
+                    Polyline3d polyline3d = cEntity as Polyline3d;
+                    if (polyline3d != null)
+                    {
+                        m_lblLengthValue.Text = System.Math.Round(polyline3d.Length, 2).ToString();
+                    }
+                }
                 m_cBtnSelPolyLine.Enabled = false;
                 m_cLblSelPoly.Enabled = false;
             }
