@@ -387,6 +387,11 @@ namespace Virtual
             0,
             0,
             0});
+            this.m_numLongitude.Minimum = new decimal(new int[] {
+            180,
+            0,
+            0,
+            -2147483648});
             this.m_numLongitude.Name = "m_numLongitude";
             // 
             // label22
@@ -408,6 +413,11 @@ namespace Virtual
             0,
             0,
             0});
+            this.m_numLatitude.Minimum = new decimal(new int[] {
+            90,
+            0,
+            0,
+            -2147483648});
             this.m_numLatitude.Name = "m_numLatitude";
             // 
             // m_cmbTimeZone
