@@ -121,7 +121,10 @@ namespace Virtual
         {
             RensavikSky SkyParam;
             if (!Program.LandDocument.Database.LoadSkyFromDb(out SkyParam))
+            {
+                LoadTimeZoneCmb();
                 return;
+            }
 
             // NumericUpDown.Value throws ArgumentOutOfRangeException when a value is outside
             // Minimum and Maximum. The stored values must fit each control's range, e.g. latitude
