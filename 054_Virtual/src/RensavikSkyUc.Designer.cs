@@ -487,6 +487,11 @@ namespace Virtual
             0,
             0,
             0});
+            this.m_numLongitude.Minimum = new decimal(new int[] {
+            180,
+            0,
+            0,
+            -2147483648});
             this.m_numLongitude.Name = "m_numLongitude";
             // 
             // label22
@@ -508,6 +513,11 @@ namespace Virtual
             0,
             0,
             0});
+            this.m_numLatitude.Minimum = new decimal(new int[] {
+            90,
+            0,
+            0,
+            -2147483648});
             this.m_numLatitude.Name = "m_numLatitude";
             // 
             // m_cmbTimeZone
