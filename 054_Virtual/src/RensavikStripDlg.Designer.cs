@@ -453,7 +453,7 @@ public class RensavikStripDlg : Form
             m_rbDouble.Checked = true;
         }
 
-        if (m_cStrip.Width <= m_NumLineWidth.Maximum)
+        if (m_cStrip.Width <= m_NumLineWidth.Maximum && m_cStrip.Width >= m_NumLineWidth.Minimum)
         {
             m_NumLineWidth.Value = m_cStrip.Width;
         }
@@ -740,7 +740,10 @@ public class RensavikStripDlg : Form
             m_rbDouble.Checked = true;
         }
 
-        m_NumLineWidth.Value = m_cStrip.Width;
+        if (m_cStrip.Width <= m_NumLineWidth.Maximum && m_cStrip.Width >= m_NumLineWidth.Minimum)
+        {
+            m_NumLineWidth.Value = m_cStrip.Width;
+        }
         m_NumTrattLeng.Value = m_cStrip.LenghtDash;
     }
 
