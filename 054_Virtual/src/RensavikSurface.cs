@@ -519,7 +519,7 @@ namespace Virtual
                 if (bRes)
                 {
                     string cPointOne = "";
-                    string csPointOne = cPointsList[0].X + " " + cPointsList[0].Y + " " + cPointsList[0].Z;
+                    string csPointOne = cPointsList[0].X.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[0].Y.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[0].Z.ToString(RensavikCommon.CultureInfoEN);
                     // Vertices are merged by their coordinate text. Ids are handed out 1, 2, 3… in
                     // first-seen order; Count + 1 stays unique because entries are never removed.
                     if (!cPointsHT.Contains(csPointOne))
@@ -531,7 +531,7 @@ namespace Virtual
 
 
                     string cPointTwo = "";
-                    string csPointTwo = cPointsList[1].X + " " + cPointsList[1].Y + " " + cPointsList[1].Z;
+                    string csPointTwo = cPointsList[1].X.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[1].Y.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[1].Z.ToString(RensavikCommon.CultureInfoEN);
                     if (!cPointsHT.Contains(csPointTwo))
                     {
                         int nCurrPoint = cPointsHT.Count + 1;
@@ -541,7 +541,7 @@ namespace Virtual
 
 
                     string cPointThree = "";
-                    string csPointThree = cPointsList[2].X + " " + cPointsList[2].Y + " " + cPointsList[2].Z;
+                    string csPointThree = cPointsList[2].X.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[2].Y.ToString(RensavikCommon.CultureInfoEN) + " " + cPointsList[2].Z.ToString(RensavikCommon.CultureInfoEN);
                     if (!cPointsHT.Contains(csPointThree))
                     {
                         int nCurrPoint = cPointsHT.Count + 1;
