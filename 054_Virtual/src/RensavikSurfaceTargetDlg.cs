@@ -516,10 +516,12 @@ namespace Virtual
 
             // delete color
             string csColor = "";
-            // Unlike the detail link, this delete leaves m_cSurfaceTarget.Color unchanged and only
-            // clears the xdata.
+            // Like the detail link, this delete clears both m_cSurfaceTarget.Color and the xdata.
             if (m_cSurfaceTarget != null)
+            {
+                m_cSurfaceTarget.Color = csColor;
                 Program.LandDocument.Database.SetXData(m_cSurfaceTarget.GetObjectId(), "VIRTUAL", "SURFACETARGETCOLOR", csColor);
+            }
 
         }
         //========================================================================================
