@@ -661,11 +661,11 @@ namespace Virtual
             cSurfaceTarget = new RensavikSurface(cAeccTinSurface.Name, cAeccTinSurface.Layer,
                                           cAeccTinSurface.ObjectID, RensavikSurfaceType.CVL3D_SURFACE);
 
-            // The result of CreateSurfaces is ignored here, so this method reports success once
-            // the Civil 3D surface exists even if the extraction fails.
-            CreateSurfaces(cSurfaceTarget, cCorridorsSel, cOtherSurfacesSel, nProgrMax);
+            // The result of CreateSurfaces is returned, so this method reports success only when
+            // the extraction succeeds as well.
+            bRes = CreateSurfaces(cSurfaceTarget, cCorridorsSel, cOtherSurfacesSel, nProgrMax);
 
-            return true;
+            return bRes;
         }
       
         private bool SaveSurfaces(RensavikSurface cSurfaceTarget, List<RensavikSurface> cOtherSurfacesSel)
