@@ -270,15 +270,18 @@ namespace Virtual
             return;
     }
 
-        // Unlike clearing the detail, m_cSurfaceDef.Color is left unchanged here, so only the
-        // drawing and display are reset.
+        // As when clearing the detail, m_cSurfaceDef.Color is cleared along with the drawing
+        // and display.
         m_cLinkColor.Text = RensavikCustomResource.lblSelect;
         m_btnTerrainColor.BackColor = Color.Transparent;
         // Clearing stores an empty string rather than removing the entry; GetColor reads empty as
         // no colour.
         String csValueSave = "";
         if(m_cSurfaceDef != null)
+        {
+            m_cSurfaceDef.Color = csValueSave;
             Program.LandDocument.Database.SetXData(m_cSurfaceDef.GetObjectId(), "VIRTUAL", "SURFACETARGETCOLOR", csValueSave);
+        }
     }
     //-----------------------------------------------------------------------------
         // Establecer o borrar imagen de detalle
