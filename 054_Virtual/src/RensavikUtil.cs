@@ -37,6 +37,11 @@ namespace Virtual
             Shell32.Folder folder2 = shellClass.NameSpace(csDestFolder);
             Shell32.FolderItems folderItems = folder.Items();
             folder2.CopyHere(folderItems, 4 | 16);
+            int num = RensavikUtil.RecurseCount(folderItems);
+            while (RensavikUtil.RecurseCount(folder2.Items()) < num)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
         }
 
         public static void DecompressZip2(string csSrcFile, string csDestFolder)
