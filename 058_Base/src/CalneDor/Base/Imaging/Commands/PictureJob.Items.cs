@@ -155,7 +155,7 @@ namespace CalneDor.Base.Imaging.Commands
             if (!allowedDomains.Any()) 
                 allowedDomains = new[] { PictureDomain.Spatial };
 
-            this.inputPictures.All(picture => allowedDomains.Any(domain => domain == picture.Domain));
+            CalneDor.Core.Checks.CheckTrue(this.inputPictures.All(picture => allowedDomains.Any(domain => domain == picture.Domain)));
 
             CalneDor.Core.Checks.CheckBounds(this.outputPictures.Count, minOutputItemCount, maxOutputItemCount);
         }
