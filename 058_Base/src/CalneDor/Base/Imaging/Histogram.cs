@@ -41,7 +41,7 @@ namespace CalneDor.Base.Imaging
         /// <summary>
         /// Primitive bin count.
         /// </summary>
-        public int BinCount => mainArray.Length;
+        public int BinCount => mainArray.GetLength(1);
 
         /// <summary>
         /// Pixel count.
