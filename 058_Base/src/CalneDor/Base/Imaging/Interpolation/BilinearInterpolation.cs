@@ -385,8 +385,8 @@ namespace CalneDor.Base.Imaging.Interpolation
                     // Float kernel. The weights are Single, so the blend runs in single precision.
                     Int32 ir = (Int32)GMath.Ceiling(dx);
                     Int32 ib = (Int32)GMath.Floor(dy);
-                    // The blended value is passed through GMath.Round even though the target is
-                    // Single.
+                    // The blended value is stored without rounding, so fractional values are
+                    // kept.
                     Int32 it = (Int32)GMath.Ceiling(dy);
 
                     //* Compute the bilinear ratios
@@ -399,7 +399,7 @@ namespace CalneDor.Base.Imaging.Interpolation
                     while (p < planes)
                     {
                         //* Compute the interpolated color value
-                        dataTarget[p, j, i] = GMath.Round(rv1 * (rh1 * dataSource[p, ib, il] + rh * dataSource[p, ib, ir]) + rv * (rh1 * dataSource[p, it, il] + rh * dataSource[p, it, ir]));
+                        dataTarget[p, j, i] = rv1 * (rh1 * dataSource[p, ib, il] + rh * dataSource[p, ib, ir]) + rv * (rh1 * dataSource[p, it, il] + rh * dataSource[p, it, ir]);
 
                         //* Jump to next iteration
                         p += 1;
