@@ -133,10 +133,10 @@ namespace CalneDor.Base.Imaging.Jobs {
                                 inputData[0, row + 1, column + 1] -
                                 inputData[0, row - 1, column - 1] - (inputData[0, row, column - 1] << 1) -
                                 inputData[0, row + 1, column - 1];
-                            double gY = inputData[0, row + 1, column - 1] + (inputData[0, row + 1, column] << 1) +
-                                inputData[0, row + 1, column + 1] -
-                                inputData[0, row - 1, column - 1] - (inputData[0, row - 1, column] << 1) -
-                                inputData[0, row - 1, column + 1];
+                            double gY = inputData[0, row - 1, column - 1] + (inputData[0, row - 1, column] << 1) +
+                                inputData[0, row - 1, column + 1] -
+                                inputData[0, row + 1, column - 1] - (inputData[0, row + 1, column] << 1) -
+                                inputData[0, row + 1, column + 1];
                             // Magnitude is the Euclidean norm: gX = 3 and gY = 4 give 5. Atan2
                             // returns the angle in the range -pi to pi.
                             outputDataG[0, row, column] = (float)Math.Sqrt(gX*gX + gY*gY);
@@ -252,7 +252,9 @@ namespace CalneDor.Base.Imaging.Jobs {
                     float d = outputDataG[0, row, column];
                     float th = outputDataTheta[0, row, column];
                     double cosTh = Math.Cos(th);
-                    double sinTh = Math.Sin(th);
+                    // gY is taken upwards (top row minus bottom row) while rows run downwards,
+                    // so the sine is negated to step along the gradient in row order.
+                    double sinTh = -Math.Sin(th);
                     // Samples the magnitude one pixel away on each side along the gradient
                     // direction, using bilinear interpolation at fractional positions.
                     interpolation.GetPixel32(outputDataG, 1, lastColumn, lastRow, column + cosTh, row + sinTh, interpolationData);
