@@ -166,7 +166,12 @@ namespace CalneDor.Base.Imaging.Jobs
                             // job is disposed before its status is passed on. No further levels
                             // are written.
                             job.CheckStopEvent -= OnCheckStopEvent;
+                            job.ClearInputItems(false);
+                            job.ClearOutputItems(false);
                             job.Dispose();
+                            if (info.ConvertInput) inputSource.Dispose(options);
+                            inputPicture.Dispose(options);
+                            output.Dispose(options);
                             UpdateStatus(jobStatus, false);
                             return;
                         }
@@ -202,7 +207,12 @@ namespace CalneDor.Base.Imaging.Jobs
                         if (jobStatus.Status != JobStatus.Completed)
                         {
                             fastBlurJob.CheckStopEvent -= OnCheckStopEvent;
+                            fastBlurJob.ClearInputItems(false);
+                            fastBlurJob.ClearOutputItems(false);
                             fastBlurJob.Dispose();
+                            if (info.ConvertInput) inputSource.Dispose(options);
+                            inputPicture.Dispose(options);
+                            output.Dispose(options);
                             UpdateStatus(jobStatus, false);
                             return;
                         }
