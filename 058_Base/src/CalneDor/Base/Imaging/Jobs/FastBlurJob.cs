@@ -242,7 +242,12 @@ namespace CalneDor.Base.Imaging.Jobs
 
                             // Копируем маску с картинкой
                             if (jobData.AdjustInput)
-                                newInput.Mask(newInputMask, true, optionsGpu);
+                            {
+                                if (gpuInfo.GpuInput)
+                                    newInput = newInput.Mask(newInputMask, false, optionsGpu);
+                                else
+                                    newInput.Mask(newInputMask, true, optionsGpu);
+                            }
                         }
                         else
                         {
@@ -535,7 +540,7 @@ namespace CalneDor.Base.Imaging.Jobs
                         if (!gpuInfo.GpuInput)
                             oldOutput.CopyTo(output, optionsGpu);
 
-                        if (!gpuInfo.GpuInput)
+                        if (!gpuInfo.GpuInput || (jobData.Masked && jobData.AdjustInput))
                             newInput.Dispose(optionsGpu);
 
                         if (!gpuInfo.GpuInput)
