@@ -122,8 +122,8 @@ namespace CalneDor.Base.Imaging.Jobs
                             }
 
                             // The shift removes the fixed-point scale set by GetKernelInt32. The
-                            // cast keeps only the low 8 bits of the shifted sum.
-                            dataOutput[p, j, i] = (byte)(ssum >> rshift); //sample*weight normalized (renormalized)
+                            // shifted sum is clamped to the byte range before the cast.
+                            dataOutput[p, j, i] = (byte)System.Math.Min(System.Math.Max(ssum >> rshift, 0), 255); //sample*weight normalized (renormalized)
 
                             // Cancellation is polled only at status points, so a stop takes effect
                             // within at most mask samples. On return, the output samples not yet
@@ -190,8 +190,8 @@ namespace CalneDor.Base.Imaging.Jobs
                             }
 
                             // As in the 8-bit path, the shift removes the fixed-point scale. The
-                            // cast keeps the low 16 bits.
-                            dataOutput[p, j, i] = (ushort)(ssum >> rshift); //sample*weight normalized (renormalized)
+                            // result is clamped to the 16-bit range.
+                            dataOutput[p, j, i] = (ushort)System.Math.Min(System.Math.Max(ssum >> rshift, 0L), 65535L); //sample*weight normalized (renormalized)
 
                             if (current%mask == 0)
                             {
@@ -406,9 +406,9 @@ namespace CalneDor.Base.Imaging.Jobs
                                 }
                             }
 
-                            // The shift removes the fixed-point scale. The cast keeps the low 8
-                            // bits.
-                            dataOutput[p, j, i] = (byte)(ssum >> rshift); //sample*weight normalized (renormalized)
+                            // The shift removes the fixed-point scale. The result is clamped to
+                            // the byte range.
+                            dataOutput[p, j, i] = (byte)System.Math.Min(System.Math.Max(ssum >> rshift, 0), 255); //sample*weight normalized (renormalized)
 
                             if (current%mask == 0)
                             {
@@ -463,9 +463,9 @@ namespace CalneDor.Base.Imaging.Jobs
                                 }
                             }
 
-                            // The shift removes the fixed-point scale. The cast keeps the low 16
-                            // bits.
-                            dataOutput[p, j, i] = (ushort)(ssum >> rshift); //sample*weight normalized (renormalized)
+                            // The shift removes the fixed-point scale. The result is clamped to
+                            // the 16-bit range.
+                            dataOutput[p, j, i] = (ushort)System.Math.Min(System.Math.Max(ssum >> rshift, 0L), 65535L); //sample*weight normalized (renormalized)
 
                             if (current%mask == 0)
                             {
