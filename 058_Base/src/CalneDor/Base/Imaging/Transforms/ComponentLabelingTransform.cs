@@ -205,8 +205,8 @@ namespace CalneDor.Base.Imaging.Transforms
                                     // reads column j - 1 (the pixel to the left). Together they
                                     // are the two four-connected neighbours already visited in
                                     // raster order.
-                                    Byte labelLeft = labels[0, i - 1, j];
-                                    Byte labelRight = labels[0, i, j - 1];
+                                    Byte labelLeft = i > 1 ? labels[0, i - 1, j] : ValueBackground8;
+                                    Byte labelRight = j > 1 ? labels[0, i, j - 1] : ValueBackground8;
 
                                     if (labelLeft == ValueBackground8 && labelRight == ValueBackground8) // occurrence (1)
                                     {
@@ -292,10 +292,10 @@ namespace CalneDor.Base.Imaging.Transforms
                                     // left) are the eight-connected neighbours already visited in
                                     // raster order. The bottom-side neighbours are linked later,
                                     // when those pixels are scanned.
-                                    Byte labelTopLeft = labels[0, i - 1, j - 1];
-                                    Byte labelTop = labels[0, i - 1, j];
-                                    Byte labelTopRight = labels[0, i - 1, j + 1];
-                                    Byte labelLeft = labels[0, i, j - 1];
+                                    Byte labelTopLeft = i > 1 && j > 1 ? labels[0, i - 1, j - 1] : ValueBackground8;
+                                    Byte labelTop = i > 1 ? labels[0, i - 1, j] : ValueBackground8;
+                                    Byte labelTopRight = i > 1 && j + 1 < wp ? labels[0, i - 1, j + 1] : ValueBackground8;
+                                    Byte labelLeft = j > 1 ? labels[0, i, j - 1] : ValueBackground8;
 
                                     if (labelTopLeft == ValueBackground8 && labelTop == ValueBackground8
                                         && labelTopRight == ValueBackground8 && labelLeft == ValueBackground8) // occurrence (1)
@@ -394,8 +394,8 @@ namespace CalneDor.Base.Imaging.Transforms
                                     if (labelActual == ValueBackground16)
                                         continue;
 
-                                    UInt16 labelLeft = labels[0, i - 1, j];
-                                    UInt16 labelRight = labels[0, i, j - 1];
+                                    UInt16 labelLeft = i > 1 ? labels[0, i - 1, j] : ValueBackground16;
+                                    UInt16 labelRight = j > 1 ? labels[0, i, j - 1] : ValueBackground16;
 
                                     if (labelLeft == ValueBackground16 && labelRight == ValueBackground16) // occurrence (1)
                                     {
@@ -470,10 +470,10 @@ namespace CalneDor.Base.Imaging.Transforms
                                     if (labelActual == ValueBackground16)
                                         continue;
 
-                                    UInt16 labelTopLeft = labels[0, i - 1, j - 1];
-                                    UInt16 labelTop = labels[0, i - 1, j];
-                                    UInt16 labelTopRight = labels[0, i - 1, j + 1];
-                                    UInt16 labelLeft = labels[0, i, j - 1];
+                                    UInt16 labelTopLeft = i > 1 && j > 1 ? labels[0, i - 1, j - 1] : ValueBackground16;
+                                    UInt16 labelTop = i > 1 ? labels[0, i - 1, j] : ValueBackground16;
+                                    UInt16 labelTopRight = i > 1 && j + 1 < wp ? labels[0, i - 1, j + 1] : ValueBackground16;
+                                    UInt16 labelLeft = j > 1 ? labels[0, i, j - 1] : ValueBackground16;
 
                                     if (labelTopLeft == ValueBackground16 && labelTop == ValueBackground16
                                         && labelTopRight == ValueBackground16 && labelLeft == ValueBackground16) // occurrence (1)
@@ -637,16 +637,16 @@ namespace CalneDor.Base.Imaging.Transforms
                         // then neither provides a label nor takes part in a union, even if it is
                         // foreground. If the mask is all zero, every foreground pixel starts a new
                         // provisional label.
-                        Byte labelTopLeft = (neighborsActual & PixelNeighbors.NorthWest) == PixelNeighbors.NorthWest ?
+                        Byte labelTopLeft = (neighborsActual & PixelNeighbors.NorthWest) == PixelNeighbors.NorthWest && i > 1 && j > 1 ?
                             labels[0, i - 1, j - 1] : ValueBackground8;
 
-                        Byte labelTop = (neighborsActual & PixelNeighbors.North) == PixelNeighbors.North ?
+                        Byte labelTop = (neighborsActual & PixelNeighbors.North) == PixelNeighbors.North && i > 1 ?
                             labels[0, i - 1, j] : ValueBackground8;
 
-                        Byte labelTopRight = (neighborsActual & PixelNeighbors.NorthEast) == PixelNeighbors.NorthEast ?
+                        Byte labelTopRight = (neighborsActual & PixelNeighbors.NorthEast) == PixelNeighbors.NorthEast && i > 1 && j + 1 < wp ?
                             labels[0, i - 1, j + 1] : ValueBackground8;
 
-                        Byte labelLeft = (neighborsActual & PixelNeighbors.West) == PixelNeighbors.West ?
+                        Byte labelLeft = (neighborsActual & PixelNeighbors.West) == PixelNeighbors.West && j > 1 ?
                             labels[0, i, j - 1] : ValueBackground8;
 
                         if (labelTopLeft == ValueBackground8 && labelTop == ValueBackground8
@@ -713,16 +713,16 @@ namespace CalneDor.Base.Imaging.Transforms
                         // The 16-bit branch applies the same direction mask as the 8-bit one.
                         PixelNeighbors neighborsActual = (PixelNeighbors)neighbors[0, i, j];
 
-                        UInt16 labelTopLeft = (neighborsActual & PixelNeighbors.NorthWest) == PixelNeighbors.NorthWest ?
+                        UInt16 labelTopLeft = (neighborsActual & PixelNeighbors.NorthWest) == PixelNeighbors.NorthWest && i > 1 && j > 1 ?
                             labels[0, i - 1, j - 1] : ValueBackground16;
 
-                        UInt16 labelTop = (neighborsActual & PixelNeighbors.North) == PixelNeighbors.North ?
+                        UInt16 labelTop = (neighborsActual & PixelNeighbors.North) == PixelNeighbors.North && i > 1 ?
                             labels[0, i - 1, j] : ValueBackground16;
 
-                        UInt16 labelTopRight = (neighborsActual & PixelNeighbors.NorthEast) == PixelNeighbors.NorthEast ?
+                        UInt16 labelTopRight = (neighborsActual & PixelNeighbors.NorthEast) == PixelNeighbors.NorthEast && i > 1 && j + 1 < wp ?
                             labels[0, i - 1, j + 1] : ValueBackground16;
 
-                        UInt16 labelLeft = (neighborsActual & PixelNeighbors.West) == PixelNeighbors.West ?
+                        UInt16 labelLeft = (neighborsActual & PixelNeighbors.West) == PixelNeighbors.West && j > 1 ?
                             labels[0, i, j - 1] : ValueBackground16;
 
                         if (labelTopLeft == ValueBackground16 && labelTop == ValueBackground16
