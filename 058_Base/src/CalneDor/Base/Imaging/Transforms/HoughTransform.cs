@@ -59,10 +59,10 @@ namespace CalneDor.Base.Imaging.Transforms
             set
             {
                 // Checks for argument validity
-                Core.Checks.CheckTrue(value > 0);
+                Core.Checks.CheckTrue(value > 0 && value <= this.cosLookup.Length);
 
-                // Raising the value past the constructor's count makes the voting loops index past
-                // the end of the lookup tables.
+                // The value may not exceed the constructor's count, the length of the lookup
+                // tables and the width of the accumulator.
                 this.angleQuantization = value;
             }
         }
@@ -82,10 +82,10 @@ namespace CalneDor.Base.Imaging.Transforms
             set
             {
                 // Checks for argument validity
-                Core.Checks.CheckTrue(value > 0);
+                Core.Checks.CheckTrue(value > 0 && value <= this.pictureHough.Height);
 
-                // Raising the value past the constructor's count lets vote indices pass the range
-                // check and then fall outside the accumulator.
+                // The value may not exceed the constructor's count, the height of the
+                // accumulator.
                 this.distanceQuantization = value;
             }
         }
