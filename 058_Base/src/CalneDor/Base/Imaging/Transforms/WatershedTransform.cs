@@ -131,6 +131,10 @@ namespace CalneDor.Base.Imaging.Transforms
 
                     #region Plateau checking
 
+                    // The scan is repeated until no more pixels of this level take a label, so labels spread across plateaus.
+                    bool labeledAny;
+                    do
+                    {
                     // While there are pixels to process, extract new pixels that have certain neighbors
                     while (queue.Count != 0)
                     {
@@ -234,11 +238,14 @@ namespace CalneDor.Base.Imaging.Transforms
                     queue1 = aux;
                     // Writing the labels here, after the scan, means the result does not depend on
                     // where a pixel sits in the bucket.
+                    labeledAny = queue2.Count != 0;
                     while (queue2.Count != 0)
                     {
                         PendingLabel s = queue2.Pop();
                         labels[s.Y, s.X] = s.Label;
                     }
+                    }
+                    while (labeledAny && queue.Count != 0);
 
                     #endregion
 
