@@ -117,7 +117,7 @@ namespace CalneDor.Base.Math.Geometry
         double x, y;
         MathUtils.FromPolarCoordinates(Radius, AngleEnd, out x, out y);
 
-        return new FloatingPoint(x, y);
+        return new FloatingPoint(X + x, Y + y);
       }
     }
 
@@ -131,7 +131,7 @@ namespace CalneDor.Base.Math.Geometry
         double x, y;
         MathUtils.FromPolarCoordinates(Radius, AngleStart, out x, out y);
 
-        return new FloatingPoint(x, y);
+        return new FloatingPoint(X + x, Y + y);
       }
     }
 
