@@ -284,6 +284,16 @@ namespace CalneDor.Base.Math.Geometry
             dny = new double[packetSize];
             dd = new double[packetSize];
 
+            // A near-zero cross sum gives the same (0, 0, 0) result as Estimate, with zero
+            // derivatives.
+            if (Precision.AlmostEqual(sqrXY, 0))
+            {
+                nx = 0;
+                ny = 0;
+                d = 0;
+                return;
+            }
+
             var den = 2*sqrXY;
             var denD = new double[packetSize];
             for (var j = 0; j < packetSize; j++)
