@@ -269,9 +269,9 @@ namespace CalneDor.Base.Math.Graphs
 
                 // Visualize Graph.
                 Font font = new Font("Courier New", (float)ScaleFactor / 8, FontStyle.Regular, GraphicsUnit.Pixel);
-                // Every edge is visited, so each undirected link is drawn twice, once per
+                // Every used edge is visited, so each undirected link is drawn twice, once per
                 // direction. The source node is found as the target of the reverse edge.
-                for (int i = 0; i < edges.Length; ++i)
+                for (int i = 0; i < edgeCount; ++i)
                 {
                     GraphEdge edge = edges[i];
                     GraphEdge reverseEdge = edges[edge.EdgeReverse];
