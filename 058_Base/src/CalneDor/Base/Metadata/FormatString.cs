@@ -69,11 +69,11 @@ namespace CalneDor.Base.Metadata
         {
             Checks.CheckNotNull(format);
 
-            // Any occurrence of ';' or '|' makes the format invalid. The reported index is the
-            // later of the two first occurrences, for example 5 for "a|b[c;d]" where the first '|'
-            // is at 1 and the first ';' at 5.
-            int maxPos = System.Math.Max(format.IndexOf(TagGroupSeparatorAlternative), format.IndexOf(TagGroupSeparator));
-            if (maxPos >= 0)
+            // A tag must follow the last ';' or '|', else the format is invalid. The reported index
+            // is the later of the two last occurrences, for example 5 for "a|b[c;d]" where the last
+            // '|' is at 1 and the last ';' at 5.
+            int maxPos = System.Math.Max(format.LastIndexOf(TagGroupSeparatorAlternative), format.LastIndexOf(TagGroupSeparator));
+            if (maxPos >= 0 && format.IndexOf(TagInfo.LeftBracket, maxPos) < 0)
             {
                 reason = string.Format("A new tag must follow after the last separator character \";\", index {0}", maxPos);
                 return false;
