@@ -163,6 +163,7 @@ namespace CalneDor.Base.Metadata
             tags.SetTag(new MetadataTag(TagKey.VolumeSerialNumber, volumeSN.ToString()));
             // fileInfo.Length throws if the file does not exist.
             tags.SetTag(new MetadataTag(TagKey.FileSize, fileInfo.Length));
+            tags.SetTag(new MetadataTag(TagKey.LastWrite, fileInfo.LastWriteTime));
             tags.SetTag(new MetadataTag(TagKey.ImageFormat, formatId));
             // Files handled here are always marked as not being archives.
             tags.SetTag(new MetadataTag(TagKey.IsArchive, false));
