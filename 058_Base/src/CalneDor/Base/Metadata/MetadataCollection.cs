@@ -54,13 +54,15 @@ namespace CalneDor.Base.Metadata
         public void SetTag(MetadataTag tag)
         {
             Checks.CheckNotNull(tag);
-            // When the key exists only the Value moves across; the stored instance stays, and the
-            // passed tag is not kept.
+            // When the key exists only the Value moves across, onto a copy of the stored instance,
+            // and the passed tag is not kept.
             if (ColTags.TryGetValue(tag.Key, out MetadataTag oldTag))
             {
-                // The existing tag is changed in place, so any other collection that holds the
-                // same instance sees the new value too.
-                oldTag.Value = tag.Value;
+                // The existing tag is copied before the change, so any other collection that holds
+                // the same instance keeps its value.
+                MetadataTag newTag = (MetadataTag) oldTag.Clone();
+                newTag.Value = tag.Value;
+                ColTags[tag.Key] = newTag;
                 return;
             }
 
