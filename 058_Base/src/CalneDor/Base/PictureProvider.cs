@@ -133,6 +133,10 @@ namespace CalneDor.Base
             // The dictionary is copied, so later changes to the passed dictionary do not affect
             // this instance.
             _items = new Dictionary<string, PictureProviderItem>(items);
+            foreach (var item in _items.Values)
+            {
+                item.ParentProvider = this;
+            }
         }
 
         #endregion
@@ -361,8 +365,8 @@ namespace CalneDor.Base
 
             Checks.CheckTrue(IsValidContext(context));
 
-            // New indices continue after the number of keys ending with this context, so each
-            // added item gets count, count + 1, and so on.
+            // New indices continue after the number of items with this context, so each added
+            // item gets count, count + 1, and so on.
             var count = GetCountByContext(context);
 
             AddRange(paths.Select((path, i) => new FilePictureProviderItem(count + i, path, context)));
@@ -596,7 +600,7 @@ namespace CalneDor.Base
         {
             // A null context is counted like an empty one, matching how GetKey treats null.
             context = context ?? string.Empty;
-            return _items.Keys.Count(key => key.EndsWith(context));
+            return _items.Values.Count(item => (item.Context ?? string.Empty) == context);
         }
 
         #endregion
