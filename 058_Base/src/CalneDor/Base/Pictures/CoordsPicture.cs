@@ -71,10 +71,15 @@ namespace CalneDor.Base.Pictures
                 var cy = dataCoords[1, j, i];
                 var cw = dataCoords[2, j, i];
 
-                // Near-zero weights are left unchanged on the device; the processor path zeroes
-                // them instead.
+                // A pixel with a near-zero weight has no usable coordinate, so all three planes
+                // are set to zero, as on the processor path.
                 if (GMath.Abs(cw) < WeightEpsilon)
+                {
+                    dataCoords[0, j, i] = 0.0f;
+                    dataCoords[1, j, i] = 0.0f;
+                    dataCoords[2, j, i] = 0.0f;
                     return;
+                }
 
                 // Turns a weighted sum into a plain coordinate, for example (10, 4, 2) becomes (5,
                 // 2, 1).
