@@ -1170,7 +1170,10 @@ namespace CalneDor.Base.Pictures
                         return;
                     }
                     result = target.RelocateNew(PictureLocation.Memory, processingOptions);
-                    source.Dispose(options);
+                    if (!source.IsDisposed)
+                    {
+                        source.Dispose(options);
+                    }
                     target.Dispose(options);
                 });
                 return result;
