@@ -231,7 +231,7 @@ namespace CalneDor.Base.Pictures {
 			FileStream stream = null;
 			try {
 				stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
-				return DecodeStream(stream, domain, formatIdHint, options, null, null);
+				return DecodeStream(stream, domain, formatIdHint, options, updateStatus, checkStop);
 			} catch (Exception ex) {
 				throw new PictureException(String.Format(Resources.CODECS_DECODE_FILE_F3, Id, path, formatIdHint), ex);
 			} finally {
@@ -299,7 +299,7 @@ namespace CalneDor.Base.Pictures {
 			// PictureException.
 			var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 			try {
-				EncodeStream(picture, fileStream, formatId, options);
+				EncodeStream(picture, fileStream, formatId, options, updateStatus, checkStop);
 			} catch (Exception ex) {
 				throw new PictureException(String.Format(Resources.CODECS_ENCODE_FILE_F3, Id, path, formatId), ex);
 			} finally {
