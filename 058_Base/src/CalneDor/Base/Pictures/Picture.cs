@@ -96,10 +96,10 @@ public abstract partial class Picture : ICloneable, IDisposable
       string newPath = value ?? string.Empty;
       if (this.IsCached)
       {
-        // When a cache file already exists it is moved to the new path and the method returns
-        // before Properties.CachePath is assigned, so the stored path still reads the old value
-        // after the move.
+        // When a cache file already exists it is moved to the new path and Properties.CachePath
+        // is updated to match before the method returns.
         File.Move(oldPath, newPath);
+        this.Properties.CachePath = value;
         return;
       }
 
