@@ -388,6 +388,9 @@ namespace CalneDor.Base.Pictures
                 case PictureLocation.Memory:
                     // Caso a origem é Memória e o destino é Gpu, carrega.
                     Relocate(PictureLocation.Gpu, flush: true, processingOptions: processingOptions);
+                    // Se o dispositivo escolhido difere do destino, migra para o destino.
+                    if (DeviceId != migrator.DeviceId2)
+                        Relocate(migrator.DeviceId2, processingOptions);
                     return;
             }
 
