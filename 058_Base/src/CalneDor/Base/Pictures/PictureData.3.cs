@@ -179,6 +179,9 @@ namespace CalneDor.Base.Pictures
 			}
 
 
+			if (!ReferenceEquals(this, pictureDataTarget))
+				CopyTo(pictureDataTarget, processingOptions);
+
 			// The CPU loops below rewrite the target buffer in place. Values inside the range are
 			// left as they are.
 			switch (BitDepth)
@@ -547,9 +550,9 @@ namespace CalneDor.Base.Pictures
 					float minSingle = minValue.GetValue32();
 					float maxSingle = maxValue.GetValue32();
 					// Float bounds are compared with a tolerance, so bounds within rounding error
-					// of 0 and 1 count as already full-scale.
+					// of the full-scale limits count as already full-scale.
 					if (minSingle.AlmostEqual(maxSingle) ||
-						minSingle.AlmostEqual(0f) && maxSingle.AlmostEqual(1f))
+						minSingle.AlmostEqual(IsSigned ? -1f : 0f) && maxSingle.AlmostEqual(1f))
 					{
 						if (noClamp)
 							return;
@@ -564,7 +567,7 @@ namespace CalneDor.Base.Pictures
 						if (noClamp)
 							return;
 					}
-					else if (minValue.AlmostEqual(0d) && maxValue.AlmostEqual(1d))
+					else if (minValue.AlmostEqual(IsSigned ? -1d : 0d) && maxValue.AlmostEqual(1d))
 					{
 						if (noClamp)
 							return;
