@@ -243,8 +243,8 @@ namespace CalneDor.Base.Pictures
             public void ComputeError2()
             {
                 GPGPU gpu = GpuInfo.Device.Gpu;
-                // The launch size is derived from the plane count.
-                GpuLaunchInfo launchInfo = GpuInfo.GetLaunchInfo(Context.Planes3);
+                // The launch size is derived from the reference width.
+                GpuLaunchInfo launchInfo = GpuInfo.GetLaunchInfo(Context.Reference.Width);
 
                 if (Context.Depth == BitDepth.Bpp64)
                 {
@@ -253,11 +253,10 @@ namespace CalneDor.Base.Pictures
                     return;
                 }
 
-                // The host buffer is sized by the reference width, while the device buffer is
-                // sized by the plane count. The copy back below moves data between these two
-                // buffers.
+                // The host buffer and the device buffer are both sized by the reference width.
+                // The copy back below moves data between these two buffers.
                 var columnErrors = new float[Context.Reference.Width];
-                var deviceColumnErrors = gpu.Allocate<float>(Context.Planes3);
+                var deviceColumnErrors = gpu.Allocate<float>(Context.Reference.Width);
 
                 // The kernel is chosen by metric, reference bit depth and signedness. Each data
                 // array is cast to the element type that matches that combination.
