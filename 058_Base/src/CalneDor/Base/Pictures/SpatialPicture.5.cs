@@ -601,6 +601,8 @@ namespace CalneDor.Base.Pictures
 				// dataOutput must be allocated depth by width by height.
 				if ((ix1 < height) && (iy1 < width))
 					dataOutput[d, iy1, ix1] = tile[thread.threadIdx.x, thread.threadIdx.y];
+
+				thread.SyncThreads();
 			}
 		}
 
@@ -631,6 +633,8 @@ namespace CalneDor.Base.Pictures
 
 				if ((ix1 < height) && (iy1 < width))
 					dataOutput[d, iy1, ix1] = tile[thread.threadIdx.x, thread.threadIdx.y];
+
+				thread.SyncThreads();
 			}
 		}
 	}
