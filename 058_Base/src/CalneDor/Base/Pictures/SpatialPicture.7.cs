@@ -498,6 +498,7 @@ namespace CalneDor.Base.Pictures
 
 			if (gpi.UseGpu)
 			{
+				outputPicture = new SpatialPicture((SpatialPictureProperties)this.GetProperties(), processingOptions);
 				GpuProvider.Launch(
 					processingOptions,
 					gpi, 
@@ -688,6 +689,7 @@ namespace CalneDor.Base.Pictures
 			
 			if (gpi.UseGpu)
 			{
+				outputPicture = new SpatialPicture(outputPictureProperties, processingOptions);
 				GpuProvider.Launch(
 					processingOptions,
 					gpi,
@@ -778,6 +780,7 @@ namespace CalneDor.Base.Pictures
 
 			if (gpi.UseGpu)
 			{
+				result = new SpatialPicture(pp, processingOptions);
 				GpuProvider.Launch(
 					processingOptions,
 					gpi,
