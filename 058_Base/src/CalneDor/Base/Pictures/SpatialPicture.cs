@@ -280,6 +280,10 @@ namespace CalneDor.Base.Pictures
 					}
 				}
 
+				// A uniform source has no range; widen it so every pixel maps to the lowest level.
+				if (max == min)
+					max = min + System.Math.Max(1, System.Math.Abs(min));
+
 				// Normalize.
 				var offset = -min;
 				switch (BitDepth)
@@ -450,6 +454,10 @@ namespace CalneDor.Base.Pictures
 							max = v;
 					}
 				}
+
+				// A uniform source has no range; widen it so every pixel maps to the lowest level.
+				if (max == min)
+					max = min + 1;
 
 				// Normalize.
 				var offset = -min;
