@@ -967,7 +967,6 @@ namespace CalneDor.Base.Pictures
             CalneDor.Core.Checks.CheckFalse(this.IsDisposed);
             CalneDor.Core.Checks.CheckNotNull(getPath);
             CalneDor.Core.Checks.CheckTrue(ImageFormat.IsValidFormatId(formatId, false));
-            CalneDor.Core.Checks.CheckNotNull(encodingOptions);
 
             // Every tile is loaded in turn to save it. getPath chooses the file name from the
             // tile's column and row.
