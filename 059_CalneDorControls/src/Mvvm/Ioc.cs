@@ -133,10 +133,18 @@ namespace CalneDor.Controls.Mvvm
             Type finalType;
 
             // The mapping is followed only one step. A singleton or factory registered for the
-            // target type is not consulted, only its constructor.
+            // target type is used before its constructor.
             if (!m_explicitDependencies.TryGetValue(type, out finalType))
             {
                 finalType = type;
+            }
+            else if (m_singletons.TryGetValue(finalType, out result))
+            {
+                return result;
+            }
+            else if (m_implicitDependencies.TryGetValue(finalType, out factory))
+            {
+                return factory();
             }
 
             // Only public constructors are returned, and the first one in reflection order is
