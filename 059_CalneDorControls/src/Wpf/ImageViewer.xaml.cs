@@ -50,6 +50,8 @@ namespace CalneDor.Controls.Wpf
         private readonly ObservableCollection<ImageItem> _items
             = new ObservableCollection<ImageItem>();
 
+        private bool _hadImages;
+
         /// <summary>
         /// MousePositionProperty and ScalingModeProperty are taken from their keys, so each key
         /// must be registered first. The coercions keep MinZoom &lt;= Zoom &lt;= MaxZoom. With the
@@ -1852,6 +1854,7 @@ namespace CalneDor.Controls.Wpf
             var viewer = (ImageViewer)d;
 
             viewer.AdjustScalingMode();
+            viewer.UpdateCenterOffsets();
         }
 
         private static object CoerceZoomFactor(DependencyObject d, object baseValue)
@@ -1869,6 +1872,20 @@ namespace CalneDor.Controls.Wpf
             {
                 this.ImagePanel.UpdateLayout();
             }
+
+            if (this.Tool != null && this.HasImages != this._hadImages)
+            {
+                if (this.HasImages)
+                {
+                    this.Tool.Initialize(this);
+                }
+                else
+                {
+                    this.Tool.Finalize(this);
+                }
+            }
+
+            this._hadImages = this.HasImages;
 
             this.UpdateCenterOffsets();
             this.AdjustScalingMode();
