@@ -450,8 +450,8 @@ namespace CalneDor.Controls.Wpf
         }
 
         /// <summary>
-        /// Returns true when the stored offset lies outside the currently allowed range. It redraws
-        /// in that case but does not write the clamped value back, so Offset keeps its old value.
+        /// Returns true when the stored offset lies outside the currently allowed range. It
+        /// re-coerces Offset in that case, which redraws through OnOffsetChanged.
         /// </summary>
         private bool UpdateOffset()
         {
@@ -459,7 +459,7 @@ namespace CalneDor.Controls.Wpf
             double newOffset = this.GetCoercedOffset(offset);
             if (newOffset == offset)
                 return false;
-            this.OnDependencyPropertyChanged();
+            this.CoerceValue(OffsetProperty);
             return true;
         }
 
