@@ -214,8 +214,8 @@ namespace CalneDor.Controls.Wpf
         /// </summary>
         public Vector3D LookDirection
         {
-            // Derived from Camera.Transform applied to DefaultLookDirection.
-            get => Camera.Transform.Transform(DefaultLookDirection);
+            // Read from Camera.LookDirection, which UpdatePanTiltRotation sets.
+            get => Camera.LookDirection;
 
             set
             {
@@ -238,12 +238,14 @@ namespace CalneDor.Controls.Wpf
                     // constructor takes.
                     double angle = Vector3D.AngleBetween(DefaultLookDirection, value);
 
-                    // Pan is taken from the X/Z ratio and tilt from the Y/Z ratio of the rotated
-                    // +Z vector. Both values then pass through their coercion.
+                    // Pan is taken from the X/Z ratio and tilt from -Y against the horizontal length
+                    // of the rotated +Z vector, which points opposite the look direction. Both values
+                    // then pass through their coercion.
                     Vector3D result = TransformVector(new Vector3D(0, 0, 1),
                         new System.Windows.Media.Media3D.Quaternion(axis, angle));
                     PanAngle = CalneDor.Base.Math.MathUtils.ConvertAngleToDegrees(Math.Atan2(result.X, result.Z));
-                    TiltAngle = CalneDor.Base.Math.MathUtils.ConvertAngleToDegrees(Math.Atan2(result.Y, result.Z));
+                    TiltAngle = CalneDor.Base.Math.MathUtils.ConvertAngleToDegrees(Math.Atan2(-result.Y,
+                        Math.Sqrt(result.X * result.X + result.Z * result.Z)));
                 }
 
                 _uiUpdate = false;
