@@ -71,6 +71,13 @@ namespace CalneDor.Controls.Wpf.Tools
 
 		public override void MouseLostCapture(ImageViewer imageViewer)
 		{
+			if (_mouseMoveCaptured)
+			{
+				ResetCursor(imageViewer);
+
+				_mouseMoveCaptured = false;
+			}
+
 			// Losing capture mid-edit discards the shape, which cannot be completed without
 			// further mouse events.
 			if (State == ObjectVisualToolState.Updating)
