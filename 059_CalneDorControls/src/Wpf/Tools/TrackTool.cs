@@ -116,8 +116,8 @@ namespace CalneDor.Controls.Wpf.Tools
 
                 case ObjectVisualToolState.Done:
                     VisualToolHitTest hitTest = LastHitTest;
-                    // In Done, a press starts a drag only if the pointer was last over the line.
-                    if (!hitTest.IsEmpty)
+                    // In Done, a left press starts a drag only if the pointer was last over the line.
+                    if ((button == MouseButton.Left) && !hitTest.IsEmpty)
                     {
                         State = ObjectVisualToolState.Updating;
                         return true;
