@@ -40,6 +40,7 @@ namespace CalneDor.Controls.Wpf.Tools
 
 		public override void Finalize(ImageViewer imageViewer)
 		{
+			HideDrawingVisual(imageViewer);
 			_drawingVisual = null;
 		}
 
