@@ -900,13 +900,13 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 		}
 
 		// Scale linearly the pictures' channels
-		var range = maximum - minimum;
-		var offset = -minimum;
+		var range = Precision.AlmostEqual(maximum, minimum) ? 1f : maximum - minimum;
+		var offset = Precision.AlmostEqual(maximum, minimum) ? 0f : -minimum;
 		for (int i = 0; i < picture.Height; ++i)
 		{
 			for (var j = 0; j < picture.Width; ++j)
 			{
-				pictureData[0, i, j] = Math.Min(Math.Max((pictureData[0, i, j] + offset) * range, 0f), 1f);
+				pictureData[0, i, j] = Math.Min(Math.Max((pictureData[0, i, j] + offset) / range, 0f), 1f);
 
 				if (counter % updatePeriod == 0)
 				{
@@ -948,7 +948,7 @@ internal sealed class FattalToneMapper : ToneMappingOperator
 		{
 			for (int x = 0; x < resultPicture.Width; ++x)
 			{
-				double durOrig = luminanceData[0, y, x];
+				double durOrig = luminanceData[0, y, x] != 0 ? luminanceData[0, y, x] : 1;
 				double durNew = luminanceAfterData[0, y, x];
 				// Each channel becomes (C / L)^saturation × L', clamped to [0, 1]. For example, C
 				// = 2, L = 1, saturation 0.4 and L' = 0.5 give 2^0.4 × 0.5 ≈ 0.66. A lower
