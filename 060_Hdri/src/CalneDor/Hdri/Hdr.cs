@@ -384,10 +384,10 @@ namespace CalneDor.Hdri
         /// </summary>
         public void Dispose()
         {
-            // A second Dispose call throws instead of returning quietly.
+            // A second Dispose call returns quietly.
             if (disposed)
             {
-                throw new ObjectDisposedException(GetType().FullName);
+                return;
             }
 
             // Dispose the input pictures.
