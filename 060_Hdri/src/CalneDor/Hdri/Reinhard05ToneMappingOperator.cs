@@ -402,8 +402,8 @@ internal sealed class Reinhard05ToneMappingOperator:
             double contrast =
                 operatorData.CustomContrast
                     ? operatorData.Contrast
-                    : 0.3 + 0.7 * Math.Pow((Math.Log(maximumLuminance) - logAverageLuminance) /
-                                           (Math.Log(maximumLuminance) - Math.Log(minimumLuminance)),
+                    : 0.3 + 0.7 * Math.Pow((Math.Log(Epsilon + maximumLuminance) - logAverageLuminance) /
+                                           (Math.Log(Epsilon + maximumLuminance) - Math.Log(Epsilon + minimumLuminance)),
                                            1.4);
 
             double adaptation      = operatorData.Adaptation;
