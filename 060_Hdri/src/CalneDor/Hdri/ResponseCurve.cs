@@ -159,7 +159,7 @@ namespace CalneDor.Hdri
                     var linearCurve = FromType(ResponseCurveType.Linear);
                     returnValue = new ResponseCurve(type, linearCurve.values8, linearCurve.values16);
 
-                    var values8Elements = element.XPathSelectElements($"div[@name=\"{values8XmlName}\"]/div[@name=\"{valueXmlName}\"]");
+                    var values8Elements = element.XPathSelectElements($"{values8XmlName}/{valueXmlName}");
                     if (values8Elements != null)
                     {
                         foreach (var values8Element in values8Elements)
@@ -171,7 +171,7 @@ namespace CalneDor.Hdri
                         }
                     }
 
-                    var values16Elements = element.XPathSelectElements($"div[@name=\"{values16XmlName}\"]/div[@name=\"{valueXmlName}\"]");
+                    var values16Elements = element.XPathSelectElements($"{values16XmlName}/{valueXmlName}");
                     if (values16Elements != null)
                     {
                         foreach (var values16Element in values16Elements)
