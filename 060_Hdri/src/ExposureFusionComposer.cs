@@ -217,7 +217,7 @@ internal sealed class ExposureFusionComposer : HdrComposer
                                 int l = inputRgbBuffer[0, y, x];
                                 double c = l - (inputRgbBuffer[0, top, x] + inputRgbBuffer[0, y, left] + inputRgbBuffer[0, y, right] + inputRgbBuffer[0, bottom, x]) * 0.25;
                                 double w = Math.Sqrt(Math.Abs(c));
-                                w /= Math.Sqrt(255);
+                                w /= Math.Sqrt(65535);
 
                                 double r = Color.GetValue64(inputBuffer[0, y, x]);
                                 double g = Color.GetValue64(inputBuffer[1, y, x]);
@@ -592,6 +592,10 @@ internal sealed class ExposureFusionComposer : HdrComposer
                             // difference can be negative.
                             for (int level = 0; level < lastLevel; level++)
                             {
+                                double levelR = 0;
+                                double levelG = 0;
+                                double levelB = 0;
+                                denominator = 0;
                                 for (int i = 0; i < picturesCount; i++)
                                 {
                                     byte[,,] firstBuffer = (byte[,,])laplacianPictures[i, level].Data;
@@ -602,13 +606,23 @@ internal sealed class ExposureFusionComposer : HdrComposer
                                     // weight is 0.
                                     double weight = weightBuffer[0, y, x] / 255.0 + ExposureFusionComposer.e;
 
-                                    r += (firstBuffer[0, y, x] - secondBuffer[0, y, x]) / 255.0 * weight;
-                                    g += (firstBuffer[1, y, x] - secondBuffer[1, y, x]) / 255.0 * weight;
-                                    b += (firstBuffer[2, y, x] - secondBuffer[2, y, x]) / 255.0 * weight;
+                                    levelR += (firstBuffer[0, y, x] - secondBuffer[0, y, x]) / 255.0 * weight;
+                                    levelG += (firstBuffer[1, y, x] - secondBuffer[1, y, x]) / 255.0 * weight;
+                                    levelB += (firstBuffer[2, y, x] - secondBuffer[2, y, x]) / 255.0 * weight;
                                     denominator += weight;
                                 }
+                                r += levelR / denominator;
+                                g += levelG / denominator;
+                                b += levelB / denominator;
                             }
                             // lowest frequency
+                            double bandR = r;
+                            double bandG = g;
+                            double bandB = b;
+                            r = 0;
+                            g = 0;
+                            b = 0;
+                            denominator = 0;
                             for (int i = 0; i < picturesCount; i++)
                             {
                                 byte[,,] laplacianBuffer = (byte[,,])laplacianPictures[i, lastLevel].Data;
@@ -621,12 +635,13 @@ internal sealed class ExposureFusionComposer : HdrComposer
                                 b += laplacianBuffer[2, y, x] / 255.0 * weight;
                                 denominator += weight;
                             }
-                            // Dividing by the summed weights normalises the blend. Negative band
+                            // Dividing by the summed weights normalises the lowest level, and the
+                            // per-level normalised bands are added to it. Negative band
                             // contributions can push the result outside [0, 1], so it is clamped
                             // before it is stored.
-                            outputBuffer[0, y, x] = Color.GetValue32(Math.Min(Math.Max(r / denominator, 0.0), 1.0));
-                            outputBuffer[1, y, x] = Color.GetValue32(Math.Min(Math.Max(g / denominator, 0.0), 1.0));
-                            outputBuffer[2, y, x] = Color.GetValue32(Math.Min(Math.Max(b / denominator, 0.0), 1.0));
+                            outputBuffer[0, y, x] = Color.GetValue32(Math.Min(Math.Max(bandR + r / denominator, 0.0), 1.0));
+                            outputBuffer[1, y, x] = Color.GetValue32(Math.Min(Math.Max(bandG + g / denominator, 0.0), 1.0));
+                            outputBuffer[2, y, x] = Color.GetValue32(Math.Min(Math.Max(bandB + b / denominator, 0.0), 1.0));
                         }
                         if (progressCount % progressInterval == 0)
                         {
@@ -654,6 +669,10 @@ internal sealed class ExposureFusionComposer : HdrComposer
 
                             for (int level = 0; level < lastLevel; level++)
                             {
+                                double levelR = 0;
+                                double levelG = 0;
+                                double levelB = 0;
+                                denominator = 0;
                                 for (int i = 0; i < picturesCount; i++)
                                 {
                                     ushort[,,] firstBuffer = (ushort[,,])laplacianPictures[i, level].Data;
@@ -664,13 +683,23 @@ internal sealed class ExposureFusionComposer : HdrComposer
                                     // values scaled by 65535 instead of 255.
                                     double weight = weightBuffer[0, y, x] / 65535.0 + ExposureFusionComposer.e;
 
-                                    r += (firstBuffer[0, y, x] - secondBuffer[0, y, x]) / 65535.0 * weight;
-                                    g += (firstBuffer[1, y, x] - secondBuffer[1, y, x]) / 65535.0 * weight;
-                                    b += (firstBuffer[2, y, x] - secondBuffer[2, y, x]) / 65535.0 * weight;
+                                    levelR += (firstBuffer[0, y, x] - secondBuffer[0, y, x]) / 65535.0 * weight;
+                                    levelG += (firstBuffer[1, y, x] - secondBuffer[1, y, x]) / 65535.0 * weight;
+                                    levelB += (firstBuffer[2, y, x] - secondBuffer[2, y, x]) / 65535.0 * weight;
                                     denominator += weight;
                                 }
+                                r += levelR / denominator;
+                                g += levelG / denominator;
+                                b += levelB / denominator;
                             }
                             // lowest frequency
+                            double bandR = r;
+                            double bandG = g;
+                            double bandB = b;
+                            r = 0;
+                            g = 0;
+                            b = 0;
+                            denominator = 0;
                             for (int i = 0; i < picturesCount; i++)
                             {
                                 ushort[,,] laplacianBuffer = (ushort[,,])laplacianPictures[i, lastLevel].Data;
@@ -683,9 +712,9 @@ internal sealed class ExposureFusionComposer : HdrComposer
                                 b += laplacianBuffer[2, y, x] / 65535.0 * weight;
                                 denominator += weight;
                             }
-                            outputBuffer[0, y, x] = Color.GetValue32(Math.Min(Math.Max(r / denominator, 0.0), 1.0));
-                            outputBuffer[1, y, x] = Color.GetValue32(Math.Min(Math.Max(g / denominator, 0.0), 1.0));
-                            outputBuffer[2, y, x] = Color.GetValue32(Math.Min(Math.Max(b / denominator, 0.0), 1.0));
+                            outputBuffer[0, y, x] = Color.GetValue32(Math.Min(Math.Max(bandR + r / denominator, 0.0), 1.0));
+                            outputBuffer[1, y, x] = Color.GetValue32(Math.Min(Math.Max(bandG + g / denominator, 0.0), 1.0));
+                            outputBuffer[2, y, x] = Color.GetValue32(Math.Min(Math.Max(bandB + b / denominator, 0.0), 1.0));
                         }
                         if (progressCount % progressInterval == 0)
                         {
