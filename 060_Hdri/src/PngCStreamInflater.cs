@@ -402,8 +402,18 @@ sealed class StreamDecompressor
 
         internal void ReadInput(byte[] data, int offset, int count)
         {
-            int num = this.stream.Read(data, offset, count);
-            position += num << 3;
+            while (count > 0)
+            {
+                int num = this.stream.Read(data, offset, count);
+                if (num <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+
+                position += num << 3;
+                offset += num;
+                count -= num;
+            }
         }
     }
 
