@@ -112,9 +112,9 @@ namespace CalneDor.Stitching
                   {
                      for (int x = overlapBounds.Left; x <= overlapBounds.Right; x++)
                      {
-                        int alpha = dataBlendMask[0, y, x];
+                        long alpha = dataBlendMask[0, y, x];
                         // The same weighting as at 8 bits, with 65535 as full weight.
-                        int revAlpha = 65535 - alpha;
+                        long revAlpha = 65535 - alpha;
 
                         dataCanvas[0, y, x] = (ushort)((dataImage[0, y, x] * alpha + dataCanvas[0, y, x] * revAlpha) / 65535);
                         dataCanvas[1, y, x] = (ushort)((dataImage[1, y, x] * alpha + dataCanvas[1, y, x] * revAlpha) / 65535);
@@ -189,9 +189,9 @@ namespace CalneDor.Stitching
          if (x >= width || y >= height)
             return;
 
-         int alpha = dataBlendMask[0, y, x];
+         long alpha = dataBlendMask[0, y, x];
          // The same weighting as the 8-bit kernel, with 65535 as full weight.
-         int revAlpha = 65535 - alpha;
+         long revAlpha = 65535 - alpha;
 
          for (int i = 0; i < channels; ++i)
             dataCanvas[i, y, x] = (ushort)((dataImage[i, y, x] * alpha + dataCanvas[i, y, x] * revAlpha) / 65535);
