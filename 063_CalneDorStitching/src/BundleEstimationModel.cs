@@ -412,8 +412,8 @@ namespace CalneDor.Stitching
 				{
 					// When one side is fixed its gradient array keeps its null entries, and these
 					// products are only read for free sides.
-					gradients[index] = targetMatrix.Multiply(sourceGradients[index]);
-					gradients[index + this.transformParameterCount] = targetGradients[index].Multiply(sourceMatrix);
+					gradients[index] = pair.IndexColumnSource != -1 ? targetMatrix.Multiply(sourceGradients[index]) : null;
+					gradients[index + this.transformParameterCount] = pair.IndexColumnTarget != -1 ? targetGradients[index].Multiply(sourceMatrix) : null;
 				}
 				gradientCache.Add(key, gradients);
 			}
