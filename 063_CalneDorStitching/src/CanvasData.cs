@@ -83,10 +83,9 @@ namespace CalneDor.Stitching
         /// <exclude />
         public void Dispose(bool disposeCanvas, ProcessingOptions processingOptions = null)
         {
-            // A second dispose throws instead of being ignored, so each instance may be disposed
-            // only once.
+            // A second dispose is ignored, so the pictures are disposed only once.
             if (m_disposed)
-                throw new ObjectDisposedException(GetType().FullName);
+                return;
 
             // With disposeCanvas false the canvas picture survives for a caller that took
             // ownership of it, while the label is always disposed.
