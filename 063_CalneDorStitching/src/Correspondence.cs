@@ -24,7 +24,8 @@ namespace CalneDor.Stitching
 		{
 			// Equality depends only on the two feature indexes and is order-sensitive, so (1, 2)
 			// and (2, 1) are different correspondences.
-			return indexFeatureSource == other.indexFeatureSource &&
+			return !Object.ReferenceEquals(other, null) &&
+				indexFeatureSource == other.indexFeatureSource &&
 				indexFeatureTarget == other.indexFeatureTarget;
 		}
 
@@ -60,9 +61,8 @@ namespace CalneDor.Stitching
 		/// </summary>
 		public static Boolean operator==(Correspondence correspondenceA, Correspondence correspondenceB)
 		{
-			// The operators cast the left operand and call through it, so a null left operand
-			// leads to a NullReferenceException rather than a false result.
-			return ((IEquatable<Correspondence>)correspondenceA).Equals(correspondenceB);
+			// A null operand on either side gives a plain result: two nulls are equal.
+			return Object.Equals(correspondenceA, correspondenceB);
 		}
 
 		/// <summary>
@@ -70,7 +70,7 @@ namespace CalneDor.Stitching
 		/// </summary>
 		public static Boolean operator!=(Correspondence correspondenceA, Correspondence correspondenceB)
 		{
-			return !((IEquatable<Correspondence>)correspondenceA).Equals(correspondenceB);
+			return !Object.Equals(correspondenceA, correspondenceB);
 		}
 
 		// Hash code
