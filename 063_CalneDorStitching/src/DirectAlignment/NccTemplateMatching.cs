@@ -119,7 +119,6 @@ namespace CalneDor.Stitching.DirectAlignment
             {
                 this.imageIntegral, this.imageIntegralSquared, this.templateIntegral, this.templateIntegralSquared,
                 imageBounds, templateBounds, initialPositionImage, searchSize, dataError, processingInfo,
-                area = templateBounds.Size.Area,
 
                 calculateSum = processingInfo.UseGpu
                     ? pictureDataImage.IsSigned
@@ -195,19 +194,20 @@ namespace CalneDor.Stitching.DirectAlignment
                             var templateComponent = interseciton.Position(args.templateBounds.Left + (interseciton.Left - placedTemplate.Left), args.templateBounds.Top + (interseciton.Top - placedTemplate.Top));
 
                             // The average image pixel value.
+                            var area = interseciton.Size.Area;
                             var sumImageRgb = args.imageIntegral.BoxIntegral(interseciton);
                             var sumImageSquare = args.imageIntegralSquared.BoxIntegral(interseciton);
                             // Integer division truncates the mean toward zero. The same truncated
                             // mean is used for the variance and is passed to the correlation sum,
                             // so both use one centre.
-                            var averageImage = (int)(sumImageRgb / args.area);
-                            var varianceImage = (double)sumImageSquare / args.area - averageImage * averageImage;
+                            var averageImage = (int)(sumImageRgb / area);
+                            var varianceImage = (double)sumImageSquare / area - averageImage * averageImage;
 
                             // The average template pixel value.
                             var sumTemplateRgb = args.templateIntegral.BoxIntegral(templateComponent);
                             var sumTemplateSquare = args.templateIntegralSquared.BoxIntegral(templateComponent);
-                            var averageTemplate = (int)(sumTemplateRgb / args.area);
-                            var varianceTemplate = (double)sumTemplateSquare / args.area - averageTemplate * averageTemplate;
+                            var averageTemplate = (int)(sumTemplateRgb / area);
+                            var varianceTemplate = (double)sumTemplateSquare / area - averageTemplate * averageTemplate;
 
                             // Calculate cross correlation.
                             var sumCorrelation = args.calculateSum(interseciton, templateComponent, averageImage, averageTemplate);
@@ -229,7 +229,7 @@ namespace CalneDor.Stitching.DirectAlignment
                                 var normalizedCrossCorrelation = (double)sumCorrelation / Math.Sqrt(normalization);
 
                                 // Divide by number of summation elements.
-                                normalizedCrossCorrelation /= args.area;
+                                normalizedCrossCorrelation /= area;
 
                                 // clamp to [-1, 1]
                                 normalizedCrossCorrelation = Math.Min(Math.Max(normalizedCrossCorrelation, MinimumCorrelation), MaximumCorrelation);
