@@ -424,9 +424,14 @@ namespace CalneDor.Stitching.DirectAlignment
                     if (!matchingData.CropBounds.IsZero)
                     {
                         // The crop is applied to the template area only, since the image is never
-                        // cropped. The area is intersected with the crop rectangle before
-                        // downsampling so both use template source coordinates.
+                        // cropped. The area is intersected with the crop rectangle and moved into
+                        // the cropped picture's coordinates before downsampling.
                         boundsResizedTemplate = boundsResizedTemplate.Intersect(matchingData.CropBounds);
+                        boundsResizedTemplate = new IntegerBounds(
+                            boundsResizedTemplate.Left - matchingData.CropBounds.Left,
+                            boundsResizedTemplate.Top - matchingData.CropBounds.Top,
+                            boundsResizedTemplate.Right - matchingData.CropBounds.Left,
+                            boundsResizedTemplate.Bottom - matchingData.CropBounds.Top);
                     }
 
                     if (downsampling.Width != 1 || downsampling.Height != 1)
