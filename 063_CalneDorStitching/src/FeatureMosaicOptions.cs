@@ -305,7 +305,7 @@ namespace CalneDor.Stitching
 
             // For rotational transforms the stored SourceCameraMatrixInfo itself is used.
             // Otherwise a clone is used, which keeps the stored instance out of the call.
-            var cameraMatrixInfo = this.TransformInfo.IsRotational ?
+            var cameraMatrixInfo = this.TransformInfo != null && this.TransformInfo.IsRotational ?
                                        this.SourceCameraMatrixInfo :
                                        (CameraMatrixInfo)this.SourceCameraMatrixInfo.Clone();
             return cameraMatrixInfo.CreateCameraMatrix(imageSize, focalLength);
@@ -388,7 +388,7 @@ namespace CalneDor.Stitching
         {
             // Only rotational transforms project the target. Any other transform gets a new Empty
             // projection, and TargetProjectionInfo is ignored.
-            var result = this.TransformInfo.IsRotational ?
+            var result = this.TransformInfo != null && this.TransformInfo.IsRotational ?
                                   this.TargetProjectionInfo :
                                   new ProjectionInfo(ProjectionType.Empty);
 
@@ -484,14 +484,17 @@ namespace CalneDor.Stitching
                 ProjectionInfo.FromXml(
                     element.XPathSelectElement(
                         string.Format("{0}/{1}", XmlNameTargetProjectionInfo, ProjectionInfo.XmlName)));
-            // Both levels of this path are named TransformInfo.
-            this.TransformInfo =
-                CalneDor.Stitching.TransformInfo.FromXml(
-                    element.XPathSelectElement(
-                        string.Format(
-                            "{0}/{1}",
-                            XmlNameTransformInfo,
-                            XmlNameTransformInfo)));
+            // Both levels of this path are named TransformInfo. A wrapper left empty by a null
+            // TransformInfo reads back as null.
+            var transformInfoElement =
+                element.XPathSelectElement(
+                    string.Format(
+                        "{0}/{1}",
+                        XmlNameTransformInfo,
+                        XmlNameTransformInfo));
+            this.TransformInfo = transformInfoElement != null ?
+                                     CalneDor.Stitching.TransformInfo.FromXml(transformInfoElement) :
+                                     null;
         }
 
         /// <summary>
@@ -513,7 +516,9 @@ namespace CalneDor.Stitching
                 new XElement(XmlNameSourceCameraMatrixInfo, this.SourceCameraMatrixInfo.ToXml()),
                 new XElement(XmlNameSourceProjectionInfo, this.SourceProjectionInfo.ToXml()),
                 new XElement(XmlNameTargetProjectionInfo, this.TargetProjectionInfo.ToXml()),
-                new XElement(XmlNameTransformInfo, this.TransformInfo.ToXml()));
+                new XElement(
+                    XmlNameTransformInfo,
+                    this.TransformInfo != null ? this.TransformInfo.ToXml() : null));
         }
         #endregion
     }
