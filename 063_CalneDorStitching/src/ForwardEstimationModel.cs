@@ -118,12 +118,13 @@ namespace CalneDor.Stitching
 						Point point3 = this.lensModel.TransformPointInverse(pTarget);
 						Point point4 = inverse.TransformPoint(point3);
 						Matrix jacobianForward = this.lensModel.GetJacobianForward(point2);
+						Matrix jacobianBackward = this.lensModel.GetJacobianForward(point4);
 						for(int index = 0; index < this.transformParameterCount; index++)
 						{
 							Point point5 = jacobianForward.Multiply(array2[index].Multiply(point));
 							// The backward rows use the gradient of the inverse transform, applied
 							// to the undistorted target point.
-							Point point6 = jacobianForward.Multiply(array3[index].Multiply(point3));
+							Point point6 = jacobianBackward.Multiply(array3[index].Multiply(point3));
 							jacobian[row, index] = point5.X;
 							jacobian[row + 1, index] = point5.Y;
 							jacobian[row + 2, index] = point6.X;
