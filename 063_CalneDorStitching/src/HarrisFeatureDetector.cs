@@ -118,7 +118,7 @@ namespace CalneDor.Stitching
                 {
                     convolutionJob.CheckStopEvent -= OnJobCheckStop;
 
-                    if (currentPyramidLevel == 0)
+                    if (currentPyramidLevel != 0)
                         pictureInput.Dispose();
 
                     smoothedPicture.Dispose();
@@ -186,6 +186,9 @@ namespace CalneDor.Stitching
                 width = pyramidWidth;
                 height = pyramidHeight;
             }
+
+            if (currentPyramidLevel != 0)
+                pictureInput.Dispose();
 
             features = allFeatures;
             return true;
