@@ -132,12 +132,6 @@ namespace CalneDor.Stitching
                     // Assign pixel pair to corresponding bin
                     var indexBin = Math.Min((Int32)Math.Round(MathUtils.Norm(featureSource.Location.X, featureSource.Location.Y) / binScale), binCount - 1);
                     bins[indexBin].Add(new FeaturePair(featureSource, featureTarget));
-
-                    // Count correspondences per image node
-                    featureCounts[indexNodeSource]++;
-                    // Both images of a pair gain one sample. These counts decide later which nodes
-                    // have enough data to be solved.
-                    featureCounts[indexNodeTarget]++;
                 }
             }
 
@@ -166,6 +160,14 @@ namespace CalneDor.Stitching
                 }
 
                 correspondences.AddRange(bin.Take(selectionCount));
+                foreach (var selected in bin.Take(selectionCount))
+                {
+                    // Count correspondences per image node
+                    featureCounts[selected.First.IndexNode]++;
+                    // Both images of a pair gain one sample. These counts decide later which nodes
+                    // have enough data to be solved.
+                    featureCounts[selected.Second.IndexNode]++;
+                }
                 // Taken items are removed so the merge below only sees pairs that were not yet
                 // chosen. The lists were sorted, so the best-ranked pairs are taken first.
                 bin.RemoveRange(0, selectionCount);
