@@ -160,7 +160,7 @@ namespace CalneDor.Stitching
         {
             properties.Add(ArcSpanRangeKey, DefaultArcSpanRange.ToXmlString());
             properties.Add(EdgeDetectorDataKey, this.EdgeDetectorData.DefaultPreset);
-            properties.Add(EstimateFocalLengthKey, true.ToString());
+            properties.Add(EstimateFocalLengthKey, XmlConversions.ToXmlString(true));
             properties.Add(FovEstimateKey, DefaultFovEstimate.ToXml());
             properties.Add(GuidedEstimationKey, XmlConversions.ToXmlString(true));
             properties.Add(LensDistortionToleranceKey, XmlConversions.ToXmlString(0.1));
