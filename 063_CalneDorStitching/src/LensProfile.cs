@@ -206,6 +206,7 @@ namespace CalneDor.Stitching
         public XElement ToXml()
         {
             return new XElement(XmlName,
+                new XAttribute(XmlVersion, Version),
                 new XElement(XmlCameraMatrix, CameraMatrix.ToXml()),
                 new XElement(XmlFov, Fov.ToXml()),
                 new XElement(XmlLensDistortion, LensDistortion.ToXml()),
