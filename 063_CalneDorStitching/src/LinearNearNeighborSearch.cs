@@ -58,9 +58,9 @@ namespace CalneDor.Stitching
                         {
                             double distance = DistanceMeasurement.GetDistanceCc(
                                     queryDescriptor, comparedFeature.Descriptor);
-                            // The cross correlation value is stored as a squared distance, so
-                            // Distance gives its square root.
-                            pq.Enqueue(new NearNeighbor(distance, comparedFeature));
+                            // NearNeighbor takes a squared distance, so the cross correlation
+                            // distance is squared before it goes in.
+                            pq.Enqueue(new NearNeighbor(distance * distance, comparedFeature));
                         }
                     }
                     break;
