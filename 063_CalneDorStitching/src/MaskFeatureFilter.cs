@@ -82,9 +82,10 @@ namespace CalneDor.Stitching
             // where the first channel is exactly 255.
             if (boundaryDistanceThreshold == 0)
             {
-                // The cast assumes the mask data is stored as bytes even though it is loaded with
-                // a sixteen-bit depth.
-                byte[,,] maskData = (byte[,,])mask.Data;
+                // The mask data may be stored as bytes or as sixteen-bit values depending on how
+                // it was obtained.
+                byte[,,] maskData = mask.Data as byte[,,];
+                ushort[,,] maskData16 = mask.Data as ushort[,,];
 
                 result = features.Where(f =>
                 {
@@ -100,7 +101,7 @@ namespace CalneDor.Stitching
                         return false;
                     }
 
-                    return maskData[0, y, x] == 255;
+                    return (maskData != null) ? (maskData[0, y, x] == 255) : (maskData16[0, y, x] == ushort.MaxValue);
                 }).ToList();
             }
             else
@@ -132,6 +133,11 @@ namespace CalneDor.Stitching
                 adjustedMask.Dispose();
 
                 distance.Dispose();
+            }
+
+            if ((memoryItem == null) || (mask != memoryItem.Picture))
+            {
+                mask.Dispose();
             }
 
             return result;
