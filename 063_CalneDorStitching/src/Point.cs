@@ -307,7 +307,7 @@ namespace CalneDor.Stitching
 		{
 			if (!(obj is Point))
 				return false;
-			return Equals((Point)obj);
+			return ((IEquatable<Point>)this).Equals((Point)obj);
 		}
 
 		/// <summary>
