@@ -478,13 +478,13 @@ public abstract class Projection : ICloneable
 
     Matrix m;
     double halfWidth, halfHeight;
-    // The full angle in fovSize is applied as the rotation from the axis. The resulting distance
+    // Half of each angle in fovSize is applied as the rotation from the axis. The resulting distance
     // is treated as the half size and doubled below.
     var vec = new Point(0, 0, 1); // Start with the optical axis (Z).
 
     // Rotate along the Y axis from the center to the most limit of the horizontal angle.
     // Project using this lens model and find the maximum width.
-    m = EulerRotation.ToMatrix(fovSize.Horizontal, 0, 0);
+    m = EulerRotation.ToMatrix(fovSize.Horizontal / 2, 0, 0);
 
     var pHor = ProjectPointForward(m.Multiply(vec));
 
@@ -494,7 +494,7 @@ public abstract class Projection : ICloneable
 
     // Rotate along the X axis from the center to the most limit of the vertical angle.
     // Project using this lens model and find the maximum height.
-    m = EulerRotation.ToMatrix(0, fovSize.Vertical, 0);
+    m = EulerRotation.ToMatrix(0, fovSize.Vertical / 2, 0);
 
     var pVer = ProjectPointForward(m.Multiply(vec));
 
@@ -551,13 +551,16 @@ public abstract class Projection : ICloneable
         break;
 
       case FovType.Circular:
-        // The circular height is measured along Y, as for a vertical angle.
+        // The circular size is measured along Y, as for a vertical angle, and spans the shorter side.
         height = System.Math.Abs(pB.Y);
 
         if (aspectRatio >= 1)
           width = height * aspectRatio;
         else
-          width = height / aspectRatio;
+          {
+          width = height;
+          height = width / aspectRatio;
+          }
 
         break;
 
