@@ -272,8 +272,8 @@ namespace CalneDor.Stitching
 
                 // Prepare the image for output
                 var pictureOutput = mCanvasData.PictureCanvas.GetTile(0, 0);
-                // On the GPU the tile is copied to host memory for GDI+ drawing, then written back
-                // through FromBitmap at the end; the host copy is disposed only in that case,
+                // On the GPU the tile is copied to host memory for GDI+ drawing, filled through
+                // FromBitmap and copied back at the end; the host copy is disposed only in that case,
                 // because otherwise it is the canvas tile itself.
                 var pictureTemp = useGpu ? pictureOutput.RelocateNew(PictureLocation.Memory, ProcessingOptions) : pictureOutput;
                 var bitmap = pictureTemp.ToBitmap();
@@ -446,7 +446,10 @@ namespace CalneDor.Stitching
                 bitmap.Dispose();
 
                 if (useGpu)
+                {
+                    pictureTemp.CopyTo(pictureOutput, ProcessingOptions);
                     pictureTemp.Dispose();
+                }
             }
 
             // Update progress
