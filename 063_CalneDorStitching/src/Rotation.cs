@@ -95,14 +95,14 @@ namespace CalneDor.Stitching
 				A[2, i] = V[2];
 			}
 
-			// Using the left singular vectors, row 2 of U gives the plane normal that is compared
-			// with the Y axis. The sign of U[2,1] picks +Y or -Y so the correction stays under 90
+			// Using the left singular vectors, column 2 of U gives the plane normal that is compared
+			// with the Y axis. The sign of U[1,2] picks +Y or -Y so the correction stays under 90
 			// degrees.
 			var svd = A.Svd(true);
 			var svdV = svd.U;
 
-			var normalRotation = svdV.Row(2);
-			var desiredRotation = new DenseVector(new double[] { 0.0, svdV[2, 1] > 0.0 ? 1.0 : -1.0, 0.0 });
+			var normalRotation = svdV.Column(2);
+			var desiredRotation = new DenseVector(new double[] { 0.0, svdV[1, 2] > 0.0 ? 1.0 : -1.0, 0.0 });
 			Vector<double> crossProduct = new DenseVector(new double[] {
 				normalRotation[1] * desiredRotation[2] - normalRotation[2] * desiredRotation[1],
 				normalRotation[0] * desiredRotation[2] - normalRotation[2] * desiredRotation[0],
