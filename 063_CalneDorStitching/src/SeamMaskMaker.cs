@@ -96,6 +96,7 @@ namespace CalneDor.Stitching
                 pictureLabelMask1 = pictureLabelMask;
                 pictureBlendMask1 = pictureBlendMask;
             }
+            var pictureCanvas2 = pictureCanvas1;
 
 
             // Create overlap mask:
@@ -180,7 +181,7 @@ namespace CalneDor.Stitching
                 }
                 else
                 {
-                    if (processingInfo.GpuInput)
+                    if (processingInfo.UseGpu)
                     {
                         GpuProvider.Launch(ProcessingOptions, processingInfo,
                             () =>
@@ -1218,6 +1219,13 @@ namespace CalneDor.Stitching
                         pictureLabelMask2.Dispose();
                         pictureMask.Dispose(maskProcessingOptions);
                         pictureEnergy.Dispose(maskProcessingOptions);
+                        if (processingInfo.ConvertInput)
+                        {
+                            pictureImage1.Dispose(maskProcessingOptions);
+                            pictureCanvas2.Dispose(maskProcessingOptions);
+                            pictureLabelMask1.Dispose(maskProcessingOptions);
+                            pictureBlendMask1.Dispose(maskProcessingOptions);
+                        }
                     });
             }
             else
