@@ -39,7 +39,7 @@ namespace CalneDor.Stitching
     private FeatureDetectorData featureDetectorData = FeatureDetectorData.FromType(DefaultFeatureDetectorType);
     private FeatureDetectorType featureDetectorType;
     private GlobalEstimatorData globalEstimatorData = GlobalEstimatorData.FromType(DefaultGlobalEstimatorType);
-    private GlobalEstimatorType globalEstimatorType;
+    private GlobalEstimatorType globalEstimatorType = DefaultGlobalEstimatorType;
     private PathFinderData pathFinderData;
     private PathFinderType pathFinderType;
 
@@ -179,6 +179,7 @@ namespace CalneDor.Stitching
     /// </summary>
     protected StitchingJobData()
     {
+      this.pathFinderType = this.DefaultPathFinderType;
       this.pathFinderData = PathFinderData.FromType(this.DefaultPathFinderType);
     }
 
