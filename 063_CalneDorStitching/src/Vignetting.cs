@@ -19,10 +19,6 @@ namespace CalneDor.Stitching
 		#region Constants
 
 		public const double DefaultBeta = 0;
-		/// <summary>
-		/// Lower bound on each beta's magnitude for IsValid.
-		/// </summary>
-		private const double Epsilon = 1E-9;
 		public const string XmlName = "Vignetting";
 
 		private const string XmlB1 = "beta1";
@@ -268,9 +264,10 @@ namespace CalneDor.Stitching
 		{
 			get
 			{
-				// Every beta must be nonzero to count as valid, so the identity state with all
-				// betas at zero is not valid.
-				return Math.Abs(_beta1) > Epsilon && Math.Abs(_beta2) > Epsilon && Math.Abs(_beta3) > Epsilon;
+				// Every beta must be finite to count as valid; zero betas, including the identity
+				// state, are valid.
+				return !double.IsNaN(_beta1) && !double.IsInfinity(_beta1) && !double.IsNaN(_beta2) && !double.IsInfinity(_beta2)
+					&& !double.IsNaN(_beta3) && !double.IsInfinity(_beta3);
 			}
 		}
 		#endregion PhotometricFunction members - Properties
