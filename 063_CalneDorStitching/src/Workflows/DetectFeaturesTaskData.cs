@@ -48,7 +48,7 @@ namespace CalneDor.Stitching.Workflows
 
 		protected override void GetDefaultPresetProperties(ref PresetPropertyCollection properties)
 		{
-			properties.Add(PresetDataConstants.CurrentPresetNodeName, _featureDetectorData.DefaultPreset);
+			properties.Add(PresetDataConstants.CurrentPresetNodeName, FeatureDetectorData.FromType(FeatureDetectorType.Harris).DefaultPreset);
 			properties.Add(FeatureDetectorTypeNodeName, FeatureDetectorType.Harris.ToString());
 		}
 
