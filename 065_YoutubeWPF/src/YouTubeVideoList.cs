@@ -68,8 +68,12 @@ using System.Collections.ObjectModel;
 
         public static List<YouTubeWrapper> Search(string videoQuery, string author, string orderby, bool racy, string time, string category)
         {
-            YouTubeQuery query = new YouTubeQuery("https://gdata.youtube.com/feeds/api/standardfeeds/top_rated");
+            YouTubeQuery query = new YouTubeQuery(YouTubeQuery.DefaultVideoUri);
 
+            if (!string.IsNullOrEmpty(videoQuery))
+            {
+                query.Query = videoQuery;
+            }
             if (!string.IsNullOrEmpty(author))
             {
                 query.Author = author;

@@ -137,7 +137,11 @@ namespace Google.GData.YouTube
             m_csBase = csBaseUri;
         }
 
+        /// <summary>The feed of all videos, which a search reads (under <see cref="Google.YouTube.YouTubeRequest.FeedBase"/>).</summary>
+        public static string DefaultVideoUri => Google.YouTube.YouTubeRequest.FeedBase.TrimEnd('/') + "/videos";
+
         public int NumberToRetrieve { get; set; }
+        public string Query { get; set; }
         public string OrderBy { get; set; }
         public string Author { get; set; }
         public UploadTime? Time { get; set; }
@@ -152,6 +156,7 @@ namespace Google.GData.YouTube
                 if (Categories.Count > 0)
                     csUri = csUri.TrimEnd('/') + "/-/" + string.Join("/", Categories.Select(c => System.Uri.EscapeDataString(c.Category.Term)));
                 List<string> cParams = new List<string>();
+                if (!string.IsNullOrEmpty(Query)) cParams.Add("q=" + System.Uri.EscapeDataString(Query));
                 if (NumberToRetrieve > 0) cParams.Add("max-results=" + NumberToRetrieve);
                 if (!string.IsNullOrEmpty(OrderBy)) cParams.Add("orderby=" + System.Uri.EscapeDataString(OrderBy));
                 if (!string.IsNullOrEmpty(Author)) cParams.Add("author=" + System.Uri.EscapeDataString(Author));
