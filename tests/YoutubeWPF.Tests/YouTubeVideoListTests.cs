@@ -121,5 +121,18 @@ namespace YoutubeWPF.Tests
             // A feed the server does not have gives an empty list, not an error.
             Assert.Empty(YouTubeVideoList.GetVideos(m_csBase + "missing"));
         }
+
+        [Fact]
+        public void Search_ReadsTheVideosFeedForTheSearchText()
+        {
+            m_cFeeds["/feeds/api/videos"] = Feed(Entry("c1", "Rilievo celerimetrico", 30));
+            YouTubeRequest.FeedBase = m_csBase;
+
+            var cFound = YouTubeVideoList.Search("rilievo", null, null, false, null, null);
+
+            Assert.Equal(new[] { "Rilievo celerimetrico" }, cFound.Select(v => v.VideoTitle));
+            lock (m_cRequests)
+                Assert.Contains("/feeds/api/videos?q=rilievo", m_cRequests);
+        }
     }
 }
