@@ -313,7 +313,8 @@ namespace Norrimex
                 for (int i = 0; i < selectedCount; i++)
                 {
                     AnGlobalPoint itemToCopy = m_dgPointsDisl.SelectedItems[i] as AnGlobalPoint;
-                    csSelection += itemToCopy.ToString() + "\n";
+                    if (itemToCopy != null)
+                        csSelection += itemToCopy.ToString() + "\n";
                 }
             }
             else
@@ -325,7 +326,8 @@ namespace Norrimex
                 for (int i = 0; i < selectedCount; i++)
                 {
                     AnGlobalPoint itemToCopy = m_dgPointsIncl.SelectedItems[i] as AnGlobalPoint;
-                    csSelection += itemToCopy.ToString() + "\n";
+                    if (itemToCopy != null)
+                        csSelection += itemToCopy.ToString() + "\n";
                 }
             }
 
