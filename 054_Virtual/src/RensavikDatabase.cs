@@ -1258,9 +1258,8 @@ namespace Virtual
                   if (GetXData(oId, "VIRTUAL", "CAMERAID", out csData) == true)
                   {
                     // CAMERAID holds a stored object handle value as decimal text. It is rebuilt
-                    // into an ObjectId through a 32-bit int, so text beyond Int32 range throws and
-                    // drops the camera.
-                    int pos = Convert.ToInt32(csData);
+                    // into an ObjectId through a 64-bit integer.
+                    long pos = Convert.ToInt64(csData);
                     cCamera.PolyOriginId = new ObjectId(new IntPtr(pos));
                   }
 
@@ -1697,9 +1696,8 @@ namespace Virtual
                   // Id polyline 3D              
                   if (GetXData(acObjId, "VIRTUAL", "PLBUILDINGSPID", out csData) == true)
                   {
-                    // Same 32-bit rebuilding of a stored id as CAMERAID. Text beyond Int32 range
-                    // throws and skips the building.
-                    int pos = Convert.ToInt32(csData);
+                    // Same 64-bit rebuilding of a stored id as CAMERAID.
+                    long pos = Convert.ToInt64(csData);
                     cBlock.IdPolyline3D = new ObjectId(new IntPtr(pos));
                   }
 
@@ -2503,9 +2501,9 @@ namespace Virtual
               {
                 if (GetXData(acInsertId1, "VIRTUAL", "BLOCKTREE", out csData) == true)
                 {
-                  // Opened for write although only the position is read. The transaction is
+                  // Opened for read, since only the position is read. The transaction is
                   // committed at the end either way.
-                  BlockReference acBlkRef = tr.GetObject(acInsertId1, OpenMode.ForWrite) as BlockReference;
+                  BlockReference acBlkRef = tr.GetObject(acInsertId1, OpenMode.ForRead) as BlockReference;
                   if (acBlkRef != null)
                   {
                     RensavikTree cTrees = new RensavikTree();
@@ -2585,7 +2583,7 @@ namespace Virtual
             {
               if (GetXData(acInsertId, "VIRTUAL", "BLOCKGENERAL", out csData) == true)
               {
-                BlockReference acBlkRef = tr.GetObject(acInsertId, OpenMode.ForWrite) as BlockReference;
+                BlockReference acBlkRef = tr.GetObject(acInsertId, OpenMode.ForRead) as BlockReference;
                 if (acBlkRef != null)
                 {
                   RensavikBlock cBlocks = new RensavikBlock();
