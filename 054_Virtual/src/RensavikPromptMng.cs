@@ -388,9 +388,7 @@ namespace Virtual
         }
 
         /// <summary>
-        /// Asks for exactly numPoints picks. It gives up on cancel or error. A bare Enter (code 3)
-        /// is not caught, so the current pnt0 is still added: Point3d.Origin on the first pick, or
-        /// the point that SelectPoint reset to the origin.
+        /// Asks for exactly numPoints picks. It gives up on cancel, error or a bare Enter (code 3).
         /// </summary>
         public static bool SelectPoints(int numPoints, out ArrayList cPointsLine)
         {
@@ -406,7 +404,7 @@ namespace Virtual
                 {
                     return false;
                 }
-                else if (SlctRslt == 2)
+                else if (SlctRslt == 2 || SlctRslt == 3)
                 {
                     return false;
                 }
