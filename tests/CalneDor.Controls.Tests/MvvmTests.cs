@@ -20,6 +20,16 @@ namespace CalneDor.Controls.Tests
             public DateTime Now { get { return new DateTime(2020, 1, 1); } }
         }
 
+        public abstract class ClockBase : IClock
+        {
+            public abstract DateTime Now { get; }
+        }
+
+        public sealed class SummerClock : ClockBase
+        {
+            public override DateTime Now { get { return new DateTime(2020, 7, 1); } }
+        }
+
         public sealed class Report
         {
             public Report(IClock clock, List<string> lines) { Clock = clock; Lines = lines; }
@@ -75,6 +85,16 @@ namespace CalneDor.Controls.Tests
             Assert.True(ioc.Unregister<IClock>());
             Assert.Throws<InvalidOperationException>(() => ioc.GetInstance<IClock>());
             Assert.Throws<PreconditionFailedException>(() => ioc.Register<IClock, IClock>());
+        }
+
+        [Fact]
+        public void IocBuildsAMappedTypeThroughTheFactoryOfItsTarget()
+        {
+            var ioc = new Ioc();
+            ioc.Register<ClockBase>(() => new SummerClock());
+            ioc.Register<IClock, ClockBase>();
+
+            Assert.IsType<SummerClock>(ioc.GetInstance<IClock>());
         }
 
         [Fact]
