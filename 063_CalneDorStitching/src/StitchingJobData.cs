@@ -238,9 +238,9 @@ namespace CalneDor.Stitching
     protected override void GetDefaultPresetProperties(ref PresetPropertyCollection properties)
     {
       properties.Add(StringTable.GetString(17243), DefaultCanvasSizeRoundingMode.ToString());
-      properties.Add(StringTable.GetString(17202), this.FeatureDetectorData.DefaultPreset);
+      properties.Add(StringTable.GetString(17202), FeatureDetectorData.FromType(DefaultFeatureDetectorType).DefaultPreset);
       properties.Add(StringTable.GetString(17166), DefaultFeatureDetectorType.ToString());
-      properties.Add(StringTable.GetString(17178), this.GlobalEstimatorData.DefaultPreset);
+      properties.Add(StringTable.GetString(17178), GlobalEstimatorData.FromType(DefaultGlobalEstimatorType).DefaultPreset);
       properties.Add(StringTable.GetString(17142), DefaultGlobalEstimatorType.ToString());
       properties.Add(StringTable.GetString(17090), this.ImageCalibratorData.DefaultPreset);
       // A fresh instance for the default type is used because the current PathFinderData may
