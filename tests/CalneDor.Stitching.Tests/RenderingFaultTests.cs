@@ -1,0 +1,24 @@
+using CalneDor.Stitching.Workflows;
+using Xunit;
+
+namespace CalneDor.Stitching.Tests
+{
+    /// <summary>
+    /// Settings of the stitching steps that run without a licence.
+    /// </summary>
+    public class RenderingFaultTests
+    {
+        [Fact]
+        public void DefaultsRestoreHarrisAfterCustomDetector()
+        {
+            var data = new DetectFeaturesTaskData();
+            data.FeatureDetectorType = FeatureDetectorType.Custom;
+
+            // The default preset holds Harris settings whatever detector is selected now.
+            data.SetPreset(data.DefaultPreset);
+
+            Assert.Equal(FeatureDetectorType.Harris, data.FeatureDetectorType);
+            Assert.IsType<HarrisFeatureDetectorData>(data.FeatureDetectorData);
+        }
+    }
+}
