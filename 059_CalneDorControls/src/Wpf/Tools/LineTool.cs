@@ -105,7 +105,7 @@ namespace CalneDor.Controls.Wpf.Tools
 					{
 						VisualToolHitTest hitTest = LastHitTest;
 
-						if (!hitTest.IsEmpty)
+						if ((button == MouseButton.Left) && !hitTest.IsEmpty)
 						{
 							var lineToolDrawingVisual = (LineToolDrawingVisual)DrawingVisual;
 
