@@ -132,7 +132,7 @@ namespace CalneDor.Controls.Wpf.Tools
 					{
 						VisualToolHitTest hitTest = LastHitTest;
 
-						if (!hitTest.IsEmpty)
+						if ((button == MouseButton.Left) && !hitTest.IsEmpty)
 						{
 							RectangleToolDrawingVisualBase dv = (RectangleToolDrawingVisualBase)DrawingVisual;
 
