@@ -139,12 +139,12 @@ namespace CalneDor.Stitching
         {
             base.GetDefaultPresetProperties(ref properties);
 
-            properties.Add(StringTable.GetString(17029), DirectMatchingData.DefaultPreset);
+            properties.Add(StringTable.GetString(17029), TemplateMatchingData.FromType(DefaultDirectMatchingType).DefaultPreset);
             // Defaults are written from the constants, not from the current type, so the default
             // preset is fixed even after the type has changed.
             properties.Add(StringTable.GetString(17040), DefaultDirectMatchingType.ToString());
 
-            properties.Add(StringTable.GetString(17007), PostGlobalEstimatorData.DefaultPreset);
+            properties.Add(StringTable.GetString(17007), GlobalEstimatorData.FromType(DefaultPostGlobalEstimatorType).DefaultPreset);
             properties.Add(StringTable.GetString(16967), DefaultPostGlobalEstimatorType.ToString());
 
             properties.Add(StringTable.GetString(16991), RecognizerData.DefaultPreset);
