@@ -187,11 +187,15 @@ namespace Virtual
 
         private void LoadParameter()
         {
-            // If LoadSkyFromDb fails, the controls keep their designer defaults.
+            // If LoadSkyFromDb fails, the controls keep their designer defaults and the time zone
+            // combo is still filled.
             RensavikSky RensavikSky;
             bool bResult = Program.LandDocument.Database.LoadSkyFromDb(out RensavikSky);
             if (!bResult)
+            {
+                LoadTimeZoneCmb();
                 return;
+            }
 
             // CUMULUS
             m_numCumDens.Value = RensavikSky.CumulusDensity * 100;
