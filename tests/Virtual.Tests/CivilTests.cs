@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
-using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Autodesk.AECC.Interop.StandIn;
@@ -26,7 +27,8 @@ namespace Virtual.Tests
 
         public void Dispose() { Civil3D.Stop(); CommandHost.Reset(); System.IO.File.Delete(SubAssembliesXmlPath); }
 
-        private static Database NewCivilDrawing(out CivilTinSurface cGround, out CivilCorridor cCorridor)
+        /// <summary>The drawing above; with bLeftLane false the assembly has only the right lane.</summary>
+        private static Database NewCivilDrawing(out CivilTinSurface cGround, out CivilCorridor cCorridor, bool bLeftLane = true)
         {
             Database db = Drawing.New();
             Civil3D.Start();
@@ -41,8 +43,9 @@ namespace Virtual.Tests
             CivilAssembly cAssembly = Civil3D.AddAssembly(db, "Sezione tipo");
             Civil3D.AddSubassembly(cAssembly, "CorsiaDx", "Subassembly.LaneSuperelevationAOR",
                 new[] { new LinkPoint("Crown", 0, 0), new LinkPoint("ETW", 3.5, -0.07) });
-            Civil3D.AddSubassembly(cAssembly, "CorsiaSx", "Subassembly.LaneSuperelevationAOR",
-                new[] { new LinkPoint("Crown", 0, 0), new LinkPoint("ETW", -3.5, -0.07) });
+            if (bLeftLane)
+                Civil3D.AddSubassembly(cAssembly, "CorsiaSx", "Subassembly.LaneSuperelevationAOR",
+                    new[] { new LinkPoint("Crown", 0, 0), new LinkPoint("ETW", -3.5, -0.07) });
             cCorridor = Civil3D.AddCorridor(db, "Strada", cAlign, cAssembly, 10, 90, 20);
             return db;
         }
@@ -74,7 +77,7 @@ namespace Virtual.Tests
             List<Form> cShown = Modal.Run(() => Program.ManageSurfaces(false));
 
             var cDlg = Assert.IsType<RensavikSurfacesCreateDlg>(Assert.Single(cShown));
-            ListView cSurfaces = Field<ListView>(cDlg, "m_cLVSurfaces"), cCorridors = Field<ListView>(cDlg, "m_cLVModellatori");
+            ListView cSurfaces = Modal.Field<ListView>(cDlg, "m_cLVSurfaces"), cCorridors = Modal.Field<ListView>(cDlg, "m_cLVModellatori");
             Assert.Equal(new[] { "EG", "TERRENO" }, cSurfaces.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
             ListViewItem cCorridor = Assert.Single(cCorridors.Items.Cast<ListViewItem>());
             Assert.Equal("Strada", cCorridor.Text);
@@ -159,19 +162,7 @@ namespace Virtual.Tests
         public void Navigate_UnderCivil3D_WritesTheTargetTinAndTheCorridorStrips()
         {
             Database db = NewCivilDrawing(out CivilTinSurface cGround, out CivilCorridor cCorridor);
-            RensavikLandDocument cLand = Program.LandDocument;
-            bool bRes = false;
-            Modal.Run(() =>
-            {
-                cLand.EstractSurfacesFromCivil(true, true, false, cGround.ObjectId,
-                    new List<Autodesk.AECC.Interop.Roadway.AeccCorridor> { cCorridor }, new List<RensavikSurface>());
-                cLand.Database.LoadSurfacesFromDb();
-                cLand.Database.LoadSelectedSurfacesFromDb();
-                bRes = cLand.CreateXMLFile();
-            });
-            Assert.True(bRes);
-            XDocument cXml;
-            using (var cStream = System.IO.File.OpenRead(Drawing.SceneXmlPath)) cXml = XDocument.Load(cStream);
+            XDocument cXml = ExtractAndNavigate(cGround, cCorridor, CultureInfo.CurrentCulture);
 
             List<XElement> cSurfaces = cXml.Root.Element("Surfaces").Elements("Surface").ToList();
             XElement cTarget = cSurfaces[0];
@@ -193,7 +184,57 @@ namespace Virtual.Tests
             Assert.Equal(new[] { "RENSAVIK-SURF-CORR-Strada1.1_CorsiaDx", "RENSAVIK-SURF-CORR-Strada1.1_CorsiaSx" }, cCorridors.ToArray());
         }
 
-        private static T Field<T>(object o, string csName) =>
-            (T)o.GetType().GetField(csName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        // r3dSurface (OK) under Civil 3D with a one-sided assembly (a lane right of the baseline only): the
+        // corridor outline pasted into the target copy runs along the baseline on the other side.
+        [Fact]
+        public void CorridorExtraction_OneSidedAssembly_KeepsTheOutlineOnTheBaseline()
+        {
+            Database db = NewCivilDrawing(out CivilTinSurface cGround, out CivilCorridor cCorridor, false);
+
+            Assert.Empty(Modal.Run(() => Program.LandDocument.EstractSurfacesFromCivil(true, true, false, cGround.ObjectId,
+                new List<Autodesk.AECC.Interop.Roadway.AeccCorridor> { cCorridor }, new List<RensavikSurface>())));
+
+            double[] aPoints = (double[])Assert.IsType<CivilTinSurface>(Assert.Single(OnLayer(db, "RENSAVIK-SURF-TARGET"))).Points;
+            // No point falls to the drawing's origin: the ground and the road are 10 m to 11 m high.
+            Assert.All(Enumerable.Range(0, aPoints.Length / 3), i => Assert.InRange(aPoints[3 * i + 2], 10, 11));
+        }
+
+        // r3dNavigate under Civil 3D with the plug-in in Italian: the corridor strips' points keep the dot.
+        [Fact]
+        public void Navigate_UnderCivil3D_InItalian_WritesCorridorPointsWithADot()
+        {
+            NewCivilDrawing(out CivilTinSurface cGround, out CivilCorridor cCorridor);
+
+            XDocument cXml = ExtractAndNavigate(cGround, cCorridor, new CultureInfo("it-IT"));
+
+            XElement cStrip = cXml.Root.Element("Surfaces").Elements("Surface").First(e => (string)e.Attribute("Type") == "CorridorSurface");
+            Assert.NotEmpty(cStrip.Descendants("P"));
+            Assert.All(cStrip.Descendants("P"), p => Assert.DoesNotContain(",", p.Value));
+        }
+
+        /// <summary>r3dSurface (OK) on the ground and the corridor, then r3dNavigate with the given culture: the
+        /// scene read back.</summary>
+        private static XDocument ExtractAndNavigate(CivilTinSurface cGround, CivilCorridor cCorridor, CultureInfo cCulture)
+        {
+            RensavikLandDocument cLand = Program.LandDocument;
+            CultureInfo cBefore = Thread.CurrentThread.CurrentCulture;
+            bool bRes = false;
+            try
+            {
+                Modal.Run(() =>
+                {
+                    cLand.EstractSurfacesFromCivil(true, true, false, cGround.ObjectId,
+                        new List<Autodesk.AECC.Interop.Roadway.AeccCorridor> { cCorridor }, new List<RensavikSurface>());
+                    cLand.Database.LoadSurfacesFromDb();
+                    cLand.Database.LoadSelectedSurfacesFromDb();
+                    Thread.CurrentThread.CurrentCulture = cCulture;
+                    bRes = cLand.CreateXMLFile();
+                });
+            }
+            finally { Thread.CurrentThread.CurrentCulture = cBefore; }
+            Assert.True(bRes);
+            using (var cStream = System.IO.File.OpenRead(Drawing.SceneXmlPath)) return XDocument.Load(cStream);
+        }
     }
 }

@@ -80,6 +80,24 @@ namespace Virtual.Tests
         public static ObjectId Face(string csLayer, Point3d a, Point3d b, Point3d c) =>
             Add(new Autodesk.AutoCAD.DatabaseServices.Face(a, b, c, true, true, true, true), csLayer);
 
+        /// <summary>A block definition holding one line.</summary>
+        public static ObjectId Block(string csName)
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var btr = new BlockTableRecord { Name = csName };
+                ObjectId id = bt.Add(btr);
+                tr.AddNewlyCreatedDBObject(btr, true);
+                var cLine = new Line(Point3d.Origin, new Point3d(1, 0, 0));
+                btr.AppendEntity(cLine);
+                tr.AddNewlyCreatedDBObject(cLine, true);
+                tr.Commit();
+                return id;
+            }
+        }
+
         public static ObjectId LayerId(string csLayer)
         {
             Database db = CommandHost.ActiveDocument.Database;

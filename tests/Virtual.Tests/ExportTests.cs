@@ -41,6 +41,28 @@ namespace Virtual.Tests
             Assert.Equal(new[] { "1 1 5", "4 2 5", "8 3 6.5" }, cCamera.Element("Path").Elements("P").Select(p => p.Value).ToArray());
         }
 
+        // r3dNavigate: a library block on a locked layer is only read, so it still goes into the scene.
+        [Fact]
+        public void Navigate_WritesABlockOnALockedLayer()
+        {
+            Database db = Drawing.New();
+            Drawing.Ground();
+            ObjectId cBlock = Drawing.Add(new BlockReference(new Point3d(5, 4, 50), Drawing.Block("Panchina")), "ARREDO");
+            Program.LandDocument.Database.SetXData(cBlock, "VIRTUAL", "BLOCKGENERAL", "Panchina");
+            Program.LandDocument.Database.SetXData(cBlock, "VIRTUAL", "BLOCKGENERALF", "Arredo");
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                ((LayerTableRecord)tr.GetObject(Drawing.LayerId("ARREDO"), OpenMode.ForWrite)).IsLocked = true;
+                tr.Commit();
+            }
+
+            XDocument cXml = Drawing.ExportScene(out bool bResult);
+
+            Assert.True(bResult);
+            XElement cInstance = cXml.Root.Element("Blocks").Elements("Block").Single().Elements("BlockInstance").Single();
+            Assert.Equal("50", (string)cInstance.Attribute("Z"));
+        }
+
         // r3dNavigate with two candidate surfaces and none chosen: no scene is written.
         [Fact]
         public void Navigate_WithoutATargetSurface_WritesNothing()

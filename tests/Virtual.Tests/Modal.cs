@@ -45,5 +45,9 @@ namespace Virtual.Tests
             if (cOther != null) throw new InvalidOperationException("Error in the message loop: " + cOther.Message, cOther);
             return cShown;
         }
+
+        /// <summary>A dialog's private control (or other field), by its name.</summary>
+        public static T Field<T>(object o, string csName) =>
+            (T)o.GetType().GetField(csName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -16,9 +15,6 @@ namespace Virtual.Tests
     public class SurfacesSkyTests : IDisposable
     {
         public void Dispose() => CommandHost.Reset();
-
-        private static T Field<T>(object o, string csName) =>
-            (T)o.GetType().GetField(csName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
         private static void SetXData(ObjectId id, params string[] aKeyValues)
         {
@@ -46,11 +42,11 @@ namespace Virtual.Tests
 
             Open(() => new RensavikSkyDlg(), cDlg =>
             {
-                var cZone = Field<ComboBox>(cDlg, "m_cmbTimeZone");
+                var cZone = Modal.Field<ComboBox>(cDlg, "m_cmbTimeZone");
                 cZone.SelectedIndex = cZone.FindStringExact("EST");
-                Field<NumericUpDown>(cDlg, "m_numLatitude").Value = -33.45m;
-                Field<NumericUpDown>(cDlg, "m_numLongitude").Value = -70.66m;
-                Field<Button>(cDlg, "button1").PerformClick();
+                Modal.Field<NumericUpDown>(cDlg, "m_numLatitude").Value = -33.45m;
+                Modal.Field<NumericUpDown>(cDlg, "m_numLongitude").Value = -70.66m;
+                Modal.Field<Button>(cDlg, "button1").PerformClick();
             });
 
             Assert.True(Program.LandDocument.Database.LoadSkyFromDb(out RensavikSky cSky));
@@ -71,7 +67,7 @@ namespace Virtual.Tests
             RensavikPathTree cPath = Assert.Single(cPaths);
 
             string csLength = null;
-            List<Form> cShown = Open(() => new RensavikPlantsPathDlg(ref cPath), cDlg => csLength = Field<Label>(cDlg, "m_lblLengthValue").Text);
+            List<Form> cShown = Open(() => new RensavikPlantsPathDlg(ref cPath), cDlg => csLength = Modal.Field<Label>(cDlg, "m_lblLengthValue").Text);
 
             Assert.IsType<RensavikPlantsPathDlg>(Assert.Single(cShown));
             Assert.Equal("17", csLength);
@@ -82,7 +78,7 @@ namespace Virtual.Tests
         [Fact]
         public void ForestDialog_RecreatedWithoutTheTreeFile_KeepsItsTrees()
         {
-            Database db = Drawing.New();
+            Drawing.New();
             const string csLayer = "RENSAVIK-FRT-Bosco";
             var cOutline = new Polyline();
             cOutline.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
@@ -91,15 +87,7 @@ namespace Virtual.Tests
             cOutline.AddVertexAt(3, new Point2d(0, 50), 0, 0, 0);
             cOutline.Closed = true;
             SetXData(Drawing.Add(cOutline), "REGIONPID", csLayer);
-            ObjectId cTree;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                var btr = new BlockTableRecord { Name = "tree01" };
-                cTree = bt.Add(btr);
-                tr.AddNewlyCreatedDBObject(btr, true);
-                tr.Commit();
-            }
+            ObjectId cTree = Drawing.Block("tree01");
             Drawing.Add(new BlockReference(new Point3d(10, 10, 0), cTree), csLayer);
             Drawing.Add(new BlockReference(new Point3d(30, 30, 0), cTree), csLayer);
             SetXData(Drawing.LayerId(csLayer), "REGION", csLayer, "REGIONNAME", "Bosco", "REGIONNT", "2",
@@ -107,7 +95,7 @@ namespace Virtual.Tests
             Assert.True(Program.LandDocument.Database.LoadRegionsFromDb(out List<RensavikRegion> cRegions));
             RensavikRegion cRegion = Assert.Single(cRegions);
 
-            Open(() => new RensavikPlantsForestDlg(ref cRegion), cDlg => Field<Button>(cDlg, "m_btnPointInPoly").PerformClick());
+            Open(() => new RensavikPlantsForestDlg(ref cRegion), cDlg => Modal.Field<Button>(cDlg, "m_btnPointInPoly").PerformClick());
 
             Assert.Equal(2, new RensavikLayerMngr().GetBlocksNumberFromLayer(csLayer, "tree01"));
         }
@@ -126,7 +114,7 @@ namespace Virtual.Tests
             RensavikStrip cStrip = Assert.Single(cStripes);
 
             decimal dWidth = 0;
-            List<Form> cShown = Open(() => new RensavikStripDlg(ref cStrip), cDlg => dWidth = Field<NumericUpDown>(cDlg, "m_NumLineWidth").Value);
+            List<Form> cShown = Open(() => new RensavikStripDlg(ref cStrip), cDlg => dWidth = Modal.Field<NumericUpDown>(cDlg, "m_NumLineWidth").Value);
 
             Assert.IsType<RensavikStripDlg>(Assert.Single(cShown));
             Assert.Equal(0.12m, dWidth);
