@@ -6,7 +6,8 @@ namespace CalneDor.Stitching.Tests
 {
     /// <summary>
     /// The geometry beneath the stitcher that runs without a licence: the 3x3 matrix, the
-    /// transforms between pictures, the rotations they use and the mosaic graph nodes.
+    /// transforms between pictures, the rotations they use, the mosaic graph nodes and the
+    /// correspondences between features.
     /// </summary>
     public class GeometryTests
     {
@@ -110,6 +111,18 @@ namespace CalneDor.Stitching.Tests
             Assert.Equal(3, copy.Index);
             Assert.Equal(640, copy.PictureWidth);
             Assert.Equal(480, copy.PictureHeight);
+        }
+
+        [Fact]
+        public void CorrespondenceComparedWithNull()
+        {
+            var correspondence = new Correspondence(1, 2);
+            Correspondence none = null;
+
+            Assert.False(correspondence == null);
+            Assert.True(correspondence != null);
+            Assert.True(none == null);
+            Assert.False(((IEquatable<Correspondence>)correspondence).Equals(null));
         }
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CalneDor.Base.Tests
 {
-    public class ImagingFaultTests
+    public class GraphTests
     {
         [Fact]
         public void GraphDrawsOnlyTheEdgesThatWereAdded()

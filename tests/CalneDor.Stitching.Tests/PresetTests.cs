@@ -4,9 +4,9 @@ using Xunit;
 namespace CalneDor.Stitching.Tests
 {
     /// <summary>
-    /// Settings of the stitching steps that run without a licence.
+    /// The presets of the stitching steps' settings, which run without a licence.
     /// </summary>
-    public class RenderingFaultTests
+    public class PresetTests
     {
         [Fact]
         public void DefaultsRestoreHarrisAfterCustomDetector()
