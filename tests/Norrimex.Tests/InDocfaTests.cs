@@ -58,7 +58,7 @@ namespace Norrimex.Tests
         private static List<(string Template, Dictionary<string, string> Params)> DatiMetrici(out string[] cArgs)
         {
             AnInDocfaMng.DatiMetrici();
-            int nPid = EngineJobsTests2.StartedProcess(AnCommon.ANTextWordPath, out cArgs);
+            int nPid = LinkedPartsJobsTests.StartedProcess(AnCommon.ANTextWordPath, out cArgs);
             if (nPid > 0)
                 try { Process.GetProcessById(nPid).Kill(); } catch { }
             return XDocument.Load(AnCommon.InDocfaXmlDatiMetriciPath).Root.Elements("DOC").Select(d => ((string)d.Attribute("value"),

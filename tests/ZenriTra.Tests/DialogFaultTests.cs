@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {

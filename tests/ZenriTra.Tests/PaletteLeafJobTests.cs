@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
@@ -200,7 +200,7 @@ namespace ZenriTra.Tests
             try
             {
                 // Bing Maps > Carica estratto di mappa: l'immagine scelta, all'origine, larga un'unità per pixel
-                using (var cChooser = new DialogJobTests7.FileChooser(csImage))
+                using (var cChooser = new PaletteTabDialogTests.FileChooser(csImage))
                 {
                     Field<ToolStripMenuItem>(cPalette, "m_mnuLoadEstrattoMap").PerformClick();
                     Assert.Equal(1, cChooser.Shown);
@@ -291,7 +291,7 @@ namespace ZenriTra.Tests
             string csTif = Image("ortofoto.tif", 50, 40, "0.5", "0", "0", "-0.5", "500000.25", "4600019.75");
             try
             {
-                using (var cChooser = new DialogJobTests7.FileChooser(csTif))
+                using (var cChooser = new PaletteTabDialogTests.FileChooser(csTif))
                 {
                     DoubleClickNode(cPalette, "Node_LoadOrtoPhoto");
                     Assert.Equal(1, cChooser.Shown);
@@ -321,7 +321,7 @@ namespace ZenriTra.Tests
         {
             var cOut = new StringWriter();
             CommandHost.Output = cOut;
-            using (new DialogJobTests7.FileChooser(csFile))
+            using (new PaletteTabDialogTests.FileChooser(csFile))
                 Drive<NoDialog>(() => DoubleClickNode(cPalette, csNode), d => { }, null, false);
             return cOut.ToString();
         }
@@ -370,7 +370,7 @@ namespace ZenriTra.Tests
                 "LINEA", "1", "2", "20", "0", "30", "5", "EOF" });
             try
             {
-                using (var cChooser = new DialogJobTests7.FileChooser(csCxf))
+                using (var cChooser = new PaletteTabDialogTests.FileChooser(csCxf))
                 {
                     DoubleClickNode(cPalette, "Node_MappingCatasto");
                     Assert.Equal(1, cChooser.Shown);

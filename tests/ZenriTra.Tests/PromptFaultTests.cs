@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
@@ -121,7 +121,7 @@ namespace ZenriTra.Tests
             {
                 // Misura: il punto 2,1 sulla foto; la mappa che manca si sceglie nella finestra dei file
                 CommandHost.Input = new StringReader("2,1\n");
-                using (var cChooser = new DialogJobTests7.FileChooser(csMap))
+                using (var cChooser = new PaletteTabDialogTests.FileChooser(csMap))
                 {
                     Run(() => Click(cTools, "m_btnMeasure"));
                     Assert.Equal(1, cChooser.Shown);

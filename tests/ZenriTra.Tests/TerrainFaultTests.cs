@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
@@ -57,7 +57,7 @@ namespace ZenriTra.Tests
             // l'utente lavora in un UCS spostato di (100, 50) dall'origine del mondo
             var cEditor = CommandHost.ActiveDocument.Editor;
             cEditor.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(100, 50, 0));
-            try { DialogJobTests8.NewScarpata(cPalette); }
+            try { ScarpataDialogTests.NewScarpata(cPalette); }
             finally { cEditor.CurrentUserCoordinateSystem = Matrix3d.Identity; }
 
             // le facce della triangolazione stanno sui vertici della base e del piede, nel mondo come loro

@@ -13,7 +13,7 @@ using Xunit;
 namespace ZenriTra.Tests
 {
     // Lavori di terreni, volumi e curve di livello che passano per fade25D (la sua controfigura in stubs/Fade25D):
-    // digitati nell'host come fa l'utente, con le dialog guidate dal driver di DialogJobTests2.
+    // digitati nell'host come fa l'utente, con le dialog guidate dal driver di LidarAndSettingsDialogTests.
     [Collection("AcadHost")]
     public class TerrainJobTests
     {
@@ -47,7 +47,7 @@ namespace ZenriTra.Tests
             foreach (Entity cEnt in aEnts)
             {
                 cEnt.Layer = csLayer;
-                DialogJobTests2.Add(cEnt);
+                LidarAndSettingsDialogTests.Add(cEnt);
             }
             AnpTransactionMng.StartTransaction();
             Assert.True(AnpModelMng.CreateModelTransaction(csModel, csLayer));
@@ -75,14 +75,14 @@ namespace ZenriTra.Tests
         private static AnpSurface Surface(AnpPaletteMainUc cPalette, params Point3d[] aPoints)
         {
             Model("Rilievo", "PUNTI", aPoints.Select(p => (Entity)new DBPoint(p)).ToArray());
-            DialogJobTests2.Drive<AnpSurfaceDlg>(() => Assert.True(CommandHost.Execute("ANPSURFACE")),
+            LidarAndSettingsDialogTests.Drive<AnpSurfaceDlg>(() => Assert.True(CommandHost.Execute("ANPSURFACE")),
                 d =>
                 {
-                    DialogJobTests2.Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                    LidarAndSettingsDialogTests.Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
                     ((Button)d.Controls.Find("m_btnOk", true).First()).PerformClick();
                 }, null);
             cPalette.InitializeControl(true);
-            TreeView cTree = DialogJobTests2.Field<TreeView>(cPalette, "m_TreeViewMenu");
+            TreeView cTree = LidarAndSettingsDialogTests.Field<TreeView>(cPalette, "m_TreeViewMenu");
             Func<TreeNodeCollection, IEnumerable<TreeNode>> fnAll = null;
             fnAll = c => c.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(fnAll(n.Nodes)));
             TreeNode cNode = fnAll(cTree.Nodes).First(n => n.Tag is AnpSurface);
@@ -99,25 +99,25 @@ namespace ZenriTra.Tests
             Model("Terreno", "TERRENO", Square(x => 0));
             Model("Progetto", "PROGETTO", Square(x => x / 5 - 0.5));
             string csScavo = null, csRiporto = null, csArea = null, csInfo = null;
-            DialogJobTests2.Nested.Add(typeof(ZenriTra.Dialogs.Spianamenti.AnpReportVolumeCumoloDlg));
+            LidarAndSettingsDialogTests.Nested.Add(typeof(ZenriTra.Dialogs.Spianamenti.AnpReportVolumeCumoloDlg));
             try
             {
-                DialogJobTests2.Drive<AnpSpPrintModelsVolDlg>(() => Assert.True(CommandHost.Execute("ANPVOLUMI")), d =>
+                LidarAndSettingsDialogTests.Drive<AnpSpPrintModelsVolDlg>(() => Assert.True(CommandHost.Execute("ANPVOLUMI")), d =>
                 {
-                    DialogJobTests2.Field<TextBox>(d, "m_txtName").Text = "Scavo";
-                    ComboBox cTerrain = DialogJobTests2.Field<ComboBox>(d, "m_cmbModelli"), cProject = DialogJobTests2.Field<ComboBox>(d, "m_cmbModelliProj");
+                    LidarAndSettingsDialogTests.Field<TextBox>(d, "m_txtName").Text = "Scavo";
+                    ComboBox cTerrain = LidarAndSettingsDialogTests.Field<ComboBox>(d, "m_cmbModelli"), cProject = LidarAndSettingsDialogTests.Field<ComboBox>(d, "m_cmbModelliProj");
                     cTerrain.SelectedItem = cTerrain.Items.Cast<AnpModel>().First(m => m.Name == "Terreno");
                     cProject.SelectedItem = cProject.Items.Cast<AnpModel>().First(m => m.Name == "Progetto");
-                    DialogJobTests2.Field<Button>(d, "m_btnOK").PerformClick();
-                    csScavo = DialogJobTests2.Field<TextBox>(d, "m_txtScavo").Text;
-                    csRiporto = DialogJobTests2.Field<TextBox>(d, "m_txtVolRiporto").Text;
-                    csArea = DialogJobTests2.Field<TextBox>(d, "m_txtArea2D").Text;
-                    DialogJobTests2.Drive<ZenriTra.Dialogs.Spianamenti.AnpReportVolumeCumoloDlg>(() => DialogJobTests2.Field<Button>(d, "m_btnReport").PerformClick(),
-                        r => csInfo = DialogJobTests2.Field<Label>(r, "m_lblInfo").Text, "m_btnCancel");
+                    LidarAndSettingsDialogTests.Field<Button>(d, "m_btnOK").PerformClick();
+                    csScavo = LidarAndSettingsDialogTests.Field<TextBox>(d, "m_txtScavo").Text;
+                    csRiporto = LidarAndSettingsDialogTests.Field<TextBox>(d, "m_txtVolRiporto").Text;
+                    csArea = LidarAndSettingsDialogTests.Field<TextBox>(d, "m_txtArea2D").Text;
+                    LidarAndSettingsDialogTests.Drive<ZenriTra.Dialogs.Spianamenti.AnpReportVolumeCumoloDlg>(() => LidarAndSettingsDialogTests.Field<Button>(d, "m_btnReport").PerformClick(),
+                        r => csInfo = LidarAndSettingsDialogTests.Field<Label>(r, "m_lblInfo").Text, "m_btnCancel");
                     d.DialogResult = DialogResult.Cancel;
                 }, null);
             }
-            finally { DialogJobTests2.Nested.Clear(); }
+            finally { LidarAndSettingsDialogTests.Nested.Clear(); }
 
             // sterro: 10 * (0.5 * 2.5 / 2) = 6.25; riporto: 10 * (1.5 * 7.5 / 2) = 56.25 su 100 m²
             Assert.Equal(6.25, double.Parse(csScavo, CultureInfo.InvariantCulture), 6);
@@ -144,10 +144,10 @@ namespace ZenriTra.Tests
             AnpSurface cSurface = Surface(cPalette, P(0, 0), P(100, 0), P(100, 100), P(0, 100), P(50, 50));
 
             // gli strumenti della superficie scelta, voce "curve di livello": passo 1, direttrici ogni 5
-            DialogJobTests2.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(), d =>
+            LidarAndSettingsDialogTests.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => LidarAndSettingsDialogTests.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(), d =>
             {
-                DialogJobTests2.Field<NumericUpDown>(d, "numericUpDown1").Value = 1;
-                DialogJobTests2.Field<NumericUpDown>(d, "numericUpDown2").Value = 5;
+                LidarAndSettingsDialogTests.Field<NumericUpDown>(d, "numericUpDown1").Value = 1;
+                LidarAndSettingsDialogTests.Field<NumericUpDown>(d, "numericUpDown2").Value = 5;
             }, "btnContour");
 
             // una curva ogni metro da 100 a 109 (rette x = 10 (z - 100), disegnate addolcite): le direttrici (100, 105)
@@ -167,9 +167,9 @@ namespace ZenriTra.Tests
             AnpSurface cSurface = Surface(cPalette, P(0, 0), P(100, 0), P(100, 100), P(0, 100), P(50, 50));
 
             // Curve di livello della superficie scelta, con "Estrai punti"; OK fuori dal tick (i messaggi si chiudono)
-            DialogJobTests2.Drive<AnpSurfaceCurveLivDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_MnuCurveLivello").PerformClick(), d =>
+            LidarAndSettingsDialogTests.Drive<AnpSurfaceCurveLivDlg>(() => LidarAndSettingsDialogTests.Field<ToolStripMenuItem>(cPalette, "m_MnuCurveLivello").PerformClick(), d =>
             {
-                DialogJobTests2.Field<CheckBox>(d, "m_chkExtractPoint").Checked = true;
+                LidarAndSettingsDialogTests.Field<CheckBox>(d, "m_chkExtractPoint").Checked = true;
                 d.BeginInvoke((Action)(() => ((Button)d.Controls.Find("m_btnOk", true).First()).PerformClick()));
             }, null);
 
@@ -191,8 +191,8 @@ namespace ZenriTra.Tests
             Assert.Contains(ModelSpace<Face>(), f => Vertices(f).Any(p => p.Z == 4));
 
             // gli strumenti della superficie scelta, voce "smussa", con un passo
-            DialogJobTests2.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(),
-                d => DialogJobTests2.Field<NumericUpDown>(d, "m_numDistSimp").Value = 1, "btnSmooth");
+            LidarAndSettingsDialogTests.Drive<ZenriTra.Dialogs.Superfici.AnpSurfaceToolsDlg>(() => LidarAndSettingsDialogTests.Field<ToolStripMenuItem>(cPalette, "m_mnuReshapeSurface").PerformClick(),
+                d => LidarAndSettingsDialogTests.Field<NumericUpDown>(d, "m_numDistSimp").Value = 1, "btnSmooth");
 
             // un passo: il centro prende la media dei quattro vertici del bordo; la superficie ricaricata nel suo layer
             List<Face> cFaces = ModelSpace<Face>().Where(f => f.Layer == cSurface.LayerName).ToList();
@@ -209,26 +209,26 @@ namespace ZenriTra.Tests
             string csCloud = Path.Combine(csDir, "cumulo.xyz");
             File.WriteAllLines(csCloud, Enumerable.Range(0, 11).SelectMany(x => Enumerable.Range(0, 11)
                 .Select(y => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", x, y, x / 10.0))));
-            ObjectId cCloudId = DialogJobTests2.Add(new PointCloudEx { ActiveFileName = csCloud });
+            ObjectId cCloudId = LidarAndSettingsDialogTests.Add(new PointCloudEx { ActiveFileName = csCloud });
             AnpLayerMng.Create("CUMULO", out ObjectId _);
             var cBorder = new Polyline { Closed = true, Layer = "CUMULO" };
             foreach (var p in new[] { new Point2d(0.5, 0.5), new Point2d(9.5, 0.5), new Point2d(9.5, 9.5), new Point2d(0.5, 9.5) })
                 cBorder.AddVertexAt(cBorder.NumberOfVertices, p, 0, 0, 0);
-            ObjectId cBorderId = DialogJobTests2.Add(cBorder);
+            ObjectId cBorderId = LidarAndSettingsDialogTests.Add(cBorder);
 
             // la voce della palette la mostra non modale sulla finestra di AutoCAD (l'HWND dell'oggetto COM dell'applicazione)
-            DialogJobTests2.Field<ToolStripMenuItem>(cPalette, "m_mnuVolumeCumulo").PerformClick();
+            LidarAndSettingsDialogTests.Field<ToolStripMenuItem>(cPalette, "m_mnuVolumeCumulo").PerformClick();
             var cDlg = System.Windows.Forms.Application.OpenForms.OfType<ZenriTra.Dialogs.Spianamenti.AnpSpVolumeCumoloDlg>().Single(f => f.Visible);
             try
             {
                 // il contorno scelto (una riga vuota chiude la selezione), poi la nuvola; la base del cumulo alla quota
                 // minima dei punti nel contorno (0.1); le finestre che il calcolo apre (avanzamento, messaggi) si chiudono
                 CommandHost.Input = new StringReader(cBorderId.Handle + "\n\n" + cCloudId.Handle + "\n");
-                DialogJobTests2.Field<Button>(cDlg, "m_btnBoundaries").PerformClick();
-                DialogJobTests2.Field<CheckBox>(cDlg, "m_bCheckMinimumQuota").Checked = true;
-                DialogJobTests2.Drive<AnpSurfaceDlg>(() => DialogJobTests2.Call(cDlg, "m_btnCalcVolume_Click", cDlg, EventArgs.Empty), d => { }, null, false);
+                LidarAndSettingsDialogTests.Field<Button>(cDlg, "m_btnBoundaries").PerformClick();
+                LidarAndSettingsDialogTests.Field<CheckBox>(cDlg, "m_bCheckMinimumQuota").Checked = true;
+                LidarAndSettingsDialogTests.Drive<AnpSurfaceDlg>(() => LidarAndSettingsDialogTests.Call(cDlg, "m_btnCalcVolume_Click", cDlg, EventArgs.Empty), d => { }, null, false);
 
-                DataGridViewRow cRow = Assert.Single(DialogJobTests2.Field<DataGridView>(cDlg, "m_dGVolumes").Rows.Cast<DataGridViewRow>());
+                DataGridViewRow cRow = Assert.Single(LidarAndSettingsDialogTests.Field<DataGridView>(cDlg, "m_dGVolumes").Rows.Cast<DataGridViewRow>());
                 var cVolume = (ZenriTra.Class.Spianamenti.AnpVolumeRow)cRow.DataBoundItem;
                 // il cumulo sta tutto sopra la sua base: nessuno sterro, il riporto è il volume del cumolo sui 81 m² del contorno
                 Assert.Equal(81, cVolume.Area, 3);

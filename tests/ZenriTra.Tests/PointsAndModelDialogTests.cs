@@ -7,14 +7,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // Dialog di punti, modelli, scarpate e superfici aperte dal loro lavoro (voce della palette o comando): la dialog
     // è guidata come la guiderebbe l'utente e il test guarda che il lavoro vada avanti al suo risultato.
     [Collection("AcadHost")]
-    public class DialogJobTests6
+    public class PointsAndModelDialogTests
     {
         // Sessione nuova con la palette caricata.
         private static AnpPaletteMainUc Palette()

@@ -24,13 +24,13 @@ namespace Norrimex.Tests
     /// the Pregeo extract and the orthophoto conversion, InterTAF from 053 and the KML of Google Earth.
     /// </summary>
     [Collection("AcadHost")]
-    public class EngineJobsTests2 : IDisposable
+    public class LinkedPartsJobsTests : IDisposable
     {
         private readonly string m_csHome = Path.Combine(Path.GetTempPath(), "norrimex_jobs2_" + Guid.NewGuid().ToString("N"));
         private readonly string m_csOldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly string m_csOldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 
-        public EngineJobsTests2()
+        public LinkedPartsJobsTests()
         {
             // %APPDATA% and %LOCALAPPDATA% (the BeldaLio hand-over, the TAF archive) under Mono follow these.
             Directory.CreateDirectory(m_csHome);

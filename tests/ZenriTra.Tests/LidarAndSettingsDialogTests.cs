@@ -14,7 +14,7 @@ namespace ZenriTra.Tests
     // Altre dialog di ZenriTra aperte dal loro lavoro (voce della palette o comando): un timer trova la dialog aperta,
     // ne imposta i controlli e preme OK; il test guarda che il chiamante abbia ciò che chiede e il lavoro vada avanti.
     [Collection("AcadHost")]
-    public class DialogJobTests2
+    public class LidarAndSettingsDialogTests
     {
         internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 

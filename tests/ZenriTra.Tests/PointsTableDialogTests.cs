@@ -8,14 +8,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // La tabella dei punti (AnpPointsCoordinateDlg, aperta dalla voce "nuovo gruppo punti" della palette) e le dialog
     // che aprono i suoi pulsanti: un timer trova la dialog aperta, ne imposta i controlli e preme OK.
     [Collection("AcadHost")]
-    public class DialogJobTests3
+    public class PointsTableDialogTests
     {
         // Sessione nuova con la palette caricata; la voce della palette apre la tabella dei punti (non modale).
         private static AnpPointsCoordinateDlg OpenTable(string input = "")

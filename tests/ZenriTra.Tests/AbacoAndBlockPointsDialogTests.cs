@@ -7,14 +7,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // Dialog di ZenriTra il cui lavoro arriva a tabelle e attributi di blocco: l'abaco delle quantità disegna la sua
     // tabella, l'import dei punti da blocchi legge gli attributi del blocco scelto.
     [Collection("AcadHost")]
-    public class DialogJobTests5
+    public class AbacoAndBlockPointsDialogTests
     {
         // Sessione nuova con la palette caricata.
         private static AnpPaletteMainUc Session(string input)

@@ -8,14 +8,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // Altre dialog di ZenriTra aperte dal loro lavoro: un timer trova la dialog aperta, ne imposta i controlli e
     // preme OK; il test guarda che il lavoro vada avanti con ciò che la dialog gli dà.
     [Collection("AcadHost")]
-    public class DialogJobTests4
+    public class TrianglesAndCurvesDialogTests
     {
         // fnJob apre la dialog TForm: fill la riempie e si preme csOk (null: fill la chiude da sé); le altre finestre nuove (messaggi) si chiudono.
         private static TForm Drive<TForm>(Action fnJob, Action<TForm> fill, string csOk = "m_btnOk") where TForm : Form

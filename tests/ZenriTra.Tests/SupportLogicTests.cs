@@ -11,8 +11,8 @@ using ZenriTra.Class.Gis;
 
 namespace ZenriTra.Tests
 {
-    // Logica delle classi scritte per i file che mancavano (volumi, layout InfraPro, STL, GeoJSON, FreeFem, spezzature).
-    public class Z6LogicTests
+    // Logica di volumi, layout InfraPro, STL, GeoJSON, FreeFem, spezzature.
+    public class SupportLogicTests
     {
         [Fact]
         public void Volume_by_average_end_areas_from_the_base()

@@ -8,14 +8,14 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using ZenriTra.Class.Spianamenti;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // La scarpata 3D della palette: la dialog AnpScarpataDlg aperta dalla sua voce (nuova scarpata) e dalle proprietà
     // della scarpata scelta nell'albero, guidata da un timer; il lavoro fa offset, loft, spigoli e blocco con i dati.
     [Collection("AcadHost")]
-    public class DialogJobTests8
+    public class ScarpataDialogTests
     {
         private static AnpPaletteMainUc Palette()
         {

@@ -9,14 +9,14 @@ using Autodesk.AutoCAD.StandIn;
 using ZenriTra.Class.InfraPro;
 using ZenriTra.Dialogs.InfraPro;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // Le finestre degli asset InfraPRO (barra strumenti e sfoglia foto) e la superficie da nuvola, aperte dal loro
     // lavoro e guidate come le guiderebbe l'utente; il test guarda che il lavoro arrivi al suo risultato.
     [Collection("AcadHost")]
-    public class DialogJobTests9
+    public class InfraAssetDialogTests
     {
         // Sessione nuova con la palette caricata.
         private static AnpPaletteMainUc Palette()

@@ -8,14 +8,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Xunit;
-using static ZenriTra.Tests.DialogJobTests2;
+using static ZenriTra.Tests.LidarAndSettingsDialogTests;
 
 namespace ZenriTra.Tests
 {
     // Dialog, finestre strumenti e schede della palette di ZenriTra aperte dal loro lavoro (voce o nodo della palette,
     // comando): un timer trova la finestra aperta, ne imposta i controlli e preme OK; il test guarda il risultato.
     [Collection("AcadHost")]
-    public class DialogJobTests7
+    public class PaletteTabDialogTests
     {
         // Sessione nuova con la palette caricata.
         private static AnpPaletteMainUc Session(string input)
