@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Utility.Tests
 {
-    public class MendFaultTests
+    public class StringSuppTests
     {
         [Fact]
         public void GetBetween_EndMarkerOnlyBeforeTheStart_GivesEmpty()

@@ -2,7 +2,7 @@ using GallaTra.Data.Importers;
 
 namespace GallaTra.Data.Tests;
 
-public class MendFaultTests
+public class RilievoAttualeTests
 {
     [Fact]
     public void RilievoAttuale_WholeElevationIsNotReadAsTheZone()

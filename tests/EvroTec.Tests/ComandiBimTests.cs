@@ -7,10 +7,10 @@ using EvroTec.Core.BIM.Model;
 namespace EvroTec.Tests;
 
 /// <summary>
-/// BIM commands after the issue 44 mends, typed in the host: FLOOR_3D on a reopened drawing, CEILING_EDIT of an
+/// BIM commands typed in the host: FLOOR_3D on a reopened drawing, CEILING_EDIT of an
 /// island, PILLAR_LOFT_REMOVE beside another group.
 /// </summary>
-public class CorrezioniComandiBimTests : IDisposable
+public class ComandiBimTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
 

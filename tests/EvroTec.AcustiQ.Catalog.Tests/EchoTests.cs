@@ -1,6 +1,6 @@
 namespace EvroTec.AcustiQ.Catalog.Tests;
 
-public class MendFaultTests
+public class EchoTests
 {
     [Fact]
     public void Echo_WallOf25cm_GivesMetresAndRealDensity_AndNoInventedRw()

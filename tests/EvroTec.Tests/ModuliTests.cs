@@ -5,8 +5,8 @@ using EvroTec.Modules.Sweep;
 
 namespace EvroTec.Tests;
 
-/// <summary>Take-off and sweep modules: faults mended in issue 44.</summary>
-public class CorrezioniModuliTests : IDisposable
+/// <summary>Take-off and sweep modules.</summary>
+public class ModuliTests : IDisposable
 {
     public void Dispose()
     {

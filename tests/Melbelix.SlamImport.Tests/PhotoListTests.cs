@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Melbelix.SlamImport.Tests
 {
-    public class MendFaultTests
+    public class PhotoListTests
     {
         [Fact]
         public void Import_OnAnItalianSystem_PhotoListKeepsItsColumns()

@@ -5,8 +5,8 @@ using EvroTec.Core.BIM.Commands;
 
 namespace EvroTec.Tests;
 
-/// <summary>Issue 44, BIM model mends typed in the host: WALL_FROM_CURVE on a line, EVROTEC_CAMVIEW in a user coordinate system, RAIL_3D on a closed polyline.</summary>
-public class CorrezioniModelloBimTests : IDisposable
+/// <summary>BIM model commands typed in the host: WALL_FROM_CURVE on a line, EVROTEC_CAMVIEW in a user coordinate system, RAIL_3D on a closed polyline.</summary>
+public class ModelloBimTests : IDisposable
 {
     public void Dispose() => CommandHost.Reset();
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BrireLix.Docx.Tests;
 
-public class MendFaultTests : IDisposable
+public class DocxEditTests : IDisposable
 {
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "brirelix-" + Guid.NewGuid().ToString("N"));
 

@@ -13,7 +13,7 @@ using Xunit;
 namespace RealBimInterface.Tests
 {
     /// <summary>The wizard's Next pressed with nothing chosen: the wizard must not go on as if a choice was made.</summary>
-    public class MendFaultTests : IDisposable
+    public class WizardNextTests : IDisposable
     {
         private readonly RealBimService m_cService = new RealBimService();
         private ServiceHost m_cHost;

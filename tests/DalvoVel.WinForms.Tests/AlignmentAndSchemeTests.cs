@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DalvoVel.WinForms.Tests
 {
-    public class MendFaultTests : IDisposable
+    public class AlignmentAndSchemeTests : IDisposable
     {
         readonly string m_file = Path.Combine(Path.GetTempPath(), "ndvi_" + Guid.NewGuid().ToString("N") + ".ass");
         public void Dispose() { if (File.Exists(m_file)) File.Delete(m_file); }

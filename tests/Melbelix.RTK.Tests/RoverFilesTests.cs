@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Melbelix.RTK.Tests
 {
-    public class MendFaultTests
+    public class RoverFilesTests
     {
         [Fact]
         public void MainUc_RemovingTwoSelectedRoverFiles_RemovesThoseTwo()

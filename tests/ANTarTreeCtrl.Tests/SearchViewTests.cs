@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ANTarTreeCtrl.Tests
 {
-    public class MendFaultTests
+    public class SearchViewTests
     {
         [Fact]
         public void AddInSearchViewWithNoRowAddsNothing()

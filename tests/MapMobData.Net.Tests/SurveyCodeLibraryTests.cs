@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MapMobData.Net.Tests
 {
-    public class MendFaultTests
+    public class SurveyCodeLibraryTests
     {
         [Fact]
         public void SurveyCodeLibrary_FormMadeFromItsSchema_IsLoadedBackByItsEntityName()

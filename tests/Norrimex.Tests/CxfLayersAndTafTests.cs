@@ -10,16 +10,16 @@ using Xunit;
 namespace Norrimex.Tests
 {
     /// <summary>
-    /// Faults of issue 44 as the user meets them: a CXF line with more than two vertices, a layer toggled by a name in
+    /// CXF and layer jobs as the user meets them: a CXF line with more than two vertices, a layer toggled by a name in
     /// other letter case, the TAF archive lookups of the fiducial points.
     /// </summary>
     [Collection("AcadHost")]
-    public class MendFaultTests : IDisposable
+    public class CxfLayersAndTafTests : IDisposable
     {
-        private readonly string m_csHome = Path.Combine(Path.GetTempPath(), "norrimex_mend_" + Guid.NewGuid().ToString("N"));
+        private readonly string m_csHome = Path.Combine(Path.GetTempPath(), "norrimex_cxf_" + Guid.NewGuid().ToString("N"));
         private readonly string m_csOldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
-        public MendFaultTests()
+        public CxfLayersAndTafTests()
         {
             // %APPDATA% (where the TAF archives live) under Mono follows this.
             Directory.CreateDirectory(m_csHome);

@@ -10,11 +10,11 @@ using ObjImporter;
 namespace EvroTec.Tests;
 
 /// <summary>Export, import, sections and 3D dimensions as the user meets them: BIM_GLB_EXPORT, BIM_IFC_EXPORT, IMPORTOBJ, ELV_ADD, SEC_LIST, DIM_BIM3D.</summary>
-public class CorrezioniEsportazioneTests : IDisposable
+public class EsportazioneBimTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "evrotec_corr_" + Guid.NewGuid().ToString("N"));
 
-    public CorrezioniEsportazioneTests() => Directory.CreateDirectory(dir);
+    public EsportazioneBimTests() => Directory.CreateDirectory(dir);
 
     public void Dispose()
     {

@@ -12,11 +12,11 @@ using WinForms = System.Windows.Forms;
 namespace EvroTec.Tests;
 
 /// <summary>Take-off bindings and typologies kept on the elements, the safety palette's inclusion, the wall panel's upper constraint.</summary>
-public class CorrezioniGestoriTests : IDisposable
+public class GestoriTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "evrotec_corr_" + Guid.NewGuid().ToString("N"));
 
-    public CorrezioniGestoriTests() => Directory.CreateDirectory(dir);
+    public GestoriTests() => Directory.CreateDirectory(dir);
 
     public void Dispose()
     {

@@ -7,10 +7,10 @@ using Xunit;
 
 namespace WelraTor.Api.Tests
 {
-    public class MendFaultTests : IClassFixture<CloudFixture>
+    public class DownloadTests : IClassFixture<CloudFixture>
     {
         readonly CloudFixture m_cCloud;
-        public MendFaultTests(CloudFixture cCloud) { m_cCloud = cCloud; }
+        public DownloadTests(CloudFixture cCloud) { m_cCloud = cCloud; }
 
         [Fact]
         public async Task DownloadOfAMissingFile_FailsAndLeavesTheLocalFile()
