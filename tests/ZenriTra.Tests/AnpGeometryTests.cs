@@ -6,8 +6,8 @@ using Xunit;
 
 namespace ZenriTra.Tests
 {
-    // Geometria scritta per i membri mancanti di AnpUtil e AnpFacesMng: poligoni, perpendicolari, facce.
-    public class AnpZ2GeometryTests
+    // Geometria di AnpUtil e AnpFacesMng: poligoni, perpendicolari, facce.
+    public class AnpGeometryTests
     {
         private static List<Point3d> Square(double x0, double y0, double size) => new List<Point3d>
         {
