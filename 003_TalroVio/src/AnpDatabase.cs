@@ -25,8 +25,8 @@ namespace TalroVio
             while (iEnum.MoveNext())
             {
                 TypedValue           tv      = (TypedValue  )iEnum.Current;
-                string               csType  = (string      )tv.TypeCode.ToString();
-                string               csData  = (string      )tv.Value.ToString();
+                string               csType  = tv.TypeCode.ToString();
+                string               csData  = tv.Value.ToString();
 
                 if ((csType == "1001") && (csData == csApp))
                     return true;
@@ -40,11 +40,11 @@ namespace TalroVio
             for (int i = 0; i < XdataOut.Length; i++)
             {
                 TypedValue           tv      = (TypedValue  )XdataOut[i];
-                string               csType  = (string      )tv.TypeCode.ToString();
-                string               csData  = (string      )tv.Value.ToString();
+                string               csType  = tv.TypeCode.ToString();
+                string               csData  = tv.Value.ToString();
                 // Entries are stored as "key|value", and the key is the text before the first '|'.
                 // A value containing '|' is cut at the next bar: "Area|12|m2" returns "12".
-                string               csHeader  = (string    )csData.Split('|')[0];
+                string               csHeader  = csData.Split('|')[0];
                 if ((csType == "1000") && (csHeader == csKey))
                 {
                     // An entry of type 1000 with no '|' makes Split return a single element, so
@@ -64,9 +64,9 @@ namespace TalroVio
             while (iEnum.MoveNext())
             {
                 TypedValue           tv      = (TypedValue  )iEnum.Current;
-                string               csType  = (string      )tv.TypeCode.ToString();
-                string               csData  = (string      )tv.Value.ToString();
-                string               csHeader  = (string    )csData.Split('|')[0];
+                string               csType  = tv.TypeCode.ToString();
+                string               csData  = tv.Value.ToString();
+                string               csHeader  = csData.Split('|')[0];
                 if ((csType == "1000") && (csHeader == csKey))
                 {
                     csValue = csData.Split('|')[1];
@@ -84,9 +84,9 @@ namespace TalroVio
             while (iEnum.MoveNext())
             {
                 TypedValue           tv      = (TypedValue  )iEnum.Current;
-                string               csType  = (string      )tv.TypeCode.ToString();
-                string               csData  = (string      )tv.Value.ToString();
-                string               csHeader  = (string    )csData.Split('|')[0];
+                string               csType  = tv.TypeCode.ToString();
+                string               csData  = tv.Value.ToString();
+                string               csHeader  = csData.Split('|')[0];
                 if ((csType == "1000") && (csData.IndexOf('|') >= 0))
                 {
                     csValue = csData.Split('|')[1];
@@ -104,9 +104,9 @@ namespace TalroVio
             while (iEnum.MoveNext())
             {
                 TypedValue           tv      = (TypedValue  )iEnum.Current;
-                string               csType  = (string      )tv.TypeCode.ToString();
-                string               csData  = (string      )tv.Value.ToString();
-                string               csHeader  = (string    )csData.Split('|')[0];
+                string               csType  = tv.TypeCode.ToString();
+                string               csData  = tv.Value.ToString();
+                string               csHeader  = csData.Split('|')[0];
                 if (csType == "1000")
                 {
                     csValue = csData.Split('|')[0];
@@ -120,7 +120,7 @@ namespace TalroVio
         //=====================================================================
         protected bool RB_AddData(ResultBuffer rb, string csKey, string csValue)
         {
-            rb.Add(new TypedValue(1000, (string)(csKey + "|" + csValue)));
+            rb.Add(new TypedValue(1000, csKey + "|" + csValue));
             return true;            
         }
 
@@ -137,15 +137,15 @@ namespace TalroVio
 			for (int i = 0; i < count; i++)
 			{
 			    TypedValue           value   = (TypedValue  )sa[i];
-			    string               csType  = (string      )value.TypeCode.ToString();
-			    string               csData  = (string      )value.Value.ToString();
-                string               csHeader  = (string    )csData.Split('|')[0];
+			    string               csType  = value.TypeCode.ToString();
+			    string               csData  = value.Value.ToString();
+                string               csHeader  = csData.Split('|')[0];
 			    if ((csType == "1000") && (csHeader == csKey))
 			    {
 			        // Removing and inserting at the same index keeps the order of the entries, so
 			        // the replaced entry stays in its application's group.
 			        sa.RemoveAt(i);
-			        sa.Insert(i, new TypedValue(1000, (string)(csKey + "|" + csValue)));
+			        sa.Insert(i, new TypedValue(1000, csKey + "|" + csValue));
 			
 			        // The caller's buffer is disposed here and a fresh one is written to XData, so
 			        // the caller must not use its rb reference after this call.
@@ -196,8 +196,8 @@ namespace TalroVio
                 if (cEntity.XData == null)  //...There is no XDATA...
                 {
                     //...Create a result buffer with first as registered application, then save
-                    ResultBuffer rb = new ResultBuffer(new TypedValue(1001, (string)(csApp)), 
-                                                       new TypedValue(1000, (string)(csKey + "|" + csData)));
+                    ResultBuffer rb = new ResultBuffer(new TypedValue(1001, csApp), 
+                                                       new TypedValue(1000, csKey + "|" + csData));
                     cEntity.XData = rb;
                 }
                 else
@@ -208,8 +208,8 @@ namespace TalroVio
                     if (cEntity.XData.ToString().Equals("((1001,AcAecLayerStandard)(1000,)(1000,))"))  //...In Standard XDATA Only
                     {
                         //...Create a new result buffer and make actual
-                        ResultBuffer rb = new ResultBuffer(new TypedValue(1001, (string)(csApp)), 
-                                                           new TypedValue(1000, (string)(csKey + "|" + csData)));
+                        ResultBuffer rb = new ResultBuffer(new TypedValue(1001, csApp), 
+                                                           new TypedValue(1000, csKey + "|" + csData));
                         cEntity.XData = rb;
                     }
                     else
@@ -226,7 +226,7 @@ namespace TalroVio
                         else
                         {
                             if (!RB_ExistApp(rb, csApp))
-                                rb.Add(new TypedValue(1001, (string)(csApp)));
+                                rb.Add(new TypedValue(1001, csApp));
                             RB_AddData(rb, csKey, csData);
                             cEntity.XData = rb;
                         }
@@ -293,8 +293,8 @@ namespace TalroVio
 							if (cEntity.XData == null)  //...There is no XDATA...
 							{
 								//...Create a result buffer with first as registered application, then save
-								ResultBuffer rb = new ResultBuffer(new TypedValue(1001, (string)(csApp)), 
-								                                   new TypedValue(1000, (string)(csKey + "|" + csData)));
+								ResultBuffer rb = new ResultBuffer(new TypedValue(1001, csApp), 
+								                                   new TypedValue(1000, csKey + "|" + csData));
 								cEntity.XData = rb;
 							}
 							else
@@ -302,8 +302,8 @@ namespace TalroVio
 								if (cEntity.XData.ToString().Equals("((1001,AcAecLayerStandard)(1000,)(1000,))"))  //...In Standard XDATA Only
 								{
 									//...Create a new result buffer and make actual
-									ResultBuffer rb = new ResultBuffer(new TypedValue(1001, (string)(csApp)), 
-									                                   new TypedValue(1000, (string)(csKey + "|" + csData)));
+									ResultBuffer rb = new ResultBuffer(new TypedValue(1001, csApp), 
+									                                   new TypedValue(1000, csKey + "|" + csData));
 									cEntity.XData = rb;
 								}
 								else
@@ -317,7 +317,7 @@ namespace TalroVio
 									else
 									{
 										if (!RB_ExistApp(rb, csApp))
-										    rb.Add(new TypedValue(1001, (string)(csApp)));
+										    rb.Add(new TypedValue(1001, csApp));
 										RB_AddData(rb, csKey, csData);
 										cEntity.XData = rb;
 									}
@@ -376,11 +376,11 @@ namespace TalroVio
                                 while (iEnum.MoveNext())
                                 {
                                     TypedValue           tv      = (TypedValue  )iEnum.Current;
-                                    string               csType  = (string      )tv.TypeCode.ToString();
+                                    string               csType  = tv.TypeCode.ToString();
                                     // csData holds each scanned entry's text while the loop runs
                                     // and is overwritten by the lookup, so after a false return it
                                     // can contain stale text rather than "".
-                                    csData  = (string      )tv.Value.ToString();
+                                    csData  = tv.Value.ToString();
                                     if ((csType == "1001") && (csData == csApp))
                                     {
                                         if (RB_ExistData(rb, csKey, out csData))
@@ -437,8 +437,8 @@ namespace TalroVio
 	                            while (iEnum.MoveNext())
 	                            {
 	                                TypedValue           tv      = (TypedValue  )iEnum.Current;
-	                                string               csType  = (string      )tv.TypeCode.ToString();
-	                                csData  = (string      )tv.Value.ToString();
+	                                string               csType  = tv.TypeCode.ToString();
+	                                csData  = tv.Value.ToString();
 	                                if ((csType == "1001") && (csData == csApp))
 	                                {
 	                                    if (RB_ExistData(rb, csKey, out csData))
@@ -494,8 +494,8 @@ namespace TalroVio
                             while (iEnum.MoveNext())
                             {
                                 TypedValue           tv      = (TypedValue  )iEnum.Current;
-                                string               csType  = (string      )tv.TypeCode.ToString();
-                                csData  = (string      )tv.Value.ToString();
+                                string               csType  = tv.TypeCode.ToString();
+                                csData  = tv.Value.ToString();
                                 if ((csType == "1001") && (csData == csApp))
                                 {
                                     if (RB_ExistData(rb, csKey, out csData))
@@ -546,8 +546,8 @@ namespace TalroVio
                         while (iEnum.MoveNext())
                         {
                             TypedValue           tv      = (TypedValue  )iEnum.Current;
-                            string               csType  = (string      )tv.TypeCode.ToString();
-                            csData  = (string      )tv.Value.ToString();
+                            string               csType  = tv.TypeCode.ToString();
+                            csData  = tv.Value.ToString();
                             if ((csType == "1001") && (csData == csApp))
                             {
                                 if (RB_ExistData(cEntity.GetXDataForApplication(csApp), out csData))
@@ -597,8 +597,8 @@ namespace TalroVio
                         while (iEnum.MoveNext())
                         {
                             TypedValue           tv      = (TypedValue  )iEnum.Current;
-                            string               csType  = (string      )tv.TypeCode.ToString();
-                            csData  = (string      )tv.Value.ToString();
+                            string               csType  = tv.TypeCode.ToString();
+                            csData  = tv.Value.ToString();
                             if ((csType == "1001") && (csData == csApp))
                             {
                                 if (RB_ExistDataEx(cEntity.GetXDataForApplication(csApp), out csData))
@@ -645,7 +645,7 @@ namespace TalroVio
                         cEntity.UpgradeOpen();
                         // Setting XData with only the name clears that application's group; other
                         // applications' groups are not affected.
-                        cEntity.XData = new ResultBuffer( new TypedValue(1001, (string)csApp));
+                        cEntity.XData = new ResultBuffer( new TypedValue(1001, csApp));
                         rb.Dispose();
                     }
                     return true;
@@ -684,7 +684,7 @@ namespace TalroVio
                     if (rb != null)
                     {
                         cEntity.UpgradeOpen();
-                        cEntity.XData = new ResultBuffer( new TypedValue(1001, (string)csApp));
+                        cEntity.XData = new ResultBuffer( new TypedValue(1001, csApp));
                         rb.Dispose();
                     }
                     return true;
