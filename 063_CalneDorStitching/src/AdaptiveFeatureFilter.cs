@@ -34,49 +34,49 @@ namespace CalneDor.Stitching
             {
                 return new List<Feature>(features);
             }
-            List<Feature> list = new List<Feature>(features);
+            List<Feature> sorted = new List<Feature>(features);
             // The sort is assumed to put the strongest point first. The inner loop's early break
-            // and the seeding of the result with list[0] depend on this order.
-            list.Sort();
-            List<Feature> list2 = new List<Feature>();
-            list2.Add(list[0]);
+            // and the seeding of the result with sorted[0] depend on this order.
+            sorted.Sort();
+            List<Feature> kept = new List<Feature>();
+            kept.Add(sorted[0]);
             if (this.Data.FeatureCount > 1)
             {
-                // The queue holds FeatureCount - 1 entries, and list[0] fills the remaining slot.
+                // The queue holds FeatureCount - 1 entries, and sorted[0] fills the remaining slot.
                 PriorityQueue<double, Feature> queue = new PriorityQueue<double, Feature>(this.Data.FeatureCount - 1);
-                for (int i = 1; i < list.Count; i++)
+                for (int i = 1; i < sorted.Count; i++)
                 {
-                    Feature feature = list[i];
+                    Feature feature = sorted[i];
                     Point location = feature.Location;
                     double strength = feature.Strength;
-                    double num4 = double.MaxValue;
+                    double nearestSquaredDistance = double.MaxValue;
                     for (int j = 0; j < i; j++)
                     {
-                        Feature feature2 = list[j];
-                        Point point2 = feature2.Location;
-                        // Once a point is at least 90% as strong as list[j], the search stops.
+                        Feature stronger = sorted[j];
+                        Point strongerLocation = stronger.Location;
+                        // Once a point is at least 90% as strong as sorted[j], the search stops.
                         // Points at or below j in the sort count as no stronger.
-                        if (strength >= (feature2.Strength * 0.9))
+                        if (strength >= (stronger.Strength * 0.9))
                         {
                             break;
                         }
-                        double num5 = location.X - point2.X;
-                        double num6 = location.Y - point2.Y;
-                        num4 = Math.Min(num4, (num5 * num5) + (num6 * num6));
+                        double dx = location.X - strongerLocation.X;
+                        double dy = location.Y - strongerLocation.Y;
+                        nearestSquaredDistance = Math.Min(nearestSquaredDistance, (dx * dx) + (dy * dy));
                     }
                     // A point with no stronger neighbour keeps the value MaxValue and is never
                     // enqueued, so it can be dropped.
-                    if (num4 < double.MaxValue)
+                    if (nearestSquaredDistance < double.MaxValue)
                     {
                         // The distance is negated before it is enqueued, so the largest
                         // separations win. Which entries the bounded queue keeps depends on its
                         // own ordering.
-                        queue.Enqueue(-num4, feature);
+                        queue.Enqueue(-nearestSquaredDistance, feature);
                     }
                 }
-                list2.AddRange(queue);
+                kept.AddRange(queue);
             }
-            return list2;
+            return kept;
         }
     }
 }
