@@ -56,7 +56,7 @@ namespace CalneDor.Stitching
                         Point strongerLocation = stronger.Location;
                         // Once a point is at least 90% as strong as sorted[j], the search stops.
                         // Points at or below j in the sort count as no stronger.
-                        if (strength >= (stronger.Strength * 0.9))
+                        if (strength >= (stronger.Strength * c_robustness))
                         {
                             break;
                         }
