@@ -29,43 +29,43 @@ namespace CalneDor.Stitching
                 return new List<Feature>(features);
             }
             // The grid is capped at the image size, so no cell is narrower than one pixel.
-            int num = Math.Min(data.AreaCount, imageWidth);
-            int num2 = Math.Min(data.AreaCount, imageHeight);
+            int columns = Math.Min(data.AreaCount, imageWidth);
+            int rows = Math.Min(data.AreaCount, imageHeight);
             // Gives the per-cell limit, with a minimum of 1. For example, 500 / (4 × 4) gives 31,
             // so the total kept can fall below or go over FeatureCount.
-            int num3 = Math.Max(data.FeatureCount / (num * num2), 1);
-            List<Feature>[,] listArray = new List<Feature>[num, num2];
-            for (int j = 0; j < num2; j++)
+            int perCellLimit = Math.Max(data.FeatureCount / (columns * rows), 1);
+            List<Feature>[,] cells = new List<Feature>[columns, rows];
+            for (int j = 0; j < rows; j++)
             {
-                for (int k = 0; k < num; k++)
+                for (int k = 0; k < columns; k++)
                 {
-                    listArray[k, j] = new List<Feature>();
+                    cells[k, j] = new List<Feature>();
                 }
             }
-            int num5 = Math.Max(imageWidth / num, 1);
-            int num6 = Math.Max(imageHeight / num2, 1);
+            int cellWidth = Math.Max(imageWidth / columns, 1);
+            int cellHeight = Math.Max(imageHeight / rows, 1);
             foreach (Feature feature in features)
             {
                 // Points past the last full cell, which come from the remainder of the integer
                 // division, are clamped into the last column or row. Negative coordinates would
                 // give a negative index.
-                int num7 = Math.Min((int) Math.Floor((double) (feature.Location.X / ((double) num5))), num - 1);
-                int num8 = Math.Min((int) Math.Floor((double) (feature.Location.Y / ((double) num6))), num2 - 1);
-                listArray[num7, num8].Add(feature);
+                int column = Math.Min((int) Math.Floor((double) (feature.Location.X / ((double) cellWidth))), columns - 1);
+                int row = Math.Min((int) Math.Floor((double) (feature.Location.Y / ((double) cellHeight))), rows - 1);
+                cells[column, row].Add(feature);
             }
-            List<Feature> list = new List<Feature>(features.Count);
-            foreach (List<Feature> list2 in listArray)
+            List<Feature> kept = new List<Feature>(features.Count);
+            foreach (List<Feature> cell in cells)
             {
-                if (list2.Count > num3)
+                if (cell.Count > perCellLimit)
                 {
-                    // The sort puts the strongest points first, and only num3 of them are kept.
-                    list2.Sort();
-                    list.AddRange(list2.GetRange(0, num3));
+                    // The sort puts the strongest points first, and only perCellLimit are kept.
+                    cell.Sort();
+                    kept.AddRange(cell.GetRange(0, perCellLimit));
                     continue;
                 }
-                list.AddRange(list2);
+                kept.AddRange(cell);
             }
-            return list;
+            return kept;
         }
     }
 }
