@@ -49,8 +49,8 @@ namespace CalneDor.Stitching
                 // Points past the last full cell, which come from the remainder of the integer
                 // division, are clamped into the last column or row. Negative coordinates would
                 // give a negative index.
-                int column = Math.Min((int) Math.Floor((double) (feature.Location.X / ((double) cellWidth))), columns - 1);
-                int row = Math.Min((int) Math.Floor((double) (feature.Location.Y / ((double) cellHeight))), rows - 1);
+                int column = Math.Min((int) Math.Floor(feature.Location.X / ((double) cellWidth)), columns - 1);
+                int row = Math.Min((int) Math.Floor(feature.Location.Y / ((double) cellHeight)), rows - 1);
                 cells[column, row].Add(feature);
             }
             List<Feature> kept = new List<Feature>(features.Count);
