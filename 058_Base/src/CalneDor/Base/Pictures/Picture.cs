@@ -265,24 +265,24 @@ public abstract partial class Picture : ICloneable, IDisposable
   {
     CalneDor.Core.Checks.CheckNotEqual<BitDepth>(bitDepth, BitDepth.Undefined);
     CalneDor.Core.Checks.CheckNotEqual<BitDepths>(bitDepths, BitDepths.None);
-    bool flag4 = bitDepths.HasFlag(BitDepths.Bpp8);
-    bool flag5 = bitDepths.HasFlag(BitDepths.Bpp16);
-    bool flag6 = bitDepths.HasFlag(BitDepths.Bpp32);
-    bool flag7 = bitDepths.HasFlag(BitDepths.Bpp64);
+    bool hasBpp8 = bitDepths.HasFlag(BitDepths.Bpp8);
+    bool hasBpp16 = bitDepths.HasFlag(BitDepths.Bpp16);
+    bool hasBpp32 = bitDepths.HasFlag(BitDepths.Bpp32);
+    bool hasBpp64 = bitDepths.HasFlag(BitDepths.Bpp64);
     switch (bitDepth)
     {
       case BitDepth.Bpp8:
-        if (flag4)
+        if (hasBpp8)
         {
           return BitDepth.Bpp8;
         }
 
-        if (flag5)
+        if (hasBpp16)
         {
           return BitDepth.Bpp16;
         }
 
-        if (flag6)
+        if (hasBpp32)
         {
           return BitDepth.Bpp32;
         }
@@ -291,17 +291,17 @@ public abstract partial class Picture : ICloneable, IDisposable
         // must then be set.
         return BitDepth.Bpp64;
       case BitDepth.Bpp16:
-        if (flag5)
+        if (hasBpp16)
         {
           return BitDepth.Bpp16;
         }
 
-        if (flag6)
+        if (hasBpp32)
         {
           return BitDepth.Bpp32;
         }
 
-        if (flag7)
+        if (hasBpp64)
         {
           return BitDepth.Bpp64;
         }
@@ -309,34 +309,34 @@ public abstract partial class Picture : ICloneable, IDisposable
         // Reached only when Bpp16, Bpp32 and Bpp64 are all missing, so Bpp8 is set.
         return BitDepth.Bpp8;
       case BitDepth.Bpp32:
-        if (flag6)
+        if (hasBpp32)
         {
           return BitDepth.Bpp32;
         }
 
-        if (flag7)
+        if (hasBpp64)
         {
           return BitDepth.Bpp64;
         }
 
-        if (flag5)
+        if (hasBpp16)
         {
           return BitDepth.Bpp16;
         }
 
         return BitDepth.Bpp8;
       case BitDepth.Bpp64:
-        if (flag7)
+        if (hasBpp64)
         {
           return BitDepth.Bpp64;
         }
 
-        if (flag6)
+        if (hasBpp32)
         {
           return BitDepth.Bpp32;
         }
 
-        if (flag5)
+        if (hasBpp16)
         {
           return BitDepth.Bpp16;
         }
@@ -355,18 +355,18 @@ public abstract partial class Picture : ICloneable, IDisposable
   {
     CalneDor.Core.Checks.CheckTrue(ColorSpaceTransform.IsContextColorSpace(colorSpace));
     CalneDor.Core.Checks.CheckNotEqual<ColorSpaces>(colorSpaces, ColorSpaces.None);
-    bool flag4 = colorSpaces.HasFlag(ColorSpaces.Gray);
-    bool flag5 = colorSpaces.HasFlag(ColorSpaces.Rgb);
-    bool flag6 = colorSpaces.HasFlag(ColorSpaces.Lab);
+    bool hasGray = colorSpaces.HasFlag(ColorSpaces.Gray);
+    bool hasRgb = colorSpaces.HasFlag(ColorSpaces.Rgb);
+    bool hasLab = colorSpaces.HasFlag(ColorSpaces.Lab);
     switch (colorSpace)
     {
       case ColorSpace.Gray:
-        if (flag4)
+        if (hasGray)
         {
           return ColorSpace.Gray;
         }
 
-        if (flag5)
+        if (hasRgb)
         {
           return ColorSpace.Rgb;
         }
@@ -375,24 +375,24 @@ public abstract partial class Picture : ICloneable, IDisposable
         // assuming only these three flags can be set.
         return ColorSpace.Lab;
       case ColorSpace.Rgb:
-        if (flag5)
+        if (hasRgb)
         {
           return ColorSpace.Rgb;
         }
 
-        if (flag6)
+        if (hasLab)
         {
           return ColorSpace.Lab;
         }
 
         return ColorSpace.Gray;
       case ColorSpace.Lab:
-        if (flag6)
+        if (hasLab)
         {
           return ColorSpace.Lab;
         }
 
-        if (flag5)
+        if (hasRgb)
         {
           return ColorSpace.Rgb;
         }
