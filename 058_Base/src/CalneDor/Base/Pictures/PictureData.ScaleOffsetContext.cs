@@ -15,15 +15,15 @@ namespace CalneDor.Base.Pictures
         /// Gathers everything one scale-and-offset launch needs so that Execute can run it on the
         /// GPU as a single job.
         /// </summary>
-        private sealed class NormalizeContext2
+        private sealed class ScaleOffsetContext
         {
             public GpuProcessingInfo GpuInfo;
             public int SizeX;
-            public int Height3;
+            public int SizeY;
             public PictureData Source;
             public PictureData Target;
-            public double MinValue;
-            public double MaxValue;
+            public double Scale;
+            public double Offset;
             public ProcessingOptions Options;
 
             public void Execute()
@@ -31,7 +31,7 @@ namespace CalneDor.Base.Pictures
                 // The options with their device lock removed are used for the relocation and
                 // disposal of the temporary copy made below.
                 var unlockedOptions = Options.WithoutLock();
-                var processingInfo = GpuInfo.GetLaunchInfo(SizeX, Height3);
+                var processingInfo = GpuInfo.GetLaunchInfo(SizeX, SizeY);
 
                 // When the input is not already on the GPU, a temporary GPU copy is made here; it
                 // is disposed at the end of Execute.
@@ -49,9 +49,9 @@ namespace CalneDor.Base.Pictures
                 }
                 else
                 {
-                    // The two-element device buffer carries MinValue and MaxValue narrowed to
+                    // The two-element device buffer carries Scale and Offset narrowed to
                     // float, so the kernels see single-precision values even for Bpp32 data.
-                    var scaleOffset = gpu.CopyToDevice(new[] { (float)MinValue, (float)MaxValue });
+                    var scaleOffset = gpu.CopyToDevice(new[] { (float)Scale, (float)Offset });
 
                     switch (Source.BitDepth)
                     {

@@ -45,23 +45,22 @@ namespace CalneDor.Base.Pictures
 
             if (gpuProcessingInfo.UseGpu == true)
             {
-                // On the graphics card, scale travels in MinValue and offset in MaxValue. The
-                // clamp flag is not passed into this context.
-                var normalizeContext = new NormalizeContext2
+                // On the graphics card, the clamp flag is not passed into this context.
+                var scaleOffsetContext = new ScaleOffsetContext
                 {
                     SizeX = width,
-                    Height3 = height,
+                    SizeY = height,
                     Source = this,
                     Target = pictureDataTarget,
-                    MinValue = scale,
-                    MaxValue = offset,
+                    Scale = scale,
+                    Offset = offset,
                     Options = processingOptions,
                     GpuInfo = gpuProcessingInfo
                 };
 
                 // The card path returns here, so none of the processor lookup tables below are
                 // built for it.
-                GpuProvider.Launch(processingOptions, gpuProcessingInfo, normalizeContext.Execute);
+                GpuProvider.Launch(processingOptions, gpuProcessingInfo, scaleOffsetContext.Execute);
                 return;
             }
 
