@@ -27,7 +27,7 @@ namespace CalneDor.Base.Pictures
             Checks.CheckTrue(IsCompatibleWith(pictureDataTarget, PictureComparisons.BitDepth | PictureComparisons.ColorSpace | PictureComparisons.Height | 
                 PictureComparisons.Location | PictureComparisons.Planes | PictureComparisons.Width));
 
-            bool isScaleOffsetIdentity = ReferenceEquals(this, pictureDataTarget);
+            bool inPlace = ReferenceEquals(this, pictureDataTarget);
 
             pictureDataTarget.GetGpuProcessingInfo(ref processingOptions, out var gpuProcessingInfo);
 
@@ -36,7 +36,7 @@ namespace CalneDor.Base.Pictures
             // up equal to the source.
             if (scale.AlmostEqual(1d) && offset.AlmostEqual(0d))
             {
-                if (isScaleOffsetIdentity == true)
+                if (inPlace == true)
                     return;
             }
 
