@@ -346,20 +346,20 @@ namespace CalneDor.Base.Pictures
 		}
 
 		/// <summary>
-		/// Moves a picture's buffer from the device in Picture.DeviceId to the device in DeviceId2
+		/// Moves a picture's buffer from the device in Picture.DeviceId to the device in TargetDeviceId
 		/// by staging it through host memory.
 		/// </summary>
 		private sealed class DeviceMigrator
 		{
 			public PictureData Picture;
-			public int DeviceId2;
+			public int TargetDeviceId;
 
 			public void MigrateToDevice()
 			{
 				// Both devices are looked up before any copy, so the source buffer is still valid
 				// while it is being read.
 				GPGPU sourceGpu = GpuProvider.GetDevice(Picture.DeviceId).Gpu;
-				GPGPU targetGpu = GpuProvider.GetDevice(DeviceId2).Gpu;
+				GPGPU targetGpu = GpuProvider.GetDevice(TargetDeviceId).Gpu;
 				int planes = Picture.ActualPlanes;
 				int height = Picture.Height;
 				int width = Picture.Width;

@@ -355,11 +355,11 @@ namespace CalneDor.Base.Pictures
             // Contexto da migração entre dispositivos.
             var migrator = new DeviceMigrator();
             // A target of -1 stands for host memory, as the Gpu branch below shows.
-            migrator.DeviceId2 = deviceIdTarget;
+            migrator.TargetDeviceId = deviceIdTarget;
             migrator.Picture = this;
 
             // Se não há diferença, sai.
-            if (migrator.DeviceId2 == DeviceId)
+            if (migrator.TargetDeviceId == DeviceId)
                 return;
 
             switch (Location)
@@ -371,12 +371,12 @@ namespace CalneDor.Base.Pictures
                 // changes.
                 case PictureLocation.Cache:
                     // Em cache, apenas registra o dispositivo.
-                    DeviceId = migrator.DeviceId2;
+                    DeviceId = migrator.TargetDeviceId;
                     return;
 
                 case PictureLocation.Gpu:
                     // Caso a origem é Gpu e o destino é memória, descarrega.
-                    if (migrator.DeviceId2 == -1)
+                    if (migrator.TargetDeviceId == -1)
                     {
                         Relocate(PictureLocation.Memory, flush: true, processingOptions: processingOptions);
                         return;
@@ -389,8 +389,8 @@ namespace CalneDor.Base.Pictures
                     // Caso a origem é Memória e o destino é Gpu, carrega.
                     Relocate(PictureLocation.Gpu, flush: true, processingOptions: processingOptions);
                     // Se o dispositivo escolhido difere do destino, migra para o destino.
-                    if (DeviceId != migrator.DeviceId2)
-                        Relocate(migrator.DeviceId2, processingOptions);
+                    if (DeviceId != migrator.TargetDeviceId)
+                        Relocate(migrator.TargetDeviceId, processingOptions);
                     return;
             }
 
@@ -400,7 +400,7 @@ namespace CalneDor.Base.Pictures
             // DeviceId is updated only after the launch returns, so an exception during migration
             // keeps the old id.
             GpuProvider.Launch(processingOptions, procInfo, new Action(migrator.MigrateToDevice));
-            DeviceId = migrator.DeviceId2;
+            DeviceId = migrator.TargetDeviceId;
         }
 
         /// <summary>
