@@ -451,9 +451,9 @@ namespace CalneDor.Base.Pictures
 		{
 			public Array Result;
 			public BitDepth Depth;
-			public int Planes2;
-			public int Width2;
-			public int Height2;
+			public int Planes;
+			public int Width;
+			public int Height;
 			public PictureData Source;
 			public bool KeepSource;
 		}
@@ -464,8 +464,8 @@ namespace CalneDor.Base.Pictures
 			public GpuProcessingInfo GpuInfo;
 
 			/// <summary>
-			/// Copies the source's device buffer into a new host array shaped Planes2 x Height2 x
-			/// Width2. The shape must match the device buffer.
+			/// Copies the source's device buffer into a new host array shaped Planes x Height x
+			/// Width. The shape must match the device buffer.
 			/// </summary>
 			public void DownloadToHost()
 			{
@@ -476,13 +476,13 @@ namespace CalneDor.Base.Pictures
 					case BitDepth.Bpp8:
 						if (Context.Source.isSigned)
 						{
-							var hostData = new short[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new short[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((short[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}
 						else
 						{
-							var hostData = new byte[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new byte[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((byte[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}
@@ -490,27 +490,27 @@ namespace CalneDor.Base.Pictures
 					case BitDepth.Bpp16:
 						if (Context.Source.isSigned)
 						{
-							var hostData = new int[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new int[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((int[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}
 						else
 						{
-							var hostData = new ushort[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new ushort[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((ushort[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}
 						break;
 					case BitDepth.Bpp32:
 						{
-							var hostData = new float[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new float[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((float[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}
 						break;
 					case BitDepth.Bpp64:
 						{
-							var hostData = new double[Context.Planes2, Context.Height2, Context.Width2];
+							var hostData = new double[Context.Planes, Context.Height, Context.Width];
 							gpu.CopyFromDevice((double[,,])Context.Source.Data, hostData);
 							Context.Result = hostData;
 						}

@@ -446,9 +446,9 @@ namespace CalneDor.Base.Pictures
             // Informações de origem e destino.
             context.Depth = BitDepth;
             // ActualPlanes rather than Planes sizes the transfer.
-            context.Planes2 = ActualPlanes;
-            context.Width2 = Width;
-            context.Height2 = Height;
+            context.Planes = ActualPlanes;
+            context.Width = Width;
+            context.Height = Height;
 
             var downloader = new DeviceDownloader();
             downloader.Context = context;
@@ -498,22 +498,22 @@ namespace CalneDor.Base.Pictures
                         {
                             case BitDepth.Bpp8:
                                 context.Result = IsSigned
-                                    ? (System.Array) new short[context.Planes2, context.Height2, context.Width2]
-                                    : new byte[context.Planes2, context.Height2, context.Width2];
+                                    ? (System.Array) new short[context.Planes, context.Height, context.Width]
+                                    : new byte[context.Planes, context.Height, context.Width];
                                 break;
 
                             case BitDepth.Bpp16:
                                 context.Result = IsSigned
-                                    ? (System.Array) new int[context.Planes2, context.Height2, context.Width2]
-                                    : new ushort[context.Planes2, context.Height2, context.Width2];
+                                    ? (System.Array) new int[context.Planes, context.Height, context.Width]
+                                    : new ushort[context.Planes, context.Height, context.Width];
                                 break;
 
                             case BitDepth.Bpp32:
-                                context.Result = new float[context.Planes2, context.Height2, context.Width2];
+                                context.Result = new float[context.Planes, context.Height, context.Width];
                                 break;
 
                             case BitDepth.Bpp64:
-                                context.Result = new double[context.Planes2, context.Height2, context.Width2];
+                                context.Result = new double[context.Planes, context.Height, context.Width];
                                 break;
                         }
                     }
