@@ -33,7 +33,7 @@ namespace CalneDor.Base.Pictures
 				// is the size of one row.
 				int sourceByteLength = Arguments.Source.Size.Area, destByteLength = Arguments.Target.Size.Area;
 				int sourceRowPlanes = Arguments.Source.Width, destRowPlanes = Arguments.Target.Width;
-				int copyWidth = Arguments.Size3.Width;
+				int copyWidth = Arguments.Size.Width;
 
 				// Flat index = plane offset * area + row * width + left. For example, with width
 				// 100, height 50 (area 5000), plane offset 2, row 3 and left 4, the index is 10000

@@ -516,7 +516,7 @@ namespace CalneDor.Base.Pictures
             public PictureData Target;
             public IntegerPoint SourceOrigin;
             public IntegerPoint TargetOrigin;
-            public IntegerSize Size2;
+            public IntegerSize Size;
             public ProcessingOptions Options;
 
             public void CopyPlanes()
@@ -528,7 +528,7 @@ namespace CalneDor.Base.Pictures
                 // that many planes.
                 for (int plane = 0; plane < Source.ActualPlanes; plane++)
                 {
-                    Source.CopyTo(Target, plane, plane, SourceOrigin, TargetOrigin, Size2, options);
+                    Source.CopyTo(Target, plane, plane, SourceOrigin, TargetOrigin, Size, options);
                 }
             }
         }
@@ -541,7 +541,7 @@ namespace CalneDor.Base.Pictures
             public PictureData Target;
             public int SourceOffset;
             public int TargetOffset;
-            public IntegerSize Size3;
+            public IntegerSize Size;
             public ProcessingOptions Options;
         }
 
