@@ -31,8 +31,8 @@ namespace CalneDor.Base.Pictures
 
 				// Offsets below count elements, not bytes. Area is the size of one plane and Width
 				// is the size of one row.
-				int sourceByteLength = Arguments.Source.Size.Area, destByteLength = Arguments.Target.Size.Area;
-				int sourceRowPlanes = Arguments.Source.Width, destRowPlanes = Arguments.Target.Width;
+				int sourcePlaneLength = Arguments.Source.Size.Area, destPlaneLength = Arguments.Target.Size.Area;
+				int sourceRowLength = Arguments.Source.Width, destRowLength = Arguments.Target.Width;
 				int copyWidth = Arguments.Size.Width;
 
 				// Flat index = plane offset * area + row * width + left. For example, with width
@@ -53,8 +53,8 @@ namespace CalneDor.Base.Pictures
 							// + 1 rows. The target row advances in step from TargetBounds.Top.
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
@@ -64,8 +64,8 @@ namespace CalneDor.Base.Pictures
 							var destData = (byte[,,])Arguments.Target.Data;
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
@@ -77,8 +77,8 @@ namespace CalneDor.Base.Pictures
 							var destData = (int[,,])Arguments.Target.Data;
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
@@ -88,8 +88,8 @@ namespace CalneDor.Base.Pictures
 							var destData = (ushort[,,])Arguments.Target.Data;
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
@@ -100,8 +100,8 @@ namespace CalneDor.Base.Pictures
 							var destData = (float[,,])Arguments.Target.Data;
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
@@ -112,8 +112,8 @@ namespace CalneDor.Base.Pictures
 							var destData = (double[,,])Arguments.Target.Data;
 							for (sRow = Arguments.SourceBounds.Top, dRow = Arguments.TargetBounds.Top; sRow <= Arguments.SourceBounds.Bottom; sRow++, dRow++)
 							{
-								gpu.CopyOnDevice(sourceData, sourceByteLength * Arguments.SourceOffset + sourceRowPlanes * sRow + Arguments.SourceBounds.Left, destData,
-									destByteLength * Arguments.TargetOffset + destRowPlanes * dRow + Arguments.TargetBounds.Left,
+								gpu.CopyOnDevice(sourceData, sourcePlaneLength * Arguments.SourceOffset + sourceRowLength * sRow + Arguments.SourceBounds.Left, destData,
+									destPlaneLength * Arguments.TargetOffset + destRowLength * dRow + Arguments.TargetBounds.Left,
 									copyWidth);
 							}
 						}
