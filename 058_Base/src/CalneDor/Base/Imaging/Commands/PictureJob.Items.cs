@@ -304,22 +304,22 @@ namespace CalneDor.Base.Imaging.Commands
                         throw new ApplicationException(string.Format(CoreStrings.PreferredSizeNotSupportedTemplate, preferredSize));
                 }
 
-                double preferredResolution1;
+                double resolution;
 
                 // The resolution follows its own choice, separate from the size. With Highest, the
                 // result may take its resolution from a different input than its size.
                 switch (preferredResolution)
                 {
                     case PreferredResolution.First:
-                        preferredResolution1 = inputPicture.Resolution;
+                        resolution = inputPicture.Resolution;
                         break;
 
                     case PreferredResolution.Lowest:
-                        preferredResolution1 = InputPictures.Min(picture => picture.Resolution);
+                        resolution = InputPictures.Min(picture => picture.Resolution);
                         break;
 
                     case PreferredResolution.Highest:
-                        preferredResolution1 = InputPictures.Max(picture => picture.Resolution);
+                        resolution = InputPictures.Max(picture => picture.Resolution);
                         break;
 
                     default:
@@ -345,7 +345,7 @@ namespace CalneDor.Base.Imaging.Commands
                 // Size and resolution are set after the colour and bit-depth changes, so those
                 // changes cannot override the chosen geometry.
                 properties.Height = preferredHeight;
-                properties.Resolution = preferredResolution1;
+                properties.Resolution = resolution;
                 properties.Width = preferredWidth;
 
                 // The new picture takes the first input's domain whatever the size and resolution
