@@ -94,18 +94,18 @@ namespace CalneDor.Base.Imaging.Jobs {
             // above 0.1, so the radius is always computed from a positive sigma.
             var kernel = ConvolutionKernel.Create(ConvolutionKernelType.Gaussian1D,
                 ConvolutionKernel.GetRadius(parameters.BlurSigma));
-            var data1 = new ConvolutionJobData(kernel, false);
-            var job1 = new Spatial1DConvolutionJob();
-            job1.SetInputPictures(spatialInputPicture);
+            var blurData = new ConvolutionJobData(kernel, false);
+            var blurJob = new Spatial1DConvolutionJob();
+            blurJob.SetInputPictures(spatialInputPicture);
             // The same picture is given as both input and output, so the blur overwrites the grey
             // picture in place.
-            job1.SetOutputPictures(spatialInputPicture);
-            job1.Start(data1);
+            blurJob.SetOutputPictures(spatialInputPicture);
+            blurJob.Start(blurData);
             // The job's item lists are cleared before disposing it, so disposing the job does not
             // touch the grey picture that is still in use.
-            job1.ClearInputItems();
-            job1.ClearOutputItems();
-            job1.Dispose();
+            blurJob.ClearInputItems();
+            blurJob.ClearOutputItems();
+            blurJob.Dispose();
 
             if (DebugUtils.GetLevel(this) >= DebugLevel.Level2) {
                 spatialInputPicture.SaveFile(DebugUtils.Path + "01. Blurred.tif");
