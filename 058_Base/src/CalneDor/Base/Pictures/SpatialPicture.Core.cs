@@ -32,8 +32,8 @@ namespace CalneDor.Base.Pictures
 				int height = Height;
 				// Only the overlap of the picture and the bitmap is written. Pixels of the larger
 				// side beyond it are left untouched.
-				int width2 = System.Math.Min(width, widthBitmap);
-				int height2 = System.Math.Min(height, heightBitmap);
+				int overlapWidth = System.Math.Min(width, widthBitmap);
+				int overlapHeight = System.Math.Min(height, heightBitmap);
 
 				// The row pointer is recomputed from backBuffer at the start of every row, so
 				// padding bytes in the stride are never written.
@@ -49,11 +49,11 @@ namespace CalneDor.Base.Pictures
 								// The cast must match BitDepth. For 8 bits the samples are copied
 								// unchanged, and the other depths go through Color.GetValue8.
 								var dataG = (byte[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										// Gray is replicated into all three bytes so that the
 										// pixel shows as a neutral grey.
@@ -67,11 +67,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp16:
 								var dataG16 = (ushort[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										var valueG = Color.GetValue8(dataG16[0, y, x]);
 										backBufferPtr[2] = valueG;
@@ -83,11 +83,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp32:
 								var dataG32 = (float[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										var valueG = Color.GetValue8(dataG32[0, y, x]);
 										backBufferPtr[2] = valueG;
@@ -99,11 +99,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp64:
 								var dataG64 = (double[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										var valueG = Color.GetValue8(dataG64[0, y, x]);
 										backBufferPtr[2] = valueG;
@@ -121,11 +121,11 @@ namespace CalneDor.Base.Pictures
 						{
 							case BitDepth.Bpp8:
 								var dataRgb8 = (byte[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										// Planes 0, 1 and 2 go to bytes 0, 1 and 2 in that order.
 										// Swapping these lines swaps the channels on screen.
@@ -138,11 +138,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp16:
 								var dataRgb16 = (ushort[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										backBufferPtr[0] = Color.GetValue8(dataRgb16[0, y, x]);
 										backBufferPtr[1] = Color.GetValue8(dataRgb16[1, y, x]);
@@ -153,11 +153,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp32:
 								var dataRgb32 = (float[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										backBufferPtr[0] = Color.GetValue8(dataRgb32[0, y, x]);
 										backBufferPtr[1] = Color.GetValue8(dataRgb32[1, y, x]);
@@ -168,11 +168,11 @@ namespace CalneDor.Base.Pictures
 								break;
 							case BitDepth.Bpp64:
 								var dataRgb64 = (double[, ,]) Data;
-								for (var y = 0; y < height2; y++)
+								for (var y = 0; y < overlapHeight; y++)
 								{
 									// ReSharper disable once PossibleNullReferenceException
 									backBufferPtr = ((byte*) backBuffer) + y*backBufferStride;
-									for (var x = 0; x < width2; x++)
+									for (var x = 0; x < overlapWidth; x++)
 									{
 										backBufferPtr[0] = Color.GetValue8(dataRgb64[0, y, x]);
 										backBufferPtr[1] = Color.GetValue8(dataRgb64[1, y, x]);
