@@ -14,7 +14,7 @@ namespace CalneDor.Base.Pictures
     /// </summary>
     public partial class SpatialPicture : Picture, ICacheablePicture
     {
-#if SPATIALPICTURE6_PROPERTIES // an older version of IsCached/Properties/Data/PictureData; the fuller one is built from SpatialPicture.Core.cs
+#if SPATIALPICTURE_OLDER_PROPERTIES // an older version of IsCached/Properties/Data/PictureData; the fuller one is built from SpatialPicture.Core.cs
         /// <summary>
         /// Gets a flag determining whether the picture is cached or not.
         /// </summary>
