@@ -127,7 +127,7 @@ namespace CalneDor.Base.Imaging.Transforms
                     // Labels are collected and written only after the whole bucket has been
                     // scanned, so pixels of this level never take labels from one another in this
                     // pass.
-                    Stack<PendingLabel> queue2 = new Stack<PendingLabel>(numberOfPixels);
+                    Stack<PendingLabel> pendingLabels = new Stack<PendingLabel>(numberOfPixels);
 
                     #region Plateau checking
 
@@ -167,7 +167,7 @@ namespace CalneDor.Base.Imaging.Transforms
                             if (j != WatershedTransform.QueuePosition)
                             {
                                 // Remembers the label to be given to the current pixel.
-                                queue2.Push(new PendingLabel(x, y, j));
+                                pendingLabels.Push(new PendingLabel(x, y, j));
 
                                 // Mark the pixel as labeled
                                 hasLabeledNeighbour = true;
@@ -184,7 +184,7 @@ namespace CalneDor.Base.Imaging.Transforms
                             if (j != WatershedTransform.QueuePosition)
                             {
                                 // Remembers the label to be given to the current pixel.
-                                queue2.Push(new PendingLabel(x, y, j));
+                                pendingLabels.Push(new PendingLabel(x, y, j));
 
                                 // Mark the pixel as labeled
                                 hasLabeledNeighbour = true;
@@ -201,7 +201,7 @@ namespace CalneDor.Base.Imaging.Transforms
                             if (j != WatershedTransform.QueuePosition)
                             {
                                 // Remembers the label to be given to the current pixel.
-                                queue2.Push(new PendingLabel(x, y, j));
+                                pendingLabels.Push(new PendingLabel(x, y, j));
 
                                 // Mark the pixel as labeled
                                 hasLabeledNeighbour = true;
@@ -218,7 +218,7 @@ namespace CalneDor.Base.Imaging.Transforms
                             if (j != WatershedTransform.QueuePosition)
                             {
                                 // Remembers the label to be given to the current pixel.
-                                queue2.Push(new PendingLabel(x, y, j));
+                                pendingLabels.Push(new PendingLabel(x, y, j));
 
                                 // Mark the pixel as labeled
                                 hasLabeledNeighbour = true;
@@ -238,10 +238,10 @@ namespace CalneDor.Base.Imaging.Transforms
                     queue1 = aux;
                     // Writing the labels here, after the scan, means the result does not depend on
                     // where a pixel sits in the bucket.
-                    labeledAny = queue2.Count != 0;
-                    while (queue2.Count != 0)
+                    labeledAny = pendingLabels.Count != 0;
+                    while (pendingLabels.Count != 0)
                     {
-                        PendingLabel s = queue2.Pop();
+                        PendingLabel s = pendingLabels.Pop();
                         labels[s.Y, s.X] = s.Label;
                     }
                     }
