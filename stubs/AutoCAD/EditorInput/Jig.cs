@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.Geometry;
 namespace Autodesk.AutoCAD.EditorInput
 {
     /// <summary>
-    /// Base of the jigs (Sampler, WorldDraw and Update are declared in Parts/P031). Editor.Drag calls Sampler until it returns OK or Cancel (each prompt reads one answer),
+    /// Base of the jigs (Sampler, WorldDraw and Update are declared in Jig.Sampler.cs, DrawJig.cs and EntityJig.Update.cs). Editor.Drag calls Sampler until it returns OK or Cancel (each prompt reads one answer),
     /// then Update (EntityJig) or WorldDraw (DrawJig) once per accepted sample.
     /// </summary>
     public abstract partial class Jig
