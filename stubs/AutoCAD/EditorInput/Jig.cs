@@ -42,7 +42,7 @@ namespace Autodesk.AutoCAD.EditorInput
     /// <summary>A jig that changes one entity.</summary>
     public abstract partial class EntityJig : Jig
     {
-        /// <summary>The entity given to the constructor (declared with the constructor in Parts/P053/EntityJig.cs).</summary>
+        /// <summary>The entity given to the constructor (declared with the constructor in EntityJig.Constructor.cs).</summary>
         public Entity Entity => JiggedEntity053;
         internal override void Apply() => Update();
     }
