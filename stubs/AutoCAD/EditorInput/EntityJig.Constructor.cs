@@ -7,10 +7,10 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>The jig that drags the given entity.</summary>
         protected EntityJig(Autodesk.AutoCAD.DatabaseServices.Entity entity)
         {
-            JiggedEntity053 = entity;
+            JiggedEntity = entity;
         }
 
         /// <summary>The entity given to the constructor.</summary>
-        internal Autodesk.AutoCAD.DatabaseServices.Entity JiggedEntity053 { get; }
+        internal Autodesk.AutoCAD.DatabaseServices.Entity JiggedEntity { get; }
     }
 }

@@ -43,7 +43,7 @@ namespace Autodesk.AutoCAD.EditorInput
     public abstract partial class EntityJig : Jig
     {
         /// <summary>The entity given to the constructor (declared with the constructor in EntityJig.Constructor.cs).</summary>
-        public Entity Entity => JiggedEntity053;
+        public Entity Entity => JiggedEntity;
         internal override void Apply() => Update();
     }
 

@@ -4,7 +4,7 @@
 
 namespace Autodesk.AutoCAD.Runtime
 {
-    public static class DynamicLinkerExtension053
+    public static class DynamicLinkerExtension
     {
         /// <summary>Loads an ARX module into the host: no module can be loaded here, so false.</summary>
         public static bool LoadModule(this object dynamicLinker, string fileName, bool printErrors, bool loadAsDependent)
