@@ -59,11 +59,11 @@ namespace ZenriTra
 					return;
 				}
 				flipZ = cDlg.FlipZ;
-				double num = cDlg.Scale2;
+				double scale = cDlg.Scale2;
 				// A scale of zero or below falls back to 1.
-				if (num <= 0.0)
+				if (scale <= 0.0)
 				{
-					num = 1.0;
+					scale = 1.0;
 				}
 				centerToZero = cDlg.CenterToZero;
 				Point3d insertionPoint = Point3d.Origin;
@@ -77,7 +77,7 @@ namespace ZenriTra
 					}
 				}
 				string TemporaryPath;
-				if (ZenriTra.Class.AnpManagement.AnpObjManager.LoadObj(openFileDialog1.FileName, flipZ, num, insertionPoint, out TemporaryPath, "") != AnpCommon.Status.Ok)
+				if (ZenriTra.Class.AnpManagement.AnpObjManager.LoadObj(openFileDialog1.FileName, flipZ, scale, insertionPoint, out TemporaryPath, "") != AnpCommon.Status.Ok)
 				{
 					return;
 				}
@@ -276,7 +276,7 @@ namespace ZenriTra
 			{
 				return;
 			}
-			string tmpFileName = svDlg.FileName;
+			string exportFileName = svDlg.FileName;
 			foreach (AnpLayer LAY in lisLayers)
 			{
 				AnpFacesMng.GetFaces3DFromLayer(LAY.Name, out var FacesList, false);
@@ -312,13 +312,13 @@ namespace ZenriTra
 				Program.AnpProgressBar = new AnpProgressBar(ZenriTra.Properties.AnpCustomResource.msgCreaDTM, ZenriTra.Properties.AnpCustomResource.msgCreazSurfaceInProgr, true, 2, 0);
 				Program.AnpProgressBar.Show();
 				// Nodes are added X-major, with the inner loop over Y. The writing loop walks them
-				// in the same order, so baCnt lines up with each (i3, j3) pair.
+				// in the same order, so baCnt lines up with each (i, j) pair.
 				List<Point3d> m_cMeshPts = new List<Point3d>();
 				for (int i = 0; i <= xCount; i++)
 				{
-					for (int j2 = 0; j2 <= yCount; j2++)
+					for (int j = 0; j <= yCount; j++)
 					{
-						Point3d pt = new Point3d(minX + (double)i * meshLenghtX, minY + (double)j2 * meshLenghtY, 0.0);
+						Point3d pt = new Point3d(minX + (double)i * meshLenghtX, minY + (double)j * meshLenghtY, 0.0);
 						m_cMeshPts.Add(pt);
 					}
 				}
@@ -328,56 +328,56 @@ namespace ZenriTra
 				int cnt = 0;
 				foreach (AnpEntity cEnt in FaceList)
 				{
-					Point3d pMaxX1 = AnpUtil.GetMaxPointX(cEnt.Points);
-					double maxX2 = pMaxX1.X;
-					pMaxX1 = AnpUtil.GetMinPointX(cEnt.Points);
-					double minX2 = pMaxX1.X;
-					pMaxX1 = AnpUtil.GetMaxPointY(cEnt.Points);
-					double maxY2 = pMaxX1.Y;
-					pMaxX1 = AnpUtil.GetMinPointY(cEnt.Points);
-					double minY2 = pMaxX1.Y;
+					Point3d pBound = AnpUtil.GetMaxPointX(cEnt.Points);
+					double faceMaxX = pBound.X;
+					pBound = AnpUtil.GetMinPointX(cEnt.Points);
+					double faceMinX = pBound.X;
+					pBound = AnpUtil.GetMaxPointY(cEnt.Points);
+					double faceMaxY = pBound.Y;
+					pBound = AnpUtil.GetMinPointY(cEnt.Points);
+					double faceMinY = pBound.Y;
 					cnt++;
 					Program.ProgressBarChanged(ZenriTra.Properties.AnpCustomResource.msgReadPointsInProgr, bStepStart: false, cnt);
-					for (int i2 = 0; i2 < m_cMeshPts.Count; i2++)
+					for (int k = 0; k < m_cMeshPts.Count; k++)
 					{
-						Point3d p3 = m_cMeshPts[i2];
+						Point3d ptNode = m_cMeshPts[k];
 						// Elevations are sampled only at grid nodes inside the face's XY bounding
 						// box and not yet filled, so the first face that yields a height for a
 						// node wins and later overlapping faces never overwrite it.
-						if (bElLoad[i2] || p3.X < minX2 || p3.X > maxX2 || p3.Y < minY2 || p3.Y > maxY2)
+						if (bElLoad[k] || ptNode.X < faceMinX || ptNode.X > faceMaxX || ptNode.Y < faceMinY || ptNode.Y > faceMaxY)
 						{
 							continue;
 						}
-						double dElev = AnpFacesMng.FindElevation(cEnt.Points, p3);
+						double dElev = AnpFacesMng.FindElevation(cEnt.Points, ptNode);
 						// A returned elevation of -9999.0 means the node lies outside the face;
 						// the node stays unfilled and may be tried again by the next face.
 						if (dElev != -9999.0)
 						{
-							m_cMeshPts[i2] = new Point3d(p3.X, p3.Y, dElev);
-							bElLoad[i2] = true;
+							m_cMeshPts[k] = new Point3d(ptNode.X, ptNode.Y, dElev);
+							bElLoad[k] = true;
 						}
 					}
 				}
 				// Unfilled nodes are later written with the lowest sampled height. Nodes whose
 				// height is exactly 0.0 are left out of this minimum, so a real zero elevation is
 				// ignored here. If every node is 0.0, the minimum falls back to 0.0.
-				double dMin2 = m_cMeshPts.Where((Point3d p) => p.Z != 0.0).Select((Point3d p) => p.Z).DefaultIfEmpty(0.0).Min();
-				StreamWriter wrt = new StreamWriter(tmpFileName);
+				double dMinElev = m_cMeshPts.Where((Point3d p) => p.Z != 0.0).Select((Point3d p) => p.Z).DefaultIfEmpty(0.0).Min();
+				StreamWriter wrt = new StreamWriter(exportFileName);
 				// The file holds a "columns,rows" header followed by one "i,j,z" line per node.
 				// The indices are grid steps, not drawing coordinates.
 				wrt.WriteLine((xCount + 1) + "," + (yCount + 1));
 				int baCnt = 0;
-				for (int i3 = 0; i3 <= xCount; i3++)
+				for (int i = 0; i <= xCount; i++)
 				{
-					for (int j3 = 0; j3 <= yCount; j3++)
+					for (int j = 0; j <= yCount; j++)
 					{
 						Point3d cPt = m_cMeshPts[baCnt];
 						double z = cPt.Z;
 						if (!bElLoad[baCnt])
 						{
-							z = dMin2;
+							z = dMinElev;
 						}
-						string cline = i3 + "," + j3 + "," + z.ToString(System.Globalization.CultureInfo.InvariantCulture);
+						string cline = i + "," + j + "," + z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 						wrt.WriteLine(cline);
 						baCnt++;
 					}
@@ -490,17 +490,17 @@ namespace ZenriTra
 						if (saveFileDialog.FilterIndex == 2)
 						{
 							string FileName = saveFileDialog.FileName;
-							string fileName = FileName + ".tmp";
+							string tmpFileName = FileName + ".tmp";
 							using (StreamReader reader = new StreamReader(FileName))
 							{
-								using StreamWriter writer = new StreamWriter(fileName);
+								using StreamWriter writer = new StreamWriter(tmpFileName);
 								for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
 								{
 									writer.WriteLine(line.Replace("\t", " "));
 								}
 							}
 							File.Delete(FileName);
-							File.Move(fileName, FileName);
+							File.Move(tmpFileName, FileName);
 						}
 						Process.Start("explorer.exe", "/select, \"" + saveFileDialog.FileName + "\"");
 					}
@@ -509,14 +509,14 @@ namespace ZenriTra
 				{
 					string tCloudFileName = saveFileDialog.FileName;
 					m_cPt3D = new List<Point3d>();
-					List<uint> line2 = new List<uint>();
-					double num = 0.0;
-					double num2 = 0.0;
-					double num3 = 0.0;
+					List<uint> rgbValues = new List<uint>();
+					double x = 0.0;
+					double y = 0.0;
+					double z = 0.0;
 					uint R = 0u;
 					uint G = 0u;
 					uint B = 0u;
-					string fileName2 = string.Empty;
+					string cloudFileName = string.Empty;
 					// With more than one cloud in the drawing, the palette is hidden and the user
 					// is asked to pick one. With one or none, the id from the count call is used
 					// directly.
@@ -531,14 +531,14 @@ namespace ZenriTra
 							return;
 						}
 					}
-					AnpCloudPointsMng.GetFileName(cCloudId, out fileName2);
+					AnpCloudPointsMng.GetFileName(cCloudId, out cloudFileName);
 					// An empty file name only raises a message. The code then carries on with the
 					// path built from it.
-					if (string.IsNullOrEmpty(fileName2))
+					if (string.IsNullOrEmpty(cloudFileName))
 					{
 						MessageBox.Show("First select point cloud!");
 					}
-					string xyzFileName = Path.ChangeExtension(fileName2, "xyz");
+					string xyzFileName = Path.ChangeExtension(cloudFileName, "xyz");
 					if (!File.Exists(xyzFileName))
 					{
 						// The XYZ file is created next to the cloud's source file only when it is
@@ -560,16 +560,16 @@ namespace ZenriTra
 						// from the file length.
 						if (partsPt.Length >= 6)
 						{
-							num = Convert.ToDouble(partsPt[0]);
-							num2 = Convert.ToDouble(partsPt[1]);
-							num3 = Convert.ToDouble(partsPt[2]);
-							m_cPt3D.Add(new Point3d(num, num2, num3));
+							x = Convert.ToDouble(partsPt[0]);
+							y = Convert.ToDouble(partsPt[1]);
+							z = Convert.ToDouble(partsPt[2]);
+							m_cPt3D.Add(new Point3d(x, y, z));
 							R = Convert.ToUInt32(partsPt[3]);
 							G = Convert.ToUInt32(partsPt[4]);
 							B = Convert.ToUInt32(partsPt[5]);
-							line2.Add(R);
-							line2.Add(G);
-							line2.Add(B);
+							rgbValues.Add(R);
+							rgbValues.Add(G);
+							rgbValues.Add(B);
 						}
 					}
 					if (m_cPt3D.Count <= 0)
@@ -583,10 +583,10 @@ namespace ZenriTra
 					int cnt = 0;
 					foreach (Point3d cPt in m_cPt3D)
 					{
-						// line2 holds three colour values per point, so cnt advances by 3 and
+						// rgbValues holds three colour values per point, so cnt advances by 3 and
 						// indexes R, G and B in the same order the points were read. The constant
 						// 255 fills the fourth column before the colour values.
-						str = cPt.X + " " + cPt.Y +" "+cPt.Z+ " 255 " + line2[cnt] + " " + line2[cnt + 1] + " " + line2[cnt + 2];
+						str = cPt.X + " " + cPt.Y +" "+cPt.Z+ " 255 " + rgbValues[cnt] + " " + rgbValues[cnt + 1] + " " + rgbValues[cnt + 2];
                         wrt.WriteLine(str);
 						cnt += 3;
 					}
