@@ -419,17 +419,17 @@ namespace ZenriTra
                 if (String.IsNullOrEmpty(csLine))
                     continue;
 
-                Boolean flag = false;
+                Boolean inQuotes = false;
                 char[] lineChars = csLine.ToCharArray();
                 // Separators inside double quotes become spaces, so a quoted field stays one item.
                 // The quotes are then removed and runs of spaces are collapsed to one.
-                for (int i1 = 0;  i1 < lineChars.Length; i1++)
+                for (int i = 0;  i < lineChars.Length; i++)
                 {
-                    char c = lineChars[i1];
+                    char c = lineChars[i];
                     if (c == '"')
-                        flag = !flag;
-                    if (flag && c == csSep[0])
-                        lineChars[i1] = ' ';
+                        inQuotes = !inQuotes;
+                    if (inQuotes && c == csSep[0])
+                        lineChars[i] = ' ';
                 }
                 csLine = new string(lineChars);
                 csLine = csLine.Replace("\"", "");
@@ -444,26 +444,26 @@ namespace ZenriTra
 
                 string[] items = csLine.Split(csSep[0]);
 
-                for (Int32 i2 = 0; i2 < items.Length; i2++)
+                for (Int32 nCol = 0; nCol < items.Length; nCol++)
                 {
-                    if (cFormatCol.Length <= i2)
+                    if (cFormatCol.Length <= nCol)
                         break;
 
-                    string csD = cFormatCol[i2];
+                    string csD = cFormatCol[nCol];
                     if (csD == "Nome")
-                        anpPoint.Name = items[i2];
+                        anpPoint.Name = items[nCol];
                     else if (csD == "Commento")
                     {
                         // The comment column fills both Codice and Commento.
-                        anpPoint.Codice = items[i2];
-                        anpPoint.Commento = items[i2];
+                        anpPoint.Codice = items[nCol];
+                        anpPoint.Commento = items[nCol];
                     }
                     else if (csD == "Est")
-                        anpPoint.X = AnpCommon.ConvertToDouble(items[i2]);
+                        anpPoint.X = AnpCommon.ConvertToDouble(items[nCol]);
                     else if (csD == "Nord")
-                        anpPoint.Y = AnpCommon.ConvertToDouble(items[i2]);
+                        anpPoint.Y = AnpCommon.ConvertToDouble(items[nCol]);
                     else if (csD == "Quota")
-                        anpPoint.Z = AnpCommon.ConvertToDouble(items[i2]);
+                        anpPoint.Z = AnpCommon.ConvertToDouble(items[nCol]);
                 }
             }
 
