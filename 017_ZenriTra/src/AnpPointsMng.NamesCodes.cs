@@ -459,13 +459,13 @@ namespace ZenriTra
             for (int i = 0; i < cPointsList.Count; i++)
             {
                 AnpPoint cPt = cPointsList[i];
-                double num;
+                double dNameValue;
                 // Points whose name parses as a number get NumPoint set to the truncated value,
                 // for example "12.7" gives 12. They are sorted by the quicksort helper. All other
                 // points are sorted by name and placed after the numeric ones.
-                if (AnpCommon.ConvertToDouble(cPt.Name, out num))
+                if (AnpCommon.ConvertToDouble(cPt.Name, out dNameValue))
                 {
-                    cPt.NumPoint = (int)num;
+                    cPt.NumPoint = (int)dNameValue;
                     cPointsNumber.Add(cPt);
                 }
                 else
