@@ -355,8 +355,7 @@ namespace ZenriTra
                                                 // The constructor takes the fields in reverse order.
                                                 // For example, "10;0;90;5" becomes AnpProgrAngle(5,
                                                 // 90, 0, 10).
-                                                AnpProgrAngle item1 = new AnpProgrAngle(AnpCommon.ConvertToDouble(sValueList[3]), dAngleEnd, dAngleStart, dAngleVert);
-                                                alProgr.Add(item1);
+                                                alProgr.Add(new AnpProgrAngle(AnpCommon.ConvertToDouble(sValueList[3]), dAngleEnd, dAngleStart, dAngleVert));
                                             }
                                         }
                                         // The list replaces AnglesList only when the key exists.
