@@ -105,9 +105,9 @@ public partial class AnpPaletteMainUc : UserControl
 
         Cursor = Cursors.WaitCursor;
 
-        var dialogProg3 = new AnpProgressBar2(AnpCustomResource.msgFindLidar,
+        var dialogProg = new AnpProgressBar2(AnpCustomResource.msgFindLidar,
                                  AnpCustomResource.msgFindLidarInProg);
-        dialogProg3.Show();
+        dialogProg.Show();
 
         // IDENTIFICO I RIQUADRI DELLA CARTA CHE SONO CONTENUTI ALL'INTERNO DELLA POLIINEA
         AnpLayerMng.GetEntitiesArrayFromLayer(csLayerTavole, "LWPOLYLINE,POLYLINE,3DFACE", out List<DBObject> arr_ent);
@@ -254,7 +254,7 @@ public partial class AnpPaletteMainUc : UserControl
         }
 
         Cursor = Cursors.Arrow;
-        dialogProg3.Close();
+        dialogProg.Close();
 
         // PROCESSO TUTTE LE CARTELLE CREATE
 

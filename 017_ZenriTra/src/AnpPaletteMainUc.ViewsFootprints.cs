@@ -32,7 +32,7 @@ namespace ZenriTra
 			GetError = string.Empty;
 			Transaction cTrans = null;
 			List<List<Point3d>> acPlines = null;
-			int n1  = 0;
+			int nLine  = 0;
 			try
 			{
 				// Both distances must be strictly positive: dSampling divides the line length
@@ -164,8 +164,8 @@ namespace ZenriTra
 						// punto finale
 						acPtCol.Add(acPline3d.EndPoint);
 
-						n1++;
-						Program.ProgressBarChanged2("Analyzing point and project Line n. " + n1.ToString() + " of " + acPlines.Count.ToString(), true, n1 * nPercLayer);
+						nLine++;
+						Program.ProgressBarChanged2("Analyzing point and project Line n. " + nLine.ToString() + " of " + acPlines.Count.ToString(), true, nLine * nPercLayer);
 						Point3d pNearest = Point3d.Origin;
 						int nPerc = (100 / acPtCol.Count);
 						if(nPerc <= 0 )
@@ -177,7 +177,7 @@ namespace ZenriTra
 							// with no cloud point within nDistMin are dropped.
 							if(AnpUtil.PointCloudGetNearestPoint(m_cPt3D, ptOn, Convert.ToDouble(nDistMin), ref pNearest))
 								acPt3d.Add( new Point3d(ptOn.X, ptOn.Y, pNearest.Z));
-							Program.ProgressBarChanged2("Analyzing point and project Line n. " + n1.ToString() + " of " + acPlines.Count.ToString(), false, nCurrPerc * nPerc);
+							Program.ProgressBarChanged2("Analyzing point and project Line n. " + nLine.ToString() + " of " + acPlines.Count.ToString(), false, nCurrPerc * nPerc);
 							nCurrPerc++;
 						}
 						// Fewer than two projected points cannot form a polyline, so the line is
@@ -219,7 +219,7 @@ namespace ZenriTra
 			{
 				// Reports the 1-based index of the line being handled, e.g. "Error Entity n.
 				// 3/10". The total is 0 if the failure happened before the lines were loaded.
-				GetError = ex.Message + (n1 > 0 ? " Error Entity n. " + n1.ToString() + "/" + (acPlines != null ? acPlines.Count : 0).ToString() : "");
+				GetError = ex.Message + (nLine > 0 ? " Error Entity n. " + nLine.ToString() + "/" + (acPlines != null ? acPlines.Count : 0).ToString() : "");
 				return AnpCommon.Status.Error;
 			}
             finally	
@@ -400,9 +400,9 @@ namespace ZenriTra
 
 			// recupero punto di inserimento
 			Point3d PickPt;
-			int n1 = AnpPromptMng.SelectPoint(out PickPt, "\n" + ZenriTra.Properties.AnpCustomResource.msgSelPoinPlot);
+			int nRes = AnpPromptMng.SelectPoint(out PickPt, "\n" + ZenriTra.Properties.AnpCustomResource.msgSelPoinPlot);
 			// A nonzero result means no point was picked, and nothing is drawn.
-			if(n1 != 0)
+			if(nRes != 0)
 				return;
 			using(Program.AnpDocument.ActiveDocument.LockDocument())
 			{	
