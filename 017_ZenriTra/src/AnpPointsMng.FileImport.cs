@@ -111,12 +111,12 @@ namespace ZenriTra
                 {
                     string[] items = csLine.Split(csSep);
                     List<string> listValue = new List<string>();
-                    for (int i1 = 0; i1 < items.Length; i1++)
+                    for (int nItem = 0; nItem < items.Length; nItem++)
                     {
-                        if (items[i1] == "")
+                        if (items[nItem] == "")
                             continue;
 
-                        listValue.Add(items[i1]);
+                        listValue.Add(items[nItem]);
                     }
                     double dEst = 0.0;
                     double dNord = 0.0;
@@ -581,12 +581,12 @@ namespace ZenriTra
 
                 string[] items = csLine.Split(csSep);
                 List<string> listValue = new List<string>();
-                for (int i1 = 0; i1 < items.Length; i1++)
+                for (int nItem = 0; nItem < items.Length; nItem++)
                 {
-                    if (items[i1] == "")
+                    if (items[nItem] == "")
                         continue;
 
-                    listValue.Add(items[i1]);
+                    listValue.Add(items[nItem]);
                 }
 
                 // Only lines with 3 to 7 non-empty fields are points. Consecutive separators count
@@ -644,12 +644,12 @@ namespace ZenriTra
 
                 string[] items = csLine.Split(csSep);
                 List<string> listValue = new List<string>();
-                for (int i1 = 0; i1 < items.Length; i1++)
+                for (int nItem = 0; nItem < items.Length; nItem++)
                 {
-                    if (items[i1] == "")
+                    if (items[nItem] == "")
                         continue;
 
-                    listValue.Add(items[i1]);
+                    listValue.Add(items[nItem]);
                 }
 
                 if (listValue.Count < 3 || listValue.Count > 7) // tolgo PTS
