@@ -168,15 +168,15 @@ namespace ZenriTra
             }
 
             // Carico i dati rotazione/scala
-            string value2;
-            if (Program.AnpDocument.Database.GetXData(cBloccoId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOANGOLO", out value2))
+            string csRotoValue;
+            if (Program.AnpDocument.Database.GetXData(cBloccoId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOANGOLO", out csRotoValue))
             {
-                dRotoAngolo = Convert.ToDouble(value2);
+                dRotoAngolo = Convert.ToDouble(csRotoValue);
             }
 
-            if (Program.AnpDocument.Database.GetXData(cBloccoId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCALA", out value2))
+            if (Program.AnpDocument.Database.GetXData(cBloccoId, AnpCommon.AppXDataName, "ANP_POINTS_ROTOSCALA", out csRotoValue))
             {
-                dRotoScala = Convert.ToDouble(value2);
+                dRotoScala = Convert.ToDouble(csRotoValue);
             }
 
             return true;
