@@ -53,13 +53,13 @@ internal partial class AnpSurfacesMng
 		{
 			return false;
 		}
-		double num = AnpFacesMng.FindElevation(m_cEntitiesList, cPoint);
+		double dElevation = AnpFacesMng.FindElevation(m_cEntitiesList, cPoint);
 		// -9999.0 is the value FindElevation gives when no face contains the point in plan.
-		if (num == -9999.0)
+		if (dElevation == -9999.0)
 		{
 			return false;
 		}
-		cPoint = new Point3d(cPoint.X, cPoint.Y, num);
+		cPoint = new Point3d(cPoint.X, cPoint.Y, dElevation);
 		return true;
 	}
 
@@ -80,26 +80,26 @@ internal partial class AnpSurfacesMng
 		// silently.
 		while (true)
 		{
-			int num = AnpPromptMng.SelectPoint(out var PointPrj, AnpCustomResource.msgSelPoint);
-			if (num == 1 || num == 2)
+			int nRes = AnpPromptMng.SelectPoint(out var PointPrj, AnpCustomResource.msgSelPoint);
+			if (nRes == 1 || nRes == 2)
 			{
 				break;
 			}
-			double num2 = AnpFacesMng.FindElevation(cEntsList, PointPrj);
-			if (num2 != -9999.0)
+			double dElevation = AnpFacesMng.FindElevation(cEntsList, PointPrj);
+			if (dElevation != -9999.0)
 			{
 				if (bDrawPoint)
 				{
 					// The elevation was found in viewport coordinates, so the point is moved back
 					// with the inverse matrix before drawing. Otherwise the marker would land in
 					// the wrong place in a rotated view.
-					PointPrj = new Point3d(PointPrj.X, PointPrj.Y, num2).TransformBy(cMatrixI);
+					PointPrj = new Point3d(PointPrj.X, PointPrj.Y, dElevation).TransformBy(cMatrixI);
 					AnpPromptMng.DrawPoint(PointPrj, "");
-					AnpPromptMng.DrawText(Math.Round(num2, 3).ToString(), PointPrj, 1.0, 0.0, "");
+					AnpPromptMng.DrawText(Math.Round(dElevation, 3).ToString(), PointPrj, 1.0, 0.0, "");
 				}
 				else
 				{
-					AnpPromptMng.EditorWriteMessage(AnpCustomResource.msgQuota2 + Math.Round(num2, 3));
+					AnpPromptMng.EditorWriteMessage(AnpCustomResource.msgQuota2 + Math.Round(dElevation, 3));
 				}
 			}
 		}
@@ -128,11 +128,11 @@ internal partial class AnpSurfacesMng
 			AnpPromptMng.DrawPoint(cPoint, csCurLayer);
 			if (bDrawPoint)
 			{
-				double num = 0.0;
+				double dLabel = 0.0;
 				// A nonzero dOffset replaces the point's Z in the label. For example, offset 1.5
 				// at Z 102.347 prints "1.5".
-				num = ((!(dOffset != 0.0)) ? cPoint.Z : dOffset);
-				AnpPromptMng.DrawText(Math.Round(num, 3).ToString(), cPoint, 1.0, 0.0, csCurLayer);
+				dLabel = ((!(dOffset != 0.0)) ? cPoint.Z : dOffset);
+				AnpPromptMng.DrawText(Math.Round(dLabel, 3).ToString(), cPoint, 1.0, 0.0, csCurLayer);
 			}
 		}
 	}
@@ -140,28 +140,28 @@ internal partial class AnpSurfacesMng
 	public bool PointOnTrianglesEx1(AnpModel cModel, out Point3d cPoint)
 	{
 		cPoint = default(Point3d);
-		double num = -9999.0;
+		double dElevation = -9999.0;
 		AnpUtil.GetViewPortMatrix(out var _, out var cMatrix);
 		AnpModelMng.GetFaces3DFromModel(cModel, out var cEntsList);
 		AnpUtil.TransformBy(ref cEntsList, cMatrix);
-		int num2 = AnpPromptMng.SelectPoint(out cPoint, AnpCustomResource.msgSelPoint);
-		if (num2 == 1 || num2 == 2)
+		int nRes = AnpPromptMng.SelectPoint(out cPoint, AnpCustomResource.msgSelPoint);
+		if (nRes == 1 || nRes == 2)
 		{
 			return false;
 		}
 		// A picked point that already has a nonzero Z, such as one snapped to an object, is kept
 		// as it is. Only a Z of zero is taken from the triangles.
-		num = cPoint.Z;
+		dElevation = cPoint.Z;
 		if (cPoint.Z != 0.0)
 		{
 			return true;
 		}
-		num = AnpFacesMng.FindElevation(cEntsList, cPoint);
-		if (num == -9999.0)
+		dElevation = AnpFacesMng.FindElevation(cEntsList, cPoint);
+		if (dElevation == -9999.0)
 		{
 			return false;
 		}
-		cPoint = new Point3d(cPoint.X, cPoint.Y, num);
+		cPoint = new Point3d(cPoint.X, cPoint.Y, dElevation);
 		return true;
 	}
 
@@ -205,53 +205,53 @@ internal partial class AnpSurfacesMng
 		{
 			Points = borderExtern.PolyId.GetPoints3DFromPolyline();
 		}
-		List<ObjectId> list = new List<ObjectId>();
-		List<ObjectId> list2 = new List<ObjectId>();
+		List<ObjectId> cPolyIds = new List<ObjectId>();
+		List<ObjectId> cLineIds = new List<ObjectId>();
 		foreach (AnpLayer layer in cModel.Layers)
 		{
 			layer.Name.GetEntIdArrayFromLayer("POLYLINE,LWPOLYLINE", out var IDs);
-			list.AddRange(IDs);
+			cPolyIds.AddRange(IDs);
 			layer.Name.GetEntIdArrayFromLayer("LINE", out IDs);
-			list2.AddRange(IDs);
+			cLineIds.AddRange(IDs);
 		}
 		if (Points.Count > 0)
 		{
-			foreach (ObjectId item in list)
+			foreach (ObjectId cPolyId in cPolyIds)
 			{
 				// The border polyline can sit on a model layer itself and must not delete itself.
-				if (item == borderExtern.PolyId)
+				if (cPolyId == borderExtern.PolyId)
 				{
 					continue;
 				}
-				List<Point3d> points3DFromPolyline = item.GetPoints3DFromPolyline();
-				foreach (Point3d item2 in points3DFromPolyline)
+				List<Point3d> points3DFromPolyline = cPolyId.GetPoints3DFromPolyline();
+				foreach (Point3d cVertex in points3DFromPolyline)
 				{
-					if (item2.PointInPolygon(Points))
+					if (cVertex.PointInPolygon(Points))
 					{
-						AnpPromptMng.DeleteEntity(item);
+						AnpPromptMng.DeleteEntity(cPolyId);
 						break;
 					}
 				}
 			}
-			foreach (ObjectId item3 in list2)
+			foreach (ObjectId cLineId in cLineIds)
 			{
-				AnpPromptMng.GetEntityById(item3, out var pEntity);
+				AnpPromptMng.GetEntityById(cLineId, out var pEntity);
 				Line line = pEntity as Line;
 				if (line.StartPoint.PointInPolygon(Points) || line.EndPoint.PointInPolygon(Points))
 				{
-					AnpPromptMng.DeleteEntity(item3);
+					AnpPromptMng.DeleteEntity(cLineId);
 				}
 			}
 		}
 		else
 		{
-			foreach (ObjectId item4 in list)
+			foreach (ObjectId cPolyId in cPolyIds)
 			{
-				AnpPromptMng.DeleteEntity(item4);
+				AnpPromptMng.DeleteEntity(cPolyId);
 			}
-			foreach (ObjectId item5 in list2)
+			foreach (ObjectId cLineId in cLineIds)
 			{
-				AnpPromptMng.DeleteEntity(item5);
+				AnpPromptMng.DeleteEntity(cLineId);
 			}
 		}
 		AnpPromptMng.Regen();
@@ -272,28 +272,28 @@ internal partial class AnpSurfacesMng
 		{
 			Points = borderExtern.PolyId.GetPoints3DFromPolyline();
 		}
-		List<ObjectId> list = new List<ObjectId>();
+		List<ObjectId> cPointIds = new List<ObjectId>();
 		foreach (AnpLayer layer in cModel.Layers)
 		{
 			layer.Name.GetEntIdArrayFromLayer("POINT", out var IDs);
-			list.AddRange(IDs);
+			cPointIds.AddRange(IDs);
 		}
 		if (Points.Count > 0)
 		{
-			foreach (ObjectId item in list)
+			foreach (ObjectId cPointId in cPointIds)
 			{
-				AnpPromptMng.GetEntityById(item, out var pEntity);
+				AnpPromptMng.GetEntityById(cPointId, out var pEntity);
 				if ((pEntity as DBPoint).Position.PointInPolygon(Points))
 				{
-					AnpPromptMng.DeleteEntity(item);
+					AnpPromptMng.DeleteEntity(cPointId);
 				}
 			}
 		}
 		else
 		{
-			foreach (ObjectId item2 in list)
+			foreach (ObjectId cPointId in cPointIds)
 			{
-				AnpPromptMng.DeleteEntity(item2);
+				AnpPromptMng.DeleteEntity(cPointId);
 			}
 		}
 		AnpPromptMng.Regen();
@@ -316,18 +316,18 @@ internal partial class AnpSurfacesMng
 			return false;
 		}
 		Points = borderExtern.PolyId.GetPoints3DFromPolyline();
-		List<ObjectId> list = new List<ObjectId>();
+		List<ObjectId> cPointIds = new List<ObjectId>();
 		foreach (AnpLayer layer in cModel.Layers)
 		{
 			layer.Name.GetEntIdArrayFromLayer("POINT", out var IDs);
-			list.AddRange(IDs);
+			cPointIds.AddRange(IDs);
 		}
-		foreach (ObjectId item in list)
+		foreach (ObjectId cPointId in cPointIds)
 		{
-			AnpPromptMng.GetEntityById(item, out var pEntity);
+			AnpPromptMng.GetEntityById(cPointId, out var pEntity);
 			if ((pEntity as DBPoint).Position.PointOnPolygon(Points))
 			{
-				AnpPromptMng.DeleteEntity(item);
+				AnpPromptMng.DeleteEntity(cPointId);
 			}
 		}
 		AnpPromptMng.Regen();
@@ -343,63 +343,63 @@ internal partial class AnpSurfacesMng
 	{
 		((IAcadDocument)Program.AnpDocument.ActiveAcadDocument).StartUndoMark();
 		Program.AnpDocument.Database.GetModel(cSurface.ModelHandle, out var cModel);
-		List<Point3d> list = new List<Point3d>();
+		List<Point3d> cBorderPoints = new List<Point3d>();
 		AnpBorder borderExtern = cSurface.BorderExtern;
 		if (borderExtern != null && borderExtern.PolyId.IsValid && !borderExtern.PolyId.IsErased)
 		{
-			list = borderExtern.PolyId.GetPoints3DFromPolyline();
+			cBorderPoints = borderExtern.PolyId.GetPoints3DFromPolyline();
 		}
-		List<ObjectId> list2 = new List<ObjectId>();
+		List<ObjectId> cPointIds = new List<ObjectId>();
 		foreach (AnpLayer layer in cModel.Layers)
 		{
 			layer.Name.GetEntIdArrayFromLayer("POINT", out var IDs);
-			list2.AddRange(IDs);
+			cPointIds.AddRange(IDs);
 		}
-		List<Point3d> list3 = new List<Point3d>();
-		foreach (ObjectId item in list2)
+		List<Point3d> cModelPoints = new List<Point3d>();
+		foreach (ObjectId cPointId in cPointIds)
 		{
-			AnpPromptMng.GetEntityById(item, out var pEntity);
+			AnpPromptMng.GetEntityById(cPointId, out var pEntity);
 			DBPoint dBPoint = pEntity as DBPoint;
-			list3.Add(dBPoint.Position);
+			cModelPoints.Add(dBPoint.Position);
 		}
-		List<ObjectId> list4 = new List<ObjectId>();
+		List<ObjectId> cLineIds = new List<ObjectId>();
 		foreach (AnpLayer layer2 in cModel.Layers)
 		{
 			layer2.Name.GetEntIdArrayFromLayer("LINE", out var IDs2);
-			list4.AddRange(IDs2);
+			cLineIds.AddRange(IDs2);
 		}
-		List<ObjectId> list5 = new List<ObjectId>();
-		foreach (ObjectId item2 in list4)
+		List<ObjectId> cLooseLineIds = new List<ObjectId>();
+		foreach (ObjectId cLineId in cLineIds)
 		{
-			AnpPromptMng.GetEntityById(item2, out var pEntity2);
+			AnpPromptMng.GetEntityById(cLineId, out var pEntity2);
 			Line line = pEntity2 as Line;
 			Point3d startPoint = line.StartPoint;
 			Point3d endPoint = line.EndPoint;
 			// Lines that start outside the border and end inside it are left out of the check.
 			// This test applies only when a border exists.
-			if (list.Count > 0 && !startPoint.PointInPolygon(list) && endPoint.PointInPolygon(list))
+			if (cBorderPoints.Count > 0 && !startPoint.PointInPolygon(cBorderPoints) && endPoint.PointInPolygon(cBorderPoints))
 			{
 				continue;
 			}
-			int num = FindPointInGroup(ref startPoint, list3);
-			int num2 = FindPointInGroup(ref endPoint, list3);
+			int nStartMatch = FindPointInGroup(ref startPoint, cModelPoints);
+			int nEndMatch = FindPointInGroup(ref endPoint, cModelPoints);
 			// A result of 2 means no point is near that end. Results 0 and 1 count as supported
 			// ends.
-			if (num > 1 && num2 > 1)
+			if (nStartMatch > 1 && nEndMatch > 1)
 			{
-				list5.Add(item2);
+				cLooseLineIds.Add(cLineId);
 			}
 		}
-		if (list5.Count > 0)
+		if (cLooseLineIds.Count > 0)
 		{
 			if (MessageBox.Show(AnpCustomResource.msgDelVinclesWithoutPoint, "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
 			{
 				((IAcadDocument)Program.AnpDocument.ActiveAcadDocument).EndUndoMark();
 				return;
 			}
-			foreach (ObjectId item3 in list5)
+			foreach (ObjectId cLineId in cLooseLineIds)
 			{
-				AnpPromptMng.DeleteEntity(item3);
+				AnpPromptMng.DeleteEntity(cLineId);
 			}
 			AnpPromptMng.Regen();
 		}
@@ -442,76 +442,76 @@ internal partial class AnpSurfacesMng
 		}
 		Program.AnpDocument.Database.LoadProfilesFromDb(out var profilesList);
 		AnpTerrainMng anpTerrainMng = new AnpTerrainMng();
-		List<List<Point3d>> list = new List<List<Point3d>>();
+		List<List<Point3d>> cBorders = new List<List<Point3d>>();
 		List<Point3d> Points = new List<Point3d>();
 		List<AnpLine> lines = new List<AnpLine>();
-		foreach (AnpProfile item in profilesList)
+		foreach (AnpProfile cProfile in profilesList)
 		{
-			if (item.CorridorGroupId.IsValid && !item.CorridorGroupId.IsErased)
+			if (cProfile.CorridorGroupId.IsValid && !cProfile.CorridorGroupId.IsErased)
 			{
 				// Empties the previous corridor group so that redrawing does not pile up copies.
-				AnpGroupMng.ClearGroup(item.CorridorGroupId);
+				AnpGroupMng.ClearGroup(cProfile.CorridorGroupId);
 			}
-			Program.AnpDocument.Database.LoadSectionsProfileFromDb(item, out var sectionsList);
-			GetPointsBorderCorridor(item, sectionsList, out var Points2);
+			Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out var sectionsList);
+			GetPointsBorderCorridor(cProfile, sectionsList, out var cBorderPoints);
 			// Profiles without a corridor border add nothing to the terrain.
-			if (Points2.Count == 0)
+			if (cBorderPoints.Count == 0)
 			{
 				continue;
 			}
-			list.Add(Points2);
+			cBorders.Add(cBorderPoints);
 			List<AcadEntity> entityList = new List<AcadEntity>();
-			DrawCorridor(item, sectionsList, 1, ref entityList, true, out var cSurfacesName);
-			AcadGroup group = AnpGroupMng.CreateGroup(item.GroupName + "_CORRIDOR", entityList);
+			DrawCorridor(cProfile, sectionsList, 1, ref entityList, true, out var cSurfacesName);
+			AcadGroup group = AnpGroupMng.CreateGroup(cProfile.GroupName + "_CORRIDOR", entityList);
 			AnpPromptMng.GetHandleByObjectId(group.ObjectID, out var HandleKey);
 			new ObjectId(new IntPtr(group.ObjectID));
-			Program.AnpDocument.Database.SetXData(item.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_CORRIDORGPID", HandleKey.ToString());
-			foreach (string item2 in cSurfacesName)
+			Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_CORRIDORGPID", HandleKey.ToString());
+			foreach (string csSurfName in cSurfacesName)
 			{
-				if (AnpLayerMng.GetLayerObjectId(item2, out var cLyrId))
+				if (AnpLayerMng.GetLayerObjectId(csSurfName, out var cLyrId))
 				{
-					Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACE", item2);
+					Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACE", csSurfName);
 					Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACEDETAIL", "");
 				}
 			}
-			Program.AnpDocument.Database.GetModel(item.ModelHandle, out var cModel);
+			Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out var cModel);
 			AnpModelMng.GetFaces3DFromModel(cModel, out var cEntsList);
-			foreach (AnpEntity item3 in cEntsList)
+			foreach (AnpEntity cEnt in cEntsList)
 			{
-				foreach (Point3d point in item3.Points)
+				foreach (Point3d point in cEnt.Points)
 				{
 					// Contains uses exact equality, so only vertices shared by identical
 					// coordinates are merged. Vertices inside this profile's border are dropped
 					// because the corridor replaces the ground there.
-					if (!Points.Contains(point) && !point.PointInPolygon(Points2))
+					if (!Points.Contains(point) && !point.PointInPolygon(cBorderPoints))
 					{
 						Points.Add(point);
 					}
 				}
 			}
-			Points2.GetLinesFromPolyline(bPolyline3D: true, out var cLinesList);
+			cBorderPoints.GetLinesFromPolyline(bPolyline3D: true, out var cLinesList);
 			lines.AddRange(cLinesList);
 		}
-		Points.RemoveAll(p => list.Exists(b => p.PointInPolygon(b)));
-		string text = "ANP_STRADA_TERRENO";
+		Points.RemoveAll(p => cBorders.Exists(b => p.PointInPolygon(b)));
+		string csLayer = "ANP_STRADA_TERRENO";
 		// Clears the fixed-name layer as well as the layer being rebuilt, so old terrain output
 		// does not remain beside the new one.
-		AnpLayerMng.Clear(text, true);
-		text = AnpCommon.LayerCorridorTerr;
-		AnpLayerMng.Create(text, true, Color.FromColorIndex(ColorMethod.ByLayer, 94), false, out var _);
-		AnpLayerMng.Clear(text, true);
+		AnpLayerMng.Clear(csLayer, true);
+		csLayer = AnpCommon.LayerCorridorTerr;
+		AnpLayerMng.Create(csLayer, true, Color.FromColorIndex(ColorMethod.ByLayer, 94), false, out var _);
+		AnpLayerMng.Clear(csLayer, true);
 		List<AcadEntity> EntitiesList = new List<AcadEntity>();
-		// Each corridor border goes in list as a separate boundary alongside the breaklines in
+		// Each corridor border goes in cBorders as a separate boundary alongside the breaklines in
 		// lines.
-		anpTerrainMng.Triangulate(text, 94, Points, lines, null, false, list, 500.0, true, ref EntitiesList, true, false, false);
-		if (!AnpLayerMng.GetLayerObjectId(text, out var lyrId))
+		anpTerrainMng.Triangulate(csLayer, 94, Points, lines, null, false, cBorders, 500.0, true, ref EntitiesList, true, false, false);
+		if (!AnpLayerMng.GetLayerObjectId(csLayer, out var lyrId))
 		{
 			return true;
 		}
 		// These XData entries tag the layer as a surface target that other surface code can read.
 		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "OTHERSURFACE", "");
 		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGETLAYER", "SURFACETARGET");
-		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGET", text);
+		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGET", csLayer);
 		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGETTYPE", "ACAD_SURFACE");
 		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGETDETAIL", "");
 		Program.AnpDocument.Database.SetXData(lyrId, "VIRTUAL", "SURFACETARGETN3D", "0");
@@ -527,25 +527,25 @@ internal partial class AnpSurfacesMng
 	{
 		AnpModelMng.GetFaces3DFromModel(cModelTerreno, out var cEntsList);
 		GetPointsBorderCorridor(cProfile, cSectionsList, out var Points);
-		List<Point3d> Points2 = new List<Point3d>();
-		foreach (AnpEntity item in cEntsList)
+		List<Point3d> cOuterPoints = new List<Point3d>();
+		foreach (AnpEntity cEnt in cEntsList)
 		{
-			foreach (Point3d point in item.Points)
+			foreach (Point3d point in cEnt.Points)
 			{
 				if (!point.PointInPolygon(Points))
 				{
-					Points2.Add(point);
+					cOuterPoints.Add(point);
 				}
 			}
 		}
 		AnpModelMng.GetPolyLineFromModel(cModelTerreno, out var cPolysList);
-		foreach (List<Point3d> item2 in cPolysList)
+		foreach (List<Point3d> cPolyPoints in cPolysList)
 		{
-			foreach (Point3d point2 in item2)
+			foreach (Point3d point2 in cPolyPoints)
 			{
 				if (!point2.PointInPolygon(Points))
 				{
-					Points2.Add(point2);
+					cOuterPoints.Add(point2);
 				}
 			}
 		}
@@ -556,10 +556,10 @@ internal partial class AnpSurfacesMng
 		// Clearing after Create empties a layer that already existed, so the surface is never
 		// drawn twice.
 		AnpLayerMng.Clear(csLayerExt, true);
-		List<List<Point3d>> list = new List<List<Point3d>>();
-		list.Add(Points);
+		List<List<Point3d>> cBorders = new List<List<Point3d>>();
+		cBorders.Add(Points);
 		List<AcadEntity> EntitiesList = new List<AcadEntity>();
-		new AnpTerrainMng().Triangulate(csLayerExt, nColorExtIndex, Points2, lines, null, false, list, 250.0, true, ref EntitiesList, true, false, false);
+		new AnpTerrainMng().Triangulate(csLayerExt, nColorExtIndex, cOuterPoints, lines, null, false, cBorders, 250.0, true, ref EntitiesList, true, false, false);
 	}
 
 	public bool DrawCorridorAndTerrain(AnpProfile cProfile, short nColorIndex, bool bDrawExtern, short nColorExtIndex, bool bHiddModel, bool bGetIntersectsPoints, AnpModel cModelCurve, bool bCreateLoftSurf)
@@ -574,30 +574,30 @@ internal partial class AnpSurfacesMng
 		Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out var cModel);
 		// The external surface layer is named per profile, so corridors of different profiles do
 		// not overwrite each other.
-		string text = AnpCommon.LayerCorridorTerr + "_" + cProfile.Name.ToUpper();
+		string csLayerExt = AnpCommon.LayerCorridorTerr + "_" + cProfile.Name.ToUpper();
 		ObjectId cLyrExtId = ObjectId.Null;
 		// The external surface is drawn first so that its layer id can be passed to
 		// DrawCorridorProject. When it is not drawn, the stale layer is cleared and ObjectId.Null
 		// is passed.
 		if (bDrawExtern)
 		{
-			DrawSurfaceExternal(cProfile, sectionsList, cModel, text, nColorExtIndex, out cLyrExtId);
-			if (!AnpLayerMng.GetLayerObjectId(text, out var cLyrId))
+			DrawSurfaceExternal(cProfile, sectionsList, cModel, csLayerExt, nColorExtIndex, out cLyrExtId);
+			if (!AnpLayerMng.GetLayerObjectId(csLayerExt, out var cLyrId))
 			{
 				return true;
 			}
 			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACE", "");
 			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGETLAYER", "SURFACETARGET");
-			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGET", text);
+			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGET", csLayerExt);
 			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGETTYPE", "ACAD_SURFACE");
 			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGETDETAIL", "");
 			Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "SURFACETARGETN3D", "0");
 		}
 		else
 		{
-			AnpLayerMng.Clear(text, true);
+			AnpLayerMng.Clear(csLayerExt, true);
 		}
-		DrawCorridorProject(cProfile, sectionsList, nColorIndex, bGetIntersectsPoints, cModelCurve, bCreateLoftSurf, text, cLyrExtId);
+		DrawCorridorProject(cProfile, sectionsList, nColorIndex, bGetIntersectsPoints, cModelCurve, bCreateLoftSurf, csLayerExt, cLyrExtId);
 		DrawCorridorFromElements(cProfile, sectionsList, nColorIndex);
 		if (bHiddModel)
 		{
@@ -620,19 +620,19 @@ internal partial class AnpSurfacesMng
 			AnpGroupMng.ClearGroup(cProfile.CorridorElementsGroupId);
 		}
 		Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out var cModel);
-		List<AcadEntity> list = new List<AcadEntity>();
-		DrawCorridor(cProfile, cSectionsList, nColorIndex, ref list, false, out var cSurfacesName);
-		AcadGroup group = AnpGroupMng.CreateGroup(cProfile.GroupName + "_ELEMENTSCORRIDOR", list);
+		List<AcadEntity> entityList = new List<AcadEntity>();
+		DrawCorridor(cProfile, cSectionsList, nColorIndex, ref entityList, false, out var cSurfacesName);
+		AcadGroup group = AnpGroupMng.CreateGroup(cProfile.GroupName + "_ELEMENTSCORRIDOR", entityList);
 		AnpPromptMng.GetHandleByObjectId(group.ObjectID, out var HandleKey);
 		new ObjectId(new IntPtr(group.ObjectID));
 		// The group handle is stored on the profile so that the next call can find the group and
 		// clear it.
 		Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName, "ANP_PROFILE_CORRIDOREL_GPID", HandleKey.ToString());
-		foreach (string item in cSurfacesName)
+		foreach (string csSurfName in cSurfacesName)
 		{
-			if (AnpLayerMng.GetLayerObjectId(item, out var cLyrId))
+			if (AnpLayerMng.GetLayerObjectId(csSurfName, out var cLyrId))
 			{
-				Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACE", item);
+				Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACE", csSurfName);
 				Program.AnpDocument.Database.SetXData(cLyrId, "VIRTUAL", "OTHERSURFACEDETAIL", "");
 			}
 		}
