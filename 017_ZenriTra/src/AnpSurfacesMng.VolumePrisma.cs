@@ -145,20 +145,20 @@ namespace ZenriTra
                 List<AnpEntity> listFace = new List<AnpEntity>();
                 foreach (AnpEntity face in listFaceProj)
                 {
-                    bool b = false;
+                    bool bInBox = false;
                     if (AnpUtil.PointInPolygon(face.Points[0], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(face.Points[1], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(face.Points[2], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
-                    if (b == true)
+                    if (bInBox == true)
                     {
                         listFace.Add(face);
                     }
@@ -183,20 +183,20 @@ namespace ZenriTra
                 // same area.
                 foreach (AnpEntity face in listFaceModel)
                 {
-                    bool b = false;
+                    bool bInBox = false;
                     if (AnpUtil.PointInPolygon(face.Points[0], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(face.Points[1], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(face.Points[2], listPointBordoExt))
                     {
-                        b = true;
+                        bInBox = true;
                     }
-                    if (b == true)
+                    if (bInBox == true)
                     {
                         listFace.Add(face);
                     }

@@ -163,21 +163,21 @@ namespace ZenriTra
                 List<AnpEntity> lstStillInside2 = new List<AnpEntity>();
                 foreach (AnpEntity f in lstEntitiesPRJ)
                 {
-                    bool b = false;
+                    bool bInBox = false;
                     if (AnpUtil.PointInPolygon(f.Points[0], boxePoly))
                     {
-                        b = true; ;
+                        bInBox = true; ;
                     }
                     else if (AnpUtil.PointInPolygon(f.Points[1], boxePoly))
                     {
-                        b = true; ;
+                        bInBox = true; ;
                     }
                     else if (AnpUtil.PointInPolygon(f.Points[2], boxePoly))
                     {
-                        b = true; ;
+                        bInBox = true; ;
                     }
 
-                    if (b)
+                    if (bInBox)
                     {
                         lstStillInside2.Add(f);
                     }
@@ -198,21 +198,21 @@ namespace ZenriTra
                 lstStillInside2 = new List<AnpEntity>();
                 foreach (AnpEntity f in lstEntities)
                 {
-                    bool b = false;
+                    bool bInBox = false;
                     if (AnpUtil.PointInPolygon(f.Points[0], boxePoly))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(f.Points[1], boxePoly))
                     {
-                        b = true;
+                        bInBox = true;
                     }
                     else if (AnpUtil.PointInPolygon(f.Points[2], boxePoly))
                     {
-                        b = true;
+                        bInBox = true;
                     }
 
-                    if (b)
+                    if (bInBox)
                     {
                         lstStillInside2.Add(f);
                     }
