@@ -923,12 +923,12 @@ namespace ZenriTra
                 double dVal2 = Math.Abs(dVal - dAvg);
                 string csDelta = Math.Round(dVal2, 3).ToString("F1");
                 WriteToDbDictionary("CUR_REFLECTANCE_DELTA", csDelta);
-                string str = string.Empty;
-                int iItem = -1;
+                string csTemperature = string.Empty;
+                int nClass = -1;
                 string csMsg = string.Empty;
                 // The class is written only when a delta band matches; otherwise the previous
                 // class is left as it was.
-                if (ClassifyByDeltaTemp(dVal2, ref str, ref iItem, ref csMsg) == true)
+                if (ClassifyByDeltaTemp(dVal2, ref csTemperature, ref nClass, ref csMsg) == true)
                 {
                     WriteToDbDictionary("CUR_REFLECTANCE_CLASS", csMsg);
                 }
@@ -1080,10 +1080,10 @@ namespace ZenriTra
                 Program.AnpDocument.Database.SetXData(cRectId, "INFRAPRO", "AUTO_REFLECTANCE_DELTA", csTemp2);
 
 
-                string str = string.Empty;
-                int iItem = -1;
+                string csTemperature = string.Empty;
+                int nClass = -1;
                 string csMsg = string.Empty;
-                if (ClassifyByDeltaTemp(dVal2, ref str, ref iItem, ref csMsg) == true)
+                if (ClassifyByDeltaTemp(dVal2, ref csTemperature, ref nClass, ref csMsg) == true)
                 {
                     Program.AnpDocument.Database.SetXData(cRectId, "INFRAPRO", "AUTO_REFLECTANCE_LEVEL", csMsg);
                 }
