@@ -710,8 +710,7 @@ namespace ZenriTra
             double dY = cP2.Y + (dRatio * (cP1.Y - cP2.Y));
             double dZ = 0;
 
-            Point3d cRes = new Point3d(dX, dY, dZ);
-            return cRes;
+            return new Point3d(dX, dY, dZ);
         }
 
         /// <summary>
