@@ -709,8 +709,7 @@ namespace ZenriTra
         {
             // OldIdPtr is the session-only pointer value of the id. It is not kept when the
             // drawing is saved.
-            long oldId = (long)(cId.OldIdPtr);
-            return oldId;
+            return (long)(cId.OldIdPtr);
         }
 
         /// <summary>

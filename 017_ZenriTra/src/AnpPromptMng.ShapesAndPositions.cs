@@ -683,8 +683,7 @@ namespace ZenriTra
         /// </summary>
         public static AcadText DrawTextTr(string csText, Point3d cPoint1, double dHeight, string csCurLayer, double dRot = 0.0)
         {
-            AcadText cText = DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, csText, cPoint1, dHeight, csCurLayer, dRot);
-            return cText;
+            return DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, csText, cPoint1, dHeight, csCurLayer, dRot);
         }
     }
 }
