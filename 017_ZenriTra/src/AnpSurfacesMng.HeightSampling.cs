@@ -31,13 +31,13 @@ namespace ZenriTra
 
             // Side of the square cells, in drawing units; the extent is split into 20 x 20 cells
             // so each point is tested only against the faces that touch its cell.
-            double dArea = 20;
+            double dCellSide = 20;
             double dDiffX = cPXMax.X - cPXMin.X; ;
             double dDiffY = cPYMax.Y - cPYMin.Y;
             // The +1 makes the cells cover the whole extent even when it is not a multiple of 20:
             // a width of 45 gives 3 columns covering 60 units.
-            int nXCount = (int)(dDiffX / dArea) + 1;
-            int nYCount = (int)(dDiffY / dArea) + 1;
+            int nXCount = (int)(dDiffX / dCellSide) + 1;
+            int nYCount = (int)(dDiffY / dCellSide) + 1;
             // The progress total is sized with one extra row and column, so it is larger than the
             // number of cells actually visited.
             Program.AnpProgressBar.InizializeProgressBar(AnpCustomResource.msgReadQuoteProgr, (nXCount + 1) * (nYCount + 1));
@@ -48,7 +48,7 @@ namespace ZenriTra
             //creo quadrati intersezione
                 Hashtable oPointsHt = new Hashtable();
             double dX1, dX2, dY1;
-            double dAreaMax = 0;
+            double dY2 = 0;
 
             int nProg = 0;
 
@@ -61,14 +61,14 @@ namespace ZenriTra
                     nProg++;
                     Program.ProgressBarChanged(AnpCustomResource.msgReadQuoteProgr, false, nProg);
 
-                    dX1 = cPXMin.X + (m * dArea); dX2 = cPXMin.X + ((m + 1) * dArea);
-                    // dAreaMax holds the upper Y of the cell, not an area.
-                    dY1 = cPYMin.Y + (n * dArea); dAreaMax = cPYMin.Y + ((n + 1) * dArea);
+                    dX1 = cPXMin.X + (m * dCellSide); dX2 = cPXMin.X + ((m + 1) * dCellSide);
+                    // dY1 and dY2 are the lower and upper Y of the cell.
+                    dY1 = cPYMin.Y + (n * dCellSide); dY2 = cPYMin.Y + ((n + 1) * dCellSide);
                     List<Point3d> oPointsQuadro = new List<Point3d>();
                     oPointsQuadro.Add(new Point3d(dX1, dY1, 0));
                     oPointsQuadro.Add(new Point3d(dX2, dY1, 0));
-                    oPointsQuadro.Add(new Point3d(dX2, dAreaMax, 0));
-                    oPointsQuadro.Add(new Point3d(dX1, dAreaMax, 0));
+                    oPointsQuadro.Add(new Point3d(dX2, dY2, 0));
+                    oPointsQuadro.Add(new Point3d(dX1, dY2, 0));
                     // The first corner is repeated to close the ring for the polygon tests.
                     oPointsQuadro.Add(new Point3d(dX1, dY1, 0));
                     List<AnpEntity> oFaceModelList;
@@ -242,19 +242,19 @@ namespace ZenriTra
         {
             cPointsModelHt = new Hashtable();
             cPointsProjHt = new Hashtable();
-            double dArea = 20;
+            double dCellSide = 20;
             double dDiffX = cPXMax.X - cPXMin.X; ;
             double dDiffY = cPYMax.Y - cPYMin.Y;
             //numero quadrati intersezione
-            int nXCount = (int)(dDiffX / dArea) + 1;
-            int nYCount = (int)(dDiffY / dArea) + 1;
+            int nXCount = (int)(dDiffX / dCellSide) + 1;
+            int nYCount = (int)(dDiffY / dCellSide) + 1;
             Program.AnpProgressBar.InizializeProgressBar(AnpCustomResource.msgReadQuoteProgr, (nXCount + 1) * (nYCount + 1));
             Hashtable oEntitiesModelHt = new Hashtable();
             Hashtable oEntitiesProjHt = new Hashtable();
             //creo quadrati intersezione
             Hashtable oPointsHt = new Hashtable();
             double dX1, dX2, dY1;
-            double dAreaMax = 0;
+            double dY2 = 0;
             int nProg = 0;
             for (int m = 0; m < nXCount; m++)
             {
@@ -263,13 +263,13 @@ namespace ZenriTra
                     nProg++;
                     Program.ProgressBarChanged(AnpCustomResource.msgReadQuoteProgr, false, nProg);
 
-                    dX1 = cPXMin.X + (m * dArea); dX2 = cPXMin.X + ((m + 1) * dArea);
-                    dY1 = cPYMin.Y + (n * dArea); dAreaMax = cPYMin.Y + ((n + 1) * dArea);
+                    dX1 = cPXMin.X + (m * dCellSide); dX2 = cPXMin.X + ((m + 1) * dCellSide);
+                    dY1 = cPYMin.Y + (n * dCellSide); dY2 = cPYMin.Y + ((n + 1) * dCellSide);
                     List<Point3d> oPointsQuadro = new List<Point3d>();
                     oPointsQuadro.Add(new Point3d(dX1, dY1, 0));
                     oPointsQuadro.Add(new Point3d(dX2, dY1, 0));
-                    oPointsQuadro.Add(new Point3d(dX2, dAreaMax, 0));
-                    oPointsQuadro.Add(new Point3d(dX1, dAreaMax, 0));
+                    oPointsQuadro.Add(new Point3d(dX2, dY2, 0));
+                    oPointsQuadro.Add(new Point3d(dX1, dY2, 0));
                     oPointsQuadro.Add(new Point3d(dX1, dY1, 0));
                     List<AnpEntity> oFaceModelList;
                     GetGroupEntities(cFacesModelList, oPointsQuadro, out oFaceModelList);
