@@ -64,22 +64,22 @@ namespace ZenriTra.Dialogs.Profili_e_Sezioni
         private void BtnImportDxf_Click(object sender, EventArgs e)
         {
             RailResult = RailRes.eImportDxf;
-            double num = (double)m_NumSX.Value;
-            double num2 = (double)m_NumSY.Value;
-            bool flag = false;
+            double spanX = (double)m_NumSX.Value;
+            double spanY = (double)m_NumSY.Value;
+            bool changed = false;
             // Settings are saved only when a value changed, which avoids rewriting the user config
             // on every click.
-            if (Settings.Default.g_SpanSecX != num)
+            if (Settings.Default.g_SpanSecX != spanX)
             {
-                flag = true;
+                changed = true;
             }
-            Settings.Default.g_SpanSecX = num;
-            if (Settings.Default.g_SpanSecY != num2)
+            Settings.Default.g_SpanSecX = spanX;
+            if (Settings.Default.g_SpanSecY != spanY)
             {
-                flag = true;
+                changed = true;
             }
-            Settings.Default.g_SpanSecY = num2;
-            if (flag)
+            Settings.Default.g_SpanSecY = spanY;
+            if (changed)
             {
                 ((SettingsBase)Settings.Default).Save();
             }
@@ -101,14 +101,14 @@ namespace ZenriTra.Dialogs.Profili_e_Sezioni
         private void button1_Click(object sender, EventArgs e)
         {
             RailResult = RailRes.eProfileOnRail;
-            double num = (double)m_NumHMin.Value;
-            bool flag = false;
-            if (Settings.Default.g_RailHMinZ != num)
+            double hMin = (double)m_NumHMin.Value;
+            bool changed = false;
+            if (Settings.Default.g_RailHMinZ != hMin)
             {
-                flag = true;
+                changed = true;
             }
-            Settings.Default.g_RailHMinZ = num;
-            if (flag)
+            Settings.Default.g_RailHMinZ = hMin;
+            if (changed)
             {
                 ((SettingsBase)Settings.Default).Save();
             }
