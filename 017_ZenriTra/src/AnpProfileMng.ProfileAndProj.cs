@@ -127,7 +127,7 @@ namespace ZenriTra
             string csLayerPolyPendenze = AnpCommon.LayerProfiliPendenze;
             AnpLayerMng.Create(csLayerPolyPendenze, true, null, false, out cObjLayerId1);
 
-            List<AcadEntity> list2 = new List<AcadEntity>();
+            List<AcadEntity> cEntitiesList = new List<AcadEntity>();
 
             // disegna sui punti profilo le quote del terreno modificate
             if (cProfile.DrawProfileSections)
@@ -146,7 +146,7 @@ namespace ZenriTra
                 AcadText text = AnpPromptMng.DrawText(csProfileName.ToUpper(), cPointsList[0].Point,
                         dTxtHeight,
                         csLayerProfileInfo);
-                list2.Add((AcadEntity)text);
+                cEntitiesList.Add((AcadEntity)text);
 
                 // aggiungo xdata
                 ObjectId cTextId = new ObjectId(new IntPtr(text.ObjectID));
@@ -169,7 +169,7 @@ namespace ZenriTra
                 AnpPromptMng.EditorWriteMessage(AnpCustomResource.msgVertNoInters);
 
             AcadLine cPointPlot2dLine = AnpPromptMng.DrawLine(cPointPlot, cPointPlot, csLayer);
-            list2.Add((AcadEntity)cPointPlot2dLine);
+            cEntitiesList.Add((AcadEntity)cPointPlot2dLine);
 
             // This zero-length line marks the plot insertion point, and its id is returned as the
             // reference point of the profile.
@@ -183,7 +183,7 @@ namespace ZenriTra
 
             DrawProfilePrinc(cProfile, csLayer, csLayerProfileTerr, cProfilePoints, cPointPlot,
                     nColorIndex, cProfile.FontSizeDraw, cProfile.ScaleYDraw, cProfile.ScaleXDraw,
-                    ref list2, out cPointsTerrList, out cTopoDistanceList, out dLenProfileGr,
+                    ref cEntitiesList, out cPointsTerrList, out cTopoDistanceList, out dLenProfileGr,
                     out dLenProfileDecRiporto, out cPolyProfileId);
             cProfile.PolylineProfileId = cPolyProfileId;
             // Everything below indexes cPointsTerrList[0] and cProfilePoints[0], so an empty
@@ -195,7 +195,7 @@ namespace ZenriTra
             //Progetto da modello
             DrawProfileProjFromModel(cPointPlot, cProfile, cModelProj, cPointsList, cProfilePoints,
                 cPointsTerrList[0].Point, cProfile.ScaleYDraw, cProfile.ScaleXDraw, csLayerProj,
-                nColorProjIndex, bGetAxePoints, cProfilePoints[0], ref list2, out cPolylineProjId);
+                nColorProjIndex, bGetAxePoints, cProfilePoints[0], ref cEntitiesList, out cPolylineProjId);
             Program.ProgressBarChanged(AnpCustomResource.msgPBDrawProfile, true, 4);
             
             //info profilo
@@ -209,7 +209,7 @@ namespace ZenriTra
             // punto minimo
             Point3d cPointMinX = AnpUtil.GetMinPointX(cPolylineProjPoints);
 
-            DrawProfileInfo(cProfile, csLayer, cPointsTerrList, cTopoDistanceList, cPolylineProjId, ref list2,
+            DrawProfileInfo(cProfile, csLayer, cPointsTerrList, cTopoDistanceList, cPolylineProjId, ref cEntitiesList,
                 cProfile.FontSizeDraw, cProfile.HeightFincheDraw, dLenProfileDecRiporto, dLenProfileGr,
                 out Point3d cPointMinY, out Point3d cPointMaxY, out double dDistMH, cPointMinX.X, cPointMaxX.X);
             Program.ProgressBarChanged(AnpCustomResource.msgPBDrawProfile, false, 1);
@@ -219,7 +219,7 @@ namespace ZenriTra
             // pendenze e sterri e riporti
             DrawProfileProjDetails(cProfile, csLayerProj, csLayerPolyPendenze, cPolylineProjId,
                     cPointsTerrList, cProfile.FontSizeDraw, cProfile.ScaleYDraw,
-                    ref list2, cProfile.ProfiloPendenze, ref dLenProfileGr,
+                    ref cEntitiesList, cProfile.ProfiloPendenze, ref dLenProfileGr,
                     out List<double> cCatetiList, out List<Point3d> cProjPointsList, cPointCampionList);
             Program.ProgressBarChanged(AnpCustomResource.msgPBDrawProfile, false, 2);
             // aree sterri
@@ -228,11 +228,11 @@ namespace ZenriTra
             AnpSectionsMng anpSectMng = new AnpSectionsMng();
             anpSectMng.DrawHatchSterroRiporto(cProfile.Name,
                     cPoint3dPlanimList, cProjPointsList,
-                    ref list2, cProfile.DrawAreeStRp,
+                    ref cEntitiesList, cProfile.DrawAreeStRp,
                     out List<AnpGroupPoints> cAnpGroupArea, out double dAreaSt, out double dAreaRp);
             Program.ProgressBarChanged(AnpCustomResource.msgPBDrawProfile, false, 3);
             //Altri quote e finesta
-            DrawOtherFinche(cProfile, csLayer, cPointsTerrList, cTopoDistanceList, cPolylineProjId, ref list2,
+            DrawOtherFinche(cProfile, csLayer, cPointsTerrList, cTopoDistanceList, cPolylineProjId, ref cEntitiesList,
                 cProfile.FontSizeDraw, cProfile.HeightFincheDraw, dLenProfileDecRiporto, dLenProfileGr,
                 ref cPointMinY, ref cPointMaxY, cPointMinX.X, cPointMaxX.X);
             
@@ -250,14 +250,14 @@ namespace ZenriTra
             if (cPolylineProjId.IsValid && !cPolylineProjId.IsErased)
             {
                 DrawProfileProjInfo(cProfile, csLayerProj, cPointCampionList, dQuotaMin, cFirstPoint, cLastPoint,
-                    dDistMH, nColorProjIndex, ref cPointMinY, ref cPointMaxY, ref list2,
+                    dDistMH, nColorProjIndex, ref cPointMinY, ref cPointMaxY, ref cEntitiesList,
                     out cCatetiList, out cLatoList, out cTopoDistanceList);
 
                 // disegna i picchetti del profilo di progetto nella planimetria
-                DrawPicchettiProjInPlan(cProfile, cPointsList, cLatoList, cTopoDistanceList, ref list2);
+                DrawPicchettiProjInPlan(cProfile, cPointsList, cLatoList, cTopoDistanceList, ref cEntitiesList);
             }
 
-            DrawSectiosInProfile(cProfile, ref list2, ref cPointMinY, ref cPointMaxY, cProfile.ScaleYDraw,
+            DrawSectiosInProfile(cProfile, ref cEntitiesList, ref cPointMinY, ref cPointMaxY, cProfile.ScaleYDraw,
                     cPointsTerrList,
                     cProjPointsList, cProfilePoints[0].Point.Z, cFirstPoint,
                     out cPointsSectionsList, ref cTxtExport);
@@ -269,7 +269,7 @@ namespace ZenriTra
             // TABELLA RIEPILOGO
             if (cProfile.DrawTableRiepilogo)
                 DrawTableRiepilogo(cProfile, csLayer, cPolylineProjId, cCatetiList, cLatoList,
-                    cProfile.FontSizeDraw, dPointMaxX, dLenProfileGr, csProfileName, ref list2);
+                    cProfile.FontSizeDraw, dPointMaxX, dLenProfileGr, csProfileName, ref cEntitiesList);
 
             //BOX pagina PLOT
             if (cProfile.CreateBox)
@@ -295,7 +295,7 @@ namespace ZenriTra
                 double dH = cProfile.FoglioHeight * cProfile.ScaleX;
                 double dL = cProfile.FoglioWidth * cProfile.ScaleX;
                 double dMargineExtra = 5 * cProfile.ScaleX;
-                CreateBox(cPointBox, dH, dL, dMargineExtra, csLayerBoxStampa, cProfile, ref list2);
+                CreateBox(cPointBox, dH, dL, dMargineExtra, csLayerBoxStampa, cProfile, ref cEntitiesList);
             }
             
             // salva i punti di riferimento profilo
@@ -304,18 +304,18 @@ namespace ZenriTra
             AnpPromptMng.GetHandleByObjectId(cProfPointH1.ObjectID, out long lHandle);
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName,
                     "ANP_PROFILE_POINTH1", lHandle.ToString());
-            list2.Add(cProfPointH1 as AcadEntity);
+            cEntitiesList.Add(cProfPointH1 as AcadEntity);
             
             AcadPoint cProfPointH2 = AnpPromptMng.DrawPoint(cPointMaxY);
             cProfile.PointH2 = cPointMaxY;
             AnpPromptMng.GetHandleByObjectId(cProfPointH2.ObjectID, out lHandle);
             Program.AnpDocument.Database.SetXData(cProfile.ObjectId, AnpCommon.AppXDataName,
                     "ANP_PROFILE_POINTH2", lHandle.ToString());
-            list2.Add(cProfPointH2 as AcadEntity);
+            cEntitiesList.Add(cProfPointH2 as AcadEntity);
 
-            // Grouping is the last step, so every entity added to list2 above is included in the
+            // Grouping is the last step, so every entity added to cEntitiesList above is included in the
             // profile group.
-            AcadGroup ss = AnpGroupMng.CreateGroup(cProfile.GroupName, list2);
+            AcadGroup ss = AnpGroupMng.CreateGroup(cProfile.GroupName, cEntitiesList);
             cScadGrId = new ObjectId(new IntPtr(ss.ObjectID));
             
             AnpPromptMng.ZoomExtents();
