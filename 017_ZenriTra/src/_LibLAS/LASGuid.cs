@@ -90,15 +90,15 @@ public class LASGuid : IDisposable
             return false;
         }
 
-        LASGuid obj2 = obj as LASGuid;
+        LASGuid other = obj as LASGuid;
 	 
-        if (obj2 == null)
+        if (other == null)
         {
             return false;
         }
 
         // The native comparison returns 1 for equal, and any other value counts as unequal.
-        if (CAPI.LASGuid_Equals(hguid, obj2.GetPointer()) == 1)
+        if (CAPI.LASGuid_Equals(hguid, other.GetPointer()) == 1)
         {
             return true;
         }
