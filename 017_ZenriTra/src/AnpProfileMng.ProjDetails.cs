@@ -114,7 +114,7 @@ namespace ZenriTra
             }
 
             // The slope table is placed 26 scaled units above the highest point of the drawing.
-            double dQuotaH = (double)(dBordoYMax + 26 * dRatio);
+            double dQuotaH = dBordoYMax + 26 * dRatio;
 
             //Disegna elementi pendenze
             if (bDrawPendenze)
@@ -133,24 +133,24 @@ namespace ZenriTra
                 AcadCom.AcadLine cLineVertLeftTrPend = AnpPromptMng.DrawLineOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio, dQuotaH + 4.5 * dRatio, 0), new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio, dQuotaH, 0), csLayerPend);
                 cEntitiesList.Add(cLineVertLeftTrPend as AcadCom.AcadEntity);
 
-                AcadCom.AcadText cTextTitlePendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.lblPendenza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio, dQuotaH + 2.5 * dRatio, 0), (double)(1.4 * dRatio), csLayerPend, 0);
+                AcadCom.AcadText cTextTitlePendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.lblPendenza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio, dQuotaH + 2.5 * dRatio, 0), 1.4 * dRatio, csLayerPend, 0);
                 cEntitiesList.Add(cTextTitlePendTrPend as AcadCom.AcadEntity);
 
                 // The three row captions sit 1.3 units apart, matching the H, L and P lines
                 // written for each segment.
-                AcadCom.AcadText cTextDiffQuotaPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgDiffQuota, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio, 0), (double)(1.0 * dRatio), csLayerPend, 0);
+                AcadCom.AcadText cTextDiffQuotaPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgDiffQuota, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio, 0), 1.0 * dRatio, csLayerPend, 0);
                 cEntitiesList.Add(cTextDiffQuotaPendTrPend as AcadCom.AcadEntity);
 
-                AcadCom.AcadText cTextDistPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgDistanza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio - 1.3 * dRatio, 0), (double)(1.0 * dRatio), csLayerPend, 0);
+                AcadCom.AcadText cTextDistPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgDistanza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio - 1.3 * dRatio, 0), 1.0 * dRatio, csLayerPend, 0);
                 cEntitiesList.Add(cTextDistPendTrPend as AcadCom.AcadEntity);
 
-                AcadCom.AcadText cTextPendPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgPendenza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio - 1.3 * dRatio - 1.3 * dRatio, 0), (double)(1.0 * dRatio), csLayerPend, 0);
+                AcadCom.AcadText cTextPendPendTrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, AnpCustomResource.msgPendenza, new Point3d(cPointsProfile[0].Point.X - 35.5 * dRatio + 25 * dRatio, dQuotaH + 2.95 * dRatio - 1.3 * dRatio - 1.3 * dRatio, 0), 1.0 * dRatio, csLayerPend, 0);
                 cEntitiesList.Add(cTextPendPendTrPend as AcadCom.AcadEntity);
             }
 
             //Quote di progetto
-            double dDiffQuote = (double)(double)Settings.Default.g_diffQuoteProj;
-            double dDistanzaQuote = (double)(double)Settings.Default.g_nDistQuotaProj;
+            double dDiffQuote = (double)Settings.Default.g_diffQuoteProj;
+            double dDistanzaQuote = (double)Settings.Default.g_nDistQuotaProj;
             // The counter starts at 9999 so the first sample always passes the spacing test.
             double dLastDistQuota = 9999;
             double dLastDiffQuote = 0;
@@ -283,15 +283,15 @@ namespace ZenriTra
                         // The three labels are centred between the segment's break points, shifted
                         // left by 4.25 units for the text width.
                         Point3d cTextPointTrPend = new Point3d((cPointXY2.X + cPointXY1.X) / 2 - 4.25 * dRatio, dQuotaH + 2.95 * dRatio, 0);
-                        AcadCom.AcadText cText5TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "H= " + Math.Round(dDeltaYTot, 3).ToString("n" + nNumCifre), cTextPointTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                        AcadCom.AcadText cText5TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "H= " + Math.Round(dDeltaYTot, 3).ToString("n" + nNumCifre), cTextPointTrPend, 1.0 * dRatio, csLayerPend, 0);
                         cEntitiesList.Add(cText5TrPend as AcadCom.AcadEntity);
 
                         cTextPointTrPend = new Point3d(cTextPointTrPend.X, cTextPointTrPend.Y - 1.3 * dRatio, 0);
-                        AcadCom.AcadText cText6TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "L = " + Math.Round(dDeltaXTot, 3).ToString("n" + nNumCifre), cTextPointTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                        AcadCom.AcadText cText6TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "L = " + Math.Round(dDeltaXTot, 3).ToString("n" + nNumCifre), cTextPointTrPend, 1.0 * dRatio, csLayerPend, 0);
                         cEntitiesList.Add(cText6TrPend as AcadCom.AcadEntity);
 
                         cTextPointTrPend = new Point3d(cTextPointTrPend.X, cTextPointTrPend.Y - 1.3 * dRatio, 0);
-                        AcadCom.AcadText cText7TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%", cTextPointTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                        AcadCom.AcadText cText7TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%", cTextPointTrPend, 1.0 * dRatio, csLayerPend, 0);
                         cEntitiesList.Add(cText7TrPend as AcadCom.AcadEntity);
                     }
                     // The running totals are reset at every break point, whether or not the
@@ -330,15 +330,15 @@ namespace ZenriTra
                 if (dDiff >= nPendenzaMin)
                 {
                     Point3d cTextPointFinTrPend = new Point3d((cPointXY3.X + cPointXY1.X) / 2 - 4.25 * dRatio, dQuotaH + 2.95 * dRatio, 0);
-                    AcadCom.AcadText cText8TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "H= " + Math.Round(dDeltaYTot, 3).ToString("n" + nNumCifre), cTextPointFinTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                    AcadCom.AcadText cText8TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "H= " + Math.Round(dDeltaYTot, 3).ToString("n" + nNumCifre), cTextPointFinTrPend, 1.0 * dRatio, csLayerPend, 0);
                     cEntitiesList.Add(cText8TrPend as AcadCom.AcadEntity);
 
                     cTextPointFinTrPend = new Point3d(cTextPointFinTrPend.X, cTextPointFinTrPend.Y - 1.3 * dRatio, 0);
-                    AcadCom.AcadText cText9TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "L = " + Math.Round(dDeltaXTot, 3).ToString("n" + nNumCifre), cTextPointFinTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                    AcadCom.AcadText cText9TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "L = " + Math.Round(dDeltaXTot, 3).ToString("n" + nNumCifre), cTextPointFinTrPend, 1.0 * dRatio, csLayerPend, 0);
                     cEntitiesList.Add(cText9TrPend as AcadCom.AcadEntity);
 
                     cTextPointFinTrPend = new Point3d(cTextPointFinTrPend.X, cTextPointFinTrPend.Y - 1.3 * dRatio, 0);
-                    AcadCom.AcadText cText10TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%", cTextPointFinTrPend, (double)(1.0 * dRatio), csLayerPend, 0);
+                    AcadCom.AcadText cText10TrPend = AnpPromptMng.DrawTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%", cTextPointFinTrPend, 1.0 * dRatio, csLayerPend, 0);
                     cEntitiesList.Add(cText10TrPend as AcadCom.AcadEntity);
                 }
             }

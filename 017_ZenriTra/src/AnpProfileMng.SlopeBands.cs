@@ -58,7 +58,7 @@ namespace ZenriTra
                 // rise. Example: a horizontal distance of 3 and a scaled rise of 4 give 5.
                 double dDistZ = Math.Sqrt(dDist * dDist + dDistY * dDistY);
                 dDistOriz = dDistOriz + dDistZ;
-                Point3d point1 = new Point3d(p2.X + (double)(dFontSize / 2.0), cPointH1.Y + (double)(1 * dFattScFinche), 0);
+                Point3d point1 = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                 // The progressive value is the reference progressive plus the running sum of
                 // inclined lengths. With a reference of 100 and segments of 5 and 13, the labels
                 // read 105 and 118.
@@ -84,7 +84,7 @@ namespace ZenriTra
                 // segment.
                 if (i == 1)
                 {
-                    point1 = new Point3d(p1.X + (double)(dFontSize / 2.0), cPointH1.Y + (double)(1 * dFattScFinche), 0);
+                    point1 = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                     acText = AnpPromptMng.DrawVertText(dProgrRif, point1, dFontSize, csLayer);
                     cEntitiesList.Add(acText as AcadEntity);
                     acLine1 = AnpPromptMng.DrawLine(new Point3d(p1.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p1.X, cPointH1.Y + dHeightSeg, 0), csLayer);
@@ -124,7 +124,7 @@ namespace ZenriTra
                 double dDistY = Math.Abs(p1.Y - p2.Y) * dScaleYDraw;
                 double dDistZ = Math.Sqrt(dDist * dDist + dDistY * dDistY);
                 dDistOriz = dDistOriz + dDistZ;
-                Point3d point1 = new Point3d(p2.X + (double)(dFontSize / 2.0), cPointH1.Y + (double)(1 * dFattScFinche), 0);
+                Point3d point1 = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                 double dShowDist = dProgrRif + dDistOriz;
                 double dTextHeight = DrawVertTextOneTr(cDb, ta, dShowDist, point1, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
                 if (dTextHeight == 0)
@@ -140,7 +140,7 @@ namespace ZenriTra
                 cEntitiesList.Add(acLine1 as AcadEntity);
                 if (i == 1)
                 {
-                    point1 = new Point3d(p1.X + (double)(dFontSize / 2.0), cPointH1.Y + (double)(1 * dFattScFinche), 0);
+                    point1 = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                     acText = AnpPromptMng.DrawVertTextOneTr(cDb, ta, dProgrRif, point1, dFontSize, csLayer);
                     cEntitiesList.Add(acText as AcadEntity);
                     acLine1 = AnpPromptMng.DrawLineOneTr(cDb, ta, new Point3d(p1.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p1.X, cPointH1.Y + dHeightSeg, 0), csLayer);
