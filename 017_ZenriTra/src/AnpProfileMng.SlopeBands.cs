@@ -58,7 +58,7 @@ namespace ZenriTra
                 // rise. Example: a horizontal distance of 3 and a scaled rise of 4 give 5.
                 double dDistZ = Math.Sqrt(dDist * dDist + dDistY * dDistY);
                 dDistOriz = dDistOriz + dDistZ;
-                Point3d point1 = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
+                Point3d textPoint = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                 // The progressive value is the reference progressive plus the running sum of
                 // inclined lengths. With a reference of 100 and segments of 5 and 13, the labels
                 // read 105 and 118.
@@ -67,7 +67,7 @@ namespace ZenriTra
                 // carried over from earlier labels. A returned height of 0 restarts the carry, and
                 // any other value is that whole width, which becomes the carry, so labels crowded
                 // into short segments can be spaced out.
-                double dTextHeight = DrawVertText(dShowDist, point1, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
+                double dTextHeight = DrawVertText(dShowDist, textPoint, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
                 if (dTextHeight == 0)
                 {
                     dDistY0 = 0;
@@ -84,8 +84,8 @@ namespace ZenriTra
                 // segment.
                 if (i == 1)
                 {
-                    point1 = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
-                    acText = AnpPromptMng.DrawVertText(dProgrRif, point1, dFontSize, csLayer);
+                    textPoint = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
+                    acText = AnpPromptMng.DrawVertText(dProgrRif, textPoint, dFontSize, csLayer);
                     cEntitiesList.Add(acText as AcadEntity);
                     acLine1 = AnpPromptMng.DrawLine(new Point3d(p1.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p1.X, cPointH1.Y + dHeightSeg, 0), csLayer);
                     cEntitiesList.Add(acLine1 as AcadEntity);
@@ -124,9 +124,9 @@ namespace ZenriTra
                 double dDistY = Math.Abs(p1.Y - p2.Y) * dScaleYDraw;
                 double dDistZ = Math.Sqrt(dDist * dDist + dDistY * dDistY);
                 dDistOriz = dDistOriz + dDistZ;
-                Point3d point1 = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
+                Point3d textPoint = new Point3d(p2.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
                 double dShowDist = dProgrRif + dDistOriz;
-                double dTextHeight = DrawVertTextOneTr(cDb, ta, dShowDist, point1, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
+                double dTextHeight = DrawVertTextOneTr(cDb, ta, dShowDist, textPoint, dFontSize, dDist + dDistY0, ref cEntitiesList, csLayerQuot);
                 if (dTextHeight == 0)
                 {
                     dDistY0 = 0;
@@ -140,8 +140,8 @@ namespace ZenriTra
                 cEntitiesList.Add(acLine1 as AcadEntity);
                 if (i == 1)
                 {
-                    point1 = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
-                    acText = AnpPromptMng.DrawVertTextOneTr(cDb, ta, dProgrRif, point1, dFontSize, csLayer);
+                    textPoint = new Point3d(p1.X + dFontSize / 2.0, cPointH1.Y + 1 * dFattScFinche, 0);
+                    acText = AnpPromptMng.DrawVertTextOneTr(cDb, ta, dProgrRif, textPoint, dFontSize, csLayer);
                     cEntitiesList.Add(acText as AcadEntity);
                     acLine1 = AnpPromptMng.DrawLineOneTr(cDb, ta, new Point3d(p1.X, cPointH1.Y - dHeightSeg, 0), new Point3d(p1.X, cPointH1.Y + dHeightSeg, 0), csLayer);
                     cEntitiesList.Add(acLine1 as AcadEntity);
