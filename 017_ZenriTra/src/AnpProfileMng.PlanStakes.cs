@@ -491,8 +491,7 @@ namespace ZenriTra
                 new Point3d(cExt.MinPoint.X - dOffX, cExt.MinPoint.Y, 0.0);
             Point3d p2 =
                 new Point3d(cExt.MaxPoint.X + dOffXP, cExt.MinPoint.Y, 0.0);
-            LineSegment3d seg = new LineSegment3d(p1, p2);
-            return seg;
+            return new LineSegment3d(p1, p2);
         }
 
         /// <summary>
@@ -504,8 +503,7 @@ namespace ZenriTra
                 new Point3d(cSeg.StartPoint.X, cSeg.StartPoint.Y + dY, 0.0);
             Point3d p2 =
                 new Point3d(cSeg.EndPoint.X, cSeg.EndPoint.Y + dY, 0.0);
-            LineSegment3d seg1 = new LineSegment3d(p1, p2);
-            return seg1;
+            return new LineSegment3d(p1, p2);
         }
 
         /// <summary>
