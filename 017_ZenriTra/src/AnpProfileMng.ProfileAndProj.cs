@@ -315,8 +315,8 @@ namespace ZenriTra
 
             // Grouping is the last step, so every entity added to cEntitiesList above is included in the
             // profile group.
-            AcadGroup ss = AnpGroupMng.CreateGroup(cProfile.GroupName, cEntitiesList);
-            cScadGrId = new ObjectId(new IntPtr(ss.ObjectID));
+            AcadGroup cAcadGroup = AnpGroupMng.CreateGroup(cProfile.GroupName, cEntitiesList);
+            cScadGrId = new ObjectId(new IntPtr(cAcadGroup.ObjectID));
             
             AnpPromptMng.ZoomExtents();
             AnpPromptMng.ZoomToEntity(cPolyProfileId, 40);
