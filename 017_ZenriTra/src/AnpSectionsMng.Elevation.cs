@@ -57,7 +57,7 @@ namespace ZenriTra
                 List<Autodesk.AutoCAD.Geometry.Point3d> sectPoints =
                     (List<Autodesk.AutoCAD.Geometry.Point3d>)cSectionsPoints[key];
 
-                List <Autodesk.AutoCAD.Geometry.Point3d> list = new List<Autodesk.AutoCAD.Geometry.Point3d>();
+                List <Autodesk.AutoCAD.Geometry.Point3d> rebuiltPoints = new List<Autodesk.AutoCAD.Geometry.Point3d>();
 
                 for (int i = 0; i < sectPoints.Count; i++ )
                 {
@@ -118,14 +118,14 @@ namespace ZenriTra
 
                     // PointInList drops duplicates; the list is rebuilt in sorted order and
                     // written back into the same List instance held by the Hashtable.
-                    if(!AnpSectionsMng.PointInList(ref p, ref list))
+                    if(!AnpSectionsMng.PointInList(ref p, ref rebuiltPoints))
                     {
-                        list.Add(p);
+                        rebuiltPoints.Add(p);
                     }
                 }
 
                 sectPoints.Clear();
-                sectPoints.AddRange(list);
+                sectPoints.AddRange(rebuiltPoints);
             }
         }
 
