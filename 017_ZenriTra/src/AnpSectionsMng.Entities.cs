@@ -159,21 +159,21 @@ namespace ZenriTra
                         }
                         else if (cDBObject is Polyline)
                         {
-                            Polyline obj = cDBObject as Polyline;
+                            Polyline cPolyline = cDBObject as Polyline;
                             oEntity.EntityType = AnpEntityType.POLYLINE;
                             // A polyline at elevation zero is taken as flat 2D drawing and is
                             // skipped, as are lines and points with Z zero below.
-                            if (obj.Elevation == 0)
+                            if (cPolyline.Elevation == 0)
                                 continue;
-                            cEntityPoints = AnpPolylineMng.GetPoints3DFromPolyline(obj);
+                            cEntityPoints = AnpPolylineMng.GetPoints3DFromPolyline(cPolyline);
                         }
                         else if (cDBObject is Polyline2d)
                         {
-                            Polyline2d obj = cDBObject as Polyline2d;
+                            Polyline2d cPolyline2d = cDBObject as Polyline2d;
                             oEntity.EntityType = AnpEntityType.POLYLINE;
-                            if (obj.Elevation == 0)
+                            if (cPolyline2d.Elevation == 0)
                                 continue;
-                            AnpPolylineMng.GetPoints3DFromPolyline2D(obj, tr, out cEntityPoints);
+                            AnpPolylineMng.GetPoints3DFromPolyline2D(cPolyline2d, tr, out cEntityPoints);
                         }
                         else if (cDBObject is Line)
                         {
