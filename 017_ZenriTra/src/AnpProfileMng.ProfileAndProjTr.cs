@@ -403,7 +403,7 @@ namespace ZenriTra
                 string csLayerProfili = AnpCommon.LayerProfili;
                 AnpLayerMng.CreateTransaction(csLayerProfili, true, null, false, out oLyrProfiliId);
                 string csLayerProfiliProj = AnpCommon.LayerProfiliProj;
-                Color cColor = Color.FromColorIndex(ColorMethod.ByAci, (short)nColorProjIndex);
+                Color cColor = Color.FromColorIndex(ColorMethod.ByAci, nColorProjIndex);
                 AnpLayerMng.CreateTransaction(csLayerProfiliProj, true, cColor, false, out oLyrProfiliId);
                 string csLayerProfiliTerr = AnpCommon.LayerProfiliTerr;
                 cColor = Color.FromColorIndex(ColorMethod.ByAci, (short)nColorIndex);
