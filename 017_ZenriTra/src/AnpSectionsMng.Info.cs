@@ -74,7 +74,7 @@ namespace ZenriTra
             nFontSizeQuota = (dQuotaMin - dQuotaYMin) / cProfile.Sections.ScaleYDraw;
 
             // Ciclo per accorpare distanze parziali troppo piccole
-            double dQuotaYMin_AsseProj = (double)dQuotaYMin;
+            double dQuotaYMin_AsseProj = dQuotaYMin;
             double dQuotaRif = dQuotaYMin;
             // Consecutive spans are merged until their sum reaches the minimum distance. The last
             // point is always kept, even when its merged span is still shorter than the minimum.
