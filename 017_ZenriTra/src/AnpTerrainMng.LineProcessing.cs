@@ -294,7 +294,7 @@ namespace ZenriTra
                     continue;
                 }
                 double anpLine1Angolo = angoloRad - anpLine1.Alfa;
-                double num12 = angoloRad - angoloRad3;
+                double dEndTurn = angoloRad - angoloRad3;
                 double v1 = 0;
                 double v2 = 0;
                 // The turning angles between the segment and its start and end tangents are
@@ -318,24 +318,24 @@ namespace ZenriTra
                     anpLine1Angolo = anpLine1Angolo2 * ANGOLOMASSIMO;
                 }
                 v1 = Math.Tan(anpLine1Angolo);
-                if (num12 < -PPIG)
+                if (dEndTurn < -PPIG)
                 {
-                    num12 += 2 * PPIG;
+                    dEndTurn += 2 * PPIG;
                 }
-                if (num12 > PPIG)
+                if (dEndTurn > PPIG)
                 {
-                    num12 -= 2 * PPIG;
+                    dEndTurn -= 2 * PPIG;
                 }
-                double num13 = 1;
-                if (num12 < 0)
+                double dEndSign = 1;
+                if (dEndTurn < 0)
                 {
-                    num13 = -1;
+                    dEndSign = -1;
                 }
-                if (Math.Abs(num12) > ANGOLOMASSIMO)
+                if (Math.Abs(dEndTurn) > ANGOLOMASSIMO)
                 {
-                    num12 = num13 * ANGOLOMASSIMO;
+                    dEndTurn = dEndSign * ANGOLOMASSIMO;
                 }
-                v2 = Math.Tan(num12);
+                v2 = Math.Tan(dEndTurn);
                 // These are the coefficients of the cubic offset w(u) = d4 + d3·u + d2·u² + d·u³.
                 // It gives w(-h) = w(h) = 0, so the curve passes through both segment endpoints.
                 // It also gives w'(-h) = v1 and w'(h) = v2, so the slopes match the tangents. For
@@ -353,18 +353,18 @@ namespace ZenriTra
                 // dSmooth is the number of samples per segment. For a segment of length 10 with
                 // dSmooth 4, the step is 2.5, and u takes the values -2.5, 0, 2.5 and 5. The last
                 // sample lands on the segment's end point.
-                double num17 = dalfa0 / d5;
-                double num18 = (double)Math.Sin(anpLine1Angolo);
-                double num19 = (double)Math.Cos(anpLine1Angolo);
+                double dStep = dalfa0 / d5;
+                double dSin = (double)Math.Sin(anpLine1Angolo);
+                double dCos = (double)Math.Cos(anpLine1Angolo);
                 Point3d point = new Point3d((pt2.X + pt1.X) / 2, (pt2.Y + pt1.Y) / 2, (pt2.Z + pt1.Z) / 2);
                 // Each pass adds the previous point, so the segment's own start is emitted first.
                 // The final sample is added after the loop. Every sampled point keeps the midpoint
                 // elevation, so each segment is flat in Z.
-                for (int num22 = 1; num22 <= d5; num22++)
+                for (int nSample = 1; nSample <= d5; nSample++)
                 {
-                    double num20 = -dalfa3 + num17 * num22;
-                    double num21 = d4 + num20 * (d3 + num20 * (d2 + num20 * d));
-                    ptClose = new Point3d(point.X + num20 * num19 + num21 * num18, point.Y + num21 * num19 - num20 * num18, point.Z);
+                    double dU = -dalfa3 + dStep * nSample;
+                    double dW = d4 + dU * (d3 + dU * (d2 + dU * d));
+                    ptClose = new Point3d(point.X + dU * dCos + dW * dSin, point.Y + dW * dCos - dU * dSin, point.Z);
                     cPointsOut.Add(pt);
                     //Generation of the times
                     if (!bIsExtremeText & bLabel && (dSwapLength > dIntTesti || dSwapLength == -1))
@@ -514,7 +514,7 @@ namespace ZenriTra
                     continue;
                 }
                 double anpLine1Angolo = angoloRad - anpLine1.Alfa;
-                double num12 = angoloRad - angoloRad3;
+                double dEndTurn = angoloRad - angoloRad3;
                 double v1 = 0;
                 double v2 = 0;
                 if (anpLine1Angolo < -PPIG)
@@ -535,24 +535,24 @@ namespace ZenriTra
                     anpLine1Angolo = anpLine1Angolo2 * ANGOLOMASSIMO;
                 }
                 v1 = Math.Tan(anpLine1Angolo);
-                if (num12 < -PPIG)
+                if (dEndTurn < -PPIG)
                 {
-                    num12 += 2 * PPIG;
+                    dEndTurn += 2 * PPIG;
                 }
-                if (num12 > PPIG)
+                if (dEndTurn > PPIG)
                 {
-                    num12 -= 2 * PPIG;
+                    dEndTurn -= 2 * PPIG;
                 }
-                double num13 = 1;
-                if (num12 < 0)
+                double dEndSign = 1;
+                if (dEndTurn < 0)
                 {
-                    num13 = -1;
+                    dEndSign = -1;
                 }
-                if (Math.Abs(num12) > ANGOLOMASSIMO)
+                if (Math.Abs(dEndTurn) > ANGOLOMASSIMO)
                 {
-                    num12 = num13 * ANGOLOMASSIMO;
+                    dEndTurn = dEndSign * ANGOLOMASSIMO;
                 }
-                v2 = Math.Tan(num12);
+                v2 = Math.Tan(dEndTurn);
                 double d = (v1 + v2) / 4 / dalfa3 / dalfa3;
                 double d2 = (v2 - v1) / 4 / dalfa3;
                 double d3 = -(v1 + v2) / 4;
@@ -560,15 +560,15 @@ namespace ZenriTra
                 double d5 = dSmooth;
                 pt = pt1;
                 anpLine1Angolo = angoloRad - PPIG / 2;
-                double num17 = dalfa0 / d5;
-                double num18 = (double)Math.Sin(anpLine1Angolo);
-                double num19 = (double)Math.Cos(anpLine1Angolo);
+                double dStep = dalfa0 / d5;
+                double dSin = (double)Math.Sin(anpLine1Angolo);
+                double dCos = (double)Math.Cos(anpLine1Angolo);
                 Point3d point = new Point3d((pt2.X + pt1.X) / 2, (pt2.Y + pt1.Y) / 2, (pt2.Z + pt1.Z) / 2);
-                for (int num22 = 1; num22 <= d5; num22++)
+                for (int nSample = 1; nSample <= d5; nSample++)
                 {
-                    double num20 = -dalfa3 + num17 * num22;
-                    double num21 = d4 + num20 * (d3 + num20 * (d2 + num20 * d));
-                    ptClose = new Point3d(point.X + num20 * num19 + num21 * num18, point.Y + num21 * num19 - num20 * num18, point.Z);
+                    double dU = -dalfa3 + dStep * nSample;
+                    double dW = d4 + dU * (d3 + dU * (d2 + dU * d));
+                    ptClose = new Point3d(point.X + dU * dCos + dW * dSin, point.Y + dW * dCos - dU * dSin, point.Z);
                     cPointsOut.Add(pt);
                     //Generation of the times
                     if (!bIsExtremeText & bLabel && (dSwapLength > dIntTesti || dSwapLength == -1))
