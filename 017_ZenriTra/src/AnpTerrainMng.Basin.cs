@@ -104,19 +104,19 @@ internal partial class AnpTerrainMng
         }
 
 
-        double num = dArgineH;
+        double dHeight = dArgineH;
         // Horizontal run of the inner slope: height / tan(angle). Example: height 2 at 45 degrees
         // gives 2 / 1 = 2; at 30 degrees about 3.46. An angle of 0 divides by zero and 90 gives
         // nearly zero.
-        double num2 = ((num * 1.0) / Math.Tan(AnpConvertAngle.GetRadianti(dAngleInt)));
-        GetOffsetPolyline(polyline, num2, dQuotaBase + num, out List<Point3d> cPointsOffset);
+        double dSlopeRun = ((dHeight * 1.0) / Math.Tan(AnpConvertAngle.GetRadianti(dAngleInt)));
+        GetOffsetPolyline(polyline, dSlopeRun, dQuotaBase + dHeight, out List<Point3d> cPointsOffset);
         // Outer edge of the crest: the slope run plus the full crest width, at the crest height.
-        GetOffsetPolyline(polyline, num2 + dArgineW, dQuotaBase + num, out List<Point3d> cLimitSection);
+        GetOffsetPolyline(polyline, dSlopeRun + dArgineW, dQuotaBase + dHeight, out List<Point3d> cLimitSection);
 
         ObjectId cPolylineArgineId = ObjectId.Null;
         // Centre line of the crest, at half the width. Its handle is saved below so that the
         // embankment can be rebuilt from it.
-        GetOffsetPolyline(polyline, num2 + dArgineW / 2, dQuotaBase + num, out List<Point3d> cPointsOffset2);
+        GetOffsetPolyline(polyline, dSlopeRun + dArgineW / 2, dQuotaBase + dHeight, out List<Point3d> cPointsOffset2);
         Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(cPointsOffset2, csLayer, false, true);
         cPolylineArgineId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
         csEnts.Add((AcadEntity)acad3DPolyline);
@@ -181,7 +181,7 @@ internal partial class AnpTerrainMng
         Program.AnpDocument.Database.SetXData(cObjectId, AnpCommon.AppXDataName, "ANP_VASCA_ARGINEW", dArgineW.ToString());
         // A project model is created only if the stored handle does not resolve and no model of
         // that name exists. Otherwise the handle that was passed in is written back unchanged.
-        if (!Program.AnpDocument.Database.GetModel(nModelProjHandle, out AnpModel obj2) && !ExistModel("MOD_" + csVascaName))
+        if (!Program.AnpDocument.Database.GetModel(nModelProjHandle, out AnpModel cModelProj) && !ExistModel("MOD_" + csVascaName))
         {
             List<ObjectId> objectIds = new List<ObjectId>
             {
@@ -211,10 +211,10 @@ internal partial class AnpTerrainMng
         {
             return false;
         }
-        double num = dArgineH;
+        double dHeight = dArgineH;
         // Same slope run as in CreateVasca: height / tan(angle).
-        double dOffsetXY = num * 1.0 / Math.Tan(AnpConvertAngle.GetRadianti(dAngle));
-        List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, 0.0 - dOffsetXY, num);
+        double dOffsetXY = dHeight * 1.0 / Math.Tan(AnpConvertAngle.GetRadianti(dAngle));
+        List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, 0.0 - dOffsetXY, dHeight);
         List<Point3d> offsetPoly3D2 = AnpPromptMng.GetOffsetPoly3D(offsetPoly3D, 0.0 - dArgineW, 0.0);
         List<Point3d> offsetPoly3D3 = AnpPromptMng.GetOffsetPoly3D(offsetPoly3D2, 0.0 - dOffsetXY, 0.0 - dArgineH);
         List<Point3d> cPoints = new List<Point3d>();
@@ -339,9 +339,9 @@ internal partial class AnpTerrainMng
             // reverse changes it. The result is one closed boundary: the base forward, the offset
             // backward, then back to the start.
             List<Point3d> cBordi = points3DFromPolyline;
-            for (int num = offsetPoly3D.Count - 1; num >= 0; num--)
+            for (int nIndex = offsetPoly3D.Count - 1; nIndex >= 0; nIndex--)
             {
-                cBordi.Add(offsetPoly3D[num]);
+                cBordi.Add(offsetPoly3D[nIndex]);
             }
             cBordi.Add(cBordi[0]);
 
