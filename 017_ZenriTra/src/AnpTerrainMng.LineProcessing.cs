@@ -819,18 +819,18 @@ namespace ZenriTra
             dDist = (double)Math.Sqrt(dx * dx + dy * dy);
             if (dy != 0)
             {
-                double num = (double)Math.Atan(dx / dy);
+                double alfa = (double)Math.Atan(dx / dy);
                 // When dy is negative, adding PI moves the angle into the lower half-plane. Any
                 // value still negative is then wrapped by 2·PI.
                 if (dy < 0)
                 {
-                    num += PPIG;
+                    alfa += PPIG;
                 }
-                if (num < 0)
+                if (alfa < 0)
                 {
-                    num += 2 * PPIG;
+                    alfa += 2 * PPIG;
                 }
-                return num;
+                return alfa;
             }
             if (dx == 0)
             {
