@@ -354,8 +354,8 @@ namespace ZenriTra
                 // dSmooth 4, the step is 2.5, and u takes the values -2.5, 0, 2.5 and 5. The last
                 // sample lands on the segment's end point.
                 double dStep = dalfa0 / d5;
-                double dSin = (double)Math.Sin(anpLine1Angolo);
-                double dCos = (double)Math.Cos(anpLine1Angolo);
+                double dSin = Math.Sin(anpLine1Angolo);
+                double dCos = Math.Cos(anpLine1Angolo);
                 Point3d point = new Point3d((pt2.X + pt1.X) / 2, (pt2.Y + pt1.Y) / 2, (pt2.Z + pt1.Z) / 2);
                 // Each pass adds the previous point, so the segment's own start is emitted first.
                 // The final sample is added after the loop. Every sampled point keeps the midpoint
@@ -561,8 +561,8 @@ namespace ZenriTra
                 pt = pt1;
                 anpLine1Angolo = angoloRad - PPIG / 2;
                 double dStep = dalfa0 / d5;
-                double dSin = (double)Math.Sin(anpLine1Angolo);
-                double dCos = (double)Math.Cos(anpLine1Angolo);
+                double dSin = Math.Sin(anpLine1Angolo);
+                double dCos = Math.Cos(anpLine1Angolo);
                 Point3d point = new Point3d((pt2.X + pt1.X) / 2, (pt2.Y + pt1.Y) / 2, (pt2.Z + pt1.Z) / 2);
                 for (int nSample = 1; nSample <= d5; nSample++)
                 {
@@ -816,10 +816,10 @@ namespace ZenriTra
         /// <param name="dDist">OUT: distance of the vector</param>
         private double AlfaRad(double dx, double dy, ref double dDist)
         {
-            dDist = (double)Math.Sqrt(dx * dx + dy * dy);
+            dDist = Math.Sqrt(dx * dx + dy * dy);
             if (dy != 0)
             {
-                double alfa = (double)Math.Atan(dx / dy);
+                double alfa = Math.Atan(dx / dy);
                 // When dy is negative, adding PI moves the angle into the lower half-plane. Any
                 // value still negative is then wrapped by 2·PI.
                 if (dy < 0)
