@@ -712,7 +712,7 @@ namespace ZenriTra
                     double th_o0 = -(th_o + th_i) / 4;
                     double th_i0 = c_2 * (th_o - th_i) / 4;
 
-                    double sl_in = (double)dSmooth;  //linee per lato
+                    double sl_in = dSmooth;  //linee per lato
                     Point3d oldp = p0;
 
                     double alfa_t = alfa_c - Math.PI / 2;
