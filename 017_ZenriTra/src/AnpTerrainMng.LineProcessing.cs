@@ -118,8 +118,8 @@ namespace ZenriTra
             // direction of travel. The smoothing in DrawSplit depends on this direction.
             List<AnpLine> anLines = new List<AnpLine>();
             {
-                int num = cPoints.Count - 1;
-                for (int j = 0; j < num; j++)
+                int nSegments = cPoints.Count - 1;
+                for (int j = 0; j < nSegments; j++)
                 {
                     AnpLine item = new AnpLine(cPoints[j], cPoints[j + 1]);
                     anLines.Add(item);
