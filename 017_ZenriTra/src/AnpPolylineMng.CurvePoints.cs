@@ -54,10 +54,10 @@ namespace ZenriTra
                 {
                     Arc arc = entity as Arc;
                     // Integer division makes the step 10 drawing units; an arc of length 35 gives
-                    // num 3 and points at distances 10 and 20, plus the start, midpoint and end
+                    // nSteps 3 and points at distances 10 and 20, plus the start, midpoint and end
                     // added below.
-                    int num = (int)(arc.Length / (double)10);
-                    for (int j = 1; j < num; j++)
+                    int nSteps = (int)(arc.Length / (double)10);
+                    for (int j = 1; j < nSteps; j++)
                     {
                         cPoints.Add(arc.GetPointAtDist((double)(j * 10)));
                     }
