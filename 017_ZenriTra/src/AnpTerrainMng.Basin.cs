@@ -24,9 +24,9 @@ internal partial class AnpTerrainMng
     /// </summary>
     private void Addvincles(Point3d cPointsOffset1, Point3d cPointsOffset2, double dQuota, ref List<AnpLine> cVincles)
     {
-        Point3d point3d = new Point3d(cPointsOffset1.X, cPointsOffset1.Y, dQuota);
-        Point3d point3d2 = new Point3d(cPointsOffset2.X, cPointsOffset2.Y, dQuota);
-        AnpLine item = new AnpLine(point3d, point3d2);
+        Point3d cPointStart = new Point3d(cPointsOffset1.X, cPointsOffset1.Y, dQuota);
+        Point3d cPointEnd = new Point3d(cPointsOffset2.X, cPointsOffset2.Y, dQuota);
+        AnpLine item = new AnpLine(cPointStart, cPointEnd);
         cVincles.Add(item);
     }
 
@@ -323,12 +323,12 @@ internal partial class AnpTerrainMng
             {
                 AnpGroupMng.ClearGroup(entity as Group, false);
             }
-            AnpPromptMng.GetEntityById(cPolyId, out DBObject entity2);
+            AnpPromptMng.GetEntityById(cPolyId, out DBObject cPolyEnt);
             List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
             List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, dDist, d);
             Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(offsetPoly3D);
-            acad3DPolyline.Layer = (entity2 as Autodesk.AutoCAD.DatabaseServices.Entity).Layer;
-            acad3DPolyline.Closed = (entity2 as Curve).Closed;
+            acad3DPolyline.Layer = (cPolyEnt as Autodesk.AutoCAD.DatabaseServices.Entity).Layer;
+            acad3DPolyline.Closed = (cPolyEnt as Curve).Closed;
             ObjectId objectId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
             string csLayer = AnpCommon.LayerScarpate + "_" + csName.ToUpper();
             AnpLayerMng.Create(csLayer, 1, out ObjectId _);
