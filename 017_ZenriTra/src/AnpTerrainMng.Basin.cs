@@ -26,8 +26,7 @@ internal partial class AnpTerrainMng
     {
         Point3d cPointStart = new Point3d(cPointsOffset1.X, cPointsOffset1.Y, dQuota);
         Point3d cPointEnd = new Point3d(cPointsOffset2.X, cPointsOffset2.Y, dQuota);
-        AnpLine item = new AnpLine(cPointStart, cPointEnd);
-        cVincles.Add(item);
+        cVincles.Add(new AnpLine(cPointStart, cPointEnd));
     }
 
     /// <summary>
@@ -145,8 +144,7 @@ internal partial class AnpTerrainMng
             {
                 break;
             }
-            AnpLine item = new AnpLine(cContourSection[n], cPointsOffset[n]);
-            cLines.Add(item);
+            cLines.Add(new AnpLine(cContourSection[n], cPointsOffset[n]));
         }
         List<AnpBorder> cBordi = new List<AnpBorder>();
         Triangulate(csLayer, 1, cPoints2, cLines, cBufferBordo, false, cBordi, 500.0, true, ref csEnts, true, false);
@@ -272,8 +270,7 @@ internal partial class AnpTerrainMng
         list.Add(new AnpLayer(layerId));
         string csLayer = AnpCommon.LayerSuperfici + "_" + cSbanc.Name.ToUpper();
         AnpLayerMng.Create(csLayer, true, null, false, out var layerId2);
-        AnpLayer item = new AnpLayer(layerId2);
-        list.Add(item);
+        list.Add(new AnpLayer(layerId2));
         AnpModel model;
         if (!ExistModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti))
         {

@@ -121,8 +121,7 @@ namespace ZenriTra
                 int nSegments = cPoints.Count - 1;
                 for (int j = 0; j < nSegments; j++)
                 {
-                    AnpLine item = new AnpLine(cPoints[j], cPoints[j + 1]);
-                    anLines.Add(item);
+                    anLines.Add(new AnpLine(cPoints[j], cPoints[j + 1]));
                 }
             }
             // Both branches produce the same geometry. The transaction branch draws through the
