@@ -746,8 +746,7 @@ namespace ZenriTra
                 var cP_E = cSpLine.GetPointAtParameter(dEPar);
 
                 // The three points define the arc. Z values are dropped.
-                CircularArc2d _arc = new CircularArc2d(new Point2d(cP_S.X, cP_S.Y), new Point2d(cP_I.X, cP_I.Y), new Point2d(cP_E.X, cP_E.Y));
-                return _arc;
+                return new CircularArc2d(new Point2d(cP_S.X, cP_S.Y), new Point2d(cP_I.X, cP_I.Y), new Point2d(cP_E.X, cP_E.Y));
             }
             catch (Exception err)
             {

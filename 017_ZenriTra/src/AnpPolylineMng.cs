@@ -19,8 +19,7 @@ internal partial class AnpPolylineMng
 	/// </summary>
 	private static Point3d PointOffset(Point3d cP, double dX, double dOffY = 0)
 	{
-		var pointOffset = new Point3d(cP.X + dX, cP.Y + dX + dOffY, cP.Z);
-		return pointOffset;
+		return new Point3d(cP.X + dX, cP.Y + dX + dOffY, cP.Z);
 	}
 	
 	/// <summary>
