@@ -246,7 +246,7 @@ namespace ZenriTra
         Tolerance m_cTollerance = new Tolerance(0.0, 0.000001);
         Vector3d m_cNormal = new Vector3d(0.0, 0.0, 1.0);
         private double ANGOLOMASSIMO = 0.07;
-        private double PPIG = (double)3.141592654;
+        private double PPIG = 3.141592654;
         private bool m_bGetEntitiesTriangle = true;
 
         //esegue la triangolazione tra edifici e punti che intersecano
