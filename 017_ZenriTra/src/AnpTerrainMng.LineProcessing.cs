@@ -380,7 +380,7 @@ namespace ZenriTra
                         if (bCurve2D)
                             pt = new Point3d(pt.X, pt.Y, dCurve2D);
                         AcadText atTxt = AnpPromptMng.DrawText(szText, pt, dHeighText, azRad, csLayer + "_FOND_TEXT");
-                        ((List<AcadEntity>)cEntitiesList).Add((AcadEntity)atTxt);
+                        cEntitiesList.Add((AcadEntity)atTxt);
                     }
                     dSwapLength += pt.DistanceTo(ptClose);
                     pt = ptClose;
@@ -430,7 +430,7 @@ namespace ZenriTra
                 } else
                 {
                     Acad3DPolyline acdPoliLine = AnpPromptMng.DrawPolyline3D(cPointsOut, csLayer, false);
-                    ((List<AcadEntity>)cEntitiesList).Add((AcadEntity)acdPoliLine);
+                    cEntitiesList.Add((AcadEntity)acdPoliLine);
                     if (cContext.IsoBand)
                     {
                         // With OffsetOverride at zero, the band sits at the contour's own
@@ -580,7 +580,7 @@ namespace ZenriTra
                         if (bCurve2D)
                             pt = new Point3d(pt.X, pt.Y, dCurve2D);
                         AcadText atTxt = AnpPromptMng.DrawTextTransaction(szText, pt, dHeighText, azRad, csLayer + "_FOND_TEXT");
-                        ((List<AcadEntity>)cEntitiesList).Add((AcadEntity)atTxt);
+                        cEntitiesList.Add((AcadEntity)atTxt);
                     }
                     dSwapLength += pt.DistanceTo(ptClose);
                     pt = ptClose;
@@ -735,7 +735,7 @@ namespace ZenriTra
             }
             if (!anpFounded)
             {
-                ((List<AcadEntity>)cEntitiesList).Add((AcadEntity)atlastTExt);
+                cEntitiesList.Add((AcadEntity)atlastTExt);
                 cTextList.Add(atlastTExt);
             }
         }
@@ -802,7 +802,7 @@ namespace ZenriTra
             }
             if (!anpFounded)
             {
-                ((List<AcadEntity>)cEntitiesList).Add((AcadEntity)atlastTExt);
+                cEntitiesList.Add((AcadEntity)atlastTExt);
                 cTextList.Add(atlastTExt);
             }
         }
