@@ -725,8 +725,8 @@ namespace ZenriTra
             // not meet. Any hit deletes the new label, so earlier labels take precedence.
             foreach (AcadText item in cTextList)
             {
-                double[] array = (double[])atlastTExt.IntersectWith((object)item, AcExtendOption.acExtendBoth);
-                if (array.Length != 0)
+                double[] dHits = (double[])atlastTExt.IntersectWith((object)item, AcExtendOption.acExtendBoth);
+                if (dHits.Length != 0)
                 {
                     atlastTExt.Delete();
                     anpFounded = true;
@@ -792,8 +792,8 @@ namespace ZenriTra
             bool anpFounded = false;
             foreach (AcadText item in cTextList)
             {
-                double[] array = (double[])atlastTExt.IntersectWith((object)item, AcExtendOption.acExtendBoth);
-                if (array.Length != 0)
+                double[] dHits = (double[])atlastTExt.IntersectWith((object)item, AcExtendOption.acExtendBoth);
+                if (dHits.Length != 0)
                 {
                     atlastTExt.Delete();
                     anpFounded = true;
