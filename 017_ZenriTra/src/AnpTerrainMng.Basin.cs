@@ -266,21 +266,21 @@ internal partial class AnpTerrainMng
     internal void CreaSurfaceFromSpianamento(AnpSpianamento cSbanc)
     {
         AnpLayerMng.Create(AnpCommon.LayerSpianamenti, true, null, false, out var layerId);
-        List<AnpLayer> list = new List<AnpLayer>();
-        list.Add(new AnpLayer(layerId));
+        List<AnpLayer> cLayers = new List<AnpLayer>();
+        cLayers.Add(new AnpLayer(layerId));
         string csLayer = AnpCommon.LayerSuperfici + "_" + cSbanc.Name.ToUpper();
-        AnpLayerMng.Create(csLayer, true, null, false, out var layerId2);
-        list.Add(new AnpLayer(layerId2));
+        AnpLayerMng.Create(csLayer, true, null, false, out var surfaceLayerId);
+        cLayers.Add(new AnpLayer(surfaceLayerId));
         AnpModel model;
         if (!ExistModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti))
         {
-            CreateModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, list, out var newHandle);
+            CreateModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, cLayers, out var newHandle);
             Program.AnpDocument.Database.GetModel(newHandle, out model);
         }
         else
         {
             GetModelByName(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, out model);
-            SaveModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, list, model.ObjectId, true);
+            SaveModel(ZenriTra.Properties.AnpCustomResource.lblSpianamenti, cLayers, model.ObjectId, true);
         }
 
         Program.AnpProgressBar = new AnpProgressBar(ZenriTra.Properties.AnpCustomResource.msgCreaTriangles, ZenriTra.Properties.AnpCustomResource.msgCreaTrianglesProgr, true, 2);
@@ -311,10 +311,10 @@ internal partial class AnpTerrainMng
                 // Right side: the offset goes to the negative side.
                 dDist = 0.0 - dDist;
             }
-            double d = Math.Abs(dDist * Math.Tan(AnpConvertAngle.GetRadianti(dAngle)));
+            double dDrop = Math.Abs(dDist * Math.Tan(AnpConvertAngle.GetRadianti(dAngle)));
             if (bIsBaseSup)
             {
-                d = 0.0 - d;
+                dDrop = 0.0 - dDrop;
             }
             if (AnpPromptMng.GetEntityById(cGroupId, out DBObject entity))
             {
@@ -322,7 +322,7 @@ internal partial class AnpTerrainMng
             }
             AnpPromptMng.GetEntityById(cPolyId, out DBObject cPolyEnt);
             List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
-            List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, dDist, d);
+            List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, dDist, dDrop);
             Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(offsetPoly3D);
             acad3DPolyline.Layer = (cPolyEnt as Autodesk.AutoCAD.DatabaseServices.Entity).Layer;
             acad3DPolyline.Closed = (cPolyEnt as Curve).Closed;
