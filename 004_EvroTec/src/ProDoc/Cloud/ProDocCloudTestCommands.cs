@@ -11,7 +11,7 @@ using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 namespace EvroTec.ProDoc.Cloud;
 
 /// <summary>
-/// Comandi di sviluppo del Blocco 7: niente UI Session Manager, lo scopo è
+/// Comandi di sviluppo dell'invio al cloud: niente UI Session Manager, lo scopo è
 /// verificare end-to-end gli strati sotto e leggere l'esito nella riga di
 /// comando.
 ///
