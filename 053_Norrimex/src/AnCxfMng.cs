@@ -57,7 +57,7 @@ namespace Norrimex
                     else if (item == "BORDO" || item == "BORDO\\")
                     {
                         List<AnPoint3d> anPoint3ds = new List<AnPoint3d>();
-                        string str = pStreamReader.ReadLine();
+                        string csBorderName = pStreamReader.ReadLine();
                         item = pStreamReader.ReadLine();
                         dHeight = Norrimex.AnUtility.ConvertToDouble(item);
                         if (dScale != 0)
@@ -77,25 +77,25 @@ namespace Norrimex
                         // rotated baseline. With a rotation of 0 and a height of 1, Y drops by 1
                         // and X is unchanged. Rotation is passed to Math.Cos and Math.Sin as
                         // radians.
-                        double num = - (Math.Cos(dRotation) * dHeight);
-                        double num1 = Math.Sin(dRotation) * dHeight;
-                        exES += num1;
-                        nyES += num;
+                        double dShiftY = - (Math.Cos(dRotation) * dHeight);
+                        double dShiftX = Math.Sin(dRotation) * dHeight;
+                        exES += dShiftX;
+                        nyES += dShiftY;
                         pStreamReader.ReadLine();
                         pStreamReader.ReadLine();
                         item = pStreamReader.ReadLine();
                         // The first count gives lines that are skipped one per entry. The second
                         // count gives vertices, and each vertex takes two lines, X then Y.
-                        long anInteger = (long)Norrimex.AnUtility.ConvertToDouble(item);
+                        long nSkippedLines = (long)Norrimex.AnUtility.ConvertToDouble(item);
                         item = pStreamReader.ReadLine();
-                        long num2 = (long)Norrimex.AnUtility.ConvertToDouble(item);
+                        long nVertices = (long)Norrimex.AnUtility.ConvertToDouble(item);
                         long li = 0;
-                        for (li = 0; li < anInteger; li++)
+                        for (li = 0; li < nSkippedLines; li++)
                         {
                             pStreamReader.ReadLine();
                         }
                         li = 0;
-                        for (li = 0; li < num2; li++)
+                        for (li = 0; li < nVertices; li++)
                         {
                             item = pStreamReader.ReadLine();
                             double exE = Norrimex.AnUtility.ConvertToDouble(item);
@@ -118,12 +118,12 @@ namespace Norrimex
                         // The border name decides the layer. A name containing "+" is checked
                         // before "STRADA" and wins if both appear. Only plain borders get a name
                         // label.
-                        if (str.Contains("+"))
+                        if (csBorderName.Contains("+"))
                         {
                             Program.LayerMng.Create("FABBRICATO", 1, out lo);
                             Program.PromptMng.AddPolyline(anPoint3ds, "FABBRICATO", false, out double dLength, out lpVertices, false);
                         }
-                        else if (str.Contains("STRADA"))
+                        else if (csBorderName.Contains("STRADA"))
                         {
                             Program.LayerMng.Create("STRADA", 2, out lo);
                             Program.PromptMng.AddPolyline(anPoint3ds, "STRADA", false, out double dLength, out lpVertices, false);
@@ -133,7 +133,7 @@ namespace Norrimex
                             Program.LayerMng.Create("BORDO", -1, out lo);
                             Program.LayerMng.Create("BORDO_TESTO", 4, out lo);
                             Program.PromptMng.AddPolyline(anPoint3ds, "BORDO", false, out double dLength, out lpVertices, false);
-                            Program.PromptMng.AddText(str, exES, nyES, 0.0, dHeight, dRotation, "BORDO_TESTO", out long alTxtId);
+                            Program.PromptMng.AddText(csBorderName, exES, nyES, 0.0, dHeight, dRotation, "BORDO_TESTO", out long alTxtId);
                         }
                     }
                     else if (item == "LINEA\\" || item == "LINEA")
@@ -141,16 +141,16 @@ namespace Norrimex
                         item = pStreamReader.ReadLine();
                         // The first value is passed to AddLine as an integer after the layer name.
                         // The second value is the vertex count; consecutive vertices are joined by lines.
-                        int num3 = (int)Norrimex.AnUtility.ConvertToDouble(item);
+                        int nColorIndex = (int)Norrimex.AnUtility.ConvertToDouble(item);
                         item = pStreamReader.ReadLine();
-                        long num4 = (long)Norrimex.AnUtility.ConvertToDouble(item);
+                        long nVertices = (long)Norrimex.AnUtility.ConvertToDouble(item);
                         Program.LayerMng.Create("LINEA", 7, out lo);
-                        long num5 = 0;
+                        long nLineId = 0;
                         double startX = 0;
                         double startY = 0;
                         double endX = 0;
                         double endY = 0;
-                        for (long lv = 0; lv < num4; lv++)
+                        for (long lv = 0; lv < nVertices; lv++)
                         {
                             item = pStreamReader.ReadLine();
                             endX = Norrimex.AnUtility.ConvertToDouble(item);
@@ -158,7 +158,7 @@ namespace Norrimex
                             endY = Norrimex.AnUtility.ConvertToDouble(item);
                             if (lv > 0)
                             {
-                                Program.PromptMng.AddLine(startX, startY, 0, endX, endY, 0, "LINEA", num3, "", out num5, false);
+                                Program.PromptMng.AddLine(startX, startY, 0, endX, endY, 0, "LINEA", nColorIndex, "", out nLineId, false);
                             }
                             startX = endX;
                             startY = endY;
@@ -168,11 +168,11 @@ namespace Norrimex
                     {
                         List<AnPoint3d> anPoint3ds1 = new List<AnPoint3d>();
                         item = pStreamReader.ReadLine();
-                        long num4 = (long)Norrimex.AnUtility.ConvertToDouble(item);
+                        long nVertices = (long)Norrimex.AnUtility.ConvertToDouble(item);
                         // lpVertices is reused here as the loop counter. Each vertex takes two
                         // lines, and a count of zero or less adds no vertex but still draws a
                         // polyline call with an empty list.
-                        for (lpVertices = 0; lpVertices < num4; lpVertices++)
+                        for (lpVertices = 0; lpVertices < nVertices; lpVertices++)
                         {
                             item = pStreamReader.ReadLine();
                             double exE1 = Norrimex.AnUtility.ConvertToDouble(item);
@@ -186,9 +186,9 @@ namespace Norrimex
                     }
                     else if (item == "TESTO\\" || item == "TESTO")
                     {
-                        string str1 = pStreamReader.ReadLine();
+                        string csText = pStreamReader.ReadLine();
                         // An empty char array makes TrimEnd strip trailing white space.
-                        str1 = str1.TrimEnd(new char[0]);
+                        csText = csText.TrimEnd(new char[0]);
                         item = pStreamReader.ReadLine();
                         dHeight = Norrimex.AnUtility.ConvertToDouble(item);
                         if (dScale != 0)
@@ -209,23 +209,23 @@ namespace Norrimex
                         dStartX += dHorizDist;
                         dStartY += dRadialDist;
                         Program.LayerMng.Create("TESTO", 7, out lo);
-                        Program.PromptMng.AddText(str1, dStartX, dStartY, 0.0, dHeight, dRotation, "TESTO", out long alTxtId);
+                        Program.PromptMng.AddText(csText, dStartX, dStartY, 0.0, dHeight, dRotation, "TESTO", out long alTxtId);
                     }
                     else if (item == "FIDUCIALE" || item == "FIDUCIALE\\")
                     {
-                        string str2 = pStreamReader.ReadLine();
-                        str2 = str2.TrimEnd(new char[0]);
+                        string csName = pStreamReader.ReadLine();
+                        csName = csName.TrimEnd(new char[0]);
                         // The first line after the name is skipped, then X and Y are read, and the
                         // two trailing lines are skipped. The anchor is not shifted.
                         pStreamReader.ReadLine();
-                        string item1 = pStreamReader.ReadLine();
-                        double dHorizDist1 = Norrimex.AnUtility.ConvertToDouble(item1);
-                        string str3 = pStreamReader.ReadLine();
-                        double dRadialDist1 = Norrimex.AnUtility.ConvertToDouble(str3);
+                        string csPosX = pStreamReader.ReadLine();
+                        double dPosX = Norrimex.AnUtility.ConvertToDouble(csPosX);
+                        string csPosY = pStreamReader.ReadLine();
+                        double dPosY = Norrimex.AnUtility.ConvertToDouble(csPosY);
                         pStreamReader.ReadLine();
                         pStreamReader.ReadLine();
                         Program.LayerMng.Create("FIDUCIALE", 3, out lo);
-                        Program.PromptMng.AddText(str2, dHorizDist1, dRadialDist1, 0.0, dHeight, dRotation, "FIDUCIALE", out long alTxtId);
+                        Program.PromptMng.AddText(csName, dPosX, dPosY, 0.0, dHeight, dRotation, "FIDUCIALE", out long alTxtId);
                     }
                     else if (item == "SIMBOLO" || item == "SIMBOLO\\")
                     {
@@ -239,7 +239,7 @@ namespace Norrimex
                     else if (item == "RIFERIMENTO_RASTER")
                     {
                         // This is read as the raster file path passed to InsertRasterImage.
-                        string str4 = pStreamReader.ReadLine();
+                        string csImagePath = pStreamReader.ReadLine();
                         item = pStreamReader.ReadLine();
                         double dx = Norrimex.AnUtility.ConvertToDouble(item);
                         item = pStreamReader.ReadLine();
@@ -260,9 +260,9 @@ namespace Norrimex
                         Norrimex.AnUtility.ConvertToDouble(item);
                         AnPoint3d anPoint3d = new AnPoint3d(dx, dy, 0);
                         Program.LayerMng.Create("RIFERIMENTO_RASTER", 7, out lo);
-                        bool flag = Program.PromptMng.InsertRasterImage(str4, anPoint3d, "RIFERIMENTO_RASTER", 1, 1, out long alImageId);
+                        bool bInserted = Program.PromptMng.InsertRasterImage(csImagePath, anPoint3d, "RIFERIMENTO_RASTER", 1, 1, out long alImageId);
                         // Orientation is applied only when the image was placed.
-                        if (flag)
+                        if (bInserted)
                         {
                             Program.PromptMng.SetImageOrientation(alImageId, dx, dy, dRotation1, dXAxisRotation, dYAxisRotation, dZAxisRotation);
                         }
