@@ -88,31 +88,31 @@ namespace DorbeVan
         // nothing is shown.
         if (beginSection.SequenceEqual(scannedSection))
         {
-          uint num1 = binaryReader.ReadUInt32();
-          byte num2 = binaryReader.ReadByte();
+          uint imageAreaSize = binaryReader.ReadUInt32();
+          byte entryCount = binaryReader.ReadByte();
 
-                    int converterSwitchInt = 0;
+                    int imageOffset = 0;
                     int lenght = 0;
 
-                    bool boolConverterSwitchInt = false;
+                    bool hasImage = false;
                     bool boolBody = false;
 
-          // num2 gives the number of entries. Each entry starts with a type byte. Types 1 and 3
+          // entryCount gives the number of entries. Each entry starts with a type byte. Types 1 and 3
           // are followed by two ints that are skipped. Type 2 gives the offset and length of the
           // data used for the image. Any other type reads no extra bytes.
-          for (int index = 1; index <= (int) num2; ++index)
+          for (int index = 1; index <= (int) entryCount; ++index)
           {
-            byte num3 = binaryReader.ReadByte();
-            switch (num3)
+            byte entryType = binaryReader.ReadByte();
+            switch (entryType)
             {
               case 1:
                 binaryReader.ReadInt32();
                 binaryReader.ReadInt32();
                 continue;
               case 2:
-                converterSwitchInt = binaryReader.ReadInt32();
+                imageOffset = binaryReader.ReadInt32();
                 lenght = binaryReader.ReadInt32();
-                boolConverterSwitchInt = true;
+                hasImage = true;
                 continue;
               case 3:
                 break;
@@ -124,9 +124,9 @@ namespace DorbeVan
             boolBody = true;
           }
           // Only an entry of type 2 yields an image. If several are present, the last one wins.
-          if (boolConverterSwitchInt)
+          if (hasImage)
           {
-            binaryReader.BaseStream.Seek((long) converterSwitchInt, SeekOrigin.Begin);
+            binaryReader.BaseStream.Seek((long) imageOffset, SeekOrigin.Begin);
             // Fourteen header bytes are put before the data read from the file. For example,
             // lenght = 1000 gives a 1014-byte buffer with the data copied from index 14.
             byte[] updatedBufferBmp = new byte[lenght + 14];
