@@ -48,11 +48,10 @@ namespace DorbeVan
           return;
         }
 
-                string strFile = csFilePath;
         // FileShare.ReadWrite lets the preview be read while the drawing is still open and being
         // written by another process.
-        fileStream = new FileStream(strFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-        BinaryReader binaryReader = new BinaryReader((Stream) fileStream);
+        fileStream = new FileStream(csFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+        BinaryReader binaryReader = new BinaryReader(fileStream);
 
         //working with bitmap
         binaryReader.BaseStream.Seek(13L, SeekOrigin.Begin);
@@ -100,7 +99,7 @@ namespace DorbeVan
           // entryCount gives the number of entries. Each entry starts with a type byte. Types 1 and 3
           // are followed by two ints that are skipped. Type 2 gives the offset and length of the
           // data used for the image. Any other type reads no extra bytes.
-          for (int index = 1; index <= (int) entryCount; ++index)
+          for (int index = 1; index <= entryCount; ++index)
           {
             byte entryType = binaryReader.ReadByte();
             switch (entryType)
@@ -126,7 +125,7 @@ namespace DorbeVan
           // Only an entry of type 2 yields an image. If several are present, the last one wins.
           if (hasImage)
           {
-            binaryReader.BaseStream.Seek((long) imageOffset, SeekOrigin.Begin);
+            binaryReader.BaseStream.Seek(imageOffset, SeekOrigin.Begin);
             // Fourteen header bytes are put before the data read from the file. For example,
             // lenght = 1000 gives a 1014-byte buffer with the data copied from index 14.
             byte[] updatedBufferBmp = new byte[lenght + 14];
@@ -140,12 +139,12 @@ namespace DorbeVan
 
             byte[] buffer = new byte[lenght];
             buffer = binaryReader.ReadBytes(lenght);
-            buffer.CopyTo((Array) updatedBufferBmp, 14);
+            buffer.CopyTo(updatedBufferBmp, 14);
             var memoryStream = new MemoryStream(updatedBufferBmp);
             // GDI+ needs the source stream to stay open for the whole life of the Bitmap, so
             // memoryStream is not disposed here.
-            var bitmap = new Bitmap((Stream) memoryStream);
-            this.m_cPictureBox.Image = (Image) bitmap;
+            var bitmap = new Bitmap(memoryStream);
+            this.m_cPictureBox.Image = bitmap;
           }
         }
       }
