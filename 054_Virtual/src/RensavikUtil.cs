@@ -21,8 +21,8 @@ namespace Virtual
             {
                 return;
             }
-            Autodesk.AutoCAD.Interop.AcadApplication csAcAppl = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication as Autodesk.AutoCAD.Interop.AcadApplication;
-            IntPtr hwnd = new IntPtr(csAcAppl.HWND);
+            Autodesk.AutoCAD.Interop.AcadApplication cAcAppl = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication as Autodesk.AutoCAD.Interop.AcadApplication;
+            IntPtr hwnd = new IntPtr(cAcAppl.HWND);
             RensavikUtil.SetFocus(hwnd);
         }
         
@@ -33,12 +33,12 @@ namespace Virtual
         public static void DecompressZip(string csSrcFile, string csDestFolder)
         {
             Shell32.ShellClass shellClass = new Shell32.ShellClass();
-            Shell32.Folder folder = shellClass.NameSpace(csSrcFile);
-            Shell32.Folder folder2 = shellClass.NameSpace(csDestFolder);
-            Shell32.FolderItems folderItems = folder.Items();
-            folder2.CopyHere(folderItems, 4 | 16);
-            int num = RensavikUtil.RecurseCount(folderItems);
-            while (RensavikUtil.RecurseCount(folder2.Items()) < num)
+            Shell32.Folder srcFolder = shellClass.NameSpace(csSrcFile);
+            Shell32.Folder destFolder = shellClass.NameSpace(csDestFolder);
+            Shell32.FolderItems folderItems = srcFolder.Items();
+            destFolder.CopyHere(folderItems, 4 | 16);
+            int srcItemCount = RensavikUtil.RecurseCount(folderItems);
+            while (RensavikUtil.RecurseCount(destFolder.Items()) < srcItemCount)
             {
                 System.Threading.Thread.Sleep(100);
             }
@@ -48,33 +48,33 @@ namespace Virtual
         {
             // ExecutingAssemblyFolderPath is joined with no separator, so it has to end in one
             // already. If unzip.exe is missing, the Shell extraction is used instead.
-            string text = RensavikCommon.ExecutingAssemblyFolderPath + "unzip.exe";
-            if (!File.Exists(text))
+            string csUnzipPath = RensavikCommon.ExecutingAssemblyFolderPath + "unzip.exe";
+            if (!File.Exists(csUnzipPath))
             {
                 RensavikUtil.DecompressZip(csSrcFile, csDestFolder);
                 return;
             }
-            ProcessStartInfo processStartInfo = new ProcessStartInfo(text);
+            ProcessStartInfo processStartInfo = new ProcessStartInfo(csUnzipPath);
             processStartInfo.CreateNoWindow = true;
-            string empty = string.Empty;
+            string csArguments = string.Empty;
             // Paths that contain spaces are quoted so the tool receives them as single arguments.
             if (csSrcFile.IndexOf(" ") != -1)
             {
-                empty = empty + '"' + csSrcFile + '"';
+                csArguments = csArguments + '"' + csSrcFile + '"';
             }
             else
             {
-                empty += csSrcFile;
+                csArguments += csSrcFile;
             }
             if (csDestFolder.IndexOf(" ") != -1)
             {
-                empty = empty + " \"" + csDestFolder + '"';
+                csArguments = csArguments + " \"" + csDestFolder + '"';
             }
             else
             {
-                empty = empty + " " + csDestFolder;
+                csArguments = csArguments + " " + csDestFolder;
             }
-            processStartInfo.Arguments = empty;
+            processStartInfo.Arguments = csArguments;
             processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             Process process = Process.Start(processStartInfo);
             // Blocks the caller until extraction ends, so the files exist when this returns.
@@ -86,20 +86,20 @@ namespace Virtual
         /// </summary>
         private static int RecurseCount(Shell32.FolderItems Source)
         {
-            int num = 0;
+            int count = 0;
             foreach (Shell32.FolderItem folderItem in Source)
             {
                 if (folderItem.IsFolder)
                 {
-                    num++;
-                    num += RensavikUtil.RecurseCount(((Shell32.Folder)folderItem.GetFolder).Items());
+                    count++;
+                    count += RensavikUtil.RecurseCount(((Shell32.Folder)folderItem.GetFolder).Items());
                 }
                 else
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -109,21 +109,21 @@ namespace Virtual
         /// </summary>
         public static int PointInTriangle(Point3d cPointa, Point3d cPointb, Point3d cPointc, Point3d cPointp)
         {
-            int num = RensavikUtil.Segno(cPointa, cPointb, cPointc);
-            if (num == 0)
+            int triangleSign = RensavikUtil.Segno(cPointa, cPointb, cPointc);
+            if (triangleSign == 0)
             {
                 return 0;
             }
             // Each product compares which side of an edge p lies on with the side of the opposite
             // vertex. A negative product means p is across that edge.
-            double num2 = (double)num * (double)RensavikUtil.Segno(cPointa, cPointb, cPointp);
-            double num3 = (double)RensavikUtil.Segno(cPointb, cPointc, cPointa) * (double)RensavikUtil.Segno(cPointb, cPointc, cPointp);
-            double num4 = (double)RensavikUtil.Segno(cPointc, cPointa, cPointb) * (double)RensavikUtil.Segno(cPointc, cPointa, cPointp);
-            if (num2 < 0.0 || num3 < 0.0 || num4 < 0.0)
+            double sideAB = (double)triangleSign * (double)RensavikUtil.Segno(cPointa, cPointb, cPointp);
+            double sideBC = (double)RensavikUtil.Segno(cPointb, cPointc, cPointa) * (double)RensavikUtil.Segno(cPointb, cPointc, cPointp);
+            double sideCA = (double)RensavikUtil.Segno(cPointc, cPointa, cPointb) * (double)RensavikUtil.Segno(cPointc, cPointa, cPointp);
+            if (sideAB < 0.0 || sideBC < 0.0 || sideCA < 0.0)
             {
                 return 0;
             }
-            if (num2 == 0.0 || num3 == 0.0 || num4 == 0.0)
+            if (sideAB == 0.0 || sideBC == 0.0 || sideCA == 0.0)
             {
                 return 1;
             }
@@ -136,13 +136,13 @@ namespace Virtual
         /// </summary>
         private static int Segno(Point3d cPointa, Point3d cPointb, Point3d cPointp)
         {
-            double num = Math.Pow(18.0, -6.0);
-            double num2 = cPointp.X * (cPointa.Y - cPointb.Y) - cPointp.Y * (cPointa.X - cPointb.X) + cPointa.X * cPointb.Y - cPointa.Y * cPointb.X;
-            if (Math.Abs(num2) < num)
+            double tolerance = Math.Pow(18.0, -6.0);
+            double cross = cPointp.X * (cPointa.Y - cPointb.Y) - cPointp.Y * (cPointa.X - cPointb.X) + cPointa.X * cPointb.Y - cPointa.Y * cPointb.X;
+            if (Math.Abs(cross) < tolerance)
             {
                 return 0;
             }
-            if (num2 > 0.0)
+            if (cross > 0.0)
             {
                 return 1;
             }
