@@ -78,8 +78,8 @@ public static class HelmertSolver
         double cxa = sxa / n, cya = sya / n;
 
         // Accumulo delle sommatorie sulla forma chiusa.
-        double num1 = 0, den = 0;
-        double num2 = 0;
+        double numA = 0, den = 0;
+        double numB = 0;
         foreach (var p in inclusi)
         {
             double dxs = p.Storico.X - cxs;
@@ -87,9 +87,9 @@ public static class HelmertSolver
             double dxa = p.Attuale.X - cxa;
             double dya = p.Attuale.Y - cya;
 
-            num1 += dxa * dxs + dya * dys;
+            numA += dxa * dxs + dya * dys;
             den += dxs * dxs + dys * dys;
-            num2 += dya * dxs - dxa * dys;
+            numB += dya * dxs - dxa * dys;
         }
 
         double a, b;
@@ -101,8 +101,8 @@ public static class HelmertSolver
         }
         else
         {
-            a = num1 / den;
-            b = num2 / den;
+            a = numA / den;
+            b = numB / den;
         }
 
         // Traslazione riferita ai centroidi.
