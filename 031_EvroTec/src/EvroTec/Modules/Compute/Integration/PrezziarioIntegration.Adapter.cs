@@ -103,7 +103,7 @@ public sealed class PrezziarioToolAdapter : IPrezziarioProvider, IDisposable
     }
 
     /// <summary>
-    /// Suggerisce un WBS code per SCP-056 in base alla macro-categoria del prezziario.
+    /// Suggerisce un WBS code in base alla macro-categoria del prezziario.
     /// </summary>
     private static string? SuggestWbsNode(string? category, string code)
     {
@@ -194,7 +194,7 @@ public sealed class PrezziarioToolAdapter : IPrezziarioProvider, IDisposable
 
     /// <summary>
     /// Descrizione del prezziario attivo.
-    /// Usata dal palette SCP-056 per mostrarla nell'header.
+    /// Usata dal palette per mostrarla nell'header.
     /// </summary>
     public string ActivePricelistDescription
         => $"{_service.ActivePricelistName} ({_service.ActivePricelistYear})";
@@ -209,7 +209,7 @@ public sealed class PrezziarioToolAdapter : IPrezziarioProvider, IDisposable
 
     /// <summary>
     /// Mapping voce-da-categoria dei prezziari regionali italiani.
-    /// La prima categoria nel nome del capitolo determina il Level 1 WBS SCP-056.
+    /// La prima categoria nel nome del capitolo determina il Level 1 WBS.
     /// </summary>
     private static readonly (string Keyword, string WbsCode)[] ExplicitCategoryMap =
     {
