@@ -584,8 +584,8 @@ namespace EvroTec.Core.BIM.Data {
                         off = offs[0].Clone() as Curve;
                     } finally {
                         if (offs != null) {
-                            foreach (DBObject obj2 in offs)
-                                if (!obj2.IsDisposed) obj2.Dispose();
+                            foreach (DBObject obj in offs)
+                                if (!obj.IsDisposed) obj.Dispose();
                             offs.Dispose();
                         }
                     }
