@@ -1579,19 +1579,19 @@ namespace Norrimex
             // without a name starts straight with X. Only the comment text before the first '@' is
             // written. For example, "muro@12" becomes "muro".
             TextWriter tw = new StreamWriter(strAsciiFileTot);
-            string str = "";
+            string csLine = "";
             foreach (AnGlobalPoint cPnt in cItemsList)
             {
-                str = "";
+                csLine = "";
                 if (!String.IsNullOrEmpty(cPnt.Nome))
-                    str = cPnt.Nome + "|";
-                str += cPnt.Position.X.ToString("f3") + "|";
-                str += cPnt.Position.Y.ToString("f3") + "|";
-                str += cPnt.Position.Z.ToString("f3");
+                    csLine = cPnt.Nome + "|";
+                csLine += cPnt.Position.X.ToString("f3") + "|";
+                csLine += cPnt.Position.Y.ToString("f3") + "|";
+                csLine += cPnt.Position.Z.ToString("f3");
                 // A null comment would make Split throw.
                 string cCommento = cPnt.Commento.Split('@')[0];
-                str += "|" + cCommento;
-                tw.WriteLine(str);
+                csLine += "|" + cCommento;
+                tw.WriteLine(csLine);
             }
             tw.Flush();
             tw.Close();
