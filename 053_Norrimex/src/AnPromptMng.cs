@@ -2105,8 +2105,7 @@ namespace Norrimex
             }
 
             TypedValue[] values = new TypedValue[1];
-            object value = csType;
-            values[0] = new TypedValue(0, value);
+            values[0] = new TypedValue(0, csType);
             SelectionFilter filter = new SelectionFilter(values);
 
             Document doc = ActiveDocument;
