@@ -2427,14 +2427,14 @@ namespace Norrimex
             // the polygon.
             double dXend = cPntSel.X + 1000;
             double dXstart = cPntSel.X - 1000;
-            for (int dGrader = 0; dGrader < 180; dGrader++)
+            for (int nDegree = 0; nDegree < 180; nDegree++)
             {
                 for (int shift = 0; shift < 50; shift++)
                 {
-                    // The angle is the degree plus shift × 0.02. For example, dGrader 10 and shift
+                    // The angle is the degree plus shift × 0.02. For example, nDegree 10 and shift
                     // 25 give 10.5°. At 90° the tangent is very large, so that line is nearly
                     // vertical.
-                    double dMovCoeff = Math.Tan(((double)dGrader + ((double)shift * 0.02)) * Math.PI / 180);
+                    double dMovCoeff = Math.Tan(((double)nDegree + ((double)shift * 0.02)) * Math.PI / 180);
                     double dMovYend = dMovCoeff * (dXend - cPntSel.X) + cPntSel.Y;
                     double dMovYstart = dMovCoeff * (dXstart - cPntSel.X) + cPntSel.Y;
 
