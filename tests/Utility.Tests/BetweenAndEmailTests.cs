@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Utility.Tests
 {
-    public class StringSuppTests
+    public class BetweenAndEmailTests
     {
         [Fact]
         public void GetBetween_EndMarkerOnlyBeforeTheStart_GivesEmpty()
