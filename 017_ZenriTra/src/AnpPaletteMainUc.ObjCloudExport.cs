@@ -21,11 +21,7 @@ namespace ZenriTra
 	{
 		private void importaFileobjToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			new List<List<Point3d>>();
-			new List<Point3d>();
 			bool centerToZero = false;
-			string strLayerName = string.Empty;
-			new List<AnpLayer>();
 			try
 			{
 				string fileFilter = "Obj files(Y Up)|*.obj|Obj files(Z Up)|*.obj|Stl|*.stl|All files|*.*";
