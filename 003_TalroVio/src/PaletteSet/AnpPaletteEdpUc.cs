@@ -59,9 +59,9 @@ namespace TalroVio.PaletteSet
             string layer = AnpPromptMng.GetCurrentLayer();
             // The cast relies on the module always raising GetLayer with an AcadEventArgs; any
             // other type throws here.
-            AcadEventArgs e2 = (AcadEventArgs)(object)e;
+            AcadEventArgs eRequest = (AcadEventArgs)(object)e;
             AcadEventArgs eArg = new AcadEventArgs();
-            string tag = e2.TAG;
+            string tag = eRequest.TAG;
             // The tag is sent back as "[tag][layer]", e.g. tag "T1" on layer "Walls" gives
             // "[T1][Walls]".
             eArg.TAG = "[" + tag + "][" + layer + "]";
@@ -77,9 +77,9 @@ namespace TalroVio.PaletteSet
                 return;
             }
             string layer = cEntityOrig.Layer;
-            AcadEventArgs e2 = (AcadEventArgs)(object)e;
+            AcadEventArgs eRequest = (AcadEventArgs)(object)e;
             AcadEventArgs eArg = new AcadEventArgs();
-            string tag = e2.TAG;
+            string tag = eRequest.TAG;
             eArg.TAG = "[" + tag + "][" + layer + "]";
             this.anCompMovModule.UpdateLayerTecnique(eArg);
         }
@@ -138,20 +138,20 @@ namespace TalroVio.PaletteSet
             DBObject cEntityOrig = e.EntDBObject as DBObject;
             AcadEventArgs acadEventArgs = new AcadEventArgs();
             // A mode other than Length or Area sends a measure of 0.
-            double length = 0.0;
+            double dMeasure = 0.0;
             if (e.ModeCalc == EntModeCalc.Length)
             {
                 acadEventArgs.ModeCalc = EntModeCalc.Length;
-                length = AnpEnt.Length((object)cEntityOrig as Entity);
+                dMeasure = AnpEnt.Length((object)cEntityOrig as Entity);
             }
             else if (e.ModeCalc == EntModeCalc.Area)
             {
                 acadEventArgs.ModeCalc = EntModeCalc.Area;
-                length = AnpEnt.Area((object)cEntityOrig as Entity);
+                dMeasure = AnpEnt.Area((object)cEntityOrig as Entity);
             }
             acadEventArgs.EntDBObject = cEntityOrig;
             acadEventArgs.HandleDbObject = cEntityOrig?.Handle.ToString();
-            this.anCompMovModule.UpdateMeasure(length, sender as MisItem, acadEventArgs);
+            this.anCompMovModule.UpdateMeasure(dMeasure, sender as MisItem, acadEventArgs);
         }
 
         public void AddMov(TarVoice cVoice)
@@ -162,7 +162,7 @@ namespace TalroVio.PaletteSet
         private void AnCompMovModule_CalcArea(object sender, EventArgs e)
         {
             Entity cEntityOrig;
-            double num = 0.0;
+            double dArea = 0.0;
             do
             {
                 // A result of 1 ends the command; any other result with no entity asks again until
@@ -174,20 +174,20 @@ namespace TalroVio.PaletteSet
                 }
             }
             while (cEntityOrig == null);
-            num = AnpEnt.Area(cEntityOrig);
-            AcadEventArgs e2 = new AcadEventArgs();
-            e2.EntDBObject = cEntityOrig;
-            e2.HandleDbObject = cEntityOrig.Handle.ToString();
-            e2.ModeCalc = EntModeCalc.Area;
+            dArea = AnpEnt.Area(cEntityOrig);
+            AcadEventArgs eMeasure = new AcadEventArgs();
+            eMeasure.EntDBObject = cEntityOrig;
+            eMeasure.HandleDbObject = cEntityOrig.Handle.ToString();
+            eMeasure.ModeCalc = EntModeCalc.Area;
             // A reactor is added only when the module returns an item, so the area stays linked to
             // that item.
-            object obj = this.anCompMovModule.SetMeasure(num, e2);
-            if (obj != null)
+            object cMisItem = this.anCompMovModule.SetMeasure(dArea, eMeasure);
+            if (cMisItem != null)
             {
                 TakeOffReactorElem cTakeOffReactor = new TakeOffReactorElem
                 {
                     EntDBObject = cEntityOrig,
-                    EntMisItem = obj,
+                    EntMisItem = cMisItem,
                     ModeCalc = EntModeCalc.Area
                 };
                 this.PrjManager.AddReactor(cTakeOffReactor);
@@ -197,7 +197,7 @@ namespace TalroVio.PaletteSet
         private void AnCompMovModule_CalcLinear(object sender, EventArgs e)
         {
             Entity cEntityOrig;
-            double num = 0.0;
+            double dLength = 0.0;
             do
             {
                 if (AnpPromptMng.SelectEntity(out cEntityOrig, "LWPOLYLINE,POLYLINE,LINE,CIRCLE,SPLINE,ARC,HATCH,DIMENSION", AnpCustomResource.msgSelectLinearEnt) == 1)
@@ -207,18 +207,18 @@ namespace TalroVio.PaletteSet
                 }
             }
             while (cEntityOrig == null);
-            num = AnpEnt.Length(cEntityOrig);
+            dLength = AnpEnt.Length(cEntityOrig);
             DBObject cEntityOrig2 = cEntityOrig;
-            AcadEventArgs e2 = new AcadEventArgs();
-            e2.EntDBObject = cEntityOrig2;
-            e2.HandleDbObject = cEntityOrig2.Handle.ToString();
-            e2.ModeCalc = EntModeCalc.Length;
+            AcadEventArgs eMeasure = new AcadEventArgs();
+            eMeasure.EntDBObject = cEntityOrig2;
+            eMeasure.HandleDbObject = cEntityOrig2.Handle.ToString();
+            eMeasure.ModeCalc = EntModeCalc.Length;
             // The length reactor is added even when SetMeasure returns null.
-            object obj = this.anCompMovModule.SetMeasure(num, e2);
+            object cMisItem = this.anCompMovModule.SetMeasure(dLength, eMeasure);
             TakeOffReactorElem cTakeOffReactor = new TakeOffReactorElem
             {
                 EntDBObject = cEntityOrig2,
-                EntMisItem = obj,
+                EntMisItem = cMisItem,
                 ModeCalc = EntModeCalc.Length
             };
             this.PrjManager.AddReactor(cTakeOffReactor);
