@@ -59,7 +59,7 @@ namespace TalroVio.PaletteSet
             string layer = AnpPromptMng.GetCurrentLayer();
             // The cast relies on the module always raising GetLayer with an AcadEventArgs; any
             // other type throws here.
-            AcadEventArgs eRequest = (AcadEventArgs)(object)e;
+            AcadEventArgs eRequest = (AcadEventArgs)e;
             AcadEventArgs eArg = new AcadEventArgs();
             string tag = eRequest.TAG;
             // The tag is sent back as "[tag][layer]", e.g. tag "T1" on layer "Walls" gives
@@ -77,7 +77,7 @@ namespace TalroVio.PaletteSet
                 return;
             }
             string layer = cEntityOrig.Layer;
-            AcadEventArgs eRequest = (AcadEventArgs)(object)e;
+            AcadEventArgs eRequest = (AcadEventArgs)e;
             AcadEventArgs eArg = new AcadEventArgs();
             string tag = eRequest.TAG;
             eArg.TAG = "[" + tag + "][" + layer + "]";
@@ -104,7 +104,7 @@ namespace TalroVio.PaletteSet
             if (AnpGraphMng.SnapshotRectToBitmap(cPointStart, cPointCorner, Autodesk.AutoCAD.GraphicsInterface.VisualStyleType.Brighten, out Bitmap outBitmap))
             {
                 new AtkReportEntDlg(outBitmap, e.MovItem).ShowDialog();
-                ((Image)outBitmap).Dispose();
+                outBitmap.Dispose();
             }
         }
 
@@ -113,12 +113,12 @@ namespace TalroVio.PaletteSet
             DBObject cEntityOrig = e.EntDBObject as DBObject;
             // The entity is highlighted as a transient while the report is open and the highlight
             // is removed after the dialog closes.
-            AnpUtil.DrawTransient((object)cEntityOrig as Entity, createTransient: true);
+            AnpUtil.DrawTransient(cEntityOrig as Entity, createTransient: true);
             new AnpGraphMng();
             Bitmap cBitmap = AnpGraphMng.SnapshotEntToBitmap(cEntityOrig, Autodesk.AutoCAD.GraphicsInterface.VisualStyleType.Brighten);
             new AtkReportEntDlg(cBitmap, e.MovItem).ShowDialog();
             cBitmap.Dispose();
-            AnpUtil.DrawTransient((object)cEntityOrig as Entity, createTransient: false);
+            AnpUtil.DrawTransient(cEntityOrig as Entity, createTransient: false);
         }
 
         private void AnCompMovModule_InsertBlock(object sender, MisItemEventArgs e)
@@ -142,12 +142,12 @@ namespace TalroVio.PaletteSet
             if (e.ModeCalc == EntModeCalc.Length)
             {
                 acadEventArgs.ModeCalc = EntModeCalc.Length;
-                dMeasure = AnpEnt.Length((object)cEntityOrig as Entity);
+                dMeasure = AnpEnt.Length(cEntityOrig as Entity);
             }
             else if (e.ModeCalc == EntModeCalc.Area)
             {
                 acadEventArgs.ModeCalc = EntModeCalc.Area;
-                dMeasure = AnpEnt.Area((object)cEntityOrig as Entity);
+                dMeasure = AnpEnt.Area(cEntityOrig as Entity);
             }
             acadEventArgs.EntDBObject = cEntityOrig;
             acadEventArgs.HandleDbObject = cEntityOrig?.Handle.ToString();
