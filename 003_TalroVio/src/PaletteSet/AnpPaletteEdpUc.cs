@@ -208,16 +208,15 @@ namespace TalroVio.PaletteSet
             }
             while (cEntityOrig == null);
             dLength = AnpEnt.Length(cEntityOrig);
-            DBObject cEntityOrig2 = cEntityOrig;
             AcadEventArgs eMeasure = new AcadEventArgs();
-            eMeasure.EntDBObject = cEntityOrig2;
-            eMeasure.HandleDbObject = cEntityOrig2.Handle.ToString();
+            eMeasure.EntDBObject = cEntityOrig;
+            eMeasure.HandleDbObject = cEntityOrig.Handle.ToString();
             eMeasure.ModeCalc = EntModeCalc.Length;
             // The length reactor is added even when SetMeasure returns null.
             object cMisItem = this.anCompMovModule.SetMeasure(dLength, eMeasure);
             TakeOffReactorElem cTakeOffReactor = new TakeOffReactorElem
             {
-                EntDBObject = cEntityOrig2,
+                EntDBObject = cEntityOrig,
                 EntMisItem = cMisItem,
                 ModeCalc = EntModeCalc.Length
             };
