@@ -916,8 +916,8 @@ namespace AnPregeoMngr
             }
             m_Cad.Clear();
             m_cSurvey.Clear();
-            var num = Analist.EngineImport(m_hEngine, csPathFile, 1);
-            if (num != 0)
+            var nImportResult = Analist.EngineImport(m_hEngine, csPathFile, 1);
+            if (nImportResult != 0)
             {
                 MessageBox.Show("Error opening file " + csPathFile);
                 return false;
@@ -948,11 +948,11 @@ namespace AnPregeoMngr
             if (Analist.GetErrorStatus(m_hEngine) != 0)
             {
                 int nErrorCount = Analist.GetErrorCount(m_hEngine);
-                for (int num = 0; num < nErrorCount; num++)
+                for (int nError = 0; nError < nErrorCount; nError++)
                 {
-                    string text;
-                    Analist.GetErrorAt(m_hEngine, num, out text);
-                    MessageBox.Show(text);
+                    string csError;
+                    Analist.GetErrorAt(m_hEngine, nError, out csError);
+                    MessageBox.Show(csError);
                 }
             }
             if (bZooExt)
@@ -1069,11 +1069,11 @@ namespace AnPregeoMngr
                     csData = "N";
                     return AnPregeoInterface.AnPregeoStatus.Ok;
                 }
-                string text;
+                string csLine;
                 StreamReader streamReader = new StreamReader(csFilePath);
-                while ((text = streamReader.ReadLine()) != null)
+                while ((csLine = streamReader.ReadLine()) != null)
                 {
-                    csData = csData + text + "\r\n";
+                    csData = csData + csLine + "\r\n";
                 }
                 streamReader.Close();
                 return AnPregeoInterface.AnPregeoStatus.Ok;
