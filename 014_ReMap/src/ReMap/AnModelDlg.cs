@@ -138,17 +138,17 @@ namespace ReMap
             // Rows are matched by text only. If a match exists, the layer was unchecked and its
             // row is removed. Otherwise a checked layer gets a new row whose Tag is the source
             // item.
-            foreach (ListViewItem item2 in m_cLVLayersSel.Items)
+            foreach (ListViewItem cItemSel in m_cLVLayersSel.Items)
             {
-                if (item2.Text != item.Text) continue;
-                if (item2.Checked) return;//ritorno perchè sto checkando da m_cLVLayersSel invece che da m_cLVLayers
-                item2.Remove();
+                if (cItemSel.Text != item.Text) continue;
+                if (cItemSel.Checked) return;//ritorno perchè sto checkando da m_cLVLayersSel invece che da m_cLVLayers
+                cItemSel.Remove();
                 return;
             }
             if (item.Checked)
             {
-                ListViewItem item3 = m_cLVLayersSel.Items.Add(item.Text);
-                item3.Tag = item;
+                ListViewItem cItemAdded = m_cLVLayersSel.Items.Add(item.Text);
+                cItemAdded.Tag = item;
             }
         }
 
@@ -157,15 +157,15 @@ namespace ReMap
             if (m_cLVLayersSel.SelectedItems.Count == 0) return;
             if (e.KeyValue == 46)//Delete
             {
-                var nSelected = m_cLVLayersSel.SelectedItems[0];
-                ListViewItem item = nSelected.Tag as ListViewItem;//da rimuovere
-                if (item == null) return;
+                var cItemSel = m_cLVLayersSel.SelectedItems[0];
+                ListViewItem cItemSource = cItemSel.Tag as ListViewItem;//da rimuovere
+                if (cItemSource == null) return;
 
                 // The index is read before unchecking. Unchecking the source raises ItemChecked,
                 // which can already remove this row.
-                int index = nSelected.Index;
-                item.Checked = false;
-                nSelected.Remove();
+                int index = cItemSel.Index;
+                cItemSource.Checked = false;
+                cItemSel.Remove();
 
                 // Reselects a neighbour. With rows 0 to 2, deleting row 2 leaves two rows and
                 // selects row 1.
