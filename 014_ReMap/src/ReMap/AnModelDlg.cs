@@ -86,8 +86,7 @@ namespace ReMap
                 m_cLayersSel.Add(item.Tag as AnLayer);
             }
             // With nothing checked, the dialog stays open and LayersSel is left as an empty list.
-            bool bRet = VerifyData(m_cLayersSel);
-            if (!bRet) return;
+            if (!VerifyData(m_cLayersSel)) return;
 
             DialogResult = DialogResult.OK;
             Close();
