@@ -91,15 +91,15 @@ namespace ReMap
         if (!cWayPoint.Draw)
           continue;
 
-        ListViewItem curraggio = m_LVWaypoints.Items.Add("");
+        ListViewItem cItem = m_LVWaypoints.Items.Add("");
         // This is always true because of the skip above. Setting it raises ItemChecked, which
         // writes the same value back to Draw.
-        curraggio.Checked = cWayPoint.Draw;
-        curraggio.Tag = cWayPoint;
-        curraggio.SubItems.Add(cWayPoint.NamePoint);
-        curraggio.SubItems.Add(AnpConvertAngle.DegToDms(cWayPoint.Latitude));
-        curraggio.SubItems.Add(AnpConvertAngle.DegToDms(cWayPoint.Longitude));
-        curraggio.SubItems.Add(cWayPoint.Date);
+        cItem.Checked = cWayPoint.Draw;
+        cItem.Tag = cWayPoint;
+        cItem.SubItems.Add(cWayPoint.NamePoint);
+        cItem.SubItems.Add(AnpConvertAngle.DegToDms(cWayPoint.Latitude));
+        cItem.SubItems.Add(AnpConvertAngle.DegToDms(cWayPoint.Longitude));
+        cItem.SubItems.Add(cWayPoint.Date);
       }
     }
 
@@ -371,24 +371,24 @@ namespace ReMap
 
     private void m_LVWaypoints_ItemChecked(object sender, ItemCheckedEventArgs e)
     {
-      ListViewItem iCurr = e.Item;
+      ListViewItem cItem = e.Item;
 
-      TrWayPoint cWayPoint = iCurr.Tag as TrWayPoint;
+      TrWayPoint cWayPoint = cItem.Tag as TrWayPoint;
       if (cWayPoint == null)
         return;
 
-      cWayPoint.Draw = iCurr.Checked;
+      cWayPoint.Draw = cItem.Checked;
     }
 
     private void m_lvTracce_ItemChecked(object sender, ItemCheckedEventArgs e)
     {
-      ListViewItem iCurr = e.Item;
+      ListViewItem cItem = e.Item;
 
-      TrTrack cTrack = iCurr.Tag as TrTrack;
+      TrTrack cTrack = cItem.Tag as TrTrack;
       if (cTrack == null)
         return;
 
-      cTrack.Draw = iCurr.Checked;
+      cTrack.Draw = cItem.Checked;
     }
 
     private void m_cTreeView_AfterCheck(object sender, TreeViewEventArgs e)
