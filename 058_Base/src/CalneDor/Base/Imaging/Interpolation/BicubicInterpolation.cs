@@ -447,18 +447,18 @@ namespace CalneDor.Base.Imaging.Interpolation
 
 				// Every source plane is written to the same plane index in the target. Target
 				// planes beyond the source plane count are left untouched.
-				int num = dataSource.GetLength(0x0);
+				int planes = dataSource.GetLength(0x0);
 
-				for (int l = 0x0; l < num; l++)
+				for (int l = 0x0; l < planes; l++)
 				{
-					float temp = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
-					float temp2 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
-					float temp3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
-					float temp4 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
+					float rowt0 = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
+					float rowt1 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
+					float rowt2 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
+					float rowt3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
 
 					// Rounds after clamping to 0..255, so cubic overshoot cannot wrap when cast to
 					// byte.
-					dataTarget[l, ptrY, ptrX] = (byte)GMath.Round(GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(temp, temp2, temp3, temp4, dy, dy2, dy3), 0F), 0xFF));
+					dataTarget[l, ptrY, ptrX] = (byte)GMath.Round(GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0F), 0xFF));
 				}
 			}
 		}
@@ -510,17 +510,17 @@ namespace CalneDor.Base.Imaging.Interpolation
 				int y1 = System.Math.Min(k + 0x1, boundY);
 				int y2 = System.Math.Min(k + 0x2, boundY);
 
-				int num = dataSource.GetLength(0x0);
+				int planes = dataSource.GetLength(0x0);
 
-				for (int l = 0x0; l < num; l++)
+				for (int l = 0x0; l < planes; l++)
 				{
-					float temp = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
-					float temp2 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
-					float temp3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
-					float temp4 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
+					float rowt0 = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
+					float rowt1 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
+					float rowt2 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
+					float rowt3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
 
 					// Clamped to 0..65535 before the ushort cast.
-					dataTarget[l, ptrY, ptrX] = (ushort)GMath.Round(GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(temp, temp2, temp3, temp4, dy, dy2, dy3), 0F), 0xFFFF));
+					dataTarget[l, ptrY, ptrX] = (ushort)GMath.Round(GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0F), 0xFFFF));
 				}
 			}
 		}
@@ -572,18 +572,18 @@ namespace CalneDor.Base.Imaging.Interpolation
 				int y1 = System.Math.Min(k + 0x1, boundY);
 				int y2 = System.Math.Min(k + 0x2, boundY);
 
-				int num = dataSource.GetLength(0x0);
+				int planes = dataSource.GetLength(0x0);
 
-				for (int l = 0x0; l < num; l++)
+				for (int l = 0x0; l < planes; l++)
 				{
-					float temp = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
-					float temp2 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
-					float temp3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
-					float temp4 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
+					float rowt0 = KernelBicubicInterpolationGetCubic32(dataSource[l, y0, x0], dataSource[l, y0, j], dataSource[l, y0, x1], dataSource[l, y0, x2], dx, dx2, dx3);
+					float rowt1 = KernelBicubicInterpolationGetCubic32(dataSource[l, k, x0], dataSource[l, k, j], dataSource[l, k, x1], dataSource[l, k, x2], dx, dx2, dx3);
+					float rowt2 = KernelBicubicInterpolationGetCubic32(dataSource[l, y1, x0], dataSource[l, y1, j], dataSource[l, y1, x1], dataSource[l, y1, x2], dx, dx2, dx3);
+					float rowt3 = KernelBicubicInterpolationGetCubic32(dataSource[l, y2, x0], dataSource[l, y2, j], dataSource[l, y2, x1], dataSource[l, y2, x2], dx, dx2, dx3);
 
 					// 32-bit float data is clamped to the 0..1 range on the device, whereas the
 					// per-pixel GetPixel32 for floats does no clamping.
-					dataTarget[l, ptrY, ptrX] = GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(temp, temp2, temp3, temp4, dy, dy2, dy3), 0F), 1F);
+					dataTarget[l, ptrY, ptrX] = GMath.Min(GMath.Max(KernelBicubicInterpolationGetCubic32(rowt0, rowt1, rowt2, rowt3, dy, dy2, dy3), 0F), 1F);
 				}
 			}
 		}
