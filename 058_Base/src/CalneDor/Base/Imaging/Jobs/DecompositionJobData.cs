@@ -38,7 +38,7 @@ namespace CalneDor.Base.Imaging.Jobs
         private const string PropertyLevels = "Levels";
         // Specifies the masking flag property name.
         private const string PropertyMasked = "Masked";
-        // Specifies the constraining flag property name.
+        // Specifies the precise flag property name.
         private const string PropertyPrecise = "Precise";
         // Specifies the standard deviation expansion factor property name.
         private const string PropertySigmaExpansionFactor = "SigmaExpansionFactor";
