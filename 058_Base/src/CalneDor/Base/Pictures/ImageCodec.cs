@@ -188,14 +188,14 @@ namespace CalneDor.Base.Pictures {
 		/// </summary>
 		internal static void Register(ImageCodec codec){
 			CalneDor.Core.Checks.CheckNotNull(codec);
-			string formatId = codec.Id;
-			if (Codecs.ContainsKey(formatId)) throw new InvalidOperationException(
-				String.Format(Resources.CODECS_ADD_DUPLICATED_ID_F1, formatId));
-			Codecs.Add(formatId, codec);
-			// Despite the variable name, these are format ids, not file extensions. They must
+			string codecId = codec.Id;
+			if (Codecs.ContainsKey(codecId)) throw new InvalidOperationException(
+				String.Format(Resources.CODECS_ADD_DUPLICATED_ID_F1, codecId));
+			Codecs.Add(codecId, codec);
+			// These are format ids, not file extensions. They must
 			// match the keys that FromFormatId, GetImageFormat and SetCodec look up.
-			foreach (string extension in codec.SupportedImageFormats.Select(a => a.Id))
-				if (!CodecReferences.ContainsKey(extension)) CodecReferences.Add(extension, formatId);
+			foreach (string formatId in codec.SupportedImageFormats.Select(a => a.Id))
+				if (!CodecReferences.ContainsKey(formatId)) CodecReferences.Add(formatId, codecId);
 		}
 
 		///<summary>
