@@ -20,12 +20,12 @@ sealed class StreamDecompressor
 {
     public static void CopyStream(Stream input, Stream output)
     {
-        byte[] value = new byte[4096];
+        byte[] buffer = new byte[4096];
         Inflater inflater = new Inflater(input);
-        int num;
-        while ((num = inflater.Read(value, 0, value.Length)) > 0)
+        int read;
+        while ((read = inflater.Read(buffer, 0, buffer.Length)) > 0)
         {
-            output.Write(value, 0, num);
+            output.Write(buffer, 0, read);
         }
     }
 
@@ -404,15 +404,15 @@ sealed class StreamDecompressor
         {
             while (count > 0)
             {
-                int num = this.stream.Read(data, offset, count);
-                if (num <= 0)
+                int read = this.stream.Read(data, offset, count);
+                if (read <= 0)
                 {
                     throw new EndOfStreamException();
                 }
 
-                position += num << 3;
-                offset += num;
-                count -= num;
+                position += read << 3;
+                offset += read;
+                count -= read;
             }
         }
     }
@@ -472,27 +472,27 @@ sealed class StreamDecompressor
 
         internal byte[] CopyRecent(int distance, int count)
         {
-            byte[] array = new byte[count];
+            byte[] recent = new byte[count];
 
             if (position < distance)
             {
                 int tail = distance - position;
                 if (tail < count)
                 {
-                    Array.Copy(this.buffer, size - tail, array, 0, tail);
-                    Array.Copy(this.buffer, 0, array, tail, count - tail);
+                    Array.Copy(this.buffer, size - tail, recent, 0, tail);
+                    Array.Copy(this.buffer, 0, recent, tail, count - tail);
                 }
                 else
                 {
-                    Array.Copy(this.buffer, size - tail, array, 0, count);
+                    Array.Copy(this.buffer, size - tail, recent, 0, count);
                 }
             }
             else
             {
-                Array.Copy(this.buffer, position - distance, array, 0, count);
+                Array.Copy(this.buffer, position - distance, recent, 0, count);
             }
 
-            return array;
+            return recent;
         }
     }
 }
