@@ -75,11 +75,11 @@ namespace CalneDor.Stitching
 			case ErrorMetric.Transfer:
 				foreach(ForwardEstimationPair pair in data)
 				{
-					Point point2 = this.lensModel.TransformPointInverse(pair.PointSource);
-					point2 = this.transform.TransformPoint(point2);
-					point2 = this.lensModel.TransformPointForward(point2);
-					residual[row++] = point2.X - pair.PointTarget.X;
-					residual[row++] = point2.Y - pair.PointTarget.Y;
+					Point point = this.lensModel.TransformPointInverse(pair.PointSource);
+					point = this.transform.TransformPoint(point);
+					point = this.lensModel.TransformPointForward(point);
+					residual[row++] = point.X - pair.PointTarget.X;
+					residual[row++] = point.Y - pair.PointTarget.Y;
 				}
 				return;
 			default:
@@ -99,60 +99,60 @@ namespace CalneDor.Stitching
 				this.lensModel.SetParameters(this.lensModelEstimation, parameters.SubVector(this.parameterCount - this.lensParameterCount, this.lensParameterCount).ToArray());
 			}
 			// Transform gradients do not depend on the point, so they are fetched once per call.
-			Matrix[] array2 = new Matrix[this.transformParameterCount];
-			this.transform.GetGradient(ref array2);
+			Matrix[] gradients = new Matrix[this.transformParameterCount];
+			this.transform.GetGradient(ref gradients);
 			int row = 0;
 			switch(this.ErrorMetric)
 			{
 			case ErrorMetric.SymmetricTransfer:
 				{
 					Transform inverse = this.transform.GetInverse();
-					Matrix[] array3 = new Matrix[this.transformParameterCount];
-					this.transform.GetGradientInverse(ref array3);
+					Matrix[] gradientsInverse = new Matrix[this.transformParameterCount];
+					this.transform.GetGradientInverse(ref gradientsInverse);
 					foreach(ForwardEstimationPair pair in data)
 					{
 						Point pSource = pair.PointSource;
-						Point point = this.lensModel.TransformPointInverse(pSource);
-						Point point2 = this.transform.TransformPoint(point);
+						Point sourceUndistorted = this.lensModel.TransformPointInverse(pSource);
+						Point sourceTransformed = this.transform.TransformPoint(sourceUndistorted);
 						Point pTarget = pair.PointTarget;
-						Point point3 = this.lensModel.TransformPointInverse(pTarget);
-						Point point4 = inverse.TransformPoint(point3);
-						Matrix jacobianForward = this.lensModel.GetJacobianForward(point2);
-						Matrix jacobianBackward = this.lensModel.GetJacobianForward(point4);
+						Point targetUndistorted = this.lensModel.TransformPointInverse(pTarget);
+						Point targetTransformed = inverse.TransformPoint(targetUndistorted);
+						Matrix jacobianForward = this.lensModel.GetJacobianForward(sourceTransformed);
+						Matrix jacobianBackward = this.lensModel.GetJacobianForward(targetTransformed);
 						for(int index = 0; index < this.transformParameterCount; index++)
 						{
-							Point point5 = jacobianForward.Multiply(array2[index].Multiply(point));
+							Point transformDerivativeForward = jacobianForward.Multiply(gradients[index].Multiply(sourceUndistorted));
 							// The backward rows use the gradient of the inverse transform, applied
 							// to the undistorted target point.
-							Point point6 = jacobianBackward.Multiply(array3[index].Multiply(point3));
-							jacobian[row, index] = point5.X;
-							jacobian[row + 1, index] = point5.Y;
-							jacobian[row + 2, index] = point6.X;
-							jacobian[row + 3, index] = point6.Y;
+							Point transformDerivativeBackward = jacobianBackward.Multiply(gradientsInverse[index].Multiply(targetUndistorted));
+							jacobian[row, index] = transformDerivativeForward.X;
+							jacobian[row + 1, index] = transformDerivativeForward.Y;
+							jacobian[row + 2, index] = transformDerivativeBackward.X;
+							jacobian[row + 3, index] = transformDerivativeBackward.Y;
 						}
 						if(this.lensParameterCount != 0)
 						{
-							Point[] array4 = new Point[this.lensParameterCount];
-							Point[] array5 = new Point[this.lensParameterCount];
-							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pSource, ref array4, false);
-							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pTarget, ref array5, false);
+							Point[] lensDerivativesForward = new Point[this.lensParameterCount];
+							Point[] lensDerivativesBackward = new Point[this.lensParameterCount];
+							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pSource, ref lensDerivativesForward, false);
+							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pTarget, ref lensDerivativesBackward, false);
 							for(int index = 0; index < this.lensParameterCount; index++)
 							{
 								// Lens derivatives at the source are carried through the transform
 								// before the forward lens term is added.
-								array4[index] = this.transform.TransformPoint(array4[index]);
-								array5[index] = inverse.TransformPoint(array5[index]);
+								lensDerivativesForward[index] = this.transform.TransformPoint(lensDerivativesForward[index]);
+								lensDerivativesBackward[index] = inverse.TransformPoint(lensDerivativesBackward[index]);
 							}
-							this.lensModel.GetDerivativesForward(this.lensModelEstimation, point2, ref array4, true);
-							this.lensModel.GetDerivativesForward(this.lensModelEstimation, point4, ref array5, true);
+							this.lensModel.GetDerivativesForward(this.lensModelEstimation, sourceTransformed, ref lensDerivativesForward, true);
+							this.lensModel.GetDerivativesForward(this.lensModelEstimation, targetTransformed, ref lensDerivativesBackward, true);
 							for(int index = 0; index < this.lensParameterCount; index++)
 							{
-								Point point7 = array4[index];
-								Point point8 = array5[index];
-								jacobian[row, this.transformParameterCount + index] = point7.X;
-								jacobian[row + 1, this.transformParameterCount + index] = point7.Y;
-								jacobian[row + 2, this.transformParameterCount + index] = point8.X;
-								jacobian[row + 3, this.transformParameterCount + index] = point8.Y;
+								Point lensDerivativeForward = lensDerivativesForward[index];
+								Point lensDerivativeBackward = lensDerivativesBackward[index];
+								jacobian[row, this.transformParameterCount + index] = lensDerivativeForward.X;
+								jacobian[row + 1, this.transformParameterCount + index] = lensDerivativeForward.Y;
+								jacobian[row + 2, this.transformParameterCount + index] = lensDerivativeBackward.X;
+								jacobian[row + 3, this.transformParameterCount + index] = lensDerivativeBackward.Y;
 							}
 						}
 						row += 4;
@@ -163,30 +163,30 @@ namespace CalneDor.Stitching
 				{
 					foreach(ForwardEstimationPair pair in data)
 					{
-						Point pSource2 = pair.PointSource;
-						Point point9 = this.lensModel.TransformPointInverse(pSource2);
-						Point point10 = this.transform.TransformPoint(point9);
-						Matrix jacobianForward2 = this.lensModel.GetJacobianForward(point10);
+						Point pSource = pair.PointSource;
+						Point sourceUndistorted = this.lensModel.TransformPointInverse(pSource);
+						Point sourceTransformed = this.transform.TransformPoint(sourceUndistorted);
+						Matrix jacobianForward = this.lensModel.GetJacobianForward(sourceTransformed);
 						for(int index = 0; index < this.transformParameterCount; index++)
 						{
-							Point point11 = jacobianForward2.Multiply(array2[index].Multiply(point9));
-							jacobian[row, index] = point11.X;
-							jacobian[row + 1, index] = point11.Y;
+							Point transformDerivativeForward = jacobianForward.Multiply(gradients[index].Multiply(sourceUndistorted));
+							jacobian[row, index] = transformDerivativeForward.X;
+							jacobian[row + 1, index] = transformDerivativeForward.Y;
 						}
 						if(this.lensParameterCount != 0)
 						{
-							Point[] array6 = new Point[this.lensParameterCount];
-							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pSource2, ref array6, false);
+							Point[] lensDerivativesForward = new Point[this.lensParameterCount];
+							this.lensModel.GetDerivativesInverse(this.lensModelEstimation, pSource, ref lensDerivativesForward, false);
 							for(int index = 0; index < this.lensParameterCount; index++)
 							{
-								array6[index] = this.transform.TransformPoint(array6[index]);
+								lensDerivativesForward[index] = this.transform.TransformPoint(lensDerivativesForward[index]);
 							}
-							this.lensModel.GetDerivativesForward(this.lensModelEstimation, point10, ref array6, true);
+							this.lensModel.GetDerivativesForward(this.lensModelEstimation, sourceTransformed, ref lensDerivativesForward, true);
 							for(int index = 0; index < this.lensParameterCount; index++)
 							{
-								Point point7 = array6[index];
-								jacobian[row, this.transformParameterCount + index] = point7.X;
-								jacobian[row + 1, this.transformParameterCount + index] = point7.Y;
+								Point lensDerivativeForward = lensDerivativesForward[index];
+								jacobian[row, this.transformParameterCount + index] = lensDerivativeForward.X;
+								jacobian[row + 1, this.transformParameterCount + index] = lensDerivativeForward.Y;
 							}
 						}
 						row += 2;
