@@ -116,19 +116,19 @@ namespace CalneDor.Stitching
       usedNodes = new HashSet<Int32>();
       List<NodePairCost> edgeList = new List<NodePairCost>();
       usedNodes.Add(indexStart);
-      NodePairCost item;
+      NodePairCost treeEdge;
       
       // Prim-style growth: graph stays sorted by descending weight, so the first edge with exactly
       // one endpoint in the tree is the heaviest edge that adds a new node. Edges with both or
       // neither endpoint inside are skipped, which rules out cycles. The loop stops when the start
       // node's component is fully covered, and nodes in other components stay in unprocessedNodes.
-      while ((item = graph.FirstOrDefault(a => usedNodes.Contains(a.Index1) != usedNodes.Contains(a.Index2))) != null)
+      while ((treeEdge = graph.FirstOrDefault(a => usedNodes.Contains(a.Index1) != usedNodes.Contains(a.Index2))) != null)
       {
-        usedNodes.Add(item.Index1);
-        usedNodes.Add(item.Index2);
-        edgeList.Add(item);
+        usedNodes.Add(treeEdge.Index1);
+        usedNodes.Add(treeEdge.Index2);
+        edgeList.Add(treeEdge);
         // Each step scans the list again, so the loop is quadratic in the edge count.
-        graph.Remove(item);
+        graph.Remove(treeEdge);
       }
 
       if (DebugUtils.GetLevel(typeof(PathFinder)) == DebugLevel.Full ||
@@ -144,26 +144,26 @@ namespace CalneDor.Stitching
       
       while (queue.Any())
       {
-        PathNode item2 = queue.Dequeue();
-        path.Add(item2);
+        PathNode pathNode = queue.Dequeue();
+        path.Add(pathNode);
         // The tree has no cycles, so each node is dequeued exactly once.
-        unprocessedNodes.Remove(item2.IndexCurrent);
+        unprocessedNodes.Remove(pathNode.IndexCurrent);
         
         // Creates the order in which the neighborhood nodes will be processed.
 
         IOrderedEnumerable<NodePairCost> orderedEdgeList = edgeList
-          .Where(a => a.Index1 == item2.IndexCurrent || a.Index2 == item2.IndexCurrent)
+          .Where(a => a.Index1 == pathNode.IndexCurrent || a.Index2 == pathNode.IndexCurrent)
           .OrderByDescending(a => a.Weight);
 
         // Creates new path nodes and appends them to the queue.
 
-        foreach (NodePairCost item3 in orderedEdgeList)
-          queue.Enqueue(item3.Index1 == item2.IndexCurrent ? new PathNode(item3.Index1, item3.Index2) : new PathNode(item3.Index2, item3.Index1));
+        foreach (NodePairCost edge in orderedEdgeList)
+          queue.Enqueue(edge.Index1 == pathNode.IndexCurrent ? new PathNode(edge.Index1, edge.Index2) : new PathNode(edge.Index2, edge.Index1));
         
         // Removes processed edges.
 
-        foreach (NodePairCost item4 in orderedEdgeList)
-          edgeList.Remove(item4);
+        foreach (NodePairCost edge in orderedEdgeList)
+          edgeList.Remove(edge);
       }
 
       return path;
