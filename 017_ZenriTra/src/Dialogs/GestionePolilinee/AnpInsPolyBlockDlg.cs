@@ -60,32 +60,32 @@ namespace ZenriTra.Dialogs.GestionePolilinee
         {
             InitializeComponent();
             Align = true;
-            string value;
+            string csPrefix;
 
-            if (AnpPromptMng.GetDicString("BLK_PREFIX", out value))
+            if (AnpPromptMng.GetDicString("BLK_PREFIX", out csPrefix))
             {
-                cPrefix.Text = value;
+                cPrefix.Text = csPrefix;
             }
 
-            double value2;
+            double dHText;
             
-            if (AnpPromptMng.GetDicDouble("BLK_HTEXT", out value2))
+            if (AnpPromptMng.GetDicDouble("BLK_HTEXT", out dHText))
             {
                 // Convert.ToDecimal does not clamp; a stored height above the control's 10000
                 // maximum makes setting Value throw.
-                cHText.Value = Convert.ToDecimal(value2);
+                cHText.Value = Convert.ToDecimal(dHText);
             }
 
-            int value3;
+            int nStartFrom;
             
-            if (AnpPromptMng.GetDicInt("BLK_NSTARTFROM", out value3))
+            if (AnpPromptMng.GetDicInt("BLK_NSTARTFROM", out nStartFrom))
             {
-                cStartFrom.Value = value3;
+                cStartFrom.Value = nStartFrom;
             }
 
-            object value4;
+            object cBlkRefHandle;
 
-            if (AnpPromptMng.GetDicObject("BLK_BLKREF", out value4))
+            if (AnpPromptMng.GetDicObject("BLK_BLKREF", out cBlkRefHandle))
             {
                 try
                 {
@@ -93,18 +93,18 @@ namespace ZenriTra.Dialogs.GestionePolilinee
                     // The stored value is a handle boxed as long; the cast throws if something
                     // else was saved under BLK_BLKREF, and the catch only logs the message so the
                     // dialog still opens with no block chosen.
-                    AnpPromptMng.GetObjectIdByHandle((long)value4, out objectId);
+                    AnpPromptMng.GetObjectIdByHandle((long)cBlkRefHandle, out objectId);
                     InsBlock = AnpPromptMng.GetEntityById(objectId);
-                    var blockReference4 = InsBlock as BlockReference;
+                    var blockReference = InsBlock as BlockReference;
                     // If the saved handle now points at a different kind of entity, the cast gives
                     // null and the next line throws into the catch. mBlockName.Tag then stays null
                     // and OK will ask for a block again.
-                    mBlockName.Text = blockReference4.Name;
-                    mBlockName.Tag = blockReference4;
+                    mBlockName.Text = blockReference.Name;
+                    mBlockName.Tag = blockReference;
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    AnpPromptMng.WriteMessage(ex2.Message);
+                    AnpPromptMng.WriteMessage(ex.Message);
                 }
             }
 
@@ -120,25 +120,25 @@ namespace ZenriTra.Dialogs.GestionePolilinee
 
         private void m_cLblSelDist_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Point3d point3d = new Point3d();
-            Point3d point3d2 = new Point3d();
+            Point3d cPtFrom = new Point3d();
+            Point3d cPtTo = new Point3d();
             // A non-zero prompt result means the pick was cancelled; the current step is left
             // unchanged.
-            if (AnpPromptMng.SelectPoint(out point3d, "From Point:") > 0)
+            if (AnpPromptMng.SelectPoint(out cPtFrom, "From Point:") > 0)
             {
                 return;
             }
 
-            if (AnpPromptMng.SelectPoint(out point3d2, point3d, "To Point:") > 0)
+            if (AnpPromptMng.SelectPoint(out cPtTo, cPtFrom, "To Point:") > 0)
             {
                 return;
             }
 
             // Z is dropped so the picked distance is measured in plan. For example, points (0,0,5)
             // and (3,4,0) give a step of 5, not the 3D length.
-            var point3d3 = new Point3d(point3d.X, point3d.Y, 0.0);
-            var point3d4 = new Point3d(point3d2.X, point3d2.Y, 0.0);
-            m_NumDist2D.Value = Math.Min(Convert.ToDecimal(point3d3.DistanceTo(point3d4)), m_NumDist2D.Maximum);
+            var cPtFrom2D = new Point3d(cPtFrom.X, cPtFrom.Y, 0.0);
+            var cPtTo2D = new Point3d(cPtTo.X, cPtTo.Y, 0.0);
+            m_NumDist2D.Value = Math.Min(Convert.ToDecimal(cPtFrom2D.DistanceTo(cPtTo2D)), m_NumDist2D.Maximum);
         }
 
         private void m_cBlkPick_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
