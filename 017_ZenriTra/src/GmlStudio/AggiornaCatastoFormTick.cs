@@ -58,32 +58,32 @@ namespace GmlStudio
 
                         XmlNodeList MyNodes = node.ChildNodes;
                         XmlNode polygon = node.SelectSingleNode(".//gml:Polygon", nsManager);
-                        foreach (XmlNode item in MyNodes)
+                        foreach (XmlNode feature in MyNodes)
                         {
-                            XmlAttribute? item2 = item.Attributes["gml:id"];
-                            foreach (XmlNode item3 in item.ChildNodes)
+                            XmlAttribute? featureId = feature.Attributes["gml:id"];
+                            foreach (XmlNode property in feature.ChildNodes)
                             {
-                                name = item3.Name;
-                                foreach (XmlNode item4 in item3.ChildNodes)
+                                name = property.Name;
+                                foreach (XmlNode surface in property.ChildNodes)
                                 {
-                                    name = item4.Name;
+                                    name = surface.Name;
                                     // A MultiSurface is found only at this fixed depth: member,
                                     // feature, property, surface.
                                     if (name == "gml:MultiSurface")
                                     {
-                                        foreach (XmlNode item5 in item4.ChildNodes)
+                                        foreach (XmlNode surfaceMember in surface.ChildNodes)
                                         {
-                                            name = item5.Name;
-                                            foreach (XmlNode item6 in item5.ChildNodes)
+                                            name = surfaceMember.Name;
+                                            foreach (XmlNode surfacePolygon in surfaceMember.ChildNodes)
                                             {
                                                 // Only the exterior ring text is read when present, so each
                                                 // child of a surface member becomes one polygon without holes.
-                                                string s = (item6["gml:exterior"] ?? item6).InnerText;
+                                                string ringText = (surfacePolygon["gml:exterior"] ?? surfacePolygon).InnerText;
 
-                                                List<(double X, double Y)> asd = ConvertiStringaInCoordinate(s);
+                                                List<(double X, double Y)> coordinates = ConvertiStringaInCoordinate(ringText);
 
                                                 GmlMapPolygon pol = new GmlMapPolygon();
-                                                pol.Items = asd;
+                                                pol.Items = coordinates;
                                                 this.Items.Add(pol);
                                             }
                                         }
