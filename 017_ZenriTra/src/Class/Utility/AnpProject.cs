@@ -83,16 +83,16 @@ namespace ZenriTra.Class.Utility
             ContoursPoints = new List<AnpPoint>();
             foreach (AnpPoint cPoint in lstPoints)
             {
-                string s = cPoint.Codice.ToUpper();
-                if (!string.IsNullOrEmpty(s))
+                string sCode = cPoint.Codice.ToUpper();
+                if (!string.IsNullOrEmpty(sCode))
                 {
                     // A code starting with C marks a contour point. A code starting with O marks
                     // an axis point. Only the first character is tested, after upper-casing.
-                    if (s[0] == 'C')
+                    if (sCode[0] == 'C')
                     {
                         ContoursPoints.Add(cPoint);
                     }
-                    if (s[0] == 'O')
+                    if (sCode[0] == 'O')
                     {
                         lstPointsPoly1.Add(cPoint);
                     }
@@ -192,7 +192,7 @@ namespace ZenriTra.Class.Utility
                 {
                     string sName = string.Empty;
                     string sCom = string.Empty;
-                    int i = 0;
+                    int nNumPoint = 0;
 
                     foreach (AnpPoint apt in lstPoints)
                     {
@@ -207,7 +207,7 @@ namespace ZenriTra.Class.Utility
                             {
                                 sName = apt.Name;
                                 sCom = apt.Codice;
-                                i = apt.NumPoint;
+                                nNumPoint = apt.NumPoint;
 
                                 if (!string.IsNullOrEmpty(sCom))
                                 {
@@ -218,7 +218,7 @@ namespace ZenriTra.Class.Utility
                                 ao.PointLocal = cStPoint;
                                 ao.DiffQuota = dist;
                                 ao.Commento = sCom;
-                                ao.NumPoint = i;
+                                ao.NumPoint = nNumPoint;
 
                                 lstProgettoPoints.Add(ao);
                             }
@@ -227,7 +227,7 @@ namespace ZenriTra.Class.Utility
 
                     sName = string.Empty;
                     sCom = string.Empty;
-                    i = 0;
+                    nNumPoint = 0;
 
                     // Drawn points with no survey record nearby are still kept, with an empty name
                     // and code and NumPoint 0.
@@ -237,7 +237,7 @@ namespace ZenriTra.Class.Utility
                         cnewp.PointLocal = cStPoint;
                         cnewp.DiffQuota = dist;
                         cnewp.Commento = sCom;
-                        cnewp.NumPoint = i;
+                        cnewp.NumPoint = nNumPoint;
                         lstProgettoPoints.Add(cnewp);
                     }
                 }
@@ -414,29 +414,29 @@ namespace ZenriTra.Class.Utility
             AbacusProc.Flush();
             AbacusProc.Draw();
 
-            foreach (AbacWindow item2 in AbacusProc.Windows)
+            foreach (AbacWindow window in AbacusProc.Windows)
             {
                 // Only master windows become detail polygons. Only non-planar contour polygons are
                 // added after them.
-                if (item2.Master)
+                if (window.Master)
                 {
-                    AbacPolygon abacPolygon = new AbacPolygon(new List<Autodesk.AutoCAD.Geometry.Point3d>(item2.Points), AbacPolygon.AbacPolyType.eWindow);
-                    abacPolygon.Area = item2.Area();
-                    abacPolygon.Length = item2.Length();
+                    AbacPolygon abacPolygon = new AbacPolygon(new List<Autodesk.AutoCAD.Geometry.Point3d>(window.Points), AbacPolygon.AbacPolyType.eWindow);
+                    abacPolygon.Area = window.Area();
+                    abacPolygon.Length = window.Length();
                     abacPolygon.MoveAtCenter();
                     abacPolygon.Close();
                     AbacusProc.DetailPolygons.Add(abacPolygon);
                 }
             }
-            foreach (AbacPolygon item3 in AbacusProc.Polygons)
+            foreach (AbacPolygon polygon in AbacusProc.Polygons)
             {
-                if (!item3.IsPlanar())
+                if (!polygon.IsPlanar())
                 {
-                    AbacPolygon abacPolygon2 = new AbacPolygon(item3.AsList(), AbacPolygon.AbacPolyType.eCountur);
-                    abacPolygon2.Area = AnpPolylineMng.GetArea(abacPolygon2.Points);
-                    abacPolygon2.Length = AnpPolylineMng.Length(abacPolygon2.AsList());
-                    abacPolygon2.MoveAtCenter();
-                    AbacusProc.DetailPolygons.Add(abacPolygon2);
+                    AbacPolygon abacContour = new AbacPolygon(polygon.AsList(), AbacPolygon.AbacPolyType.eCountur);
+                    abacContour.Area = AnpPolylineMng.GetArea(abacContour.Points);
+                    abacContour.Length = AnpPolylineMng.Length(abacContour.AsList());
+                    abacContour.MoveAtCenter();
+                    AbacusProc.DetailPolygons.Add(abacContour);
                 }
             }
 
@@ -593,8 +593,8 @@ namespace ZenriTra.Class.Utility
             ContoursPoints = new List<AnpPoint>();
             foreach (AnpPoint cPoint in lstPoints)
             {
-                string s = cPoint.Codice.ToUpper();
-                if (!string.IsNullOrEmpty(s) && s[0] == 'C')
+                string sCode = cPoint.Codice.ToUpper();
+                if (!string.IsNullOrEmpty(sCode) && sCode[0] == 'C')
                 {
                     ContoursPoints.Add(cPoint);
                 }
@@ -1230,7 +1230,7 @@ namespace ZenriTra.Class.Utility
             while (AnpPromptMng.SelectPoint(out FPntRif, AnpCustomResource.msgSelPuntoBase) <= 0)
             {
                 AnpPromptMng.GetEntitiesIdByType("INSERT", out var idsBlk);
-                bool r = true;
+                bool bInsert = true;
                 foreach (ObjectId id in idsBlk)
                 {
                     AnpPromptMng.GetEntityById(id, out var dbObj);
@@ -1277,7 +1277,7 @@ namespace ZenriTra.Class.Utility
                     AnpPromptMng.DeleteEntity(dbObj);
                     break;
                 }
-                if (r)
+                if (bInsert)
                 {
                     AnpBlockMng.InsertBlk(FPntRif, name, path, sLayerAbac, rot, 1.0, leave_explode: false, out var _, out lstObj);
                 }
