@@ -53,7 +53,7 @@ namespace ZenriTra.Class.Mapping
 
                 }
                 string prov = sigla.Substring(0, 4);
-                string num = sigla.Substring(6, 3);
+                string csSheet = sigla.Substring(6, 3);
                 string suff = sigla.Substring(4, 1);
                 string axPrefix = string.Empty;
                 if (bFormatLayer)
@@ -62,10 +62,10 @@ namespace ZenriTra.Class.Mapping
                     {
                         suff = "0";
                     }
-                    axPrefix = string.Format("CC_{0}_{1}_{2}_", prov, suff, num);
+                    axPrefix = string.Format("CC_{0}_{1}_{2}_", prov, suff, csSheet);
                 }
                 // Done after the prefix is built, so "012" becomes "0120" only in fiducial names.
-                num += "0";
+                csSheet += "0";
 
                 // All entities are gathered and published together at the end. An exception rolls
                 // the transaction back, so a partly read file adds nothing to the drawing. The
@@ -93,7 +93,7 @@ namespace ZenriTra.Class.Mapping
                     // used to scale text heights.
                     if (csLine == "MAPPA")
                     {
-                        string str = sr.ReadLine().Trim();
+                        string csSkipped = sr.ReadLine().Trim();
                         csLine = sr.ReadLine().Trim();
                         dMapScale = AnpUtil.ConvertToDouble(csLine);
                         continue;
@@ -220,7 +220,7 @@ namespace ZenriTra.Class.Mapping
                             csLine = sr.ReadLine().Trim();
                             int ilargeWeight = (int)AnpUtil.ConvertToDouble(csLine);
                             csLine = sr.ReadLine().Trim();
-                            long temp = (long)AnpUtil.ConvertToDouble(csLine);
+                            long iNumPoints = (long)AnpUtil.ConvertToDouble(csLine);
 
                             AnpLayerMng.Create("LINEA", 7, out ObjectId ObjOid);
 
@@ -228,7 +228,7 @@ namespace ZenriTra.Class.Mapping
                             double axY1 = 0;
                             double axX2 = 0;
                             double axY2 = 0;
-                            for (long i = 0; i < temp; i++)
+                            for (long i = 0; i < iNumPoints; i++)
                             {
                                 csLine = sr.ReadLine().Trim();
                                 axX2 = AnpUtil.ConvertToDouble(csLine);
@@ -249,9 +249,9 @@ namespace ZenriTra.Class.Mapping
                         {
                             List<Point3d> cPoints = new List<Point3d>();
                             csLine = sr.ReadLine().Trim();
-                            long temp = (long)AnpUtil.ConvertToDouble(csLine);
+                            long iNumPoints = (long)AnpUtil.ConvertToDouble(csLine);
 
-                            for (long i = 0; i < temp; i++)
+                            for (long i = 0; i < iNumPoints; i++)
                             {
                                 csLine = sr.ReadLine().Trim();
                                 double _x = AnpUtil.ConvertToDouble(csLine);
@@ -303,7 +303,7 @@ namespace ZenriTra.Class.Mapping
                             {
                                 csFidu = "0" + csFidu;
                             }
-                            csFidu = string.Format("PF{0}/{1}/{2}", csFidu, num, prov);
+                            csFidu = string.Format("PF{0}/{1}/{2}", csFidu, csSheet, prov);
 
                             AnFidPoint fiudica = new AnFidPoint();
                             // The point joins the caller's list before its fields are read, so it
@@ -408,19 +408,19 @@ namespace ZenriTra.Class.Mapping
         /// All outputs stay zero unless the lookup succeeds. A null or empty name returns false
         /// without any lookup.
         /// </summary>
-        public static bool GetFiducialInfo(string str, out double dLongitudine, out double dLatitudine, out double dEst, out double dNord)
+        public static bool GetFiducialInfo(string csName, out double dLongitudine, out double dLatitudine, out double dEst, out double dNord)
         {
             dLongitudine = 0;
             dLatitudine = 0;
             dEst = 0;
             dNord = 0;
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(csName))
             {
                 string csLatitudine = string.Empty;
                 string csLongitudine = string.Empty;
-                string xs = string.Empty;
-                string nd = string.Empty;
-                bool bFind = AnIntertafService.GetLocationByNameJson(str, ref csLatitudine, ref csLongitudine, ref xs, ref nd);
+                string csEst = string.Empty;
+                string csNord = string.Empty;
+                bool bFind = AnIntertafService.GetLocationByNameJson(csName, ref csLatitudine, ref csLongitudine, ref csEst, ref csNord);
                 if (!bFind)
                 {
                     return bFind;
@@ -428,8 +428,8 @@ namespace ZenriTra.Class.Mapping
 
                 dLongitudine = AnpUtil.ConvertToDouble(csLongitudine);
                 dLatitudine = AnpUtil.ConvertToDouble(csLatitudine);
-                dEst = AnpUtil.ConvertToDouble(xs);
-                dNord = AnpUtil.ConvertToDouble(nd);
+                dEst = AnpUtil.ConvertToDouble(csEst);
+                dNord = AnpUtil.ConvertToDouble(csNord);
                 return bFind;
             }
             return false;
