@@ -40,11 +40,11 @@ namespace ZenriTra
             cProfile = new AnpProfile(cId, cXdata);
 
             //imposto l'eventuale handle assoluto
-            long h;
+            long lnHandle;
             // The handle of the profile polyline itself is stored as a number, the same form the
             // reference handles below are read in.
-            h = cEnt.Handle.Value;
-            cProfile.Handle = h;
+            lnHandle = cEnt.Handle.Value;
+            cProfile.Handle = lnHandle;
 
             // Every key from here on is optional: when GetXDataTransaction returns false the
             // property keeps the default set by the AnpProfile constructor.
@@ -88,11 +88,11 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_PLID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
                 // The return value is ignored; when the handle no longer exists the id received
                 // from the helper is stored as it comes back.
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.PolylineId = cRefId;
 
             }
@@ -100,9 +100,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_PL2DID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.Polyline2DId = cRefId;
 
             }
@@ -110,9 +110,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_PLPROFILEID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.PolylineProfileId = cRefId;
 
             }
@@ -120,9 +120,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_PLPROJID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.PolylineProjId = cRefId;
 
             }
@@ -154,9 +154,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_PLPENDENZEID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.PolylinePendenzeId = cRefId;
 
             }
@@ -164,9 +164,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                   "ANP_PROFILE_AGID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.GroupId = cRefId;
                 Group cGroup;
                 // The group name is taken only when the group can still be opened; otherwise
@@ -177,9 +177,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_SEZAREEID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 // This id belongs to the sections object, not to the profile, because the cross
                 // sections keep their own area group.
                 cProfile.Sections.SezAreeGroupId = cRefId;
@@ -188,36 +188,36 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_PENDENZEGID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.PendenzeGroupId = cRefId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_TEXTPMIN", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.TextPendMinId = cRefId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_TEXTPMAX", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.TextPendMaxId = cRefId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
              "ANP_PROFILE_TEXTPMEDIA", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.TextPendMediaId = cRefId;
             }
 
@@ -273,19 +273,19 @@ namespace ZenriTra
 
             
             // Shared by the X and Y scale steps, and reused later for the section scales.
-            double d;
+            double lndValue;
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_SCALAX", out cXdata))
             {
                 // The scale is applied only when the text parses as a number; otherwise ScaleX and
                 // the derived sizes keep their defaults.
-                if (AnpCommon.IsNumeric(cXdata, out d))
+                if (AnpCommon.IsNumeric(cXdata, out lndValue))
                 {
-                    cProfile.ScaleX = d;
+                    cProfile.ScaleX = lndValue;
                     // Drawing sizes are model sizes times the X scale: a font size of 2.5 at scale
                     // 100 gives 250 drawing units, and the same holds for the band height.
-                    cProfile.FontSizeDraw = cProfile.FontSize * d;
-                    cProfile.HeightFincheDraw = cProfile.HeightFinche * d;
+                    cProfile.FontSizeDraw = cProfile.FontSize * lndValue;
+                    cProfile.HeightFincheDraw = cProfile.HeightFinche * lndValue;
                 }
 
                 
@@ -295,9 +295,9 @@ namespace ZenriTra
                  "ANP_PROFILE_SCALAY", out cXdata))
             {
                 // Must come after ScaleX, since the vertical drawing scale is computed from it.
-                if (AnpCommon.IsNumeric(cXdata, out d))
+                if (AnpCommon.IsNumeric(cXdata, out lndValue))
                 {
-                    cProfile.ScaleY = d;
+                    cProfile.ScaleY = lndValue;
                     // The vertical scale is stored relative to the horizontal one: ScaleX 1000 and
                     // ScaleY 100 give ScaleYDraw 0.1. A ScaleX of zero gives infinity rather than
                     // an exception, since this is double division.
@@ -381,54 +381,54 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_CORRIDORMODELID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cModelId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cModelId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cModelId);
                 cProfile.CorridorModelId = cModelId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_CORRIDORID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cModelId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cModelId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cModelId);
                 cProfile.CorridorId = cModelId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                 "ANP_PROFILE_CORRIDORGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cModelId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cModelId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cModelId);
                 cProfile.CorridorGroupId = cModelId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_CORRIDOREL_GPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cModelId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cModelId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cModelId);
                 cProfile.CorridorElementsGroupId = cModelId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_SURFPROJGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.SurfaceProjGroupId = cGroupId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_SURFPROJPLID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cRefId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cRefId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cRefId);
                 cProfile.SurfaceProjPolyId = cRefId;
             }
 
@@ -447,45 +447,45 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
              "ANP_PROFILE_POINTSPROJGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.PointsProjGroupId = cGroupId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_POINTSTRACCGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.PointsProjTraccGroupId = cGroupId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_BORDOPROJGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.BordoProjGroupId = cGroupId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_POINTSINTERSGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.PointsIntersGroupId = cGroupId;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
                "ANP_PROFILE_AREESTRIPGPID", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.AreeStRipGroupId = cGroupId;
             }
 
@@ -691,9 +691,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_FUTURELINES", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 ObjectId cGroupId;
-                AnpPromptMng.GetObjectIdByHandleTransaction(h, out cGroupId);
+                AnpPromptMng.GetObjectIdByHandleTransaction(lnHandle, out cGroupId);
                 cProfile.FutureLinesGroupId = cGroupId;
             }
 
@@ -701,11 +701,11 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
              "ANP_PROFILE_POINTH1", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 DBObject cObj;
                 // Heights are read from point entities; when the handle no longer resolves, the
                 // property keeps its default.
-                if (AnpPromptMng.GetEntityByHandleTr(h, out cObj))
+                if (AnpPromptMng.GetEntityByHandleTr(lnHandle, out cObj))
                 {
                     DBPoint dbPnt = cObj as DBPoint;
                     cProfile.PointH1 = dbPnt.Position;
@@ -716,9 +716,9 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_POINTH2", out cXdata))
             {
-                h = Convert.ToInt64(cXdata);
+                lnHandle = Convert.ToInt64(cXdata);
                 DBObject cObj;
-                if (AnpPromptMng.GetEntityByHandleTr(h, out cObj))
+                if (AnpPromptMng.GetEntityByHandleTr(lnHandle, out cObj))
                 {
                     DBPoint dbPnt = cObj as DBPoint;
                     cProfile.PointH2 = dbPnt.Position;
@@ -1010,12 +1010,12 @@ namespace ZenriTra
             {
                 // Unlike the profile scale, this value is not checked with IsNumeric first; it
                 // goes straight through ConvertToDouble.
-                d = AnpCommon.ConvertToDouble(cXdata);
-                cProfile.Sections.ScaleX = d;
+                lndValue = AnpCommon.ConvertToDouble(cXdata);
+                cProfile.Sections.ScaleX = lndValue;
                 // The section font size and band height must already be read, since they are
                 // multiplied here: font 2 at scale 50 gives 100.
-                cProfile.Sections.FontSizeDraw = cProfile.Sections.FontSize * d;
-                cProfile.Sections.HeightFincheDraw = cProfile.Sections.HeightFinche * d;
+                cProfile.Sections.FontSizeDraw = cProfile.Sections.FontSize * lndValue;
+                cProfile.Sections.HeightFincheDraw = cProfile.Sections.HeightFinche * lndValue;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
@@ -1169,15 +1169,15 @@ namespace ZenriTra
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_SECTSCALETEXT", out cXdata))
             {
-                d = AnpCommon.ConvertToDouble(cXdata);
-                cProfile.Sections.ScalePlanimetria = d;
+                lndValue = AnpCommon.ConvertToDouble(cXdata);
+                cProfile.Sections.ScalePlanimetria = lndValue;
             }
 
             if (GetXDataTransaction(cEnt, AnpCommon.AppXDataName,
               "ANP_PROFILE_SECTFONTHTRACCE", out cXdata))
             {
-                d = AnpCommon.ConvertToDouble(cXdata);
-                cProfile.Sections.FontHeightTracce = d;
+                lndValue = AnpCommon.ConvertToDouble(cXdata);
+                cProfile.Sections.FontHeightTracce = lndValue;
             }
 
             // These two keys use the ANP_SECTION_ prefix rather than ANP_PROFILE_SECT, yet they
