@@ -455,13 +455,13 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Pads the writer so a field of numSp columns is filled after nPrec. For example, numSp 10
-        /// and nPrec "abc" write 7 spaces. A value as long as numSp or longer writes nothing.
+        /// Pads the writer so a field of numSp columns is filled after csPrec. For example, numSp 10
+        /// and csPrec "abc" write 7 spaces. A value as long as numSp or longer writes nothing.
         /// </summary>
-        private void DrawSpazi(ref TextWriter tw, int numSp, string nPrec)
+        private void DrawSpazi(ref TextWriter tw, int numSp, string csPrec)
         {
-            double nDwg = nPrec.Length;
-            for (int i = 0; i < (numSp - nDwg); i++)
+            double dPrecLen = csPrec.Length;
+            for (int i = 0; i < (numSp - dPrecLen); i++)
                 tw.Write(" ");
         }
 
