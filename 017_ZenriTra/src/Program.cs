@@ -1410,12 +1410,12 @@ namespace ZenriTra
             var isApplicationContext = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.IsApplicationContext;
             var activeDocument = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 
-            var dc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Count;
+            var docCount = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Count;
 
             var isActvDoc = activeDocument != null;
             // The count still includes the drawing being destroyed, so more than one means at
             // least one drawing stays open.
-            var isDocOpen = dc > 1;
+            var isDocOpen = docCount > 1;
 
             m_cMainPalette.Enabled = isDocOpen;
         }
