@@ -60,18 +60,18 @@ namespace ZenriTra
 			// the same normalised name.
 			csName = AnpUtil.GetCorrectName(csName);
 			int count = cEntitiesList.Count;
-			List<Acad.AcadEntity> list = new List<Acad.AcadEntity>();
+			List<Acad.AcadEntity> cNotNullList = new List<Acad.AcadEntity>();
 			// Null entries are dropped, because one null in the array passed to AppendItems would
 			// fail the whole append.
 			for (int i = 0; i < count; i++)
 			{
-				Acad.AcadEntity item = cEntitiesList[i];
-				if (item != null)
+				Acad.AcadEntity cEntity = cEntitiesList[i];
+				if (cEntity != null)
 				{
-					list.Add(item);
+					cNotNullList.Add(cEntity);
 				}
 			}
-			cEntitiesList = list;
+			cEntitiesList = cNotNullList;
 			using (Program.AnpDocument.ActiveDocument.LockDocument())
 			{
 				Acad.AcadDatabase activeAcadDatabase = Program.AnpDocument.ActiveAcadDatabase;
@@ -122,16 +122,16 @@ namespace ZenriTra
 			}
 			csName = AnpUtil.GetCorrectName(csName);
 			int count = cEntitiesList.Count;
-			List<Acad.AcadEntity> list = new List<Acad.AcadEntity>();
+			List<Acad.AcadEntity> cNotNullList = new List<Acad.AcadEntity>();
 			for (int i = 0; i < count; i++)
 			{
-				Acad.AcadEntity item = cEntitiesList[i];
-				if (item != null)
+				Acad.AcadEntity cEntity = cEntitiesList[i];
+				if (cEntity != null)
 				{
-					list.Add(item);
+					cNotNullList.Add(cEntity);
 				}
 			}
-			cEntitiesList = list;
+			cEntitiesList = cNotNullList;
 			Acad.AcadDatabase activeAcadDatabase = Program.AnpDocument.ActiveAcadDatabase;
 			Acad.AcadGroup group;
 			if (!AnpGroupMng.GetGroup(csName, out group))
@@ -233,11 +233,11 @@ namespace ZenriTra
 					{
 						return false;
 					}
-					foreach (Acad.AcadEntity item in cEntitiesList)
+					foreach (Acad.AcadEntity cEntity in cEntitiesList)
 					{
-						if (item != null)
+						if (cEntity != null)
 						{
-							ObjectId id = new ObjectId((IntPtr)item.ObjectID);
+							ObjectId id = new ObjectId((IntPtr)cEntity.ObjectID);
 							group.Append(id);
 						}
 					}
@@ -268,11 +268,11 @@ namespace ZenriTra
 			{
 				return false;
 			}
-			foreach (Acad.AcadEntity item in cEntitiesList)
+			foreach (Acad.AcadEntity cEntity in cEntitiesList)
 			{
-				if (item != null)
+				if (cEntity != null)
 				{
-					ObjectId id = new ObjectId((IntPtr)item.ObjectID);
+					ObjectId id = new ObjectId((IntPtr)cEntity.ObjectID);
 					group.Append(id);
 				}
 			}
@@ -293,11 +293,11 @@ namespace ZenriTra
 			{
 				return false;
 			}
-			foreach (Acad.AcadEntity item in cEntitiesList)
+			foreach (Acad.AcadEntity cEntity in cEntitiesList)
 			{
-				if (item != null)
+				if (cEntity != null)
 				{
-					ObjectId id = new ObjectId((IntPtr)item.ObjectID);
+					ObjectId id = new ObjectId((IntPtr)cEntity.ObjectID);
 					group.Append(id);
 				}
 			}
@@ -374,33 +374,33 @@ namespace ZenriTra
 
 		public static List<Acad.AcadGroup> GetGroups()
 		{
-			List<Acad.AcadGroup> list = new List<Acad.AcadGroup>();
+			List<Acad.AcadGroup> cGroupsList = new List<Acad.AcadGroup>();
 			if (Program.AnpDocument.DocumentDestroyed)
 			{
-				return list;
+				return cGroupsList;
 			}
 			using (Program.AnpDocument.ActiveDocument.LockDocument())
 			{
 				foreach (Acad.AcadGroup group in Program.AnpDocument.ActiveAcadDatabase.Groups)
 				{
-					list.Add(group);
+					cGroupsList.Add(group);
 				}
 			}
-			return list;
+			return cGroupsList;
 		}
 
 		public static List<Acad.AcadGroup> GetGroupsTr()
 		{
-			List<Acad.AcadGroup> list = new List<Acad.AcadGroup>();
+			List<Acad.AcadGroup> cGroupsList = new List<Acad.AcadGroup>();
 			if (Program.AnpDocument.DocumentDestroyed)
 			{
-				return list;
+				return cGroupsList;
 			}
 			foreach (Acad.AcadGroup group in Program.AnpDocument.ActiveAcadDatabase.Groups)
 			{
-				list.Add(group);
+				cGroupsList.Add(group);
 			}
-			return list;
+			return cGroupsList;
 		}
 
 		public static void RemoveEntities(ObjectId cGroupId)
@@ -417,13 +417,13 @@ namespace ZenriTra
 					// Every member is opened so that its ActiveX entity can be passed to
 					// RemoveItems. This detaches the entities from the group without erasing them.
 					AnpGroupMng.GetGroupEnties(group, out var cEntitiesList);
-					Acad.AcadEntity[] array = new Acad.AcadEntity[cEntitiesList.Count];
+					Acad.AcadEntity[] aEntities = new Acad.AcadEntity[cEntitiesList.Count];
 					for (int i = 0; i < cEntitiesList.Count; i++)
 					{
 						AnpPromptMng.GetEntityById(cEntitiesList[i], out var cEntity2);
-						array[i] = (cEntity2.AcadObject as Acad.AcadEntity);
+						aEntities[i] = (cEntity2.AcadObject as Acad.AcadEntity);
 					}
-					acadGroup.RemoveItems(array);
+					acadGroup.RemoveItems(aEntities);
 				}
 			}
 		}
@@ -496,10 +496,10 @@ namespace ZenriTra
 					// Unlike RemoveEntities, this erases the member entities themselves; the group
 					// object stays in place, now empty.
 					ObjectId[] allEntityIds = cGroup.GetAllEntityIds();
-					int num = allEntityIds.Length;
+					int nEntities = allEntityIds.Length;
 					if (bShowProgress)
 					{
-						Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, num);
+						Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, nEntities);
 					}
 					ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
 					ObjectId[] array = allEntityIds;
@@ -525,10 +525,10 @@ namespace ZenriTra
 		public static void ClearGroupTr(Group cGroup, bool bShowProgress)
 		{
 			ObjectId[] allEntityIds = cGroup.GetAllEntityIds();
-			int num = allEntityIds.Length;
+			int nEntities = allEntityIds.Length;
 			if (bShowProgress)
 			{
-				Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, num);
+				Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, nEntities);
 			}
 			// This collection is never read; the erasing happens in the loop below.
 			ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
@@ -548,10 +548,10 @@ namespace ZenriTra
 		public static void ClearGroupTransaction(Group cGroup, bool bShowProgress)
 		{
 			ObjectId[] allEntityIds = cGroup.GetAllEntityIds();
-			int num = allEntityIds.Length;
+			int nEntities = allEntityIds.Length;
 			if (bShowProgress)
 			{
-				Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, num);
+				Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, nEntities);
 			}
 			ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
 			ObjectId[] array = allEntityIds;
@@ -670,7 +670,7 @@ namespace ZenriTra
 
 		public static void CloneEntities(List<ObjectId> cObjectsId, Point3d cPointStart, Point3d cPointEnd)
 		{
-			List<Acad.AcadEntity> list = new List<Acad.AcadEntity>();
+			List<Acad.AcadEntity> cClonesList = new List<Acad.AcadEntity>();
 			using (Program.AnpDocument.ActiveDocument.LockDocument())
 			{
 				Database database = Program.AnpDocument.ActiveDatabase;
@@ -679,28 +679,28 @@ namespace ZenriTra
 					// Clones go into the current space, which may be model space or a paper-space
 					// layout, not necessarily the space the source objects are in.
 					BlockTableRecord blockTableRecord = (BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite);
-					foreach (ObjectId item in cObjectsId)
+					foreach (ObjectId cId in cObjectsId)
 					{
-						AnpPromptMng.GetEntityById(item, out var cEntity);
-						Entity entity = cEntity as Entity;
-						Entity entity2 = entity.Clone() as Entity;
-						entity2.SetDatabaseDefaults(database);
-						blockTableRecord.AppendEntity(entity2);
-						transaction.AddNewlyCreatedDBObject(entity2, add: true);
+						AnpPromptMng.GetEntityById(cId, out var cEntity);
+						Entity cSource = cEntity as Entity;
+						Entity cClone = cSource.Clone() as Entity;
+						cClone.SetDatabaseDefaults(database);
+						blockTableRecord.AppendEntity(cClone);
+						transaction.AddNewlyCreatedDBObject(cClone, add: true);
 						// When the source carries the ANP_SECTION_ING xdata entry, the clone gets
 						// the same key with an empty value, so it keeps the marker but not the
 						// value.
-						if (Program.AnpDocument.Database.GetXData(entity.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_ING", out var csValue))
+						if (Program.AnpDocument.Database.GetXData(cSource.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_ING", out var csValue))
 						{
-							Program.AnpDocument.Database.SetXData(entity2.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_ING", "");
+							Program.AnpDocument.Database.SetXData(cClone.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_ING", "");
 						}
-						list.Add(entity2.AcadObject as Acad.AcadEntity);
+						cClonesList.Add(cClone.AcadObject as Acad.AcadEntity);
 					}
 					transaction.Commit();
 				}
 				// The clones are moved only after the commit, because MoveEntities works on
 				// ActiveX objects that must already be in the database.
-				AnpPromptMng.MoveEntities(list, cPointStart, cPointEnd);
+				AnpPromptMng.MoveEntities(cClonesList, cPointStart, cPointEnd);
 			}
 			// The regen runs outside the document lock, once all clones have been moved.
 			AnpPromptMng.Regen();
@@ -885,30 +885,30 @@ namespace ZenriTra
 			{
 				return;
 			}
-			List<Acad.AcadEntity> list = new List<Acad.AcadEntity>();
+			List<Acad.AcadEntity> cSelectedList = new List<Acad.AcadEntity>();
 			ObjectId[] array = aObjectsId;
 			foreach (ObjectId id in array)
 			{
 				AnpPromptMng.GetEntityById(id, out var cEntity);
-				list.Add(cEntity.AcadObject as Acad.AcadEntity);
+				cSelectedList.Add(cEntity.AcadObject as Acad.AcadEntity);
 			}
 			List<Acad.AcadGroup> groups = GetGroups();
 			string csGroupName = "";
 			// Only the first existing group that shares a selected object is used: its name is
 			// reused and its members are detached, so the old group is in effect rebuilt from the
 			// new selection. Any other groups holding selected objects are left as they are.
-			foreach (Acad.AcadGroup item in groups)
+			foreach (Acad.AcadGroup cGroup in groups)
 			{
-				AnpGroupMng.GetGroupEnties(new ObjectId((IntPtr)item.ObjectID), out var cEntitiesList);
-				foreach (ObjectId item2 in cEntitiesList)
+				AnpGroupMng.GetGroupEnties(new ObjectId((IntPtr)cGroup.ObjectID), out var cEntitiesList);
+				foreach (ObjectId cMemberId in cEntitiesList)
 				{
 					ObjectId[] array2 = aObjectsId;
-					foreach (ObjectId objectId in array2)
+					foreach (ObjectId cSelectedId in array2)
 					{
-						if (item2 == objectId)
+						if (cMemberId == cSelectedId)
 						{
-							csGroupName = item.Name;
-							AnpGroupMng.RemoveEntities(new ObjectId((IntPtr)item.ObjectID));
+							csGroupName = cGroup.Name;
+							AnpGroupMng.RemoveEntities(new ObjectId((IntPtr)cGroup.ObjectID));
 							break;
 						}
 					}
@@ -934,7 +934,7 @@ namespace ZenriTra
 				}
 				csGroupName = "Gruppo" + nGroupNum;
 			}
-			AnpGroupMng.CreateGroup(csGroupName, bIsSelectable: true, list);
+			AnpGroupMng.CreateGroup(csGroupName, bIsSelectable: true, cSelectedList);
 		}
 
 		/// <summary>
@@ -948,13 +948,13 @@ namespace ZenriTra
 			{
 				return;
 			}
-			foreach (Acad.AcadGroup item in GetGroups())
+			foreach (Acad.AcadGroup cGroup in GetGroups())
 			{
-				ObjectId cGroupId = new ObjectId((IntPtr)item.ObjectID);
+				ObjectId cGroupId = new ObjectId((IntPtr)cGroup.ObjectID);
 				AnpGroupMng.GetGroupEnties(cGroupId, out var cEntitiesList);
-				foreach (ObjectId item2 in cEntitiesList)
+				foreach (ObjectId cMemberId in cEntitiesList)
 				{
-					if (item2 == cEntity.ObjectId)
+					if (cMemberId == cEntity.ObjectId)
 					{
 						AnpGroupMng.SetGroupSelectable(cGroupId, bIsSelectable: false);
 						return;
