@@ -502,8 +502,7 @@ namespace ZenriTra
 						Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, nEntities);
 					}
 					ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
-					ObjectId[] array = allEntityIds;
-					foreach (ObjectId objectId in array)
+					foreach (ObjectId objectId in allEntityIds)
 					{
 						// Members are opened for read and then upgraded to write before Erase, one
 						// at a time inside the same transaction.
@@ -532,8 +531,7 @@ namespace ZenriTra
 			}
 			// This collection is never read; the erasing happens in the loop below.
 			ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
-			ObjectId[] array = allEntityIds;
-			foreach (ObjectId objectId in array)
+			foreach (ObjectId objectId in allEntityIds)
 			{
 				using (DBObject dBObject = AnpTransactionMng.m_ta.GetObject(objectId, OpenMode.ForRead))
 				{
@@ -554,8 +552,7 @@ namespace ZenriTra
 				Program.ProgressBarChanged(AnpCustomResource.msgDelEntitiesInProgr, true, nEntities);
 			}
 			ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
-			ObjectId[] array = allEntityIds;
-			foreach (ObjectId objectId in array)
+			foreach (ObjectId objectId in allEntityIds)
 			{
 				using (DBObject dBObject = AnpTransactionMng.m_ta.GetObject(objectId, OpenMode.ForRead))
 				{
@@ -604,8 +601,7 @@ namespace ZenriTra
 				ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
 				using (Transaction transaction = database.TransactionManager.StartTransaction())
 				{
-					ObjectId[] array = allEntityIds;
-					foreach (ObjectId cId in array)
+					foreach (ObjectId cId in allEntityIds)
 					{
 						// The excluded id is the one member that survives; if cIdExclude is not in
 						// the group, every member is erased.
@@ -630,8 +626,7 @@ namespace ZenriTra
 		{
 			ObjectId[] allEntityIds = cGroup.GetAllEntityIds();
 			ObjectIdCollection cIdsEntToErase = new ObjectIdCollection();
-			ObjectId[] array =allEntityIds;
-			foreach (ObjectId cId in array)
+			foreach (ObjectId cId in allEntityIds)
 			{
 				if (!(cId == cIdExclude))
 				{
@@ -886,8 +881,7 @@ namespace ZenriTra
 				return;
 			}
 			List<Acad.AcadEntity> cSelectedList = new List<Acad.AcadEntity>();
-			ObjectId[] array = aObjectsId;
-			foreach (ObjectId id in array)
+			foreach (ObjectId id in aObjectsId)
 			{
 				AnpPromptMng.GetEntityById(id, out var cEntity);
 				cSelectedList.Add(cEntity.AcadObject as Acad.AcadEntity);
@@ -902,8 +896,7 @@ namespace ZenriTra
 				AnpGroupMng.GetGroupEnties(new ObjectId((IntPtr)cGroup.ObjectID), out var cEntitiesList);
 				foreach (ObjectId cMemberId in cEntitiesList)
 				{
-					ObjectId[] array2 = aObjectsId;
-					foreach (ObjectId cSelectedId in array2)
+					foreach (ObjectId cSelectedId in aObjectsId)
 					{
 						if (cMemberId == cSelectedId)
 						{
