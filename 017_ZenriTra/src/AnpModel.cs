@@ -655,12 +655,12 @@ namespace ZenriTra
                         double dHemisphereN1;
                         AnGdalNet.AnGdalNet.ApplyTrasform(cLn.StartPoint.X, cLn.StartPoint.Y, out dHemisphereZ1, out dHemisphereN1);
 
-                        var point3d1 = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
+                        var cStartPoint = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
                         MapMobData.Net.Entities.Point cPoint1 = new MapMobData.Net.Entities.Point();
 
                         cPoint1.X = dHemisphereN1;
                         cPoint1.Y = dHemisphereZ1;
-                        cPoint1.Z = point3d1.Z;
+                        cPoint1.Z = cStartPoint.Z;
                         cPoint1.Name = nCount.ToString();
 
                         cPolyline.Points.Add(cPoint1);
@@ -671,12 +671,12 @@ namespace ZenriTra
                         double dHemisphereN2;
                         AnGdalNet.AnGdalNet.ApplyTrasform(cLn.EndPoint.X, cLn.EndPoint.Y, out dHemisphereZ2, out dHemisphereN2);
 
-                        var point3d2 = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
+                        var cEndPoint = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
                         MapMobData.Net.Entities.Point cPoint2 = new MapMobData.Net.Entities.Point();
 
                         cPoint2.X = dHemisphereN2;
                         cPoint2.Y = dHemisphereZ2;
-                        cPoint2.Z = point3d2.Z;
+                        cPoint2.Z = cEndPoint.Z;
                         cPoint2.Name = nCount.ToString();
 
                         cPolyline.Points.Add(cPoint2);
@@ -918,29 +918,29 @@ namespace ZenriTra
                     nCount = nCount + 1;
 
                     cExten.AddPoint(new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z));
-                    var point3d1 = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
+                    var cStartPoint = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
                     double dHemisphereZ1;
                     double dHemisphereN1;
-                    AnGdalNet.AnGdalNet.ApplyTrasform(point3d1.X, point3d1.Y, out dHemisphereZ1, out dHemisphereN1);
+                    AnGdalNet.AnGdalNet.ApplyTrasform(cStartPoint.X, cStartPoint.Y, out dHemisphereZ1, out dHemisphereN1);
                     MapMobData.Net.Entities.Point cPoint1 = new MapMobData.Net.Entities.Point();
 
                     cPoint1.X = dHemisphereN1;
                     cPoint1.Y = dHemisphereZ1;
-                    cPoint1.Z = point3d1.Z;
+                    cPoint1.Z = cStartPoint.Z;
                     cPoint1.Name = nCount.ToString();
 
                     cPolyline.Points.Add(cPoint1);
 
                     cExten.AddPoint(new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z));
-                    var point3d2 = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
+                    var cEndPoint = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
                     double dHemisphereZ2;
                     double dHemisphereN2;
-                    AnGdalNet.AnGdalNet.ApplyTrasform(point3d2.X, point3d2.Y, out dHemisphereZ2, out dHemisphereN2);
+                    AnGdalNet.AnGdalNet.ApplyTrasform(cEndPoint.X, cEndPoint.Y, out dHemisphereZ2, out dHemisphereN2);
                     MapMobData.Net.Entities.Point cPoint2 = new MapMobData.Net.Entities.Point();
 
                     cPoint2.X = dHemisphereN2;
                     cPoint2.Y = dHemisphereZ2;
-                    cPoint2.Z = point3d2.Z;
+                    cPoint2.Z = cEndPoint.Z;
                     cPoint2.Name = nCount.ToString();
 
                     cPolyline.Points.Add(cPoint2);
@@ -1251,13 +1251,13 @@ namespace ZenriTra
 
                             #region Calcolo estensioni
 
-                            var point3da = new Point3d(cDbPoint.Position.X, cDbPoint.Position.Y, 0);
+                            var cFlatPoint = new Point3d(cDbPoint.Position.X, cDbPoint.Position.Y, 0);
                             // Points with a zero X or Y are left out of the extents, so entities
                             // at the origin do not pull the centre toward 0,0. A genuine point on
                             // an axis is skipped as well.
-                            if (point3da.X != 0 && point3da.Y != 0)
+                            if (cFlatPoint.X != 0 && cFlatPoint.Y != 0)
                             {
-                                cExten.AddPoint(point3da);
+                                cExten.AddPoint(cFlatPoint);
                             }
 
                             #endregion Calcolo estensioni
@@ -1335,10 +1335,10 @@ namespace ZenriTra
                             cLayer.Entities.Add(cPolyline);
 
                             #region Calcolo estensioni
-                            var point3d1 = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
-                            if (point3d1.X != 0 && point3d1.Y != 0)
+                            var cStartPoint = new Point3d(cLn.StartPoint.X, cLn.StartPoint.Y, cLn.StartPoint.Z);
+                            if (cStartPoint.X != 0 && cStartPoint.Y != 0)
                             {
-                                cExten.AddPoint(point3d1);
+                                cExten.AddPoint(cStartPoint);
                             }
                             #endregion Calcolo estensioni
 
@@ -1349,12 +1349,12 @@ namespace ZenriTra
                             {
                                 double dHemisphereZ1;
                                 double dHemisphereN1;
-                                AnGdalNet.AnGdalNet.ApplyTrasform(point3d1.X, point3d1.Y, out dHemisphereZ1, out dHemisphereN1);
+                                AnGdalNet.AnGdalNet.ApplyTrasform(cStartPoint.X, cStartPoint.Y, out dHemisphereZ1, out dHemisphereN1);
                                 MapMobData.Net.Entities.Point cPoint1 = new MapMobData.Net.Entities.Point();
 
                                 cPoint1.X = dHemisphereN1;
                                 cPoint1.Y = dHemisphereZ1;
-                                cPoint1.Z = point3d1.Z;
+                                cPoint1.Z = cStartPoint.Z;
                                 cPoint1.Name = nCount.ToString();
 
                                 cPolyline.Points.Add(cPoint1);
@@ -1363,30 +1363,30 @@ namespace ZenriTra
                             {
                                 MapMobData.Net.Entities.Point cPoint1 = new MapMobData.Net.Entities.Point();
 
-                                cPoint1.X = point3d1.X;
-                                cPoint1.Y = point3d1.Y;
-                                cPoint1.Z = point3d1.Z;
+                                cPoint1.X = cStartPoint.X;
+                                cPoint1.Y = cStartPoint.Y;
+                                cPoint1.Z = cStartPoint.Z;
                                 cPoint1.Name = nCount.ToString();
 
                                 cPolyline.Points.Add(cPoint1);
                             }
 
 
-                            var point3d2 = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
-                            if (point3d2.X != 0 && point3d2.Y != 0)
+                            var cEndPoint = new Point3d(cLn.EndPoint.X, cLn.EndPoint.Y, cLn.EndPoint.Z);
+                            if (cEndPoint.X != 0 && cEndPoint.Y != 0)
                             {
-                                cExten.AddPoint(point3d2);
+                                cExten.AddPoint(cEndPoint);
                             }
                             if ( nZone != 0)
                             {
                                 double dHemisphereZ2;
                                 double dHemisphereN2;
-                                AnGdalNet.AnGdalNet.ApplyTrasform(point3d2.X, point3d2.Y, out dHemisphereZ2, out dHemisphereN2);
+                                AnGdalNet.AnGdalNet.ApplyTrasform(cEndPoint.X, cEndPoint.Y, out dHemisphereZ2, out dHemisphereN2);
                                 MapMobData.Net.Entities.Point cPoint2 = new MapMobData.Net.Entities.Point();
 
                                 cPoint2.X = dHemisphereN2;
                                 cPoint2.Y = dHemisphereZ2;
-                                cPoint2.Z = point3d2.Z;
+                                cPoint2.Z = cEndPoint.Z;
                                 cPoint2.Name = nCount.ToString();
 
                                 cPolyline.Points.Add(cPoint2);
@@ -1395,9 +1395,9 @@ namespace ZenriTra
                             {
                                 MapMobData.Net.Entities.Point cPoint2 = new MapMobData.Net.Entities.Point();
 
-                                cPoint2.X = point3d2.X;
-                                cPoint2.Y = point3d2.Y;
-                                cPoint2.Z = point3d2.Z;
+                                cPoint2.X = cEndPoint.X;
+                                cPoint2.Y = cEndPoint.Y;
+                                cPoint2.Z = cEndPoint.Z;
                                 cPoint2.Name = nCount.ToString();
                                 cPolyline.Points.Add(cPoint2);
                             }
