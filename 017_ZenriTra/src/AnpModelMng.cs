@@ -163,12 +163,12 @@ namespace ZenriTra
                 AnpTransactionMng.StartTransaction();
                 // A random suffix from 0 to 999999 lets two models whose names differ only in case
                 // still get different block names. A clash is unlikely but not excluded.
-                int num = new System.Random().Next(1000000);
+                int nRandom = new System.Random().Next(1000000);
                 ObjectId blockId;
                 // Block name example: model "Rilievo" with num 4521 gives
                 // "ANP_MODEL_RILIEVO_4521". The real name is kept in XData, not taken from the
                 // block name.
-                if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + num.ToString(), out blockId))
+                if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + nRandom.ToString(), out blockId))
                 {
                     Program.AnpDocument.Database.SetXDataTransaction(blockId, AnpCommon.AppXDataName, "ANP_MODEL_NAME", csModelName);
                     long nLayerHandle;
@@ -212,9 +212,9 @@ namespace ZenriTra
             try
             {
                 if (cLayersSel.Count() == 0) return false;
-                int num = new System.Random().Next(1000000);
+                int nRandom = new System.Random().Next(1000000);
                 ObjectId blockId;
-                if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + num.ToString(), out blockId))
+                if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + nRandom.ToString(), out blockId))
                 {
                     Program.AnpDocument.Database.SetXDataTransaction(blockId, AnpCommon.AppXDataName, "ANP_MODEL_NAME", csModelName);
                     long nLayerHandle;
@@ -304,10 +304,10 @@ namespace ZenriTra
             DBObjectCollection cOffsetEntsLst = new DBObjectCollection();
             foreach (ObjectId cPolyId in cEntsId)
             {
-                DBObject obj;
-                AnpPromptMng.GetEntityById(cPolyId, out obj);
+                DBObject cEntity;
+                AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (obj as Curve is Curve cPoly)
+                if (cEntity as Curve is Curve cPoly)
                 {
                     try
                     {
@@ -348,10 +348,10 @@ namespace ZenriTra
             GetEntitiesFromModel(cModel, "", out cEntsId);
             foreach (ObjectId cPolyId in cEntsId)
             {
-                DBObject obj;
-                AnpPromptMng.GetEntityById(cPolyId, out obj);
+                DBObject cEntity;
+                AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (obj as Curve is Curve cPoly)
+                if (cEntity as Curve is Curve cPoly)
                 {
                     try
                     {
@@ -384,10 +384,10 @@ namespace ZenriTra
             GetEntitiesFromModel(cModel, "", out cEntsId);
             foreach (ObjectId cPolyId in cEntsId)
             {
-                DBObject obj;
-                AnpPromptMng.GetEntityById(cPolyId, out obj);
+                DBObject cEntity;
+                AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (obj as Curve is Curve cPoly)
+                if (cEntity as Curve is Curve cPoly)
                 {
                     try
                     {
@@ -424,9 +424,9 @@ namespace ZenriTra
             nModelHandle = 0;
             // This overload draws the suffix from 0 to 9999999, a wider range than the transaction
             // overloads.
-            int num = new System.Random().Next(10000000);
+            int nRandom = new System.Random().Next(10000000);
             ObjectId blockId;
-            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + csModelName.ToUpper() + "_" + num.ToString(), out blockId))
+            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + csModelName.ToUpper() + "_" + nRandom.ToString(), out blockId))
             {
                 AnpPromptMng.GetHandleByObjectId(blockId, out nModelHandle);
                 long nMdlHandle = nModelHandle;
@@ -448,9 +448,9 @@ namespace ZenriTra
         public static bool CreateModelTr(string csModelName, List<AnpLayer> cLayersSel, out long nModelHandle)
         {
             nModelHandle = 0;
-            int num = new System.Random().Next(10000000);
+            int nRandom = new System.Random().Next(10000000);
             ObjectId blockId;
-            if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + num.ToString(), out blockId))
+            if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + csModelName.ToUpper() + "_" + nRandom.ToString(), out blockId))
             {
                 //Genera l'Handle
                 AnpPromptMng.GetHandleByObjectIdTransaction(blockId, out nModelHandle);
@@ -486,9 +486,9 @@ namespace ZenriTra
             }
 
             long nModelHandle = 0;
-            int num = new System.Random().Next(10000000);
+            int nRandom = new System.Random().Next(10000000);
             ObjectId blockId;
-            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + cModel.Name.ToUpper() + "_" + num.ToString(), out blockId))
+            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + cModel.Name.ToUpper() + "_" + nRandom.ToString(), out blockId))
             {
                 AnpPromptMng.GetHandleByObjectId(blockId, out nModelHandle);
                 long nMdlHandle = nModelHandle;
@@ -513,9 +513,9 @@ namespace ZenriTra
             }
 
             long nModelHandle = 0;
-            int num = new System.Random().Next(10000000);
+            int nRandom = new System.Random().Next(10000000);
             ObjectId blockId;
-            if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + cModel.Name.ToUpper() + "_" + num.ToString(), out blockId))
+            if (AnpBlockMng.CreateBlockTransaction("ANP_MODEL_" + cModel.Name.ToUpper() + "_" + nRandom.ToString(), out blockId))
             {
                 //Genera l'Handle
                 AnpPromptMng.GetHandleByObjectIdTr(blockId, out nModelHandle);
@@ -536,9 +536,9 @@ namespace ZenriTra
         public static bool CreateModel(string csModelName, List<ObjectId> cLayersSel, out long nModelHandle)
         {
             nModelHandle = 0;
-            int num = new System.Random().Next(10000000);
+            int nRandom = new System.Random().Next(10000000);
             ObjectId blockId;
-            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + csModelName.ToUpper() + "_" + num.ToString(), out blockId))
+            if (AnpBlockMng.CreateBlock("ANP_MODEL_" + csModelName.ToUpper() + "_" + nRandom.ToString(), out blockId))
             {
                 AnpPromptMng.GetHandleByObjectId(blockId, out nModelHandle);
                 long nMdlHandle = nModelHandle;
@@ -1456,9 +1456,9 @@ namespace ZenriTra
         {
             List<Point3d> cPolySelPoints = AnpPolylineMng.GetPoints3DFromPolyline(cPolyEntId);
             List<AnpPoint> cAnpPoints;
-            DBObject obj;
-            AnpPromptMng.GetEntityById(cPolyEntId, out obj);
-            bool bIsPolyClosed = AnpPolylineMng.IsPolylineClosed(obj as Entity);
+            DBObject cEntity;
+            AnpPromptMng.GetEntityById(cPolyEntId, out cEntity);
+            bool bIsPolyClosed = AnpPolylineMng.IsPolylineClosed(cEntity as Entity);
             AnpUtil.GetAnpPoints(cPolySelPoints, AnpPointType.MODELPOINT, out cAnpPoints);
             AnpProfileMng cProfMng = new AnpProfileMng();
             List<Point3d> cFinalPoints;
