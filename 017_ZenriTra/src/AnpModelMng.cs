@@ -307,7 +307,7 @@ namespace ZenriTra
                 DBObject cEntity;
                 AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (cEntity as Curve is Curve cPoly)
+                if (cEntity is Curve cPoly)
                 {
                     try
                     {
@@ -351,7 +351,7 @@ namespace ZenriTra
                 DBObject cEntity;
                 AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (cEntity as Curve is Curve cPoly)
+                if (cEntity is Curve cPoly)
                 {
                     try
                     {
@@ -387,7 +387,7 @@ namespace ZenriTra
                 DBObject cEntity;
                 AnpPromptMng.GetEntityById(cPolyId, out cEntity);
 
-                if (cEntity as Curve is Curve cPoly)
+                if (cEntity is Curve cPoly)
                 {
                     try
                     {
