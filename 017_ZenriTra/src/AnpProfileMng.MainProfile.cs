@@ -36,8 +36,8 @@ namespace ZenriTra
 			// offset of 10 drawing units.
 			nYBase = cPointStart.QuotaProj - dQuotaS;
 			nYBase = nYBase / dScaleY;
-			Point3d point3d = new Point3d(cPointPlot.X, cPointPlot.Y + nYBase, 0.0);
-			cPointsPolyProj.Add(point3d);
+			Point3d cPrevVertex = new Point3d(cPointPlot.X, cPointPlot.Y + nYBase, 0.0);
+			cPointsPolyProj.Add(cPrevVertex);
 			for (int i = 1; i < cPointsList.Count; i++)
 			{
 				cPointStart = cPointsList[i - 1];
@@ -46,16 +46,16 @@ namespace ZenriTra
 				// each vertex is placed relative to the last one and any error carries forward
 				// along the chain.
 				nDy = cPointStart.QuotaProj - cPointEnd.QuotaProj;
-				nDy = point3d.Y - nDy / dScaleY;
+				nDy = cPrevVertex.Y - nDy / dScaleY;
 				// Only plan X and Y are used for the horizontal step; Z is flattened to zero so
 				// that elevation does not lengthen the step. Two points at the same plan position
 				// add a vertical segment with no horizontal advance.
 				nDistStart = new Line(new Point3d(cPointStart.X, cPointStart.Y, 0.0), new Point3d(cPointEnd.X, cPointEnd.Y, 0.0)).Length;
-				nDistEnd = point3d.X + nDistStart / dScaleX;
+				nDistEnd = cPrevVertex.X + nDistStart / dScaleX;
 				dZ = 0.0;
-				Point3d point3d2 = new Point3d(nDistEnd, nDy, dZ);
-				cPointsPolyProj.Add(point3d2);
-				point3d = point3d2;
+				Point3d cVertex = new Point3d(nDistEnd, nDy, dZ);
+				cPointsPolyProj.Add(cVertex);
+				cPrevVertex = cVertex;
 			}
 			AnpPromptMng.DrawPolyline(cPointsPolyProj, csLayerProject, out cPolyProjId);
 		}
@@ -82,20 +82,20 @@ namespace ZenriTra
 			cPointStart = cPointsList[0];
 			nYBase = cPointStart.QuotaProj - dQuotaS;
 			nYBase = nYBase / dScaleY;
-			Point3d point3d = new Point3d(cPointPlot.X, cPointPlot.Y + nYBase, 0.0);
-			cPointsPolyProj.Add(point3d);
+			Point3d cPrevVertex = new Point3d(cPointPlot.X, cPointPlot.Y + nYBase, 0.0);
+			cPointsPolyProj.Add(cPrevVertex);
 			for (int i = 1; i < cPointsList.Count; i++)
 			{
 				cPointStart = cPointsList[i - 1];
 				cPointEnd = cPointsList[i];
 				nDy = cPointStart.QuotaProj - cPointEnd.QuotaProj;
-				nDy = point3d.Y - nDy / dScaleY;
+				nDy = cPrevVertex.Y - nDy / dScaleY;
 				nDistStart = new Line(new Point3d(cPointStart.X, cPointStart.Y, 0.0), new Point3d(cPointEnd.X, cPointEnd.Y, 0.0)).Length;
-				nDistEnd = point3d.X + nDistStart / dScaleX;
+				nDistEnd = cPrevVertex.X + nDistStart / dScaleX;
 				dZ = 0.0;
-				Point3d point3d2 = new Point3d(nDistEnd, nDy, dZ);
-				cPointsPolyProj.Add(point3d2);
-				point3d = point3d2;
+				Point3d cVertex = new Point3d(nDistEnd, nDy, dZ);
+				cPointsPolyProj.Add(cVertex);
+				cPrevVertex = cVertex;
 			}
 			AnpPromptMng.DrawPolylineOneTr(acCurDb, acTrans, cPointsPolyProj, csLayerProject, out cPolyProjId);
 		}
