@@ -81,7 +81,7 @@ public partial class AnpProfileMng : IDisposable
 			// point.
 			double xPos = currProfilePoint.X + length / cProfile.ScaleXDraw;
 			double yPos = 0.0;
-			Point3d point3d = new(xPos, dQsez, yPos);
+			Point3d sectPoint = new(xPos, dQsez, yPos);
 			if (linePoint2.PointType == AnpPointType.SECTIONPOINT)
 			{
 				// On the last point the vertical probe is skipped and the marker stays at the
@@ -91,16 +91,16 @@ public partial class AnpProfileMng : IDisposable
 					// A vertical plane at X, spanning 10000 units above and below, crosses the
 					// profile polyline, so the marker sits on the drawn ground line and not at the
 					// vertex height.
-					Plane plane = new(new Point3d(point3d.X, point3d.Y - 10000.0, point3d.Z), new Point3d(point3d.X, point3d.Y + 10000.0, point3d.Z), new Point3d(point3d.X, point3d.Y + 10000.0, point3d.Z + 10000.0));
-					_ = AnpPolylineMng.GetIntersectPointsTr(polyPoints, plane, new Point3d(point3d.X, point3d.Y - 10000.0, point3d.Z), new Point3d(point3d.X, point3d.Y + 10000.0, point3d.Z), out List<Point3d> cIntPoints);
+					Plane plane = new(new Point3d(sectPoint.X, sectPoint.Y - 10000.0, sectPoint.Z), new Point3d(sectPoint.X, sectPoint.Y + 10000.0, sectPoint.Z), new Point3d(sectPoint.X, sectPoint.Y + 10000.0, sectPoint.Z + 10000.0));
+					_ = AnpPolylineMng.GetIntersectPointsTr(polyPoints, plane, new Point3d(sectPoint.X, sectPoint.Y - 10000.0, sectPoint.Z), new Point3d(sectPoint.X, sectPoint.Y + 10000.0, sectPoint.Z), out List<Point3d> cIntPoints);
 					if (cIntPoints.Count > 0)
-						point3d = cIntPoints[0];
+						sectPoint = cIntPoints[0];
 				}
-				linePoint2.ProfileSectPoint = point3d;
+				linePoint2.ProfileSectPoint = sectPoint;
 				cPointsSectionsList.Add(linePoint2);
 				// The tick runs from 10 to 13.5 times ScaleX above the ground point, and the label
 				// starts at 14.5 times ScaleX, so the text always clears the tick.
-				AcadLine acadLine = AnpPromptMng.DrawLineTr(new Point3d(point3d.X, point3d.Y + 10.0 * cProfile.ScaleX, point3d.Z), new Point3d(point3d.X, point3d.Y + 13.5 * cProfile.ScaleX, point3d.Z), layer, linePoint2.ColorIndex);
+				AcadLine acadLine = AnpPromptMng.DrawLineTr(new Point3d(sectPoint.X, sectPoint.Y + 10.0 * cProfile.ScaleX, sectPoint.Z), new Point3d(sectPoint.X, sectPoint.Y + 13.5 * cProfile.ScaleX, sectPoint.Z), layer, linePoint2.ColorIndex);
 				entitiesList.Add(acadLine as AcadEntity);
 				// The COM drawing call can return null. In that case null is still added to the
 				// list, but only real entities are tagged, so the next redraw can find and delete
@@ -116,7 +116,7 @@ public partial class AnpProfileMng : IDisposable
 				double pf = Math.Round(cumulativeDist + length, 2);
 				string quotaSezStr = linePoint2.Name + " / " + pf.ToString("n2");
 				cTxtExport.Add(linePoint2.Name + ";" + pf.ToString("n2"));
-				AcadText acadText = AnpPromptMng.DrawVertTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, quotaSezStr, new Point3d(point3d.X, point3d.Y + 14.5 * cProfile.ScaleX, point3d.Z), cProfile.FontSizeDraw - 0.2 * cProfile.ScaleX, layer, linePoint2.ColorIndex);
+				AcadText acadText = AnpPromptMng.DrawVertTextOneTr(AnpTransactionMng.m_cCurDB, AnpTransactionMng.m_ta, quotaSezStr, new Point3d(sectPoint.X, sectPoint.Y + 14.5 * cProfile.ScaleX, sectPoint.Z), cProfile.FontSizeDraw - 0.2 * cProfile.ScaleX, layer, linePoint2.ColorIndex);
 				entitiesList.Add(acadText as AcadEntity);
 				if (acadText is not null)
 				{
@@ -131,8 +131,8 @@ public partial class AnpProfileMng : IDisposable
 				// Only polyline vertices move the accumulated distance and the current profile
 				// point. Sections are offsets from the last vertex and never shift the origin.
 				cumulativeDist += length;
-				currProfilePoint = point3d;
-				AnpPoint pointSez = new(linePoint2.Name, point3d, linePoint2.PointType)
+				currProfilePoint = sectPoint;
+				AnpPoint pointSez = new(linePoint2.Name, sectPoint, linePoint2.PointType)
 				{
 					ProfileSectPoint = linePoint2.Point
 				};
@@ -282,8 +282,8 @@ public partial class AnpProfileMng : IDisposable
 		cEntitiesList.Add(acadLine2 as AcadEntity);
 		if (cProfile.IsProfileEvvanix)
 		{
-			Point3d point3d = new(cPointH2.X, cPointH2.Y - alzFinca, 0.0);
-			acadLine2 = AnpPromptMng.DrawLine(cPointH2, point3d, layerBase);
+			Point3d endP2 = new(cPointH2.X, cPointH2.Y - alzFinca, 0.0);
+			acadLine2 = AnpPromptMng.DrawLine(cPointH2, endP2, layerBase);
 			cEntitiesList.Add(acadLine2 as AcadEntity);
 			// Evvanix layout always draws the points table and turns off the stakes row. This
 			// change is written into the profile's Finche object and is not restored.
