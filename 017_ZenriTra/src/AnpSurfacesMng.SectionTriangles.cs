@@ -579,16 +579,16 @@ namespace ZenriTra
             }
             ObjectId[] idArray;
             AnpPromptMng.GetEntitiesIdByType("LWPOLYLINE,POLYLINE", out idArray);
-            foreach (ObjectId item in idArray)
+            foreach (ObjectId cPolyId in idArray)
             {
-                if (Program.AnpDocument.Database.GetXData(item, AnpCommon.AppXDataName, "ANP_SECTION_SECTION",
+                if (Program.AnpDocument.Database.GetXData(cPolyId, AnpCommon.AppXDataName, "ANP_SECTION_SECTION",
                     out sHandle))
                 {
-                    foreach (AnpSection item1 in cSectionsList)
+                    foreach (AnpSection cSection in cSectionsList)
                     {
-                        if (item1.Handle.ToString() == sHandle)
+                        if (cSection.Handle.ToString() == sHandle)
                         {
-                            ((List<ObjectId>)cPolylinesProjHandle[item1]).Add(item);
+                            ((List<ObjectId>)cPolylinesProjHandle[cSection]).Add(cPolyId);
                             break;
                         }
                     }
@@ -605,17 +605,17 @@ namespace ZenriTra
                 List<ObjectId> cPolylines1 = (List<ObjectId>)cPolylinesProjHandle[cSection1];
                 AnpSection cSection2 = cSectionsList[i];
                 List<ObjectId> cPolylines2 = (List<ObjectId>)cPolylinesProjHandle[cSection2];
-                foreach (ObjectId item1 in cPolylines1)
+                foreach (ObjectId cPolyId1 in cPolylines1)
                 {
-                    Program.AnpDocument.Database.GetXData(item1, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJ",
+                    Program.AnpDocument.Database.GetXData(cPolyId1, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJ",
                     out sHandle);
                     if (!string.IsNullOrEmpty(sHandle))
                     {
                         string cPolyNum1 = sHandle;
                         DBObject cObj1;
-                        AnpPromptMng.GetEntityById(item1, out cObj1);
+                        AnpPromptMng.GetEntityById(cPolyId1, out cObj1);
                         string sPolyColor1;
-                        if (Program.AnpDocument.Database.GetXData(item1, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJCOLOR",
+                        if (Program.AnpDocument.Database.GetXData(cPolyId1, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJCOLOR",
                     out sPolyColor1))
                         {
                             Convert.ToInt32(sPolyColor1);
@@ -633,15 +633,15 @@ namespace ZenriTra
                         else
                             continue;
 
-                        foreach (ObjectId item2 in cPolylines2)
+                        foreach (ObjectId cPolyId2 in cPolylines2)
                         {
                             string cPolyNum2;
-                            Program.AnpDocument.Database.GetXData(item2, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJ",
+                            Program.AnpDocument.Database.GetXData(cPolyId2, AnpCommon.AppXDataName, "ANP_SECTION_POLYPROJ",
                    out cPolyNum2);
                             if (!string.IsNullOrEmpty(cPolyNum2))
                             {
                                 string cPolyNum3 = cPolyNum2;
-                                AnpPromptMng.GetEntityById(item2, out cObj1);
+                                AnpPromptMng.GetEntityById(cPolyId2, out cObj1);
                                 List<Point2d> cPoints3 = new List<Point2d>();
                                 if (cObj1 as Polyline != null)
                                 {
@@ -666,8 +666,8 @@ namespace ZenriTra
                                         {
                                             break;
                                         }
-                                        Point2d cItem1 = cPoints1[j];
-                                        Point2d cItem2 = cPoints3[j];
+                                        Point2d cVertex1 = cPoints1[j];
+                                        Point2d cVertex2 = cPoints3[j];
 
                                         List<Point3d> cPList3d1 = new List<Point3d>();
                                         if (cPoints.Contains(sHandle + "_" + j.ToString()))
@@ -675,9 +675,9 @@ namespace ZenriTra
                                             cPList3d1 = (List<Point3d>)cPoints[sHandle + "_" + j.ToString()];
                                         }
 
-                                        Point3d cP3d1 = this.TransferSectPointOnPlan(cItem1, cSection1,
+                                        Point3d cP3d1 = this.TransferSectPointOnPlan(cVertex1, cSection1,
                                             cProfile.Sections.ScaleXDraw, cProfile.Sections.ScaleYDraw);
-                                        Point3d cP3d2 = this.TransferSectPointOnPlan(cItem2, cSection2,
+                                        Point3d cP3d2 = this.TransferSectPointOnPlan(cVertex2, cSection2,
                                             cProfile.Sections.ScaleXDraw, cProfile.Sections.ScaleYDraw);
 
                                         // Exact duplicates are skipped, so a point shared by two
