@@ -41,20 +41,20 @@ internal partial class AnpTerrainMng
         DBObjectCollection offsetCurves = pl.GetOffsetCurves(dOffsetXY);
         if (offsetCurves.Count > 0)
         {
-            Polyline polyline = offsetCurves[0] as Polyline;
+            Polyline offsetPl = offsetCurves[0] as Polyline;
             // GetOffsetCurves picks its side from the polyline direction, so a smaller area means
             // the offset went inward; the sign is flipped so that the embankment always grows
             // outward.
-            if (polyline.Area < pl.Area)
+            if (offsetPl.Area < pl.Area)
             {
                 offsetCurves = pl.GetOffsetCurves(0.0 - dOffsetXY);
-                polyline = offsetCurves[0] as Polyline;
+                offsetPl = offsetCurves[0] as Polyline;
             }
-            cPointsOffset = AnpPolylineMng.GetPoints3DFromPolyline(polyline);
+            cPointsOffset = AnpPolylineMng.GetPoints3DFromPolyline(offsetPl);
             for (int i = 0; i < cPointsOffset.Count; i++)
             {
-                Point3d point3d = cPointsOffset[i];
-                cPointsOffset[i] = new Point3d(point3d.X, point3d.Y, dQiotaZ);
+                Point3d cPoint = cPointsOffset[i];
+                cPointsOffset[i] = new Point3d(cPoint.X, cPoint.Y, dQiotaZ);
             }
         }
 
@@ -74,8 +74,8 @@ internal partial class AnpTerrainMng
         // The caller's list is changed in place: every vertex is set to the base level.
         for (int n = 0; n < cPoints.Count; n++)
         {
-            Point3d point3d = cPoints[n];
-            cPoints[n] = new Point3d(point3d.X, point3d.Y, dQuotaBase);
+            Point3d cPoint = cPoints[n];
+            cPoints[n] = new Point3d(cPoint.X, cPoint.Y, dQuotaBase);
         }
         // The contour must be closed for the ring of lines and the offsets that follow; the first
         // point is repeated only if it is not there already.
@@ -93,13 +93,13 @@ internal partial class AnpTerrainMng
         // added above.
         List<Point3d> cContourSection = cPoints;
 
-        Polyline polyline = new Polyline(cPoints.Count + 1);
+        Polyline contourPl = new Polyline(cPoints.Count + 1);
         for (int n = 0; n < cPoints.Count; n++)
         {
-            Point3d point3d = cPoints[n];
-            double x = point3d.X;
-            double y = point3d.Y;
-            polyline.AddVertexAt(n, new Point2d(x, y), 0.0, 0.0, 0.0);
+            Point3d cPoint = cPoints[n];
+            double x = cPoint.X;
+            double y = cPoint.Y;
+            contourPl.AddVertexAt(n, new Point2d(x, y), 0.0, 0.0, 0.0);
         }
 
 
@@ -108,14 +108,14 @@ internal partial class AnpTerrainMng
         // gives 2 / 1 = 2; at 30 degrees about 3.46. An angle of 0 divides by zero and 90 gives
         // nearly zero.
         double dSlopeRun = ((dHeight * 1.0) / Math.Tan(AnpConvertAngle.GetRadianti(dAngleInt)));
-        GetOffsetPolyline(polyline, dSlopeRun, dQuotaBase + dHeight, out List<Point3d> cPointsOffset);
+        GetOffsetPolyline(contourPl, dSlopeRun, dQuotaBase + dHeight, out List<Point3d> cPointsOffset);
         // Outer edge of the crest: the slope run plus the full crest width, at the crest height.
-        GetOffsetPolyline(polyline, dSlopeRun + dArgineW, dQuotaBase + dHeight, out List<Point3d> cLimitSection);
+        GetOffsetPolyline(contourPl, dSlopeRun + dArgineW, dQuotaBase + dHeight, out List<Point3d> cLimitSection);
 
         ObjectId cPolylineArgineId = ObjectId.Null;
         // Centre line of the crest, at half the width. Its handle is saved below so that the
         // embankment can be rebuilt from it.
-        GetOffsetPolyline(polyline, dSlopeRun + dArgineW / 2, dQuotaBase + dHeight, out List<Point3d> cPointsOffset2);
+        GetOffsetPolyline(contourPl, dSlopeRun + dArgineW / 2, dQuotaBase + dHeight, out List<Point3d> cPointsOffset2);
         Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(cPointsOffset2, csLayer, false, true);
         cPolylineArgineId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
         csEnts.Add((AcadEntity)acad3DPolyline);
@@ -316,9 +316,9 @@ internal partial class AnpTerrainMng
             {
                 dDrop = 0.0 - dDrop;
             }
-            if (AnpPromptMng.GetEntityById(cGroupId, out DBObject entity))
+            if (AnpPromptMng.GetEntityById(cGroupId, out DBObject cGroupEnt))
             {
-                AnpGroupMng.ClearGroup(entity as Group, false);
+                AnpGroupMng.ClearGroup(cGroupEnt as Group, false);
             }
             AnpPromptMng.GetEntityById(cPolyId, out DBObject cPolyEnt);
             List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
@@ -326,11 +326,11 @@ internal partial class AnpTerrainMng
             Acad3DPolyline acad3DPolyline = AnpPromptMng.DrawPolyline3D(offsetPoly3D);
             acad3DPolyline.Layer = (cPolyEnt as Autodesk.AutoCAD.DatabaseServices.Entity).Layer;
             acad3DPolyline.Closed = (cPolyEnt as Curve).Closed;
-            ObjectId objectId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
+            ObjectId offsetPolyId = new ObjectId(new IntPtr(acad3DPolyline.ObjectID));
             string csLayer = AnpCommon.LayerScarpate + "_" + csName.ToUpper();
             AnpLayerMng.Create(csLayer, 1, out ObjectId _);
-            ObjectId item = AnpPromptMng.CreateLoftedSurface(cPolyId, objectId, csLayer);
-            AnpPromptMng.ExplodeLoftedSurface(new List<ObjectId> { item }, csLayer, out List<AnpLine> cLines);
+            ObjectId surfaceId = AnpPromptMng.CreateLoftedSurface(cPolyId, offsetPolyId, csLayer);
+            AnpPromptMng.ExplodeLoftedSurface(new List<ObjectId> { surfaceId }, csLayer, out List<AnpLine> cLines);
             List<List<Point3d>> cPolyPoints = new List<List<Point3d>>();
             // cBordi is the same list as points3DFromPolyline, so adding the offset points in
             // reverse changes it. The result is one closed boundary: the base forward, the offset
@@ -382,27 +382,27 @@ internal partial class AnpTerrainMng
     /// </summary>
     internal void TriangulatePolylines(List<ObjectId> cPolylinesId, double dOffsetXY, double dOffsetZ, bool bCreateMesh)
     {
-        foreach (ObjectId item in cPolylinesId)
+        foreach (ObjectId cPolyId in cPolylinesId)
         {
-            AnpLayerMng.GetLayerByEntity(item, out string csName);
+            AnpLayerMng.GetLayerByEntity(cPolyId, out string csName);
             AnpLayerMng.GetLayerFromName(csName, out AnpLayer cLayer);
             short colorIndex = cLayer.ColorIndex;
-            List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(item);
+            List<Point3d> points3DFromPolyline = AnpPolylineMng.GetPoints3DFromPolyline(cPolyId);
             if (dOffsetZ != 0.0)
             {
                 for (int i = 0; i < points3DFromPolyline.Count; i++)
                 {
-                    Point3d point3d = points3DFromPolyline[i];
-                    points3DFromPolyline[i] = new Point3d(point3d.X, point3d.Y, point3d.Z + dOffsetZ);
+                    Point3d cPoint = points3DFromPolyline[i];
+                    points3DFromPolyline[i] = new Point3d(cPoint.X, cPoint.Y, cPoint.Z + dOffsetZ);
                 }
             }
             List<Point3d> offsetPoly3D = AnpPromptMng.GetOffsetPoly3D(points3DFromPolyline, dOffsetXY, 0.0);
-            List<Point3d> list = new List<Point3d>(points3DFromPolyline);
+            List<Point3d> cStripPoints = new List<Point3d>(points3DFromPolyline);
             // The offset is reversed so that the joined list runs as a single loop around the
             // strip and is then closed on its first point.
-            list.AddRange(AnpUtil.InvertList(offsetPoly3D));
-            list.Add(list[0]);
-            AnpPolylineMng.GetLinesFromPolyline(list, true, out List<AnpLine> cLines);
+            cStripPoints.AddRange(AnpUtil.InvertList(offsetPoly3D));
+            cStripPoints.Add(cStripPoints[0]);
+            AnpPolylineMng.GetLinesFromPolyline(cStripPoints, true, out List<AnpLine> cLines);
             // Triangulate reads the mesh or polyface choice from the saved settings, so the
             // setting is changed for this call and then put back. If Triangulate throws, the
             // user's saved value stays changed.
@@ -410,7 +410,7 @@ internal partial class AnpTerrainMng
             Settings.Default.g_bCreatePolyFace = bCreateMesh;
             Settings.Default.Save();
             List<AcadEntity> csEnts = new List<AcadEntity>();
-            Triangulate(csName, colorIndex, new List<Point3d>(), cLines, list, false, new List<List<Point3d>>(), 1000.0, false, ref csEnts);
+            Triangulate(csName, colorIndex, new List<Point3d>(), cLines, cStripPoints, false, new List<List<Point3d>>(), 1000.0, false, ref csEnts);
             Settings.Default.g_bCreatePolyFace = g_bCreatePolyFace;
             Settings.Default.Save();
         }
