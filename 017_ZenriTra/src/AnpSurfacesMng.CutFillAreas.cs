@@ -110,16 +110,16 @@ namespace ZenriTra
                         // The corners are taken as start 1, end 1, end 2, start 2. This walks
                         // round the quadrilateral without crossing itself. Swapping the last two
                         // would give a bow-tie outline.
-                        Point3d point3d = TransferSectPointOnPlan(new Point2d(cGroup1.Points[0].Point.X, cGroup1.Points[0].Point.Y), cSection1, dScaleX, dScaleY);
-                        points3d.Add(point3d);
+                        Point3d corner = TransferSectPointOnPlan(new Point2d(cGroup1.Points[0].Point.X, cGroup1.Points[0].Point.Y), cSection1, dScaleX, dScaleY);
+                        points3d.Add(corner);
                         int iLast = cGroup1.Points.Count - 1;
-                        point3d = TransferSectPointOnPlan(new Point2d(cGroup1.Points[iLast].Point.X, cGroup1.Points[iLast].Point.Y), cSection1, dScaleX, dScaleY);
-                        points3d.Add(point3d);
+                        corner = TransferSectPointOnPlan(new Point2d(cGroup1.Points[iLast].Point.X, cGroup1.Points[iLast].Point.Y), cSection1, dScaleX, dScaleY);
+                        points3d.Add(corner);
                         int iLastP2 = cGroup2.Points.Count - 1;
-                        point3d = TransferSectPointOnPlan(new Point2d(cGroup2.Points[iLastP2].Point.X, cGroup2.Points[iLastP2].Point.Y), cSection2, dScaleX, dScaleY);
-                        points3d.Add(point3d);
-                        point3d = TransferSectPointOnPlan(new Point2d(cGroup2.Points[0].Point.X, cGroup2.Points[0].Point.Y), cSection2, dScaleX, dScaleY);
-                        points3d.Add(point3d);
+                        corner = TransferSectPointOnPlan(new Point2d(cGroup2.Points[iLastP2].Point.X, cGroup2.Points[iLastP2].Point.Y), cSection2, dScaleX, dScaleY);
+                        points3d.Add(corner);
+                        corner = TransferSectPointOnPlan(new Point2d(cGroup2.Points[0].Point.X, cGroup2.Points[0].Point.Y), cSection2, dScaleX, dScaleY);
+                        points3d.Add(corner);
                         DrawHatch(points3d, sterroRiporto, ref cEntitiesList);
                     }
                 }
