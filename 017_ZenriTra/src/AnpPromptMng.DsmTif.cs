@@ -822,11 +822,11 @@ namespace ZenriTra
                     // guaranteed to end up last; the list is not fully sorted.
                     for (int i = 0; i < firstIteration.Count - 1; i++)
                     {
-                        var item1 = firstIteration[i].Split(';');
-                        var fistPositionX = item1[0];
+                        var firstFields = firstIteration[i].Split(';');
+                        var fistPositionX = firstFields[0];
 
-                        var item2 = firstIteration[i + 1].Split(';');
-                        var sencondPositionX = item2[0];
+                        var secondFields = firstIteration[i + 1].Split(';');
+                        var sencondPositionX = secondFields[0];
 
                         double fc = AnpCommon.ConvertToDouble(fistPositionX);
                         double sc = AnpCommon.ConvertToDouble(sencondPositionX);
@@ -842,10 +842,10 @@ namespace ZenriTra
                     {
                         // Each entry is expected to hold at least X;Y;sensor separated by
                         // semicolons; a shorter entry throws and is reported through LastError.
-                        var item = img.Split(';');
-                        var xP = item[0];
-                        var yP = item[1];
-                        var sensor_tag = item[2];
+                        var fields = img.Split(';');
+                        var xP = fields[0];
+                        var yP = fields[1];
+                        var sensor_tag = fields[2];
 
                         //I valori vengono di nuovo convertiti per poterli fare opportune valutazioni.
                         double X = AnpCommon.ConvertToDouble(xP);
