@@ -387,7 +387,7 @@ namespace ZenriTra
         {
             Line cLine = new Line(cPoint1.ProfileSectPoint, cPoint2.ProfileSectPoint);
             double Distanza = cLine.Length;
-            double PortionDeltaZ = ((double)cPoint1.DiffQuota /
+            double PortionDeltaZ = (cPoint1.DiffQuota /
                 (Math.Abs(cPoint1.DiffQuota) + Math.Abs(cPoint2.DiffQuota))) * Distanza;
 
 
