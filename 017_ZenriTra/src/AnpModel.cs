@@ -1927,8 +1927,7 @@ namespace ZenriTra
         /// </summary>
         public static IntPtr GetAutocadWinHandle() // NOTE Find AutoCAD main window handle (hWnd).
         {
-            var hWnd = Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle;
-            return hWnd;
+            return Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle;
         }
 
         /// <summary>
