@@ -108,12 +108,12 @@ namespace ZenriTra
                             AnpCommon.IsNumeric(csLon, out double lon);
                             AnpCommon.IsNumeric(csEle, out double z);
 
-                            double csX = 0, csY = 0;
+                            double dX = 0, dY = 0;
                             // The flag is true only for the first point of each segment.
-                            ConvertWGS84ToUTM(lat, lon, out csX, out csY, first);
+                            ConvertWGS84ToUTM(lat, lon, out dX, out dY, first);
                             first = false;
 
-                            poly.Add(new Point3d(csX, csY, z));
+                            poly.Add(new Point3d(dX, dY, z));
                         }
 
                         if (poly.Count >= 2)
@@ -165,11 +165,11 @@ namespace ZenriTra
                 AnpCommon.IsNumeric(csLon, out double lon);
                 AnpCommon.IsNumeric(csEle, out double z);
 
-                double csX = 0, csY = 0;
-                ConvertWGS84ToUTM(lat, lon, out csX, out csY, first);
+                double dX = 0, dY = 0;
+                ConvertWGS84ToUTM(lat, lon, out dX, out dY, first);
                 first = false;
 
-                poly.Add(new Point3d(csX, csY, z));
+                poly.Add(new Point3d(dX, dY, z));
             }
 
             if (poly.Count >= 2)
@@ -203,14 +203,14 @@ namespace ZenriTra
                 AnpCommon.IsNumeric(csLon, out double lon);
                 AnpCommon.IsNumeric(csEle, out double z);
 
-                double csX = 0, csY = 0;
-                ConvertWGS84ToUTM(lat, lon, out csX, out csY, first);
+                double dX = 0, dY = 0;
+                ConvertWGS84ToUTM(lat, lon, out dX, out dY, first);
                 first = false;
 
-                AnpPromptMng.DrawPoint(new Point3d(csX, csY, z), csLayer, out ObjectId nObjId);
+                AnpPromptMng.DrawPoint(new Point3d(dX, dY, z), csLayer, out ObjectId nObjId);
                 if (!string.IsNullOrEmpty(csName))
                 {
-                    AnpPromptMng.DrawDbText(csName, new Point3d(csX + 0.5, csY + 0.5, z), 0.5, 0.0, TextHorizontalMode.TextRight, csLayer);
+                    AnpPromptMng.DrawDbText(csName, new Point3d(dX + 0.5, dY + 0.5, z), 0.5, 0.0, TextHorizontalMode.TextRight, csLayer);
                 }
             }
 
@@ -389,10 +389,10 @@ namespace ZenriTra
                             double dLat = nPoint.Y;
                             double dZ = nPoint.Z;
 
-                            double csX = 0, csY = 0;
-                            ConvertWGS84ToUTM(dLon, dLat, out csX, out csY, nUTMZone);
+                            double dX = 0, dY = 0;
+                            ConvertWGS84ToUTM(dLon, dLat, out dX, out dY, nUTMZone);
 
-                            var nAnpPt = new AnpPoint(csName, new Point3d(csX, csY, dZ), AnpPointType.MODELPOINT);
+                            var nAnpPt = new AnpPoint(csName, new Point3d(dX, dY, dZ), AnpPointType.MODELPOINT);
                             nAnpPt.Codice = nPoint.Code;
                             nAnpPt.Commento =nPoint.Description;
                             nPointsIns++;
@@ -459,10 +459,10 @@ namespace ZenriTra
                                     var dZ = Convert.ToDouble(nPt.Z);
                                     string csName = nPt.Name;
 
-                                    double csX = 0, csY = 0;
-                                    ConvertWGS84ToUTM(dLon, dLat, out csX, out csY, nUTMZone);
+                                    double dX = 0, dY = 0;
+                                    ConvertWGS84ToUTM(dLon, dLat, out dX, out dY, nUTMZone);
 
-                                    nAnpPoly.Points.Add(new Point3d(csX, csY, dZ));
+                                    nAnpPoly.Points.Add(new Point3d(dX, dY, dZ));
                                     nPointsIns++;
                                 }
                             }
@@ -522,11 +522,11 @@ namespace ZenriTra
                             double dLat = nPoint.Y;
                             double dZ = nPoint.Z;
 
-                            double csX = 0, csY = 0;
-                            ConvertWGS84ToUTM(dLon, dLat, out csX, out csY, bFirst);
+                            double dX = 0, dY = 0;
+                            ConvertWGS84ToUTM(dLon, dLat, out dX, out dY, bFirst);
                             bFirst = false;
 
-                            var nAnpPt =new AnpPoint(csName, new Point3d(csX, csY, dZ), AnpPointType.MODELPOINT);
+                            var nAnpPt =new AnpPoint(csName, new Point3d(dX, dY, dZ), AnpPointType.MODELPOINT);
                             nAnpPt.Codice = nPoint.Code;
                             nAnpPt.Commento = nPoint.Description;
                             nPointsIns++;
@@ -584,11 +584,11 @@ namespace ZenriTra
                                     var dZ = Convert.ToDouble(nPt.Z);
                                     string csName = nPt.Name;
 
-                                    double csX = 0, csY = 0;
-                                    ConvertWGS84ToUTM(dLon, dLat, out csX, out csY, bFirst);
+                                    double dX = 0, dY = 0;
+                                    ConvertWGS84ToUTM(dLon, dLat, out dX, out dY, bFirst);
                                     bFirst = false;
 
-                                    nAnpPoly.Points.Add(new Point3d(csX, csY, dZ));
+                                    nAnpPoly.Points.Add(new Point3d(dX, dY, dZ));
                                     nPointsIns++;
                                 }
                             }
@@ -863,11 +863,11 @@ namespace ZenriTra
                             sN = Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture);
                             sQ = Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture);
 
-                            double csX, csY;
-                            ConvertWGS84ToUTM(sE, sN, out csX, out csY, bFirst);
+                            double dX, dY;
+                            ConvertWGS84ToUTM(sE, sN, out dX, out dY, bFirst);
                             bFirst = false;
 
-                            var nPointMobPoint = new AnpPoint(sName, new Point3d(csX, csY, sQ), AnpPointType.MODELPOINT);
+                            var nPointMobPoint = new AnpPoint(sName, new Point3d(dX, dY, sQ), AnpPointType.MODELPOINT);
                             if (tokens.Length > 4 && !string.IsNullOrEmpty(tokens[4]))
                             {
                                 nPointMobPoint.Commento = tokens[4];
