@@ -370,9 +370,8 @@ namespace Virtual
             
             bool bRuningAssemblyGeneration = true;
 
-            foreach(double d in stations)
+            foreach(double station in stations)
             {
-                double station = (double)d;
                 if (!bRuningAssemblyGeneration)
                 { 
                     return;
@@ -1071,8 +1070,7 @@ namespace Virtual
                 {
                     foreach (double valIndice in AppoggioIndice3DPollyLine)
                     {
-                        double Rotto = (double)valIndice;
-                        Indice3DPollyLine[flag] = Rotto;
+                        Indice3DPollyLine[flag] = valIndice;
                         flag++;
                     }
                 }
@@ -1123,16 +1121,14 @@ namespace Virtual
                         {
                             foreach (double val in AppoggioIndice3DPollyLine1)
                             {
-                                double Rotto = (double)val;
-                                Indice3DPollyLinesx1[XcDxXsFix] = Rotto;
+                                Indice3DPollyLinesx1[XcDxXsFix] = val;
                                 XcDxXsFix++;
                             }
                         }
                         double[] AppoggioIndice3DPollyLine11 = (double[])cPointsLineStart[0];
                         foreach (double val in AppoggioIndice3DPollyLine11)
                         {
-                            double Rotto = (double)val;
-                            Indice3DPollyLinesx1[XcDxXsFix] = Rotto;
+                            Indice3DPollyLinesx1[XcDxXsFix] = val;
                             XcDxXsFix++;
                         }
 
@@ -1149,16 +1145,14 @@ namespace Virtual
                         {
                             foreach (double val in AppoggioIndice3DPollyLine2)
                             {
-                                double Rotto = (double)val;
-                                Indice3DPollyLinedx1[XcDxXsFix] = Rotto;
+                                Indice3DPollyLinedx1[XcDxXsFix] = val;
                                 XcDxXsFix++;
                             }
                         }
                         double[] AppoggioIndice3DPollyLine21 = (double[])cPointsLineEnd[0];
                         foreach (double val in AppoggioIndice3DPollyLine21)
                         {
-                            double Rotto = (double)val;
-                            Indice3DPollyLinedx1[XcDxXsFix] = Rotto;
+                            Indice3DPollyLinedx1[XcDxXsFix] = val;
                             XcDxXsFix++;
                         }
 
@@ -1190,8 +1184,7 @@ namespace Virtual
                         {
                             foreach (double val in AppoggioIndice3DPollyLinedx1)
                             {
-                                double Rotto = (double)val;
-                                Indice3DPollyLinedx1[flag] = Rotto;
+                                Indice3DPollyLinedx1[flag] = val;
                                 flag++;
                             }
                         }
@@ -1202,8 +1195,7 @@ namespace Virtual
                             double[] AppoggioIndice3DPollyLine21 = (double[])cPointsLineEnd[t];
                             foreach (double val in AppoggioIndice3DPollyLine21)
                             {
-                                double Rotto = (double)val;
-                                Indice3DPollyLinedx1[flag] = Rotto;
+                                Indice3DPollyLinedx1[flag] = val;
                                 flag++;
                             }
                         }
@@ -1211,8 +1203,7 @@ namespace Virtual
                         double[] AppoggioIndice3DPollyLine = (double[])cPointsLineStart[0];
                         foreach (double val in AppoggioIndice3DPollyLine)
                         {
-                            double Rotto = (double)val;
-                            Indice3DPollyLinedx1[flag] = Rotto;
+                            Indice3DPollyLinedx1[flag] = val;
                             flag++;
                         }
 
