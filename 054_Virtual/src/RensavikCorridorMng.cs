@@ -774,15 +774,15 @@ namespace Virtual
         {
             Hashtable ht= new Hashtable();
             int hsNumPoints = 0;
-            int num_val;
+            int numLinesCounted;
             foreach (RensavikFeatureLine cLinea in cLinee)
             {
                 hsNumPoints= cLinea.Points.Count;
                 if (ht.ContainsKey(hsNumPoints))
                 {
-                    num_val = (int)ht[hsNumPoints];
-                    num_val++;
-                    ht[hsNumPoints] = num_val;
+                    numLinesCounted = (int)ht[hsNumPoints];
+                    numLinesCounted++;
+                    ht[hsNumPoints] = numLinesCounted;
                 }
                 else
                 {
@@ -791,18 +791,18 @@ namespace Virtual
             }
             int numPoints = 0;
             int numCounter = 0;
-            int numtemp;
+            int numLines;
             foreach (int intPoints in ht.Keys)
 	        {
-                numtemp = (int)ht[intPoints];
-                if (numtemp > numCounter)
+                numLines = (int)ht[intPoints];
+                if (numLines > numCounter)
                 {
                     numPoints = intPoints;
-                    numCounter = numtemp;
+                    numCounter = numLines;
                 }
                 else
                 {
-                    if (numtemp == numCounter)
+                    if (numLines == numCounter)
                     {
                         if (intPoints > numPoints)
                             numPoints = intPoints;
@@ -1064,14 +1064,14 @@ namespace Virtual
             {
                 // Points are flattened to x,y,z triples. Each entry must be a 3-element array.
                 double[] Indice3DPollyLine = new double[cPointsLine.Count * 3];
-                int flag = 0;
+                int nIndex = 0;
 
                 foreach (double[] AppoggioIndice3DPollyLine in cPointsLine)
                 {
                     foreach (double valIndice in AppoggioIndice3DPollyLine)
                     {
-                        Indice3DPollyLine[flag] = valIndice;
-                        flag++;
+                        Indice3DPollyLine[nIndex] = valIndice;
+                        nIndex++;
                     }
                 }
 
@@ -1115,21 +1115,21 @@ namespace Virtual
                         // the end to close the ring. For example, 10 stations give 33 doubles,
                         // which is 11 vertices.
                         double[] Indice3DPollyLinesx1 = new double[cPointsLineStart.Count * 3 + 3];
-                        int XcDxXsFix = 0;
+                        int nIndex = 0;
 
                         foreach (double[] AppoggioIndice3DPollyLine1 in cPointsLineStart)
                         {
                             foreach (double val in AppoggioIndice3DPollyLine1)
                             {
-                                Indice3DPollyLinesx1[XcDxXsFix] = val;
-                                XcDxXsFix++;
+                                Indice3DPollyLinesx1[nIndex] = val;
+                                nIndex++;
                             }
                         }
                         double[] AppoggioIndice3DPollyLine11 = (double[])cPointsLineStart[0];
                         foreach (double val in AppoggioIndice3DPollyLine11)
                         {
-                            Indice3DPollyLinesx1[XcDxXsFix] = val;
-                            XcDxXsFix++;
+                            Indice3DPollyLinesx1[nIndex] = val;
+                            nIndex++;
                         }
 
 
@@ -1139,21 +1139,21 @@ namespace Virtual
 
                         double[] Indice3DPollyLinedx1 = new double[cPointsLineEnd.Count * 3 + 3];
 
-                        XcDxXsFix = 0;
+                        nIndex = 0;
 
                         foreach (double[] AppoggioIndice3DPollyLine2 in cPointsLineEnd)
                         {
                             foreach (double val in AppoggioIndice3DPollyLine2)
                             {
-                                Indice3DPollyLinedx1[XcDxXsFix] = val;
-                                XcDxXsFix++;
+                                Indice3DPollyLinedx1[nIndex] = val;
+                                nIndex++;
                             }
                         }
                         double[] AppoggioIndice3DPollyLine21 = (double[])cPointsLineEnd[0];
                         foreach (double val in AppoggioIndice3DPollyLine21)
                         {
-                            Indice3DPollyLinedx1[XcDxXsFix] = val;
-                            XcDxXsFix++;
+                            Indice3DPollyLinedx1[nIndex] = val;
+                            nIndex++;
                         }
 
                         Acad3DPolyline cBoundaryPolylineDestra = cAcadDb.ModelSpace.Add3DPoly(Indice3DPollyLinedx1);
@@ -1179,13 +1179,13 @@ namespace Virtual
                         // stations give 63 doubles, which is 21 vertices.
                         double[] Indice3DPollyLinedx1 = new double[cPointsLineStart.Count * 3 + cPointsLineEnd.Count * 3 + 3];
 
-                        int flag = 0;
+                        int nIndex = 0;
                         foreach (double[] AppoggioIndice3DPollyLinedx1 in cPointsLineStart)
                         {
                             foreach (double val in AppoggioIndice3DPollyLinedx1)
                             {
-                                Indice3DPollyLinedx1[flag] = val;
-                                flag++;
+                                Indice3DPollyLinedx1[nIndex] = val;
+                                nIndex++;
                             }
                         }
 
@@ -1195,16 +1195,16 @@ namespace Virtual
                             double[] AppoggioIndice3DPollyLine21 = (double[])cPointsLineEnd[t];
                             foreach (double val in AppoggioIndice3DPollyLine21)
                             {
-                                Indice3DPollyLinedx1[flag] = val;
-                                flag++;
+                                Indice3DPollyLinedx1[nIndex] = val;
+                                nIndex++;
                             }
                         }
 
                         double[] AppoggioIndice3DPollyLine = (double[])cPointsLineStart[0];
                         foreach (double val in AppoggioIndice3DPollyLine)
                         {
-                            Indice3DPollyLinedx1[flag] = val;
-                            flag++;
+                            Indice3DPollyLinedx1[nIndex] = val;
+                            nIndex++;
                         }
 
                         AcadDatabase cAcadDb = Program.LandDocument.ActiveAcadDatabase;
