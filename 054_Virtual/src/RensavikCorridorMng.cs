@@ -354,9 +354,9 @@ namespace Virtual
                                     out ArrayList cPointsLineEnd)
         {
             String csName;
-            double csdX                 = 0.0;
-            double csdY                 = 0.0;
-            double csdZ                 = 0.0;
+            double dX                   = 0.0;
+            double dY                   = 0.0;
+            double dZ                   = 0.0;
 
             cBaselineRegionStations     = new ArrayList();
             cPointsLineStart            = new ArrayList();
@@ -429,8 +429,8 @@ namespace Virtual
                             // at that station. That sum is the Z used for both the shape point and
                             // the edge point.
                             double elevationAlign = cAeccProfile.ElevationAt(sco[0]);
-                            cAeccRoadState.SoeToXyz(cAeccAlign, sco[0], sco[1], sco[2], ref csdX, ref csdY, ref csdZ);
-                            RensavikShapePoint cShapPoint = new RensavikShapePoint(csdX, csdY, csdZ + elevationAlign);
+                            cAeccRoadState.SoeToXyz(cAeccAlign, sco[0], sco[1], sco[2], ref dX, ref dY, ref dZ);
+                            RensavikShapePoint cShapPoint = new RensavikShapePoint(dX, dY, dZ + elevationAlign);
                             cShapeTypeLink.AddShapePoint(cShapPoint);
 
                             // Offsets are measured from the baseline and start at zero. The
@@ -440,14 +440,14 @@ namespace Virtual
                             if (USpan < sco[1])
                             {
                                 USpan = sco[1];
-                                double[] scoAppoggioLTP = { csdX, csdY, csdZ + elevationAlign };
+                                double[] scoAppoggioLTP = { dX, dY, dZ + elevationAlign };
                                 scoLTP = scoAppoggioLTP;
                             }
 
                             if (LSpan > sco[1])
                             {
                                 LSpan = sco[1];
-                                double[] scoAppoggioRTP = { csdX, csdY, csdZ + elevationAlign };
+                                double[] scoAppoggioRTP = { dX, dY, dZ + elevationAlign };
                                 scoRTP = scoAppoggioRTP;
                             }
                         }
@@ -465,8 +465,8 @@ namespace Virtual
                 if (USpan == 0 || LSpan == 0)
                 {
                     double elevationBase = cAeccProfile.ElevationAt(station);
-                    cAeccRoadState.SoeToXyz(cAeccAlign, station, 0.0, 0.0, ref csdX, ref csdY, ref csdZ);
-                    double[] scoBase = { csdX, csdY, csdZ + elevationBase };
+                    cAeccRoadState.SoeToXyz(cAeccAlign, station, 0.0, 0.0, ref dX, ref dY, ref dZ);
+                    double[] scoBase = { dX, dY, dZ + elevationBase };
                     if (USpan == 0) scoLTP = scoBase;
                     if (LSpan == 0) scoRTP = scoBase;
                 }
@@ -983,10 +983,10 @@ namespace Virtual
                 // the decimal separator is a dot whatever the current culture. Both files are
                 // overwritten on every region.
                 StreamWriter sw1 = new StreamWriter(RensavikCommon.ExecutingAssemblyFolderPath + "Temp1.txt");
-                for (int b = 1; b <= AppoggioLinee.Count; b++)
+                for (int nPoint = 1; nPoint <= AppoggioLinee.Count; nPoint++)
                 {
-                    double[] AppoggioTemp = (double[])AppoggioLinee[b - 1];
-                    sw1.WriteLine(b.ToString() + " " + AppoggioTemp[0].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp[1].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp[2].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " ");
+                    double[] AppoggioTemp = (double[])AppoggioLinee[nPoint - 1];
+                    sw1.WriteLine(nPoint.ToString() + " " + AppoggioTemp[0].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp[1].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp[2].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " ");
                 }
                 sw1.Close();
                 string csFileFormat = RensavikCommon.SurfaceFileFormat;
@@ -1005,11 +1005,11 @@ namespace Virtual
             {
                 ArrayList AppoggioLinee2 = cPointsLineEnd;
                 StreamWriter sw2 = new StreamWriter(RensavikCommon.ExecutingAssemblyFolderPath + "Temp2.txt");
-                for (int b = 1; b <= AppoggioLinee2.Count; b++)
+                for (int nPoint = 1; nPoint <= AppoggioLinee2.Count; nPoint++)
                 {
-                    double[] AppoggioTemp2 = (double[])AppoggioLinee2[b - 1];
+                    double[] AppoggioTemp2 = (double[])AppoggioLinee2[nPoint - 1];
 
-                    sw2.WriteLine(b.ToString() + " " + AppoggioTemp2[0].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp2[1].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp2[2].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " ");
+                    sw2.WriteLine(nPoint.ToString() + " " + AppoggioTemp2[0].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp2[1].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " " + AppoggioTemp2[2].ToString(CultureInfo.CreateSpecificCulture("en-GB")) + " ");
                 }
                 sw2.Close();
 
