@@ -31,7 +31,7 @@ namespace Virtual
                 return false;
             }
 
-            double nNewHeight = (double) nHeight;
+            double dNewHeight = (double) nHeight;
             //PARTE 1 : Punti
             List<Point3d> cPointList = RensavikPromptMng.GetPoints3DFromPolyline(cPolyline);
           
@@ -42,25 +42,25 @@ namespace Virtual
                         Program.LandDocument.Database.OtherSurfaces, cPointList, out cZArray);
         
             //PARTE 3 : filtro minima quota
-            double nMinZ = 90000;
-            foreach (double nZ in cZArray)
+            double dMinZ = 90000;
+            foreach (double dZ in cZArray)
             {
-                if (nZ <= RensavikCommon.MinElevation)
+                if (dZ <= RensavikCommon.MinElevation)
                 {
                     continue;
                 }
-                if (nZ< nMinZ)
+                if (dZ< dMinZ)
                 {
-                    nMinZ = nZ;
+                    dMinZ = dZ;
                 }
             }
 
             int nSelectedFrom3DS= 0;
             // If no point hit a surface, the base drops to 0 and the surface flag stays 0. The
             // stored flag tells a later rebuild which of the two cases happened.
-            if (nMinZ == 90000)
+            if (dMinZ == 90000)
             {
-                nMinZ = 0;
+                dMinZ = 0;
             }else
             {
                 nSelectedFrom3DS = 1;
@@ -74,7 +74,7 @@ namespace Virtual
                 ArrayList cArrayNuovo = new ArrayList();
                 foreach (Point3d cPoint in cPointList)
                 {
-                    cArrayNuovo.Add(new double[] { cPoint.X, cPoint.Y, nMinZ});
+                    cArrayNuovo.Add(new double[] { cPoint.X, cPoint.Y, dMinZ});
                 }
                
                 if (cArrayNuovo.Count > 0)
@@ -95,7 +95,7 @@ namespace Virtual
                     // "VIRTUAL": a marker, the height, the color, the layer, the surface flag and
                     // the id of the 3D polyline.
                     Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGS", "PLBUILDINGS");
-                    Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGSH", nNewHeight.ToString());
+                    Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGSH", dNewHeight.ToString());
                     Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGSC", csColor);
                     Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGSL", csLayerName);
                     Program.LandDocument.Database.SetXData(cObjectID, "VIRTUAL", "PLBUILDINGSSURF", nSelectedFrom3DS.ToString());
