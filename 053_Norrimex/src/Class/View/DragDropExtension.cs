@@ -57,9 +57,9 @@ namespace Norrimex.Class.View
         return;
       // True means item-based scrolling, where offsets count items, so it uses a slower 300 ms
       // cadence and a 3.35 step. Otherwise offsets are pixels, every 20 ms, up to 30.
-      bool flag = (bool)container.GetValue(ScrollViewer.CanContentScrollProperty);
+      bool canContentScroll = (bool)container.GetValue(ScrollViewer.CanContentScrollProperty);
       TimeSpan timeSpan = (DateTime.UtcNow - s_lastTime);
-      if (timeSpan.TotalMilliseconds < (flag ? 300 : 20))
+      if (timeSpan.TotalMilliseconds < (canContentScroll ? 300 : 20))
         return;
       s_lastTime = DateTime.UtcNow;
       ScrollViewer sc = GetFirstVisualChild<ScrollViewer>(container);
@@ -68,18 +68,18 @@ namespace Norrimex.Class.View
       double height = sc.ActualHeight;
       // The edge band is 40 px, or a quarter of the height if that is smaller. Example: height 200
       // and y 10 give 30 × 30/40 = 22.5 px upward.
-      double num = Math.Min(40.0, height * 0.25);
+      double edgeBand = Math.Min(40.0, height * 0.25);
       double y = e.GetPosition(sc).Y;
-      double value2 = flag ? 3.35 : 30.0;
-      if (y < num)
+      double scrollStep = canContentScroll ? 3.35 : 30.0;
+      if (y < edgeBand)
       {
-        value2 *= (num - y) / num;
-        sc.ScrollToVerticalOffset(sc.VerticalOffset - value2);
+        scrollStep *= (edgeBand - y) / edgeBand;
+        sc.ScrollToVerticalOffset(sc.VerticalOffset - scrollStep);
       }
-      else if (y > height - num)
+      else if (y > height - edgeBand)
       {
-        value2 *= (num - (height - y)) / num;
-        sc.ScrollToVerticalOffset(sc.VerticalOffset + value2);
+        scrollStep *= (edgeBand - (height - y)) / edgeBand;
+        sc.ScrollToVerticalOffset(sc.VerticalOffset + scrollStep);
       }
     }
 
@@ -100,10 +100,10 @@ namespace Norrimex.Class.View
             return (T)child;
           }
 
-          T obj = GetFirstVisualChild<T>(child);
-          if (obj != null)
+          T found = GetFirstVisualChild<T>(child);
+          if (found != null)
           {
-            return obj;
+            return found;
           }
         }
       }
