@@ -253,14 +253,14 @@ namespace Norrimex
             mKey.SetValue("Command", 58908);
             mKey.Close();
 
-            string is32 = AnCommon.AnCompPregeoOcxPath;
+            string csOcxPath = AnCommon.AnCompPregeoOcxPath;
             // The path coming from AnCommon is overwritten on the next line, so the path
             // registered is the literal one.
-            is32 = @"C:\Program Files\Melbelix Group\Melbelix 2012\AnCompPregeo.ocx";
+            csOcxPath = @"C:\Program Files\Melbelix Group\Melbelix 2012\AnCompPregeo.ocx";
             // The component is registered silently (/s). The final true argument is also passed
             // for the plugin run that follows, so both calls are expected to finish before the
             // method carries on.
-            AnUtility.ProcessStart(@"c:\windows\system32\regsvr32.exe", "/s \"" + is32 + "\"", true);
+            AnUtility.ProcessStart(@"c:\windows\system32\regsvr32.exe", "/s \"" + csOcxPath + "\"", true);
 
             string pregeoPlugin = AnCommon.PregeoPluginPath;
             AnUtility.ProcessStart(pregeoPlugin, "", true);
@@ -563,7 +563,7 @@ namespace Norrimex
 
             //Write in c:\dat\doc file for pregeo
             DeleteFilesTmp();
-            string is32 = AnCommon.WorkFilePath;
+            string csWorkFilePath = AnCommon.WorkFilePath;
             //Scrive le stazioni GPS come se fossero CEL e il punto di stazione GPS come un punto CEL
             List<AnGlobalStationGPS> alStazGPS;
             Program.EngineMng.GetLibrettoGPS(out alStazGPS);
@@ -571,7 +571,7 @@ namespace Norrimex
             // and their points retyped, then switched back straight afterwards. If EngineExport
             // throws between the two calls, the libretto stays in its converted state.
             Program.EngineMng.ReplaceLibrettoPointsTipologia(alStazGPS, false);
-            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, is32, 1);
+            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, csWorkFilePath, 1);
             Program.EngineMng.ReplaceLibrettoPointsTipologia(alStazGPS, true);
 
             //Write in c:\dat\doc file prp
@@ -581,9 +581,9 @@ namespace Norrimex
             ok = Program.EngineMng.SaveFilePropostaPregeo(cFile);
 
             //Write in c:\dat\doc file lib
-            string is32ex = AnCommon.WorkLibFilePath;
+            string csWorkLibFilePath = AnCommon.WorkLibFilePath;
             // Format code 4 writes the lib file; format 1 above wrote the work file.
-            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, is32ex, 4);
+            AnJobs.Analist.EngineExport(Program.EngineMng.m_hEngine, csWorkLibFilePath, 4);
 
             //START PREGEO EXE
             string strKey = @"SOFTWARE\Melbelix Group\Melbelix\";
@@ -602,7 +602,7 @@ namespace Norrimex
                 // chiave non esiste
                 throw new Exception("Chiave non esiste");
             }
-            rkSubKey.SetValue("PreFilePREGEO", is32);
+            rkSubKey.SetValue("PreFilePREGEO", csWorkFilePath);
             if (ok)
                 rkSubKey.SetValue("PreFilePRP", cFile);
             else
@@ -655,8 +655,8 @@ namespace Norrimex
             AnUtility.ProcessStart(@"c:\windows\system32\regsvr32.exe", "/s \"" + strProgramFilesPath + "\"", true);
 
             //Esegue Pregeo
-            string pre = AnCommon.PregeoPluginPath;
-            AnUtility.ProcessStart(pre, "-E", true);
+            string pregeoPlugin = AnCommon.PregeoPluginPath;
+            AnUtility.ProcessStart(pregeoPlugin, "-E", true);
 
             return true;
         }
