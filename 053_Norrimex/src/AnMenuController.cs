@@ -2275,7 +2275,7 @@ namespace Norrimex
             if (!Program.ShowDialog(dlg))
                 return;
 
-            double dArea2 = dlg.AreaSel;
+            double dAreaTarget = dlg.AreaSel;
             bool bCreaPoints = dlg.IsCreaPoints;
 
             //Extend della dividente a 100 mt per poter tagliare il poligono comunque
@@ -2304,12 +2304,12 @@ namespace Norrimex
             double dAreaTemp, dAreaTemp2;
             AnPolylineMng.DividePolygon(cPolyPoints, cOffStart, cOffEnd, out cSubsPolyOut, out cSubsPolyOut2,
                                         out dAreaTemp, out dAreaTemp2, out cSubsPolyIns1, out cSubsPolyIns2);
-            if (dAreaTemp < dAreaStart && dAreaStart < dArea2)
+            if (dAreaTemp < dAreaStart && dAreaStart < dAreaTarget)
                 bInverse = true;
-            else if (dAreaTemp > dAreaStart && dAreaStart > dArea2)
+            else if (dAreaTemp > dAreaStart && dAreaStart > dAreaTarget)
                 bInverse = true;
 
-            if (dAreaStart > dArea2)
+            if (dAreaStart > dAreaTarget)
                 bIsAreaGreater = true;
 
             //Sposta la dividente finchè non trova l'area richiesta o poca differenza
@@ -2321,7 +2321,7 @@ namespace Norrimex
                 // The loop stops within 0.5 square units of the target, or as soon as the area
                 // passes it. It has no iteration limit, so the dividing line must keep cutting the
                 // polygon until the area reaches the target.
-                if (Math.Abs(dAreaTemp - dArea2) < 0.5 || (bIsAreaGreater && dAreaTemp <= dArea2) || (!bIsAreaGreater && dAreaTemp >= dArea2))
+                if (Math.Abs(dAreaTemp - dAreaTarget) < 0.5 || (bIsAreaGreater && dAreaTemp <= dAreaTarget) || (!bIsAreaGreater && dAreaTemp >= dAreaTarget))
                     break;
 
                 cStart = cOffStart;
@@ -2330,15 +2330,15 @@ namespace Norrimex
 
             if (bCreaPoints)
             {
-                AnData dStation = dlg.StationSel;
-                DrawLibrettoPoints(dStation, cSubsPolyIns1, cSubsPolyIns2, cSubsPolyOut, cSubsPolyOut2);
+                AnData cStationData = dlg.StationSel;
+                DrawLibrettoPoints(cStationData, cSubsPolyIns1, cSubsPolyIns2, cSubsPolyOut, cSubsPolyOut2);
             }
             else
             {
-                double dArea3;
+                double dAreaAdded;
                 long pId;
-                Program.PromptMng.AddPolyline(cSubsPolyOut, "", true, out dArea3, out pId);
-                Program.PromptMng.AddPolyline(cSubsPolyOut2, "", true, out dArea3, out pId);
+                Program.PromptMng.AddPolyline(cSubsPolyOut, "", true, out dAreaAdded, out pId);
+                Program.PromptMng.AddPolyline(cSubsPolyOut2, "", true, out dAreaAdded, out pId);
             }
             
             Program.InitializeControls();
@@ -2414,7 +2414,7 @@ namespace Norrimex
             if (!Program.ShowDialog(dlg))
                 return;
 
-            double dArea2 = dlg.AreaSel;
+            double dAreaTarget = dlg.AreaSel;
             bool bCreaPoints = dlg.IsCreaPoints;
 
             //Loop area area e continua a dividere finchè non trova l'area richiesta o poca differenza
@@ -2449,8 +2449,8 @@ namespace Norrimex
                     if (!bFound)
                         continue;
 
-                    double dDiff = Math.Abs(dAreaTemp - dArea2);
-                    double dDiff2 = Math.Abs(dAreaTemp2 - dArea2);
+                    double dDiff = Math.Abs(dAreaTemp - dAreaTarget);
+                    double dDiff2 = Math.Abs(dAreaTemp2 - dAreaTarget);
                     double dDifferenzaMin = Math.Min(dDiff, dDiff2);
                     // Using <= means a later candidate with an equal difference replaces the
                     // earlier one. The -1 start value means "nothing found yet".
@@ -2470,15 +2470,15 @@ namespace Norrimex
             {
                 if (bCreaPoints)
                 {
-                    AnData dStation = dlg.StationSel;
-                    DrawLibrettoPoints(dStation, cSubsPolyIns1, cSubsPolyIns2, cSubPolyOut, cSubPolyOut2);
+                    AnData cStationData = dlg.StationSel;
+                    DrawLibrettoPoints(cStationData, cSubsPolyIns1, cSubsPolyIns2, cSubPolyOut, cSubPolyOut2);
                 }
                 else
                 {
-                    double dArea3;
+                    double dAreaAdded;
                     long pId;
-                    Program.PromptMng.AddPolyline(cSubPolyOut, "", true, out dArea3, out pId);
-                    Program.PromptMng.AddPolyline(cSubPolyOut2, "", true, out dArea3, out pId);
+                    Program.PromptMng.AddPolyline(cSubPolyOut, "", true, out dAreaAdded, out pId);
+                    Program.PromptMng.AddPolyline(cSubPolyOut2, "", true, out dAreaAdded, out pId);
                     Program.PromptMng.Regen();
                 }
             }
@@ -2552,7 +2552,7 @@ namespace Norrimex
             if (!Program.ShowDialog(dlg))
                 return;
 
-            double dArea2 = dlg.AreaSel;
+            double dAreaTarget = dlg.AreaSel;
             bool bCreaPoints = dlg.IsCreaPoints;
 
             //Loop area area e continua a dividere finchè non trova l'area richiesta o poca differenza
@@ -2579,8 +2579,8 @@ namespace Norrimex
                 if (!bFound)
                     continue;
 
-                double dDiff = Math.Abs(dAreaTemp - dArea2);
-                double dDiff2 = Math.Abs(dAreaTemp2 - dArea2);
+                double dDiff = Math.Abs(dAreaTemp - dAreaTarget);
+                double dDiff2 = Math.Abs(dAreaTemp2 - dAreaTarget);
                 double dDifferenzaMin = Math.Min(dDiff, dDiff2);
                 if (dDifferenzaMin <= dLastDist || dLastDist == -1)
                 {
@@ -2595,15 +2595,15 @@ namespace Norrimex
             {
                 if (bCreaPoints)
                 {
-                    AnData dStation = dlg.StationSel;
-                    DrawLibrettoPoints(dStation, cSubsPolyIns1, cSubsPolyIns2, cSubsPolyOut, cSubsPolyOut2);
+                    AnData cStationData = dlg.StationSel;
+                    DrawLibrettoPoints(cStationData, cSubsPolyIns1, cSubsPolyIns2, cSubsPolyOut, cSubsPolyOut2);
                 }
                 else
                 {
-                    double dArea3;
+                    double dAreaAdded;
                     long pId;
-                    Program.PromptMng.AddPolyline(cSubsPolyOut, "", true, out dArea3, out pId);
-                    Program.PromptMng.AddPolyline(cSubsPolyOut2, "", true, out dArea3, out pId);
+                    Program.PromptMng.AddPolyline(cSubsPolyOut, "", true, out dAreaAdded, out pId);
+                    Program.PromptMng.AddPolyline(cSubsPolyOut2, "", true, out dAreaAdded, out pId);
                     Program.PromptMng.Regen();
                 }
             }
