@@ -364,9 +364,9 @@ namespace Norrimex
       else
         m_bIsGDOP = false;
 
-      string[] acStr2 = csDOP.Split('=');
-      if (acStr2.Length == 2)
-        m_nValueDOP = (int)AnUtility.ConvertToDouble(acStr2[1]);
+      string[] acDOP = csDOP.Split('=');
+      if (acDOP.Length == 2)
+        m_nValueDOP = (int)AnUtility.ConvertToDouble(acDOP[1]);
       else
         m_nValueDOP = 0;
     }
