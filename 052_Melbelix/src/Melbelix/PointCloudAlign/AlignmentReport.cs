@@ -500,20 +500,20 @@ namespace Melbelix.PointCloudAlign
             double sc = Math.Min((W - 2 * pad) / Math.Max(1e-9, maxX - minX),
                 (H1 - 2 * pad) / Math.Max(1e-9, maxY - minY));
             CultureInfo ci = CultureInfo.InvariantCulture;
-            StringBuilder p1 = new StringBuilder(), p2 = new StringBuilder();
+            StringBuilder fixedPath = new StringBuilder(), movingPath = new StringBuilder();
             for (int i = 0; i < nf; i++)
-                p1.Append('M').Append(((fxy[2 * i] - cx - minX) * sc + pad).ToString("0.#", ci))
+                fixedPath.Append('M').Append(((fxy[2 * i] - cx - minX) * sc + pad).ToString("0.#", ci))
                   .Append(' ').Append((H1 - ((fxy[2 * i + 1] - cy - minY) * sc + pad)).ToString("0.#", ci))
                   .Append("h0");
             for (int i = 0; i < nm; i++)
-                p2.Append('M').Append(((mx[i] - minX) * sc + pad).ToString("0.#", ci))
+                movingPath.Append('M').Append(((mx[i] - minX) * sc + pad).ToString("0.#", ci))
                   .Append(' ').Append((H1 - ((my[i] - minY) * sc + pad)).ToString("0.#", ci))
                   .Append("h0");
             StringBuilder s = new StringBuilder();
             s.Append("<svg viewBox=\"0 0 ").Append(W).Append(' ').Append(H1)
              .Append("\" xmlns=\"http://www.w3.org/2000/svg\" style=\"width:100%;background:#f9fafb;border:1px solid #d1d5db\">");
-            s.Append("<path d=\"").Append(p1).Append("\" stroke=\"#2563eb\" stroke-width=\"2.2\" stroke-linecap=\"round\" fill=\"none\"/>");
-            s.Append("<path d=\"").Append(p2).Append("\" stroke=\"#ea580c\" stroke-width=\"2.2\" stroke-linecap=\"round\" fill=\"none\" opacity=\"0.8\"/>");
+            s.Append("<path d=\"").Append(fixedPath).Append("\" stroke=\"#2563eb\" stroke-width=\"2.2\" stroke-linecap=\"round\" fill=\"none\"/>");
+            s.Append("<path d=\"").Append(movingPath).Append("\" stroke=\"#ea580c\" stroke-width=\"2.2\" stroke-linecap=\"round\" fill=\"none\" opacity=\"0.8\"/>");
             // The caption states the box size in drawing units, since the scale factor itself is
             // not shown.
             s.Append("<text x=\"").Append(pad).Append("\" y=\"").Append(H1 - 3).Append("\" font-size=\"10\" fill=\"#6b7280\">riquadro ")
