@@ -387,7 +387,7 @@ namespace EvroTec.Nav.UI
                                     ext.MinPoint.X - rx, ext.MinPoint.Y - ry, ext.MinPoint.Z);
                                 var paddedMax = new Autodesk.AutoCAD.Geometry.Point3d(
                                     ext.MaxPoint.X + rx, ext.MaxPoint.Y + ry, ext.MaxPoint.Z);
-                                var ext2 = new Extents3d(paddedMin, paddedMax);
+                                var paddedExtents = new Extents3d(paddedMin, paddedMax);
 
                                 var view = ed.GetCurrentView();
                                 Autodesk.AutoCAD.Geometry.Matrix3d worldToView;
@@ -400,13 +400,13 @@ namespace EvroTec.Nav.UI
                                     worldToView = Autodesk.AutoCAD.Geometry.Matrix3d.WorldToPlane(view.ViewDirection)
                                         * Autodesk.AutoCAD.Geometry.Matrix3d.Displacement(Autodesk.AutoCAD.Geometry.Point3d.Origin - view.Target)
                                         * Autodesk.AutoCAD.Geometry.Matrix3d.Rotation(view.ViewTwist, view.ViewDirection, view.Target);
-                                    ext2.TransformBy(worldToView);
-                                    view.Width = ext2.MaxPoint.X - ext2.MinPoint.X;
-                                    view.Height = ext2.MaxPoint.Y - ext2.MinPoint.Y;
+                                    paddedExtents.TransformBy(worldToView);
+                                    view.Width = paddedExtents.MaxPoint.X - paddedExtents.MinPoint.X;
+                                    view.Height = paddedExtents.MaxPoint.Y - paddedExtents.MinPoint.Y;
                                     // CenterPoint nelle view coords = midpoint post-transform.
                                     view.CenterPoint = new Autodesk.AutoCAD.Geometry.Point2d(
-                                        (ext2.MaxPoint.X + ext2.MinPoint.X) / 2.0,
-                                        (ext2.MaxPoint.Y + ext2.MinPoint.Y) / 2.0);
+                                        (paddedExtents.MaxPoint.X + paddedExtents.MinPoint.X) / 2.0,
+                                        (paddedExtents.MaxPoint.Y + paddedExtents.MinPoint.Y) / 2.0);
                                     ed.SetCurrentView(view);
                                     ed.Regen();
                                 }
