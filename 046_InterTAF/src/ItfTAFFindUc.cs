@@ -479,11 +479,11 @@ namespace InterTAF
                 string csProvince = cProvince[i].ToUpper();
                 for (int j = 0; j < m_cmbProvince.Items.Count; j++)
                 {
-                    ItfProvince cProvince2 = m_cmbProvince.Items[j] as ItfProvince;
-                    string csProvince2 = cProvince2.Name.ToUpper();
-                    csProvince2 = csProvince2.Replace("'", "");
-                    csProvince2 = csProvince2.Replace(" ", "");
-                    if (csProvince == csProvince2)
+                    ItfProvince cCmbProvince = m_cmbProvince.Items[j] as ItfProvince;
+                    string csCmbProvince = cCmbProvince.Name.ToUpper();
+                    csCmbProvince = csCmbProvince.Replace("'", "");
+                    csCmbProvince = csCmbProvince.Replace(" ", "");
+                    if (csProvince == csCmbProvince)
                     {
                         // Setting SelectedIndex here fires m_cmbProvince_SelectedIndexChanged,
                         // which clears the grid and disables the search panel. Both are restored
@@ -494,7 +494,7 @@ namespace InterTAF
 
                         List<ItfComuni> cComuniList;
                         ItfDbManagement cDbAlt = new ItfDbManagement();
-                        bool bOK = cDbAlt.GetComuni(cProvince2.Sigla, out cComuniList);
+                        bool bOK = cDbAlt.GetComuni(cCmbProvince.Sigla, out cComuniList);
                         if (!bOK)
                         {
                             this.Cursor = System.Windows.Forms.Cursors.Arrow;
