@@ -998,9 +998,9 @@ namespace InterTAF
                 cDxf.AddEntity(cName);
 
                 cVect = new Vector3f((float)(cTAF.DEst + 0.3), (float)(cTAF.DNord - 2.0), 0.0F);
-                netDxf.Entities.Text cName1 = new netDxf.Entities.Text(cTAF.CsMonPlan, cVect, 2.0F);
-                cName1.Layer = new Layer("DESCRIZIONE");
-                cDxf.AddEntity(cName1);
+                netDxf.Entities.Text cMonPlan = new netDxf.Entities.Text(cTAF.CsMonPlan, cVect, 2.0F);
+                cMonPlan.Layer = new Layer("DESCRIZIONE");
+                cDxf.AddEntity(cMonPlan);
             }
 
             try
