@@ -662,8 +662,7 @@ namespace AnJobs
             UIntPtr hIPlgn = iPolyMasterCreate();
             if (hIPlgn == UIntPtr.Zero)
                 return null;
-            FrPolygon cPlgn = new FrPolygon(hIPlgn);
-            return cPlgn;
+            return new FrPolygon(hIPlgn);
         }
         /// <summary>
         /// Same steps as FrPolygonCreate, but it builds through the Div entry point.
@@ -683,8 +682,7 @@ namespace AnJobs
             UIntPtr hIPlgn = iPolyMasterCreateDiv();
             if (hIPlgn == UIntPtr.Zero)
                 return null;
-            FrPolygon cPlgn = new FrPolygon(hIPlgn);
-            return cPlgn;
+            return new FrPolygon(hIPlgn);
         }
         /// <summary>
         /// Like FrPolygonCreateDiv, but takes coordinates directly instead of looking up vertex
@@ -700,8 +698,7 @@ namespace AnJobs
             UIntPtr hIPlgn = iPolyMasterCreateDiv();
             if (hIPlgn == UIntPtr.Zero)
                 return null;
-            FrPolygon cPlgn = new FrPolygon(hIPlgn);
-            return cPlgn;
+            return new FrPolygon(hIPlgn);
         }
         /// <summary>
         /// Builds from the shared buffer as it currently is. This overload prepares no vertices.
@@ -711,8 +708,7 @@ namespace AnJobs
             UIntPtr hIPlgn = iPolyMasterCreate();
             if (hIPlgn == UIntPtr.Zero)
                 return null;
-            FrPolygon cPlgn = new FrPolygon(hIPlgn);
-            return cPlgn;
+            return new FrPolygon(hIPlgn);
         }
         /// <summary>
         /// Turns each loop of cFrPoly into a new survey polygon whose vertices are named points.
@@ -863,8 +859,7 @@ namespace AnJobs
             UIntPtr hIPlgn = iPolyMasterCreateFromPoly(dRadius, nSide);
             if (hIPlgn == UIntPtr.Zero)
                 return null;
-            FrPolygon cPlgn = new FrPolygon(hIPlgn);
-            return cPlgn;
+            return new FrPolygon(hIPlgn);
         }
     }
 }
