@@ -977,8 +977,7 @@ namespace Norrimex
             List<AnGlobalArea> cAreasEstrattoStrl;
             Program.EngineMng.GetEstrattoStralcioAree(out cAreasEstrattoStrl);
 
-            Boolean bFound = Program.EngineMng.FindArea(PntSel, cAreasEstrattoStrl, out cAreaSel);
-            return bFound;
+            return Program.EngineMng.FindArea(PntSel, cAreasEstrattoStrl, out cAreaSel);
         }
         /// <summary>
         /// Returns 0 when an area is found and selected, 1 on a cancelled prompt, and 2 when the
