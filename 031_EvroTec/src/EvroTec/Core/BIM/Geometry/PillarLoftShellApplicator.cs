@@ -150,14 +150,14 @@ internal static class PillarLoftShellApplicator
         if (!dict.Contains(groupId)) return null;
 
         var id = dict.GetAt(groupId);
-        var obj = (Xrecord)tr.GetObject(id, OpenMode.ForRead);
-        var tvs = obj.Data?.AsArray();
+        var xr = (Xrecord)tr.GetObject(id, OpenMode.ForRead);
+        var tvs = xr.Data?.AsArray();
         // Records with fewer than two values are treated as absent. The order flag then thickness
         // must match WriteNodEntry.
         if (tvs == null || tvs.Length < 2) return null;
-        short flag = Convert.ToInt16(tvs[0].Value);
+        short enabledFlag = Convert.ToInt16(tvs[0].Value);
         double thk = Convert.ToDouble(tvs[1].Value);
-        return (flag != 0, thk);
+        return (enabledFlag != 0, thk);
     }
 
     /// <summary>
@@ -198,9 +198,9 @@ internal static class PillarLoftShellApplicator
             var tvs = xr.Data?.AsArray();
             // Malformed records are skipped rather than stopping the enumeration.
             if (tvs == null || tvs.Length < 2) continue;
-            bool flag = Convert.ToInt16(tvs[0].Value) != 0;
+            bool enabled = Convert.ToInt16(tvs[0].Value) != 0;
             double thk = Convert.ToDouble(tvs[1].Value);
-            result.Add((key, flag, thk));
+            result.Add((key, enabled, thk));
         }
         return result;
     }
