@@ -195,7 +195,7 @@ public sealed class VerbaleHtmlExporter
             sb.AppendLine("    <h2>⚠ NON CONFORMITÀ RILEVATE — PRESCRIZIONI</h2>");
             sb.AppendLine($"    <p class=\"nc-count\">Totale non conformità: <strong>{ncItems.Count}</strong></p>");
 
-            int num = 1;
+            int ncNumber = 1;
             foreach (var nci in ncItems)
             {
                 // The cut-off relies on the enum order: High and Critical get the red left border,
@@ -205,7 +205,7 @@ public sealed class VerbaleHtmlExporter
                 sb.AppendLine($"      <div class=\"nc-header\">");
                 // D2 pads to two digits, so NC 1 prints as "NC 01"; from 100 upward it simply
                 // grows to three digits.
-                sb.AppendLine($"        <span class=\"nc-number\">NC {num:D2}</span>");
+                sb.AppendLine($"        <span class=\"nc-number\">NC {ncNumber:D2}</span>");
                 sb.AppendLine($"        <span class=\"nc-phase\">{H(nci.SectionName)} — {H(nci.LevelName)}</span>");
                 sb.AppendLine($"        <span class=\"nc-sev\">{SevLabel(nci.Item.Severity)}</span>");
                 // Every interpolated value from the checklist passes through H so that text
@@ -227,7 +227,7 @@ public sealed class VerbaleHtmlExporter
                 sb.AppendLine("        </div>");
                 sb.AppendLine("      </div>");
                 sb.AppendLine("    </div>");
-                num++;
+                ncNumber++;
             }
             sb.AppendLine("  </section>");
         }
