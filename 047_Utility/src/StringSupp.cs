@@ -246,9 +246,9 @@ namespace Utility
         /// <returns>A letter, for example 'k'</returns>
         public static char GetRandomLetter(Random cRandom)
         {
-            // The upper bound is exclusive, so num is between 0 and 25, giving 'a' to 'z'.
-            var num = cRandom.Next(0, 26);
-            char let = (char)('a' + num);
+            // The upper bound is exclusive, so nOffset is between 0 and 25, giving 'a' to 'z'.
+            var nOffset = cRandom.Next(0, 26);
+            char let = (char)('a' + nOffset);
 
             return let;
         }
