@@ -248,9 +248,7 @@ namespace Utility
         {
             // The upper bound is exclusive, so nOffset is between 0 and 25, giving 'a' to 'z'.
             var nOffset = cRandom.Next(0, 26);
-            char let = (char)('a' + nOffset);
-
-            return let;
+            return (char)('a' + nOffset);
         }
 
         public static string GetRandomString(Random cRandom, int nLength)
