@@ -673,10 +673,10 @@ public static class PointCloudAligner
                 }
                 var r = RunCandidate(start, cn);
                 if (!r.Success) { candLog.Add(new CandidateSummary(cn, yawDeg, ss, Double.NaN, Double.NaN, Double.NaN, Double.NaN, Double.NaN, 0, false, 0, r.Failure)); continue; }
-                double s2 = CandidateScore(r, opt);
-                candLog.Add(new CandidateSummary(cn, yawDeg, ss, r.Scale, r.Overlap, r.WallOverlap, r.OverlapInBox, r.Rmse, r.Iterations, r.Converged, s2, null));
-                if (scales.Count > 1) D(log, opt, 1, $"  {cn}: scale {r.Scale:F4}, wall overlap {r.WallOverlap:P1}, in-bbox {r.OverlapInBox:P1}, rmse {Num(r.Rmse)}, score {s2:F3}");
-                if (s2 > bestS) { bestS = s2; winner = r; tag = cn; }
+                double candScore = CandidateScore(r, opt);
+                candLog.Add(new CandidateSummary(cn, yawDeg, ss, r.Scale, r.Overlap, r.WallOverlap, r.OverlapInBox, r.Rmse, r.Iterations, r.Converged, candScore, null));
+                if (scales.Count > 1) D(log, opt, 1, $"  {cn}: scale {r.Scale:F4}, wall overlap {r.WallOverlap:P1}, in-bbox {r.OverlapInBox:P1}, rmse {Num(r.Rmse)}, score {candScore:F3}");
+                if (candScore > bestS) { bestS = candScore; winner = r; tag = cn; }
             }
             if (winner is null) continue;
             var v = winner.Transform.CoordinateSystem3d.Xaxis;
@@ -974,8 +974,8 @@ public static class PointCloudAligner
             if (mw >= opt.MinCorrespondences) overlapWallF = (double)mhit / mw;
         }
 
-        int slog2 = it > opt.MaxIterations ? opt.MaxIterations : it;
-        D(log, opt, 1, $"  [{tag}] done: {slog2} iterations{(converged ? "" : " (not converged)")}, " +
+        int iterationsRun = it > opt.MaxIterations ? opt.MaxIterations : it;
+        D(log, opt, 1, $"  [{tag}] done: {iterationsRun} iterations{(converged ? "" : " (not converged)")}, " +
             $"overlap {(double)matched / nm:P1} (inside fixed bbox: {overlapInBox:P1}), wall overlap {overlapWallF:P1}, rmse {Num(rmseFinal)}, nn total {nnTotal} ms, " +
             $"final eval {swEval.ElapsedMilliseconds} ms, total {sw.Elapsed.TotalSeconds:F1} s");
         return new RegistrationResult
@@ -984,7 +984,7 @@ public static class PointCloudAligner
             Overlap = (double)matched / nm,
             WallOverlap = overlapWallF,
             OverlapInBox = overlapInBox,
-            Iterations = slog2, Converged = converged,
+            Iterations = iterationsRun, Converged = converged,
             FixedCount = nf, MovingCount = nm,
         };
     }
