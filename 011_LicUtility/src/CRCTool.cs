@@ -43,7 +43,7 @@ namespace LicUtility
             mOrder = 0; mDirect = 0; mPolynom = 0; mCrcInit = 0; mCrcXor = 0; mRefIn = 0; mRefOut = 0; mHashCode = 0;
             switch (defaultCode)
             {
-                case CRCCode.CRC12: Initialize(12, 1, 0x80D, 0, 0, 1, 1); break;
+                case CRCCode.CRC12: Initialize(12, 1, 0x80F, 0, 0, 1, 1); break;
                 case CRCCode.CRC_CCITT: Initialize(16, 1, 0x1021, 0xFFFF, 0, 0, 0); break;
                 case CRCCode.CRC16: Initialize(16, 1, 0x8005, 0, 0, 1, 1); break;
                 case CRCCode.CRC32: Initialize(32, 1, 0x04C11DB7, 0xFFFFFFFF, 0xFFFFFFFF, 1, 1); break;
