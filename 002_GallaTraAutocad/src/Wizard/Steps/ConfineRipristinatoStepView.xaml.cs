@@ -28,10 +28,11 @@ public partial class ConfineRipristinatoStepView : UserControl, IWizardStepView
         _engine = engine;
 
         // Validation runs before computing so an incomplete case never reaches
-        // CalcolaConfineRipristinato; on failure the list stays as it was and Conferma reflects
-        // that.
+        // CalcolaConfineRipristinato; on failure a boundary computed earlier is cleared, so
+        // Conferma, the drawing and the export never use it.
         var errori = CasoRiconfinamentoValidator.VerificaPerConfineRipristinato(engine.Caso);
         if (errori.Count > 0) {
+            engine.Caso.ConfineRipristinato.Clear();
             TxtEsito.Text = "Impossibile calcolare il confine: " + string.Join(" ", errori);
             return;
         }
