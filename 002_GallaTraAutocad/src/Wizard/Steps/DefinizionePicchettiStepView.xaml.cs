@@ -286,7 +286,7 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
     /// Scelta del sistema di coordinate da esportare e punti da esportare
     /// (sole letture, nessuna modifica al disegno)
     private (System.Collections.Generic.IReadOnlyList<PuntoConvertito>?, string, SistemaCoordinateEsportazione)
-        PreparaPuntiEsportazione()
+        PreparaPuntiEsportazione(bool perAnalistMobile = false)
     {
         var picchetti = _engine.Caso.Picchetti;
 
@@ -294,8 +294,10 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
             SistemaCoordinateEsportazione> esporta;
         SistemaCoordinateEsportazione sistema;
         // Conversion is used only when a non-local system is chosen and the host has registered a
-        // converter. Otherwise the points go out in local coordinates.
-        if (RbLocale.IsChecked != true && EsportatoreCsvEsterno.Esporta is { } conv)
+        // converter (for the mobile export, also the coordinate converter). Otherwise the points go
+        // out in local coordinates.
+        if (RbLocale.IsChecked != true && EsportatoreCsvEsterno.Esporta is { } conv
+            && (!perAnalistMobile || ConvertitoreCoordinateEsterno.Converti is not null))
         {
             esporta = conv;
             // WGS84 is the fallback when neither UTM nor Gauss Boaga is checked.
@@ -317,9 +319,13 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
         var daConvertire = picchetti
             .Select(p => new PuntoDaConvertire { Id = p.Id, X = p.X, Y = p.Y, Quota = p.Z })
             .ToList();
-        // The host converter is handed the points and the chosen system, and on this path no
-        // converted list is returned to the caller.
-        esporta(daConvertire, sistema);
+        // The CSV export hands the points and the chosen system to the host's CSV writer, which
+        // returns no list; the mobile export takes the list converted by the host's converter.
+        IReadOnlyList<PuntoConvertito>? convertiti = null;
+        if (perAnalistMobile)
+            convertiti = ConvertitoreCoordinateEsterno.Converti!(daConvertire, sistema);
+        else
+            esporta(daConvertire, sistema);
 
         var nomeSistema = sistema switch
         {
@@ -328,7 +334,7 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
             _ => "WGS84 (geografiche)",
         };
 
-        return (null, nomeSistema, sistema);
+        return (convertiti, nomeSistema, sistema);
     }
 
     private void BtnEsporta_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -359,7 +365,7 @@ public partial class DefinizionePicchettiStepView : UserControl, IWizardStepView
         }
 
         // The system name is used only to report the result of the export.
-        var (puntiConvertiti, nomeSistema, sistema) = PreparaPuntiEsportazione();
+        var (puntiConvertiti, nomeSistema, sistema) = PreparaPuntiEsportazione(perAnalistMobile: true);
 
         try
         {
