@@ -24,10 +24,10 @@ namespace GallaTra.Autocad.Wizard.Steps
             InitializeComponent();
             TxtId.Text = idSuggerito;
             // Values are written with the invariant culture and a dot, matching the invariant
-            // parse in BtnConferma_Click; 0.### rounds the shown text to three decimals, so
-            // confirming unchanged can store a rounded coordinate.
-            if (x.HasValue) TxtX.Text = x.Value.ToString("0.###", CultureInfo.InvariantCulture);
-            if (y.HasValue) TxtY.Text = y.Value.ToString("0.###", CultureInfo.InvariantCulture);
+            // parse in BtnConferma_Click; R writes the full value, so confirming unchanged gives
+            // back the stored coordinate.
+            if (x.HasValue) TxtX.Text = x.Value.ToString("R", CultureInfo.InvariantCulture);
+            if (y.HasValue) TxtY.Text = y.Value.ToString("R", CultureInfo.InvariantCulture);
             // The elevation is written without a format so its full value survives a round trip
             // through the dialog.
             if (quota.HasValue) TxtQuota.Text = quota.Value.ToString(CultureInfo.InvariantCulture);
