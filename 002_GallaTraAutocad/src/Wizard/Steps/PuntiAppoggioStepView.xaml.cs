@@ -148,8 +148,8 @@ namespace GallaTra.Autocad.Wizard.Steps
                     "Identificativo non valido", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            // Coordinates are compared with exact double equality; values reparsed from the
-            // dialog's 0.### text can differ from the stored ones and count as a change.
+            // Coordinates are compared with exact double equality; the dialog writes them in full,
+            // so unchanged values read back equal.
             if (string.Equals(nuovoId, id, StringComparison.OrdinalIgnoreCase)
                 && punto.X == dlg.X && punto.Y == dlg.Y && punto.Z == dlg.Quota
                 && punto.Descrizione == dlg.Descrizione && punto.Codice == dlg.Codice)
