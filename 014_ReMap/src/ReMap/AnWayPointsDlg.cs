@@ -36,8 +36,6 @@ namespace ReMap
     {
       m_cWayPointsList = cPointsList;
       m_cTraksList = cTraksList;
-      // The count includes waypoints whose Draw flag is false, so it can be higher than the number
-      // of rows shown.
       m_lblSubTitle.Text = "Elenco Waypoint (Num. Punti: " + m_cWayPointsList.Count.ToString() + ")";
       m_cTreeView.Nodes[0].Text = "Waypoint (" + m_cWayPointsList.Count.ToString() + " trovati)";
       this.FillListWayPoints(cPointsList);
@@ -47,7 +45,7 @@ namespace ReMap
       m_cTreeView.ExpandAll();
 
       m_cTreeView.Focus();
-      // Selecting the root node raises AfterSelect, which refills the list with all drawable
+      // Selecting the root node raises AfterSelect, which refills the list with all the
       // waypoints.
       m_cTreeView.SelectedNode = m_cTreeView.Nodes[0];
     }
@@ -86,14 +84,8 @@ namespace ReMap
 
       foreach (TrWayPoint cWayPoint in cWayPoints)
       {
-        // Items with Draw false are left out of the list, so a waypoint unticked here disappears
-        // the next time the list is rebuilt and cannot be ticked again from this dialog.
-        if (!cWayPoint.Draw)
-          continue;
-
         ListViewItem cItem = m_LVWaypoints.Items.Add("");
-        // This is always true because of the skip above. Setting it raises ItemChecked, which
-        // writes the same value back to Draw.
+        // A waypoint unticked earlier is listed unticked, so it can be ticked again.
         cItem.Checked = cWayPoint.Draw;
         cItem.Tag = cWayPoint;
         cItem.SubItems.Add(cWayPoint.NamePoint);
@@ -362,8 +354,6 @@ namespace ReMap
       else if (cNodeSel.Name == "NodeTrack")
       {
         TrTrack cTrack = cNodeSel.Tag as TrTrack;
-        // The count is taken from GetWayPoints, so it can differ from the rows listed, which leave
-        // out points not marked for drawing.
         m_lblSubTitle.Text = cTrack.Name + " (Num. Punti: " + cTrack.GetWayPoints().Count.ToString() + ")";
         FillListWayPoints(cTrack.GetWayPoints());
       }
