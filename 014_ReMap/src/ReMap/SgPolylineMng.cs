@@ -38,7 +38,8 @@ namespace ReMap
 
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 { 
-                    cPolyLine = tr.GetObject(cPolyId, OpenMode.ForRead) as Polyline;
+                    // A copy, not in the drawing, so it can still be read once the transaction is closed.
+                    cPolyLine = tr.GetObject(cPolyId, OpenMode.ForRead).Clone() as Polyline;
                     tr.Commit();
                     if (cPolyLine == null)
                         return false;
