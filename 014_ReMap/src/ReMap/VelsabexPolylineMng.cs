@@ -24,7 +24,8 @@ namespace ReMap
                 Database cDb = Program.Document.ActiveDatabase;
                 using (Transaction cTrans = cDb.TransactionManager.StartTransaction())
                 {
-                    cPolyLine = cTrans.GetObject(cPolyId, OpenMode.ForRead) as Polyline;
+                    // A copy, not in the drawing, so it can still be read once the transaction is closed.
+                    cPolyLine = cTrans.GetObject(cPolyId, OpenMode.ForRead).Clone() as Polyline;
 
                     cTrans.Commit();
                     if (cPolyLine == null) return false;
