@@ -128,11 +128,10 @@ namespace DorbeVan
         {
             bool bResult = false;
 
-            // If the system return false I assing the user 
+            // If the system return false I assing the user (access only if he could be read)
             if (!SgSessionMng.GetAdministrator(false))
             {
-                SgSessionMng.GetAdministrator(true);
-                bResult = true;
+                bResult = SgSessionMng.GetAdministrator(true);
             }
             else
             {

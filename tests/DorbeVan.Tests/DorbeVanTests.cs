@@ -74,6 +74,19 @@ namespace DorbeVan.Tests
             }
         }
 
+        [Fact]
+        public void AccessIsRefusedWhenTheAdministratorCannotBeRead()
+        {
+            using (new TestDatabase())
+            {
+                // A linked database without the users table: the administrator's query fails (its messages are closed).
+                Assert.True(Program.GetDBLayer.ExecuteQuery("DROP TABLE TblUsers ;"));
+                bool bAccess = true;
+                Session.WithDialogs(() => bAccess = SgSessionMng.CheckAccess(SgSessionMng.eGrade.CAN_ADMIN));
+                Assert.False(bAccess);
+            }
+        }
+
         /// <summary>Makes category Pali, draws a closed polyline and stores a record for it as the record form does.</summary>
         private static ObjectId StoreRecordForNewPolyline()
         {
