@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Analist;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
 using Melbelix;
 using Xunit;
@@ -93,6 +95,21 @@ namespace Melbelix.Tests
 
             Assert.True(layers.Exist("ANP_TEST"));
             Assert.False(id.IsNull);
+        }
+
+        /// <summary>The handle of an entity of the drawing is read from its id, and reported as found.</summary>
+        [Fact]
+        public void PromptMng_HandleOfAnEntity_IsFound()
+        {
+            CommandHost.Output = new StringWriter();
+            CommandHost.Reset();
+            ObjectId id = Session.Add(new Line(Point3d.Origin, new Point3d(10, 0, 0)), null);
+
+            // AnPromptMng is internal to the part.
+            MethodInfo get = typeof(AnLayerMngr).Assembly.GetType("Analist.AnPromptMng").GetMethod("GetHandleByObjectId", new[] { typeof(ObjectId), typeof(long).MakeByRefType() });
+            object[] args = { id, 0L };
+            Assert.True((bool)get.Invoke(null, args));
+            Assert.Equal(id.Handle.Value, (long)args[1]);
         }
     }
 }

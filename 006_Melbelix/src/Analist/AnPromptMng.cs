@@ -146,8 +146,8 @@ namespace Analist
         }
 
         /// <summary>
-        /// The handle value is written to nHandle whenever the entity is found, so callers read
-        /// nHandle rather than the return value.
+        /// The handle value is written to nHandle whenever the entity is found, and true is
+        /// returned.
         /// </summary>
         public static bool GetHandleByObjectId(ObjectId cId, out Int64 nHandle)
         {
@@ -162,7 +162,7 @@ namespace Analist
 
             nHandle = cEntity.Handle.Value;
 
-            return false;
+            return true;
         }
 
         public static bool GetHandleByObjectId(int cId, out Int64 nHandle)
