@@ -55,6 +55,25 @@ namespace Melbelix.Tests
             Assert.EndsWith("</kml>\n", kml);
         }
 
+        /// <summary>A booklet without GPS stations, read before any control point was found, is not converted.</summary>
+        [Fact]
+        public void Libretto_WithoutGpsOrControlPoints_IsNotConverted()
+        {
+            string xml = "<?xml version=\"1.0\"?><Libretto><Stazione><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
+                "<Punti><Punto><Name>P7</Name><Commento>spigolo</Commento><X>10</X><Y>5</Y><Z>0</Z></Punto></Punti></Stazione></Libretto>";
+            File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
+            string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
+            Directory.CreateDirectory(Path.GetDirectoryName(slashed));
+            File.WriteAllText(slashed, xml);
+
+            var libretto = new Libretto();
+            libretto.ReadLibretto();
+            string kml = "";
+            Assert.False(libretto.IsGps());
+            Assert.False(libretto.ConvertLibrettoToKml(ref kml));
+            Assert.Equal("", kml);
+        }
+
         /// <summary>
         /// A booklet with one GPS station S1 at 45N 11E and its point P7 at 45.001N 11.001E (geocentric, the point
         /// relative to the station), written where the part reads it.

@@ -42,8 +42,8 @@ namespace Melbelix
         }
 
         /// <summary>
-        /// Stays null until FindFiduciali adds its first point, so ConvertLibrettoCeliToKml can
-        /// only run after FindFiduciali.
+        /// Stays null until FindFiduciali adds its first point; until then ConvertLibrettoCeliToKml
+        /// returns false.
         /// </summary>
         List<AnPoint> m_cListPointCeliGPS = null;
         public List<AnPoint> ListPointCeliGPS {
@@ -617,7 +617,7 @@ namespace Melbelix
         /// </summary>
         bool ConvertLibrettoCeliToKml(ref string csKml)
         {
-            if (m_cListPointCeliGPS.Count == 0)
+            if (m_cListPointCeliGPS == null || m_cListPointCeliGPS.Count == 0)
                 return false;
             
             if( m_cListPointCeliGPS.Count < 2)
