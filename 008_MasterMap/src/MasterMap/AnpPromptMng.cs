@@ -1851,8 +1851,6 @@ namespace MasterMap
                             acBlkTblRec.AppendEntity(acTbl);
                             db.TransactionManager.AddNewlyCreatedDBObject(acTbl, true);
                             tm.Commit();
-
-                            db.Dispose();
                         }
                         catch
                         {
