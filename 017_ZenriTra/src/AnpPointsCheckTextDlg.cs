@@ -34,7 +34,7 @@ namespace ZenriTra {
 		}
 
 		private void AnpPointsCheckTextDlg_Load(object sender, EventArgs e) {
-			decimal lfScale = (decimal)(m_cGrPoints.HeightText * 1000);
+			decimal lfScale = (decimal)(m_cGrPoints.ScaleText * 1000);
 			// Above Maximum the Value setter throws, so the designer default of 1000 is kept.
 			if (lfScale <= m_NumScale.Maximum) {
 				m_NumScale.Value = lfScale;
