@@ -319,8 +319,8 @@ namespace ZenriTra
             }
 
 
-            // These keep the previous line's value when a line lacks that column, so a short line
-            // reuses the last coordinates and label.
+            // Reset at the start of every line, so a blank or short line never reuses the
+            // previous line's coordinates and label.
             double X = 0, Y = 0, Z = 0;
             string numPT = string.Empty;
 
@@ -370,6 +370,7 @@ namespace ZenriTra
                             {
                                 string line = sr.ReadLine().Trim();
                                 string[] strListLine = line.Split(csSep);
+                                X = 0; Y = 0; Z = 0; numPT = string.Empty;
 
                                 List<string> datalist = new List<string>();
                                 for (int i = 0; i < strListLine.Length; i++)

@@ -76,5 +76,22 @@ namespace ZenriTra.Tests
             Assert.True(Program.AnpDocument.Database.GetXData(cBlock, AnpCommon.AppXDataName, "ANP_GROUPPOINTS_STEXT", out string csScale));
             Assert.Equal(0.5, Convert.ToDouble(csScale));
         }
+        [Fact]
+        public void PointsInport_draws_each_point_of_the_file_once_whatever_the_blank_lines()
+        {
+            Palette();
+            string csFile = Path.Combine(Path.GetTempPath(), "zenritra_punti_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllLines(csFile, new[] { "P1 10 20 5", "", "P2 30 40 6", "" });
+            try
+            {
+                var cDlg = new AnpPointsInportDlg();
+                // il file come lo passa OK: formato PENZ (numero, X, Y, Z) separato da spazi, con righe vuote
+                Call(cDlg, "InportFile", AnpCommon.LayerPunti, csFile, "PENZ", ' ');
+            }
+            finally { File.Delete(csFile); }
+
+            Assert.Equal(new[] { new Point3d(10, 20, 5), new Point3d(30, 40, 6) },
+                ModelSpace<DBPoint>().Select(p => p.Position).OrderBy(p => p.X).ToArray());
+        }
     }
 }
