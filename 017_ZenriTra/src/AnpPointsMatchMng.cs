@@ -56,8 +56,8 @@ namespace ZenriTra
         public static Point3d op2;
         public static double DeltaStaz = 0.22;
         /// <summary>
-        /// Stops at the first sweep pair whose length is within Tol. If that pair fails the height
-        /// check, the search still ends with nothing stored.
+        /// Stops at the first sweep pair whose length and height rise are both within Tol, and
+        /// stores it. A pair that fails the height check does not end the search.
         /// </summary>
         private static bool CheckSweep(List<Point3d> cSweepPoints)
         {
@@ -84,9 +84,9 @@ namespace ZenriTra
                         if (cAnpSegMatch.ErrZ <= Tol)
                         {
                             Segments.Add(cAnpSegMatch);
-                        } 
 
-                        return true;
+                            return true;
+                        } 
                     }
 
                 }

@@ -93,5 +93,16 @@ namespace ZenriTra.Tests
             Assert.Equal(new[] { new Point3d(10, 20, 5), new Point3d(30, 40, 6) },
                 ModelSpace<DBPoint>().Select(p => p.Position).OrderBy(p => p.X).ToArray());
         }
+        [Fact]
+        public void PointsMatch_aligns_on_a_later_sweep_pair_when_the_first_of_the_right_length_fails_the_height()
+        {
+            Palette();
+            ObjectId cCloud = Add(new DBPoint(new Point3d(0, 0, 0)));
+            var cTrack = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(10, 0, 0) };
+            // il primo tratto della sweep è lungo quanto la traccia ma sale di 0.5; il secondo è lungo e piano come lei
+            var cSweep = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(10, 0, 0.5), new Point3d(20, 0, 0.5) };
+
+            Assert.True(AnpPointsMatchMng.Create(cTrack, cSweep, cCloud), AnpPointsMatchMng.LastError);
+        }
     }
 }
