@@ -407,10 +407,11 @@ namespace ZenriTra
         }
 
         /// <summary>
-        /// Decides winding from the signed sum of (x2 - x1) * (y2 + y1) / 2 over each edge. For the
-        /// unit square (0,0),(1,0),(1,1),(0,1) the terms are 0, 0, -1/2, 0, so the sum is -0.5 and
-        /// the result is false. A non-negative sum, including zero for a degenerate ring, returns
-        /// true. Throws on an empty list because it reads the first item.
+        /// Decides winding from the signed sum of (x2 - x1) * (y2 + y1) / 2 over each edge, which is
+        /// negative for a counter-clockwise ring. For the unit square (0,0),(1,0),(1,1),(0,1) the
+        /// terms are 0, 0, -1, 0, so the sum is -1 and the result is true. A non-positive sum,
+        /// including zero for a degenerate ring, returns true. Throws on an empty list because it
+        /// reads the first item.
         /// </summary>
         public static bool GetCCW(List<Point2d> cPs2)
         {
@@ -424,7 +425,7 @@ namespace ZenriTra
                 value += (aPts[i + 1].X - aPts[i].X) * (aPts[i + 1].Y + aPts[i].Y) / 2;
             }
 
-            return value >= 0;
+            return value <= 0;
         }
 
         /// <summary>

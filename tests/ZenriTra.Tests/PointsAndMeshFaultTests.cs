@@ -76,6 +76,7 @@ namespace ZenriTra.Tests
             Assert.True(Program.AnpDocument.Database.GetXData(cBlock, AnpCommon.AppXDataName, "ANP_GROUPPOINTS_STEXT", out string csScale));
             Assert.Equal(0.5, Convert.ToDouble(csScale));
         }
+
         [Fact]
         public void PointsInport_draws_each_point_of_the_file_once_whatever_the_blank_lines()
         {
@@ -93,6 +94,7 @@ namespace ZenriTra.Tests
             Assert.Equal(new[] { new Point3d(10, 20, 5), new Point3d(30, 40, 6) },
                 ModelSpace<DBPoint>().Select(p => p.Position).OrderBy(p => p.X).ToArray());
         }
+
         [Fact]
         public void PointsMatch_aligns_on_a_later_sweep_pair_when_the_first_of_the_right_length_fails_the_height()
         {
@@ -103,6 +105,16 @@ namespace ZenriTra.Tests
             var cSweep = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(10, 0, 0.5), new Point3d(20, 0, 0.5) };
 
             Assert.True(AnpPointsMatchMng.Create(cTrack, cSweep, cCloud), AnpPointsMatchMng.LastError);
+        }
+
+        [Fact]
+        public void GetCCW_is_true_for_a_counter_clockwise_ring_and_false_for_a_clockwise_one()
+        {
+            var cCcw = new List<Point2d> { new Point2d(0, 0), new Point2d(1, 0), new Point2d(1, 1), new Point2d(0, 1) };
+            var cCw = Enumerable.Reverse(cCcw).ToList();
+
+            Assert.True((bool)Static("AnpPolylineMng", "GetCCW", cCcw));
+            Assert.False((bool)Static("AnpPolylineMng", "GetCCW", cCw));
         }
     }
 }
