@@ -86,8 +86,10 @@ namespace ZenriTra.Tests
             try
             {
                 var cDlg = new AnpPointsInportDlg();
-                // il file come lo passa OK: formato PENZ (numero, X, Y, Z) separato da spazi, con righe vuote
-                Call(cDlg, "InportFile", AnpCommon.LayerPunti, csFile, "PENZ", ' ');
+                // il file scelto nella dialog, formato PENZ (numero, X, Y, Z) dalla lista, separatore vuoto (spazi), OK
+                Field<TextBox>(cDlg, "m_txtFilePath").Text = csFile;
+                Field<ComboBox>(cDlg, "m_cmbFormatFile").SelectedItem = "PENZ";
+                Call(cDlg, "m_btnOk_Click", null, EventArgs.Empty);
             }
             finally { File.Delete(csFile); }
 
