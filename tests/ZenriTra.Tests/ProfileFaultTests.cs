@@ -234,5 +234,14 @@ namespace ZenriTra.Tests
             Assert.True(cProfile.DrawPicchettiProj);
             Assert.False(cProfile.ProjOnTerrain);
         }
+
+        [Fact]
+        public void ProfileExport_separator_picked_from_the_list_is_the_one_the_export_uses()
+        {
+            var cDlg = new AnpProfileExportDlg(false);
+            Field<ComboBox>(cDlg, "m_cmbSeparetor").SelectedItem = ";";
+            Call(cDlg, "m_btnOk_Click", null, EventArgs.Empty);
+            Assert.Equal(";", cDlg.Separator);
+        }
     }
 }
