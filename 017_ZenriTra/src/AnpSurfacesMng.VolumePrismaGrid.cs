@@ -378,17 +378,6 @@ namespace ZenriTra
                             cP2 = new Point3d(cP2.X, cP2.Y, dZ2);
                             cP3 = new Point3d(cP3.X, cP3.Y, dZ3);
 
-                            //calcolo il volume di questa faccia del solido
-                            double dSterro = f.CalcVolume(((dProj1 - dZ1) + (dProj2 - dZ2) + (dProj3 - dZ3)) / 3);
-                            if (dSterro > 0)
-                            {
-                                dVolRiporto += dSterro;
-                            }
-                            else
-                            {
-                                dVolScavo += dSterro;
-                            }
-
                             //verifico se ho trovato un riporto solo in 1 vertice o solo in 2 vertici
                             if (((dProj1 - dZ1 < 0) && (dProj2 - dZ2 >= 0) && (dProj3 - dZ3 >= 0)) ||
                                 ((dProj1 - dZ1 > 0) && (dProj2 - dZ2 <= 0) && (dProj3 - dZ3 <= 0)))
@@ -398,7 +387,7 @@ namespace ZenriTra
 
                                 // The cut points have height 0, so each sub-triangle's mean height
                                 // is the sum of its real vertex heights divided by 3. DrawTriangle
-                                // adds to dVolScavo and dVolRiporto through ref as well.
+                                // adds to dVolScavo and dVolRiporto through ref.
                                 DrawTriangle(csLayer, nIndex, cP1, cP12, cP13, (dProj1 - dZ1) / 3,
                                     ref dVolScavo, ref dVolRiporto, ref cTableRpt, bDrawHatch, bDrawHatch3D, nFattSc, nTotFaces, trans, btr);
                                 DrawTriangle(csLayer, nIndex, cP3, cP12, cP13, (dProj3 - dZ3) / 3,
