@@ -360,9 +360,9 @@ namespace ZenriTra
                 }
                 else
                 {
-                    // Lines and anything else reach here and are read as triangles through
-                    // cPoints[0..2]. A line has only two points, so the cPoints[2] test throws if
-                    // the first edge does not cross.
+                    // Lines, polylines and surface edges reach here. Each segment is tested, then
+                    // the closing edge from the last point to the first and the section ends inside
+                    // the points, so a triangle is tested on its three edges and its inside.
                     List<Point3d> cPoints = cEntityPre.Points;
                     foreach (AnpSection cSection in cSections)
                     {
@@ -374,12 +374,12 @@ namespace ZenriTra
                             cEntitiesListFiltered.Add(cEntityPre);
                             break;
                         }
-                        else if (AnpUtil.LineSegmentIntersects(cPoints[1], cPoints[2], ((Curve)cSection.SectionLine).StartPoint, ((Curve)cSection.SectionLine).EndPoint))
+                        else if (Enumerable.Range(2, cPoints.Count - 2).Any(n => AnpUtil.LineSegmentIntersects(cPoints[n - 1], cPoints[n], ((Curve)cSection.SectionLine).StartPoint, ((Curve)cSection.SectionLine).EndPoint)))
                         {
                             cEntitiesListFiltered.Add(cEntityPre);
                             break;
                         }
-                        else if (AnpUtil.LineSegmentIntersects(cPoints[2], cPoints[0], ((Curve)cSection.SectionLine).StartPoint, ((Curve)cSection.SectionLine).EndPoint))
+                        else if (AnpUtil.LineSegmentIntersects(cPoints[cPoints.Count - 1], cPoints[0], ((Curve)cSection.SectionLine).StartPoint, ((Curve)cSection.SectionLine).EndPoint))
                         {
                             cEntitiesListFiltered.Add(cEntityPre);
                             break;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -41,6 +42,56 @@ namespace ZenriTra.Tests
             return Assert.Single(cModels);
         }
 
+        // Il pulsante OK di una dialog che lo tiene in un campo locale del designer.
+        private static void Ok(Form d) => ((Button)d.Controls.Find("m_btnOk", true).Single()).PerformClick();
+
+        private static void Click(object o, string csName)
+        {
+            object c = Field<object>(o, csName);
+            if (c is ToolStripMenuItem cItem) cItem.PerformClick();
+            else ((Button)c).PerformClick();
+        }
+
+        private static ObjectId Pline(params double[] aXY)
+        {
+            var cPoly = new Polyline();
+            for (int i = 0; i < aXY.Length; i += 2) cPoly.AddVertexAt(i / 2, new Point2d(aXY[i], aXY[i + 1]), 0, 0, 0);
+            return Add(cPoly);
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection cNodes) => cNodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        // Il profilo "Asse" del terreno z = x / 2 sul quadrato 40 x 40, lungo l'asse 5,20 - 35,20 (ANPPROFILE, disegnato
+        // in 100,100), e le sue sezioni ogni 10, larghe 5 per lato, fatte da "Crea sezioni" del suo nodo.
+        private static List<AnpSection> Sections(AnpPaletteMainUc cPalette, out AnpProfile cProfile)
+        {
+            Terrain(40, (x, y) => x / 2);
+            ObjectId cAxis = Pline(5, 20, 35, 20);
+            CommandHost.Input = new StringReader(cAxis.Handle + "\n100,100\n");
+            Drive<AnpProfileDlg>(() => CommandHost.Execute("ANPPROFILE"), d =>
+            {
+                Field<ComboBox>(d, "m_cmbModelli").SelectedIndex = 0;
+                Field<TextBox>(d, "m_txtName").Text = "Asse";
+                Click(d, "m_cBtnSelPolyLine");
+                if (!d.IsDisposed && d.Visible) d.Close();
+            }, null);
+            Program.AnpDocument.Database.LoadProfilesFromDb(out List<AnpProfile> cProfiles);
+            cProfile = Assert.Single(cProfiles);
+            cPalette.InitializeControl(true);
+            TreeView cTree = Field<TreeView>(cPalette, "m_TreeViewMenu");
+            cTree.SelectedNode = All(cTree.Nodes).First(n => n.Tag is AnpProfile);
+            Drive<AnpSectionsGroupDlg>(() => Click(cPalette, "m_MnuCreaSections"), d =>
+            {
+                Field<NumericUpDown>(d, "m_NumDist").Value = 10;
+                Field<NumericUpDown>(d, "m_NumProfSin").Value = 5;
+                Field<NumericUpDown>(d, "m_NumProfDex").Value = 5;
+                // OK fuori dal tick, così le finestre che il lavoro apre (messaggi) si chiudono
+                d.BeginInvoke((Action)(() => Ok(d)));
+            }, null);
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            return cSections;
+        }
+
         [Fact]
         public void VolumePrisma2_at_a_flat_level_over_a_flat_terrain_gives_the_fill_of_the_prism_once()
         {
@@ -55,6 +106,20 @@ namespace ZenriTra.Tests
             Assert.True((bool)aArgs[18]);
             Assert.Equal(200, (double)aArgs[15], 6);
             Assert.Equal(0, (double)aArgs[16], 6);
+        }
+
+        [Fact]
+        public void Section_points_take_a_model_line_that_crosses_only_a_later_section()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            List<AnpSection> cSections = Sections(cPalette, out AnpProfile cProfile);
+            // un muro a quota 10 nel layer del terreno, lungo y = 22 da x = 12 a x = 18: lo taglia solo la sezione in x = 15
+            Add(new Line(new Point3d(12, 22, 10), new Point3d(18, 22, 10)) { Layer = "TERRENO" });
+            Assert.True(Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out AnpModel cModel));
+
+            Assert.True(AnpSectionsMng.GetSectionsPoints(cProfile, cModel, ref cSections, "", 2, false, true, false, out Hashtable cPoints));
+            AnpSection cSection = cSections.Single(s => Math.Abs(s.SectionLine.StartPoint.X - 15) < 0.1);
+            Assert.Contains((List<Point3d>)cPoints[cSection], p => Math.Abs(p.Y - 22) < 1e-6 && Math.Abs(p.Z - 10) < 1e-6);
         }
     }
 }
