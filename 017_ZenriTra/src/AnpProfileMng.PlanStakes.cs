@@ -566,28 +566,30 @@ namespace ZenriTra
                 for (int i = 0; i < cPointsTempList.Count(); i++)
                 {
                     Point3d p = cPointsTempList[i];
+                    // The plan distance from the previous vertex is added first, so each vertex
+                    // sits at its own cumulative distance.
+                    if (i != 0)
+                    {
+                        //по X – Расстояние между двумя точками в плане
+                        double dToAdd = DistXY(cPointsTempList[i - 1], cPointsTempList[i]);
+                        dOffX = dOffX + dToAdd;
+                        dPoImIntervalX = dPoImIntervalX + dToAdd;
+                    }
                     Point3d pnt = new Point3d(dOffX, p.Z - dMinHeiAbsolut + dOffY, 0.0);
                     cPointsAllListDraw.Add(pnt);
                     //– НАРИСОВАТЬ ОТРЕЗОК ИЗ ТОЧКИ ВНИЗ ДО ЛИНЕЙКИ
                     Point3d ptBase2 = new Point3d(pnt.X, cCtx.PlotPoint.Y - dHeiToRuler - dWidFromRuler, 0.0);
                     // A vertical tick from each vertex down to the ruler line.
                     AnpPromptMng.DrawLine(pnt, ptBase2, sPrLay);
-                    if (i != 0)
+                    //Текущее Х
+                    if (dOffX > dMaxOffX)
                     {
-                        //по X – Расстояние между двумя точками в плане
-                        double dToAdd = DistXY(cPointsTempList[i - 1], cPointsTempList[i]);
-                        //Текущее Х
-                        if (dOffX > dMaxOffX)
-                        {
-                            dMaxOffX = dOffX;
-                        }
-                        //добавляем координату в список
-                        if (bLastPolyEndPoint == false)
-                        {
-                            cPointsLastTemp.Add(new Point3d(dOffX, dPoImIntervalX, 0));
-                        }
-                        dOffX = dOffX + dToAdd;
-                        dPoImIntervalX = dPoImIntervalX + dToAdd;
+                        dMaxOffX = dOffX;
+                    }
+                    //добавляем координату в список
+                    if (bLastPolyEndPoint == false)
+                    {
+                        cPointsLastTemp.Add(new Point3d(dOffX, dPoImIntervalX, 0));
                     }
                 }
                 // Setting this after the first polyline stops later polylines from adding

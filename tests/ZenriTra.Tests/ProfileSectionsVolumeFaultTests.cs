@@ -42,6 +42,19 @@ namespace ZenriTra.Tests
             return Assert.Single(cModels);
         }
 
+        // Nessuna dialog da guidare: le finestre che il lavoro apre (messaggi) si chiudono e vanno in Messages.
+        private sealed class NoDialog : Form { }
+
+        // Le polilinee 3D del disegno, ciascuna con i suoi vertici.
+        private static List<Point3d[]> Polylines3d()
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Polyline3d>().Where(p => !p.IsErased)
+                    .Select(p => p.Cast<ObjectId>().Select(v => ((PolylineVertex3d)tr.GetObject(v, OpenMode.ForRead)).Position).ToArray()).ToList();
+        }
+
         // Il pulsante OK di una dialog che lo tiene in un campo locale del designer.
         private static void Ok(Form d) => ((Button)d.Controls.Find("m_btnOk", true).Single()).PerformClick();
 
@@ -120,6 +133,31 @@ namespace ZenriTra.Tests
             Assert.True(AnpSectionsMng.GetSectionsPoints(cProfile, cModel, ref cSections, "", 2, false, true, false, out Hashtable cPoints));
             AnpSection cSection = cSections.Single(s => Math.Abs(s.SectionLine.StartPoint.X - 15) < 0.1);
             Assert.Contains((List<Point3d>)cPoints[cSection], p => Math.Abs(p.Y - 22) < 1e-6 && Math.Abs(p.Z - 10) < 1e-6);
+        }
+
+        [Fact]
+        public void Prorail_draws_each_rail_line_of_the_profile_at_the_distance_of_its_vertices()
+        {
+            Session();
+            // due assi paralleli a 2 di distanza, con traversine alte 1.5 in x = 0 e x = 5: due sezioni a 5 di distanza
+            var cAx1 = new Polyline();
+            var cAx2 = new Polyline();
+            for (int i = 0; i < 3; i++)
+            {
+                cAx1.AddVertexAt(i, new Point2d(5 * i, 0), 0, 0, 0);
+                cAx2.AddVertexAt(i, new Point2d(5 * i, 2), 0, 0, 0);
+            }
+            Add(cAx1);
+            Add(cAx2);
+            Add(new Line(new Point3d(0, -3, 1.5), new Point3d(0, 5, 1.5)));
+            Add(new Line(new Point3d(5, -3, 1.5), new Point3d(5, 5, 1.5)));
+            CommandHost.Input = new StringReader(cAx1.Handle + "\n" + cAx2.Handle + "\n100,100\n");
+            Drive<NoDialog>(() => Assert.True(CommandHost.Execute("PRORAIL")), d => { }, null, false);
+
+            // il profilo disegnato al punto dato: le linee dei binari, il righello e il traverso vanno da x = 100 a x = 105
+            List<Point3d[]> cProfile = Polylines3d().Where(p => p.Length > 0 && p[0].X == 100).ToList();
+            Assert.True(cProfile.Count >= 5);
+            Assert.All(cProfile, p => Assert.Equal(new[] { 100, 105.0 }, p.Select(v => v.X)));
         }
     }
 }
