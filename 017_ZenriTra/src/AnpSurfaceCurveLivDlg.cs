@@ -533,9 +533,9 @@ namespace ZenriTra
 
                     
                     // In the single-surface path the layer list passed to the contour builder
-                    // contains only the extracted-points layer name, and this replaces m_csLayers.
+                    // contains only the surface layer, and this replaces m_csLayers.
                     List<string> csLayerList = new List<string>();
-                    csLayerList.Add(csLayerPoiExtracted);
+                    csLayerList.Add(m_cSurface.LayerName);
                     m_csLayers = csLayerList;
 
                     if (!cSurface.CreateSurfaceCurveLivelloFade(ctx, dLivMin, dLivMax,
