@@ -595,6 +595,10 @@ namespace ZenriTra
                 if (polyline3d == null)
                     throw new System.ArgumentNullException("polyline3d");
 
+                // The caller's object may come from a transaction that has already ended (see
+                // Select3dPolyline), so it is opened again here, by its id, in this transaction.
+                polyline3d = (Polyline3d)tr.GetObject(polyline3d.ObjectId, OpenMode.ForRead);
+
                 if (!polyline3d.Closed)
                     throw new System.ArgumentException("Analist was not able to calc a valid polyline for this offset.", "polyline3d");
 
