@@ -351,10 +351,10 @@ public partial class AnpProfileMng : IDisposable
                     var csText = "P = " + Convert.ToString(Math.Round(dPendenza, 2)) + "%";
                     cTextTitle = AnpPromptMng.DrawText(csText, cPPP, 1.0 * dScaleX, csLayerPend);
                     cEntitiesList.Add(cTextTitle as AcadEntity);
-                    // The accumulators are reset after the labels are drawn.
-                    dYDiff = 0.0;
-                    dXDiff = 0.0;
                 }
+                // The accumulators are reset at every tick, whether or not the labels are drawn.
+                dYDiff = 0.0;
+                dXDiff = 0.0;
                 // The next span is measured from this tick.
                 cPointProjNew = cCampPtTmp;
             }

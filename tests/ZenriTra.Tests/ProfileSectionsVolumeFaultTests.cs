@@ -159,5 +159,26 @@ namespace ZenriTra.Tests
             Assert.True(cProfile.Count >= 5);
             Assert.All(cProfile, p => Assert.Equal(new[] { 100, 105.0 }, p.Select(v => v.X)));
         }
+
+        [Fact]
+        public void Profile_slopes_listed_without_the_slope_band_are_each_of_their_own_span()
+        {
+            Session();
+            // la linea di progetto: sale di 1 in 10, piana per 10, scende di 1 in 10; una tacca ogni 5 almeno
+            ObjectId cProj = Pline(0, 0, 10, 1, 20, 1, 30, 0);
+            object oDist = Setting("g_distPendenze");
+            Setting("g_distPendenze", 5);
+            object[] aArgs = { new AnpProfile("Asse"), "0", "0", cProj, new List<AnpPoint>(), 1.0, 1.0,
+                new List<Autodesk.AutoCAD.Interop.Common.AcadEntity>(), false, 0.0, null, null, new List<Point3d>() };
+            try
+            {
+                // la fascia delle pendenze non si disegna (come quando la polilinea delle pendenze c'è già): restano le pendenze
+                Call(new AnpProfileMng(), "DrawProfileProjDetails", aArgs);
+            }
+            finally { Setting("g_distPendenze", oDist); }
+
+            // la pendenza di ciascun tratto fra due tacche: 10%, 0%, -10%
+            Assert.Equal(new[] { 10, 0, -10.0 }, ((List<double>)aArgs[10]).Select(d => Math.Round(d, 6)));
+        }
     }
 }
