@@ -16,7 +16,7 @@ namespace AnGdalNet
         [DllImport(Lib)] private static extern double GDALGetRasterNoDataValue(IntPtr band, out int hasNoData);
         [DllImport(Lib)] private static extern IntPtr GDALGetProjectionRef(IntPtr ds);
         [DllImport(Lib)] private static extern IntPtr OGRGetDriverByName(string name);
-        [DllImport(Lib)] private static extern IntPtr OGR_Dr_CreateDataSource(IntPtr driver, string name, IntPtr options);
+        [DllImport(Lib)] private static extern IntPtr OGR_Dr_CreateDataSource(IntPtr driver, string name, string[] options);
         [DllImport(Lib)] private static extern void OGR_DS_Destroy(IntPtr ds);
         [DllImport(Lib)] private static extern IntPtr OGR_DS_CreateLayer(IntPtr ds, string name, IntPtr srs, int geomType, IntPtr options);
         [DllImport(Lib)] private static extern IntPtr OGR_Fld_Create(string name, int type);
@@ -51,7 +51,8 @@ namespace AnGdalNet
                 IntPtr driver = OGRGetDriverByName(csFormat);
                 if (band == IntPtr.Zero || driver == IntPtr.Zero)
                     return -1;
-                ods = OGR_Dr_CreateDataSource(driver, NativePath(csDstFile), IntPtr.Zero);
+                // GML is written as GML2 (gml:featureMember, gml:coordinates), the form its readers take.
+                ods = OGR_Dr_CreateDataSource(driver, NativePath(csDstFile), csFormat == "GML" ? new[] { "FORMAT=GML2", null } : null);
                 if (ods == IntPtr.Zero)
                     return -1;
 
