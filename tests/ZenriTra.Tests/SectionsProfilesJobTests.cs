@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -62,6 +63,16 @@ namespace ZenriTra.Tests
             using (Transaction tr = db.TransactionManager.StartTransaction())
                 return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
                     .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().Where(e => !e.IsErased).ToList();
+        }
+
+        // Le polilinee 3D del disegno, ciascuna con i suoi vertici.
+        private static List<Point3d[]> Polylines3d()
+        {
+            Database db = CommandHost.ActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Polyline3d>().Where(p => !p.IsErased)
+                    .Select(p => p.Cast<ObjectId>().Select(v => ((PolylineVertex3d)tr.GetObject(v, OpenMode.ForRead)).Position).ToArray()).ToList();
         }
 
         // Gli estremi di una curva del disegno.
@@ -590,6 +601,84 @@ namespace ZenriTra.Tests
             foreach (string csMenu in new[] { "m_mnuProfileFromFile", "m_mnuProfilePoly3d" })
                 Assert.Equal(12.5m, Field<NumericUpDown>(Drive<AnpProfileFromFileDlg>(() => Click(cPalette, csMenu), d => d.Close(), null),
                     "m_numHeightFinche").Value);
+        }
+
+        [Fact]
+        public void VolumePrisma2_at_a_flat_level_over_a_flat_terrain_gives_the_fill_of_the_prism_once()
+        {
+            Session();
+            // terreno piano a quota 0 sul quadrato 10 x 10, portato alla quota 2 senza contorno: riporto 10 x 10 x 2 = 200
+            Terrain(10, (x, y) => 0);
+            Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
+            AnpModel cModel = Assert.Single(cModels);
+            object cMng = Activator.CreateInstance(typeof(Program).Assembly.GetType("ZenriTra.AnpSurfacesMng"), true);
+            object[] aArgs = { ObjectId.Null, "Volume1", "VOLUME1", ObjectId.Null, cModel, null, false, false, false, 1.0, 1.0,
+                false, true, 2.0, false, 0.0, 0.0, 0.0, false };
+            Call(cMng, "VolumePrisma2", aArgs);
+
+            Assert.True((bool)aArgs[18]);
+            Assert.Equal(200, (double)aArgs[15], 6);
+            Assert.Equal(0, (double)aArgs[16], 6);
+        }
+
+        [Fact]
+        public void Section_points_take_a_model_line_that_crosses_only_a_later_section()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            List<AnpSection> cSections = Sections(cPalette, out AnpProfile cProfile);
+            // un muro a quota 10 nel layer del terreno, lungo y = 22 da x = 12 a x = 18: lo taglia solo la sezione in x = 15
+            Add(new Line(new Point3d(12, 22, 10), new Point3d(18, 22, 10)) { Layer = "TERRENO" });
+            Assert.True(Program.AnpDocument.Database.GetModel(cProfile.ModelHandle, out AnpModel cModel));
+
+            Assert.True(AnpSectionsMng.GetSectionsPoints(cProfile, cModel, ref cSections, "", 2, false, true, false, out Hashtable cPoints));
+            AnpSection cSection = cSections.Single(s => Math.Abs(s.SectionLine.StartPoint.X - 15) < 0.1);
+            Assert.Contains((List<Point3d>)cPoints[cSection], p => Math.Abs(p.Y - 22) < 1e-6 && Math.Abs(p.Z - 10) < 1e-6);
+        }
+
+        [Fact]
+        public void Prorail_draws_each_rail_line_of_the_profile_at_the_distance_of_its_vertices()
+        {
+            Session();
+            // due assi paralleli a 2 di distanza, con traversine alte 1.5 in x = 0 e x = 5: due sezioni a 5 di distanza
+            var cAx1 = new Polyline();
+            var cAx2 = new Polyline();
+            for (int i = 0; i < 3; i++)
+            {
+                cAx1.AddVertexAt(i, new Point2d(5 * i, 0), 0, 0, 0);
+                cAx2.AddVertexAt(i, new Point2d(5 * i, 2), 0, 0, 0);
+            }
+            Add(cAx1);
+            Add(cAx2);
+            Add(new Line(new Point3d(0, -3, 1.5), new Point3d(0, 5, 1.5)));
+            Add(new Line(new Point3d(5, -3, 1.5), new Point3d(5, 5, 1.5)));
+            CommandHost.Input = new StringReader(cAx1.Handle + "\n" + cAx2.Handle + "\n100,100\n");
+            Drive<NoDialog>(() => Assert.True(CommandHost.Execute("PRORAIL")), d => { }, null, false);
+
+            // il profilo disegnato al punto dato: le linee dei binari, il righello e il traverso vanno da x = 100 a x = 105
+            List<Point3d[]> cProfile = Polylines3d().Where(p => p.Length > 0 && p[0].X == 100).ToList();
+            Assert.True(cProfile.Count >= 5);
+            Assert.All(cProfile, p => Assert.Equal(new[] { 100, 105.0 }, p.Select(v => v.X)));
+        }
+
+        [Fact]
+        public void Profile_slopes_listed_without_the_slope_band_are_each_of_their_own_span()
+        {
+            Session();
+            // la linea di progetto: sale di 1 in 10, piana per 10, scende di 1 in 10; una tacca ogni 5 almeno
+            ObjectId cProj = Pline(false, 0, 0, 10, 1, 20, 1, 30, 0);
+            object oDist = Setting("g_distPendenze");
+            Setting("g_distPendenze", 5);
+            object[] aArgs = { new AnpProfile("Asse"), "0", "0", cProj, new List<AnpPoint>(), 1.0, 1.0,
+                new List<Autodesk.AutoCAD.Interop.Common.AcadEntity>(), false, 0.0, null, null, new List<Point3d>() };
+            try
+            {
+                // la fascia delle pendenze non si disegna (come quando la polilinea delle pendenze c'è già): restano le pendenze
+                Call(new AnpProfileMng(), "DrawProfileProjDetails", aArgs);
+            }
+            finally { Setting("g_distPendenze", oDist); }
+
+            // la pendenza di ciascun tratto fra due tacche: 10%, 0%, -10%
+            Assert.Equal(new[] { 10, 0, -10.0 }, ((List<double>)aArgs[10]).Select(d => Math.Round(d, 6)));
         }
     }
 }
