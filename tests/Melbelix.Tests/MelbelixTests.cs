@@ -61,10 +61,7 @@ namespace Melbelix.Tests
         {
             string xml = "<?xml version=\"1.0\"?><Libretto><Stazione><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
                 "<Punti><Punto><Name>P7</Name><Commento>spigolo</Commento><X>10</X><Y>5</Y><Z>0</Z></Punto></Punti></Stazione></Libretto>";
-            File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
-            string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
-            Directory.CreateDirectory(Path.GetDirectoryName(slashed));
-            File.WriteAllText(slashed, xml);
+            WriteBooklet(xml);
 
             var libretto = new Libretto();
             libretto.ReadLibretto();
@@ -86,6 +83,12 @@ namespace Melbelix.Tests
             string xml = "<?xml version=\"1.0\"?><Libretto><StazioneGps><Name>S1</Name><Commento>base</Commento><X>0</X><Y>0</Y><Z>0</Z>" +
                 "<GpsX>" + I(x) + "</GpsX><GpsY>" + I(y) + "</GpsY><GpsZ>" + I(z) + "</GpsZ><PuntiGps><Punto><Name>P7</Name><Commento>spigolo</Commento>" +
                 "<GpsX>" + I(px - x) + "</GpsX><GpsY>" + I(py - y) + "</GpsY><GpsZ>" + I(pz - z) + "</GpsZ></Punto></PuntiGps></StazioneGps></Libretto>";
+            WriteBooklet(xml);
+        }
+
+        /// <summary>A booklet's XML written where the part reads it.</summary>
+        internal static void WriteBooklet(string xml)
+        {
             // The part joins its paths with '\\': the file test is made on that name, the XML reader reads the '/' form.
             File.WriteAllText(AnCommon.FileXmlTmpPath, xml);
             string slashed = AnCommon.FileXmlTmpPath.Replace('\\', '/');
