@@ -377,7 +377,7 @@ namespace DorbeVan
             if (!bIsBind)
                 return;
 
-            int nObj;
+            long nObj;
             int iRet = SgPromptMng.SelectEntity("INSERT,POLYLINE,LWPOLYLINE",
                 "Selezionare un blocco o una polylinea:",
                 out nObj);
@@ -815,7 +815,7 @@ namespace DorbeVan
             if (!bIsBind)
                 return;
 
-            int nObj;
+            long nObj;
             int iRet = SgPromptMng.SelectEntity("INSERT,POLYLINE,LWPOLYLINE",
                 "Selezionare un blocco o una polylinea:",
                 out nObj);

@@ -93,7 +93,7 @@ namespace DorbeVan
 		/// 1   = ERROR
 		/// 2   = NOTFORWHATEVER
 		/// </returns>
-		public static int SelectEntity(string csType, string csPrompt, out int nObjectId)
+		public static int SelectEntity(string csType, string csPrompt, out long nObjectId)
 		{
 			nObjectId = 0;
 
@@ -160,8 +160,8 @@ namespace DorbeVan
 						foreach (ADBX.ObjectId cId in pObjId)
 						{
 							// Only the first id is used: the loop returns at once. The pointer is
-							// cast to int, so its upper bits are dropped on a 64-bit process.
-							nObjectId = (int)cId.OldIdPtr;
+							// kept whole, so it stays valid on a 64-bit process.
+							nObjectId = cId.OldIdPtr.ToInt64();
 							myT.Commit();
 							return 0;
 						}
@@ -188,9 +188,9 @@ namespace DorbeVan
 		/// 1   = ERROR
 		/// 2   = NOTFORWHATEVER
 		/// </returns>
-		public static int SelectEntities(string csType, string csPrompt, out List<int> cEntitiesId)
+		public static int SelectEntities(string csType, string csPrompt, out List<long> cEntitiesId)
 		{
-			cEntitiesId = new List<int>();
+			cEntitiesId = new List<long>();
 
 			// check if doc is destroyed
 			if (Program.Document.DocumentDestroyed)
@@ -248,9 +248,8 @@ namespace DorbeVan
 					ObjectId[] pObjId = cSelSet.GetObjectIds();
 					foreach (ADBX.ObjectId cId in pObjId)
 					{
-						// Each id pointer is cast to int, the same as in SelectEntity, so only the
-						// low 32 bits are kept.
-						cEntitiesId.Add((int)cId.OldIdPtr);
+						// Each id pointer is kept whole, the same as in SelectEntity.
+						cEntitiesId.Add(cId.OldIdPtr.ToInt64());
 					}
 					return 0;
 				}
@@ -341,7 +340,7 @@ namespace DorbeVan
 		/// <param name="cId">Id di entità.;</param>
 		/// <param name="nHandle">manico di output.;</param>
 		/// <returns>ritorna <b>false</b> se qualcosa è andato male.;</returns>
-		public static bool GetHandleByObjectId(int cId, out long nHandle)
+		public static bool GetHandleByObjectId(long cId, out long nHandle)
 		{
 			nHandle = 0;
 
@@ -350,8 +349,8 @@ namespace DorbeVan
 				return false;
 
 			ADBX.DBObject cEntity;
-			// The int comes from the OldIdPtr casts above and is widened back into a pointer to
-			// rebuild the ObjectId.
+			// The id is the OldIdPtr taken above, turned back into a pointer to rebuild the
+			// ObjectId.
 			bool bIsOk = GetEntityById(cId, out cEntity);
 			if (bIsOk == false)
 			{
@@ -366,7 +365,7 @@ namespace DorbeVan
 		/// <param name="cObjectId">Id di input.;</param>
 		/// <param name="cEntity">entità DBObject.;</param>
 		/// <returns>ritorna <b>false</b> se qualcosa è andato male.;</returns>
-		public static bool GetEntityById(int cObjectId, out ADBX.DBObject cEntity)
+		public static bool GetEntityById(long cObjectId, out ADBX.DBObject cEntity)
 		{
 			ADBX.ObjectId dObjId = new ObjectId((System.IntPtr)cObjectId);// assegna il valore all'ObjectId (v.doc. ADN www.autodesk.com)
 			return GetEntityById(dObjId, out cEntity);

@@ -176,6 +176,25 @@ namespace DorbeVan.Tests
         }
 
         [Fact]
+        public void ModifyObjectDataFindsAnObjectWhoseNativePointerLiesAbove4Gb()
+        {
+            using (new TestDatabase())
+            {
+                ObjectId plId = StoreRecordForNewPolyline();
+                // In a 64-bit AutoCAD the picked object's native pointer (OldIdPtr) can lie above 32 bits.
+                plId.Open(OpenMode.ForRead).UnmanagedObject = new IntPtr(0x123456780L);
+                SgPaletteMainUc palette = Palette();
+
+                CommandHost.Input = new StringReader(plId.Handle.ToString() + "\n");
+                List<string> seen = Session.WithDialogs(() => Find<Button>(palette, "m_cBtnModify").PerformClick(), SaveRecordAs("Legno"));
+
+                Assert.Equal(new[] { "SgNewRecordDlg" }, seen.Select(s => s.Split(':')[0]).ToArray());
+                Assert.Null(saveError);
+                Assert.Contains(RecordOf(plId), v => v.CsValue == "Legno");
+            }
+        }
+
+        [Fact]
         public void AnEditedRecordIsFoundAgainBySearchAndByTheNextEdit()
         {
             using (new TestDatabase())
