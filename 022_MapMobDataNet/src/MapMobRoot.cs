@@ -466,8 +466,9 @@ namespace MapMobData.Net
                             if (!Directory.Exists(filePath))
                                 Directory.CreateDirectory(filePath);
                             
-                            // true overwrites existing files.
-                            entry.ExtractToFile(csDestPath + entry.FullName, true);
+                            // true overwrites existing files; a folder entry (no name) only makes its folder above.
+                            if (!string.IsNullOrEmpty(entry.Name))
+                                entry.ExtractToFile(csDestPath + entry.FullName, true);
                         }
                     }
                 }

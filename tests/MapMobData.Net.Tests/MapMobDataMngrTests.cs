@@ -155,6 +155,27 @@ namespace MapMobData.Net.Tests
         }
 
         [Fact]
+        public void ExtractAnlz_ExtractsAnArchiveWithFolderEntries()
+        {
+            // Archivers store each folder as an entry of its own ("media/") ahead of its files.
+            string csZip = Path.Combine(m_csDir, "rilievo.anlz");
+            using (ZipArchive cZip = ZipFile.Open(csZip, ZipArchiveMode.Create))
+            {
+                cZip.CreateEntry("media/");
+                using (StreamWriter w = new StreamWriter(cZip.CreateEntry("media/foto.txt").Open())) w.Write("x");
+                using (StreamWriter w = new StreamWriter(cZip.CreateEntry("rilievo.anls").Open())) w.Write("{}");
+            }
+            string csDest = Path.Combine(m_csDir, "out");
+
+            MobStatus.Result cRes = MapMobDataMngr.ExtractAnlz(csZip, csDest, out string csAnls);
+
+            Assert.Equal(MobStatus.eStatus.SUCCESS, cRes.Status);
+            Assert.True(File.Exists(Path.Combine(csDest, "media", "foto.txt")));
+            Assert.Equal(Path.Combine(csDest, "rilievo.anls"), csAnls);
+            Assert.True(File.Exists(csAnls));
+        }
+
+        [Fact]
         public void ExtractAnlz_RefusesEntriesLeavingTheFolderAndBadInput()
         {
             string csZip = Path.Combine(m_csDir, "evil.anlz");
