@@ -35,9 +35,8 @@ namespace CloudServices
                 "HasLicense", false, "IsExpire", true, "IsExpiring", false, "ExpirationDate", DateTime.Today,
                 "CreditsTotal", 0, "CreditsUsage", 0, "CreditsFree", 0, "OwnerOid", c.Visitor["Oid"],
                 "BuyUrl", BaseUrl + "buy", "RenewUrl", BaseUrl + "renew", "InfoUrl", BaseUrl + "info", "DemoUrl", BaseUrl + "demo")));
-            Route("Ai/Image/Edit", c => Logged(c, () =>
-                c.Method == "GET" ? Ok("Version", VERSION)
-                                  : EditImage(c, c.Str("ImageBase64"), c.Str("ImageUrl"), c.Str("Extension"))));
+            Route("Ai/Version", c => Logged(c, () => Ok("Version", VERSION)));
+            Route("Ai/Image/Edit", c => Logged(c, () => EditImage(c, c.Str("ImageBase64"), c.Str("ImageUrl"), c.Str("Extension"))));
             Route("Ai/Image/EditV2", c => Logged(c, () =>
             {
                 JObject cImage = c.Arg("Image") as JObject ?? new JObject();

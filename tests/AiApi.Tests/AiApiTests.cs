@@ -69,6 +69,15 @@ namespace AiApi.Tests
         }
 
         [Fact]
+        public async Task VersionIsTheServiceVersion()
+        {
+            AiApiClient cAi = await m_cAi.SignedIn();
+            var cVersion = await cAi.Ai.Version();
+            Assert.Equal(eStatus.OK, cVersion.Status);
+            Assert.Equal("CloudServices stand-in 1.0", (string)cVersion.Result["Version"]);
+        }
+
+        [Fact]
         public async Task EditedImageIsStoredAndMeasured()
         {
             AiApiClient cAi = await m_cAi.SignedIn();

@@ -41,22 +41,21 @@ namespace AiApi.Api.Ai
         #region [AiApiRequests async methods]
         
         /// <summary>
-        /// Despite its name this calls the image edit route with GET and returns an
-        /// AiEditImageResult, not an AiVersionResult.
+        /// The service version, with GET on the version route.
         /// </summary>
-        public async Task<AiEditImageResult> Version()
+        public async Task<AiVersionResult> Version()
         {
             try
             {
                 // Any exception here, including a failed await, is caught below and turned into an
                 // ERROR result.
-                return await m_cApiClient.RestManager.GetAsync<AiEditImageResult>("Ai/Image/Edit", ResultType.JSON);
+                return await m_cApiClient.RestManager.GetAsync<AiVersionResult>("Ai/Version", ResultType.JSON);
             }
             catch (Exception dd)
             {
                 // Callers must check the status on the result rather than catching exceptions,
                 // because failures come back as ERROR results carrying the exception.
-                return new AiEditImageResult(eStatus.ERROR, dd);
+                return new AiVersionResult(eStatus.ERROR, dd);
             }
         }
 
