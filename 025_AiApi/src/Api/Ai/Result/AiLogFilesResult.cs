@@ -6,12 +6,12 @@ using Utility.Status;
 namespace AiApi.Api.Ai.Result
 {
     /// <summary>
-    /// This declares its own Status, which can hide any Status member that AiRestResult defines.
+    /// Status and StatusMessage are those of AiRestResult, so code that sets or reads them through the base sees the same values.
     /// </summary>
     public class AiLogFilesResult : AiRestResult
     {
-        public eStatus Status { get; set; }
-        public string? StatusMessage { get; set; }
+        public new eStatus Status { get => base.Status; set => base.Status = value; }
+        public new string? StatusMessage { get => base.StatusMessage; set => base.StatusMessage = value; }
         public List<LogFileInfo> Files { get; set; } = new List<LogFileInfo>();
     }
 
