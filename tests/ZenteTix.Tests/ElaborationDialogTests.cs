@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Melbelix.RTK.Models;
 using Melbelix.RTK.Processing;
 using Melbelix.RTK.Tests;
 using Melbelix.RTK.UC;
@@ -53,6 +54,24 @@ namespace ZenteTix.Tests
             Assert.Same(uc.Result, dlg.Result);
             Assert.EndsWith("rover.anls", dlg.AnlsPath);
             Assert.True(File.Exists(dlg.AnlsPath));
+        }
+
+        [Fact]
+        public void PpkDialog_ResultWithoutProjectFile_ClosesWithNoPath()
+        {
+            using var dlg = new AnpPpkElaborationDlg();
+            dlg.Show();
+            Application.DoEvents();
+            var uc = dlg.Controls.Find("MainUc", true).OfType<MainUc>().Single();
+            // a result that holds a solution (.pos) file but no .anls project file
+            uc.Result = new GnssResult { OutputFiles = { new GnssOutputFile { Path = "rover.pos", DataType = GnssOutputFile.eDataType.NONE } } };
+
+            Click(uc.Controls.Find("melbelixButton", true).Single());
+            Application.DoEvents();
+
+            // the dialog closes with OK and no path, which its caller reports as "anls file not available"
+            Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            Assert.Null(dlg.AnlsPath);
         }
 
         [Fact]

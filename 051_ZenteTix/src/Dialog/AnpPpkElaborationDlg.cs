@@ -58,7 +58,7 @@ public class AnpPpkElaborationDlg : Form
         Result = e;
         
         // Find the anls file path from the OutputFiles
-        AnlsPath = e.OutputFiles.FirstOrDefault(p => p.DataType == GnssOutputFile.eDataType.ANLS).Path;
+        AnlsPath = e.OutputFiles.FirstOrDefault(p => p.DataType == GnssOutputFile.eDataType.ANLS)?.Path;
 
         // Setting DialogResult before Close lets ShowDialog return OK; closing any other way
         // leaves Result null.
