@@ -85,11 +85,10 @@ namespace AnJobs
         public void GetItems(List<AnPointCel> cList)
         {
             cList.Clear();
-            int nType;
             int nCnt = this.GetPointsCount();
             for (int n = 0; n < nCnt; n++)
             {
-                UIntPtr k = AnSurvey.collectionGetAtIndex(n, out nType);
+                UIntPtr k = StationCelGetPointAt(this.m_hHandle, n);
                 AnPointCel c = new AnPointCel(k);
                 cList.Add(c);
             }
