@@ -93,6 +93,16 @@ namespace Norrimex.Tests
         }
 
         [Fact]
+        public void DeleteRemovesThePraticaSavedInTheApplicationBlock()
+        {
+            Assert.DoesNotContain("Error in", Run("PREGEO_ACCORPAMENTO_DEMO\n"));
+            Assert.True(DwgPersistence.Exists(CommandHost.ActiveDocument));
+
+            Assert.True(DwgPersistence.Delete(CommandHost.ActiveDocument));
+            Assert.False(DwgPersistence.Exists(CommandHost.ActiveDocument));
+        }
+
+        [Fact]
         public void ResumeListsTheAnnessioneSavedInTheDrawing()
         {
             Assert.Contains("Nessuna pratica Pregeo trovata", Run("PREGEO_RESUME\n"));

@@ -111,13 +111,13 @@ namespace Norrimex.Class.Model.ModelloCensuario
                 Database db = doc.Database;
                 using (var tr = db.TransactionManager.StartTransaction())
                 {
-                    // Only an entry named DictName in the named objects dictionary is removed; the
-                    // record written by Save under the application block is not touched here.
-                    var namedDict = (DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
+                    // The record written by Save under the application block is removed, with its
+                    // Xrecord erased.
+                    var table = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                     // Returning before Commit leaves the transaction to abort on dispose, so the
                     // drawing is not modified.
-                    if (!namedDict.Contains(DictName)) return false;
-                    namedDict.Remove(DictName);
+                    if (!table.Has(AnCommon.AppBlockName)) return false;
+                    if (!AnXrecordDataHelper.RemoveData(table[AnCommon.AppBlockName], AnCommon.AppXDataName, "AN_PRATICA_PREGEO", tr)) return false;
                     tr.Commit();
                     return true;
                 }
