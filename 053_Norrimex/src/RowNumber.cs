@@ -14,6 +14,8 @@ namespace Norrimex
         {
             object item = values[0];
             System.Windows.Controls.DataGrid dataGrid = values[1] as System.Windows.Controls.DataGrid;
+            // A second value that is not a DataGrid (still unset while the grid loads) shows no number.
+            if (dataGrid == null) return string.Empty;
             // An item not in Items gives IndexOf -1, so "00".
             return (dataGrid.Items.IndexOf(item) + 1).ToString().PadLeft(2, '0');
         }
