@@ -13,8 +13,7 @@ namespace ZenriTra.Class.JIG_Interactive
     public class PolylineJig
     {
         /// <summary>
-        /// Asks for a first point, then drags repeatedly; each accepted drag commits the last model
-        /// point again, not the dragged point.
+        /// Asks for a first point, then drags repeatedly; each accepted drag commits the picked point.
         /// </summary>
         public static void RunModelJig()
         {
@@ -51,8 +50,7 @@ namespace ZenriTra.Class.JIG_Interactive
                 {
                     if (!jig.Model.IsClosed)
                     {
-                        var last = jig.Model.Points.Last();
-                        jig.CommitPoint(new Point3d(last.X, last.Y, last.Z));
+                        jig.CommitPoint(jig.CurrentPoint);
                     }
                 }
             }
@@ -153,6 +151,8 @@ namespace ZenriTra.Class.JIG_Interactive
         private string _lastKeyword;
 
         public PolylineEntityModel Model => _model;
+
+        public Point3d CurrentPoint => _currentPoint;
 
         public PolylineModelJig(Editor ed,
                                 Database db,
