@@ -308,6 +308,25 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void MobileSupport_loads_each_survey_point_with_its_latitude_and_longitude()
+        {
+            Palette();
+            // un punto del rilievo mobile come lo scrive l'app: X la latitudine, Y la longitudine (zona UTM 33 nord)
+            string csFile = Path.Combine(Path.GetTempPath(), "zenritra_mobile_" + Guid.NewGuid().ToString("N") + ".anls");
+            File.WriteAllText(csFile, "{\"Version\":\"2.1\",\"Project\":{\"EntityName\":\"project\",\"Entities\":[" +
+                "{\"EntityName\":\"point\",\"Name\":\"P1\",\"X\":40.9,\"Y\":14.8,\"Z\":350}]}}");
+            try
+            {
+                object cMobile = Activator.CreateInstance(typeof(Program).Assembly.GetType("ZenriTra.Class.Mapping.AnMobileSupport", true), true);
+                Assert.True((bool)Call(cMobile, "Load", csFile));
+                var cPoint = Assert.Single(Field<List<AnReportsPlug.Class.AnReportPoint>>(cMobile, "Items"));
+                Assert.Equal((40.9.ToString(), 14.8.ToString()), (cPoint.Lat, cPoint.Lon));
+                Assert.Equal("33N", cPoint.UTMZone);
+            }
+            finally { File.Delete(csFile); }
+        }
+
+        [Fact]
         public void PointsMatch_aligns_on_a_later_sweep_pair_when_the_first_of_the_right_length_fails_the_height()
         {
             Palette();

@@ -88,9 +88,8 @@ namespace ZenriTra.Class.Mapping
                 {
                     case "point":
                         var point = ent as Point;
-                        // X is taken as latitude and Y as longitude; Lon, Lat, the zone and the
-                        // hemisphere below follow the same swapped naming, so change them
-                        // together.
+                        // X is the latitude and Y the longitude; Lat, Lon, the zone and the
+                        // hemisphere below follow the same naming, so change them together.
                         double lat = point.X;
                         double longt = point.Y;
                         double northing, easting;
@@ -99,8 +98,8 @@ namespace ZenriTra.Class.Mapping
 
                         AnReportPoint cPoint = new AnReportPoint();
                         cPoint.Name = point.Name;
-                        cPoint.Lon = point.X.ToString();
-                        cPoint.Lat = point.Y.ToString();
+                        cPoint.Lon = point.Y.ToString();
+                        cPoint.Lat = point.X.ToString();
                         cPoint.Elev = point.Z.ToString();
                         // The northing goes into UtmX and the easting into UtmY.
                         cPoint.UtmX = northing.ToString();

@@ -536,8 +536,8 @@ namespace ZenriTra.Dialogs.GeoMap
 
             foreach (var csPnt in cMobile.Items)
             {
-                double lat = Convert.ToDouble(csPnt.Lon);
-                double lng = Convert.ToDouble(csPnt.Lat);
+                double lat = Convert.ToDouble(csPnt.Lat);
+                double lng = Convert.ToDouble(csPnt.Lon);
                 string label = csPnt.Name;
 
                 // The label is JSON-serialized, which makes it a quoted JavaScript string literal
