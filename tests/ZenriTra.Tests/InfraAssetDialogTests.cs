@@ -225,6 +225,43 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void InfraPro_folder_list_is_emptied_when_the_next_source_chosen_has_no_subfolders()
+        {
+            // una cartella con due voli (sottocartelle), poi una con le sole immagini
+            string csFlights = Images();
+            Directory.CreateDirectory(Path.Combine(csFlights, "volo1"));
+            Directory.CreateDirectory(Path.Combine(csFlights, "volo2"));
+            string csFlat = Images("DJI_0001.jpg");
+            var cDlg = new Dialogs.CAnpInfraProDlg();
+            cDlg.Show();
+            try
+            {
+                // la cartella scelta nella dialog delle cartelle, poi OK
+                Action<string> fnSource = csFolder => Drive<Form>(() => Call(cDlg, "m_btnSelectSource_Click", null, EventArgs.Empty), f =>
+                {
+                    var cBrowser = Field<FolderBrowserDialog>(f, "owner");
+                    typeof(FolderBrowserDialog).GetField("selectedPath", Any).SetValue(cBrowser, csFolder);
+                    Field<Button>(cBrowser, "okButton").PerformClick();
+                }, null);
+                DataGridView cGrid = Field<DataGridView>(cDlg, "m_ListFolder");
+                fnSource(csFlights);
+                Assert.Equal(new[] { "volo1", "volo2" }, cGrid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).OrderBy(c => c).ToArray());
+
+                Messages.Clear();
+                fnSource(csFlat);
+                Assert.Equal(new[] { "There are no subfolders to process." }, Messages);
+                // nessuna riga resta dei voli di prima: sposta su/giù o elimina non hanno cartelle da toccare
+                Assert.Equal(0, cGrid.Rows.Count);
+            }
+            finally
+            {
+                cDlg.Close();
+                Directory.Delete(csFlights, true);
+                Directory.Delete(csFlat, true);
+            }
+        }
+
+        [Fact]
         public void CreaSurfFromCloud_draws_the_grid_points_projected_on_the_cloud_in_the_chosen_area_and_triangulates_them()
         {
             AnpPaletteMainUc cPalette = Palette();

@@ -93,8 +93,8 @@ namespace ZenriTra.Dialogs
 
         private InfraStatus LoadListDirectory()
         {
-            if (m_cInfraProObj.ListPath.Count == 0) return InfraStatus.kBadParam;
             m_ListFolder.Rows.Clear();
+            if (m_cInfraProObj.ListPath.Count == 0) return InfraStatus.kBadParam;
             // Row i always mirrors ListPath[i]; every edit changes the list first and then
             // rebuilds the grid. Column 2 shows image 2 and moves a row down, column 3 shows image
             // 3 and moves it up.
@@ -256,8 +256,8 @@ namespace ZenriTra.Dialogs
                 //delete
                 if (MessageBox.Show(@"Do you want remove selected folder?", "InfraPro", MessageBoxButtons.YesNo) ==
                     DialogResult.No) return;
-                // The row is removed before the reload because, once the last folder is gone, the
-                // reload returns early without clearing the grid.
+                // The row and its folder are removed, then the grid is rebuilt from the list (left
+                // empty once the last folder is gone).
                 m_ListFolder.Rows.RemoveAt(e.RowIndex);
                 m_cInfraProObj.ListPath.RemoveAt(e.RowIndex);
                 LoadListDirectory();
