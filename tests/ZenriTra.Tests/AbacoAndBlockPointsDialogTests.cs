@@ -73,6 +73,38 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void AbacosTool_opens_the_abacus_of_the_table_double_clicked_in_its_tree()
+        {
+            Session("");
+            // due abachi nel disegno, segnati come li segna "+": titolo, intestazione e, nel secondo, una riga descritta
+            foreach (string csName in new[] { "Abaco A", "Abaco B" })
+            {
+                var cTable = new Table();
+                cTable.InsertColumns(0, 10, 6);
+                cTable.InsertRows(0, 5, csName == "Abaco B" ? 3 : 2);
+                cTable.SetTextString(0, 0, csName);
+                if (csName == "Abaco B") cTable.SetTextString(2, 5, "Muro nord");
+                Program.AnpDocument.Database.SetXData(Add(cTable), AnpCommon.AppXDataName, "ANP_ABAC_NAME", csName);
+            }
+
+            var cTool = new ZenriTra.Dialogs.Abacos.CAnAbacosToolDlg();
+            cTool.Show();
+            try
+            {
+                TreeView cTree = Field<TreeView>(cTool, "AbacTreeCtl");
+                Assert.Equal(new[] { "Abaco A", "Abaco B" }, cTree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+                cTree.SelectedNode = cTree.Nodes[1];
+                string[] aDescr = null;
+                Drive<ZenriTra.Dialogs.Abacos.CAnAbacosDlg>(() => typeof(Control).GetMethod("OnDoubleClick", Any).Invoke(cTree, new object[] { EventArgs.Empty }),
+                    d => aDescr = Field<DataGridView>(d, "DataGridCtrl").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Descr"].Value).ToArray(), "BtnOK");
+
+                // la dialog mostra le righe della tabella scelta, non della prima
+                Assert.Equal(new[] { "Muro nord" }, aDescr);
+            }
+            finally { cTool.Close(); }
+        }
+
+        [Fact]
         public void PointsFromBlocks_takes_the_attribute_tags_chosen_in_the_block_dialog_and_imports_the_points()
         {
             AnpPaletteMainUc cPalette = Session("");

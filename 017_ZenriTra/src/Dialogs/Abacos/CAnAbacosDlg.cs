@@ -46,9 +46,20 @@ public partial class CAnAbacosDlg : Form
         InitDataGrid();
     }
 
+    public CAnAbacosDlg(AnAbacosTable cAbTable) : this()
+    {
+        CurAbacosTable = cAbTable;
+    }
+
     private void CAnAbacosDlg_Load(object sender, EventArgs e)
     {
+        // The load selects the first table, so the one given to the constructor is selected after it.
+        AnAbacosTable cStartTable = CurAbacosTable;
         DoLoadTables();
+        if (cStartTable != null)
+        {
+            CmbTables.SelectedIndex = Math.Max(0, AbacosTables.FindIndex(t => t.TableId == cStartTable.TableId));
+        }
     }
 
     private void BtnOK_Click(object sender, EventArgs e)

@@ -80,7 +80,7 @@ namespace ZenriTra.Dialogs.Abacos
                 return;
 
             AnAbacosTable CurAnTable = SelectedNode.Tag as AnAbacosTable;
-            CAnAbacosDlg CurDlg = new CAnAbacosDlg();
+            CAnAbacosDlg CurDlg = new CAnAbacosDlg(CurAnTable);
             Hide();
             CurDlg.ShowDialog();
             Show();
