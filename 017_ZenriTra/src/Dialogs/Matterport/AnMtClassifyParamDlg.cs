@@ -111,12 +111,19 @@ namespace ZenriTra.Dialogs.Matterport
 		private void btnFlat_Click(object sender, EventArgs e)
 		{
 			// The dialog is hidden while the flattening command interacts with the drawing, then
-			// shown again.
-			Hide();
+			// shown again; shown modally, it is hidden through the editor so it stays modal.
+			var ui = Modal ? Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor.StartUserInteraction(this) : null;
+			if (ui == null) {
+				Hide();
+			}
 
 			AnpBlockModeler.Flat3D1P(0d);
 
-			Show();
+			if (ui != null) {
+				ui.Dispose();
+			} else {
+				Show();
+			}
 		}
 
 		private void btnDefault_Click(object sender, EventArgs e)
