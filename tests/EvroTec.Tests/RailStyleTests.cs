@@ -116,5 +116,41 @@ public class RailStyleTests : IDisposable
         Assert.True(corrimano.GeometricExtents.MinPoint.IsEqualTo(new Point3d(0, 100.03, 0.996)));
         Assert.True(corrimano.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(3.6, 100.07, 1.004)));
     }
+
+    [Fact]
+    public void RailRegen_StileMancante_LasciaISolidiGiaGenerati()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(RailStyleCommands).Assembly);
+        AggiungiRettangolo(doc.Database, 0.04, 0.008);
+        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
+        CommandHost.RunScript();
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3.6, 100), 0, 0, 0);
+            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+            tr.Commit();
+            CommandHost.Input = new StringReader("RAIL_TAG\n" + pl.Handle + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_3D\n");
+        }
+        CommandHost.RunScript();
+        Assert.Contains("RAIL_3D completato: 1 OK.", Disegno.Uscita);
+
+        // The drawing loses its section styles; regenerating the railing then fails and keeps its solids.
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            EvroTec.Core.BIM.SectionStyleRepository.Purge(doc.Database, tr, new HashSet<string>());
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("RAIL_REGEN\n");
+        CommandHost.RunScript();
+
+        Assert.Contains("stile montante 'PIATTO_40' non trovato.", Disegno.Uscita);
+        Assert.Contains("RAIL_REGEN completato: 0 OK, 1 errori.", Disegno.Uscita);
+        using var tr2 = doc.Database.TransactionManager.StartTransaction();
+        var ms2 = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        Assert.Equal(6, ms2.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>().Count(s => s.Layer == "0_RNG3D"));
+    }
 }
 

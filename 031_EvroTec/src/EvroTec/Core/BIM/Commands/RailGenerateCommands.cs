@@ -150,7 +150,7 @@ namespace EvroTec.Core.BIM.Commands
                 editor.WriteMessage($"\n  {keys.Count} ringhiere — rigenerazione forzata...");
                 int ok = 0, err = 0;
                 // Unlike RAIL_3D, every key is regenerated whatever its GenerationState, and each
-                // one erases its own previously listed solids first.
+                // one erases its own previously listed solids once its new geometry is built.
                 foreach (string key in keys)
                 {
                     if (GenerateSingle(db, tr, key, baseLayer, editor))
@@ -242,9 +242,6 @@ namespace EvroTec.Core.BIM.Commands
                 return false;
             }
 
-            // ── 1. Cancella Solid3d precedenti (scoped — solo quelli di questa ringhiera) ──
-            EraseScopedSolids(db, tr, d.GeneratedSolidHandles);
-
             // ── 2. Risolvi curva host ──────────────────────────────────────
             Curve hostCurve = ResolveHostCurve(db, tr,
                 d.HostHandle, ed, xrecKey);
@@ -326,8 +323,7 @@ namespace EvroTec.Core.BIM.Commands
                 return false;
             }
 
-            // No posts counts as a failure for this railing, and its old solids are already erased
-            // at this point.
+            // No posts counts as a failure for this railing; its old solids are still in place.
             if (posts.Count == 0)
             {
                 ed.WriteMessage($"\n  WARN [{xrecKey}]: nessun montante calcolato.");
@@ -363,6 +359,9 @@ namespace EvroTec.Core.BIM.Commands
             }
 
             // ── 7. Crea layer 3D e scrivi Solid3d ─────────────────────────
+            // The previous solids (scoped, only this railing's) are erased only now that the new
+            // geometry is valid, so any failure above returns with them still in place.
+            EraseScopedSolids(db, tr, d.GeneratedSolidHandles);
             string layer3D = baseLayer + "_RNG3D";
             EnsureLayer(db, tr, layer3D);
 
