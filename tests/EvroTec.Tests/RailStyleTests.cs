@@ -85,6 +85,38 @@ public class RailStyleTests : IDisposable
     }
 
     [Fact]
+    public void RailTag_SecondaCurvaSulloStessoLayer_LasciaIl2dDellAltraRinghiera()
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(RailStyleCommands).Assembly);
+        AggiungiRettangolo(doc.Database, 40, 8);
+        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
+        CommandHost.RunScript();
+        string a, b;
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pa = new Line(new Point3d(0, 100, 0), new Point3d(4000, 100, 0));
+            ms.AppendEntity(pa); tr.AddNewlyCreatedDBObject(pa, true);
+            var pb = new Line(new Point3d(0, 3000, 0), new Point3d(2000, 3000, 0));
+            ms.AppendEntity(pb); tr.AddNewlyCreatedDBObject(pb, true);
+            a = pa.Handle.ToString(); b = pb.Handle.ToString();
+            tr.Commit();
+        }
+        const string parametri = "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n";
+        // The second host, then the first one tagged again: each railing keeps (or renews) only its own outline and label.
+        CommandHost.Input = new StringReader("RAIL_TAG\n" + a + parametri + "RAIL_TAG\n" + b + parametri + "RAIL_TAG\n" + a + parametri);
+        CommandHost.RunScript();
+
+        using var tr2 = doc.Database.TransactionManager.StartTransaction();
+        var ms2 = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var su2d = ms2.Cast<ObjectId>().Select(id => (Entity)tr2.GetObject(id, OpenMode.ForRead)).Where(e => e.Layer == "0_RNG2D").ToList();
+        Assert.Equal(2, su2d.OfType<Line>().Count());
+        Assert.Equal(new[] { new Point3d(1000, 3000, 0), new Point3d(2000, 100, 0) },
+            su2d.OfType<DBText>().Select(t => t.Position).OrderBy(p => p.X));
+    }
+
+    [Fact]
     public void Rail3D_MontantiECorrimanoSulLayerRng3d()
     {
         var doc = Disegno.Nuovo();

@@ -475,6 +475,7 @@ namespace EvroTec.Core.BIM.Commands
                     curveClone.ColorIndex = 256; // BYLAYER
                     ms.AppendEntity(curveClone);
                     tr.AddNewlyCreatedDBObject(curveClone, true);
+                    BimLayerUtils.WriteXRecord(tr, curveClone.ObjectId, TAG_RINGHIERA, new ResultBuffer(new TypedValue(1, xrecKey)));
                 }
             }
             catch { /* skip */ }
@@ -494,6 +495,9 @@ namespace EvroTec.Core.BIM.Commands
             };
             ms.AppendEntity(txt);
             tr.AddNewlyCreatedDBObject(txt, true);
+            // Outline and label carry the railing's record key, so Purge2DEntities removes only
+            // this railing's 2D entities.
+            BimLayerUtils.WriteXRecord(tr, txt.ObjectId, TAG_RINGHIERA, new ResultBuffer(new TypedValue(1, xrecKey)));
         }
 
         private static Point3d GetCurveMidpoint(Curve curve)
@@ -518,8 +522,8 @@ namespace EvroTec.Core.BIM.Commands
             {
                 var lt = tr.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
                 // If the layer does not exist, nothing can sit on it, so there is nothing to
-                // purge. Otherwise every model-space entity on that layer is erased, matched
-                // case-insensitively.
+                // purge. Otherwise the model-space entities on that layer, matched
+                // case-insensitively, that carry this host's record key are erased.
                 if (!lt.Has(layer2D)) return;
 
                 var bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
@@ -534,7 +538,8 @@ namespace EvroTec.Core.BIM.Commands
                     {
                         var ent = tr.GetObject(id, OpenMode.ForRead) as Entity;
                         if (ent == null || ent.IsErased) continue;
-                        if (string.Equals(ent.Layer, layer2D, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(ent.Layer, layer2D, StringComparison.OrdinalIgnoreCase)
+                            && BimLayerUtils.ReadXRecord(tr, id, TAG_RINGHIERA)?.AsArray().FirstOrDefault().Value as string == TAG_RINGHIERA + "_" + hostHandle)
                             toErase.Add(id);
                     }
                     catch { /* skip */ }
