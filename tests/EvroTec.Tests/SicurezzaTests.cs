@@ -1,4 +1,5 @@
 using System.Reflection;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.StandIn;
 using EvroTec.Safety;
 using EvroTec.Safety.Commands;
@@ -33,6 +34,34 @@ public class SicurezzaTests : IDisposable
         string rtf = File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "Checklist_Sicurezza_cantiere_*.rtf")));
         Assert.StartsWith("{\\rtf1", rtf);
         Assert.Equal(rtf.Count(c => c == '{'), rtf.Count(c => c == '}'));
+    }
+
+    [Fact]
+    public void SafetyDiag_SolidoDelMuroCancellatoSenzaIlVolumeComeSuperficie()
+    {
+        var doc = Disegno.Nuovo("WALL_3D\n");
+        ObjectId muro = Wall3DTests.AggiungiMuro(doc.Database, 0);
+        CommandHost.Load(typeof(SafetyCommands).Assembly);
+        CommandHost.RunScript();
+        // The wall is erased; its solid (4 x 0.30 x 3) is kept and moved onto a layer of its own.
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            tr.GetObject(muro, OpenMode.ForWrite).Erase();
+            var lt = (LayerTable)tr.GetObject(doc.Database.LayerTableId, OpenMode.ForWrite);
+            var layer = new LayerTableRecord { Name = "SOLIDI" };
+            lt.Add(layer);
+            tr.AddNewlyCreatedDBObject(layer, true);
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+            foreach (ObjectId id in ms)
+                if (tr.GetObject(id, OpenMode.ForWrite) is Solid3d solido) solido.Layer = "SOLIDI";
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("BIM_SAFETY_DIAG\n");
+        CommandHost.RunScript();
+
+        // The solid still counts as a wall; its 3.6 m³ are a volume, not a surface of 4 m².
+        Assert.Matches(@"\] Wall\s+SOLIDI", Disegno.Uscita);
+        Assert.DoesNotContain("Superficie", Disegno.Uscita);
     }
 
     private static void Premi(object palette, string bottone)

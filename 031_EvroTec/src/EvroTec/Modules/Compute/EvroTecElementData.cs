@@ -15,9 +15,11 @@ namespace EvroTec.Modules.Compute
         public double         Area           { get; init; }
         /// <summary>
         /// Computed from the three dimensions and not from Area, so it is zero when any of them is
-        /// zero. For example, 5 × 0.3 × 3 = 4.5.
+        /// zero. For example, 5 × 0.3 × 3 = 4.5. A solid read without its source element sets its
+        /// own volume here instead.
         /// </summary>
-        public double         Volume         => Length * Thickness * Height;
+        public double         Volume         { get => _volume ?? Length * Thickness * Height; init => _volume = value; }
+        private readonly double? _volume;
         public bool           IsEvroTecElement{ get; init; }
     }
 }

@@ -317,7 +317,7 @@ public static class EvroTecElementReader
         {
             ElementType = type,
             IsEvroTecElement = true,
-            Area = volume
+            Volume = volume
         };
     }
 
