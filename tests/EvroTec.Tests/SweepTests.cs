@@ -66,4 +66,31 @@ public class SweepTests : IDisposable
         // The solid is tagged with its work item.
         Assert.Equal("SWP_WI_C1", SweepSolidTag.ReadWorkItemId(tr, cordolo.ObjectId));
     }
+
+    [Fact]
+    public void Sweep3D_SezioneCancellata_ElementoSaltatoEIlSolidoResta()
+    {
+        var doc = Disegno.Nuovo();
+        PercorsoESezione(doc.Database, out string percorso, out string sezione);
+        CommandHost.Input = new StringReader("SWEEP_ADD\n" + percorso + "\n" + sezione + "\nCordolo\nC1\n\n\n");
+        CommandHost.Load(typeof(EvroTec.Core.BIM.Commands.LevelCommands).Assembly);
+        CommandHost.RunScript();
+        Assert.Contains("[SWEEP_ADD] 'SWP_WI_C1' (Cordolo) created on layer '0_SWP3D'.", Disegno.Uscita);
+        // The user erases the section; SWEEP_3D can't rebuild the work item and leaves its solid as it is.
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            tr.GetObject(doc.Database.GetObjectId(false, new Handle(Convert.ToInt64(sezione, 16)), 0), OpenMode.ForWrite).Erase();
+            tr.Commit();
+        }
+        CommandHost.Input = new StringReader("SWEEP_3D\n\n");
+        CommandHost.RunScript();
+
+        Assert.Contains("[SWP_WI_C1] Warning: path or section handle not found — skipped.", Disegno.Uscita);
+        Assert.Contains("[SWEEP_3D] Done. 0 solid(s) generated.", Disegno.Uscita);
+        using var tr2 = doc.Database.TransactionManager.StartTransaction();
+        var ms = (BlockTableRecord)tr2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+        var cordolo = Assert.Single(ms.Cast<ObjectId>().Select(id => tr2.GetObject(id, OpenMode.ForRead)).OfType<Solid3d>());
+        Assert.Equal(0.30 * 0.50 * 10, cordolo.MassProperties.Volume, 9);
+        Assert.Equal("SWP_WI_C1", SweepSolidTag.ReadWorkItemId(tr2, cordolo.ObjectId));
+    }
 }

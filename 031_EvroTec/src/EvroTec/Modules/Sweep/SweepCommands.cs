@@ -321,10 +321,6 @@ public sealed class SweepCommands
         string sourceLayer = ResolveEntityLayer(tr, db, wi.PathHandle);
         string swp3dLayer  = SweepGeomUtils.EnsureSwp3DLayer(tr, db, sourceLayer);
 
-        // Snapshot existing solids + purge
-        var visualProps = SweepGeomUtils.SnapshotAndPurgeSolids(
-          tr, db, swp3dLayer, wi.Id);
-
         if (!SweepGeomUtils.TryResolveHandle(
               db, wi.PathHandle,    out _) ||
             !SweepGeomUtils.TryResolveHandle(
@@ -334,6 +330,10 @@ public sealed class SweepCommands
             $"\n  [{wi.Id}] Warning: path or section handle not found — skipped.");
           continue;
         }
+
+        // Snapshot existing solids + purge
+        var visualProps = SweepGeomUtils.SnapshotAndPurgeSolids(
+          tr, db, swp3dLayer, wi.Id);
 
         ObjectId solidId = SweepGeomUtils.BuildSweepSolid(
           tr, db, wi, ms, swp3dLayer);

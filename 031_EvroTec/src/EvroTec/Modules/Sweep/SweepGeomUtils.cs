@@ -542,9 +542,10 @@ namespace EvroTec.Modules.Sweep
             id = ObjectId.Null;
             try
             {
-                // Handles are stored as hex strings. Bad or empty input is caught and gives false.
+                // Handles are stored as hex strings. Bad or empty input is caught and gives false,
+                // and so does the handle of an erased entity, which the database still resolves.
                 var h = new Handle(Convert.ToInt64(handleStr, 16));
-                return db.TryGetObjectId(h, out id);
+                return db.TryGetObjectId(h, out id) && !id.IsErased;
             }
             catch { return false; }
         }
