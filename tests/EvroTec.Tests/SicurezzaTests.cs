@@ -72,6 +72,32 @@ public class SicurezzaTests : IDisposable
     }
 
     [Fact]
+    public void SafetyPalette_VerbaleEChecklistRtf_ConteggiLeggibiliEColoriNellaTavola()
+    {
+        var doc = Disegno.Nuovo("BIM_SAFETY_REGEN\n");
+        doc.Database.Filename = Path.Combine(dir, "cantiere.dwg");
+        Wall3DTests.AggiungiMuro(doc.Database, 0);
+        CommandHost.Load(typeof(SafetyCommands).Assembly);
+        CommandHost.RunScript();
+        Premi(SafetyPaletteSet.Instance!, "_btnExport");
+        Premi(SafetyPaletteSet.Instance!, "_btnVerbale");
+        string verbale = File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "Verbale_Visita_cantiere_*.rtf")));
+        string checklist = File.ReadAllText(Assert.Single(Directory.GetFiles(dir, "Checklist_Sicurezza_cantiere_*.rtf")));
+
+        // What a reader shows: a control word takes the digits right after it as its parameter, and one space ends it
+        // (runs of spaces are read here as one).
+        static string Testo(string rtf) => System.Text.RegularExpressions.Regex.Replace(
+            System.Text.RegularExpressions.Regex.Replace(rtf, @"\\[a-z]+(-?\d+)? ?", ""), " +", " ");
+        static IEnumerable<int> Colori(string rtf) =>
+            System.Text.RegularExpressions.Regex.Matches(rtf, @"\\cf(\d+)").Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value));
+        // The four items of the wall are all still to be checked.
+        Assert.Contains("Totale voci: 4 Conformi: 0 Non conformi: 0 Parziali: 0 Pending: 4", Testo(verbale));
+        Assert.All(Colori(verbale), c => Assert.InRange(c, 0, 6));
+        Assert.Contains("4 verifiche", Testo(checklist));
+        Assert.All(Colori(checklist), c => Assert.InRange(c, 0, 7));
+    }
+
+    [Fact]
     public void SafetyPalette_RegenPoiChecklistEVerbaleInHtmlERtf()
     {
         var doc = Disegno.Nuovo("BIM_SAFETY_REGEN\n");

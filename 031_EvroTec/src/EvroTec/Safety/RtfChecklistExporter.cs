@@ -145,7 +145,7 @@ namespace EvroTec.Safety
 			}
 
 			sb.AppendLine(Rtf($@"\f0\fs18\cf{sevColor}\b [{sevLabel}]\b0\cf{ColBlack}  " +
-							  $@"\cf{ColGray}{section.Items.Count} verifiche — " +
+							  $@"\cf{ColGray} {section.Items.Count} verifiche — " +
 							  $@"Norme: {string.Join(", ", section.NormativeArticles)}\cf{ColBlack}"));
 			sb.AppendLine(@"\par");
 

@@ -90,11 +90,11 @@ public sealed class VerbaleRtfExporter
         int pending     = items.Count(i => i.Completion == CompletionState.Pending);
 
         sb.AppendLine(P($@"\ql\f0\fs18\b\cf{ColNavy} RIEPILOGO VERIFICHE\b0\cf0"));
-        sb.AppendLine(P($@"\ql\f0\fs18  Totale voci: \b{items.Count}\b0   " +
-                        $@"Conformi: \b\cf{ColNavy}{conforming}\b0\cf0   " +
-                        $@"Non conformi: \b\cf{ColRed}{nonConf}\b0\cf0   " +
+        sb.AppendLine(P($@"\ql\f0\fs18  Totale voci: \b {items.Count}\b0   " +
+                        $@"Conformi: \b\cf{ColNavy} {conforming}\b0\cf0   " +
+                        $@"Non conformi: \b\cf{ColRed} {nonConf}\b0\cf0   " +
                         $@"Parziali: {partial}   " +
-                        $@"Pending: \cf{ColGray}{pending}\cf0"));
+                        $@"Pending: \cf{ColGray} {pending}\cf0"));
         sb.AppendLine(Rule());
 
         // Breakdown per fase
@@ -209,7 +209,7 @@ public sealed class VerbaleRtfExporter
             int p = g.Count(i => i.Completion == CompletionState.Partial);
             int dp = g.Count(i => i.Completion == CompletionState.Pending);
             string nColor = n > 0 ? $@"\cf{ColRed}" : $@"\cf{ColNavy}";
-            sb.AppendLine(P($@"\ql\f0\fs16\li360{nColor}  {E(g.Key.SectionName)}\tab {E(g.Key.LevelName)}\tab {c}\tab \b{n}\b0\tab {p}\tab {dp}\cf0"));
+            sb.AppendLine(P($@"\ql\f0\fs16\li360{nColor}  {E(g.Key.SectionName)}\tab {E(g.Key.LevelName)}\tab {c}\tab \b {n}\b0\tab {p}\tab {dp}\cf0"));
         }
         return sb.ToString();
     }
