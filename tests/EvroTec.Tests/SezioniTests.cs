@@ -1,5 +1,7 @@
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
+using EvroTec.Core.BIM.Factory;
 using MelteRex.Core.BIM.Section;
 
 namespace EvroTec.Tests;
@@ -137,6 +139,32 @@ public class SezioniTests : IDisposable
         Assert.Equal(3, Quote(doc.Database).Count(d => d.Layer == "WALLS_DIM_H"));
         // Enter at DIM_BIM_SETCENTER goes back to the automatic centre.
         Assert.EndsWith("Dim Bim Msg Center Auto", Disegno.Uscita.Substring(0, Disegno.Uscita.IndexOf("\nDrawing", StringComparison.Ordinal)).TrimEnd());
+    }
+
+    [Fact]
+    public void DimBim_QuadrantiIlMuroInAltoQuotatoSopraQuelloInBassoSotto()
+    {
+        var doc = Disegno.Nuovo("DIM_BIM\n-1,-1\n5,9\n");
+        Wall3DTests.AggiungiMuro(doc.Database, 0);
+        // A second, shorter wall 8 above the first one (x 0..4 on y 0): x 1..3 on y 8.
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var line = new Line(new Point3d(1, 8, 0), new Point3d(3, 8, 0)) { Layer = "MURI" };
+            ObjectId id = ms.AppendEntity(line);
+            tr.AddNewlyCreatedDBObject(line, true);
+            new WallFactory(doc.Database).WithStyle("CLS_30").WithHeight(3.0).WithJustification(0).Register(id, tr);
+            Wall3DTests.ComeNelDwg(tr, id);
+            tr.Commit();
+        }
+        CommandHost.Load(typeof(SectionCommands).Assembly);
+        CommandHost.RunScript();
+
+        // Quadrants split on y 4, the middle of the walls: the lower wall's ends are dimensioned below it,
+        // the upper wall's ends above it.
+        var orizzontali = Quote(doc.Database).OfType<RotatedDimension>().Where(d => d.Layer == "WALLS_DIM_H").ToList();
+        Assert.Contains(orizzontali, d => d.XLine1Point.IsEqualTo(new Point3d(1, 8, 0)) && d.XLine2Point.IsEqualTo(new Point3d(3, 8, 0)) && d.DimLinePoint.Y > 8);
+        Assert.All(orizzontali.Where(d => d.DimLinePoint.Y < 0), d => Assert.Equal((0.0, 4.0), (d.XLine1Point.X, d.XLine2Point.X)));
     }
 
     private static List<Dimension> Quote(Database db)

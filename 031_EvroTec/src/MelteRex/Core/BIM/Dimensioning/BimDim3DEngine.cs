@@ -64,7 +64,7 @@ namespace MelteRex.Core.BIM.Dimensioning
             var (minX, maxX, minY, maxY) = ComputeUcsBounds(filtered);
 
             var vPts = ProjectToAxis(filtered, DimDirection.Vertical, minLength3D);
-            W($"vPts [{vPts.Count}]: {string.Join(", ", vPts.ConvertAll(v => v.ToString("F4")))}");
+            W($"vPts [{vPts.Count}]: {string.Join(", ", vPts.ConvertAll(v => v.V.ToString("F4")))}");
 
             double rot = ComputeDimRotation(normal, yAxisWcs);
             W($"finalRotation V: {rot*180/Math.PI:F1}°  (expected ~90°)");
@@ -76,8 +76,8 @@ namespace MelteRex.Core.BIM.Dimensioning
             double testCenterV = (minX + maxX) / 2.0;
             // Reorders points as the quadrant split would, left of centre first, to preview the
             // first near-side V dimension.
-            foreach (var v in vPts) if (v < testCenterV) testVSplit.Add(v);
-            foreach (var v in vPts) if (v >= testCenterV) testVSplit.Add(v);
+            foreach (var v in vPts) if (v.P < testCenterV) testVSplit.Add(v.V);
+            foreach (var v in vPts) if (v.P >= testCenterV) testVSplit.Add(v.V);
 
             if (testVSplit.Count < 2) { W("STOP: vPts < 2 after split."); return sb.ToString(); }
 
@@ -196,37 +196,39 @@ namespace MelteRex.Core.BIM.Dimensioning
         // ─────────────────────────────────────────────────────────────────────
         //  Projection + clustering
         // ─────────────────────────────────────────────────────────────────────
-        private static List<double> ProjectToAxis(List<BimEdge3D> edges, DimDirection dir, double minLength)
+        private static List<(double V, double P)> ProjectToAxis(List<BimEdge3D> edges, DimDirection dir, double minLength)
         {
-            var endpoints = new List<double>();
+            // Each end keeps its perpendicular UCS coordinate too (Y for horizontal chains, X for
+            // vertical ones): the quadrant split reads it.
+            var endpoints = new List<(double V, double P)>();
             foreach (var e in edges)
             {
                 double startUcs = dir == DimDirection.Horizontal ? e.StartUcs.X : e.StartUcs.Y;
                 double endUcs   = dir == DimDirection.Horizontal ? e.EndUcs.X   : e.EndUcs.Y;
-                endpoints.Add(startUcs);
-                endpoints.Add(endUcs);
+                endpoints.Add((startUcs, dir == DimDirection.Horizontal ? e.StartUcs.Y : e.StartUcs.X));
+                endpoints.Add((endUcs,   dir == DimDirection.Horizontal ? e.EndUcs.Y   : e.EndUcs.X));
             }
             // Sorting is required: clustering only compares neighbours, and the chain emitters
             // assume ascending order for first/last as the outer ends.
             endpoints.Sort();
 
-            var clustered = new List<double>();
+            var clustered = new List<(double V, double P)>();
             int i = 0;
             // Greedy clustering over sorted values: every value within minLength of the first
-            // value of a run joins it, and the run is replaced by its mean. Example with minLength
-            // 0.001: 1.0000, 1.0004, 1.0009, 1.0020 give 1.00043 and 1.0020. The window is
-            // anchored on the run's first value, not chained, so a long run of close values can
-            // split.
+            // value of a run joins it, and the run is replaced by its mean (with the perpendicular
+            // coordinate of its first end). Example with minLength 0.001: 1.0000, 1.0004, 1.0009,
+            // 1.0020 give 1.00043 and 1.0020. The window is anchored on the run's first value, not
+            // chained, so a long run of close values can split.
             while (i < endpoints.Count)
             {
-                double sum = endpoints[i];
+                double sum = endpoints[i].V;
                 int count = 1;
-                while (i + count < endpoints.Count && (endpoints[i + count] - endpoints[i]) <= minLength)
+                while (i + count < endpoints.Count && (endpoints[i + count].V - endpoints[i].V) <= minLength)
                 {
-                    sum += endpoints[i + count];
+                    sum += endpoints[i + count].V;
                     count++;
                 }
-                clustered.Add(sum / count);
+                clustered.Add((sum / count, endpoints[i].P));
                 i += count;
             }
             return clustered;
@@ -236,7 +238,7 @@ namespace MelteRex.Core.BIM.Dimensioning
         //  Quadrant chains (sx/dx split around centerline)
         // ─────────────────────────────────────────────────────────────────────
         private static int EmitQuadrantChains3D(
-            List<double> pts, BimDim3DParams p, DimDirection dir,
+            List<(double V, double P)> pts, BimDim3DParams p, DimDirection dir,
             double edgeNear, double edgeFar, double centerCoord,
             double zPlane, Vector3d normalWcs,
             Database db, Transaction tr, BlockTableRecord ms,
@@ -248,19 +250,19 @@ namespace MelteRex.Core.BIM.Dimensioning
 
             if (!p.QuadrantMode)
             {
-                splitA.AddRange(pts);
+                splitA.AddRange(pts.ConvertAll(t => t.V));
             }
             else
             {
-                foreach (double v in pts)
+                foreach (var (v, perp) in pts)
                 {
                     // Points exactly on the centre belong to the far-side split.
-                    if (v < centerCoord) splitA.Add(v);
+                    if (perp < centerCoord) splitA.Add(v);
                     else splitB.Add(v);
                 }
                 // If nothing falls left of the centre, all points go to the near side so a chain
                 // is still drawn; splitB is cleared to avoid a duplicate on the far side.
-                if (splitA.Count == 0) { splitA.AddRange(pts); splitB.Clear(); }
+                if (splitA.Count == 0) { splitA.AddRange(pts.ConvertAll(t => t.V)); splitB.Clear(); }
             }
 
             // Near-side chains are offset negatively from the low edge and far-side chains
@@ -277,7 +279,7 @@ namespace MelteRex.Core.BIM.Dimensioning
             {
                 // The overall span uses only the first and last sorted points; it is placed at the
                 // same offset as the near chain, so it can overlap those segment dimensions.
-                var globalPts = new List<double> { pts[0], pts[pts.Count - 1] };
+                var globalPts = new List<double> { pts[0].V, pts[pts.Count - 1].V };
                 emitted += EmitChain3D(globalPts, p, dir, edgeNear, -1.0, zPlane, normalWcs,
                                        BimEntityKind.Wall, db, tr, ms, styleId, minLength);
                 if (p.QuadrantMode)

@@ -118,8 +118,8 @@ namespace MelteRex.Core.BIM.Dimensioning {
 
                 foreach (var pt in pts) {
                     double perpCoord = GetPerpendicularCoord(pt, dir);
-                    // GetPerpendicularCoord returns the point's own Coordinate, so this compares a
-                    // measured-axis value against a perpendicular-axis centre.
+                    // The point's perpendicular-axis value is compared with the perpendicular-axis
+                    // centre: Y for horizontal chains, X for vertical ones.
                     if (perpCoord < bim_center) nearPts.Add(pt);
                     else farPts.Add(pt);
                 }
@@ -307,7 +307,7 @@ namespace MelteRex.Core.BIM.Dimensioning {
         }
 
         private static double GetPerpendicularCoord(BimProjectionPoint pt, DimDirection dir) {
-            return pt.Coordinate;
+            return pt.Perpendicular;
         }
 
         private static List<BimProjectionPoint> FilterByKind(

@@ -138,10 +138,10 @@ namespace MelteRex.Core.BIM.Dimensioning {
                 BimEntityKind.Opening => "WALLS",
                 _ => "BIM"
             };
-            // Horizontal lines → X is the coordinate
-            hPts.Add(new BimProjectionPoint(pt.X, kind, ObjectId.Null, layer));
-            // Vertical lines → Y is the coordinate
-            vPts.Add(new BimProjectionPoint(pt.Y, kind, ObjectId.Null, layer));
+            // Horizontal lines → X is the coordinate, Y the perpendicular one
+            hPts.Add(new BimProjectionPoint(pt.X, kind, ObjectId.Null, layer, pt.Y));
+            // Vertical lines → Y is the coordinate, X the perpendicular one
+            vPts.Add(new BimProjectionPoint(pt.Y, kind, ObjectId.Null, layer, pt.X));
         }
 
         private static void UpdateExtents(Point3d pt, ref Extents3d extents, ref bool initialized) {
@@ -176,7 +176,8 @@ namespace MelteRex.Core.BIM.Dimensioning {
                     count++;
                 }
 
-                // Kind and layer are taken from the first point of the cluster.
+                // Kind, layer and perpendicular coordinate are taken from the first point of the
+                // cluster.
                 clustered.Add(pts[i] with { Coordinate = sum / count });
                 i += count;
             }

@@ -7,4 +7,5 @@ internal sealed record BimProjectionPoint(
     double        Coordinate,
     BimEntityKind Kind,
     ObjectId      SourceId,
-    string        Label);
+    string        Label,
+    double        Perpendicular);
