@@ -69,6 +69,27 @@ public class EsportazioneBimTests : IDisposable
     }
 
     [Fact]
+    public void GlbTriangulator_FacciaDelMuroConFinestra_IlVanoRestaAperto()
+    {
+        // The 4 x 3 face of a wall on y = 0 with a 1 x 1 window, its loop running opposite to the face's as BrepMeshExtractor gives it.
+        var faccia = new List<(double X, double Y, double Z)> { (0, 0, 0), (4, 0, 0), (4, 0, 3), (0, 0, 3) };
+        var finestra = new List<(double X, double Y, double Z)> { (1, 0, 1), (1, 0, 2), (2, 0, 2), (2, 0, 1) };
+        var triangoli = GlbTriangulator.Triangulate(new() { (faccia, new() { finestra }) });
+
+        static double Area((double X, double Y, double Z) a, (double X, double Y, double Z) b, (double X, double Y, double Z) c)
+        {
+            double ux = b.X - a.X, uy = b.Y - a.Y, uz = b.Z - a.Z, vx = c.X - a.X, vy = c.Y - a.Y, vz = c.Z - a.Z;
+            return 0.5 * Math.Sqrt(Math.Pow(uy * vz - uz * vy, 2) + Math.Pow(uz * vx - ux * vz, 2) + Math.Pow(ux * vy - uy * vx, 2));
+        }
+        // The triangles cover the wall less the window, 12 - 1 m², and none of them covers the window's middle.
+        Assert.Equal(11.0, triangoli.Sum(t => Area(t.V0, t.V1, t.V2)), 9);
+        var centro = (1.5, 0.0, 1.5);
+        Assert.DoesNotContain(triangoli, t =>
+            Area(centro, t.V1, t.V2) > 0 && Area(t.V0, centro, t.V2) > 0 && Area(t.V0, t.V1, centro) > 0 &&
+            Math.Abs(Area(centro, t.V1, t.V2) + Area(t.V0, centro, t.V2) + Area(t.V0, t.V1, centro) - Area(t.V0, t.V1, t.V2)) < 1e-9);
+    }
+
+    [Fact]
     public void IfcExport_ContestoSuUnPiazzamentoERealiColPunto()
     {
         string file = Path.Combine(dir, "modello.ifc");

@@ -13,7 +13,7 @@ namespace MelteRex.Core.BIM.Export
         /// Triangola una lista di facce in triangoli per la mesh GLB.
         /// Triangoli semplici vengono copiati così come sono.
         /// Gli altri poligoni vengono triangolati a ventaglio dal baricentro;
-        /// le facce con holes vengono prima fuse in un unico contorno.
+        /// le facce con holes vengono prima fuse in un unico contorno, poi tagliate a orecchie.
         /// </summary>
         public static List<GlbTriangle> Triangulate(List<(List<(double X, double Y, double Z)> Points,
             List<List<(double X, double Y, double Z)>> Holes)> faces)
@@ -45,7 +45,7 @@ namespace MelteRex.Core.BIM.Export
                 }
 
                 // Facce con holes: fonde perimetro esterno e holes in un unico contorno
-                FanTriangulate(MergeHoles(pts, holes), triangles);
+                EarClipTriangulate(MergeHoles(pts, holes), triangles);
             }
 
             return triangles;
@@ -83,11 +83,87 @@ namespace MelteRex.Core.BIM.Export
                 int j = (i + 1) % n;
                 var tri = new GlbTriangle(centroid, pts[i], pts[j]);
                 // Zero-area triangles are skipped, for example where the centroid and two
-                // consecutive collinear vertices line up. This is also what happens on the
-                // duplicated bridge vertices of merged holes.
+                // consecutive collinear vertices line up.
                 if (!IsDegenerate(tri))
                     result.Add(tri);
             }
+        }
+
+        /// <summary>
+        /// Triangolazione a orecchie di un contorno semplice anche concavo, come quello fuso da
+        /// MergeHoles: ogni triangolo resta dentro il contorno, così i buchi restano aperti.
+        /// </summary>
+        private static void EarClipTriangulate(
+            List<(double X, double Y, double Z)> pts,
+            List<GlbTriangle> result)
+        {
+            // Normale di Newell: il suo asse dominante sceglie il piano di proiezione, il suo verso
+            // rende antiorario il contorno proiettato.
+            double nx = 0, ny = 0, nz = 0;
+            for (int i = 0; i < pts.Count; i++)
+            {
+                var a = pts[i];
+                var b = pts[(i + 1) % pts.Count];
+                nx += (a.Y - b.Y) * (a.Z + b.Z);
+                ny += (a.Z - b.Z) * (a.X + b.X);
+                nz += (a.X - b.X) * (a.Y + b.Y);
+            }
+            Func<(double X, double Y, double Z), (double U, double V)> uv =
+                Math.Abs(nz) >= Math.Abs(nx) && Math.Abs(nz) >= Math.Abs(ny) ? p => (p.X, nz >= 0 ? p.Y : -p.Y)
+                : Math.Abs(nx) >= Math.Abs(ny) ? p => (p.Y, nx >= 0 ? p.Z : -p.Z)
+                : p => (p.Z, ny >= 0 ? p.X : -p.X);
+
+            // Positivo se in b il contorno gira a sinistra (vertice convesso).
+            double Cross(int a, int b, int c)
+            {
+                var (au, av) = uv(pts[a]);
+                var (bu, bv) = uv(pts[b]);
+                var (cu, cv) = uv(pts[c]);
+                return (bu - au) * (cv - av) - (bv - av) * (cu - au);
+            }
+
+            var idx = new List<int>(pts.Count);
+            for (int i = 0; i < pts.Count; i++) idx.Add(i);
+
+            while (idx.Count > 3)
+            {
+                bool cut = false;
+                for (int s = 0; s < idx.Count && !cut; s++)
+                {
+                    int a = idx[(s + idx.Count - 1) % idx.Count], b = idx[s], c = idx[(s + 1) % idx.Count];
+                    // Un vertice riflesso non è un orecchio; uno allineato si toglie senza area.
+                    if (Cross(a, b, c) < 0) continue;
+                    // Nessun altro vertice strettamente dentro il triangolo: i vertici doppi del
+                    // ponte cadono sul bordo e non lo bloccano.
+                    bool inside = false;
+                    foreach (int o in idx)
+                    {
+                        if (o != a && o != b && o != c && Cross(a, b, o) > 0 && Cross(b, c, o) > 0 && Cross(c, a, o) > 0)
+                        {
+                            inside = true;
+                            break;
+                        }
+                    }
+                    if (inside) continue;
+
+                    var tri = new GlbTriangle(pts[a], pts[b], pts[c]);
+                    if (!IsDegenerate(tri))
+                        result.Add(tri);
+                    idx.RemoveAt(s);
+                    cut = true;
+                }
+
+                // Nessun orecchio (contorno numericamente degenere): il resto va a ventaglio.
+                if (!cut)
+                {
+                    FanTriangulate(idx.ConvertAll(k => pts[k]), result);
+                    return;
+                }
+            }
+
+            var last = new GlbTriangle(pts[idx[0]], pts[idx[1]], pts[idx[2]]);
+            if (!IsDegenerate(last))
+                result.Add(last);
         }
 
         /// <summary>
