@@ -278,7 +278,7 @@ namespace DorbeVan
                     Int64 iHandle;
                     // The handle is looked up from the 32-bit form of the old id pointer. This is
                     // the key used to find the asset row.
-                    if (SgPromptMng.GetHandleByObjectId(cObjId.OldIdPtr.ToInt32(), out iHandle))
+                    if (SgPromptMng.GetHandleByObjectId(cObjId.OldIdPtr.ToInt64(), out iHandle))
                     {
                         m_cListValues = new List<SgFieldValue>();
                         // Any failure reading the attribute record aborts construction with the

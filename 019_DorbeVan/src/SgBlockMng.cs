@@ -601,7 +601,7 @@ namespace DorbeVan
                         DBObject acObjInserted;
                         //Return object based on id and document.
                         //Remark! object outside the document is not reachable even if exists
-                        if (SgPromptMng.GetEntityById(cEntity.m_cObjectId.OldIdPtr.ToInt32(), out acObjInserted)) 
+                        if (SgPromptMng.GetEntityById(cEntity.m_cObjectId.OldIdPtr.ToInt64(), out acObjInserted)) 
                             SgPromptMng.SetColorEntity(cEntity.m_cObjectId, (short)cEntity.m_nColorIndex);
                     }
 

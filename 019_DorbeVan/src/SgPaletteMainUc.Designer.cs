@@ -776,7 +776,7 @@ namespace DorbeVan
             }
 
             long nHandle;
-            if (!SgPromptMng.GetHandleByObjectId(aplObjIdArr[0].OldIdPtr.ToInt32(), out nHandle))
+            if (!SgPromptMng.GetHandleByObjectId(aplObjIdArr[0].OldIdPtr.ToInt64(), out nHandle))
             {
                 MessageBox.Show("Oggetto selezionato non valido");
                 return;
@@ -881,7 +881,7 @@ namespace DorbeVan
                 }
 
                 long nHandle;
-                if (!SgPromptMng.GetHandleByObjectId(idObj.OldIdPtr.ToInt32(), out nHandle)
+                if (!SgPromptMng.GetHandleByObjectId(idObj.OldIdPtr.ToInt64(), out nHandle)
                     || !SetDeletedVirtual(csTbName, nHandle))
                 {
                     continue;

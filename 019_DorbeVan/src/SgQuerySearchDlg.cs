@@ -326,7 +326,7 @@ namespace DorbeVan
                     }
 
                     DBObject cObj = null;
-                    if (!SgPromptMng.GetEntityById(cId.OldIdPtr.ToInt32(), out cObj)) {
+                    if (!SgPromptMng.GetEntityById(cId.OldIdPtr.ToInt64(), out cObj)) {
                         m_cDatagridView.Rows.Remove(cRow);
                         continue;
                     }
@@ -338,7 +338,7 @@ namespace DorbeVan
 
                     // Rows whose entity has no category XData for the application name are dropped
                     // from the grid.
-                    if (!Program.Document.Database.GetXData(cId.OldIdPtr.ToInt32(), SgCommon.AppXDataName, SgCommon.SgCategoryStr, out csAppNameCompressed)) {                      
+                    if (!Program.Document.Database.GetXData(cId.OldIdPtr.ToInt64(), SgCommon.AppXDataName, SgCommon.SgCategoryStr, out csAppNameCompressed)) {                      
                         m_cDatagridView.Rows.Remove(cRow);
                         continue;                        
                     }

@@ -200,6 +200,8 @@ namespace DorbeVan.Tests
             using (new TestDatabase())
             {
                 ObjectId plId = StoreRecordForNewPolyline();
+                // The record is found again by its whole native pointer, even above 32 bits.
+                plId.Open(OpenMode.ForRead).UnmanagedObject = new IntPtr(0x123456780L);
                 SgPaletteMainUc palette = Palette();
 
                 // "Modifica dati polilinea": a point inside the polyline picks it.
