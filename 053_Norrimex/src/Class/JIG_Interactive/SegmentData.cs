@@ -397,12 +397,10 @@ namespace Norrimex.Class.JIG_Interactive
                     (jig.Model.Points.Count >= 2 && jig.Model.IsClosed))
                     break;
 
-                // The last point in the model is committed again, which fixes it as a vertex
-                // before the next drag.
+                // The picked point is committed, which fixes it as a vertex before the next drag.
                 if (jig.Model.Points.Count > 0 && !jig.Model.IsClosed)
                 {
-                    PolylinePointModel last = jig.Model.Points.Last();
-                    jig.CommitPoint(new Point3d(last.X, last.Y, last.Z));
+                    jig.CommitPoint(jig.LastCommittedPoint);
                 }
             }
 
