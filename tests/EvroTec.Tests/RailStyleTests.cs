@@ -1,3 +1,4 @@
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.StandIn;
@@ -25,6 +26,34 @@ public class RailStyleTests : IDisposable
         tr.Commit();
     }
 
+    // The 40 x 8 profile (b x h) defined as style PIATTO_40.
+    private static Document ConStile(double b, double h)
+    {
+        var doc = Disegno.Nuovo();
+        CommandHost.Load(typeof(RailStyleCommands).Assembly);
+        AggiungiRettangolo(doc.Database, b, h);
+        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
+        CommandHost.RunScript();
+        return doc;
+    }
+
+    // A railing in PIATTO_40 (in metres) tagged on a 3.6 host on y 100, then RAIL_3D.
+    private static Document RinghieraGenerata()
+    {
+        var doc = ConStile(0.04, 0.008);
+        using (var tr = doc.Database.TransactionManager.StartTransaction())
+        {
+            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3.6, 100), 0, 0, 0);
+            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
+            tr.Commit();
+            CommandHost.Input = new StringReader("RAIL_TAG\n" + pl.Handle + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_3D\n");
+        }
+        CommandHost.RunScript();
+        return doc;
+    }
+
     [Fact]
     public void RailStyleDefine_SalvaIlProfiloNelDisegnoEListLoMostra()
     {
@@ -50,11 +79,7 @@ public class RailStyleTests : IDisposable
     [Fact]
     public void RailTag_CorrimanoSullaCurvaHostConLoStileDefinito()
     {
-        var doc = Disegno.Nuovo();
-        CommandHost.Load(typeof(RailStyleCommands).Assembly);
-        AggiungiRettangolo(doc.Database, 40, 8);
-        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
-        CommandHost.RunScript();
+        var doc = ConStile(40, 8);
         string host;
         using (var tr = doc.Database.TransactionManager.StartTransaction())
         {
@@ -87,11 +112,7 @@ public class RailStyleTests : IDisposable
     [Fact]
     public void RailTag_SecondaCurvaSulloStessoLayer_LasciaIl2dDellAltraRinghiera()
     {
-        var doc = Disegno.Nuovo();
-        CommandHost.Load(typeof(RailStyleCommands).Assembly);
-        AggiungiRettangolo(doc.Database, 40, 8);
-        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
-        CommandHost.RunScript();
+        var doc = ConStile(40, 8);
         string a, b;
         using (var tr = doc.Database.TransactionManager.StartTransaction())
         {
@@ -119,21 +140,7 @@ public class RailStyleTests : IDisposable
     [Fact]
     public void Rail3D_MontantiECorrimanoSulLayerRng3d()
     {
-        var doc = Disegno.Nuovo();
-        CommandHost.Load(typeof(RailStyleCommands).Assembly);
-        AggiungiRettangolo(doc.Database, 0.04, 0.008);
-        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
-        CommandHost.RunScript();
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3.6, 100), 0, 0, 0);
-            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-            tr.Commit();
-            CommandHost.Input = new StringReader("RAIL_TAG\n" + pl.Handle + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_3D\n");
-        }
-        CommandHost.RunScript();
+        var doc = RinghieraGenerata();
 
         Assert.Contains("5 montanti, 6 solidi → '0_RNG3D'.", Disegno.Uscita);
         Assert.Contains("RAIL_3D completato: 1 OK.", Disegno.Uscita);
@@ -152,21 +159,7 @@ public class RailStyleTests : IDisposable
     [Fact]
     public void RailRegen_StileMancante_LasciaISolidiGiaGenerati()
     {
-        var doc = Disegno.Nuovo();
-        CommandHost.Load(typeof(RailStyleCommands).Assembly);
-        AggiungiRettangolo(doc.Database, 0.04, 0.008);
-        CommandHost.Input = new StringReader("RAIL_STYLE_DEFINE\npiatto_40\nPiatto 40x8\nlast\n");
-        CommandHost.RunScript();
-        using (var tr = doc.Database.TransactionManager.StartTransaction())
-        {
-            var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 100), 0, 0, 0); pl.AddVertexAt(1, new Point2d(3.6, 100), 0, 0, 0);
-            ms.AppendEntity(pl); tr.AddNewlyCreatedDBObject(pl, true);
-            tr.Commit();
-            CommandHost.Input = new StringReader("RAIL_TAG\n" + pl.Handle + "\nPIATTO_40\nPIATTO_40\n1\n0.9\n1.2\n0.05\n90\n\n\n\nRAIL_3D\n");
-        }
-        CommandHost.RunScript();
+        var doc = RinghieraGenerata();
         Assert.Contains("RAIL_3D completato: 1 OK.", Disegno.Uscita);
 
         // The drawing loses its section styles; regenerating the railing then fails and keeps its solids.
