@@ -113,12 +113,14 @@ namespace MelteRex.Core.BIM.Export
                 : Math.Abs(nx) >= Math.Abs(ny) ? p => (p.Y, nx >= 0 ? p.Z : -p.Z)
                 : p => (p.Z, ny >= 0 ? p.X : -p.X);
 
+            var proj = pts.ConvertAll(p => uv(p));
+
             // Positivo se in b il contorno gira a sinistra (vertice convesso).
             double Cross(int a, int b, int c)
             {
-                var (au, av) = uv(pts[a]);
-                var (bu, bv) = uv(pts[b]);
-                var (cu, cv) = uv(pts[c]);
+                var (au, av) = proj[a];
+                var (bu, bv) = proj[b];
+                var (cu, cv) = proj[c];
                 return (bu - au) * (cv - av) - (bv - av) * (cu - au);
             }
 
