@@ -911,8 +911,8 @@ namespace CalneDor.Base.ColorManagement
 				Double angle = x * 2 * System.Math.PI;
 				
 				// For example, at hue 64 of 255 the angle is about 1.577 rad, cos is about -0.006
-				// and sin is about 1. Chroma 255 then gives a ≈ 127 and b ≈ 127.5 + 180 = 307
-				// before the Lab tables.
+				// and sin is about 1. Chroma 255 then gives a ≈ 127 and b ≈ 127.5 + 180 = 307,
+				// which ConvertLchToXyz8 clamps to 255 before the Lab tables.
 				cosFromHue8[i] = System.Math.Cos(angle) * System.Math.Sqrt(0.5);
 				sinFromHue8[i] = System.Math.Sin(angle) * System.Math.Sqrt(0.5);
 			}
@@ -3002,13 +3002,15 @@ namespace CalneDor.Base.ColorManagement
 			Color8 targetColor)
 		{
 			// Polar to Lab: a = 127.5 + c cos(h) * sqrt(0.5), and b is found the same way with
-			// sin. The hue channel indexes the table and must be 0..255. The (Int16) cast
-			// truncates rather than rounds.
+			// sin. The hue channel indexes the table and must be 0..255. A high chroma away from
+			// the diagonals leaves the a/b square, so a and b are clamped to 0..255 (a* and b*
+			// saturate at ±120) before they index the Lab tables. The (Int16) cast truncates
+			// rather than rounds.
 			color8.Channel1 = sourceColor.Channel1;
-			color8.Channel2 = (Int16)(cosFromHue8[sourceColor.Channel3] * 
-				sourceColor.Channel2 + 127.5);
-			color8.Channel3 = (Int16)(sinFromHue8[sourceColor.Channel3] * 
-				sourceColor.Channel2 + 127.5);
+			color8.Channel2 = (Int16)System.Math.Min(System.Math.Max(cosFromHue8[sourceColor.Channel3] * 
+				sourceColor.Channel2 + 127.5, 0), 255);
+			color8.Channel3 = (Int16)System.Math.Min(System.Math.Max(sinFromHue8[sourceColor.Channel3] * 
+				sourceColor.Channel2 + 127.5, 0), 255);
 			
 			ConvertLabToXyz8(color8, targetColor);
 		}
@@ -3024,11 +3026,11 @@ namespace CalneDor.Base.ColorManagement
 		{
 			color16.Component1 = sourceColor.Component1;
 			// The 16-bit midpoint is 32767.5. The hue channel must be 0..65535 to index the 16-bit
-			// tables.
-			color16.Component2 = (Int32)(cosFromHue16[sourceColor.Component3] * 
-				sourceColor.Component2 + 32767.5);
-			color16.Component3 = (Int32)(sinFromHue16[sourceColor.Component3] * 
-				sourceColor.Component2 + 32767.5);
+			// tables, and a and b are clamped to 0..65535 as in the 8-bit conversion.
+			color16.Component2 = (Int32)System.Math.Min(System.Math.Max(cosFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5, 0), 65535);
+			color16.Component3 = (Int32)System.Math.Min(System.Math.Max(sinFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5, 0), 65535);
 			
 			ConvertLabToXyz16(color16, targetColor);
 		}
