@@ -180,7 +180,8 @@ namespace CalneDor.Base.Metadata
         {
             if (string.IsNullOrEmpty(metadataHandlerId))
                 return false;
-            if (!metadataHandlerId.All(char.IsLetterOrDigit))
+            // The unknown marker "<none>" is not alphanumeric; only allowUnknown decides it.
+            if (metadataHandlerId != @"<none>" && !metadataHandlerId.All(char.IsLetterOrDigit))
                 return false;
             if (!allowUnknown && metadataHandlerId == @"<none>")
                 return false;
