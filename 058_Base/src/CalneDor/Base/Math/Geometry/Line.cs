@@ -157,9 +157,10 @@ namespace CalneDor.Base.Math.Geometry
 
             double a, b, d;
 
-            // Both slope formulas below divide by 2*sqrXY, so a near-zero cross sum returns Zero
-            // instead of a line. Points spread along only one axis give sqrXY = 0 and end here.
-            if (Precision.AlmostEqual(sqrXY, 0))
+            // Both slope formulas below divide by 2*sqrXY. A near-zero cross sum with the same
+            // spread on both axes prefers no direction and returns Zero; points spread along only
+            // one axis give sqrXY = 0 and slope 0, the axis-aligned line through the mean.
+            if (Precision.AlmostEqual(sqrXY, 0) && Precision.AlmostEqual(sqrXX, sqrYY))
                 return Zero;
 
             // When the spread is wider in x, fit y = f*x + c; otherwise fit x = f*y + c. This
@@ -167,7 +168,7 @@ namespace CalneDor.Base.Math.Geometry
             // (2,2) give sqrXX = sqrYY = sqrXY = 2, f = 1 and c = 0.
             if (sqrXX >= sqrYY)
             {
-                var f = (sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY))/(2*sqrXY);
+                var f = Precision.AlmostEqual(sqrXY, 0) ? 0 : (sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY))/(2*sqrXY);
                 var c = meanY - f*meanX;
 
                 var norm = MathUtils.Norm(f, 1);
@@ -179,7 +180,7 @@ namespace CalneDor.Base.Math.Geometry
             }
             else
             {
-                var f = (sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY))/(2*sqrXY);
+                var f = Precision.AlmostEqual(sqrXY, 0) ? 0 : (sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY))/(2*sqrXY);
                 var c = meanX - f*meanY;
 
                 var norm = MathUtils.Norm(1, f);
@@ -284,9 +285,9 @@ namespace CalneDor.Base.Math.Geometry
             dny = new double[packetSize];
             dd = new double[packetSize];
 
-            // A near-zero cross sum gives the same (0, 0, 0) result as Estimate, with zero
-            // derivatives.
-            if (Precision.AlmostEqual(sqrXY, 0))
+            // A near-zero cross sum with the same spread on both axes gives the same (0, 0, 0)
+            // result as Estimate, with zero derivatives.
+            if (Precision.AlmostEqual(sqrXY, 0) && Precision.AlmostEqual(sqrXX, sqrYY))
             {
                 nx = 0;
                 ny = 0;
@@ -304,19 +305,21 @@ namespace CalneDor.Base.Math.Geometry
             if (sqrXX >= sqrYY)
             {
                 var f = sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY);
-                var fF = f/den;
+                var fF = Precision.AlmostEqual(sqrXY, 0) ? 0 : f/den;
                 var c = meanY - fF*meanX;
                 var fD = new double[packetSize];
                 var cD = new double[packetSize];
                 for (var j = 0; j < packetSize; j++)
                 {
                     // Derivative of the undivided f for parameter j. f stays undivided so that
-                    // QuotientD can take f/den with den's own derivative.
+                    // QuotientD can take f/den with den's own derivative. At a zero cross sum,
+                    // f/den tends to sqrXY/(sqrXX - sqrYY) and its derivative to
+                    // sqrDXY/(sqrXX - sqrYY).
                     var denFSq = sqrDYY[j] - sqrDXX[j] +
                                  MathUtils.SqrtD(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY,
                                      MathUtils.SqrD(sqrYY - sqrXX, sqrDYY[j] - sqrDXX[j]) +
                                      4*MathUtils.SqrD(sqrXY, sqrDXY[j]));
-                    fD[j] = MathUtils.QuotientD(f, den, denFSq, denD[j]);
+                    fD[j] = Precision.AlmostEqual(sqrXY, 0) ? sqrDXY[j]/(sqrXX - sqrYY) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
                     // Derivative of c = meanY - fF*meanX.
                     cD[j] = meanDY[j] - MathUtils.ProductD(fF, meanX, fD[j], meanDX[j]);
                 }
@@ -341,7 +344,7 @@ namespace CalneDor.Base.Math.Geometry
             else
             {
                 var f = sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY);
-                var fF = f/den;
+                var fF = Precision.AlmostEqual(sqrXY, 0) ? 0 : f/den;
                 var c = meanX - fF*meanY;
                 var fD = new double[packetSize];
                 var cD = new double[packetSize];
@@ -351,7 +354,7 @@ namespace CalneDor.Base.Math.Geometry
                                  MathUtils.SqrtD(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY,
                                      MathUtils.SqrD(sqrXX - sqrYY, sqrDXX[j] - sqrDYY[j]) +
                                      4*MathUtils.SqrD(sqrXY, sqrDXY[j]));
-                    fD[j] = MathUtils.QuotientD(f, den, denFSq, denD[j]);
+                    fD[j] = Precision.AlmostEqual(sqrXY, 0) ? sqrDXY[j]/(sqrYY - sqrXX) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
                     cD[j] = meanDX[j] - MathUtils.ProductD(fF, meanY, fD[j], meanDY[j]);
                 }
 
