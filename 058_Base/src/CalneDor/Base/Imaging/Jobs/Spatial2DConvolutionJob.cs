@@ -613,6 +613,8 @@ namespace CalneDor.Base.Imaging.Jobs
             // one pixel and loops over all planes itself.
             GpuLaunchInfo gpuLaunchInfo = processingInfo.GetLaunchInfo(pictureInput.Width, pictureInput.Height);
 
+            // The weights go to constant memory row by row, as the kernels read them.
+            gpu.CopyToConstantMemory(kernel.GetKernelSingle().Flatten(), GpuUtils.ConstantArray);
             // Common kernel info
             var d_kernelInfo = gpu.CopyToDevice(new[] {kernel.HRadius, kernel.VRadius});
 
@@ -683,6 +685,8 @@ namespace CalneDor.Base.Imaging.Jobs
             // Same per-pixel launch geometry as the mask method.
             GpuLaunchInfo gpuLaunchInfo = processingInfo.GetLaunchInfo(pictureInput.Width, pictureInput.Height);
 
+            // The weights go to constant memory row by row, as the kernels read them.
+            gpu.CopyToConstantMemory(kernel.GetKernelSingle().Flatten(), GpuUtils.ConstantArray);
             // Common kernel info
             var d_kernelInfo = gpu.CopyToDevice(new[] {kernel.HRadius, kernel.VRadius});
 
@@ -785,8 +789,9 @@ namespace CalneDor.Base.Imaging.Jobs
                         {
                             int x_i = x + i; // kernel x index
 
-                            if (x_i >= 0)
+                            if (x_i >= 0 && x_i < width)
                             {
+                                ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                             }
                         }
                     }
@@ -847,8 +852,9 @@ namespace CalneDor.Base.Imaging.Jobs
                         {
                             int x_i = x + i; // kernel x index
 
-                            if (x_i >= 0)
+                            if (x_i >= 0 && x_i < width)
                             {
+                                ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                             }
                         }
                     }
@@ -907,8 +913,9 @@ namespace CalneDor.Base.Imaging.Jobs
                         {
                             int x_i = x + i; // kernel x index
 
-                            if (x_i >= 0)
+                            if (x_i >= 0 && x_i < width)
                             {
+                                ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                             }
                         }
                     }
@@ -992,6 +999,8 @@ namespace CalneDor.Base.Imaging.Jobs
                             // With width 10, column 10 maps to 9 and column 11 maps to 8.
                             x_i = wm21 - x_i;
                         }
+
+                        ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                     }
                 }
 
@@ -1069,6 +1078,8 @@ namespace CalneDor.Base.Imaging.Jobs
                         {
                             x_i = wm21 - x_i;
                         }
+
+                        ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                     }
                 }
 
@@ -1143,6 +1154,8 @@ namespace CalneDor.Base.Imaging.Jobs
                         {
                             x_i = wm21 - x_i;
                         }
+
+                        ssum += dataInput[p, y_j, x_i]*GpuUtils.ConstantArray[(j + vRadius)*((hRadius << 1) + 1) + i + hRadius];
                     }
                 }
 
