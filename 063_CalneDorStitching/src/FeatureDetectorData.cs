@@ -365,10 +365,6 @@ namespace CalneDor.Stitching
 
             // pre-smoothing sigma
             properties.Add(FeatureDetectorData.PresetPreSmoothingSigma, Core.XmlConversions.ToXmlString(this.PreSmoothingSigma));
-
-            // This adds the descriptor type key a second time. Whether a duplicate key is allowed
-            // or replaced depends on PresetPropertyCollection.
-            properties.Add(FeatureDetectorData.PresetFeatureDescriptorType, this.FeatureDescriptorType.ToString());
         }
 
         /// <inheritdoc />

@@ -1,3 +1,4 @@
+using System.Linq;
 using CalneDor.Stitching.Workflows;
 using Xunit;
 
@@ -19,6 +20,14 @@ namespace CalneDor.Stitching.Tests
 
             Assert.Equal(FeatureDetectorType.Harris, data.FeatureDetectorType);
             Assert.IsType<HarrisFeatureDetectorData>(data.FeatureDetectorData);
+        }
+
+        [Fact]
+        public void CurrentPresetHoldsDescriptorTypeOnce()
+        {
+            var data = new HarrisFeatureDetectorData();
+
+            Assert.Single(data.CurrentPreset.Properties.Where(p => p.Key == "FeatureDescriptorType"));
         }
     }
 }
