@@ -89,9 +89,9 @@ namespace CalneDor.Stitching
       {
          get
          {
-            // The factor is pi*bias*time/aperture². For example, aperture 1, bias 1 and time 1
-            // gives pi, so the default settings still scale colours by about 3.14.
-            return Math.PI * this.m_Bias * this.m_Time / MathUtils.Sqr(this.m_Aperture);
+            // The factor is bias*time/aperture². For example, aperture 1, bias 1 and time 1
+            // gives 1, so the default settings leave colours unchanged.
+            return this.m_Bias * this.m_Time / MathUtils.Sqr(this.m_Aperture);
          }
       }
 
@@ -308,13 +308,13 @@ namespace CalneDor.Stitching
          Double factor = this.ExposureFactor;
 
          // In composite mode, the derivative of the factor with respect to bias
-         // (pi*time/aperture²) is combined with the values already in the buffer. Otherwise the
+         // (time/aperture²) is combined with the values already in the buffer. Otherwise the
          // factor term gets 0.
          if (composite)
          {
             // This is the partial derivative of the exposure factor with respect to bias, the only
             // optimized parameter.
-            Double factorDerivate = Math.PI * this.m_Time / MathUtils.Sqr(this.m_Aperture);
+            Double factorDerivate = this.m_Time / MathUtils.Sqr(this.m_Aperture);
 
             colorDerivatives[0] =
                new Color64(
@@ -350,7 +350,7 @@ namespace CalneDor.Stitching
          {
             // This uses the same bias derivative of the factor as the forward case, applied
             // through a quotient because the inverse divides by the factor.
-            Double factorDerivate = Math.PI * this.m_Time / MathUtils.Sqr(this.m_Aperture);
+            Double factorDerivate = this.m_Time / MathUtils.Sqr(this.m_Aperture);
 
             colorDerivatives[0] =
                new Color64(
