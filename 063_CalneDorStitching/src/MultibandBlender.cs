@@ -76,7 +76,7 @@ namespace CalneDor.Stitching
             }
             else
             {
-                bandMax = DecompositionJob.GetMaximumLevels(overlapWidth, overlapHeight, multibandBlenderData.SigmaExpansionFactor);
+                bandMax = multibandBlenderData.MaximumBandCount;
             }
 
             // Capped by MaximumBandCount. For example, a size limit of 7 and a maximum of 5 gives
