@@ -64,15 +64,11 @@ namespace CalneDor.Stitching
                         double dy = location.Y - strongerLocation.Y;
                         nearestSquaredDistance = Math.Min(nearestSquaredDistance, (dx * dx) + (dy * dy));
                     }
-                    // A point with no stronger neighbour keeps the value MaxValue and is never
-                    // enqueued, so it can be dropped.
-                    if (nearestSquaredDistance < double.MaxValue)
-                    {
-                        // The distance is negated before it is enqueued, so the largest
-                        // separations win. Which entries the bounded queue keeps depends on its
-                        // own ordering.
-                        queue.Enqueue(-nearestSquaredDistance, feature);
-                    }
+                    // A point with no stronger neighbour keeps the value MaxValue, the largest
+                    // separation, so it ranks first. The distance is negated before it is
+                    // enqueued, so the largest separations win. Which entries the bounded queue
+                    // keeps depends on its own ordering.
+                    queue.Enqueue(-nearestSquaredDistance, feature);
                 }
                 kept.AddRange(queue);
             }
