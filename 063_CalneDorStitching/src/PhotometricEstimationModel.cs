@@ -453,9 +453,9 @@ namespace CalneDor.Stitching
          for (int i = 0; i < this.m_ParameterCountGlobal; i++)
          {
             this.m_RowValues[0, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
-            // All three rows take V1 here, while the Transfer version uses V1, V2 and V3.
-            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
-            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            // Each row takes its own channel, as in the Transfer version.
+            this.m_RowValues[1, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel2;
+            this.m_RowValues[2, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel3;
          }
 
          // This is the reverse path: the target inverse is combined with the source forward
@@ -465,8 +465,8 @@ namespace CalneDor.Stitching
          for (int i = 0; i < this.m_ParameterCountGlobal; i++)
          {
             this.m_RowValues[3, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
-            this.m_RowValues[4, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
-            this.m_RowValues[5, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel1;
+            this.m_RowValues[4, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel2;
+            this.m_RowValues[5, this.m_IndexGlobal + i] = this.m_InnerDerivativesGlobal[i].Channel3;
          }
       }
 
