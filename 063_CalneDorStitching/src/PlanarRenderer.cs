@@ -252,7 +252,7 @@ namespace CalneDor.Stitching
 						interpolation.InterpolateImage(imageSrcWork, imageDst, mappedRaster, ProcessingOptions);
 					}
 
-					SpatialPicture imageLabelMaskWork;
+					SpatialPicture imageLabelMaskWork = null;
 					if (blend)
 					{
 						if (useGpu)
@@ -303,8 +303,12 @@ namespace CalneDor.Stitching
 						// blender work on. If the new picture touches no earlier pixel, the bounds
 						// are not positive and blending is dropped for this picture.
 						newBounds = BoundingBox.FindLargest(imageLabelMaskWork, Color.GetValue64((ushort)0x9999), ProcessingOptions);
-						// Blending only proceeds when there is a real overlap box.
+						// Blending only proceeds when there is a real overlap box. Without one the
+						// picture is interpolated straight onto the canvas viewport, and the label
+						// step below claims its pixels as without blending.
 						blend &= newBounds.IsPositive;
+						if (!blend)
+							interpolation.InterpolateImage(imageSrcWork, imageDst, mappedRaster, ProcessingOptions);
 						if (DebugUtils.GetLevel(typeof(Renderer)) == DebugLevel.Full)
 						{
 							SpatialPicture result;
@@ -314,7 +318,7 @@ namespace CalneDor.Stitching
 								result.Dispose();
 						}
 					}
-					else
+					if (!blend)
 					{
 						if (useGpu)
 						{
@@ -343,7 +347,7 @@ namespace CalneDor.Stitching
 								}
 							}
 						}
-						// No seam mask exists on this path. The cleanup at the end disposes the
+						// No seam mask is used on this path. The cleanup at the end disposes the
 						// blend buffers only when blend is still true.
 						imageLabelMaskWork = null;
 					}
