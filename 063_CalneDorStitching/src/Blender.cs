@@ -129,10 +129,10 @@ namespace CalneDor.Stitching
                                                                      // taking it again.
                                                                      ProcessingOptions processingOptions2 = ProcessingOptions.WithoutLock();
 
-                                                                     pictureImage = m_pictureImage.RelocateNew(PictureLocation.Memory, processingOptions2);
-                                                                     pictureCanvas = m_pictureCanvas.RelocateNew(PictureLocation.Memory, processingOptions2);
-                                                                     pictureLabelMask = m_pictureLabelMask.RelocateNew(PictureLocation.Memory, processingOptions2);
-                                                                     pictureBlendMask = m_pictureBlendMask.RelocateNew(PictureLocation.Memory, processingOptions2);
+                                                                     pictureImage = m_pictureImage.RelocateNew(PictureLocation.Gpu, processingOptions2);
+                                                                     pictureCanvas = m_pictureCanvas.RelocateNew(PictureLocation.Gpu, processingOptions2);
+                                                                     pictureLabelMask = m_pictureLabelMask.RelocateNew(PictureLocation.Gpu, processingOptions2);
+                                                                     pictureBlendMask = m_pictureBlendMask.RelocateNew(PictureLocation.Gpu, processingOptions2);
                                                                   });
          }
          else
