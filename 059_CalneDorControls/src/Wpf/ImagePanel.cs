@@ -29,7 +29,7 @@ namespace CalneDor.Controls.Wpf
         {
             switch (Orientation)
             {
-                case Orientation.Horizontal:
+                case Orientation.Vertical:
                 {
                     Checks.CheckBounds(tileX, 0, ColumnCount - 1);
                     Checks.CheckTrue(tileY >= 0);
@@ -40,7 +40,7 @@ namespace CalneDor.Controls.Wpf
                 default:
                 {
                     Checks.CheckTrue(tileX >= 0);
-                    Checks.CheckBounds(tileY, 0, RowCount - 1);
+                    Checks.CheckBounds(tileY, 0, ColumnCount - 1);
                     int index = tileX*ColumnCount + tileY;
                     return index;
                 }
@@ -49,13 +49,13 @@ namespace CalneDor.Controls.Wpf
 
         /// <summary>
         /// Inverse of GetTileIndex. With 3 columns, index 7 gives tileX 1 and tileY 2 when
-        /// horizontal, and tileY 1 and tileX 2 otherwise.
+        /// vertical, and tileY 1 and tileX 2 otherwise.
         /// </summary>
         public void GetTilePosition(int index, out int tileX, out int tileY)
         {
             switch (Orientation)
             {
-                case Orientation.Horizontal:
+                case Orientation.Vertical:
                 {
                     tileX = index%ColumnCount;
                     tileY = index/ColumnCount;
