@@ -136,9 +136,9 @@ namespace VelriLix
                 }
 
                 string strValue;
-                // The result of ToJson is ignored, so a serialization failure adds the key with an
-                // empty value and still returns true.
-                ToJson<T>(cXData, out strValue);
+                // A serialization failure leaves csXData unchanged; ToJson has set LastError.
+                if (ToJson<T>(cXData, out strValue) == false)
+                    return false;
 
                 // Unlike the string Add, text that deserializes to null is not replaced, so
                 // TryGetValue below throws and the call returns false with the exception message.

@@ -64,5 +64,19 @@ namespace VelriLix.Tests
             Assert.False(XData.FromJson("{", out List<string> cBad));
             Assert.Null(cBad);
         }
+
+        [Fact]
+        public void AddTyped_ObjectThatFailsToSerialize_ReturnsFalseAndKeepsTheXData()
+        {
+            // A list holding itself is a reference loop: Json.NET refuses to write it.
+            var cLoop = new List<object>();
+            cLoop.Add(cLoop);
+            string csXData = "{\"A\":\"1\"}";
+            XData.LastError = null;
+
+            Assert.False(XData.Add(ref csXData, cLoop, "LOOP"));
+            Assert.False(string.IsNullOrEmpty(XData.LastError));
+            Assert.Equal("{\"A\":\"1\"}", csXData);
+        }
     }
 }
