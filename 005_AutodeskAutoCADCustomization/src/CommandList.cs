@@ -22,7 +22,7 @@ namespace Autodesk.AutoCAD.Customization
         const uint IDS_STR_MLDSTYLECONTROL_ON = 233;
         const uint IDS_STR_NAMEDVIEWCONTROL_ON = 287;
         const uint IDS_STR_VIEWCONTROL_ON = 288;
-        const uint IDS_STR_COLORCONTROL_ON = 298;
+        const uint IDS_STR_COLORCONTROL_ON = 289;
         const uint IDS_STR_DIMSTYLECONTROL_ON = 290;
         const uint IDS_STR_LAYERCONTROL_ON = 291;
         const uint IDS_STR_LTYPECONTROL_ON = 292;
@@ -40,7 +40,8 @@ namespace Autodesk.AutoCAD.Customization
         const uint IDS_STR_ARRAYEDITCONTROL_ON = 307;
 
         /// <summary>
-        /// These overlap the flags above: 287 is also NamedView and 288 is also View.
+        /// These overlap the flags above: 287 is also NamedView, 288 is also View and 289 is also
+        /// Color.
         /// </summary>
         const uint IDS_STR_DB_3DN_COMBO_CONTROL = 287;
         const uint IDS_STR_DB_3DN_POINT_TRIPLET1_CONTROL = 288;
@@ -208,8 +209,8 @@ namespace Autodesk.AutoCAD.Customization
 
         /// <summary>
         /// Maps a control type to the numeric flag that switches it on. Several flags share values:
-        /// Color and TableStyle both give 298, and View and Render3DPointTriplet1 both give 288, so
-        /// switching one on also lists the other. Types with no case return 0.
+        /// Color and Render3DPointTriplet2 both give 289, and View and Render3DPointTriplet1 both
+        /// give 288, so switching one on also lists the other. Types with no case return 0.
         /// </summary>
         private static uint GetFlagForControlType(ControlType type)
         {
