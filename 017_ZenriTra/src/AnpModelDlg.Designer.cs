@@ -36,7 +36,7 @@ namespace ZenriTra
             // m_btnOk
             // 
             resources.ApplyResources(m_btnOk, "m_btnOk");
-            m_btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
+            m_btnOk.DialogResult = System.Windows.Forms.DialogResult.None;
             m_btnOk.ForeColor = System.Drawing.Color.FromArgb(77, 77, 77);
             m_btnOk.Name = "m_btnOk";
             m_btnOk.UseVisualStyleBackColor = true;

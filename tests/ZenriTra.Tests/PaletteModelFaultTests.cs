@@ -204,11 +204,11 @@ namespace ZenriTra.Tests
         public void Anpmodel_refused_for_an_empty_name_leaves_no_transaction_open()
         {
             Session();
-            // OK senza nome: la dialog lo rifiuta con un avviso
+            // OK senza nome: la dialog lo rifiuta con un avviso, poi l'utente la chiude
             Drive<AnpModelDlg>(() => CommandHost.Execute("ANPMODEL"), d =>
             {
                 Field<TextBox>(d, "m_txtName").Text = "";
-                d.BeginInvoke((Action)(() => Ok(d)));
+                d.BeginInvoke((Action)(() => { Ok(d); d.Close(); }));
             }, null);
 
             // nessun modello fatto e nessuna transazione lasciata aperta sul disegno
@@ -216,6 +216,38 @@ namespace ZenriTra.Tests
             Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
             Assert.Empty(cModels);
             Assert.Equal(0, CommandHost.ActiveDocument.Database.TransactionManager.NumberOfActiveTransactions);
+        }
+
+        [Fact]
+        public void Anpmodel_refused_for_an_empty_name_stays_open_and_makes_the_model_once_named()
+        {
+            Session();
+            AnpLayerMng.Create("TERRENO", out ObjectId _);
+            bool bOpen = false;
+            // OK senza nome fuori dal tick, così l'avviso si chiude; poi, se la dialog resta aperta (nessun esito
+            // dato), il nome e di nuovo OK
+            Drive<AnpModelDlg>(() => CommandHost.Execute("ANPMODEL"), d =>
+            {
+                foreach (ListViewItem item in Field<ListView>(d, "m_cLVLayers").Items)
+                    item.Checked = item.Text == "TERRENO";
+                Field<TextBox>(d, "m_txtName").Text = "";
+                d.BeginInvoke((Action)(() =>
+                {
+                    Ok(d);
+                    bOpen = d.DialogResult == DialogResult.None;
+                    if (!bOpen) return;
+                    Field<TextBox>(d, "m_txtName").Text = "Rilievo";
+                    Ok(d);
+                }));
+            }, null);
+
+            // il modello è fatto con il nome dato e il layer scelto
+            Assert.Single(Messages);
+            Assert.True(bOpen);
+            Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
+            AnpModel cModel = Assert.Single(cModels);
+            Assert.Equal("Rilievo", cModel.Name);
+            Assert.Equal(new[] { "TERRENO" }, cModel.Layers.Select(l => l.Name));
         }
 
         [Fact]
