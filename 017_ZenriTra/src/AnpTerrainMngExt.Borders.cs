@@ -83,7 +83,7 @@ namespace ZenriTra
             List<Point3d> cPoints = new List<Point3d>();
             foreach (ObjectId cId in cPointsId)
             {
-                if (Program.AnpProgressBar.CancelExecute == true) return false;
+                if (Program.AnpProgressBar.CancelExecute == true) { writer.Close(); return false; }
 
                 if(nCount++ %10000 == 0) Program.ProgressBarChanged2(AnpCustomResource.msgReadPointsInProgr, false, nCount);
 
@@ -107,7 +107,7 @@ namespace ZenriTra
             nCount = 0;
             foreach (ObjectId cId in cCirclesId)
             {
-                if (Program.AnpProgressBar.CancelExecute == true) return false;
+                if (Program.AnpProgressBar.CancelExecute == true) { writer.Close(); return false; }
 
                 if (nCount++ %10000 == 0) Program.ProgressBarChanged2(AnpCustomResource.m_msgReadEntitiesProgr, false, nCount);
 
@@ -125,7 +125,7 @@ namespace ZenriTra
             nCount = 0;
             foreach (ObjectId cId in cBlocksId)
             {
-                if (Program.AnpProgressBar.CancelExecute == true) return false;
+                if (Program.AnpProgressBar.CancelExecute == true) { writer.Close(); return false; }
 
                 if(nCount++%10000 == 0) Program.ProgressBarChanged2(AnpCustomResource.msgLetturaBlocchiInCorso, false, nCount);
 
@@ -171,7 +171,7 @@ namespace ZenriTra
             nCount = 0;
             foreach (ObjectId cId in cPolyId)
             {
-                if (Program.AnpProgressBar.CancelExecute == true) return false;
+                if (Program.AnpProgressBar.CancelExecute == true) { writer.Close(); return false; }
 
                 if(nCount++%10000 == 0) Program.ProgressBarChanged2(AnpCustomResource.msgReadVinclesInProgr, false, nCount);
 
@@ -205,7 +205,7 @@ namespace ZenriTra
             nCount = 0;
             foreach (ObjectId cId in cLinesId)
             {
-                if (Program.AnpProgressBar.CancelExecute == true) return false;
+                if (Program.AnpProgressBar.CancelExecute == true) { writer.Close(); return false; }
                 if(nCount++%10000 == 0) Program.ProgressBarChanged2(AnpCustomResource.msgReadVinclesInProgr, false, nCount);
                 AnpPromptMng.GetEntityById(cId, out DBObject cEnt);
                 Line cLine = cEnt as Line;
@@ -291,7 +291,7 @@ namespace ZenriTra
             Program.AnpProgressBar.SetProgressBarPrincValue(1);
 
             // The flag is false only while Triangulate runs and is set back to true afterwards. An
-            // early return from the cancel checks leaves it unchanged and leaves the writer open.
+            // early return from the cancel checks leaves it unchanged and closes the writer.
             m_bGetEntitiesTriangle = false;
             //CREO IL TIN
             cEntitiesList = new List<Autodesk.AutoCAD.Interop.Common.AcadEntity>();

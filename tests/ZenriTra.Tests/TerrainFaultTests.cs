@@ -118,5 +118,32 @@ namespace ZenriTra.Tests
             Assert.Equal(1, cCom.UndoGroups);
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is AnpProgressBar && f.Visible);
         }
+
+        [Fact]
+        public void SurfaceWithBorders_cancelled_while_reading_the_points_closes_its_report()
+        {
+            Palette();
+            // un punto del modello "Rilievo"
+            AnpLayerMng.Create("PUNTI", out ObjectId _);
+            Add(new DBPoint(new Point3d(1, 2, 3)) { Layer = "PUNTI" });
+            Assert.True(AnpModelMng.CreateModel("Rilievo", "PUNTI"));
+            Program.AnpDocument.Database.LoadModelsFromDb(out List<AnpModel> cModels);
+
+            // la superficie con i bordi, annullata dall'utente nella finestra di avanzamento mentre legge i punti
+            AnpProgressBar cBar = Program.AnpProgressBar;
+            Program.AnpProgressBar = new AnpProgressBar { CancelExecute = true };
+            try
+            {
+                object cMng = Activator.CreateInstance(typeof(Program).Assembly.GetType("ZenriTra.AnpTerrainMngExt"), true);
+                object[] aArgs = { "SUPERFICIE", (short)1, Assert.Single(cModels), ObjectId.Null, null, null, 1e6, false,
+                    new List<Autodesk.AutoCAD.Interop.Common.AcadEntity>(), "rilievo_annullato.txt", new List<Point3d>(), 0 };
+                Assert.False((bool)Call(cMng, "CreateSurfaceWithBorders", aArgs));
+            }
+            finally { Program.AnpProgressBar = cBar; }
+
+            // il suo report non resta aperto: lo si apre anche in esclusiva, ed è vuoto
+            using (var cReport = new FileStream(AnpCommon.ReportTrianglesErrorPath + "\\rilievo_annullato.txt", FileMode.Open, FileAccess.Read, FileShare.None))
+                Assert.Equal(0, cReport.Length);
+        }
     }
 }
