@@ -72,6 +72,37 @@ namespace Melbelix.Tests
         }
 
         /// <summary>
+        /// A booklet without GPS stations, placed from its two control points: PF01, surveyed from both stations, has
+        /// the same booklet coordinates under each, so both of its placemarks stand on the same spot.
+        /// </summary>
+        [Fact]
+        public void Libretto_WithoutGps_PointSurveyedFromTwoStations_IsPlacedOnce()
+        {
+            string Punto(string name, string x, string y, string z) =>
+                "<Punto><Name>" + name + "</Name><Commento></Commento><X>" + x + "</X><Y>" + y + "</Y><Z>" + z + "</Z></Punto>";
+            string xml = "<?xml version=\"1.0\"?><Libretto>" +
+                "<Stazione><Name>100</Name><Commento></Commento><X>0</X><Y>0</Y><Z>250</Z><Punti>" +
+                Punto("PF01", "1200", "1600", "240") + Punto("PF02", "-800", "600", "260") + "</Punti></Stazione>" +
+                "<Stazione><Name>200</Name><Commento></Commento><X>1500</X><Y>2000</Y><Z>235</Z><Punti>" +
+                Punto("PF01", "1200", "1600", "240") + "</Punti></Stazione></Libretto>";
+            WriteBooklet(xml);
+
+            var libretto = new Libretto();
+            libretto.ReadLibretto();
+            // The control points as FindFiduciali leaves them: booklet coordinates and the position found.
+            AnPoint pf01 = new AnPoint { Name = "PF01", X = 1200, Y = 1600, Z = 240, Latitude = 45.009, Longitude = 11.0255 };
+            AnPoint pf02 = new AnPoint { Name = "PF02", X = -800, Y = 600, Z = 260, Latitude = 45.0, Longitude = 11.0 };
+            libretto.ListPointCeliGPS = new System.Collections.Generic.List<AnPoint> { pf01, pf02 };
+            string kml = "";
+            Assert.False(libretto.IsGps());
+            Assert.True(libretto.ConvertLibrettoToKml(ref kml));
+
+            var found = System.Text.RegularExpressions.Regex.Matches(kml, "<name>PF01</name>.*?<coordinates>([^<]*)</coordinates>");
+            Assert.Equal(2, found.Count);
+            Assert.Equal(found[0].Groups[1].Value, found[1].Groups[1].Value);
+        }
+
+        /// <summary>
         /// A booklet with one GPS station S1 at 45N 11E and its point P7 at 45.001N 11.001E (geocentric, the point
         /// relative to the station), written where the part reads it.
         /// </summary>

@@ -703,6 +703,7 @@ namespace Melbelix
             {
                 dX = cStaz.X;
                 dY = cStaz.Y;
+                dZ = cStaz.Z;
 
                 AnGpsUtil.RotatePoint(ref dX, ref dY, dAngle);
                 cEulerCeli.TrasformPointInv(ref dX, ref dY, ref dZ);
@@ -717,6 +718,7 @@ namespace Melbelix
                 {
                     dX = cPoint.X;
                     dY = cPoint.Y;
+                    dZ = cPoint.Z;
 
                     AnGpsUtil.RotatePoint(ref dX, ref dY, dAngle);
                     cEulerCeli.TrasformPointInv(ref dX, ref dY, ref dZ);
@@ -748,6 +750,7 @@ namespace Melbelix
                 {
                     dX = cVertex.X;
                     dY = cVertex.Y;
+                    dZ = cVertex.Z;
 
                     AnGpsUtil.RotatePoint(ref dX, ref dY, dAngle);
                     cEulerCeli.TrasformPointInv(ref dX, ref dY, ref dZ);
@@ -764,6 +767,7 @@ namespace Melbelix
             {
                 dX = cAll.X;
                 dY = cAll.Y;
+                dZ = cAll.Z;
 
                 AnGpsUtil.RotatePoint(ref dX, ref dY, dAngle);
                 cEulerCeli.TrasformPointInv(ref dX, ref dY, ref dZ);
@@ -777,6 +781,7 @@ namespace Melbelix
                 {
                     dX = cPoint.X;
                     dY = cPoint.Y;
+                    dZ = cPoint.Z;
 
                     AnGpsUtil.RotatePoint(ref dX, ref dY, dAngle);
                     cEulerCeli.TrasformPointInv(ref dX, ref dY, ref dZ);
