@@ -98,8 +98,8 @@ namespace MasterMap
         }
 
         /// <summary>
-        /// Opens a drawing through COM. A fresh document is added, that same COM object is closed
-        /// without saving, and then Open is called on it with the requested path.
+        /// Opens a drawing through COM. A fresh document is added, Open is called on it with the
+        /// requested path, and then the blank document is closed without saving.
         /// </summary>
         public static bool OpenDwg(string csFilePath)
         {
@@ -117,9 +117,9 @@ namespace MasterMap
                     var acApp = Acap.AcadApplication as AcadApplication;
                     // Passing null means no template is named for the temporary document.
                     AcadDocument objDoc = (AcadDocument)acApp.Documents.Add(null);//This parameter can define the template to be loaded.
+                    objDoc.Open(csFilePath, null);
                     // false discards changes to the blank document, so closing it never prompts.
                     objDoc.Close(false, null);
-                    objDoc.Open(csFilePath, null);
                     return true;
                 }
             }
