@@ -138,6 +138,38 @@ namespace ReMap.Tests
             Assert.Contains(seen, s => s.Contains("Errore durante la creazione del documento PDF"));
         }
 
+        /// <summary>
+        /// "Inserisci PDF" with a Flate (not JPEG) greyscale image 10 pixels wide: its rows are packed 10 bytes apiece, the
+        /// bitmap's 12, and each row of the PNG saved beside the PDF keeps its own grey.
+        /// </summary>
+        [Fact]
+        public void InsertPdf_FlateImage_KeepsItsRows()
+        {
+            Session.Start();
+            string pdf = Temp("remap_flate.pdf");
+            string png = Temp("remap_flate_1.png");
+            const int w = 10, h = 6;
+            var grey = new byte[w * h];
+            for (int i = 0; i < grey.Length; i++) grey[i] = (byte)(i / w * 40);
+            var doc = new iTextSharp.text.Document();
+            var ms = new MemoryStream();
+            iTextSharp.text.pdf.PdfWriter.GetInstance(doc, ms);
+            doc.Open();
+            doc.Add(iTextSharp.text.Image.GetInstance(w, h, 1, 8, grey));
+            doc.Close();
+            File.WriteAllBytes(pdf, ms.ToArray());
+
+            Session.WithDialogs(() => PaletteButton("m_btnInsertPdf").PerformClick(), Session.AnswerFile(pdf));
+
+            Assert.True(File.Exists(png));
+            byte[] saved = File.ReadAllBytes(png);
+            File.Delete(png); // no picture left where the file dialogs open
+            using (var bmp = new System.Drawing.Bitmap(new MemoryStream(saved)))
+                for (int y = 0; y < h; y++)
+                    for (int x = 0; x < w; x++)
+                        Assert.True(bmp.GetPixel(x, y) == bmp.GetPixel(0, y), "row " + y + ", pixel " + x + ": " + bmp.GetPixel(x, y) + " != " + bmp.GetPixel(0, y));
+        }
+
         /// <summary>A one-page PDF with empty resources (no images), its cross-reference table at the right offsets.</summary>
         private static byte[] MinimalPdf()
         {

@@ -320,7 +320,12 @@ namespace ReMap {
 											// data and the bitmap buffer, so a short or oversized
 											// stream never writes past Scan0's buffer.
 											int nCopyLen = (int)Math.Min( (long)bytes.Length , lBufferSize );
-											Marshal.Copy( bytes , 0 , data.Scan0 , nCopyLen );
+											// The decoded rows are packed, each only filled out to a
+											// whole byte, so they are copied one by one to the start
+											// of each stride-wide bitmap row.
+											int nRowLen = ( int.Parse( csWidth ) * System.Drawing.Image.GetPixelFormatSize( format ) + 7 ) / 8;
+											for( int iRow = 0 ; iRow < data.Height && iRow * nRowLen < nCopyLen ; iRow++ )
+												Marshal.Copy( bytes , iRow * nRowLen , data.Scan0 + iRow * data.Stride , Math.Min( nRowLen , nCopyLen - iRow * nRowLen ) );
 											bmp.UnlockBits( data );
 											bmp.Save( csImagePath , System.Drawing.Imaging.ImageFormat.Png );
 											return true;
