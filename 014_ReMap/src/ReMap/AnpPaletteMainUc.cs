@@ -323,7 +323,7 @@ namespace ReMap {
 											// The decoded rows are packed, each only filled out to a
 											// whole byte, so they are copied one by one to the start
 											// of each stride-wide bitmap row.
-											int nRowLen = ( int.Parse( csWidth ) * System.Drawing.Image.GetPixelFormatSize( format ) + 7 ) / 8;
+											int nRowLen = ( data.Width * System.Drawing.Image.GetPixelFormatSize( format ) + 7 ) / 8;
 											for( int iRow = 0 ; iRow < data.Height && iRow * nRowLen < nCopyLen ; iRow++ )
 												Marshal.Copy( bytes , iRow * nRowLen , data.Scan0 + iRow * data.Stride , Math.Min( nRowLen , nCopyLen - iRow * nRowLen ) );
 											bmp.UnlockBits( data );

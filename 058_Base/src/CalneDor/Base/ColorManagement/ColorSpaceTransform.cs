@@ -6,6 +6,7 @@ using Cudafy.Host;
 using CalneDor.Core;
 using CalneDor.Core.Gpu;
 using CalneDor.Core.Jobs;
+using CalneDor.Base.Math;
 using CalneDor.Base.Pictures;
 
 namespace CalneDor.Base.ColorManagement
@@ -3007,10 +3008,10 @@ namespace CalneDor.Base.ColorManagement
 			// saturate at ±120) before they index the Lab tables. The (Int16) cast truncates
 			// rather than rounds.
 			color8.Channel1 = sourceColor.Channel1;
-			color8.Channel2 = (Int16)System.Math.Min(System.Math.Max(cosFromHue8[sourceColor.Channel3] * 
-				sourceColor.Channel2 + 127.5, 0), 255);
-			color8.Channel3 = (Int16)System.Math.Min(System.Math.Max(sinFromHue8[sourceColor.Channel3] * 
-				sourceColor.Channel2 + 127.5, 0), 255);
+			color8.Channel2 = (Int16)MathUtils.Clamp(cosFromHue8[sourceColor.Channel3] * 
+				sourceColor.Channel2 + 127.5, 0.0, 255.0);
+			color8.Channel3 = (Int16)MathUtils.Clamp(sinFromHue8[sourceColor.Channel3] * 
+				sourceColor.Channel2 + 127.5, 0.0, 255.0);
 			
 			ConvertLabToXyz8(color8, targetColor);
 		}
@@ -3027,10 +3028,10 @@ namespace CalneDor.Base.ColorManagement
 			color16.Component1 = sourceColor.Component1;
 			// The 16-bit midpoint is 32767.5. The hue channel must be 0..65535 to index the 16-bit
 			// tables, and a and b are clamped to 0..65535 as in the 8-bit conversion.
-			color16.Component2 = (Int32)System.Math.Min(System.Math.Max(cosFromHue16[sourceColor.Component3] * 
-				sourceColor.Component2 + 32767.5, 0), 65535);
-			color16.Component3 = (Int32)System.Math.Min(System.Math.Max(sinFromHue16[sourceColor.Component3] * 
-				sourceColor.Component2 + 32767.5, 0), 65535);
+			color16.Component2 = (Int32)MathUtils.Clamp(cosFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5, 0.0, 65535.0);
+			color16.Component3 = (Int32)MathUtils.Clamp(sinFromHue16[sourceColor.Component3] * 
+				sourceColor.Component2 + 32767.5, 0.0, 65535.0);
 			
 			ConvertLabToXyz16(color16, targetColor);
 		}

@@ -160,7 +160,8 @@ namespace CalneDor.Base.Math.Geometry
             // Both slope formulas below divide by 2*sqrXY. A near-zero cross sum with the same
             // spread on both axes prefers no direction and returns Zero; points spread along only
             // one axis give sqrXY = 0 and slope 0, the axis-aligned line through the mean.
-            if (Precision.AlmostEqual(sqrXY, 0) && Precision.AlmostEqual(sqrXX, sqrYY))
+            var crossSumZero = Precision.AlmostEqual(sqrXY, 0);
+            if (crossSumZero && Precision.AlmostEqual(sqrXX, sqrYY))
                 return Zero;
 
             // When the spread is wider in x, fit y = f*x + c; otherwise fit x = f*y + c. This
@@ -168,7 +169,7 @@ namespace CalneDor.Base.Math.Geometry
             // (2,2) give sqrXX = sqrYY = sqrXY = 2, f = 1 and c = 0.
             if (sqrXX >= sqrYY)
             {
-                var f = Precision.AlmostEqual(sqrXY, 0) ? 0 : (sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY))/(2*sqrXY);
+                var f = crossSumZero ? 0 : (sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY))/(2*sqrXY);
                 var c = meanY - f*meanX;
 
                 var norm = MathUtils.Norm(f, 1);
@@ -180,7 +181,7 @@ namespace CalneDor.Base.Math.Geometry
             }
             else
             {
-                var f = Precision.AlmostEqual(sqrXY, 0) ? 0 : (sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY))/(2*sqrXY);
+                var f = crossSumZero ? 0 : (sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY))/(2*sqrXY);
                 var c = meanX - f*meanY;
 
                 var norm = MathUtils.Norm(1, f);
@@ -287,7 +288,8 @@ namespace CalneDor.Base.Math.Geometry
 
             // A near-zero cross sum with the same spread on both axes gives the same (0, 0, 0)
             // result as Estimate, with zero derivatives.
-            if (Precision.AlmostEqual(sqrXY, 0) && Precision.AlmostEqual(sqrXX, sqrYY))
+            var crossSumZero = Precision.AlmostEqual(sqrXY, 0);
+            if (crossSumZero && Precision.AlmostEqual(sqrXX, sqrYY))
             {
                 nx = 0;
                 ny = 0;
@@ -305,7 +307,7 @@ namespace CalneDor.Base.Math.Geometry
             if (sqrXX >= sqrYY)
             {
                 var f = sqrYY - sqrXX + System.Math.Sqrt(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY);
-                var fF = Precision.AlmostEqual(sqrXY, 0) ? 0 : f/den;
+                var fF = crossSumZero ? 0 : f/den;
                 var c = meanY - fF*meanX;
                 var fD = new double[packetSize];
                 var cD = new double[packetSize];
@@ -319,7 +321,7 @@ namespace CalneDor.Base.Math.Geometry
                                  MathUtils.SqrtD(MathUtils.Sqr(sqrYY - sqrXX) + 4*sqrXY*sqrXY,
                                      MathUtils.SqrD(sqrYY - sqrXX, sqrDYY[j] - sqrDXX[j]) +
                                      4*MathUtils.SqrD(sqrXY, sqrDXY[j]));
-                    fD[j] = Precision.AlmostEqual(sqrXY, 0) ? sqrDXY[j]/(sqrXX - sqrYY) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
+                    fD[j] = crossSumZero ? sqrDXY[j]/(sqrXX - sqrYY) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
                     // Derivative of c = meanY - fF*meanX.
                     cD[j] = meanDY[j] - MathUtils.ProductD(fF, meanX, fD[j], meanDX[j]);
                 }
@@ -344,7 +346,7 @@ namespace CalneDor.Base.Math.Geometry
             else
             {
                 var f = sqrXX - sqrYY + System.Math.Sqrt(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY);
-                var fF = Precision.AlmostEqual(sqrXY, 0) ? 0 : f/den;
+                var fF = crossSumZero ? 0 : f/den;
                 var c = meanX - fF*meanY;
                 var fD = new double[packetSize];
                 var cD = new double[packetSize];
@@ -354,7 +356,7 @@ namespace CalneDor.Base.Math.Geometry
                                  MathUtils.SqrtD(MathUtils.Sqr(sqrXX - sqrYY) + 4*sqrXY*sqrXY,
                                      MathUtils.SqrD(sqrXX - sqrYY, sqrDXX[j] - sqrDYY[j]) +
                                      4*MathUtils.SqrD(sqrXY, sqrDXY[j]));
-                    fD[j] = Precision.AlmostEqual(sqrXY, 0) ? sqrDXY[j]/(sqrYY - sqrXX) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
+                    fD[j] = crossSumZero ? sqrDXY[j]/(sqrYY - sqrXX) : MathUtils.QuotientD(f, den, denFSq, denD[j]);
                     cD[j] = meanDX[j] - MathUtils.ProductD(fF, meanY, fD[j], meanDY[j]);
                 }
 
