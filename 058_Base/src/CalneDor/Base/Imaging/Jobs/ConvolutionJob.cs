@@ -119,7 +119,7 @@ namespace CalneDor.Base.Imaging.Jobs
             SpatialPicture pictureInput;
             SpatialPicture pictureOutput;
             // Pictures already on the device are used directly and written in place. Only host
-            // pictures get temporary device copies.
+            // pictures get temporary device copies (apart from a masked input, below).
             if (processingInfo.GpuInput)
             {
               pictureInput = inputPicture;
@@ -144,9 +144,13 @@ namespace CalneDor.Base.Imaging.Jobs
               // Premultiply input image by mask if it is asked.
               if (jobData.AdjustInput)
               {
-                // The `true` argument modifies pictureInput in place. On the GPU this only touches
-                // a device copy when the input came from the host.
-                pictureInput.Mask(pictureMask, true, processingOptionsLocal);
+                // A device copy made from a host input is masked in place. An input that already
+                // lives on the device is the caller's picture, so it is masked into a new picture,
+                // as on the CPU path, and that copy is disposed after the convolutions.
+                if (processingInfo.GpuInput)
+                  pictureInput = pictureInput.Mask(pictureMask, false, processingOptionsLocal);
+                else
+                  pictureInput.Mask(pictureMask, true, processingOptionsLocal);
               }
 
               // The image and the mask are blurred with the same kernel. Dividing the first by the
@@ -168,6 +172,10 @@ namespace CalneDor.Base.Imaging.Jobs
                 pictureMask.Dispose(processingOptionsLocal);
               }
               pictureTemporary.Dispose(processingOptionsLocal);
+              if (processingInfo.GpuInput && jobData.AdjustInput)
+              {
+                pictureInput.Dispose(processingOptionsLocal);
+              }
             }
             else
             {
