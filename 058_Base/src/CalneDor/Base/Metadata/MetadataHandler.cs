@@ -208,11 +208,11 @@ namespace CalneDor.Base.Metadata
             if (imf.IsUnknown)
                 return false;
 
-            // Handlers are tried in the order PluginManager gives them; the first one that can
-            // read the format decides the result.
+            // Only the handler set to read the format (by Register, or re-routed by
+            // SetMetadataHandlerRead) is used; it alone decides the result.
             foreach (MetadataHandler mh in PluginManager.GetPlugins(PluginType.MetadataHandler).Cast<MetadataHandler>())
             {
-                if (!mh.CanReadFormat(imf.Id))
+                if (!mh.CanReadFormat(imf.Id) || mh != FromFormatIdRead(imf.Id))
                     continue;
 
                 Set<RawTag> tags = new Set<RawTag>();
