@@ -47,8 +47,8 @@ namespace ANTarTreeCtrl
         }
 
         /// <summary>
-        /// Walks depth first. Every row's parent key is the bare name of the folder it sits in,
-        /// matching ParentFieldName, while KeyFieldName is FileName.
+        /// Walks depth first. Every row's parent key is the full path of the folder it sits in,
+        /// matching ParentFieldName, while KeyFieldName is Code, the row's own full path.
         /// </summary>
         private void BuildDirRec(string csParent, string docPath)
         {
@@ -59,13 +59,13 @@ namespace ANTarTreeCtrl
                 if (f[0] == '.') continue;
                 // File rows carry the extension and full path. Folder rows below leave both empty,
                 // which is how a folder row is told apart from a file row.
-                FileList.Add(new FileModel(Path.GetFileName(docPath), Path.GetFileNameWithoutExtension(f), SearchPattern, f));
+                FileList.Add(new FileModel(docPath, Path.GetFileNameWithoutExtension(f), SearchPattern, f) { Code = f });
             }
 
             foreach (string d in new List<string>(Directory.EnumerateDirectories(docPath)))
             {
                 if (d[0] != '.')
-                    FileList.Add(new FileModel(Path.GetFileName(docPath), Path.GetFileName(d), "", ""));
+                    FileList.Add(new FileModel(docPath, Path.GetFileName(d), "", "") { Code = d });
                 // Recursion descends into every subfolder; a subfolder that cannot be read is skipped.
                 try
                 {
@@ -88,6 +88,7 @@ namespace ANTarTreeCtrl
             // to follow the binding.
             SymbolTree.Columns[0].Visible = false;
             SymbolTree.Columns[1].Caption = "Block Name";
+            SymbolTree.Columns[2].Visible = false;
             SymbolTree.Columns[3].Visible = false;
             SymbolTree.Columns[4].Visible = false;
             SymbolTree.ExpandAll();
@@ -214,7 +215,7 @@ namespace ANTarTreeCtrl
             tableLayoutPanel1.Size = new Size(263, 547);
             tableLayoutPanel1.TabIndex = 3;
             SymbolTree.Dock = DockStyle.Fill;
-            SymbolTree.KeyFieldName = "FileName";
+            SymbolTree.KeyFieldName = "Code";
             SymbolTree.Location = new Point(3, 33);
             SymbolTree.Name = "SymbolTree";
             SymbolTree.OptionsBehavior.Editable = false;

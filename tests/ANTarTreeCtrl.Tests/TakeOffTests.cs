@@ -77,6 +77,31 @@ namespace ANTarTreeCtrl.Tests
         }
     
         [Fact]
+        public void SymbolTreeKeepsEachDrawingUnderItsOwnFolderWhenTwoFoldersShareAName()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "h93_" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "Idraulica", "Pozzetti"));
+            Directory.CreateDirectory(Path.Combine(root, "Elettrica", "Pozzetti"));
+            File.WriteAllText(Path.Combine(root, "Idraulica", "Pozzetti", "Caditoia.dwg"), "");
+            File.WriteAllText(Path.Combine(root, "Elettrica", "Pozzetti", "Chiusino.dwg"), "");
+            try
+            {
+                var module = new ANSymbolModule { SearchPattern = "dwg" };
+                // The folder as the user picks it (InitControls and the folder button both build the tree so).
+                typeof(ANSymbolModule).GetMethod("BuildDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(module, new object[] { root });
+                var tree = (DevExpress.XtraTreeList.TreeList)module.Controls.Find("SymbolTree", true).Single();
+
+                foreach (string[] at in new[] { new[] { "Caditoia", "Idraulica" }, new[] { "Chiusino", "Elettrica" } })
+                {
+                    DevExpress.XtraTreeList.Nodes.TreeListNode node = tree.FindNodeByFieldValue("FileName", at[0]);
+                    Assert.Equal("Pozzetti", tree.GetNodeText(node.ParentNode));
+                    Assert.Equal(at[1], tree.GetNodeText(node.ParentNode.ParentNode));
+                }
+            }
+            finally { Directory.Delete(root, true); }
+        }
+
+        [Fact]
         public void ReportDialogShowsTheMeasuresOfTheEntry()
         {
             ProjectWithOneEntry(out MovItem mov);
