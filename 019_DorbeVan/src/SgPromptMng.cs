@@ -305,9 +305,9 @@ namespace DorbeVan
 		/// <param name="dScaleFactor">fattore di scala dell'immagine.;</param>
 		/// <param name="dRotation">rotazione dell'immagine (in radianti).;</param>
 		/// <returns>ritorna Id univoco dell'immagine inserita.;</returns>
-		public static int InsertRasterImage(string csFileName, SgPoint3d cPoint1, string csCurLayer, double dScaleFactor, double dRotation)
+		public static long InsertRasterImage(string csFileName, SgPoint3d cPoint1, string csCurLayer, double dScaleFactor, double dRotation)
 		{
-			int nHandle = 0;
+			long nHandle = 0;
 
 			try
 			{
@@ -324,7 +324,7 @@ namespace DorbeVan
 						pAcRaster.Layer = csCurLayer;
 					}
 					// Zero also stands for failure, since every exception is mapped to it.
-					nHandle = (int)pAcRaster.ObjectID;
+					nHandle = pAcRaster.ObjectID;
 				}
 			}
 			catch

@@ -195,6 +195,21 @@ namespace DorbeVan.Tests
         }
 
         [Fact]
+        public void AnInsertedRasterImageIsGivenBackByItsWholeNativePointer()
+        {
+            Palette();
+            string png = Path.Combine(Path.GetTempPath(), "h89_" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bmp = new System.Drawing.Bitmap(4, 2)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            // In a 64-bit AutoCAD the new image's native pointer (its COM ObjectID) can lie above 32 bits.
+            CommandHost.ActiveDocument.Database.ObjectAppended += (s, e) => { if (e.DBObject is RasterImage) e.DBObject.UnmanagedObject = new IntPtr(0x123456780L); };
+            try
+            {
+                Assert.Equal(0x123456780L, SgPromptMng.InsertRasterImage(png, new SgPoint3d(), "", 10, 0));
+            }
+            finally { File.Delete(png); }
+        }
+
+        [Fact]
         public void AnEditedRecordIsFoundAgainBySearchAndByTheNextEdit()
         {
             using (new TestDatabase())
