@@ -168,10 +168,11 @@ namespace ZenriTra
                     osweeep.Add(cSegMatch.op1);
                     osweeep.Add(cSegMatch.op2);
 
-                    // The target pair is given in reverse order, p2 then p1, against op1 then op2.
+                    // The target pair is in the same order, p1 then p2, against op1 then op2, so
+                    // each sweep end lands on the track end it was paired with by height above.
                     List<Point3d> nsweeep = new List<Point3d>();
-                    nsweeep.Add(cSegMatch.p2);
                     nsweeep.Add(cSegMatch.p1);
+                    nsweeep.Add(cSegMatch.p2);
 
                     // The move goes from p1 at the old op1 height to p1 raised by DeltaStaz, so
                     // only Z changes. For example, op1.Z = 10.0 and p1.Z = 12.0 move the cloud up

@@ -339,6 +339,24 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void PointsMatch_aligns_each_end_of_the_sweep_on_the_end_of_the_track_at_its_height()
+        {
+            Palette();
+            ObjectId cCloud = Add(new DBPoint(new Point3d(100, 100, 5)));
+            // traccia e sweep salgono nello stesso verso: il capo basso della sweep va su quello basso della traccia
+            var cTrack = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(10, 0, 1) };
+            var cSweep = new List<Point3d> { new Point3d(100, 100, 5), new Point3d(100, 110, 6) };
+
+            Assert.True(AnpPointsMatchMng.Create(cTrack, cSweep, cCloud), AnpPointsMatchMng.LastError);
+
+            // i punti del comando ALIGN mandato al disegno: origine e destinazione di ciascuna coppia
+            var cTokens = new List<string>();
+            for (string cs = CommandHost.ReadAnswer(); cs != null; cs = CommandHost.ReadAnswer()) cTokens.Add(cs);
+            Assert.Equal(new[] { "100.000,100.000,0.000", "0.000,0.000,0.000", "100.000,110.000,0.000", "10.000,0.000,0.000" },
+                         cTokens.Where(t => t.Contains(",")));
+        }
+
+        [Fact]
         public void GetCCW_is_true_for_a_counter_clockwise_ring_and_false_for_a_clockwise_one()
         {
             var cCcw = new List<Point2d> { new Point2d(0, 0), new Point2d(1, 0), new Point2d(1, 1), new Point2d(0, 1) };
