@@ -830,9 +830,9 @@ public partial class AnpPromptMng
 
 
     /// <summary>
-    /// The text is tried as a decimal number first, then as hexadecimal. A string such as "10" is
-    /// therefore taken as decimal 10 when that handle exists, and as hex 0x10 (16) only if the
-    /// decimal lookup fails.
+    /// Text made of decimal digits, the form the plug-in writes handles in its XData, is looked up
+    /// as a decimal number only: "10" is handle 10, and never hex 0x10 (16) when handle 10 is gone.
+    /// Only other text is read as hexadecimal.
     /// </summary>
     public static bool GetObjectIdByHandle(string csVal, out ObjectId cObjectId)
     {
@@ -840,8 +840,8 @@ public partial class AnpPromptMng
         if (string.IsNullOrEmpty(csVal))
             return false;
 
-        if (long.TryParse(csVal, out var val) && GetObjectIdByHandle(val, out cObjectId))
-            return true;
+        if (long.TryParse(csVal, out var val))
+            return GetObjectIdByHandle(val, out cObjectId);
         // AllowHexSpecifier accepts only bare hex digits, with no "0x" prefix.
         if (long.TryParse(csVal, System.Globalization.NumberStyles.AllowHexSpecifier,
                 System.Globalization.CultureInfo.CurrentCulture, out val) && GetObjectIdByHandle(val, out cObjectId))
@@ -855,8 +855,8 @@ public partial class AnpPromptMng
         if (string.IsNullOrEmpty(csVal))
             return false;
 
-        if (long.TryParse(csVal, out var val) && GetObjectIdByHandleTransaction(val, out cObjectId))
-            return true;
+        if (long.TryParse(csVal, out var val))
+            return GetObjectIdByHandleTransaction(val, out cObjectId);
         if (long.TryParse(csVal, System.Globalization.NumberStyles.AllowHexSpecifier,
                 System.Globalization.CultureInfo.CurrentCulture, out val) &&
             GetObjectIdByHandleTransaction(val, out cObjectId))

@@ -183,5 +183,26 @@ namespace ZenriTra.Tests
                 Directory.Delete(csDir, true);
             }
         }
+
+        [Fact]
+        public void GetObjectIdByHandle_finds_nothing_for_the_handle_of_an_erased_label()
+        {
+            Session("");
+            // l'etichetta di un punto, la cui maniglia il plug-in scrive nei dati del punto come numero decimale
+            ObjectId cLabel = Add(new DBText { TextString = "P1" });
+            string csStored = cLabel.Handle.Value.ToString();
+            // il disegno cresce fino all'oggetto la cui maniglia esadecimale si scrive con le stesse cifre
+            ObjectId cOther;
+            do cOther = Add(new Line(Point3d.Origin, new Point3d(1, 0, 0)));
+            while (cOther.Handle.Value < Convert.ToInt64(csStored, 16));
+            // l'utente cancella l'etichetta
+            using (Transaction tr = CommandHost.ActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                tr.GetObject(cLabel, OpenMode.ForWrite).Erase();
+                tr.Commit();
+            }
+
+            Assert.False(AnpPromptMng.GetObjectIdByHandle(csStored, out ObjectId cId), "found " + cId.Handle);
+        }
     }
 }
