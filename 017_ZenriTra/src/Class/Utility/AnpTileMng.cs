@@ -708,7 +708,7 @@ namespace ZenriTra.Class.Utility
         }
 
         /// <summary>
-        /// Unlike ProcessOrthoPhoto, this returns FinishThread false on failure.
+        /// As in ProcessOrthoPhoto, FinishThread is set on every return, a failed zip included.
         /// </summary>
         internal static AnpImageResponse CreateZipFromFolder(string folderPath, string zipFilePath)
         {
@@ -742,7 +742,7 @@ namespace ZenriTra.Class.Utility
             catch (Exception)
             {
                 cResResult.Result = false;
-                cResResult.FinishThread = false;
+                cResResult.FinishThread = true;
 
                 return cResResult;
             }
