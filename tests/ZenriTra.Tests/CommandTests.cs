@@ -39,11 +39,10 @@ namespace ZenriTra.Tests
         [Fact]
         public void GenpatWritesOnePatternRowPerSelectedLine()
         {
-            // the command saves to its own fixed path; with MONO_IOMAP that is a folder from the root, without it a
-            // file name in the working folder: the folder is made for the test either way
-            string csFile = @"C:\Users\melbelix\Desktop\pat feature\MELBELIX.pat";
-            string csDir = Path.GetDirectoryName(csFile);
-            if (csDir.Length > 0) Directory.CreateDirectory(csDir);
+            // the command saves on the user's desktop (made for the test where the account has none)
+            string csDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
+            Directory.CreateDirectory(csDir);
+            string csFile = Path.Combine(csDir, "MELBELIX.pat");
             File.Delete(csFile);
             try
             {

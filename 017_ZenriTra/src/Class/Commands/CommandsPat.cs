@@ -81,9 +81,8 @@ namespace ZenriTra.Class.Commands
                     }
                 }
                 // Salva su file .PAT
-                string fileName = @"C:\Users\melbelix\Desktop\pat feature\MELBELIX.pat";
-                // WriteAllLines overwrites any existing file and throws when the folder does not
-                // exist, which happens before the commit.
+                string fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "MELBELIX.pat");
+                // WriteAllLines overwrites any existing file on the user's desktop.
                 System.IO.File.WriteAllLines(fileName, patternLines);
                 ed.WriteMessage("\nFile .PAT corretto salvato in: " + fileName);
 
