@@ -114,6 +114,34 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void CreaScarpata3D_with_a_limit_around_a_closed_base_leaves_the_inside_of_the_base_open()
+        {
+            AnpPaletteMainUc cPalette = Palette();
+            // base chiusa 10 x 10 e limite chiuso 20 x 20 intorno: la scarpata è l'anello tra i due
+            var cBase = new Polyline { Closed = true };
+            var cLimit = new Polyline { Closed = true };
+            foreach (var p in new[] { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 10), new Point2d(0, 10) })
+            {
+                cBase.AddVertexAt(cBase.NumberOfVertices, p, 0, 0, 0);
+                cLimit.AddVertexAt(cLimit.NumberOfVertices, new Point2d(p.X * 2 - 5, p.Y * 2 - 5), 0, 0, 0);
+            }
+            CommandHost.Input = new StringReader(Add(cBase).Handle + "\n" + Add(cLimit).Handle + "\n");
+            Drive<AnpScarpataDlg>(() => Field<ToolStripMenuItem>(cPalette, "m_mnuCreaScarpata3D").PerformClick(), d =>
+            {
+                Field<TextBox>(d, "m_txtName").Text = "Anello";
+                Field<Button>(d, "m_btnSelPoly").PerformClick();
+                Field<Button>(d, "m_btnSelLimit").PerformClick();
+                Field<NumericUpDown>(d, "m_numAngle").Value = 45;
+                Field<RadioButton>(d, "m_rbSin").Checked = true;
+            });
+
+            // i triangoli coprono in pianta solo l'anello (400 - 100), non anche l'interno della base
+            Face[] acFaces = ModelSpace<Face>().ToArray();
+            Assert.NotEmpty(acFaces);
+            Assert.Equal(300, acFaces.Sum(f => Math.Abs((f.GetVertexAt(1) - f.GetVertexAt(0)).CrossProduct(f.GetVertexAt(2) - f.GetVertexAt(0)).Z) / 2), 6);
+        }
+
+        [Fact]
         public void PropScarpata_shows_the_stored_slope_and_remakes_it_under_its_block_with_the_new_values()
         {
             AnpPaletteMainUc cPalette = Palette();

@@ -316,6 +316,7 @@ namespace ZenriTra.Class.Spianamenti
                 // Contorno esterno: base aperta = base + piede a ritroso;
                 // base chiusa = il contorno di area maggiore.
                 List<Point3d> cContornoTri;
+                List<List<Point3d>> cBuchiTri = new List<List<Point3d>>();
                 if (!bBaseChiusa)
                 {
                     cContornoTri = new List<Point3d>(cBaseDens);
@@ -326,13 +327,13 @@ namespace ZenriTra.Class.Spianamenti
                 else
                 {
                     // With a closed base the two rings are nested, so the one with the larger
-                    // absolute plan area is the outer contour. The inner ring is built but not
-                    // passed to the triangulation.
+                    // absolute plan area is the outer contour and the inner ring is its hole.
                     bool bPiedeMaggiore = Math.Abs(AreaXY(cPiede)) > Math.Abs(AreaXY(cBaseDens));
                     cContornoTri = new List<Point3d>(bPiedeMaggiore ? cPiede : cBaseDens);
                     List<Point3d> cContornoInterno = new List<Point3d>(bPiedeMaggiore ? cBaseDens : cPiede);
                     cContornoTri.Add(cContornoTri[0]);
                     cContornoInterno.Add(cContornoInterno[0]);
+                    cBuchiTri.Add(cContornoInterno);
                 }
 
                 List<Acad::AcadEntity> cEnts = new List<Acad::AcadEntity>();
@@ -344,7 +345,7 @@ namespace ZenriTra.Class.Spianamenti
                                                       new List<Point3d>(),
                                                       cVincoliScarp,
                                                       cContornoTri,
-                                                      false, null,
+                                                      false, cBuchiTri,
                                                       5000.0,
                                                       true, ref cEnts,
                                                       true, false, true);
