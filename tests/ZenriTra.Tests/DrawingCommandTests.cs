@@ -310,5 +310,19 @@ namespace ZenriTra.Tests
             Assert.Equal(new Point3d(100, 50, 0), cVoid.StartPoint);
             Assert.Equal(new Point3d(104, 50, 0), cVoid.EndPoint);
         }
+
+        [Fact]
+        public void PolylineJig_goes_on_after_Undo_Colour_and_Line_and_ends_on_Close()
+        {
+            var output = new StringWriter();
+            CommandHost.Output = output;
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            // primo punto, un punto, U, C, L, un punto, poi CL: dopo Chiudi il jig non chiede altro
+            CommandHost.Input = new StringReader("0,0\n10,0\nU\nC\nL\n20,0\nCL\n30,0\n");
+            ZenriTra.Class.JIG_Interactive.PolylineJig.RunModelJig();
+            Assert.Equal(6, System.Text.RegularExpressions.Regex.Matches(output.ToString(), "Prossimo punto").Count);
+            Assert.Equal("30,0", CommandHost.ReadAnswer());
+        }
     }
 }

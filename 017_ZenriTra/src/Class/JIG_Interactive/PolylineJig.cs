@@ -38,6 +38,11 @@ namespace ZenriTra.Class.JIG_Interactive
             {
                 var drag = ed.Drag(jig);
 
+                // Undo, Colore and Linea are carried out by the sampler and the drag goes on;
+                // Chiudi has closed the model there.
+                if (drag.Status == PromptStatus.Keyword && drag.StringResult != "F" && !jig.Model.IsClosed)
+                    continue;
+
                 if (drag.Status != PromptStatus.OK)
                     break;
 
@@ -203,6 +208,11 @@ namespace ZenriTra.Class.JIG_Interactive
             if (res.Status == PromptStatus.Keyword)
             {
                 _lastKeyword = res.StringResult;
+                // The style keywords change the model only (see ToggleColor); F is left to the caller.
+                if (_lastKeyword == "U") Undo();
+                else if (_lastKeyword == "C") ToggleColor();
+                else if (_lastKeyword == "L") CycleLinePattern();
+                else if (_lastKeyword == "CL") _model.IsClosed = true;
                 return SamplerStatus.OK;
             }
 
