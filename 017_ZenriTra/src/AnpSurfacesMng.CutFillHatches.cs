@@ -742,9 +742,9 @@ namespace ZenriTra
                 break;
             }
 
-            // The plan-only ring: the last section reversed, one start-side endpoint, then the
-            // first vertex of the first section to close the loop. Points already present are not
-            // added again.
+            // The plan-only ring: the last section reversed, the start-side endpoints reversed, then
+            // the first vertex of the first section to close the loop. Points already present are
+            // not added again.
             for (int i = cPointsBordMiddleEn.Count - 1; i >= 0; --i)
             {
                 if (cPointsBordProg.Contains(cPointsBordMiddleEn[i]) == false)
@@ -757,12 +757,11 @@ namespace ZenriTra
             {
                 if (cPointsBordProg.Contains(cPointsBordSectSt[i]))
                 {
-                    break;
+                    continue;
                 }
                 else
                 {
-                    cPointsBordProg.Add(cPointsBordSectSt[0]);
-                    break;
+                    cPointsBordProg.Add(cPointsBordSectSt[i]);
                 }
             }
             if (cPointsBordMiddleSt.Count > 0)

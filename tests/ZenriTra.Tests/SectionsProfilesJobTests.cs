@@ -466,6 +466,30 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void BoundaryProject_of_four_sections_passes_by_the_start_of_the_middle_sections()
+        {
+            AnpPaletteMainUc cPalette = Session();
+            AnpProfile cProfile = DrawnSections(cPalette);
+            // una linea di progetto in ciascuna delle quattro sezioni (x = 5, 15, 25, 35 in pianta), 1 sopra il terreno
+            Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
+            foreach (AnpSection cSection in cSections)
+            {
+                Point3d[] aTerrain = Vertices(cSection.PolylineSectionId);
+                double y = aTerrain[0].Y + 1, x0 = aTerrain.Min(p => p.X), x1 = aTerrain.Max(p => p.X);
+                ObjectId cProj = Pline(false, x0 + 1, y, x1 - 1, y);
+                Program.AnpDocument.Database.SetXData(cSection.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_PLPROJID", cProj.Handle.Value.ToString());
+            }
+            SelectNode<AnpProfile>(cPalette);
+
+            Only(() => Click(cPalette, "m_mnuDrawBoundaryProject"));
+
+            // il bordo in pianta (l'ultima polilinea 3D disegnata) passa anche per l'inizio delle due sezioni di mezzo
+            Point3d[] aBorder = Polylines3d().Last();
+            Assert.Contains(aBorder, p => Math.Abs(p.X - 15) < 0.01 && Math.Abs(p.Y - 16) < 0.01);
+            Assert.Contains(aBorder, p => Math.Abs(p.X - 25) < 0.01 && Math.Abs(p.Y - 16) < 0.01);
+        }
+
+        [Fact]
         public void Anppaved_builds_its_slopes_at_the_angle_given_and_the_fill_they_give()
         {
             Session();
