@@ -742,9 +742,11 @@ namespace ZenriTra
                 break;
             }
 
-            // The plan-only ring: the last section reversed, the start-side endpoints reversed, then
-            // the first vertex of the first section to close the loop. Points already present are
-            // not added again.
+            // The plan-only ring: the first section, the end-side endpoints, the last section
+            // reversed, the start-side endpoints reversed, then the first vertex of the first
+            // section to close the loop. The two loops skip points already present.
+            cPointsBordProg.AddRange(cPointsBordMiddleSt);
+            cPointsBordProg.AddRange(cPointsBordSectEn);
             for (int i = cPointsBordMiddleEn.Count - 1; i >= 0; --i)
             {
                 if (cPointsBordProg.Contains(cPointsBordMiddleEn[i]) == false)

@@ -465,12 +465,12 @@ namespace ZenriTra.Tests
             Assert.Contains(ModelSpace<DBText>(), t => t.TextString.StartsWith("A: "));
         }
 
-        [Fact]
-        public void BoundaryProject_of_four_sections_passes_by_the_start_of_the_middle_sections()
+        // Il bordo in pianta del progetto (l'ultima polilinea 3D disegnata) fatto da "Bordo progetto" del profilo, con una
+        // linea di progetto in ciascuna delle quattro sezioni di DrawnSections (x = 5, 15, 25, 35 in pianta, da y = 15 a
+        // y = 25), 1 sopra il terreno e 1 dentro ciascun estremo.
+        private static Point3d[] BoundaryProject(AnpPaletteMainUc cPalette)
         {
-            AnpPaletteMainUc cPalette = Session();
             AnpProfile cProfile = DrawnSections(cPalette);
-            // una linea di progetto in ciascuna delle quattro sezioni (x = 5, 15, 25, 35 in pianta), 1 sopra il terreno
             Program.AnpDocument.Database.LoadSectionsProfileFromDb(cProfile, out List<AnpSection> cSections);
             foreach (AnpSection cSection in cSections)
             {
@@ -480,13 +480,27 @@ namespace ZenriTra.Tests
                 Program.AnpDocument.Database.SetXData(cSection.ObjectId, AnpCommon.AppXDataName, "ANP_SECTION_PLPROJID", cProj.Handle.Value.ToString());
             }
             SelectNode<AnpProfile>(cPalette);
-
             Only(() => Click(cPalette, "m_mnuDrawBoundaryProject"));
+            return Polylines3d().Last();
+        }
 
-            // il bordo in pianta (l'ultima polilinea 3D disegnata) passa anche per l'inizio delle due sezioni di mezzo
-            Point3d[] aBorder = Polylines3d().Last();
+        [Fact]
+        public void BoundaryProject_of_four_sections_passes_by_the_start_of_the_middle_sections()
+        {
+            Point3d[] aBorder = BoundaryProject(Session());
+
             Assert.Contains(aBorder, p => Math.Abs(p.X - 15) < 0.01 && Math.Abs(p.Y - 16) < 0.01);
             Assert.Contains(aBorder, p => Math.Abs(p.X - 25) < 0.01 && Math.Abs(p.Y - 16) < 0.01);
+        }
+
+        [Fact]
+        public void BoundaryProject_of_four_sections_goes_along_the_first_section_and_the_end_of_every_section()
+        {
+            Point3d[] aBorder = BoundaryProject(Session());
+
+            // la prima sezione per intero, dall'inizio alla fine, e la fine di ciascuna sezione
+            Assert.Contains(aBorder, p => Math.Abs(p.X - 5) < 0.01 && Math.Abs(p.Y - 16) < 0.01);
+            Assert.All(new[] { 5, 15, 25, 35.0 }, x => Assert.Contains(aBorder, p => Math.Abs(p.X - x) < 0.01 && Math.Abs(p.Y - 24) < 0.01));
         }
 
         [Fact]
