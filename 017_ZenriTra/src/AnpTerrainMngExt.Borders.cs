@@ -542,8 +542,8 @@ namespace ZenriTra
             Program.AnpProgressBar = new AnpProgressBar(AnpCustomResource.msgCreazSurface, AnpCustomResource.msgCreazSurfaceInProgr,
                                           true, 1, cPointsTracciato.Count);
             Program.AnpProgressBar.Show(Program.MainPalette);
-            // Every segment adds its constraint, the final one too. On the first pass the
-            // segment from vertex 0 to vertex 1 is added twice.
+            // Every segment adds its constraint at its first vertex; on the last pass the final
+            // vertex adds its own too, across the last segment taken backwards.
             for (int n = 1; n < cPointsTracciato.Count; n++)
             {
                 if (n < cPointsTracciato.Count)
@@ -554,13 +554,13 @@ namespace ZenriTra
                         return false;
                     }
                     Program.ProgressBarChanged(AnpCustomResource.msgCreazSurfaceInProgr, false, n);
-                    if (n == 1)
-                    {
-                        AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[0], cPointsTracciato[1], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
-                    }
 
                     AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[n - 1], cPointsTracciato[n], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
 
+                    if (n == cPointsTracciato.Count - 1)
+                    {
+                        AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[n], cPointsTracciato[n - 1], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
+                    }
                 }
             }
             Program.AnpProgressBar.Close();
