@@ -105,6 +105,29 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void Facade_drawn_as_an_old_style_polyline_deducts_the_window_inside_it()
+        {
+            Session("");
+            // la facciata 10 x 6, polilinea 2D chiusa di vecchio tipo, con una finestra 2 x 1 dentro
+            var cFacade = new Polyline2d(Poly2dType.SimplePoly, new Point3dCollection(new[] { new Point3d(0, 0, 0), new Point3d(10, 0, 0),
+                new Point3d(10, 6, 0), new Point3d(0, 6, 0) }), 0, true, 0, 0, null);
+            Add(cFacade);
+            var cWindow = new Polyline { Closed = true };
+            foreach (var p in new[] { new Point2d(2, 2), new Point2d(4, 2), new Point2d(4, 3), new Point2d(2, 3) })
+                cWindow.AddVertexAt(cWindow.NumberOfVertices, p, 0, 0, 0);
+            Add(cWindow);
+            var cCell = new ZenriTra.Class.AnAbacosTechCell { Descr = "Facciata sud",
+                Technique = new AnTakeOffData.TechniqueFacadeFE { Mov = new AnTakeOffData.MovItem(1) } };
+
+            cCell.ProcessTechnique(cFacade);
+
+            // la facciata e, a detrarre, la finestra con le sue misure
+            List<AnTakeOffData.MisItem> cMis = cCell.Technique.Mov.Measures;
+            Assert.Equal(new[] { "Facciata sud", null, "A detrarre", "Apertura" }, cMis.Select(m => m.Descr));
+            Assert.Equal((2.0.ToString("N2"), 1.0.ToString("N2")), (cMis[3].LA, cMis[3].AL));
+        }
+
+        [Fact]
         public void PointsFromBlocks_takes_the_attribute_tags_chosen_in_the_block_dialog_and_imports_the_points()
         {
             AnpPaletteMainUc cPalette = Session("");

@@ -55,7 +55,7 @@ namespace ZenriTra.Class
                 if ((dbObj as Polyline != null || dbObj as Polyline2d != null) && dbObj.ObjectId != PolyItem.ObjectId)
                 {
                     Point3d polCenter = AnpPolylineMng.GetCenterFromEnt(dbObj as Entity);
-                    if (AnpPolylineMng.Contains(PolyItem as Polyline, polCenter))
+                    if (AnpPolylineMng.Contains(PolyItem, polCenter))
                     {
                         Holes.Add((dbObj as Entity));
                     }
