@@ -270,7 +270,8 @@ namespace ZenriTra
 
             for (int iP = 1; iP < cPointsTracciato.Count; iP++)
             {
-                // Every index is processed, so the final trace segment also gets a constraint.
+                // Every segment adds its constraint at its first vertex; on the last pass the final
+                // vertex adds its own too, across the last segment taken backwards.
                 if (iP < cPointsTracciato.Count)
                 {
                     if (Program.AnpProgressBar.CancelExecute)
@@ -280,15 +281,12 @@ namespace ZenriTra
                     }
                     Program.ProgressBarChanged(Properties.AnpCustomResource.msgCreazSurfaceInProgr, false, iP);
 
-                    // The first segment is passed to AddVincle both here and again just below, so
-                    // it adds its constraint twice.
-                    if (iP == 1)
-                    {
-                        AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[0], cPointsTracciato[1], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
-                    }
-
-
                     AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[iP - 1], cPointsTracciato[iP], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
+
+                    if (iP == cPointsTracciato.Count - 1)
+                    {
+                        AddVincle(cFacesModel, cPointsBorder, cPointsTracciato[iP], cPointsTracciato[iP - 1], dAngle, ref cVincles, ref cPointsS, ref cPointsE);
+                    }
                 }
             }
 

@@ -153,14 +153,18 @@ namespace ZenriTra.Tests
             // il profilo proiettato, tre vertici a quota 10 lungo y = 50, dentro un bordo rettangolare a quota 10
             var cProfile = new List<Point3d> { new Point3d(0, 50, 10), new Point3d(50, 50, 10), new Point3d(100, 50, 10) };
             var cBorder = new List<Point3d> { new Point3d(-10, 0, 10), new Point3d(110, 0, 10), new Point3d(110, 100, 10), new Point3d(-10, 100, 10), new Point3d(-10, 0, 10) };
-            object cMng = Activator.CreateInstance(typeof(Program).Assembly.GetType("ZenriTra.AnpTerrainMngExt"), true);
-            object[] aArgs = { cProfile, cBorder, new List<AnpEntity>(), Math.PI / 4, null, null, null };
-            Assert.True((bool)Call(cMng, "GetIntersectPointsPolyBorder", aArgs));
+            // la stessa regola nella proiezione del bordo e in quella dal dialogo del profilo
+            foreach (string csType in new[] { "ZenriTra.AnpTerrainMngExt", "ZenriTra.AnpTerrainMng" })
+            {
+                object cMng = Activator.CreateInstance(typeof(Program).Assembly.GetType(csType), true);
+                object[] aArgs = { cProfile, cBorder, new List<AnpEntity>(), Math.PI / 4, null, null, null };
+                Assert.True((bool)Call(cMng, "GetIntersectPointsPolyBorder", aArgs));
 
-            // un vincolo di traverso per vertice, l'ultimo compreso, tutti dal lato basso del bordo a quello alto
-            var cTies = (List<AnpLine>)aArgs[4];
-            Assert.Equal(new[] { 0, 50, 100.0 }, cTies.Select(l => Math.Round(l.PointStart.X, 6)));
-            Assert.All(cTies, l => Assert.True(l.PointStart.Y < 50 && l.PointEnd.Y > 50));
+                // un vincolo di traverso per vertice, l'ultimo compreso, tutti dal lato basso del bordo a quello alto
+                var cTies = (List<AnpLine>)aArgs[4];
+                Assert.Equal(new[] { 0, 50, 100.0 }, cTies.Select(l => Math.Round(l.PointStart.X, 6)));
+                Assert.All(cTies, l => Assert.True(l.PointStart.Y < 50 && l.PointEnd.Y > 50));
+            }
         }
     }
 }
