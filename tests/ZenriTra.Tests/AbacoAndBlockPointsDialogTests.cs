@@ -128,6 +128,27 @@ namespace ZenriTra.Tests
         }
 
         [Fact]
+        public void FramerLabel_inside_an_old_style_outline_clears_the_old_labels()
+        {
+            // il contorno scelto, polilinea 2D di vecchio tipo, e prefisso P
+            Session("all\nP\n");
+            Add(new Polyline2d(Poly2dType.SimplePoly, new Point3dCollection(new[] { new Point3d(0, 0, 0), new Point3d(10, 0, 0),
+                new Point3d(10, 6, 0), new Point3d(0, 6, 0) }), 0, true, 0, 0, null));
+            Add(new DBText { Position = new Point3d(5, 3, 0), TextString = "P1" });
+            Add(new DBText { Position = new Point3d(20, 3, 0), TextString = "P2" });
+
+            using (var cDlg = new ZenriTra.Dialogs.Abacos.CAnFramerToolsDlg())
+            {
+                cDlg.Show();
+                Field<Button>(cDlg, "BtnLabel").PerformClick();
+                cDlg.Close();
+            }
+
+            // l'etichetta di una corsa precedente dentro il contorno è tolta, quella fuori resta
+            Assert.Equal(new[] { "P2" }, ModelSpace<DBText>().Select(t => t.TextString));
+        }
+
+        [Fact]
         public void PointsFromBlocks_takes_the_attribute_tags_chosen_in_the_block_dialog_and_imports_the_points()
         {
             AnpPaletteMainUc cPalette = Session("");

@@ -869,7 +869,7 @@ namespace ZenriTra.Class.Utility
                 Point3d bar = AnpPolylineMng.GetBaryFromPolyline(pln);
                 // Containment is tested on the barycentre, so a frame crossing the outline counts
                 // when its centre is inside.
-                if (AnpPolylineMng.Contains(entRef as Polyline, bar))
+                if (AnpPolylineMng.Contains(entRef, bar))
                 {
                     lstframes.Add(pln);
                     cMng.Add(pln);
@@ -914,7 +914,7 @@ namespace ZenriTra.Class.Utility
                 AnpPromptMng.GetEntityById(id, out var dbObj);
                 Polyline pln = dbObj as Polyline;
                 Point3d bar = AnpPolylineMng.GetBaryFromPolyline(pln);
-                if (AnpPolylineMng.Contains(entRef as Polyline, bar))
+                if (AnpPolylineMng.Contains(entRef, bar))
                 {
                     cMng.Add(pln);
                 }
@@ -972,7 +972,7 @@ namespace ZenriTra.Class.Utility
                 AnpPromptMng.GetEntityById(id, out var dbObj);
                 Polyline pln = dbObj as Polyline;
                 Point3d bar = AnpPolylineMng.GetBaryFromPolyline(pln);
-                if (AnpPolylineMng.Contains(entRef as Polyline, bar))
+                if (AnpPolylineMng.Contains(entRef, bar))
                 {
                     lstframes.Add(pln);
                     cMng.Add(pln);
@@ -988,7 +988,7 @@ namespace ZenriTra.Class.Utility
             {
                 AnpPromptMng.GetEntityById(id2, out var dbObj2);
                 DBText cT = dbObj2 as DBText;
-                if (AnpPolylineMng.Contains(entRef as Polyline, cT.Position))
+                if (AnpPolylineMng.Contains(entRef, cT.Position))
                 {
                     AnpPromptMng.DeleteEntity(dbObj2);
                 }
@@ -999,7 +999,7 @@ namespace ZenriTra.Class.Utility
             {
                 AnpPromptMng.GetEntityById(id3, out var dbObj3);
                 BlockReference cI = dbObj3 as BlockReference;
-                if ((cI.Name == "FR-DBL" || cI.Name == "FR-SNG") && AnpPolylineMng.Contains(entRef as Polyline, cI.Position))
+                if ((cI.Name == "FR-DBL" || cI.Name == "FR-SNG") && AnpPolylineMng.Contains(entRef, cI.Position))
                 {
                     AnpPromptMng.DeleteEntity(dbObj3);
                 }
