@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AnJobs;
+using Autodesk.AutoCAD.StandIn;
 using Norrimex.Dialogs.Libretto;
 using Xunit;
 
@@ -39,6 +41,20 @@ namespace Norrimex.Tests
 
             cEngine.GetLibretto(out List<AnObject> cLibretto);
             Assert.Equal("Confine", cLibretto.OfType<AnPolygon>().Single().Name);
+        }
+
+        [Fact]
+        public void ModelJigGoesOnAfterUndoColourAndLineAndEndsOnClose()
+        {
+            var output = new StringWriter();
+            CommandHost.Output = output;
+            CommandHost.Input = new StringReader("");
+            CommandHost.Reset();
+            // primo punto, un punto, U, C, L, un punto, poi CL: dopo Chiudi il jig non chiede altro
+            CommandHost.Input = new StringReader("0,0\n10,0\nU\nC\nL\n20,0\nCL\n30,0\n");
+            Norrimex.Class.JIG_Interactive.PolylineJig.RunModelJig();
+            Assert.Equal(6, System.Text.RegularExpressions.Regex.Matches(output.ToString(), "Prossimo punto").Count);
+            Assert.Equal("30,0", CommandHost.ReadAnswer());
         }
     }
 }

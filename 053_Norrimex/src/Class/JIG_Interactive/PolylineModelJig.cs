@@ -81,9 +81,12 @@ namespace Norrimex.Class.JIG_Interactive
             // Gestione Keywords
             if (ppr.Status == PromptStatus.Keyword)
             {
-                // Only recorded here; the sampler performs no action for the keyword, so reading
-                // and acting on it is left to the caller.
                 _lastKeyword = ppr.StringResult; // U | C | L | CL | F
+                // The style keywords change the model only (see ToggleColor); F is left to the caller.
+                if (_lastKeyword == "U") Undo();
+                else if (_lastKeyword == "C") ToggleColor();
+                else if (_lastKeyword == "L") CycleLinePattern();
+                else if (_lastKeyword == "CL") _model.IsClosed = true;
                 return SamplerStatus.OK;
             }
 

@@ -391,9 +391,16 @@ namespace Norrimex.Class.JIG_Interactive
 
             while (true)
             {
-                // The loop stops on any non-OK drag or once the model is closed with at least two
-                // points.
-                if (ed.Drag(jig).Status != PromptStatus.OK ||
+                var drag = ed.Drag(jig);
+
+                // Undo, Colore and Linea are carried out by the sampler and the drag goes on;
+                // Chiudi has closed the model there.
+                if (drag.Status == PromptStatus.Keyword && drag.StringResult != "F" && !jig.Model.IsClosed)
+                    continue;
+
+                // The loop stops on any other non-OK drag or once the model is closed with at
+                // least two points.
+                if (drag.Status != PromptStatus.OK ||
                     (jig.Model.Points.Count >= 2 && jig.Model.IsClosed))
                     break;
 
